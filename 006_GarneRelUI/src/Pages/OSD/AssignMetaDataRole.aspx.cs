@@ -1,0 +1,226 @@
+using System;
+using System.Collections.Generic;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using GarneRel.ConfigMgr;
+using GarneRel.Core;
+using GarneRel.Core.SMS;
+using System.Collections;
+using GarneRel.Core.UI;
+using GarneRel.Core.Exceptions;
+using System.Drawing;
+using GarneRel.Core.DAL;
+using GarneRel.Core.GUI;
+using Telerik.Web.UI;
+
+namespace GarneRel.UI.Pages.OSD
+{
+    public partial class AssignMetaDataRole : BaseDialog
+    {
+        private int resourceID = 0;
+        private int packageID = 0;
+        private List<MetaData.ComputerPackageMetadata> computerList;
+        /// <summary>
+        /// Static field, so it is shared across all users and requests. The lookup below only reads
+        /// it and never adds to it.
+        /// </summary>
+        private static Dictionary<int, IList<MetaDataItem>> packageMetaDict = new Dictionary<int, IList<MetaDataItem>>();
+
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            // Recreated on every request. Only the copy stored in session by LoadTree lasts beyond
+            // the request.
+            computerList = new List<MetaData.ComputerPackageMetadata>();
+            if (!IsPostBack)
+            {
+                if (CanConnect())
+                {
+                    LoadTree();
+                }
+                else
+                {
+                    gui.ShowNotification("Unable to connect to sms provider!", RadAlertIconType.Info, Page);
+                }
+            }
+        }
+
+        private void LoadTree()
+        {
+            try
+            {
+                ComputerVariable pv = new ComputerVariable();
+                // The session holds comma-separated resource IDs and package IDs. A missing key or
+                // a non-numeric entry throws, and the outer catch logs and rethrows.
+                string[] computers = this.Session["rolemanager_COMPUTERS"].ToString().Split(',');
+                string[] packages = this.Session["rolemanager_PACKAGES"].ToString().Split(',');
+                foreach (string computer in computers)
+                {
+                    try
+                    {
+                        string computerName = Query.GetComputerNameByID(int.Parse(computer));
+                        string siteCode = Query.GetComputerSiteCode(int.Parse(computer));
+                        if (siteCode != string.Empty)
+                        {
+                            string cServerName = Query.GetSiteServer(siteCode);
+                            if (cServerName != string.Empty)
+                            {
+                                try
+                                {
+                                    Computer c = new Computer(cServerName);
+                                    // The resource ID comes from the site server's WMI, not from
+                                    // the session ID. The tree node and metadata use this WMI ID.
+                                    int rID = (int)c.WMIComputerID(computerName);
+                                    MetaData.ComputerPackageMetadata computerMetadata = new MetaData.ComputerPackageMetadata(rID, siteCode, cServerName);
+                                    // add computer to tree
+                                    RadTreeNode compNode = new RadTreeNode();
+                                    compNode.Text = computerName;
+                                    compNode.Value = rID.ToString();
+                                    compNode.ImageUrl = "~/Gfx/Icons/16x16/Computer.png";
+                                    IList<SoftwareItem> packagesList = new List<SoftwareItem>();
+                                    // A package appears under the computer only if it has
+                                    // metadata. A computer whose packages have none still gets a
+                                    // node, just with no children.
+                                    foreach (string package in packages)
+                                    {
+                                        bool pAdvertised = false;
+                                        SoftwareItem item = Software.GetItem(int.Parse(package));
+                                        packagesList.Add(item);
+                                        IList<MetaDataItem> metadata;
+
+                                        if (packageMetaDict.ContainsKey(int.Parse(package)))
+                                            packageMetaDict.TryGetValue(int.Parse(package), out metadata);
+                                        else
+                                            metadata = MetaData.GetAll(int.Parse(package));
+
+                                        if (metadata != null && metadata.Count > 0)
+                                        {
+                                            computerMetadata.AddPackages(item, MetaData.ListEntry.GetListEntries(metadata, item.Id, item.PackageId));
+
+                                            // The same computerMetadata object is added once for
+                                            // each package with metadata, so computerList can hold
+                                            // one computer several times.
+                                            computerList.Add(computerMetadata);
+                                            string pName = Query.GetPackageFullName(item.PackageId);
+
+                                            RadTreeNode packageTreeItem = new RadTreeNode();
+                                            packageTreeItem.Text = pName;
+                                            packageTreeItem.Value = package;
+                                            if (pAdvertised)
+                                                packageTreeItem.ForeColor = System.Drawing.Color.Red;
+                                            else
+                                                packageTreeItem.ForeColor = System.Drawing.Color.Green;
+                                            packageTreeItem.ImageUrl = "~/Gfx/Icons/16x16/Published Packages.png";
+                                            compNode.Nodes.Add(packageTreeItem);
+                                        }
+                                    }
+                                    RadTreeViewMenu.Nodes.Add(compNode);
+                                }
+                                catch (Exception exx)
+                                {
+                                    // A failure for one computer is logged, and that computer is
+                                    // left out of the tree while the rest still load.
+                                    Logging.AddNew(LogType.Application, "Unable to get package variables for the computer '" + computerName + "'. " + exx.Message, LogLevel._Debug);
+                                }
+                            }
+                        }
+                    }
+                    catch (Exception)
+                    {
+                        throw;
+                    }
+
+
+                }
+
+                // The session key includes the user name, so MetaDataView reads this user's
+                // collected metadata.
+                HttpContext.Current.Session[Page.User.Identity.Name + "_computerPackagesMetadata"] = computerList;
+                // This assumes the first computer has at least one package child. Otherwise the
+                // indexer throws and the error is logged and rethrown.
+                RadTreeViewMenu.Nodes[0].Nodes[0].Selected = true;
+                RadTreeViewMenu.Nodes[0].Expanded = true;
+                // The first package is selected and loaded by calling the click handler directly.
+                // Its sender is null, and the handler does not use it.
+                RadTreeViewMenu_NodeClick(null, new RadTreeNodeEventArgs(RadTreeViewMenu.Nodes[0].Nodes[0]));
+            }
+            catch (Exception ex)
+            {
+                Logging.AddNew(LogType.MethodTermination, "error in presentation.assignmetadata.LoadTree. error: " + ex.Message, LogLevel._Debug);
+                throw;
+            }
+        }
+
+        // First step.. 
+        protected void RadTreeViewMenu_NodeClick(object sender, RadTreeNodeEventArgs e)
+        {
+            //Load package metadata
+            if (e.Node.ParentNode != null)
+            {
+                // Only package nodes have a parent. The parent's value is the WMI resource ID and
+                // the node's value is the package Id.
+                resourceID = int.Parse(e.Node.ParentNode.Value);
+                packageID = int.Parse(e.Node.Value);
+                MetaDataView1.LoadMetadataManageRoles(packageID, resourceID);
+            }
+        }
+
+        protected void CloseWindow(object sender, EventArgs e)
+        {
+            base.CloseWindow(false);
+        }
+
+        /// <summary>
+        /// Event handler used to save all variables or the variables set in the current TAB
+        /// </summary>
+        protected void RadToolBarResourcesFooter_ButtonClick(object sender, RadToolBarEventArgs e)
+        {
+            try
+            {
+                RadToolBarButton button = (RadToolBarButton)e.Item;
+                if (button.CommandArgument == "saveall")
+                {
+
+                    RadToolBarItemCollection toolBarCollection = RadToolBarResourcesFooter.Items;
+                    RadToolBarButton rtb = (RadToolBarButton)RadToolBarResourcesFooter.FindItemByValue("CheckBox1");
+
+                    CheckBox cb = (CheckBox)rtb.FindControl("CheckBox1");
+                    // save all metadata in TAB to localCollection
+                    if (cb.Checked)
+                    {
+                        MetaDataView1.SaveAllMetadataForAllcomputersToLocalCollection();
+                    }
+                    else
+                    {
+                        MetaDataView1.SaveAllMetadataToLocalCollection();
+                    }
+                }
+                else
+                    if (button.CommandArgument == "savepackages")
+                    {
+
+                        // The window closes only after every computer/package pair has its
+                        // variables set in the local collection.
+                        if (MetaDataView1.AllMetadataLocalCollectionIsSet())
+                        {
+                            Page.ClientScript.RegisterStartupScript(GetType(), "key", "<script type='text/javascript'>CloseWindow();</script>", false);
+                        }
+                        else
+                        {
+                            gui.ShowNotification("set all Package variables before saving packages!", RadAlertIconType.Info, Page);
+                        }
+                    }
+            }
+            catch (Exception ex)
+            {
+                Logging.AddNew(LogType.MethodTermination, "error in presentation.assignmetadata.radtoolbarresourcesfooter_buttonclick. error: " + ex.Message, LogLevel._Debug);
+            }
+        }
+
+        private bool CanConnect()
+        {
+            Core.Connection connection = new Core.Connection();
+            return connection.CanConnect();
+        }
+    }
+}

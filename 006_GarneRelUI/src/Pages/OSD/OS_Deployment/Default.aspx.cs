@@ -1,0 +1,6 @@
+namespace GarneRel.UI.Pages.OSD.OS_Deployment
+{
+	public class Default
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace GarneRel.UI.Pages.Reports
+{
+    internal class CustomReportCredentials
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace GarneRel.UI.Pages.Settings
+{
+    public partial class CachingService
+    {
+        protected global::Telerik.Web.UI.RadCodeBlock RadCodeBlock1;
+        protected global::System.Web.UI.WebControls.HiddenField HiddenFieldSelectedRowIndex;
+        protected global::System.Web.UI.WebControls.HiddenField HiddenFieldSelectedID;
+        protected global::Telerik.Web.UI.RadGrid ServicesGrid;
+        protected global::Telerik.Web.UI.RadContextMenu RadMenuSvc;
+    }
+}

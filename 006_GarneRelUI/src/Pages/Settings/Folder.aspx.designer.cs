@@ -1,0 +1,15 @@
+namespace GarneRel.UI.Pages.Settings
+{
+    public partial class Folder
+    {
+        protected global::Telerik.Web.UI.RadCodeBlock RadCodeBlock1;
+
+        protected global::System.Web.UI.WebControls.HiddenField HiddenFieldSelectedRowIndex;
+
+        protected global::System.Web.UI.WebControls.HiddenField HiddenFieldSelectedID;
+
+        protected global::Telerik.Web.UI.RadGrid RadDataGrid;
+
+        protected global::Telerik.Web.UI.RadContextMenu RadMenuLang;
+    }
+}

@@ -1,0 +1,8 @@
+namespace GarneRel.UI.Pages.Settings
+{
+	public partial class PackageTemplates
+	{
+		protected global::Telerik.Web.UI.RadCodeBlock RadCodeBlock1;
+		protected global::Telerik.Web.UI.RadGrid RadGridDefault;
+	}
+}

@@ -1,0 +1,15 @@
+namespace GarneRel.UI.Pages.Settings
+{
+    public partial class RemoteTools
+    {
+        protected global::Telerik.Web.UI.RadCodeBlock RadCodeBlock1;
+
+        protected global::System.Web.UI.WebControls.HiddenField HiddenFieldSelectedRowIndex;
+
+        protected global::System.Web.UI.WebControls.HiddenField HiddenFieldSelectedID;
+
+        protected global::Telerik.Web.UI.RadGrid RadGridRemoteTools;
+
+        protected global::Telerik.Web.UI.RadContextMenu RadMenuExt;
+    }
+}

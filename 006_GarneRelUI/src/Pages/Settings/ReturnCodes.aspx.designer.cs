@@ -1,0 +1,9 @@
+namespace GarneRel.UI.Pages.Settings
+{
+    public partial class ReturnCodes
+    {
+        protected global::Telerik.Web.UI.RadCodeBlock RadCodeBlock1;
+
+        protected global::Telerik.Web.UI.RadGrid RadGridDefault;
+    }
+}
