@@ -132,7 +132,7 @@ namespace GarneRel.Services.Implementations
             {
                 var x = await _database.ExecuteStoredProcedureNonQueryAsync("spDelete_DashboardQuery", parameters);
 
-                return x > 0 ? false : true;
+                return x > 0;
             }
 
             return false;
