@@ -28,6 +28,10 @@ namespace WindowsInstaller
     [ComImport, TypeIdentifier, Guid("000C1090-0000-0000-C000-000000000046"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
     public interface Installer
     {
+        [DispId(1)]
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+        [return: MarshalAs(UnmanagedType.Interface)]
+        Record CreateRecord([In] int Count);
         /// <summary>
         /// OpenMode is passed as a VARIANT, so a MsiOpenDatabaseMode value must be boxed as an
         /// object.

@@ -21,6 +21,7 @@ using Microsoft.ConfigurationManagement.ApplicationManagement.Serialization;
 using Microsoft.ConfigurationManagement.DesiredConfigurationManagement.ExpressionOperators;
 using Microsoft.SystemsManagementServer.DesiredConfigurationManagement.Expressions;
 using Microsoft.SystemsManagementServer.DesiredConfigurationManagement.Rules;
+using Rule = Microsoft.SystemsManagementServer.DesiredConfigurationManagement.Rules.Rule;
 using System.ServiceModel;
 using System.Xml.Serialization;
 
@@ -913,7 +914,7 @@ namespace GarneRel.ConfigMgr
 
             try
             {
-                WindowsInstaller.Installer inst = (WindowsInstaller.Installer)new Installer();
+                WindowsInstaller.Installer inst = (WindowsInstaller.Installer)Activator.CreateInstance(Type.GetTypeFromProgID("WindowsInstaller.Installer"));
                 WindowsInstaller.Database db = inst.OpenDatabase(msiFile, WindowsInstaller.MsiOpenDatabaseMode.msiOpenDatabaseModeReadOnly);
                 // The property name is placed in the SQL text without quoting. It must be a plain
                 // MSI property name with no single quotes.

@@ -3,6 +3,9 @@ using System.Linq;
 using System.Collections.Generic;
 using GarneRel.Core;
 using GarneRel.Core.DAL;
+using ComputerItem = GarneRel.Core.DAL.ComputerItem;
+using Computer = GarneRel.Core.DAL.Computer;
+using User = GarneRel.Core.DAL.User;
 using Microsoft.ConfigurationManagement.ManagementProvider;
 
 

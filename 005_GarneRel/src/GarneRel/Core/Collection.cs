@@ -348,7 +348,7 @@ namespace GarneRel.Core
                 if (resourceClassName.ToLower().Contains("system"))
                     directMembershipRuleObject["RuleName"].StringValue = Pc.WMIComputerName(resourceID, false);
                 else
-                    directMembershipRuleObject["RuleName"].StringValue = Query.GetUserNameByID((int)resourceID);
+                    directMembershipRuleObject["RuleName"].StringValue = GarneRel.ConfigMgr.Query.GetUserNameByID((int)resourceID);
 
                 checkpoint = 1;
                 // Add rule to collection
@@ -632,7 +632,7 @@ namespace GarneRel.Core
         public bool ExistsCollectionWQLQuery(string collectionID, string containingText)
         {
             bool exists = false;
-            System.Data.DataTable rules = Query.GetCollectionRules(collectionID);
+            System.Data.DataTable rules = GarneRel.ConfigMgr.Query.GetCollectionRules(collectionID);
             foreach (System.Data.DataRow dr in rules.Rows)
             {
                 // The match is a case-insensitive substring test, so "MemberList" also matches any
@@ -652,7 +652,7 @@ namespace GarneRel.Core
         public bool ExistsADGroupWQLQuery(string collectionID, string adGroupName)
         {
             bool exists = false;
-            System.Data.DataTable rules = Query.GetCollectionRules(collectionID);
+            System.Data.DataTable rules = GarneRel.ConfigMgr.Query.GetCollectionRules(collectionID);
             foreach (System.Data.DataRow dr in rules.Rows)
             {
                 // This matches the suffix of names built by AddADGroupWQLQuery ("Query
@@ -965,7 +965,7 @@ namespace GarneRel.Core
 
 
                 // Collect all query rules
-                System.Data.DataTable queryRules = Query.GetCollectionQueryRules(collectionID);
+                System.Data.DataTable queryRules = GarneRel.ConfigMgr.Query.GetCollectionQueryRules(collectionID);
 
                 int deletedRules = 0;                
 
@@ -1044,7 +1044,7 @@ namespace GarneRel.Core
         /// </summary>
         private void CommitListOfWQLQuery(string collectionID, ListOfActionType action, List<string> computers)
         {
-            string colName = Query.GetCollectionName(collectionID);
+            string colName = GarneRel.ConfigMgr.Query.GetCollectionName(collectionID);
 
             Logging.AddNew(LogType.Distribution, "CommitListOfWQLQuery. Getting WQL Query for collection '" + colName + "' (" + collectionID +"). ", LogLevel.Debug);
             // The current query is read before the connection opens. An empty result means either

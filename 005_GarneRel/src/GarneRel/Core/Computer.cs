@@ -5,7 +5,7 @@ using System.Data;
 using System.Collections.Generic;
 using Microsoft.ConfigurationManagement.ManagementProvider;
 using GarneRel.Core.DAL;
-using GarneRel.Core.DAL.MetaData;
+using static GarneRel.Core.DAL.MetaData;
 using GarneRel.ConfigMgr;
 using System.Threading;
 
@@ -1142,7 +1142,7 @@ namespace GarneRel.Core
         {
             Collection coll = new Collection();
 
-            List<GarneRel.ConfigMgr.Collections.collection> subColls = GarneRel.ConfigMgr.Collections.collection.GetCollectionFromParent(parentColl.Id);
+            IList<GarneRel.ConfigMgr.Collections.collection> subColls = GarneRel.ConfigMgr.Collections.collection.GetCollectionFromParent(parentColl.Id);
 
             foreach (GarneRel.ConfigMgr.Collections.collection subColl in subColls)
             {

@@ -1,4 +1,4 @@
-namespace GarneRel.Core
+namespace GarneRel.Core.DataObjects
 {
     using System.Management;
     using System.DirectoryServices;

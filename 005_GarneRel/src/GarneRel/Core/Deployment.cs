@@ -1100,13 +1100,13 @@ namespace GarneRel.Core
                 {
                     if (folderID > 0)
                     {
-                        deployments = Query.GetFolderCollections(folderID);
+                        deployments = GarneRel.ConfigMgr.Query.GetFolderCollections(folderID);
                     }
                 }
                 else
                 {
                     // If ConfigMgr 2007, but collections to blank table
-                    deployments = Query.GetChildCollections(Settings.OSDRootCollection);
+                    deployments = GarneRel.ConfigMgr.Query.GetChildCollections(Settings.OSDRootCollection);
                 }
 
                 // When the server is not 2012-or-later style and folderID is zero or less,
@@ -1251,7 +1251,7 @@ namespace GarneRel.Core
                     {
                         // Each deployment costs one extra package-type lookup, so a collection
                         // with N deployments makes N further calls.
-                        int pkgType = Query.GetPackageType(advertisement["PackageID"].StringValue);
+                        int pkgType = GarneRel.ConfigMgr.Query.GetPackageType(advertisement["PackageID"].StringValue);
                         if (pkgType == packageType)
                         {
                             managerDeployments.Add(advertisement["AdvertisementID"].StringValue);

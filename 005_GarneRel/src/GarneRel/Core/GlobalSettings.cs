@@ -637,7 +637,7 @@ namespace GarneRel.Core
                 IList<ComputerItem> computers = new List<ComputerItem>();
 
                 //>> Load all computers into memory for future manipulation
-                IList<ComputerItem> ComputerList = Computer.GetAll();
+                IList<ComputerItem> ComputerList = DAL.Computer.GetAll();
 
                 // Super admins see every computer with no scope filtering.
                 if (Security.IsPortalSuperAdmin())
@@ -694,9 +694,9 @@ namespace GarneRel.Core
                                 // Scopes below version 3 use the older filter engine; version 3
                                 // and above use GetFilteredResources3.
                                 if (DI.Version < 3)
-                                    items = (IList<ComputerItem>)Computer.GetFilteredResources2(DI.Filter, ComputerList, Computer.FilterReturnType.PortalObject);
+                                    items = (IList<ComputerItem>)DAL.Computer.GetFilteredResources2(DI.Filter, ComputerList, DAL.Computer.FilterReturnType.PortalObject);
                                 else
-                                    items = (IList<ComputerItem>)Computer.GetFilteredResources3(DI.Filter, ComputerList);
+                                    items = (IList<ComputerItem>)DAL.Computer.GetFilteredResources3(DI.Filter, ComputerList);
                                 Logging.Trace(LogLevel.Debug, "Found " + items.Count + " filtered resources, now adding those to list if not already present.");
                                 foreach (ComputerItem u in items)
                                 {
@@ -794,7 +794,7 @@ namespace GarneRel.Core
                 IList<UserItem> users = new List<UserItem>();
 
                 //>> Load all users into memory for future manipulation
-                IList<UserItem> UserList = User.GetAll();
+                IList<UserItem> UserList = DAL.User.GetAll();
 
                 if (Security.IsPortalSuperAdmin())
                 {
@@ -831,12 +831,12 @@ namespace GarneRel.Core
 
                             Logging.Trace(LogLevel.Debug, "Getting all users from database into memory.");
                             // The result is not used below; filtering runs against UserList.
-                            IList<UserItem> allUsers = User.GetAll();
+                            IList<UserItem> allUsers = DAL.User.GetAll();
                             Logging.Trace(LogLevel.Debug, "All users loaded, passing on to filter based distribution groups.");
                             foreach (DistributionScopeItem DI in filters)
                             {
                                 Logging.Trace(LogLevel.Debug, "Processing Filter based User Deployment Scope '" + DI.Name + "'");
-                                IList<UserItem> items = (IList<UserItem>)User.GetFilteredUsers(DI.Filter, UserList);
+                                IList<UserItem> items = (IList<UserItem>)DAL.User.GetFilteredUsers(DI.Filter, UserList);
                                 Logging.Trace(LogLevel.Debug, "Found " + items.Count + " filtered users, now adding those to list if not already present.");
                                 foreach (UserItem u in items)
                                 {

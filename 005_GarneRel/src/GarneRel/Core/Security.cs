@@ -25,6 +25,7 @@ namespace GarneRel.Core
         [Flags]
         public enum PermissionType
         {
+            None = 0,
             view = 1,
             create = 2,
             modify = 4,
@@ -49,7 +50,7 @@ namespace GarneRel.Core
         public static Dictionary<int, string> SecurityGroups()
         {
             Dictionary<int, string> dictionary = new Dictionary<int, string>();
-            SecurityGroupItem[] itemArray = SecurityGroup.GetAll();
+            SecurityGroupItem[] itemArray = SecurityGroup.GetAll().ToArray();
             for (int i = 0; i < itemArray.Length; i++)
             {
                 SecurityGroupItem item = itemArray[i];

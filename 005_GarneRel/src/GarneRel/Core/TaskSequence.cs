@@ -2073,7 +2073,7 @@ namespace GarneRel.Core
                 settings["RegisteredOrgName"].StringValue = applyWindowsSettings.RegisteredOrgName;
                 settings["RegisteredUserName"].StringValue = applyWindowsSettings.RegisteredUserName;
                 // Server licensing fields are sent only when a mode is specified.
-                if (applyWindowsSettings.ServerLicenseMode != ServerLicenseMode.Unspecified)
+                if (applyWindowsSettings.ServerLicenseMode != ServerLicenseMode.None)
                 {
                     settings["ServerLicenseConnectionLimit"].IntegerValue = applyWindowsSettings.ServerLicenseConnectionLimit;
                     settings["ServerLicenseMode"].StringValue = applyWindowsSettings.ServerLicenseMode.ToString();

@@ -1,5 +1,5 @@
 using System;
-using Telerik.Windows.Zip;
+using System.IO.Compression;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CodeEngine.Framework.QueryBuilder;
 using CodeEngine.Framework.QueryBuilder.Enums;
-using GarneRel.ConfigMgr.ApplicationManagement;
+using static GarneRel.ConfigMgr.ApplicationManagement;
 using Microsoft.ConfigurationManagement.DesiredConfigurationManagement.ExpressionOperators;
 
 namespace GarneRel.Core.DAL

@@ -333,7 +333,7 @@ namespace GarneRel.Core.DAL
         {
             SelectQueryBuilder selectStatement = new SelectQueryBuilder();
             selectStatement.SelectFromTable(TableName);
-            selectStatement.AddJoin(JoinType.InnerJoin, "ComputerToDepartment", "ComputerId", Comparison.Equals, "Computer", "Id");
+            selectStatement.AddJoin(CodeEngine.Framework.QueryBuilder.Enums.JoinType.InnerJoin, "ComputerToDepartment", "ComputerId", Comparison.Equals, "Computer", "Id");
             selectStatement.AddWhere("DepartmentId", Comparison.Equals, DepartmentId);
 
             return GetAll(selectStatement);

@@ -9,7 +9,7 @@ namespace GarneRel.Core.DAL
     /// </summary>
     public class DistributionScope
     {
-        static private SQLHelper SqlHelper = new SQLHelper(GarneRel.GlobalSettings.DBConnString);
+        static private SQLHelper SqlHelper = new SQLHelper(GlobalSettings.DBConnString);
 
         static private string TableName = GarneRel.Core.DAL.DistributionScopeItem.TableName;
 

@@ -11,7 +11,7 @@ namespace GarneRel.Core.DAL
         /// Every DAL class builds its own helper from the same connection string when the type is
         /// first used.
         /// </summary>
-        static private SQLHelper SqlHelper = new SQLHelper(GarneRel.GlobalSettings.DBConnString);
+        static private SQLHelper SqlHelper = new SQLHelper(GlobalSettings.DBConnString);
 
         public static readonly string TableName = "DistributionScope";
 

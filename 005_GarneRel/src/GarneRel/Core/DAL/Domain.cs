@@ -10,7 +10,7 @@ namespace GarneRel.Core.DAL
     /// </summary>
     public class Domain
     {
-        static private SQLHelper SqlHelper = new SQLHelper(GarneRel.GlobalSettings.DBConnString);
+        static private SQLHelper SqlHelper = new SQLHelper(GlobalSettings.DBConnString);
 
         /// <summary>
         /// Declared but never assigned in the code shown.
@@ -35,7 +35,7 @@ namespace GarneRel.Core.DAL
 
             // This uses the non-short-circuit &, so the cache lookup always runs. It is stored
             // under "System", but DomainItem clears "SYSTEM".
-            if (GarneRel.Core.DAL.Settings.AllowCachedPages & Caching.GetCustom("Domains", "System") == null)
+            if (Settings.AllowCachedPages & Caching.GetCustom("Domains", "System") == null)
             {
                 SelectQueryBuilder domainCacheStatement = new SelectQueryBuilder();
                 domainCacheStatement.SelectFromTable("[" + TableName + "]");

@@ -6,7 +6,7 @@ namespace GarneRel.Core.DAL
 {
     public class DomainItem
     {
-        static private SQLHelper SqlHelper = new SQLHelper(GarneRel.GlobalSettings.DBConnString);
+        static private SQLHelper SqlHelper = new SQLHelper(GlobalSettings.DBConnString);
 
         public static readonly string TableName = "Domain";
 

@@ -33,7 +33,7 @@ namespace GarneRel.Core.DAL
         }
 
 
-        static private SQLHelper SqlHelper = new SQLHelper(GarneRel.GlobalSettings.DBConnString);
+        static private SQLHelper SqlHelper = new SQLHelper(GlobalSettings.DBConnString);
 
         /// <summary>
         /// The brackets are part of the name here, unlike the other item classes that add them at

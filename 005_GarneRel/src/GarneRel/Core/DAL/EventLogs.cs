@@ -10,7 +10,7 @@ namespace GarneRel.Core.DAL
     /// </summary>
     public class EventLogs
     {
-        static private SQLHelper SqlHelper = new SQLHelper(GarneRel.GlobalSettings.DBConnString);
+        static private SQLHelper SqlHelper = new SQLHelper(GlobalSettings.DBConnString);
 
         static private string TableName = GarneRel.Core.DAL.EventLogItem.TableName;
 

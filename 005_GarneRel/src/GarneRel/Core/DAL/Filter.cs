@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 
-using GarneRel.Core.Security;
+using static GarneRel.Core.Security;
 
 namespace GarneRel.Core.DAL
 {

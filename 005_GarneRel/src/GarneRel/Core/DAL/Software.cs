@@ -21,7 +21,7 @@ namespace GarneRel.Core.DAL
         #region Fields
 
         private static SQLHelper SqlHelper = new SQLHelper(GlobalSettings.DBConnString);
-        private static String TableName = Core.SoftwareItem.TableName;
+        private static String TableName = SoftwareItem.TableName;
         //Added for Telerik Filter
         private static IList<SoftwareItem> portalSoftwareFiltered = null;
         private static IList<SoftwareItem> portalSoftware = null;
@@ -325,7 +325,7 @@ namespace GarneRel.Core.DAL
             sw.SelectFromTable(SoftwareItem.TableName);
             // Selects items whose ID appears in the SoftwareToDepartment subquery, which is
             // embedded as literal SQL.
-            sw.AddWhere(Core.SoftwareItem.Field.ID.ToString(), Comparison.Include, new SqlLiteral(qb.BuildQuery()));
+            sw.AddWhere(SoftwareItem.Field.ID.ToString(), Comparison.Include, new SqlLiteral(qb.BuildQuery()));
             return GetAll(sw);
         }
 
@@ -337,7 +337,7 @@ namespace GarneRel.Core.DAL
         public static SoftwareItem GetItem(int id)
         {
             SelectQueryBuilder qb = new SelectQueryBuilder();
-            qb.AddWhere(Core.SoftwareItem.Field.ID.ToString(), Comparison.Equals, id);
+            qb.AddWhere(SoftwareItem.Field.ID.ToString(), Comparison.Equals, id);
             IList<SoftwareItem> swList = GetAll(qb);
             // Returns null both when nothing matches and when several rows match, or when the
             // match was dropped by GetAll.
@@ -360,7 +360,7 @@ namespace GarneRel.Core.DAL
         public static SoftwareItem GetItem(String name)
         {
             SelectQueryBuilder qb = new SelectQueryBuilder();
-            qb.AddWhere(Core.SoftwareItem.Field.Name.ToString(), Comparison.Equals, name);
+            qb.AddWhere(SoftwareItem.Field.Name.ToString(), Comparison.Equals, name);
             IList<SoftwareItem> swList = GetAll(qb);
             if (swList.Count == 1)
             {
@@ -406,7 +406,7 @@ namespace GarneRel.Core.DAL
         /// <returns>A software</returns>
         public static SoftwareItem GetItemByPackageID(String pkgId)
         {
-            IList<SoftwareItem> pkgList = GetItemsByField(Core.SoftwareItem.Field.PackageID, Comparison.Equals, pkgId);
+            IList<SoftwareItem> pkgList = GetItemsByField(SoftwareItem.Field.PackageID, Comparison.Equals, pkgId);
             if (pkgList.Count == 1)
             {
                 return pkgList[0];
@@ -441,7 +441,7 @@ namespace GarneRel.Core.DAL
             InsertQueryBuilder qb = new InsertQueryBuilder();
             qb.Table = String.Format("[{0}]", TableName);
             qb.SetField(SoftwareItem.Field.Name.ToString(), name);
-            qb.SetField(Core.SoftwareItem.Field.Description.ToString(), description);
+            qb.SetField(SoftwareItem.Field.Description.ToString(), description);
             qb.SetField(SoftwareItem.Field.Price.ToString(), price);
             qb.SetField(SoftwareItem.Field.PackageTypeID.ToString(), pkgTypeId);
             qb.SetField(SoftwareItem.Field.PackageID.ToString(), pkgId);

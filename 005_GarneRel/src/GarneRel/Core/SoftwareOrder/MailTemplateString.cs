@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using System.Globalization;
-using CodeEngine.Framework;
+using QueryBuilder = CodeEngine.Framework.QueryBuilder;
 using GarneRel.Core.DAL;
 
 namespace GarneRel.Core.SoftwareOrder

@@ -4,7 +4,6 @@ using System.Data;
 using System.Globalization;
 using System.Net.Mail;
 
-using CodeEngine.Framework.QueryBuilder;
 using GarneRel.Core.DAL;
 
 namespace GarneRel.Core.SoftwareOrder {

@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.Net.Mail;
 
-using CodeEngine.Framework.QueryBuilder;
+using WhereClause = CodeEngine.Framework.QueryBuilder.WhereClause;
 using GarneRel.Core.DAL;
 
 namespace GarneRel.Core.SoftwareOrder {

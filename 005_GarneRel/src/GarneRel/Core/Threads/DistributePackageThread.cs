@@ -10,6 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
+using SMSResourceType = GarneRel.ConfigMgr.Query.FolderType;
 
 namespace GarneRel.Core.Threads
 {

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Threading;
+using GarneRel.Core.DataObjects;
 
 namespace GarneRel.Core.Threads
 {

@@ -10,6 +10,7 @@ using GarneRel.Core.DAL;
 
 namespace GarneRel.Core.Threads
 {
+    using Query = GarneRel.ConfigMgr.Query;
     /// <summary>
     /// Provides methods to import packages.
     /// </summary>

@@ -7,6 +7,7 @@ using System.Linq;
 
 namespace GarneRel.Core.Threads
 {
+    using Query = GarneRel.ConfigMgr.Query;
     /// <summary>
     /// Provides methods to unpublish packages.
     /// </summary>

@@ -567,7 +567,7 @@ namespace GarneRel.Core.UI
             // THIS CAN BECOME EXTREMELY SLOW FOR USERS WITH ACCESS TO MANY COLLECTIONS...
             if (_dtCollections.Columns.Count == 0)
             {
-                _dtCollections = Query.GetChildCollections(Settings.RootSearchCollection);
+                _dtCollections = GarneRel.ConfigMgr.Query.GetChildCollections(Settings.RootSearchCollection);
                 _dtCollections.Columns[1].ColumnName = "CollectionName";
             }
 
@@ -636,13 +636,13 @@ namespace GarneRel.Core.UI
                 
                 if (GlobalSettings.IsConfigMgr2012Plus())
                 {
-                    int objectTypeId = Query.GetFolderID(collectionName);
-                    _dtSubCollections = Query.GetFolderCollections(objectTypeId);
+                    int objectTypeId = GarneRel.ConfigMgr.Query.GetFolderID(collectionName);
+                    _dtSubCollections = GarneRel.ConfigMgr.Query.GetFolderCollections(objectTypeId);
                     // if no collection is specified, this will return list of source list,
                     // even thought this might not be wanted/necessary in the filter results
                 }
                 else
-                    _dtSubCollections = Query.GetChildCollections(collectionName);
+                    _dtSubCollections = GarneRel.ConfigMgr.Query.GetChildCollections(collectionName);
                 _dtSubCollections.Columns[1].ColumnName = "SubCollectionName";
             }
             return _dtSubCollections;
