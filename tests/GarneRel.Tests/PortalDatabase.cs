@@ -1,34 +1,32 @@
 using System;
 using System.Data.SqlClient;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using GarneRel.Core;
+
+// The tests share one SQL Server stand-in and the product's static settings: they run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 namespace GarneRel.Tests
 {
     /// <summary>
-    /// The test portal database on the SQL Server stand-in: created once from the product's own
-    /// schema and seed scripts when it does not exist yet.
+    /// The test databases on the SQL Server stand-in, each created once when it does not exist yet:
+    /// the portal database from the product's own schema and seed scripts, MDT from its stand-in schema.
     /// </summary>
     public static class PortalDatabase
     {
-        private static readonly object Lock = new object();
-        private static bool _ready;
+        /// <summary>
+        /// Read before anything starts System.Web's configuration, which under Mono replaces the test
+        /// assembly's appSettings; GarneRel.DAL's Database reads it once at the same moment.
+        /// </summary>
+        public static readonly string ConnectionString = GlobalSettings.ConnectionString;
 
-        public static string ConnectionString
+        static PortalDatabase()
         {
-            get
-            {
-                lock (Lock)
-                {
-                    if (!_ready)
-                    {
-                        Create();
-                        _ready = true;
-                    }
-                }
-                return GlobalSettings.ConnectionString;
-            }
+            RuntimeHelpers.RunClassConstructor(typeof(GarneRel.DAL.Database).TypeHandle);
+            Create(new SqlConnectionStringBuilder(ConnectionString).InitialCatalog, Path.Combine("006_GarneRelUI", "src", "_Setup", "Database", "dbTables.sql"), Path.Combine("006_GarneRelUI", "src", "_Setup", "Database", "dbSeed.sql"));
+            Create("MDT", Path.Combine("stubs", "ConfigMgr", "Database", "MdtDatabase.sql"));
         }
 
         public static string Root
@@ -42,11 +40,10 @@ namespace GarneRel.Tests
             }
         }
 
-        private static void Create()
+        /// <summary>Runs the scripts in a new database; a script that creates its own database starts in master.</summary>
+        private static void Create(string database, params string[] scripts)
         {
-            var builder = new SqlConnectionStringBuilder(GlobalSettings.ConnectionString);
-            var database = builder.InitialCatalog;
-            builder.InitialCatalog = "master";
+            var builder = new SqlConnectionStringBuilder(ConnectionString) { InitialCatalog = "master" };
             using (var connection = new SqlConnection(builder.ConnectionString))
             {
                 connection.Open();
@@ -56,11 +53,14 @@ namespace GarneRel.Tests
                     if (Convert.ToInt32(exists.ExecuteScalar()) > 0)
                         return;
                 }
-                new SqlCommand("CREATE DATABASE [" + database + "]", connection).ExecuteNonQuery();
-                connection.ChangeDatabase(database);
-                foreach (var script in new[] { "dbTables.sql", "dbSeed.sql" })
+                foreach (var script in scripts)
                 {
-                    var text = File.ReadAllText(Path.Combine(Root, "006_GarneRelUI", "src", "_Setup", "Database", script));
+                    var text = File.ReadAllText(Path.Combine(Root, script));
+                    if (!Regex.IsMatch(text, @"^CREATE DATABASE", RegexOptions.Multiline) && connection.Database == "master")
+                    {
+                        new SqlCommand("CREATE DATABASE [" + database + "]", connection).ExecuteNonQuery();
+                        connection.ChangeDatabase(database);
+                    }
                     foreach (var batch in Regex.Split(text, @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase))
                         if (batch.Trim().Length > 0)
                             new SqlCommand(batch, connection).ExecuteNonQuery();
