@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="GetIcon.ashx.cs" Class="GarneRel.UI.Controls.GetIcon" %>
