@@ -1,0 +1,446 @@
+// Stands in for Telerik UI for ASP.NET AJAX (Telerik.Web.UI): text, numeric, masked and date inputs, buttons, labels, editor, image and upload controls.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+
+namespace Telerik.Web.UI
+{
+    /// <summary>Text box with a placeholder (EmptyMessage).</summary>
+    public class RadTextBox : TextBox
+    {
+        public string EmptyMessage { get; set; }
+        public string Skin { get; set; }
+
+        protected override void AddAttributesToRender(HtmlTextWriter w)
+        {
+            base.AddAttributesToRender(w);
+            if (!string.IsNullOrEmpty(EmptyMessage)) w.AddAttribute("placeholder", EmptyMessage);
+        }
+    }
+
+    public class NumberFormat
+    {
+        public int DecimalDigits { get; set; } = 2;
+    }
+
+    /// <summary>Numeric input: Value is the text read as a number, kept between MinValue and MaxValue.</summary>
+    public class RadNumericTextBox : RadTextBox
+    {
+        public double MinValue { get; set; } = -70368744177664;
+        public double MaxValue { get; set; } = 70368744177664;
+        public CultureInfo Culture { get; set; } = CultureInfo.CurrentCulture;
+        public NumberFormat NumberFormat { get; } = new NumberFormat();
+        public object DbValue { get { return Value; } set { Value = value == null || value == DBNull.Value ? (double?)null : Convert.ToDouble(value, CultureInfo.InvariantCulture); } }
+
+        public double? Value
+        {
+            get
+            {
+                double d;
+                if (!double.TryParse(Text, NumberStyles.Any, Culture, out d)) return null;
+                return Math.Max(MinValue, Math.Min(MaxValue, d));
+            }
+            set { Text = value.HasValue ? Math.Round(value.Value, NumberFormat.DecimalDigits).ToString("F" + NumberFormat.DecimalDigits, Culture) : ""; }
+        }
+
+        protected override void AddAttributesToRender(HtmlTextWriter w)
+        {
+            base.AddAttributesToRender(w);
+            w.AddAttribute("inputmode", "decimal");
+        }
+    }
+
+    /// <summary>Input with a mask (# digit, L letter, a letter or digit, &amp; any); Text is the entry without the mask's literals.</summary>
+    public class RadMaskedTextBox : RadTextBox
+    {
+        public string Mask { get; set; } = "";
+        public string PromptChar { get; set; } = "_";
+
+        static bool Slot(char m) { return m == '#' || m == 'L' || m == 'l' || m == 'a' || m == 'A' || m == '&' || m == '9'; }
+
+        public string TextWithLiterals
+        {
+            get
+            {
+                if (string.IsNullOrEmpty(Mask)) return Text;
+                var sb = new StringBuilder();
+                int i = 0;
+                foreach (char m in Mask)
+                {
+                    if (!Slot(m)) sb.Append(m);
+                    else if (i < Text.Length) sb.Append(Text[i++]);
+                    else break;
+                }
+                return sb.ToString();
+            }
+        }
+
+        protected override bool LoadPostData(string postDataKey, NameValueCollection postCollection)
+        {
+            string posted = postCollection[postDataKey];
+            if (posted == null || string.IsNullOrEmpty(Mask)) return base.LoadPostData(postDataKey, postCollection);
+            var raw = new StringBuilder();
+            for (int i = 0; i < posted.Length; i++)
+            {
+                char m = i < Mask.Length ? Mask[i] : '&';
+                if (Slot(m) || posted[i] != m) raw.Append(posted[i]);
+            }
+            string text = raw.ToString().Replace(PromptChar, "");
+            bool changed = text != Text;
+            Text = text;
+            return changed;
+        }
+
+        protected override void Render(HtmlTextWriter w)
+        {
+            string raw = Text;
+            Text = TextWithLiterals;
+            base.Render(w);
+            Text = raw;
+        }
+    }
+
+    /// <summary>Push button posting back Click and Command; Value travels with it.</summary>
+    public class RadButton : Button
+    {
+        public string Value { get { return (string)ViewState["Value"] ?? ""; } set { ViewState["Value"] = value; } }
+        public string Skin { get; set; }
+    }
+
+    public class RadLabel : Label { }
+
+    public class SelectedDateChangedEventArgs : EventArgs
+    {
+        public SelectedDateChangedEventArgs(DateTime? oldDate, DateTime? newDate) { OldDate = oldDate; NewDate = newDate; }
+        public DateTime? OldDate { get; private set; }
+        public DateTime? NewDate { get; private set; }
+    }
+    public delegate void SelectedDateChangedEventHandler(object sender, SelectedDateChangedEventArgs e);
+
+    public class RadCalendar : WebControl
+    {
+        public DateTime SelectedDate { get; set; }
+        public DateTime FocusedDate { get; set; }
+    }
+
+    public class DateInputSettings
+    {
+        public string DateFormat { get; set; }
+        public string DisplayDateFormat { get; set; }
+        public string EmptyMessage { get; set; }
+    }
+
+    /// <summary>Date picker posting an ISO date from a native date input.</summary>
+    public class RadDatePicker : WebControl, IPostBackDataHandler
+    {
+        DateTime? _old;
+        protected virtual string InputType { get { return "date"; } }
+        protected virtual string WireFormat { get { return "yyyy-MM-dd"; } }
+
+        public DateTime? SelectedDate
+        {
+            get { return (DateTime?)ViewState["SelectedDate"]; }
+            set { ViewState["SelectedDate"] = value; }
+        }
+        public object DbSelectedDate
+        {
+            get { return SelectedDate; }
+            set { SelectedDate = value == null || value == DBNull.Value ? (DateTime?)null : Convert.ToDateTime(value); }
+        }
+        public DateTime MinDate { get; set; } = new DateTime(1980, 1, 1);
+        public DateTime MaxDate { get; set; } = new DateTime(2099, 12, 31);
+        public CultureInfo Culture { get; set; } = CultureInfo.CurrentCulture;
+        public RadCalendar Calendar { get; } = new RadCalendar();
+        public DateInputSettings DateInput { get; } = new DateInputSettings();
+        public bool AutoPostBack { get; set; }
+        public string Skin { get; set; }
+        public event SelectedDateChangedEventHandler SelectedDateChanged;
+
+        protected override void OnPreRender(EventArgs e)
+        {
+            base.OnPreRender(e);
+            Page.RegisterRequiresPostBack(this);
+        }
+
+        public virtual bool LoadPostData(string postDataKey, NameValueCollection post)
+        {
+            string v = post[UniqueID];
+            if (v == null) return false;
+            _old = SelectedDate;
+            DateTime d;
+            DateTime? value = DateTime.TryParse(v, CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? d : (DateTime?)null;
+            if (value.HasValue && (value < MinDate || value > MaxDate)) value = null;
+            Merge(value);
+            return _old != SelectedDate;
+        }
+
+        protected virtual void Merge(DateTime? value) { SelectedDate = value; }
+
+        public void RaisePostDataChangedEvent()
+        {
+            if (SelectedDateChanged != null) SelectedDateChanged(this, new SelectedDateChangedEventArgs(_old, SelectedDate));
+        }
+
+        protected override void Render(HtmlTextWriter w)
+        {
+            w.AddAttribute(HtmlTextWriterAttribute.Id, ClientID);
+            w.AddAttribute(HtmlTextWriterAttribute.Type, InputType);
+            w.AddAttribute(HtmlTextWriterAttribute.Name, UniqueID);
+            w.AddAttribute(HtmlTextWriterAttribute.Value, SelectedDate.HasValue ? SelectedDate.Value.ToString(WireFormat, CultureInfo.InvariantCulture) : "");
+            if (InputType != "time")
+            {
+                w.AddAttribute("min", MinDate.ToString(WireFormat, CultureInfo.InvariantCulture));
+                w.AddAttribute("max", MaxDate.ToString(WireFormat, CultureInfo.InvariantCulture));
+            }
+            if (!Enabled) w.AddAttribute(HtmlTextWriterAttribute.Disabled, "disabled");
+            if (AutoPostBack) w.AddAttribute(HtmlTextWriterAttribute.Onchange, Page.ClientScript.GetPostBackEventReference(this, ""));
+            if (!string.IsNullOrEmpty(CssClass)) w.AddAttribute(HtmlTextWriterAttribute.Class, CssClass);
+            if (!Width.IsEmpty) w.AddStyleAttribute(HtmlTextWriterStyle.Width, Width.ToString());
+            w.RenderBeginTag(HtmlTextWriterTag.Input);
+            w.RenderEndTag();
+        }
+    }
+
+    public class RadDateTimePicker : RadDatePicker
+    {
+        protected override string InputType { get { return "datetime-local"; } }
+        protected override string WireFormat { get { return "yyyy-MM-ddTHH:mm"; } }
+    }
+
+    /// <summary>Time picker; the posted time keeps the date part of the current value.</summary>
+    public class RadTimePicker : RadDatePicker
+    {
+        protected override string InputType { get { return "time"; } }
+        protected override string WireFormat { get { return "HH:mm"; } }
+        public TimeSpan? SelectedTime
+        {
+            get { return SelectedDate.HasValue ? SelectedDate.Value.TimeOfDay : (TimeSpan?)null; }
+            set { SelectedDate = value.HasValue ? (SelectedDate ?? DateTime.Today).Date + value.Value : (DateTime?)null; }
+        }
+
+        protected override void Merge(DateTime? value)
+        {
+            SelectedDate = value.HasValue ? (SelectedDate ?? DateTime.Today).Date + value.Value.TimeOfDay : (DateTime?)null;
+        }
+    }
+
+    /// <summary>HTML editor stand-in: a text area holding the HTML content.</summary>
+    public class RadEditor : WebControl, IPostBackDataHandler
+    {
+        public string Content { get { return (string)ViewState["Content"] ?? ""; } set { ViewState["Content"] = value; } }
+        public string Text { get { return System.Text.RegularExpressions.Regex.Replace(Content, "<[^>]*>", ""); } }
+        public string Skin { get; set; }
+        public event EventHandler TextChanged;
+
+        protected override void OnPreRender(EventArgs e) { base.OnPreRender(e); Page.RegisterRequiresPostBack(this); }
+
+        public bool LoadPostData(string postDataKey, NameValueCollection post)
+        {
+            string v = post[UniqueID];
+            if (v == null || v == Content) return false;
+            Content = v;
+            return true;
+        }
+
+        public void RaisePostDataChangedEvent() { if (TextChanged != null) TextChanged(this, EventArgs.Empty); }
+
+        protected override void Render(HtmlTextWriter w)
+        {
+            w.AddAttribute(HtmlTextWriterAttribute.Id, ClientID);
+            w.AddAttribute(HtmlTextWriterAttribute.Name, UniqueID);
+            w.AddAttribute(HtmlTextWriterAttribute.Rows, "15");
+            w.AddStyleAttribute(HtmlTextWriterStyle.Width, Width.IsEmpty ? "100%" : Width.ToString());
+            if (!Height.IsEmpty) w.AddStyleAttribute(HtmlTextWriterStyle.Height, Height.ToString());
+            if (!Enabled) w.AddAttribute(HtmlTextWriterAttribute.Disabled, "disabled");
+            w.RenderBeginTag(HtmlTextWriterTag.Textarea);
+            w.WriteEncodedText(Content);
+            w.RenderEndTag();
+        }
+    }
+
+    /// <summary>Image from bytes, rendered as a data URI.</summary>
+    public class RadBinaryImage : Image
+    {
+        public byte[] DataValue { get; set; }
+        public string MimeType { get; set; } = "image/png";
+
+        protected override void OnPreRender(EventArgs e)
+        {
+            base.OnPreRender(e);
+            if (DataValue != null && DataValue.Length > 0) ImageUrl = "data:" + MimeType + ";base64," + Convert.ToBase64String(DataValue);
+        }
+    }
+
+    /// <summary>A file posted with the form.</summary>
+    public class UploadedFile
+    {
+        readonly HttpPostedFile _file;
+        internal UploadedFile(HttpPostedFile file) { _file = file; }
+        public string FileName { get { return _file.FileName; } }
+        public string ContentType { get { return _file.ContentType; } }
+        public long ContentLength { get { return _file.ContentLength; } }
+        public Stream InputStream { get { return _file.InputStream; } }
+        public string GetName() { return Path.GetFileName(FileName.Replace('\\', '/')); }
+        public string GetNameWithoutExtension() { return Path.GetFileNameWithoutExtension(GetName()); }
+        public string GetExtension() { return Path.GetExtension(GetName()); }
+        public void SaveAs(string fileName) { SaveAs(fileName, true); }
+
+        public void SaveAs(string fileName, bool overwrite)
+        {
+            if (!overwrite && File.Exists(fileName)) throw new IOException("The file '" + fileName + "' already exists.");
+            _file.SaveAs(fileName);
+        }
+    }
+
+    public class UploadedFileCollection : List<UploadedFile>
+    {
+        internal UploadedFileCollection(IEnumerable<UploadedFile> files) : base(files) { }
+    }
+
+    public class ValidateFileEventArgs : EventArgs
+    {
+        public ValidateFileEventArgs(UploadedFile file) { UploadedFile = file; IsValid = true; }
+        public UploadedFile UploadedFile { get; private set; }
+        public bool IsValid { get; set; }
+        public bool SkipInternalValidation { get; set; }
+    }
+    public delegate void ValidateFileEventHandler(object sender, ValidateFileEventArgs e);
+
+    public class FileUploadedEventArgs : EventArgs
+    {
+        public FileUploadedEventArgs(UploadedFile file) { File = file; IsValid = true; }
+        public UploadedFile File { get; private set; }
+        public bool IsValid { get; set; }
+    }
+    public delegate void FileUploadedEventHandler(object sender, FileUploadedEventArgs e);
+
+    /// <summary>
+    /// File input(s) of the form. UploadedFiles holds the posted files that pass the extension and
+    /// size checks and ValidatingFile; with TargetFolder set, they are saved there.
+    /// </summary>
+    public class RadUpload : WebControl
+    {
+        UploadedFileCollection _files;
+        public string[] AllowedFileExtensions { get; set; } = new string[0];
+        public long MaxFileSize { get; set; }
+        public int MaxFileInputsCount { get; set; }
+        public int InitialFileInputsCount { get; set; } = 1;
+        public string TargetFolder { get; set; }
+        public bool OverwriteExistingFiles { get; set; }
+        public string Skin { get; set; }
+        public event ValidateFileEventHandler ValidatingFile;
+        public event FileUploadedEventHandler FileUploaded;
+
+        public UploadedFileCollection UploadedFiles
+        {
+            get
+            {
+                if (_files != null) return _files;
+                var files = new List<UploadedFile>();
+                HttpRequest request = Context == null ? null : Context.Request;
+                if (request != null && Page != null && Page.IsPostBack)
+                    foreach (HttpPostedFile f in request.Files.GetMultiple(UniqueID))
+                    {
+                        if (f == null || f.ContentLength == 0 && f.FileName == "") continue;
+                        var u = new UploadedFile(f);
+                        if (Valid(u)) files.Add(u);
+                    }
+                return _files = new UploadedFileCollection(files);
+            }
+        }
+
+        bool Valid(UploadedFile f)
+        {
+            var e = new ValidateFileEventArgs(f);
+            if (ValidatingFile != null) ValidatingFile(this, e);
+            if (e.SkipInternalValidation) return e.IsValid;
+            bool ext = AllowedFileExtensions.Length == 0 || AllowedFileExtensions.Any(x => string.Equals(x.StartsWith(".") ? x : "." + x, f.GetExtension(), StringComparison.OrdinalIgnoreCase));
+            return e.IsValid && ext && (MaxFileSize <= 0 || f.ContentLength <= MaxFileSize);
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            if (Page.IsPostBack && !string.IsNullOrEmpty(TargetFolder))
+                foreach (var f in UploadedFiles)
+                {
+                    var args = new FileUploadedEventArgs(f);
+                    if (FileUploaded != null) FileUploaded(this, args);
+                    if (args.IsValid) f.SaveAs(Path.Combine(Page.MapPath(TargetFolder), f.GetName()), OverwriteExistingFiles);
+                }
+        }
+
+        protected override void OnPreRender(EventArgs e)
+        {
+            base.OnPreRender(e);
+            if (Page.Form != null) Page.Form.Enctype = "multipart/form-data";
+        }
+
+        protected override void RenderContents(HtmlTextWriter w)
+        {
+            int count = Math.Max(1, InitialFileInputsCount);
+            for (int i = 0; i < count; i++)
+            {
+                w.AddAttribute(HtmlTextWriterAttribute.Type, "file");
+                w.AddAttribute(HtmlTextWriterAttribute.Name, UniqueID);
+                if (MaxFileInputsCount != 1 && this is RadAsyncUpload && ((RadAsyncUpload)this).MultipleFileSelection != "Disabled") w.AddAttribute("multiple", "multiple");
+                if (AllowedFileExtensions.Length > 0) w.AddAttribute("accept", string.Join(",", AllowedFileExtensions.Select(x => x.StartsWith(".") ? x : "." + x)));
+                if (!Enabled) w.AddAttribute(HtmlTextWriterAttribute.Disabled, "disabled");
+                w.RenderBeginTag(HtmlTextWriterTag.Input);
+                w.RenderEndTag();
+                w.WriteBreak();
+            }
+        }
+    }
+
+    /// <summary>Same as RadUpload here: files arrive with the form's postback.</summary>
+    public class RadAsyncUpload : RadUpload
+    {
+        public bool ManualUpload { get; set; }
+        public string MultipleFileSelection { get; set; } = "Disabled";
+    }
+
+    /// <summary>Progress reporting of long operations; the current one lives with the request.</summary>
+    [Serializable]
+    public class RadProgressContext
+    {
+        public static RadProgressContext Current
+        {
+            get
+            {
+                var ctx = HttpContext.Current;
+                if (ctx == null) return new RadProgressContext();
+                var c = ctx.Items[typeof(RadProgressContext)] as RadProgressContext;
+                if (c == null) ctx.Items[typeof(RadProgressContext)] = c = new RadProgressContext();
+                return c;
+            }
+        }
+
+        public object PrimaryTotal { get; set; }
+        public object PrimaryValue { get; set; }
+        public object SecondaryTotal { get; set; }
+        public object SecondaryValue { get; set; }
+        public string CurrentOperationText { get; set; }
+        public bool IsClientConnected { get { return HttpContext.Current == null || HttpContext.Current.Response.IsClientConnected; } }
+    }
+
+    /// <summary>Progress display shells: progress is reported through RadProgressContext only.</summary>
+    public class RadProgressManager : WebControl
+    {
+        protected override void Render(HtmlTextWriter writer) { }
+    }
+
+    public class RadProgressArea : WebControl
+    {
+        public string Skin { get; set; }
+        public string ProgressIndicators { get; set; }
+        protected override void Render(HtmlTextWriter writer) { }
+    }
+}
