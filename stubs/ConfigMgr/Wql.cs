@@ -79,7 +79,6 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                 WqlResultObject first = r[Sources[0].Alias];
                 if (Columns == null && Sources.Count == 1) return first;
                 WqlResultObject o = new WqlResultObject(connection, first.ClassName, false);
-                if (Sources.Count == 1) o.StoreId = first.StoreId;
                 if (Columns == null)
                 {
                     foreach (KeyValuePair<string, WqlResultObject> p in r) o.Values[p.Key] = p.Value;

@@ -76,7 +76,6 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
         internal readonly string ClassName;
         internal readonly bool Embedded;
         internal Dictionary<string, object> Values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-        internal long StoreId;
 
         internal WqlResultObject(WqlConnectionManager connection, string className, bool embedded)
         {
@@ -127,23 +126,6 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
         public override void Get() { Connection.Provider.Get(this); }
 
         public override void Delete() { Connection.Provider.Delete(this); }
-
-        /// <summary>A deep copy bound to the given connection.</summary>
-        internal WqlResultObject Copy(WqlConnectionManager connection)
-        {
-            WqlResultObject c = new WqlResultObject(connection, ClassName, Embedded) { StoreId = StoreId };
-            foreach (KeyValuePair<string, object> p in Values) c.Values[p.Key] = CopyValue(p.Value, connection);
-            return c;
-        }
-
-        internal static object CopyValue(object v, WqlConnectionManager connection)
-        {
-            WqlResultObject o = v as WqlResultObject;
-            if (o != null) return o.Copy(connection);
-            if (v is IList<IResultObject>) return ((IList<IResultObject>)v).Select(i => (IResultObject)CopyValue(i, connection)).ToList();
-            if (v is Array) return ((Array)v).Clone();
-            return v;
-        }
 
         public override string ToString()
         {

@@ -12,7 +12,8 @@ namespace GarneRel.Tests
 {
     /// <summary>
     /// The test databases on the SQL Server stand-in, each created once when it does not exist yet:
-    /// the portal database from the product's own schema and seed scripts, MDT from its stand-in schema.
+    /// the portal database from the product's own schema and seed scripts, MDT and the ConfigMgr
+    /// site database from the ConfigMgr stand-in's scripts.
     /// </summary>
     public static class PortalDatabase
     {
@@ -27,6 +28,7 @@ namespace GarneRel.Tests
             RuntimeHelpers.RunClassConstructor(typeof(GarneRel.DAL.Database).TypeHandle);
             Create(new SqlConnectionStringBuilder(ConnectionString).InitialCatalog, Path.Combine("006_GarneRelUI", "src", "_Setup", "Database", "dbTables.sql"), Path.Combine("006_GarneRelUI", "src", "_Setup", "Database", "dbSeed.sql"));
             Create("MDT", Path.Combine("stubs", "ConfigMgr", "Database", "MdtDatabase.sql"));
+            Create("CM_PS1", Path.Combine("stubs", "ConfigMgr", "Database", "SiteDatabase.sql"));
         }
 
         public static string Root

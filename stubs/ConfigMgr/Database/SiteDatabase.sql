@@ -4,7 +4,7 @@ GO
 USE CM_PS1
 GO
 -- Site and site systems
-CREATE TABLE SMS_Site (SiteCode nvarchar(3) NOT NULL PRIMARY KEY, SiteName nvarchar(256), ServerName nvarchar(256), Type int, ReportingSiteCode nvarchar(3), Version nvarchar(32), BuildNumber int, InstallDir nvarchar(512))
+CREATE TABLE SMS_Site (SiteCode nvarchar(3) NOT NULL PRIMARY KEY, SiteID nvarchar(38), SiteName nvarchar(256), ServerName nvarchar(256), Type int, ReportingSiteCode nvarchar(3), Version nvarchar(32), BuildNumber int, InstallDir nvarchar(512))
 GO
 CREATE TABLE SMS_SystemResourceList (RoleName nvarchar(64) NOT NULL, SiteCode nvarchar(3) NOT NULL, ServerName nvarchar(256) NOT NULL, ServerRemoteName nvarchar(256), NALPath nvarchar(512), NetworkOSPath nvarchar(512), ResourceType nvarchar(64), PRIMARY KEY (RoleName, SiteCode, ServerName))
 GO
@@ -84,7 +84,7 @@ GO
 CREATE VIEW UserMachineSourceRelation AS SELECT RelationshipResourceID, Sources AS SourceID FROM SMS_UserMachineRelationship_Sources
 GO
 -- Collections and membership
-CREATE TABLE SMS_Collection (CollectionID nvarchar(8) NOT NULL PRIMARY KEY, CollID int, Name nvarchar(256), Comment nvarchar(512), CollectionType int, LimitToCollectionID nvarchar(8), LimitToCollectionName nvarchar(256), IsBuiltIn bit, MemberCount int, MemberClassName nvarchar(64), LastChangeTime datetime, LastMemberChangeTime datetime, LastRefreshTime datetime, RefreshType int, OwnedByThisSite bit, ReplicateToSubSites bit)
+CREATE TABLE SMS_Collection (CollectionID nvarchar(8) NOT NULL PRIMARY KEY, CollID int, Name nvarchar(256), Comment nvarchar(512), CollectionType int, LimitToCollectionID nvarchar(8), LimitToCollectionName nvarchar(256), IsBuiltIn bit, MemberCount int, MemberClassName nvarchar(64), LastChangeTime datetime, LastMemberChangeTime datetime, LastRefreshTime datetime, RefreshType int, RefreshSchedule nvarchar(256), OwnedByThisSite bit, ReplicateToSubSites bit)
 GO
 CREATE TABLE SMS_CollectToSubCollect (parentCollectionID nvarchar(8) NOT NULL, subCollectionID nvarchar(8) NOT NULL, PRIMARY KEY (parentCollectionID, subCollectionID))
 GO
@@ -149,7 +149,7 @@ GO
 CREATE VIEW FolderMembers AS SELECT MemberID, ContainerNodeID, InstanceKey, ObjectType, SourceSite, MemberGuid, 0 AS IsDeleted FROM SMS_ObjectContainerItem
 GO
 -- Packages, programs and content (one table per package class)
-CREATE TABLE SMS_Package (PackageID nvarchar(8) NOT NULL PRIMARY KEY, Name nvarchar(256), Description nvarchar(512), Manufacturer nvarchar(64), Version nvarchar(64), Language nvarchar(64), PackageType int, PkgSourcePath nvarchar(512), PkgSourceFlag int, PkgFlags int, ShareName nvarchar(64), ShareType int, Priority int, PreferredAddressType nvarchar(64), MIFFilename nvarchar(64), MIFName nvarchar(64), MIFPublisher nvarchar(64), MIFVersion nvarchar(64), ForcedDisconnectDelay int, ForcedDisconnectEnabled bit, ForcedDisconnectNumRetries int, ExtendedData varbinary(MAX), ExtendedDataSize int, RefreshPkgSourceFlag bit, SourceDate datetime, SourceVersion int, SourceSite nvarchar(3), LastRefreshTime datetime)
+CREATE TABLE SMS_Package (PackageID nvarchar(8) NOT NULL PRIMARY KEY, Name nvarchar(256), Description nvarchar(512), Manufacturer nvarchar(64), Version nvarchar(64), Language nvarchar(64), PackageType int, PkgSourcePath nvarchar(512), PkgSourceFlag int, PkgFlags int, ShareName nvarchar(64), ShareType int, Priority int, PreferredAddressType nvarchar(64), MIFFilename nvarchar(64), MIFName nvarchar(64), MIFPublisher nvarchar(64), MIFVersion nvarchar(64), ForcedDisconnectDelay int, ForcedDisconnectEnabled bit, ForcedDisconnectNumRetries int, ExtendedData varbinary(MAX), ExtendedDataSize int, RefreshPkgSourceFlag bit, RefreshSchedule nvarchar(256), SourceDate datetime, SourceVersion int, SourceSite nvarchar(3), LastRefreshTime datetime)
 GO
 CREATE TABLE SMS_TaskSequencePackage (PackageID nvarchar(8) NOT NULL PRIMARY KEY, Name nvarchar(256), Description nvarchar(512), Manufacturer nvarchar(64), Version nvarchar(64), Language nvarchar(64), PackageType int, Type int, BootImageID nvarchar(8), Category nvarchar(256), Sequence nvarchar(MAX), PkgSourcePath nvarchar(512), PkgSourceFlag int, PkgFlags int, ShareName nvarchar(64), SourceDate datetime, SourceVersion int, SourceSite nvarchar(3), LastRefreshTime datetime)
 GO
@@ -251,7 +251,7 @@ GO
 CREATE FUNCTION fn_ListPlatformCIs(@LocaleID int) RETURNS TABLE AS RETURN SELECT @LocaleID AS LocaleID, CI_ID, CI_UniqueID, LocalizedDisplayName AS DisplayName, IsSupported, PlatformType FROM SMS_ConfigurationPlatform
 GO
 -- Deployments: classic advertisements, application assignments, summaries and status
-CREATE TABLE SMS_Advertisement (AdvertisementID nvarchar(8) NOT NULL PRIMARY KEY, AdvertisementName nvarchar(256), Comment nvarchar(512), CollectionID nvarchar(8), PackageID nvarchar(8), ProgramName nvarchar(256), OfferType int, AdvertFlags int, RemoteClientFlags int, PresentTime datetime, PresentTimeEnabled bit, PresentTimeIsGMT bit, ExpirationTime datetime, ExpirationTimeEnabled bit, ExpirationTimeIsGMT bit, AssignedScheduleEnabled bit, CreationTime datetime, SourceSite nvarchar(3))
+CREATE TABLE SMS_Advertisement (AdvertisementID nvarchar(8) NOT NULL PRIMARY KEY, AdvertisementName nvarchar(256), Comment nvarchar(512), CollectionID nvarchar(8), PackageID nvarchar(8), ProgramName nvarchar(256), OfferType int, AdvertFlags int, RemoteClientFlags int, PresentTime datetime, PresentTimeEnabled bit, PresentTimeIsGMT bit, ExpirationTime datetime, ExpirationTimeEnabled bit, ExpirationTimeIsGMT bit, AssignedSchedule nvarchar(256), AssignedScheduleEnabled bit, CreationTime datetime, SourceSite nvarchar(3))
 GO
 CREATE TABLE SMS_ApplicationAssignment (AssignmentID int NOT NULL PRIMARY KEY, AssignmentUniqueID nvarchar(256), AssignmentName nvarchar(256), AssignmentDescription nvarchar(512), ApplicationName nvarchar(256), AssignedCI_UniqueID nvarchar(512), AssignmentAction int, AssignmentType int, DesiredConfigType int, OfferTypeID int, OfferFlags int, TargetCollectionID nvarchar(8), CollectionName nvarchar(256), CreationTime datetime, StartTime datetime, EnforcementDeadline datetime, ExpirationTime datetime, LastModificationTime datetime, LastModifiedBy nvarchar(256), SourceSite nvarchar(3), LocaleID int, Enabled bit, NotifyUser bit, OverrideServiceWindows bit, RebootOutsideOfServiceWindows bit, SuppressReboot int, UserUIExperience bit, UseGMTTimes bit, WoLEnabled bit, RequireApproval bit, ApplyToSubTargets bit, ContainsExpiredUpdates bit, DisableMomAlerts bit, RaiseMomAlertsOnFailure bit, LogComplianceToWinEvent bit, SendDetailedNonComplianceStatus bit, StateMessagePriority int, UpdateSupersedence bit)
 GO
@@ -303,6 +303,8 @@ CREATE VIEW DeploymentSummary AS SELECT CASE WHEN AssignmentID = 0 THEN Deployme
 GO
 -- Administrative users and security
 CREATE TABLE SMS_Admin (AdminID int NOT NULL PRIMARY KEY, LogonName nvarchar(256), DisplayName nvarchar(256), AdminSid nvarchar(128), AccountType int, SourceSite nvarchar(3), CreatedBy nvarchar(256), CreatedDate datetime)
+GO
+CREATE TABLE SMS_SecuredCategoryMembership (CategoryID nvarchar(8) NOT NULL, ObjectKey nvarchar(256) NOT NULL, ObjectTypeID int NOT NULL, PRIMARY KEY (CategoryID, ObjectKey, ObjectTypeID))
 GO
 CREATE TABLE SMS_Permission (AdminID int NOT NULL, RoleID nvarchar(8) NOT NULL, CategoryID nvarchar(8) NOT NULL, CategoryTypeID int, PRIMARY KEY (AdminID, RoleID, CategoryID))
 GO
@@ -425,7 +427,7 @@ CREATE VIEW SMS_ObjectContentInfo AS SELECT PackageID, ModelName AS ObjectID, Lo
 UNION ALL SELECT PackageID, PackageID, Name, 2 FROM SMS_Package
 GO
 -- Seed: site PS1 and its site systems
-INSERT INTO SMS_Site (SiteCode, SiteName, ServerName, Type, ReportingSiteCode, Version, BuildNumber, InstallDir) VALUES ('PS1', 'Primary Site 1', 'CM01.corp.local', 2, '', '5.00.9096.1000', 9096, 'C:\Program Files\Microsoft Configuration Manager')
+INSERT INTO SMS_Site (SiteCode, SiteID, SiteName, ServerName, Type, ReportingSiteCode, Version, BuildNumber, InstallDir) VALUES ('PS1', '{4F0F9C1A-52D6-4C1B-8E3A-5D7B9F2A1C01}', 'Primary Site 1', 'CM01.corp.local', 2, '', '5.00.9096.1000', 9096, 'C:\Program Files\Microsoft Configuration Manager')
 INSERT INTO SMSData (SiteCode, SiteNumber, SiteName, SiteServer, SMSVersion, FullVersion) VALUES ('PS1', 1, 'Primary Site 1', 'CM01.corp.local', '5.00.9096.1000', '5.00.9096.1000')
 INSERT INTO SMS_SystemResourceList (RoleName, SiteCode, ServerName, ServerRemoteName, NALPath, NetworkOSPath, ResourceType) VALUES
 ('SMS Site Server', 'PS1', 'CM01.corp.local', 'CM01.corp.local', '["Display=\\CM01.corp.local\"]MSWNET:["SMS_SITE=PS1"]\\CM01.corp.local\', '\\CM01.corp.local', 'Windows NT Server'),
@@ -537,7 +539,7 @@ INSERT INTO SMS_BootImagePackage (PackageID, Name, Description, Manufacturer, Ve
 INSERT INTO SMS_ImagePackage (PackageID, Name, Description, Manufacturer, Version, Language, PackageType, ImageOSVersion, PkgSourcePath, PkgSourceFlag, PkgFlags, ShareName, SourceDate, SourceVersion, SourceSite, LastRefreshTime) VALUES
 ('PS100005', 'Windows 10 Enterprise x64', 'Reference image', 'Microsoft Corporation', '21H2', 'English', 257, '10.0.19044.1288', '\\CM01.corp.local\Sources$\OSD\Images\W10-21H2-x64.wim', 2, 0, '', '2026-11-01T12:00:00', 1, 'PS1', '2026-11-01T12:30:00')
 INSERT INTO SMS_TaskSequencePackage (PackageID, Name, Description, Manufacturer, Version, Language, PackageType, Type, BootImageID, Category, Sequence, PkgSourcePath, PkgSourceFlag, PkgFlags, ShareName, SourceDate, SourceVersion, SourceSite, LastRefreshTime) VALUES
-('PS100006', 'Deploy Windows 10', 'Installs Windows 10 Enterprise x64', '', '', '', 4, 2, 'PS100004', 'OSD', '<sequence version="3.10"><step type="SMS_TaskSequence_ApplyOperatingSystemAction" name="Apply Operating System"><action>OSDApplyOS.exe /image:PS100005,1</action></step><step type="SMS_TaskSequence_SetupWindowsAndSMSAction" name="Setup Windows and ConfigMgr"><action>OSDSetupWindows.exe</action></step><step type="SMS_TaskSequence_InstallSoftwareAction" name="Install 7-Zip"><action>smsswd.exe /pkg:PS100001 /install /labeledprogram:Install</action></step></sequence>', '', 0, 0, '', '2026-11-10T14:00:00', 1, 'PS1', '2026-11-10T14:00:00')
+('PS100006', 'Deploy Windows 10', 'Installs Windows 10 Enterprise x64', '', '', '', 4, 2, 'PS100004', 'OSD', '<sequence version="3.10" type="SMS_TaskSequence"><step type="SMS_TaskSequence_ApplyOperatingSystemAction" name="Apply Operating System"><defaultVarList><variable property="ImagePackageID">PS100005</variable><variable property="ImageIndex">1</variable></defaultVarList></step><step type="SMS_TaskSequence_SetupWindowsAndSMSAction" name="Setup Windows and ConfigMgr"><defaultVarList><variable property="ClientPackageID">PS100003</variable></defaultVarList></step><step type="SMS_TaskSequence_InstallSoftwareAction" name="Install 7-Zip"><defaultVarList><variable property="PackageID">PS100001</variable><variable property="ProgramName">Install</variable></defaultVarList></step></sequence>', '', 0, 0, '', '2026-11-10T14:00:00', 1, 'PS1', '2026-11-10T14:00:00')
 INSERT INTO SMS_TaskSequencePackageReference (PackageID, RefPackageID, ProgramName) VALUES ('PS100006', 'PS100004', ''), ('PS100006', 'PS100005', ''), ('PS100006', 'PS100003', ''), ('PS100006', 'PS100001', 'Install')
 INSERT INTO SMS_ContentPackage (PackageID, Name, Description, Manufacturer, Version, Language, PackageType, PkgSourcePath, PkgSourceFlag, PkgFlags, ShareName, SourceDate, SourceVersion, SourceSite, LastRefreshTime) VALUES
 ('PS100007', 'Contoso Timesheet', 'Content of application Contoso Timesheet', 'Contoso', '1.0', '', 8, '\\CM01.corp.local\Sources$\Applications\Contoso Timesheet 1.0', 2, 0, '', '2026-11-20T09:00:00', 1, 'PS1', '2026-11-20T09:05:00')
