@@ -14,6 +14,7 @@ using GarneRel.Core.Threads;
 using GarneRel.MDT;
 using Log = GarneRel.Core.Log;
 using Computer = GarneRel.Core.Computer;
+using Assembly = System.Reflection.Assembly;
 
 namespace GarneRel.DeploySvc
 {
@@ -116,7 +117,7 @@ namespace GarneRel.DeploySvc
         {
             try
             {
-                HasClientAccess = HasClassPermission(SystemClass.GetItemID("externalaccess"), Security.PermissionType.Allow);
+                HasClientAccess = HasClassPermission(SystemClass.GetItemID("externalaccess"), Security.PermissionType.manage);
                 return HasClientAccess;
             }
             catch (Exception)
@@ -143,11 +144,11 @@ namespace GarneRel.DeploySvc
                 try
                 {
                     computername = GarneRel.ConfigMgr.Query.GetComputerNameByName(name, includeObsolete);
-                    Logging.AddNew(LogType.WebService, "Checking if computer with name '" + name + "' exists... returning '" + computername + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Checking if computer with name '" + name + "' exists... returning '" + computername + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to check if computer name exists. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Failed to check if computer name exists. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     computername = "";
                 }
 
@@ -156,7 +157,7 @@ namespace GarneRel.DeploySvc
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return false;
             }
         }
@@ -179,11 +180,11 @@ namespace GarneRel.DeploySvc
                 try
                 {
                     computername = GarneRel.ConfigMgr.Query.GetInactiveComputerNameByName(name);
-                    Logging.AddNew(LogType.WebService, "Checking if an inactive computer with name '" + name + "' exists...returning '" + computername + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Checking if an inactive computer with name '" + name + "' exists...returning '" + computername + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to check if inactive computer name exists. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Failed to check if inactive computer name exists. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     computername = "";
                 }
 
@@ -192,7 +193,7 @@ namespace GarneRel.DeploySvc
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return false;
             }
         }
@@ -216,12 +217,12 @@ namespace GarneRel.DeploySvc
                     computerExists = GarneRel.Core.Computer.ComputerExists("MAC_Addresses0", MACAddress);
                     if (computerExists > 0)
                     {
-                        Logging.AddNew(LogType.WebService, "Checking if computer with MACAddress '" + MACAddress + "' exists. Found, returning " + computerExists + ". ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Checking if computer with MACAddress '" + MACAddress + "' exists. Found, returning " + computerExists + ". ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     }
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to check if computer exists. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Failed to check if computer exists. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     computerExists = 1;
                 }
                 // All verified, return true
@@ -229,7 +230,7 @@ namespace GarneRel.DeploySvc
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return false;
             }
         }
@@ -252,21 +253,21 @@ namespace GarneRel.DeploySvc
                         if ((int)returnValue > 0)
                         {
                             resourceID = (int)returnValue;
-                            Logging.AddNew(LogType.WebService, "Checking if computer with SMBios '" + SMBios + "' exists. Found, returning " + resourceID + ". ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                            Logging.AddNew(LogType.Webservice, "Checking if computer with SMBios '" + SMBios + "' exists. Found, returning " + resourceID + ". ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         }
                         else
                         {
-                            Logging.AddNew(LogType.WebService, "Checking if computer with SMBios '" + SMBios + "' exists. Not found. ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment"); 
+                            Logging.AddNew(LogType.Webservice, "Checking if computer with SMBios '" + SMBios + "' exists. Not found. ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment"); 
                         }
                     }
                     else
                     {
-                        Logging.AddNew(LogType.WebService, "Checking if computer with SMBios '" + SMBios + "' exists. Not found. ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Checking if computer with SMBios '" + SMBios + "' exists. Not found. ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     }
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to check if computer exists. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Failed to check if computer exists. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     resourceID = 0;
                 }
 
@@ -275,7 +276,7 @@ namespace GarneRel.DeploySvc
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return false;
             }
         }
@@ -303,22 +304,22 @@ namespace GarneRel.DeploySvc
                             if (returnValue == resourceIDFromName)
                             {
                                 resourceID = (int)returnValue;
-                                Logging.AddNew(LogType.WebService, "Checking if computer with SMBios '" + SMBios + "' and name '" + computerName + "' exists. Found, returning " + resourceID + ". ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                                Logging.AddNew(LogType.Webservice, "Checking if computer with SMBios '" + SMBios + "' and name '" + computerName + "' exists. Found, returning " + resourceID + ". ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                             }
                         }
                         else
                         {
-                            Logging.AddNew(LogType.WebService, "Checking if computer with SMBios '" + SMBios + "' and name '" + computerName + "' exists. Not found. ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                            Logging.AddNew(LogType.Webservice, "Checking if computer with SMBios '" + SMBios + "' and name '" + computerName + "' exists. Not found. ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         }
                     }
                     else
                     {
-                        Logging.AddNew(LogType.WebService, "Checking if computer with SMBios '" + SMBios + "' and name '" + computerName + "' exists. Not found. ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Checking if computer with SMBios '" + SMBios + "' and name '" + computerName + "' exists. Not found. ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     }
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to check if computer exists. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Failed to check if computer exists. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     resourceID = 0;
                 }
                 // All verified, return true
@@ -326,7 +327,7 @@ namespace GarneRel.DeploySvc
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return false;
             }
         }
@@ -350,22 +351,22 @@ namespace GarneRel.DeploySvc
                             if (returnValue == resourceIDFromName)
                             {
                                 resourceID = (int)returnValue;
-                                Logging.AddNew(LogType.WebService, "Checking if computer with macAddress '" + macAddress + "' and name '" + computerName + "' exists. Found, returning " + resourceID + ". ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                                Logging.AddNew(LogType.Webservice, "Checking if computer with macAddress '" + macAddress + "' and name '" + computerName + "' exists. Found, returning " + resourceID + ". ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                             }
                         }
                         else
                         {
-                            Logging.AddNew(LogType.WebService, "Checking if computer with macAddress '" + macAddress + "' and name '" + computerName + "' exists. Not found. ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                            Logging.AddNew(LogType.Webservice, "Checking if computer with macAddress '" + macAddress + "' and name '" + computerName + "' exists. Not found. ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         }
                     }
                     else
                     {
-                        Logging.AddNew(LogType.WebService, "Checking if computer with macAddress '" + macAddress + "' and name '" + computerName + "' exists. Not found. ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Checking if computer with macAddress '" + macAddress + "' and name '" + computerName + "' exists. Not found. ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     }
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to check if computer exists. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Failed to check if computer exists. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     resourceID = 0;
                 }
                 // All verified, return true
@@ -373,7 +374,7 @@ namespace GarneRel.DeploySvc
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return false;
             }
         }
@@ -397,17 +398,17 @@ namespace GarneRel.DeploySvc
                     int returnValue = 0;
                     if (int.TryParse(GarneRel.ConfigMgr.Query.GetComputerIDByMACAddressOnlyActive(MACAddress).ToString(), out returnValue))
                     {
-                        Logging.AddNew(LogType.WebService, "Checking if MACAdress '" + MACAddress + "' is in use. Found, returning " + returnValue + ". ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Checking if MACAdress '" + MACAddress + "' is in use. Found, returning " + returnValue + ". ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         computerExists = returnValue;
                     }
                     else
                     {
-                        Logging.AddNew(LogType.WebService, "Checking if MACAdress '" + MACAddress + "' is in use. Not found. ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Checking if MACAdress '" + MACAddress + "' is in use. Not found. ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     }
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to check if MAC address is in use. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Failed to check if MAC address is in use. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     computerExists = 1;
                 }
 
@@ -416,7 +417,7 @@ namespace GarneRel.DeploySvc
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return false;
             }
         }
@@ -434,20 +435,20 @@ namespace GarneRel.DeploySvc
                 {
                     computername = GarneRel.ConfigMgr.Query.GetComputerNameByMACAddress(MACAddress);
                     if (computername != String.Empty)
-                        Logging.AddNew(LogType.WebService, "Getting name of computer with MACAdress '" + MACAddress + "'. Found, returning " + computername + ".  ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Getting name of computer with MACAdress '" + MACAddress + "'. Found, returning " + computername + ".  ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     else
-                        Logging.AddNew(LogType.WebService, "Getting name of computer with MACAdress '" + MACAddress + "'. Not found. ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Getting name of computer with MACAdress '" + MACAddress + "'. Not found. ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to get computer. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Failed to get computer. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     computername = "";
                 }
                 return computername;
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return "";
             }
 
@@ -467,20 +468,20 @@ namespace GarneRel.DeploySvc
                     int resourceID = GarneRel.Core.Computer.ComputerExists("SMBIOS_GUID0", SMBios);
                     computername = GarneRel.ConfigMgr.Query.GetComputerNameByID(resourceID);
                     if (computername != String.Empty)
-                        Logging.AddNew(LogType.WebService, "Getting name of computer with SMBios '" + SMBios + "'. Found, returning " + computername + " (" + resourceID + ").   ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Getting name of computer with SMBios '" + SMBios + "'. Found, returning " + computername + " (" + resourceID + ").   ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     else
-                        Logging.AddNew(LogType.WebService, "Getting name of computer with SMBios '" + SMBios + "'. Not found. ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Getting name of computer with SMBios '" + SMBios + "'. Not found. ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to get computer. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Failed to get computer. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     computername = "";
                 }
                 return computername;
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return "";
             }
 
@@ -503,16 +504,16 @@ namespace GarneRel.DeploySvc
                         if (computerID > 0)
                         {
                             computername = MDT.Query.GetComputerName(computerID);
-                            Logging.AddNew(LogType.WebService, "Getting name of computer in MDT with MACAdress '" + MACAddress + "'. Found, returning " + computername + ". ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                            Logging.AddNew(LogType.Webservice, "Getting name of computer in MDT with MACAdress '" + MACAddress + "'. Found, returning " + computername + ". ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         }
                         else
                         {
-                            Logging.AddNew(LogType.WebService, "Getting name of computer in MDT with MACAdress '" + MACAddress + "'. Not found. ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                            Logging.AddNew(LogType.Webservice, "Getting name of computer in MDT with MACAdress '" + MACAddress + "'. Not found. ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         }
                     }
                     catch (Exception ex)
                     {
-                        Logging.AddNew(LogType.WebService, "Failed to get computer. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Failed to get computer. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         computername = "";
                     }
                 }
@@ -520,7 +521,7 @@ namespace GarneRel.DeploySvc
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return "";
             }
 
@@ -543,16 +544,16 @@ namespace GarneRel.DeploySvc
                         if (computerID > 0)
                         {
                             computername = MDT.Query.GetComputerName(computerID);
-                            Logging.AddNew(LogType.WebService, "Getting name of computer in MDT with SMBIOS GUID '" + SMBios + "'. Found, returning " + computername + ". ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                            Logging.AddNew(LogType.Webservice, "Getting name of computer in MDT with SMBIOS GUID '" + SMBios + "'. Found, returning " + computername + ". ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         }
                         else
                         {
-                            Logging.AddNew(LogType.WebService, "Getting name of computer in MDT with SMBIOS GUID '" + SMBios + "'. Not found. ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                            Logging.AddNew(LogType.Webservice, "Getting name of computer in MDT with SMBIOS GUID '" + SMBios + "'. Not found. ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         }
                     }
                     catch (Exception ex)
                     {
-                        Logging.AddNew(LogType.WebService, "Failed to get computer. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Failed to get computer. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         computername = "";
                     }
                 }
@@ -560,7 +561,7 @@ namespace GarneRel.DeploySvc
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return "";
             }
 
@@ -582,13 +583,13 @@ namespace GarneRel.DeploySvc
                 string computername = "";
                 try
                 {
-                    Logging.AddNew(LogType.WebService, "Getting next name available in OSD Template with ID '" + OSDTemplate + "'... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Getting next name available in OSD Template with ID '" + OSDTemplate + "'... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     NameGenerator name = new NameGenerator();
                     computername = name.GetComputerName(OSDTemplate, false);
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to get next available computer name. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Failed to get next available computer name. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     computername = "";
                 }
 
@@ -596,7 +597,7 @@ namespace GarneRel.DeploySvc
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return "";
             }
         }
@@ -612,7 +613,7 @@ namespace GarneRel.DeploySvc
                 bool success = false;
                 try
                 {
-                    Logging.AddNew(LogType.WebService, "Deleting computer with name '" + name + "'... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Deleting computer with name '" + name + "'... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     int MDTcomputerID = 0;
                     string MAC = string.Empty;
                     if (Settings.MDT_Enabled)
@@ -627,7 +628,7 @@ namespace GarneRel.DeploySvc
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to delete computer. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Failed to delete computer. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     success = false;
                 }
 
@@ -636,7 +637,7 @@ namespace GarneRel.DeploySvc
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return false;
             }
         }
@@ -652,7 +653,7 @@ namespace GarneRel.DeploySvc
                 bool success = false;
                 try
                 {
-                    Logging.AddNew(LogType.WebService, "Deleting computer with MAC Address '" + MACAdress + "'... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Deleting computer with MAC Address '" + MACAdress + "'... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     string name = string.Empty;
                     int MDTcomputerID = 0;
                     if (Settings.MDT_Enabled)
@@ -672,7 +673,7 @@ namespace GarneRel.DeploySvc
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to delete computer. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Failed to delete computer. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     success = false;
                 }
 
@@ -681,7 +682,7 @@ namespace GarneRel.DeploySvc
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return false;
             }
         }
@@ -702,10 +703,10 @@ namespace GarneRel.DeploySvc
                 try
                 {
                     int SystemClassId = Core.Library.GetSystemClassID("settings/namingtemplates");
-                    Logging.AddNew(LogType.WebService, "Getting OSD Templates... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Getting OSD Templates... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     OSDTemplates = OSDTemplate.GetAll().ToList();
                     int total = OSDTemplates.Count;
-                    if (!(Security.IsPortalSuperAdmin() | HasGlobalClassPermission(SystemClassId, Security.PermissionType.Read) | HasGlobalClassPermission(SystemClassId, Security.PermissionType.Allow)))
+                    if (!(Security.IsPortalSuperAdmin() | HasGlobalClassPermission(SystemClassId, Security.PermissionType.view) | HasGlobalClassPermission(SystemClassId, Security.PermissionType.manage)))
                     {
                         // Remove not authorized naming templates
                         Dictionary<int, List<int>> dict = Security.UserNamingTemplates();
@@ -738,18 +739,18 @@ namespace GarneRel.DeploySvc
                         }
                         OSDTemplates = filtered;
                     }
-                    Logging.AddNew(LogType.WebService, "Caller has access to " + OSDTemplates.Count + " of " + total + " OSD Templates.", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Caller has access to " + OSDTemplates.Count + " of " + total + " OSD Templates.", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to get OSD Templates. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Failed to get OSD Templates. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     OSDTemplates = null;
                 }
                 return ConvertToDataTable(OSDTemplates);
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return null;
             }
         }
@@ -770,10 +771,10 @@ namespace GarneRel.DeploySvc
                 List<OSDTemplateItem> OSDTemplates = new List<OSDTemplateItem>();
                 try
                 {
-                    Logging.AddNew(LogType.WebService, "Getting OSD Template with ID '" + OSDTemplateID + "'... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Getting OSD Template with ID '" + OSDTemplateID + "'... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     OSDTemplates.Add(OSDTemplate.GetItem(OSDTemplateID));
                     int SystemClassId = Core.Library.GetSystemClassID("settings/namingtemplates");
-                    if (!(Security.IsPortalSuperAdmin() | HasGlobalClassPermission(SystemClassId, Security.PermissionType.Read) | HasGlobalClassPermission(SystemClassId, Security.PermissionType.Allow)))
+                    if (!(Security.IsPortalSuperAdmin() | HasGlobalClassPermission(SystemClassId, Security.PermissionType.view) | HasGlobalClassPermission(SystemClassId, Security.PermissionType.manage)))
                     {
                         // Remove not authorized naming templates
                         Dictionary<int, List<int>> dict = Security.UserNamingTemplates();
@@ -808,14 +809,14 @@ namespace GarneRel.DeploySvc
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to get OSD Template. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Failed to get OSD Template. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     OSDTemplates = null;
                 }
                 return ConvertToDataTable(OSDTemplates);
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return null;
             }
         }
@@ -836,10 +837,10 @@ namespace GarneRel.DeploySvc
                 List<OSDTemplateItem> OSDTemplates = new List<OSDTemplateItem>();
                 try
                 {
-                    Logging.AddNew(LogType.WebService, "Getting OSD Template with name '" + OSDTemplateName + "'... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Getting OSD Template with name '" + OSDTemplateName + "'... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     OSDTemplates.Add(OSDTemplate.GetItem(OSDTemplate.GetItemID(OSDTemplateName)));
                     int SystemClassId = Core.Library.GetSystemClassID("settings/namingtemplates");
-                    if (!(Security.IsPortalSuperAdmin() | HasGlobalClassPermission(SystemClassId, Security.PermissionType.Read) | HasGlobalClassPermission(SystemClassId, Security.PermissionType.Allow)))
+                    if (!(Security.IsPortalSuperAdmin() | HasGlobalClassPermission(SystemClassId, Security.PermissionType.view) | HasGlobalClassPermission(SystemClassId, Security.PermissionType.manage)))
                     {
                         // Remove not authorized naming templates
                         Dictionary<int, List<int>> dict = Security.UserNamingTemplates();
@@ -874,14 +875,14 @@ namespace GarneRel.DeploySvc
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to get OSD Template. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Failed to get OSD Template. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     OSDTemplates = null;
                 }
                 return ConvertToDataTable(OSDTemplates);
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return null;
             }
         }
@@ -903,12 +904,12 @@ namespace GarneRel.DeploySvc
                 {
                     try
                     {
-                        Logging.AddNew(LogType.WebService, "Getting MDT Roles... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Getting MDT Roles... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         roles = GarneRel.MDT.Query.GetRoles();
 
                         int total = roles.Rows.Count;
                         int SystemClassId = Core.Library.GetSystemClassID("mdtroles");
-                        if (!(Security.IsPortalSuperAdmin() | HasGlobalClassPermission(SystemClassId, Security.PermissionType.Read) | HasGlobalClassPermission(SystemClassId, Security.PermissionType.Allow)))
+                        if (!(Security.IsPortalSuperAdmin() | HasGlobalClassPermission(SystemClassId, Security.PermissionType.view) | HasGlobalClassPermission(SystemClassId, Security.PermissionType.manage)))
                         {
                             // Remove not authorized roles
                             Dictionary<int, List<int>> dict = Security.UserMDTRolesService();
@@ -936,23 +937,23 @@ namespace GarneRel.DeploySvc
                             }
                             roles.AcceptChanges();
                         }
-                        Logging.AddNew(LogType.WebService, "Caller has access to " + roles.Rows.Count + " of " + total + " MDT Roles.", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Caller has access to " + roles.Rows.Count + " of " + total + " MDT Roles.", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     }
                     catch (Exception ex)
                     {
-                        Logging.AddNew(LogType.WebService, "Failed to get MDT roles. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Failed to get MDT roles. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         roles = null;
                     }
                 }
                 else
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to get MDT roles. MDT Integration is not enabled.", LogLevel.Warning, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Failed to get MDT roles. MDT Integration is not enabled.", LogLevel.Warning, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 }
                 return roles;
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return null;
             }
         }
@@ -974,10 +975,10 @@ namespace GarneRel.DeploySvc
                 {
                     try
                     {
-                        Logging.AddNew(LogType.WebService, "Getting MDT roles for Computer with Name: '" + name + "'... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Getting MDT roles for Computer with Name: '" + name + "'... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         roles = GarneRel.MDT.Query.GetLinkedRoleIds(GarneRel.MDT.Query.GetComputerIDByName(name));
                         int SystemClassId = Core.Library.GetSystemClassID("mdtroles");
-                        if (!(Security.IsPortalSuperAdmin() | HasGlobalClassPermission(SystemClassId, Security.PermissionType.Read) | HasGlobalClassPermission(SystemClassId, Security.PermissionType.Allow)))
+                        if (!(Security.IsPortalSuperAdmin() | HasGlobalClassPermission(SystemClassId, Security.PermissionType.view) | HasGlobalClassPermission(SystemClassId, Security.PermissionType.manage)))
                         {
                             // Remove not authorized roles
                             Dictionary<int, List<int>> dict = Security.UserMDTRolesService();
@@ -998,19 +999,19 @@ namespace GarneRel.DeploySvc
                     }
                     catch (Exception ex)
                     {
-                        Logging.AddNew(LogType.WebService, "Failed to get MDT roles. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Failed to get MDT roles. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         roles = null;
                     }
                 }
                 else
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to get MDT roles. MDT integration is not enabled.", LogLevel.Warning, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Failed to get MDT roles. MDT integration is not enabled.", LogLevel.Warning, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 }
                 return roles;
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return null;
             }
         }
@@ -1032,10 +1033,10 @@ namespace GarneRel.DeploySvc
                 {
                     try
                     {
-                        Logging.AddNew(LogType.WebService, "Getting MDT roles for the OSD Template with ID '" + OSDTemplateID + "'... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Getting MDT roles for the OSD Template with ID '" + OSDTemplateID + "'... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         roles = OSDTemplate.GetItem(OSDTemplateID).MDTRoles;
                         int SystemClassId = Core.Library.GetSystemClassID("mdtroles");
-                        if (!(Security.IsPortalSuperAdmin() | HasGlobalClassPermission(SystemClassId, Security.PermissionType.Read) | HasGlobalClassPermission(SystemClassId, Security.PermissionType.Allow)))
+                        if (!(Security.IsPortalSuperAdmin() | HasGlobalClassPermission(SystemClassId, Security.PermissionType.view) | HasGlobalClassPermission(SystemClassId, Security.PermissionType.manage)))
                         {
                             // Remove not authorized roles
                             Dictionary<int, List<int>> dict = Security.UserMDTRolesService();
@@ -1056,19 +1057,19 @@ namespace GarneRel.DeploySvc
                     }
                     catch (Exception ex)
                     {
-                        Logging.AddNew(LogType.WebService, "Failed to get MDT roles. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Failed to get MDT roles. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         roles = null;
                     }
                 }
                 else
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to get MDT roles. MDT integration is not enabled.", LogLevel.Warning, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Failed to get MDT roles. MDT integration is not enabled.", LogLevel.Warning, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 }
                 return roles;
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return null;
             }
         }
@@ -1090,13 +1091,13 @@ namespace GarneRel.DeploySvc
                 {
                     try
                     {
-                        Logging.AddNew(LogType.WebService, "Getting Organizational Units... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Getting Organizational Units... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         List<OrganizationalUnit> oudata = OrganizationalUnits.GetAll().ToList();
-                        Logging.AddNew(LogType.WebService, "Entire OU list holds " + oudata.Count + " entries.", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Entire OU list holds " + oudata.Count + " entries.", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         ous = oudata;
 
                         int SystemClassId = Core.Library.GetSystemClassID("settings/ou");
-                        if (!(Security.IsPortalSuperAdmin() | HasGlobalClassPermission(SystemClassId, Security.PermissionType.Read) | HasGlobalClassPermission(SystemClassId, Security.PermissionType.Allow)))
+                        if (!(Security.IsPortalSuperAdmin() | HasGlobalClassPermission(SystemClassId, Security.PermissionType.view) | HasGlobalClassPermission(SystemClassId, Security.PermissionType.manage)))
                         {
                             // Remove not authorized ous
                             Dictionary<int, List<int>> dict = Security.UserOU();
@@ -1129,18 +1130,18 @@ namespace GarneRel.DeploySvc
                             }
                             ous = filteredOus;
 
-                            Logging.AddNew(LogType.WebService, "Caller has access to " + ous.Count + " of " + oudata.Count + " Organizational Units.", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                            Logging.AddNew(LogType.Webservice, "Caller has access to " + ous.Count + " of " + oudata.Count + " Organizational Units.", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         }
                     }
                     catch (Exception ex)
                     {
-                        Logging.AddNew(LogType.WebService, "Failed to get Organizational Units. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Failed to get Organizational Units. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         ous = null;
                     }
                 }
                 else
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to get Organizational Units. MDT integration is not enabled.", LogLevel.Warning, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Failed to get Organizational Units. MDT integration is not enabled.", LogLevel.Warning, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 }
                 if (ous == null)
                 {
@@ -1153,7 +1154,7 @@ namespace GarneRel.DeploySvc
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return null;
             }
         }
@@ -1175,11 +1176,11 @@ namespace GarneRel.DeploySvc
                 {
                     try
                     {
-                        Logging.AddNew(LogType.WebService, "Getting Organizational Units linked to the OS Deployment Template with ID '" + OSDTemplateID + "'... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Getting Organizational Units linked to the OS Deployment Template with ID '" + OSDTemplateID + "'... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         ous = OrganizationalUnits.GetAll().ToList();
 
                         int SystemClassId = Core.Library.GetSystemClassID("settings/ou");
-                        if (!(Security.IsPortalSuperAdmin() | HasGlobalClassPermission(SystemClassId, Security.PermissionType.Read) | HasGlobalClassPermission(SystemClassId, Security.PermissionType.Allow)))
+                        if (!(Security.IsPortalSuperAdmin() | HasGlobalClassPermission(SystemClassId, Security.PermissionType.view) | HasGlobalClassPermission(SystemClassId, Security.PermissionType.manage)))
                         {
                             // Remove not authorized ous
                             OSDTemplateItem osdtemp = OSDTemplate.GetItem(OSDTemplateID);
@@ -1220,13 +1221,13 @@ namespace GarneRel.DeploySvc
                     }
                     catch (Exception ex)
                     {
-                        Logging.AddNew(LogType.WebService, "Failed to get Organizational Units. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Failed to get Organizational Units. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         ous = null;
                     }
                 }
                 else
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to get Organizational Units. MDT integration is not enabled.", LogLevel.Warning, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Failed to get Organizational Units. MDT integration is not enabled.", LogLevel.Warning, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 }
                 if (ous == null)
                 {
@@ -1239,7 +1240,7 @@ namespace GarneRel.DeploySvc
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return null;
             }
         }
@@ -1263,34 +1264,34 @@ namespace GarneRel.DeploySvc
                 {
                     try
                     {
-                        Logging.AddNew(LogType.WebService, "Getting MDT setting entry for Computer with name '" + computerName + "' and setting property '" + setting + "'... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Getting MDT setting entry for Computer with name '" + computerName + "' and setting property '" + setting + "'... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         int resourceID = GarneRel.MDT.Query.GetComputerIDByName(computerName);
                         if (resourceID > 0)
                         {
                             result = GarneRel.MDT.Query.GetComputerProperty(resourceID, setting);
-                            Logging.AddNew(LogType.WebService, "Data for setting property '" + setting + "' is '" + result + "'... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                            Logging.AddNew(LogType.Webservice, "Data for setting property '" + setting + "' is '" + result + "'... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         }
                         else
                         {
-                            Logging.AddNew(LogType.WebService, "Computer with the name '" + computerName + "' was not found in MDT... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                            Logging.AddNew(LogType.Webservice, "Computer with the name '" + computerName + "' was not found in MDT... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                             return null;
                         }
                     }
                     catch (Exception ex)
                     {
-                        Logging.AddNew(LogType.WebService, "Failed to get MDT Setting. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Failed to get MDT Setting. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         result = null;
                     }
                 }
                 else
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to getMDT settings. MDT integration is not enabled.", LogLevel.Warning, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Failed to getMDT settings. MDT integration is not enabled.", LogLevel.Warning, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 }
                 return result;
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return null;
             }
         }
@@ -1310,19 +1311,19 @@ namespace GarneRel.DeploySvc
                 DataTable sites = null;
                 try
                 {
-                    Logging.AddNew(LogType.WebService, "Getting ConfigMgr Sites... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Getting ConfigMgr Sites... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     sites = GarneRel.ConfigMgr.Query.GetSites();
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to get sites. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Failed to get sites. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     sites = null;
                 }
                 return sites;
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return null;
             }
         }
@@ -1342,7 +1343,7 @@ namespace GarneRel.DeploySvc
                 DataTable collections = null;
                 try
                 {
-                    Logging.AddNew(LogType.WebService, "Getting OSD Collections starting from '" + startingPoint + "'... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Getting OSD Collections starting from '" + startingPoint + "'... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     int folderID = GarneRel.ConfigMgr.Query.GetFolderID(startingPoint);
                     if (folderID > 0)
                     {
@@ -1351,14 +1352,14 @@ namespace GarneRel.DeploySvc
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to get OSD Collections. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Failed to get OSD Collections. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     collections = null;
                 }
                 return collections;
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return null;
             }
         }
@@ -1378,8 +1379,8 @@ namespace GarneRel.DeploySvc
                 DataTable adverts = null;
                 try
                 {
-                    Deployment dep = new Deployment(LogType.WebService);
-                    Logging.AddNew(LogType.WebService, "Getting collections with a mandatory assignment on OSD Task Sequences... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Deployment dep = new Deployment(LogType.Webservice);
+                    Logging.AddNew(LogType.Webservice, "Getting collections with a mandatory assignment on OSD Task Sequences... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     
                     DataTable temp = GarneRel.ConfigMgr.Query.GetCollectionsWithOSDTS();
                     foreach (DataRow row in temp.Rows)
@@ -1391,14 +1392,14 @@ namespace GarneRel.DeploySvc
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to complete. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Failed to complete. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     adverts = null;
                 }
                 return adverts;
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return null;
             }
         }
@@ -1418,19 +1419,19 @@ namespace GarneRel.DeploySvc
                 DataTable collections = null;
                 try
                 {
-                    Logging.AddNew(LogType.WebService, "Getting OSD Collections starting from OSD Root Collection... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Getting OSD Collections starting from OSD Root Collection... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     collections = GarneRel.ConfigMgr.Query.GetCollectionsWithOSDTS();
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to get OSD Collections. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Failed to get OSD Collections. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     collections = null;
                 }
                 return collections;
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return null;
             }
         }
@@ -1460,7 +1461,7 @@ namespace GarneRel.DeploySvc
                 bool success = false;
                 try
                 {
-                    Logging.AddNew(LogType.WebService, "Creating computer (Name: '" + Name + "', SiteServer: '" + SiteServerName + "', MAC Address: '" + MACAddress + "', SMBios: '" + SMBios + "', CollectionID: '" + CollectionID + "', ComputerOU: '" + ComputerOU + "', PrimaryUser: '" + primaryUser + "')... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Creating computer (Name: '" + Name + "', SiteServer: '" + SiteServerName + "', MAC Address: '" + MACAddress + "', SMBios: '" + SMBios + "', CollectionID: '" + CollectionID + "', ComputerOU: '" + ComputerOU + "', PrimaryUser: '" + primaryUser + "')... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     Computer comp = new Computer(SiteServerName, Name, MACAddress, CollectionID, ComputerOU, mdtRoles, AllowInstall, USMT, primaryUser);
                     comp.SMBios = SMBios;
                     comp.logUser = System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name;
@@ -1473,7 +1474,7 @@ namespace GarneRel.DeploySvc
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to create computer. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Failed to create computer. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     success = false;
                 }
 
@@ -1481,7 +1482,7 @@ namespace GarneRel.DeploySvc
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return false;
             }
         }
@@ -1502,14 +1503,14 @@ namespace GarneRel.DeploySvc
                 bool success = false;
                 try
                 {
-                    Logging.AddNew(LogType.WebService, "Requesting Collection Membership update for CollectionID: '" + CollectionID + "')... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Requesting Collection Membership update for CollectionID: '" + CollectionID + "')... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     GarneRel.Core.Collection collRefresh = new GarneRel.Core.Collection();
                     collRefresh.UpdateCollectionMembership(CollectionID);
                     success = true;
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to refresh collection. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Failed to refresh collection. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     success = false;
                 }
                 // All verified, return true
@@ -1517,7 +1518,7 @@ namespace GarneRel.DeploySvc
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return false;
             }
         }
@@ -1545,21 +1546,21 @@ namespace GarneRel.DeploySvc
                 bool success = false;
                 try
                 {
-                    Logging.AddNew(LogType.WebService, "Preparing reinstalling of computer (Name: '" + Name + "', MAC Address: '" + MACAddress + "', SMBios: '" + SMBios + "', CollectionID: '" + CollectionID + "', ComputerOU: '" + ComputerOU + "'... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Preparing reinstalling of computer (Name: '" + Name + "', MAC Address: '" + MACAddress + "', SMBios: '" + SMBios + "', CollectionID: '" + CollectionID + "', ComputerOU: '" + ComputerOU + "'... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     int resourceID = GarneRel.ConfigMgr.Query.GetComputerIDByName(Name);
                     int ResourceID = (int)resourceID;
                     if (ResourceID == 0)
                     {
-                        Logging.AddNew(LogType.WebService, "Error retrieving the ID of the computer... ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Error retrieving the ID of the computer... ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         return false;
                     }
-                    Logging.AddNew(LogType.WebService, "The ID of the computer to be reinstalled has been retrieved... ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "The ID of the computer to be reinstalled has been retrieved... ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     ComputerItem comp = GarneRel.Core.DAL.Computer.GetFromResourceId(ResourceID);
                     string PrimaryUser = string.Empty;
                     string SiteServerName = string.Empty;
                     if (comp != null)
                     {
-                        Logging.AddNew(LogType.WebService, "The computer has been instantiated... ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "The computer has been instantiated... ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         SiteServerName = GarneRel.ConfigMgr.Query.GetSiteServer(comp.SiteCode);
                         PrimaryUser = comp.PrimaryUser;
                     }
@@ -1572,14 +1573,14 @@ namespace GarneRel.DeploySvc
                         }
                         if (SiteServerName == String.Empty)
                         {
-                            Logging.AddNew(LogType.WebService, "Error getting computer siteserver...", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                            Logging.AddNew(LogType.Webservice, "Error getting computer siteserver...", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                             return false;
                         }
                     }
 
-                    Logging.AddNew(LogType.WebService, "Reinstallation information: SiteServer=" + SiteServerName + ", ComputerName=" + Name + ", MACAddress" + MACAddress + ", OSDCollectionID=" + CollectionID + ", OU=" + ComputerOU + ", MDTRoles=" + mdtRoles + ", AllowInstall=" + AllowInstall + ", USMT=" + USMT + ", PrimaryUser=" + PrimaryUser + "...", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Reinstallation information: SiteServer=" + SiteServerName + ", ComputerName=" + Name + ", MACAddress" + MACAddress + ", OSDCollectionID=" + CollectionID + ", OU=" + ComputerOU + ", MDTRoles=" + mdtRoles + ", AllowInstall=" + AllowInstall + ", USMT=" + USMT + ", PrimaryUser=" + PrimaryUser + "...", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     Computer comp2 = new Computer(SiteServerName, Name, MACAddress, CollectionID, ComputerOU, mdtRoles, AllowInstall, USMT, PrimaryUser);
-                    Logging.AddNew(LogType.WebService, "The computer object is now prepared for reinstallation, creating background thread and passing data... ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "The computer object is now prepared for reinstallation, creating background thread and passing data... ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     comp2.SMBios = SMBios;
                     comp2.logUser = System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name;
                     if (GarneRel.Core.Settings.MDT_Enabled)
@@ -1595,7 +1596,7 @@ namespace GarneRel.DeploySvc
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to reinstall computer. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name);
+                    Logging.AddNew(LogType.Webservice, "Failed to reinstall computer. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name);
                     success = false;
                 }
 
@@ -1603,7 +1604,7 @@ namespace GarneRel.DeploySvc
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return false;
             }
         }
@@ -1649,7 +1650,7 @@ namespace GarneRel.DeploySvc
             }
             catch (Exception ex)
             {
-                Logging.AddNew(LogType.WebService, "Error in HasGlobalClassPermission. " + ex.Message + " Stack: " + ex.StackTrace, LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Error in HasGlobalClassPermission. " + ex.Message + " Stack: " + ex.StackTrace, LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 Logging.Trace(LogLevel.Information, "Error building UserClassPermission. " + ex.Message);
                 throw new Exception("Error building UserClassPermission. " + ex.Message);
             }
@@ -1686,7 +1687,7 @@ namespace GarneRel.DeploySvc
                 {
                     // We only care about externalaccess. If it's not set in portal, the user has no access
                     Dictionary<Int32, GarneRel.Core.Security.PermissionType> permissions = Security.UserClassPermissions();
-                    if ((GarneRel.Core.Security.PermissionType)permissions[SystemClass.GetItemID("externalaccess")] == GarneRel.Core.Security.PermissionType.Allow)
+                    if ((GarneRel.Core.Security.PermissionType)permissions[SystemClass.GetItemID("externalaccess")] == GarneRel.Core.Security.PermissionType.manage)
                     {
                         returnValue = true;
                     }
@@ -1933,7 +1934,7 @@ namespace GarneRel.DeploySvc
                 coll.DeleteDirectRule(collectionID);
 
                 // Renewing the assigned schedule so that deleted rules in collections will be deleted instantly
-                GarneRel.Core.Deployment dep = new GarneRel.Core.Deployment(LogType.WebService);
+                GarneRel.Core.Deployment dep = new GarneRel.Core.Deployment(LogType.Webservice);
                 Log.WriteProgress("Creating new assigned schedule and deleting old ones for collection with ID '" + advertisementID + "'.");
                 dep.DeleteOldAssignment(advertisementID);
                 result = true;
@@ -2067,7 +2068,7 @@ namespace GarneRel.DeploySvc
 
                 // Check for advertisementID
                 Log.WriteProgress("Checking if advertisement with ID '" + advertisementID + "' exists.");
-                GarneRel.Core.Deployment dep = new GarneRel.Core.Deployment(LogType.WebService);
+                GarneRel.Core.Deployment dep = new GarneRel.Core.Deployment(LogType.Webservice);
                 if (dep.ExistsDeploymentByID(advertisementID))
                 {
                     result = true;
@@ -2098,7 +2099,7 @@ namespace GarneRel.DeploySvc
             {
                 try
                 {
-                    GarneRel.Core.Deployment dep = new GarneRel.Core.Deployment(LogType.WebService);
+                    GarneRel.Core.Deployment dep = new GarneRel.Core.Deployment(LogType.Webservice);
                     if (dep.ExistsRequiredAssignmentInLinkedCollection(resourceID, collectionID, packagetype))
                     {
                         string strDep = String.Empty;
@@ -2120,19 +2121,19 @@ namespace GarneRel.DeploySvc
                                 strDep = "Application";
                                 break;
                         }
-                        Logging.AddNew(LogType.WebService, "Collection '" + GarneRel.ConfigMgr.Query.GetCollectionName(collectionID) + "' has a " + strDep + " mandatory assignment for the computer '" + GarneRel.ConfigMgr.Query.GetComputerNameByID(int.Parse(resourceID), true) + ". ", LogLevel.Information, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Collection '" + GarneRel.ConfigMgr.Query.GetCollectionName(collectionID) + "' has a " + strDep + " mandatory assignment for the computer '" + GarneRel.ConfigMgr.Query.GetComputerNameByID(int.Parse(resourceID), true) + ". ", LogLevel.Information, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         result = true;
                     }
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.WebService, "Error in HasMandatoryAssignment. Error: " + ex.Message, LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Error in HasMandatoryAssignment. Error: " + ex.Message, LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     result = false;
                 }
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return false;
             }
 
@@ -2155,7 +2156,7 @@ namespace GarneRel.DeploySvc
             {
                 try
                 {
-                    GarneRel.Core.Deployment dep = new GarneRel.Core.Deployment(LogType.WebService);
+                    GarneRel.Core.Deployment dep = new GarneRel.Core.Deployment(LogType.Webservice);
                     if (dep.ExistsAvailableAssignmentInLinkedCollection(resourceID, collectionID, packagetype))
                     {
                         string strDep = String.Empty;
@@ -2177,19 +2178,19 @@ namespace GarneRel.DeploySvc
                                 strDep = "Application";
                                 break;
                         }
-                        Logging.AddNew(LogType.WebService, "Collection '" + GarneRel.ConfigMgr.Query.GetCollectionName(collectionID) + "' has a " + strDep + " available deployment for the computer '" + GarneRel.ConfigMgr.Query.GetComputerNameByID(int.Parse(resourceID), true) + ". ", LogLevel.Information, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Collection '" + GarneRel.ConfigMgr.Query.GetCollectionName(collectionID) + "' has a " + strDep + " available deployment for the computer '" + GarneRel.ConfigMgr.Query.GetComputerNameByID(int.Parse(resourceID), true) + ". ", LogLevel.Information, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         result = true;
                     }
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.WebService, "Error in HasAvailableDeployment. Error: " + ex.Message, LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Error in HasAvailableDeployment. Error: " + ex.Message, LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     result = false;
                 }
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return false;
             }
 
@@ -2214,20 +2215,20 @@ namespace GarneRel.DeploySvc
                     int computerID = GarneRel.ConfigMgr.Query.GetInactiveComputerIDByName(computername);
                     if(computerID > 0)
                     {
-                        Logging.AddNew(LogType.WebService, "Getting resource ID for inactive computer with name '" + computername + "'. Found, returning resourceid " + computerID + ". ", LogLevel.Information, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "Getting resource ID for inactive computer with name '" + computername + "'. Found, returning resourceid " + computerID + ". ", LogLevel.Information, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         resourceID = computerID;
                     }
                     
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.WebService, "Error getting resource ID for computer with name '" + computername + "'. " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Error getting resource ID for computer with name '" + computername + "'. " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     resourceID = 0;
                 }
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return 0;
             }
 
@@ -2250,23 +2251,23 @@ namespace GarneRel.DeploySvc
             {
                 try
                 {
-                    Logging.AddNew(LogType.WebService, "Getting resource ID for computer with name '" + computername + "'... ", LogLevel.Information, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Getting resource ID for computer with name '" + computername + "'... ", LogLevel.Information, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     int returnID = GarneRel.ConfigMgr.Query.GetComputerIDByName(computername, includeObsolete);
                     if (returnID > 0)
                     {
-                        Logging.AddNew(LogType.WebService, "'" + computername + "' has resource ID '" + returnID + "'... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                        Logging.AddNew(LogType.Webservice, "'" + computername + "' has resource ID '" + returnID + "'... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     }
                     resourceID = returnID;
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.WebService, "Error getting resource ID for computer with name '" + computername + "'." + ex.Message + ". ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Error getting resource ID for computer with name '" + computername + "'." + ex.Message + ". ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     resourceID = 0;
                 }
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return 0;
             }
 
@@ -2284,11 +2285,11 @@ namespace GarneRel.DeploySvc
         {
             if (HasClientAccess)
             {
-                Logging.AddNew(LogType.WebService, logEntry + " ", LogLevel.Information, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, logEntry + " ", LogLevel.Information, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
             }
         }
         #endregion AddLogEntry
@@ -2306,19 +2307,19 @@ namespace GarneRel.DeploySvc
                 DataTable coll = null;
                 try
                 {
-                    Logging.AddNew(LogType.WebService, "Getting collections with OSD Task Sequence deployments... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Getting collections with OSD Task Sequence deployments... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     coll = GarneRel.ConfigMgr.Query.GetCollectionsWithOSDTS();
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to complete. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Failed to complete. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     coll = null;
                 }
                 return coll;
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return null;
             }
         }
@@ -2337,19 +2338,19 @@ namespace GarneRel.DeploySvc
                 System.Data.DataTable ots = null;
                 try
                 {
-                    Logging.AddNew(LogType.WebService, "Getting OS Image for passed Task Sequence.", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Getting OS Image for passed Task Sequence.", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     ots = GarneRel.ConfigMgr.Query.GetTaskSequenceOSImage(packageID);
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.WebService, "Failed to complete. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                    Logging.AddNew(LogType.Webservice, "Failed to complete. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     ots = null;
                 }
                 return ots;
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return null;
             }
         }
@@ -2369,7 +2370,7 @@ namespace GarneRel.DeploySvc
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return false;
             }
         }
@@ -2403,7 +2404,7 @@ namespace GarneRel.DeploySvc
             }
             else
             {
-                Logging.AddNew(LogType.WebService, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                 return null;
             }
         }

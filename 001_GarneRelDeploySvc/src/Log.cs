@@ -10,7 +10,7 @@ namespace GarneRel.DeploySvc
     /// </summary>
     public class Log
     {
-        public static string BaseApplicationPath = AppDomain.CurrentDomain.BaseDirectory + @"logs\";
+        public static string BaseApplicationPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"logs\");
         private static string logfilename = "WakeOnLan.log";
         private static DateTime _lastSizeCheck = DateTime.MinValue;
 

@@ -12,7 +12,7 @@ namespace service.classes
     /// </summary>
     class Log
     {
-        public static string BaseApplicationPath = AppDomain.CurrentDomain.BaseDirectory + @"logs\";
+        public static string BaseApplicationPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"logs\");
         static string logfilename = "CachingService.log";
         static DateTime _lastSizeCheck = DateTime.MinValue;
         /// <summary>

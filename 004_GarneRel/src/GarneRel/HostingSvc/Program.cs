@@ -8,6 +8,7 @@ using System.ServiceProcess;
 using System.Management;
 using System.IO;
 using service.classes;
+using Log = service.classes.Log;
 using System.Timers;
 using GarneRel.HostingSvc.CMPDeploymentService;
 using System.ServiceModel;
@@ -49,7 +50,7 @@ namespace GarneRel.HostingSvc
         /// <summary>
         /// Path of log folder (in host bin folder)
         /// </summary>
-        public static string BaseApplicationPath = AppDomain.CurrentDomain.BaseDirectory + "logs\\";
+        public static string BaseApplicationPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "logs\\");
 
         /// <summary>
         /// Information stored about the Cahching Service in WindowsServices

@@ -16,14 +16,13 @@ namespace GarneRel.Caching.Service
         public void SynchronizeComputers()
         {            
             service.classes.Log.WriteProgress("SynchronizeComputers : SynchronizeComputers was initialized from host.");
-            // The log text says computers, but the sync type forced is ServerPrivilegesOnly.
-            Tasks.ForceSync(CachingServiceSyncSchedule.EnumSyncType.ServerPrivilegesOnly);
+            Tasks.ForceSync(CachingServiceSyncSchedule.EnumSyncType.Computer);
         }
 
         public void SynchronizeGroups()
         {
             service.classes.Log.WriteProgress("SynchronizeGroups : SynchronizeGroups was initialized from a client.");
-            Tasks.ForceSync(CachingServiceSyncSchedule.EnumSyncType.Department);
+            Tasks.ForceSync(CachingServiceSyncSchedule.EnumSyncType.Group);
         }
 
         /// <summary>
@@ -64,7 +63,7 @@ namespace GarneRel.Caching.Service
             service.classes.Log.WriteProgress("GetSoftwareCount : GetSoftwareCount was initialized from a client.");
 
             // GetAll loads the whole collection just to count it.
-            return Software.GetAll().Count;
+            return Core.DAL.Software.GetAll().Count;
         }
 
         public string GetVersion()

@@ -7,6 +7,8 @@ using GarneRel.Core.DAL;
 using GarneRel.Core;
 using GarneRel.ConfigMgr;
 using service.classes;
+using Log = service.classes.Log;
+using Computer = GarneRel.Core.DAL.Computer;
 
 namespace GarneRel.Caching.Service
 {
@@ -468,7 +470,7 @@ namespace GarneRel.Caching.Service
                         var updateQ = new UpdateQueryBuilder();
                         updateQ.Table = "[" + ComputerItem.TableName + "]";
                         updateQ.SetField(ComputerItem.Field.State.ToString(), computer.State);
-                        updateQ.AddWhere(ComputerItem.Field.Id.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Comparison.EQUALS, computer.Id);
+                        updateQ.AddWhere(ComputerItem.Field.ID.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Comparison.EQUALS, computer.Id);
                         SqlHelper.ExecuteNonQuery(updateQ.BuildQuery());
                     }
                 }
@@ -609,9 +611,9 @@ namespace GarneRel.Caching.Service
                             {
                                 var insertQuery = new UpdateQueryBuilder();
                                 insertQuery.Table = "[" + ComputerItem.TableName + "]";
-                                insertQuery.SetField(ComputerItem.Field.Netbios_Name0.ToString(), GetComputerNumber(tmpMDTComputer["Description"].ToString()));
-                                insertQuery.SetField(ComputerItem.Field.MdtId.ToString(), int.Parse(tmpMDTComputer["ID"].ToString()));
-                                insertQuery.SetField(ComputerItem.Field.MDTMacaddress.ToString(), tmpMDTComputer["MacAddress"].ToString());
+                                insertQuery.SetField(ComputerItem.Field.Number.ToString(), GetComputerNumber(tmpMDTComputer["Description"].ToString()));
+                                insertQuery.SetField(ComputerItem.Field.MdtID.ToString(), int.Parse(tmpMDTComputer["ID"].ToString()));
+                                insertQuery.SetField(ComputerItem.Field.MDTMacAddress.ToString(), tmpMDTComputer["MacAddress"].ToString());
                                 insertQuery.SetField(ComputerItem.Field.MDTSMBIOSGUID.ToString(), tmpMDTComputer["UUID"].ToString());
                                 // MachineObjectOU comes from the first settings row whose
                                 // ComputerName or OSDComputerName equals the Description. The
@@ -619,7 +621,7 @@ namespace GarneRel.Caching.Service
                                 if ((from x in mdtSettings.AsEnumerable() where x.Field<string>("ComputerName") == tmpMDTComputer["Description"].ToString() || x.Field<string>("OSDComputerName") == tmpMDTComputer["Description"].ToString() select x).Any())
                                 {
                                     // Check for setting or OSDSetting
-                                    insertQuery.SetField(ComputerItem.Field.MachineObjectOU.ToString(), (from x in mdtSettings.AsEnumerable() where x.Field<string>("ComputerName") == tmpMDTComputer["Description"].ToString() || x.Field<string>("OSDComputerName") == tmpMDTComputer["Description"].ToString() select x).FirstOrDefault()["MachineObjectOU"].ToString());
+                                    insertQuery.SetField(ComputerItem.Field.MDTOU.ToString(), (from x in mdtSettings.AsEnumerable() where x.Field<string>("ComputerName") == tmpMDTComputer["Description"].ToString() || x.Field<string>("OSDComputerName") == tmpMDTComputer["Description"].ToString() select x).FirstOrDefault()["MachineObjectOU"].ToString());
                                 }
                                 // The update is keyed by name, so every portal row with this name
                                 // gets the MDT values.
@@ -641,14 +643,14 @@ namespace GarneRel.Caching.Service
                                 var insertQuery = new InsertQueryBuilder();
                                 insertQuery.Table = "[" + ComputerItem.TableName + "]";
                                 insertQuery.SetField(ComputerItem.Field.Name.ToString(), tmpMDTComputer["Description"].ToString());
-                                insertQuery.SetField(ComputerItem.Field.Netbios_Name0.ToString(), GetComputerNumber(tmpMDTComputer["Description"].ToString()));
-                                insertQuery.SetField(ComputerItem.Field.MdtId.ToString(), int.Parse(tmpMDTComputer["ID"].ToString()));
-                                insertQuery.SetField(ComputerItem.Field.MDTMacaddress.ToString(), tmpMDTComputer["MacAddress"].ToString());
+                                insertQuery.SetField(ComputerItem.Field.Number.ToString(), GetComputerNumber(tmpMDTComputer["Description"].ToString()));
+                                insertQuery.SetField(ComputerItem.Field.MdtID.ToString(), int.Parse(tmpMDTComputer["ID"].ToString()));
+                                insertQuery.SetField(ComputerItem.Field.MDTMacAddress.ToString(), tmpMDTComputer["MacAddress"].ToString());
                                 insertQuery.SetField(ComputerItem.Field.MDTSMBIOSGUID.ToString(), tmpMDTComputer["UUID"].ToString());
                                 if ((from x in mdtSettings.AsEnumerable() where x.Field<string>("ComputerName") == tmpMDTComputer["Description"].ToString() || x.Field<string>("OSDComputerName") == tmpMDTComputer["Description"].ToString() select x).Any())
                                 {
                                     // Check for setting or OSDSetting
-                                    insertQuery.SetField(ComputerItem.Field.MachineObjectOU.ToString(), (from x in mdtSettings.AsEnumerable() where x.Field<string>("ComputerName") == tmpMDTComputer["Description"].ToString() || x.Field<string>("OSDComputerName") == tmpMDTComputer["Description"].ToString() select x).FirstOrDefault()["MachineObjectOU"].ToString());
+                                    insertQuery.SetField(ComputerItem.Field.MDTOU.ToString(), (from x in mdtSettings.AsEnumerable() where x.Field<string>("ComputerName") == tmpMDTComputer["Description"].ToString() || x.Field<string>("OSDComputerName") == tmpMDTComputer["Description"].ToString() select x).FirstOrDefault()["MachineObjectOU"].ToString());
                                 }
                                 // Computers known only from MDT start inactive and have no
                                 // ResourceID, so SetState marks them as a conflict until ConfigMgr
@@ -909,13 +911,13 @@ namespace GarneRel.Caching.Service
                                             updateQ.SetField(ComputerItem.Field.MACAddress.ToString(), configMgrComputer["MAC_Addresses"].ToString());
                                         step = "Resource_Domain_OR_Workgr0";
                                         if (configMgrComputer["Resource_Domain_OR_Workgr0"] != null)
-                                            updateQ.SetField(ComputerItem.Field.ResourceDomainORWorkgr.ToString(), configMgrComputer["Resource_Domain_OR_Workgr0"].ToString());
+                                            updateQ.SetField(ComputerItem.Field.Domain.ToString(), configMgrComputer["Resource_Domain_OR_Workgr0"].ToString());
                                         step = "Sitecode";
                                         if (configMgrComputer["Sitecode"] != null)
-                                            updateQ.SetField(ComputerItem.Field.Sitecode.ToString(), configMgrComputer["Sitecode"].ToString());
+                                            updateQ.SetField(ComputerItem.Field.SiteCode.ToString(), configMgrComputer["Sitecode"].ToString());
                                         step = "OperatingSystem";
                                         if (configMgrComputer["OperatingSystem"] != null)
-                                            updateQ.SetField(ComputerItem.Field.Operatingsystem.ToString(), configMgrComputer["OperatingSystem"].ToString());
+                                            updateQ.SetField(ComputerItem.Field.OperatingSystem.ToString(), configMgrComputer["OperatingSystem"].ToString());
                                         step = "SMBIOS_GUID0";
                                         if (configMgrComputer["SMBIOS_GUID0"] != null)
                                         {
@@ -924,7 +926,7 @@ namespace GarneRel.Caching.Service
                                         }
                                         step = "User_Name0";
                                         if (configMgrComputer["User_Name0"] != null)
-                                            updateQ.SetField(ComputerItem.Field.Username.ToString(), configMgrComputer["User_Name0"].ToString());
+                                            updateQ.SetField(ComputerItem.Field.UserName.ToString(), configMgrComputer["User_Name0"].ToString());
                                         if (GlobalSettings.IsConfigMgr2012Plus())
                                         {
                                             step = "Virtual_Machine_Host_Name0";
@@ -934,7 +936,7 @@ namespace GarneRel.Caching.Service
                                                 updateQ.SetField(ComputerItem.Field.VirtualMachineHostName.ToString(), vmhost);
                                                 // A computer counts as virtual exactly when it has a
                                                 // non-empty host name.
-                                                updateQ.SetField(ComputerItem.Field.VirtualMachine.ToString(), (vmhost != string.Empty));
+                                                updateQ.SetField(ComputerItem.Field.IsVirtualMachine.ToString(), (vmhost != string.Empty));
                                             }
                                             step = "WTGUniqueKey";
                                             if (configMgrComputer["WTGUniqueKey"] != null)
@@ -944,7 +946,7 @@ namespace GarneRel.Caching.Service
                                             {
                                                 DateTime lastLogonTimestamp;
                                                 if (DateTime.TryParse(configMgrComputer["Last_Logon_Timestamp0"].ToString(), out lastLogonTimestamp))
-                                                    updateQ.SetField(ComputerItem.Field.LastLogonTimestamp.ToString(), Core.Utilities.DateTimeConverter.DatetimeStringToDatabaseString(configMgrComputer["Last_Logon_Timestamp0"].ToString(), true, null));
+                                                    updateQ.SetField(ComputerItem.Field.LastLogonTime.ToString(), Core.Utilities.DateTimeConverter.DatetimeStringToDatabaseString(configMgrComputer["Last_Logon_Timestamp0"].ToString(), true, null));
                                             }
                                         }
                                         step = "Client_Type0";
@@ -955,24 +957,24 @@ namespace GarneRel.Caching.Service
                                         {
                                             DateTime cmDateTime;
                                             if (DateTime.TryParse(configMgrComputer["Creation_Date0"].ToString(), out cmDateTime))
-                                                updateQ.SetField(ComputerItem.Field.CreationDate.ToString(), Core.Utilities.DateTimeConverter.DatetimeStringToDatabaseString(configMgrComputer["Creation_Date0"].ToString(), true, null));
+                                                updateQ.SetField(ComputerItem.Field.CMCreationDate.ToString(), Core.Utilities.DateTimeConverter.DatetimeStringToDatabaseString(configMgrComputer["Creation_Date0"].ToString(), true, null));
                                         }
                                         step = "Decommissioned0";
                                         if (configMgrComputer["Decommissioned0"] != null)
-                                            updateQ.SetField(ComputerItem.Field.Decommissioned.ToString(), configMgrComputer["Decommissioned0"].ToString());
+                                            updateQ.SetField(ComputerItem.Field.CMDecommissioned.ToString(), configMgrComputer["Decommissioned0"].ToString());
                                         step = "SMS_Unique_Identifier0";
                                         if (configMgrComputer["SMS_Unique_Identifier0"] != null)
-                                            updateQ.SetField(ComputerItem.Field.SMSUniqueIdentifier.ToString(), configMgrComputer["SMS_Unique_Identifier0"].ToString());
+                                            updateQ.SetField(ComputerItem.Field.CMUniqueIdentifier.ToString(), configMgrComputer["SMS_Unique_Identifier0"].ToString());
                                         step = "Obsolete0";
                                         // Only the text "1" maps to true. Empty or any other value
                                         // maps to false.
                                         if (configMgrComputer["Obsolete0"] != null)
                                             updateQ.SetField(ComputerItem.Field.Obsolete.ToString(), string.IsNullOrEmpty(configMgrComputer["Obsolete0"].ToString()) ? false : (configMgrComputer["Obsolete0"].ToString() == "1" ? true : false));
                                         step = "rowversion";
-                                        updateQ.SetField(ComputerItem.Field.Rowversion.ToString(), configMgrRowversion);
+                                        updateQ.SetField(ComputerItem.Field.RowVersion.ToString(), configMgrRowversion);
                                         step = "Netbios_Name0";
                                         if (configMgrComputer["Netbios_Name0"] != null)
-                                            updateQ.SetField(ComputerItem.Field.Netbios_Name0.ToString(), GetComputerNumber(configMgrComputer["Netbios_Name0"].ToString()));
+                                            updateQ.SetField(ComputerItem.Field.Number.ToString(), GetComputerNumber(configMgrComputer["Netbios_Name0"].ToString()));
                                         step = "Active0";
                                         // A missing Active0 column value is stored as false rather
                                         // than being left unchanged.
@@ -1010,7 +1012,7 @@ namespace GarneRel.Caching.Service
                                         }
                                         step = "Distinguished_Name0";
                                         if (configMgrComputer["Distinguished_Name0"] != null)
-                                            updateQ.SetField(ComputerItem.Field.ComputerObjectOU.ToString(), configMgrComputer["Distinguished_Name0"].ToString());
+                                            updateQ.SetField(ComputerItem.Field.DistinguishedName.ToString(), configMgrComputer["Distinguished_Name0"].ToString());
                                         step = "PrimaryUser";
                                         try
                                         {
@@ -1032,7 +1034,7 @@ namespace GarneRel.Caching.Service
                                                 // runs.
                                                 if (results != null && results.Length > 0)
                                                 {
-                                                    updateQ.SetField(ComputerItem.Field.MdtId.ToString(), int.Parse(results[0]["ID"].ToString()));
+                                                    updateQ.SetField(ComputerItem.Field.MdtID.ToString(), int.Parse(results[0]["ID"].ToString()));
                                                 }
                                             }
                                             catch (Exception ex)
@@ -1094,13 +1096,13 @@ namespace GarneRel.Caching.Service
                                             insertQuery.SetField(ComputerItem.Field.MACAddress.ToString(), configMgrComputer["MAC_Addresses"].ToString());
                                         step = "Resource_Domain_OR_Workgr0";
                                         if (configMgrComputer["Resource_Domain_OR_Workgr0"] != null)
-                                            insertQuery.SetField(ComputerItem.Field.ResourceDomainORWorkgr.ToString(), configMgrComputer["Resource_Domain_OR_Workgr0"].ToString());
+                                            insertQuery.SetField(ComputerItem.Field.Domain.ToString(), configMgrComputer["Resource_Domain_OR_Workgr0"].ToString());
                                         step = "Sitecode";
                                         if (configMgrComputer["Sitecode"] != null)
-                                            insertQuery.SetField(ComputerItem.Field.Sitecode.ToString(), configMgrComputer["Sitecode"].ToString());
+                                            insertQuery.SetField(ComputerItem.Field.SiteCode.ToString(), configMgrComputer["Sitecode"].ToString());
                                         step = "OperatingSystem";
                                         if (configMgrComputer["OperatingSystem"] != null)
-                                            insertQuery.SetField(ComputerItem.Field.Operatingsystem.ToString(), configMgrComputer["OperatingSystem"].ToString());
+                                            insertQuery.SetField(ComputerItem.Field.OperatingSystem.ToString(), configMgrComputer["OperatingSystem"].ToString());
                                         step = "SMBIOS_GUID0";
                                         if (configMgrComputer["SMBIOS_GUID0"] != null)
                                         {
@@ -1109,7 +1111,7 @@ namespace GarneRel.Caching.Service
                                         }
                                         step = "User_Name0";
                                         if (configMgrComputer["User_Name0"] != null)
-                                            insertQuery.SetField(ComputerItem.Field.Username.ToString(), configMgrComputer["User_Name0"].ToString());
+                                            insertQuery.SetField(ComputerItem.Field.UserName.ToString(), configMgrComputer["User_Name0"].ToString());
                                         if (GlobalSettings.IsConfigMgr2012Plus())
                                         {
 
@@ -1118,7 +1120,7 @@ namespace GarneRel.Caching.Service
                                             {
                                                 string vmhost = configMgrComputer["Virtual_Machine_Host_Name0"].ToString();
                                                 insertQuery.SetField(ComputerItem.Field.VirtualMachineHostName.ToString(), vmhost);
-                                                insertQuery.SetField(ComputerItem.Field.VirtualMachine.ToString(), (vmhost != string.Empty));
+                                                insertQuery.SetField(ComputerItem.Field.IsVirtualMachine.ToString(), (vmhost != string.Empty));
                                             }
                                             step = "WTGUniqueKey";
                                             if (configMgrComputer["WTGUniqueKey"] != null)
@@ -1128,7 +1130,7 @@ namespace GarneRel.Caching.Service
                                             {
                                                 DateTime lastLogonTimestamp;
                                                 if (DateTime.TryParse(configMgrComputer["Last_Logon_Timestamp0"].ToString(), out lastLogonTimestamp))
-                                                    insertQuery.SetField(ComputerItem.Field.LastLogonTimestamp.ToString(), Core.Utilities.DateTimeConverter.DatetimeStringToDatabaseString(configMgrComputer["Last_Logon_Timestamp0"].ToString(), true, null));
+                                                    insertQuery.SetField(ComputerItem.Field.LastLogonTime.ToString(), Core.Utilities.DateTimeConverter.DatetimeStringToDatabaseString(configMgrComputer["Last_Logon_Timestamp0"].ToString(), true, null));
                                             }
                                         }
                                         step = "Client_Type0";
@@ -1139,22 +1141,22 @@ namespace GarneRel.Caching.Service
                                         {
                                             DateTime cmDateTime;
                                             if (DateTime.TryParse(configMgrComputer["Creation_Date0"].ToString(), out cmDateTime))
-                                                insertQuery.SetField(ComputerItem.Field.CreationDate.ToString(), Core.Utilities.DateTimeConverter.DatetimeStringToDatabaseString(configMgrComputer["Creation_Date0"].ToString(), true, null));
+                                                insertQuery.SetField(ComputerItem.Field.CMCreationDate.ToString(), Core.Utilities.DateTimeConverter.DatetimeStringToDatabaseString(configMgrComputer["Creation_Date0"].ToString(), true, null));
                                         }
                                         step = "Decommissioned0";
                                         if (configMgrComputer["Decommissioned0"] != null)
-                                            insertQuery.SetField(ComputerItem.Field.Decommissioned.ToString(), configMgrComputer["Decommissioned0"].ToString());
+                                            insertQuery.SetField(ComputerItem.Field.CMDecommissioned.ToString(), configMgrComputer["Decommissioned0"].ToString());
                                         step = "SMS_Unique_Identifier0";
                                         if (configMgrComputer["SMS_Unique_Identifier0"] != null)
-                                            insertQuery.SetField(ComputerItem.Field.SMSUniqueIdentifier.ToString(), configMgrComputer["SMS_Unique_Identifier0"].ToString());
+                                            insertQuery.SetField(ComputerItem.Field.CMUniqueIdentifier.ToString(), configMgrComputer["SMS_Unique_Identifier0"].ToString());
                                         step = "Obsolete0";
                                         if (configMgrComputer["Obsolete0"] != null)
                                             insertQuery.SetField(ComputerItem.Field.Obsolete.ToString(), string.IsNullOrEmpty(configMgrComputer["Obsolete0"].ToString()) ? false : (configMgrComputer["Obsolete0"].ToString() == "1" ? true : false));
                                         step = "rowversion";
-                                        insertQuery.SetField(ComputerItem.Field.Rowversion.ToString(), configMgrRowversion);
+                                        insertQuery.SetField(ComputerItem.Field.RowVersion.ToString(), configMgrRowversion);
                                         step = "Netbios_Name0";
                                         if (configMgrComputer["Netbios_Name0"] != null)
-                                            insertQuery.SetField(ComputerItem.Field.Netbios_Name0.ToString(), GetComputerNumber(configMgrComputer["Netbios_Name0"].ToString()));
+                                            insertQuery.SetField(ComputerItem.Field.Number.ToString(), GetComputerNumber(configMgrComputer["Netbios_Name0"].ToString()));
                                         step = "Active0";
                                         if (configMgrComputer["Active0"] != null && configMgrComputer["Active0"].ToString() != string.Empty)
                                             insertQuery.SetField(ComputerItem.Field.Active.ToString(), string.IsNullOrEmpty(configMgrComputer["Active0"].ToString()) ? false : (configMgrComputer["Active0"].ToString() == "1" ? true : false));
@@ -1185,7 +1187,7 @@ namespace GarneRel.Caching.Service
                                         }
                                         step = "Distinguished_Name0";
                                         if (configMgrComputer["Distinguished_Name0"] != null)
-                                            insertQuery.SetField(ComputerItem.Field.ComputerObjectOU.ToString(), configMgrComputer["Distinguished_Name0"].ToString());
+                                            insertQuery.SetField(ComputerItem.Field.DistinguishedName.ToString(), configMgrComputer["Distinguished_Name0"].ToString());
                                         step = "PrimaryUser";
                                         try
                                         {
@@ -1203,7 +1205,7 @@ namespace GarneRel.Caching.Service
                                             {
                                                 if (results != null && results.Length > 0)
                                                 {
-                                                    insertQuery.SetField(ComputerItem.Field.MdtId.ToString(), int.Parse(results[0]["ID"].ToString()));
+                                                    insertQuery.SetField(ComputerItem.Field.MdtID.ToString(), int.Parse(results[0]["ID"].ToString()));
                                                 }
                                             }
                                             catch (Exception ex)

@@ -37,9 +37,9 @@ namespace GarneRel.Caching.Service
                     if (_isCancelled)
                         return;
 
-                    if (dep.Type == GarneRel.Core.DAL.DepartmentItem.QueryType.List)
+                    if (dep.Type == GarneRel.Core.DAL.DepartmentItem.QueryType.Filter)
                         LinkFilters(dep);
-                    else if (dep.Type == GarneRel.Core.DAL.DepartmentItem.QueryType.ConfigMgr)
+                    else if (dep.Type == GarneRel.Core.DAL.DepartmentItem.QueryType.Collection)
                         LinkFromResource(dep);
                 }
             }
@@ -92,12 +92,12 @@ namespace GarneRel.Caching.Service
                         return;
 
                     // Get items from filter
-                    var depComputers = GarneRel.Core.DAL.Computer.GetFilteredResources2(filter.Expression, null, GarneRel.Core.DAL.Computer.FilterReturnType.Count); // Passing null indicates we don't have any cached lists to use
+                    var depComputers = GarneRel.Core.DAL.Computer.GetFilteredResources2(filter.Expression, null, GarneRel.Core.DAL.Computer.FilterReturnType.PortalObject); // Passing null indicates we don't have any cached lists to use
 
                     // Counts only links actually made; stopping early skips the summary log line
                     // below.
                     int idx = 0;
-                    foreach (GarneRel.Core.DAL.ComputerItem tmpComputer in depComputers)
+                    foreach (GarneRel.Core.DAL.ComputerItem tmpComputer in (IList<GarneRel.Core.DAL.ComputerItem>)depComputers)
                     {
                         // A cancel here leaves the department with only the computers linked so
                         // far.

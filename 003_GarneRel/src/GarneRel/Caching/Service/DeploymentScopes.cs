@@ -8,6 +8,9 @@ using GarneRel.Core.DAL;
 using GarneRel.Core.DAL.Interfaces;
 using GarneRel.Core.Utilities;
 using service.classes;
+using Log = service.classes.Log;
+using Computer = GarneRel.Core.DAL.Computer;
+using Query = GarneRel.ConfigMgr.Query;
 
 namespace GarneRel.Caching.Service
 {
@@ -50,25 +53,25 @@ namespace GarneRel.Caching.Service
                         case "filter":
                             // Special case, if we have a filter
                             // Just return users/computers based on this filter
-                            if (deploymentScope.ResourceType == (int)DistributionScopeItem.Resource.User)
+                            if (deploymentScope.ResourceType == (int)PortalResourceType.TargetUsers)
                             {
                                 // Loads every user and filters in memory on each scope that needs
                                 // it.
-                                IList<UserItem> returnList = User.GetFilteredUsers(deploymentScope.Filter, User.GetAll());
+                                IList<UserItem> returnList = (IList<UserItem>)User.GetFilteredUsers(deploymentScope.Filter, User.GetAll());
                                 scopeCount = returnList.Count;
                             }
-                            if (deploymentScope.ResourceType == (int)DistributionScopeItem.Resource.Computer)
+                            if (deploymentScope.ResourceType == (int)PortalResourceType.TargetComputers)
                             {
-                                var returnList = Computer.GetFilteredResources3(deploymentScope.Filter, Computer.GetAll());
+                                var returnList = (IList<GarneRel.Core.DAL.ComputerItem>)Computer.GetFilteredResources3(deploymentScope.Filter, Computer.GetAll());
                                 scopeCount = returnList.Count;
                             }
                             break;
                         case "collection":
-                            if (deploymentScope.ResourceType == (int) DistributionScopeItem.Resource.User)
+                            if (deploymentScope.ResourceType == (int) PortalResourceType.TargetUsers)
                             {
                                 scopeCount = GetCollectionCount(deploymentScope, User.GetAll().Cast<IDbObject>().ToList());
                             }
-                            if (deploymentScope.ResourceType == (int)DistributionScopeItem.Resource.Computer)
+                            if (deploymentScope.ResourceType == (int)PortalResourceType.TargetComputers)
                             {
                                 scopeCount = GetCollectionCount(deploymentScope, Computer.GetAll().Cast<IDbObject>().ToList());
                             }
@@ -79,11 +82,11 @@ namespace GarneRel.Caching.Service
                     Log.WriteProgress(string.Format("DeploymentScopeTask : Deployment Scope '{0}' contains {1} objects.",deploymentScope.Name, scopeCount));
 
                     // Both fields go in one update so the count and its timestamp always match.
-                    updateQueryBuilder.SetField(DistributionScopeItem.Field.TotalCount.ToString(), scopeCount);
+                    updateQueryBuilder.SetField(DistributionScopeItem.Field.MemberCount.ToString(), scopeCount);
                     // Local server time, not UTC.
-                    updateQueryBuilder.SetField(DistributionScopeItem.Field.TotalCountLastUpdate.ToString(), DateTimeConverter.DatetimeValueToDatabaseString(DateTime.Now));
+                    updateQueryBuilder.SetField(DistributionScopeItem.Field.LastSummarized.ToString(), DateTimeConverter.DatetimeValueToDatabaseString(DateTime.Now));
 
-                    updateQueryBuilder.AddWhere(DistributionScopeItem.Field.Id, CodeEngine.Framework.QueryBuilder.Enums.Comparison.Equals, deploymentScope.Id);
+                    updateQueryBuilder.AddWhere(DistributionScopeItem.Field.ID, CodeEngine.Framework.QueryBuilder.Enums.Comparison.Equals, deploymentScope.Id);
                     if (_debug) Log.WriteProgress("DeploymentScopeTask : SQL : " + updateQueryBuilder.BuildQuery());
 
                     SqlHelper.ExecuteNonQuery(updateQueryBuilder.BuildQuery());

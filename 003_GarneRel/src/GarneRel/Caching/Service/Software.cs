@@ -7,6 +7,7 @@ using GarneRel.Core.Utilities;
 using CodeEngine.Framework.QueryBuilder.Enums;
 using CodeEngine.Framework.QueryBuilder;
 using service.classes;
+using Log = service.classes.Log;
 using GarneRel.Core;
 using System.Collections;
 
@@ -145,17 +146,17 @@ namespace GarneRel.Caching.Service
                             {
                                 Table = string.Format("[{0}]", SoftwareItem.TableName),
                             };
-                            q.SetField(SoftwareItem.Field.ApplicationLogonRequirement.ToString(), appl["LogonRequirement"]);
-                            q.SetField(SoftwareItem.Field.PackageId.ToString(), appl["PackageID"].ToString());
-                            q.SetField(SoftwareItem.Field.PackageName.ToString(), appl["DisplayName"].ToString());
-                            q.SetField(SoftwareItem.Field.PackageShortName.ToString(), appl["ShortName"].ToString());
-                            q.SetField(SoftwareItem.Field.Publisher.ToString(), appl["Manufacturer"].ToString());
-                            q.SetField(SoftwareItem.Field.PackageVersion.ToString(), appl["SoftwareVersion"].ToString());
+                            q.SetField(SoftwareItem.Field.LogonRequirement.ToString(), appl["LogonRequirement"]);
+                            q.SetField(SoftwareItem.Field.PackageID.ToString(), appl["PackageID"].ToString());
+                            q.SetField(SoftwareItem.Field.Name.ToString(), appl["DisplayName"].ToString());
+                            q.SetField(SoftwareItem.Field.ShortName.ToString(), appl["ShortName"].ToString());
+                            q.SetField(SoftwareItem.Field.Manufacturer.ToString(), appl["Manufacturer"].ToString());
+                            q.SetField(SoftwareItem.Field.Version.ToString(), appl["SoftwareVersion"].ToString());
                             q.SetField(SoftwareItem.Field.Language.ToString(), appl["Language"].ToString());
                             // 6000 marks the row as an application. MarkAndRemoveUnpresentSoftware
                             // relies on this value to pick the application list.
-                            q.SetField(SoftwareItem.Field.PackageTypeId.ToString(), 6000);
-                            q.SetField(SoftwareItem.Field.CIId.ToString(), appl["CI_ID"].ToString());
+                            q.SetField(SoftwareItem.Field.PackageTypeID.ToString(), 6000);
+                            q.SetField(SoftwareItem.Field.CI_ID.ToString(), appl["CI_ID"].ToString());
                             q.SetField(SoftwareItem.Field.IsExpired.ToString(), Convert.ToBoolean(appl["IsExpired"]));
                             // A superseded value of "1" means true. Empty or any other value means
                             // false, for example "0" or "True" both give false.
@@ -163,7 +164,7 @@ namespace GarneRel.Caching.Service
                                 q.SetField(SoftwareItem.Field.IsSuperseded.ToString(), string.IsNullOrEmpty(appl["IsSuperseded"].ToString()) ? false : appl["IsSuperseded"].ToString() == "1" ? true : false);
                             if (appl["IsSuperseding"] != null)
                                 q.SetField(SoftwareItem.Field.IsSuperseding.ToString(), string.IsNullOrEmpty(appl["IsSuperseding"].ToString()) ? false : appl["IsSuperseding"].ToString() == "1" ? true : false);
-                            q.AddWhere(new WhereClause(SoftwareItem.Field.PackageId.ToString(), Comparison.Equals, appl["PackageID"].ToString()));
+                            q.AddWhere(new WhereClause(SoftwareItem.Field.PackageID.ToString(), Comparison.Equals, appl["PackageID"].ToString()));
                             if (_debug) Log.WriteProgress("SoftwareTask : SQL : " + q.BuildQuery());
                             SqlHelper.ExecuteNonQuery(q.BuildQuery());
                             // Recording the PackageID protects this application from the delete
@@ -184,14 +185,14 @@ namespace GarneRel.Caching.Service
                                 {
                                     Table = string.Format("[{0}]", SoftwareItem.TableName)
                                 };
-                                q.SetField(SoftwareItem.Field.ApplicationLogonRequirement.ToString(), appl["LogonRequirement"]);
-                                q.SetField(SoftwareItem.Field.PackageId.ToString(), appl["PackageID"].ToString());
-                                q.SetField(SoftwareItem.Field.PackageName.ToString(), appl["DisplayName"].ToString());
-                                q.SetField(SoftwareItem.Field.PackageShortName.ToString(), appl["ShortName"].ToString());
-                                q.SetField(SoftwareItem.Field.Publisher.ToString(), appl["Manufacturer"].ToString());
-                                q.SetField(SoftwareItem.Field.PackageVersion.ToString(), appl["SoftwareVersion"].ToString());
-                                q.SetField(SoftwareItem.Field.PackageTypeId.ToString(), 6000);
-                                q.SetField(SoftwareItem.Field.CIId.ToString(), appl["CI_ID"].ToString());
+                                q.SetField(SoftwareItem.Field.LogonRequirement.ToString(), appl["LogonRequirement"]);
+                                q.SetField(SoftwareItem.Field.PackageID.ToString(), appl["PackageID"].ToString());
+                                q.SetField(SoftwareItem.Field.Name.ToString(), appl["DisplayName"].ToString());
+                                q.SetField(SoftwareItem.Field.ShortName.ToString(), appl["ShortName"].ToString());
+                                q.SetField(SoftwareItem.Field.Manufacturer.ToString(), appl["Manufacturer"].ToString());
+                                q.SetField(SoftwareItem.Field.Version.ToString(), appl["SoftwareVersion"].ToString());
+                                q.SetField(SoftwareItem.Field.PackageTypeID.ToString(), 6000);
+                                q.SetField(SoftwareItem.Field.CI_ID.ToString(), appl["CI_ID"].ToString());
                                 q.SetField(SoftwareItem.Field.IsExpired.ToString(), Convert.ToBoolean(appl["IsExpired"]));
                                 if (appl["IsSuperseded"] != null)
                                     q.SetField(SoftwareItem.Field.IsSuperseded.ToString(), string.IsNullOrEmpty(appl["IsSuperseded"].ToString()) ? false : appl["IsSuperseded"].ToString() == "1" ? true : false);
@@ -199,7 +200,7 @@ namespace GarneRel.Caching.Service
                                     q.SetField(SoftwareItem.Field.IsSuperseding.ToString(), string.IsNullOrEmpty(appl["IsSuperseding"].ToString()) ? false : appl["IsSuperseding"].ToString() == "1" ? true : false);
                                 // CreatedBy is written only on insert, so later updates never
                                 // change the owning user.
-                                q.SetField(SoftwareItem.Field.UserId.ToString(), appl["CreatedBy"].ToString());
+                                q.SetField(SoftwareItem.Field.Owner.ToString(), appl["CreatedBy"].ToString());
                                 if (_debug) Log.WriteProgress("SoftwareTask : SQL : " + q.BuildQuery());
                                 SqlHelper.ExecuteNonQuery(q.BuildQuery());
                                 AddApplication(appl["PackageID"].ToString());
@@ -401,12 +402,12 @@ namespace GarneRel.Caching.Service
                             // The value is recomputed from the package's programs on every update,
                             // so it follows changes at the source.
                             int logonRequirements = CheckPackageLogonRequirements(configMgrAppl.Field<string>("PackageID"));
-                            q.SetField(SoftwareItem.Field.ApplicationLogonRequirement.ToString(), logonRequirements);
-                            q.SetField(SoftwareItem.Field.PackageId.ToString(), configMgrAppl["PackageID"].ToString());
-                            q.SetField(SoftwareItem.Field.PackageName.ToString(), tmpNavn);
-                            q.SetField(SoftwareItem.Field.PackageShortName.ToString(), configMgrAppl["Name"].ToString());
-                            q.SetField(SoftwareItem.Field.Publisher.ToString(), configMgrAppl["Manufacturer"].ToString());
-                            q.SetField(SoftwareItem.Field.PackageVersion.ToString(), configMgrAppl["Version"].ToString());
+                            q.SetField(SoftwareItem.Field.LogonRequirement.ToString(), logonRequirements);
+                            q.SetField(SoftwareItem.Field.PackageID.ToString(), configMgrAppl["PackageID"].ToString());
+                            q.SetField(SoftwareItem.Field.Name.ToString(), tmpNavn);
+                            q.SetField(SoftwareItem.Field.ShortName.ToString(), configMgrAppl["Name"].ToString());
+                            q.SetField(SoftwareItem.Field.Manufacturer.ToString(), configMgrAppl["Manufacturer"].ToString());
+                            q.SetField(SoftwareItem.Field.Version.ToString(), configMgrAppl["Version"].ToString());
                             // Source package type "4" is stored as portal type 2. Every other
                             // source type is stored as 1.
                             if (configMgrAppl["PackageType"].ToString() == "4")
@@ -414,14 +415,14 @@ namespace GarneRel.Caching.Service
                                 Log.WriteProgress("SoftwareTask : '" + tmpNavn + "' is a Task Sequence.");
                                 // Find additional data for TS / TS Types
                                 var tmpTS = configMgrTaskSequences.AsEnumerable();
-                                q.SetField(SoftwareItem.Field.PackageTypeId.ToString(), 2);
+                                q.SetField(SoftwareItem.Field.PackageTypeID.ToString(), 2);
                                 // A task sequence with no matching row keeps type 2 but gets no
                                 // subtype, category or boot image.
                                 var tsEntry = tmpTS.FirstOrDefault(x => x.Field<String>("PackageID") == configMgrAppl["PackageID"].ToString());
                                 if (tsEntry != null)
                                 {
-                                    q.SetField(SoftwareItem.Field.PackageSubType.ToString(), tsEntry.Field<Int32>("TS_Type").ToString());
-                                    q.SetField(SoftwareItem.Field.PackageCategory.ToString(), tsEntry.Field<String>("Category").ToString());
+                                    q.SetField(SoftwareItem.Field.TaskSequenceType.ToString(), tsEntry.Field<Int32>("TS_Type").ToString());
+                                    q.SetField(SoftwareItem.Field.TaskSequenceCategory.ToString(), tsEntry.Field<String>("Category").ToString());
                                     // The boot image is looked up only when the task sequence
                                     // names one. The name is stored only when that boot image
                                     // exists in the boot image list.
@@ -440,16 +441,16 @@ namespace GarneRel.Caching.Service
                             }
                             else
                             {
-                                q.SetField(SoftwareItem.Field.PackageTypeId.ToString(), 1);
+                                q.SetField(SoftwareItem.Field.PackageTypeID.ToString(), 1);
                             }
                             DateTime pkgDate = new DateTime();
-                            // PackageDate is set only when DateCreated parses as a date. Otherwise
+                            // CreatedDate is set only when DateCreated parses as a date. Otherwise
                             // the column is left out of the statement.
                             if (DateTime.TryParse(configMgrAppl["DateCreated"].ToString(), out pkgDate))
                             {
-                                q.SetField(SoftwareItem.Field.PackageDate.ToString(), DateTimeConverter.DatetimeStringToDatabaseString(configMgrAppl["DateCreated"].ToString(), true, null));
+                                q.SetField(SoftwareItem.Field.CreatedDate.ToString(), DateTimeConverter.DatetimeStringToDatabaseString(configMgrAppl["DateCreated"].ToString(), true, null));
                             }
-                            q.AddWhere(new WhereClause(SoftwareItem.Field.PackageId.ToString(), Comparison.Equals, configMgrAppl["PackageID"].ToString()));
+                            q.AddWhere(new WhereClause(SoftwareItem.Field.PackageID.ToString(), Comparison.Equals, configMgrAppl["PackageID"].ToString()));
                             SqlHelper.ExecuteNonQuery(q.BuildQuery());
                             // Recording the PackageID protects this package from the delete step.
                             AddPackage(configMgrAppl["PackageID"].ToString());
@@ -467,23 +468,23 @@ namespace GarneRel.Caching.Service
                                     Table = string.Format("[{0}]", SoftwareItem.TableName)
                                 };
                                 int logonRequirements = CheckPackageLogonRequirements(configMgrAppl.Field<string>("PackageID"));
-                                q.SetField(SoftwareItem.Field.ApplicationLogonRequirement.ToString(), logonRequirements);
-                                q.SetField(SoftwareItem.Field.PackageId.ToString(), configMgrAppl["PackageID"].ToString());
-                                q.SetField(SoftwareItem.Field.PackageName.ToString(), tmpNavn);
-                                q.SetField(SoftwareItem.Field.PackageShortName.ToString(), configMgrAppl["Name"].ToString());
-                                q.SetField(SoftwareItem.Field.Publisher.ToString(), configMgrAppl["Manufacturer"].ToString());
-                                q.SetField(SoftwareItem.Field.PackageVersion.ToString(), configMgrAppl["Version"].ToString());
+                                q.SetField(SoftwareItem.Field.LogonRequirement.ToString(), logonRequirements);
+                                q.SetField(SoftwareItem.Field.PackageID.ToString(), configMgrAppl["PackageID"].ToString());
+                                q.SetField(SoftwareItem.Field.Name.ToString(), tmpNavn);
+                                q.SetField(SoftwareItem.Field.ShortName.ToString(), configMgrAppl["Name"].ToString());
+                                q.SetField(SoftwareItem.Field.Manufacturer.ToString(), configMgrAppl["Manufacturer"].ToString());
+                                q.SetField(SoftwareItem.Field.Version.ToString(), configMgrAppl["Version"].ToString());
                                 if (configMgrAppl["PackageType"].ToString() == "4")
                                 {
                                     Log.WriteProgress("SoftwareTask : '" + tmpNavn + "' is a Task Sequence.");
                                     // Find additional data for TS / TS Types
                                     var tmpTS = configMgrTaskSequences.AsEnumerable();
-                                    q.SetField(SoftwareItem.Field.PackageTypeId.ToString(), 2);
+                                    q.SetField(SoftwareItem.Field.PackageTypeID.ToString(), 2);
                                     var tsEntry = tmpTS.FirstOrDefault(x => x.Field<String>("PackageID") == configMgrAppl["PackageID"].ToString());
                                     if (tsEntry != null)
                                     {
-                                        q.SetField(SoftwareItem.Field.PackageSubType.ToString(), tsEntry.Field<Int32>("TS_Type").ToString());
-                                        q.SetField(SoftwareItem.Field.PackageCategory.ToString(), tsEntry.Field<String>("Category").ToString());
+                                        q.SetField(SoftwareItem.Field.TaskSequenceType.ToString(), tsEntry.Field<Int32>("TS_Type").ToString());
+                                        q.SetField(SoftwareItem.Field.TaskSequenceCategory.ToString(), tsEntry.Field<String>("Category").ToString());
                                         if (tsEntry.Field<String>("BootImageID") != null)
                                         {
                                             var x = configMgrBootImages.AsEnumerable();
@@ -499,12 +500,12 @@ namespace GarneRel.Caching.Service
                                 }
                                 else
                                 {
-                                    q.SetField(SoftwareItem.Field.PackageTypeId.ToString(), 1);
+                                    q.SetField(SoftwareItem.Field.PackageTypeID.ToString(), 1);
                                 }
                                 DateTime pkgDate = new DateTime();
                                 if (DateTime.TryParse(configMgrAppl["DateCreated"].ToString(), out pkgDate))
                                 {
-                                    q.SetField(SoftwareItem.Field.PackageDate.ToString(), DateTimeConverter.DatetimeStringToDatabaseString(configMgrAppl["DateCreated"].ToString(), true, null));
+                                    q.SetField(SoftwareItem.Field.CreatedDate.ToString(), DateTimeConverter.DatetimeStringToDatabaseString(configMgrAppl["DateCreated"].ToString(), true, null));
                                 }
                                 SqlHelper.ExecuteNonQuery(q.BuildQuery());
                                 AddPackage(configMgrAppl["PackageID"].ToString());

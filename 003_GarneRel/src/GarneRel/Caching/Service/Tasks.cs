@@ -145,16 +145,16 @@ namespace GarneRel.Caching.Service
                         case CachingServiceSyncSchedule.EnumSyncType.Software:
                             this._timer.Interval = 40000;
                             break;
-                        case CachingServiceSyncSchedule.EnumSyncType.Users:
+                        case CachingServiceSyncSchedule.EnumSyncType.User:
                             this._timer.Interval = 20000;
                             break;
-                        case CachingServiceSyncSchedule.EnumSyncType.Groups:
+                        case CachingServiceSyncSchedule.EnumSyncType.Group:
                             this._timer.Interval = 30000;
                             break;
-                        case CachingServiceSyncSchedule.EnumSyncType.Computers:
+                        case CachingServiceSyncSchedule.EnumSyncType.Computer:
                             this._timer.Interval = 2000;
                             break;
-                        case CachingServiceSyncSchedule.EnumSyncType.DeploymentScopes:
+                        case CachingServiceSyncSchedule.EnumSyncType.DeploymentScope:
                             this._timer.Interval = 60000;
                             break;
                     }
@@ -208,17 +208,17 @@ namespace GarneRel.Caching.Service
 
                             switch (this._enumType)
                             {
-                                case CachingServiceSyncSchedule.EnumSyncType.Computers:
+                                case CachingServiceSyncSchedule.EnumSyncType.Computer:
                                     service.classes.Log.WriteProgress("StartSync : *** Start Synchronizing computers. ***");
                                     Computers.SyncComputers();
                                     service.classes.Log.WriteProgress("StartSync : *** Synchronizing computers completed. ***");
                                     break;
-                                case CachingServiceSyncSchedule.EnumSyncType.Users:
+                                case CachingServiceSyncSchedule.EnumSyncType.User:
                                     service.classes.Log.WriteProgress("StartSync : *** Start Synchronizing users. ***");
                                     Users.SyncConfigMgrUsers();
                                     service.classes.Log.WriteProgress("StartSync : *** Synchronizing users completed. ***");
                                     break;
-                                case CachingServiceSyncSchedule.EnumSyncType.Groups:
+                                case CachingServiceSyncSchedule.EnumSyncType.Group:
                                     service.classes.Log.WriteProgress("StartSync : *** Start Synchronizing groups. ***");
                                     Department.SyncGroups();
                                     service.classes.Log.WriteProgress("StartSync : *** Synchronizing groups completed. ***");
@@ -228,7 +228,7 @@ namespace GarneRel.Caching.Service
                                     Software.SyncSoftware();
                                     service.classes.Log.WriteProgress("StartSync : *** Synchronizing software completed. ***");
                                     break;
-                                case CachingServiceSyncSchedule.EnumSyncType.DeploymentScopes:
+                                case CachingServiceSyncSchedule.EnumSyncType.DeploymentScope:
                                     service.classes.Log.WriteProgress("StartSync : *** Start summarizing deployment scope membership count. ***");
                                     DeploymentScopes.SummarizeMemberCount();
                                     service.classes.Log.WriteProgress("StartSync : *** Deployment scope membership count summarization completed. ***");

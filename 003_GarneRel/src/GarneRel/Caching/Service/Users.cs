@@ -137,22 +137,22 @@ namespace GarneRel.Caching.Service
                         {
                             UpdateQueryBuilder uqb = new UpdateQueryBuilder();
                             uqb.Table = String.Format("[{0}]", UserItem.TableName);
-                            uqb.SetField(UserItem.Field.ItemKey.ToString(), sccmUserRow["ItemKey"].ToString());
+                            uqb.SetField(UserItem.Field.ResourceID.ToString(), sccmUserRow["ItemKey"].ToString());
                             uqb.SetField(UserItem.Field.Name.ToString(), sccmUserRow["User_Name0"].ToString());
-                            uqb.SetField(UserItem.Field.NTDomain.ToString(), sccmUserRow["Windows_NT_Domain0"].ToString());
+                            uqb.SetField(UserItem.Field.Domain.ToString(), sccmUserRow["Windows_NT_Domain0"].ToString());
                             uqb.SetField(UserItem.Field.UPN.ToString(), sccmUserRow["User_Principal_Name0"].ToString());
-                            uqb.SetField(UserItem.Field.UniqueUserName.ToString(), sccmUserRow["Unique_User_Name0"].ToString());
+                            uqb.SetField(UserItem.Field.UniqueName.ToString(), sccmUserRow["Unique_User_Name0"].ToString());
                             uqb.SetField(UserItem.Field.SID.ToString(), sccmUserRow["SID0"].ToString());
                             uqb.SetField(UserItem.Field.FullName.ToString(), sccmUserRow["Full_User_Name0"].ToString());
                             uqb.SetField(UserItem.Field.DistinguishedName.ToString(), sccmUserRow["Distinguished_Name0"].ToString());
-                            uqb.SetField(UserItem.Field.Email.ToString(), sccmUserRow["Mail0"].ToString());
+                            uqb.SetField(UserItem.Field.Mail.ToString(), sccmUserRow["Mail0"].ToString());
                             // *** Move this column to the end of the list for the load balancing + HA environment
                             try
                             {
                                 // A primary-device lookup failure only drops that column; the rest
                                 // of the row is still updated.
                                 string pd = GetPrimaryDevices(sccmUserRow["Unique_User_Name0"].ToString());
-                                uqb.SetField(UserItem.Field.DeviceOwnership.ToString(), pd);
+                                uqb.SetField(UserItem.Field.PrimaryComputer.ToString(), pd);
                             }
                             catch (Exception ex)
                             {
@@ -183,15 +183,15 @@ namespace GarneRel.Caching.Service
                                     service.classes.Log.WriteProgress("UserTask : ConfigMgr user record' " + sccmUserRow["Unique_User_Name0"] + "' is new to the portal, inserting.");
                                     InsertQueryBuilder iqb = new InsertQueryBuilder();
                                     iqb.Table = String.Format("[{0}]", UserItem.TableName);
-                                    iqb.SetField(UserItem.Field.ItemKey.ToString(), sccmUserRow["ItemKey"].ToString());
+                                    iqb.SetField(UserItem.Field.ResourceID.ToString(), sccmUserRow["ItemKey"].ToString());
                                     iqb.SetField(UserItem.Field.Name.ToString(), sccmUserRow["User_Name0"].ToString());
-                                    iqb.SetField(UserItem.Field.NTDomain.ToString(), sccmUserRow["Windows_NT_Domain0"].ToString());
+                                    iqb.SetField(UserItem.Field.Domain.ToString(), sccmUserRow["Windows_NT_Domain0"].ToString());
                                     iqb.SetField(UserItem.Field.UPN.ToString(), sccmUserRow["User_Principal_Name0"].ToString());
-                                    iqb.SetField(UserItem.Field.UniqueUserName.ToString(), sccmUserRow["Unique_User_Name0"].ToString());
+                                    iqb.SetField(UserItem.Field.UniqueName.ToString(), sccmUserRow["Unique_User_Name0"].ToString());
                                     iqb.SetField(UserItem.Field.SID.ToString(), sccmUserRow["SID0"].ToString());
                                     iqb.SetField(UserItem.Field.FullName.ToString(), sccmUserRow["Full_User_Name0"].ToString());
                                     iqb.SetField(UserItem.Field.DistinguishedName.ToString(), sccmUserRow["Distinguished_Name0"].ToString());
-                                    iqb.SetField(UserItem.Field.Email.ToString(), sccmUserRow["Mail0"].ToString());
+                                    iqb.SetField(UserItem.Field.Mail.ToString(), sccmUserRow["Mail0"].ToString());
                                     // Values of 20 characters or fewer are stored as an empty GUID
                                     // rather than as the raw text.
                                     if (sccmUserRow["CloudUserID"].ToString().Length > 20)
@@ -202,7 +202,7 @@ namespace GarneRel.Caching.Service
                                     try
                                     {
                                         string pd = GetPrimaryDevices(sccmUserRow["Unique_User_Name0"].ToString());
-                                        iqb.SetField(UserItem.Field.DeviceOwnership.ToString(), pd);
+                                        iqb.SetField(UserItem.Field.PrimaryComputer.ToString(), pd);
                                     }
                                     catch (Exception ex)
                                     {
