@@ -226,9 +226,9 @@ namespace GarneRel.UI
                     // With no key on a fresh install, a trial is issued that starts today and ends
                     // 30 days later. It is stored, so EmptyLicense is expected to be false for the
                     // format check below.
-                    string license = LicenseCreation.Create(Core.License.ProductID.CONFIGMGR, DateTime.Today,
+                    string license = LicenseCreation.Create(Core.License.ProductID.configmgr_portal, DateTime.Today,
                         DateTime.Today.AddDays(30),
-                        Core.License.LicenseType.TRIAL, 1000);
+                        Core.License.LicenseType.Trial, 1000);
 
                     Core.Settings.LicenseKey = license;
                     communityDiv.Visible = true;
@@ -485,10 +485,10 @@ namespace GarneRel.UI
                                 var item = SystemClass.GetItem(strClassName);
                                 // Either READ or DEPLOY on the class is enough to reveal the
                                 // parent menu.
-                                hasClassPermission = Security.HasClassPermission(item.Id, Security.PermissionType.READ)
+                                hasClassPermission = Security.HasClassPermission(item.Id, Security.PermissionType.view)
                                                          ? true
                                                          : Security.HasClassPermission(item.Id,
-                                                             Security.PermissionType.DEPLOY);
+                                                             Security.PermissionType.manage);
                             }
 
                             var areaParent = areas.FirstOrDefault(

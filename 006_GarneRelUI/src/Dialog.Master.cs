@@ -8,7 +8,7 @@ using System.Web.UI.HtmlControls;
 using Telerik.Web.UI;
 using System.Web.UI.WebControls.Expressions;
 using CALLEMEX.Controls;
-using GarneRel.Core.GUI;
+using static GarneRel.Core.GUI;
 using GarneRel.Core.DAL;
 using GarneRel.UI.Controls;
 

@@ -37,7 +37,7 @@ namespace GarneRel.UI
         private void Initialize()
         {
             mappedPaths = new Dictionary<string, string>();
-            foreach (RepositoryItem item in Repository.GetAll())
+            foreach (RepositoryItem item in Repository.GetAll(null))
             {
                 // Keys are repository names and values are their physical root folders.
                 mappedPaths.Add(item.Name, item.RepPath);

@@ -55,28 +55,28 @@ namespace
         {
             try
             {
-                Logging.Trace(LogLevel.Info, "Populating Languages");
-                RadDropDownListLanguageAndCountry.DataSource = GarneRel.Core.DAL.LanguageAndCountry.GetAll();
+                Logging.Trace(LogLevel.Information, "Populating Languages");
+                RadDropDownListLanguageAndCountry.DataSource = GarneRel.Core.DAL.LanguageAndCountry.GetAll(null);
                 RadDropDownListLanguageAndCountry.DataTextField = "Value";
                 RadDropDownListLanguageAndCountry.DataValueField = "Value";
                 RadDropDownListLanguageAndCountry.DataBind();
 
-                Logging.Trace(LogLevel.Info, "Getting Default Language");
+                Logging.Trace(LogLevel.Information, "Getting Default Language");
                 LanguageAndCountryItem langDefault = GarneRel.Core.DAL.LanguageAndCountry.GetDefault();
                 foreach (RadComboBoxItem item in RadDropDownListLanguageAndCountry.Items)
                 {
                     // The default is matched by display text; with no match nothing is selected.
                     if (item.Text == langDefault.Value)
                     {
-                        Logging.Trace(LogLevel.Info, "Default Language found. Setting as selected.");
+                        Logging.Trace(LogLevel.Information, "Default Language found. Setting as selected.");
                         item.Selected = true;
                     }
                 }
             }
             catch (Exception ex)
             {
-                Logging.Trace(LogLevel.Info, "Error while populating languages. Error: " + ex.Message);
-                gui.ShowNotification(ex.Message, GUI.RadAlertIconType.Forbidden, this.Page);
+                Logging.Trace(LogLevel.Information, "Error while populating languages. Error: " + ex.Message);
+                gui.ShowNotification(ex.Message, GUI.RadAlertIconType.Error, this.Page);
             }
         }
 
@@ -84,13 +84,13 @@ namespace
         {
             try
             {
-                Logging.Trace(LogLevel.Info, "Populating Repositories");
-                DropDownListPackageShares.DataSource = GarneRel.Core.DAL.Repository.GetAll();
+                Logging.Trace(LogLevel.Information, "Populating Repositories");
+                DropDownListPackageShares.DataSource = GarneRel.Core.DAL.Repository.GetAll(null);
                 DropDownListPackageShares.DataTextField = "Name";
                 DropDownListPackageShares.DataValueField = "RepPath";
                 DropDownListPackageShares.DataBind();
 
-                Logging.Trace(LogLevel.Info, "Finished populating. Getting Default Create Repository.");
+                Logging.Trace(LogLevel.Information, "Finished populating. Getting Default Create Repository.");
                 RepositoryItem repDefault = GarneRel.Core.DAL.Repository.GetDefaultCreate();
                 foreach (RadComboBoxItem item in DropDownListPackageShares.Items)
                 {
@@ -98,15 +98,15 @@ namespace
                     // item stays selected.
                     if (item.Text == repDefault.Name)
                     {
-                        Logging.Trace(LogLevel.Info, "Default Create found. Setting as selected.");
+                        Logging.Trace(LogLevel.Information, "Default Create found. Setting as selected.");
                         item.Selected = true;
                     }
                 }
             }
             catch (Exception ex)
             {
-                Logging.Trace(LogLevel.Info, "Error while populating repositories! " + ex.Message);
-                gui.ShowNotification(ex.Message, GUI.RadAlertIconType.Forbidden, this.Page);
+                Logging.Trace(LogLevel.Information, "Error while populating repositories! " + ex.Message);
+                gui.ShowNotification(ex.Message, GUI.RadAlertIconType.Error, this.Page);
             }
         }
 
@@ -118,13 +118,13 @@ namespace
         {
             if (RadComboBoxVendors.Text == "")
             {
-                gui.ShowNotification("Vendor is missing!", GUI.RadAlertIconType.Alert, this.Page);
+                gui.ShowNotification("Vendor is missing!", GUI.RadAlertIconType.Warning, this.Page);
                 RadComboBoxVendors.Focus();
                 return false;
             }
             else if (TextBoxApplicationName.Text == "")
             {
-                gui.ShowNotification("Application name is missing!", GUI.RadAlertIconType.Alert, this.Page);
+                gui.ShowNotification("Application name is missing!", GUI.RadAlertIconType.Warning, this.Page);
                 TextBoxApplicationName.Focus();
                 return false;
             }
@@ -133,7 +133,7 @@ namespace
 
         private void CreateFolders()
         {
-            Logging.AddNew(LogType.Package, "****************** New Package ******************");
+            Logging.AddNew(LogType.Packages, "****************** New Package ******************");
 
             Guid notificationID = Guid.NewGuid();
 
@@ -160,8 +160,8 @@ namespace
                 // that check.
                 string pkgShare = folderStructure.CreateFolderStructure(rpID, vendor, appName, version, lang);
 
-                string pkgSource = Path.Combine(pkgShare, Settings.PackageSourceFolder);
-                string xmlPath = Path.Combine(pkgSource, Settings.PackageSettingsFilename);
+                string pkgSource = Path.Combine(pkgShare, Core.Settings.PackageSourceFolder);
+                string xmlPath = Path.Combine(pkgSource, Core.Settings.PackageSettingsFilename);
 
                 if (pkgShare != "-1")
                 {
@@ -171,7 +171,7 @@ namespace
                     sms.applicationManufacturer = vendor;
                     sms.applicationVersion = version;
                     sms.applicationRelease = lang;
-                    sms.useWrapper = SMS.UseWrapperType.Enabled;
+                    sms.useWrapper = SMS.UseWrapperType.Yes;
                     sms.logUser = Page.User.Identity.Name;
 
                     switch (packageType)
@@ -204,15 +204,15 @@ namespace
                     if (lang1 != null) lang1.Selected = false;
                     RadComboBoxVendors.Text = string.Empty;
 
-                    Logging.AddNew(LogType.Package, "Package folder successfully created!");
+                    Logging.AddNew(LogType.Packages, "Package folder successfully created!");
 
                     if (CheckBoxKeepOpen.Checked)
-                        gui.ShowNotification("New package folder has been created!", GUI.RadAlertIconType.Info, this.Page);
+                        gui.ShowNotification("New package folder has been created!", GUI.RadAlertIconType.Information, this.Page);
 
                     GarneRel.Core.Caching.Notification.Add(notificationID
                                             , "Prepare"
                                             , "Package"
-                                            , GarneRel.Core.Caching.Notification.State.Success
+                                            , GarneRel.Core.Caching.Notification.State.Completed
                                             , "Source folders for '" + appName + "' created."
                                             , this.Page.User.Identity.Name);
 
@@ -220,13 +220,13 @@ namespace
                 }
                 else
                 {
-                    gui.ShowNotification("Package folder already exists!", GUI.RadAlertIconType.Alert, this.Page);
+                    gui.ShowNotification("Package folder already exists!", GUI.RadAlertIconType.Warning, this.Page);
                     canClose = false;
                 }
             }
             catch (Exception ex)
             {
-                Logging.AddNew(LogType.Package, "Creating package folder failed! Error: " + ex.Message, LogLevel.Error);
+                Logging.AddNew(LogType.Packages, "Creating package folder failed! Error: " + ex.Message, LogLevel.Error);
                 canClose = false;
             }
         }

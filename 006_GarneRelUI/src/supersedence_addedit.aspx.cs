@@ -68,7 +68,7 @@ namespace
 
             // Only applications are offered; the package being edited is taken out below so it
             // cannot supersede itself.
-            IList<SoftwareItem> allItems = GarneRel.Core.DAL.Software.GetAll(Software.SoftwareType.App);
+            IList<SoftwareItem> allItems = GarneRel.Core.DAL.Software.GetAll(Software.SoftwareType.Applications);
 
             if (currentPackageID != string.Empty)
             {

@@ -1,6 +1,6 @@
 using GarneRel.Core;
 using GarneRel.Core.DAL;
-using GarneRel.Core.DAL.MetaData;
+using static GarneRel.Core.DAL.MetaData;
 using System;
 using System.Collections.Generic;
 using System.DirectoryServices.AccountManagement;
@@ -176,11 +176,11 @@ namespace GarneRel.UI.Controls
             public void LoadMetadataOSDEditMetadata(int computerId, string siteCode, string siteServer, bool showDefs)
             {
                  //Prepare form and viewstate
-                Logging.AddNew(LogType.System, "Metaview. setting viewstate 'computerId' = " + computerId, LogLevel.Development);
+                Logging.AddNew(LogType.System, "Metaview. setting viewstate 'computerId' = " + computerId, LogLevel.Debug);
                 this.ViewState["computerId"] = computerId;
-                Logging.AddNew(LogType.System, "Metaview. setting viewstate 'siteCode' = " + siteCode, LogLevel.Development);
+                Logging.AddNew(LogType.System, "Metaview. setting viewstate 'siteCode' = " + siteCode, LogLevel.Debug);
                 this.ViewState["siteCode"] = siteCode;
-                Logging.AddNew(LogType.System, "Metaview. setting viewstate 'siteServer' = " + siteServer, LogLevel.Development);
+                Logging.AddNew(LogType.System, "Metaview. setting viewstate 'siteServer' = " + siteServer, LogLevel.Debug);
                 this.ViewState["siteServer"] = siteServer;
                 this.ViewState["Savetype"] = EnumSaveType.Computer;
                 this.ViewState["EnumForm"] = EnumForm.OSDEditMedata;
@@ -412,7 +412,7 @@ namespace GarneRel.UI.Controls
                                         else
                                             tmpVar.UpdateValue(computerId(), siteCode().ToString(), siteServer().ToString(), "PrimaryUser", primaryUser);
 
-                                        this.gui.ShowNotification("Value was saved.", GUI.RadAlertIconType.Info, Page, null, null);   
+                                        this.gui.ShowNotification("Value was saved.", GUI.RadAlertIconType.Information, Page, null, null);   
                                     }
                                     else
                                     {
@@ -421,11 +421,11 @@ namespace GarneRel.UI.Controls
 
                                 } else if (SaveMetadataToComputer(tmpMetadataItem, this.computerId().ToString(), this.siteCode(), this.siteServer(), c, ref errtxt))
                                 {
-                                   this.gui.ShowNotification("Value was saved.", GUI.RadAlertIconType.Info, Page, null, null);    
+                                   this.gui.ShowNotification("Value was saved.", GUI.RadAlertIconType.Information, Page, null, null);    
                                 }
                                 else
                                 {
-                                    this.gui.ShowNotification(errtxt, GUI.RadAlertIconType.Info, Page, null, null);    
+                                    this.gui.ShowNotification(errtxt, GUI.RadAlertIconType.Information, Page, null, null);    
                                 }
                             }
                             //Software Metadata Items
@@ -436,7 +436,7 @@ namespace GarneRel.UI.Controls
                                 // own error, so the "saved" notice appears even when that
                                 // validation fails.
                                 var tmpValue2 = GetValue(c, tmpMetadataItem);
-                                this.gui.ShowNotification("Value was saved.", GUI.RadAlertIconType.Info, Page, null, null);  
+                                this.gui.ShowNotification("Value was saved.", GUI.RadAlertIconType.Information, Page, null, null);  
                                 SaveMetadataToLocalCollection(tmpMetadataItem, tmpValue2, c);  
                             }
                         }
@@ -444,7 +444,7 @@ namespace GarneRel.UI.Controls
                         {
                             if (DeleteMetadataFromComputer(tmpMetadataItem, computerId().ToString(), siteCode(), siteServer()))
                             {
-                                this.gui.ShowNotification("Variable was deleted from Configuration Manager.", GUI.RadAlertIconType.Info, Page, null, null);     
+                                this.gui.ShowNotification("Variable was deleted from Configuration Manager.", GUI.RadAlertIconType.Information, Page, null, null);     
                             }
                             else
                                 this.gui.ShowNotification("Unable to delete the requested ConfigMgr computer variable.", GUI.RadAlertIconType.Error, Page, null, null);    
@@ -471,7 +471,7 @@ namespace GarneRel.UI.Controls
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.Exception, "Error in Presentation.Controls.MetaDataView.RadGridDefault_ItemCommand. Error: " + ex.Message); 
+                    Logging.AddNew(LogType.System, "Error in Presentation.Controls.MetaDataView.RadGridDefault_ItemCommand. Error: " + ex.Message); 
                 }
             }	
 
@@ -501,7 +501,7 @@ namespace GarneRel.UI.Controls
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.Exception, "Error in Controls.SetComputerVariables Error: " + ex.Message);
+                    Logging.AddNew(LogType.System, "Error in Controls.SetComputerVariables Error: " + ex.Message);
                 }
             }
 
@@ -628,14 +628,14 @@ namespace GarneRel.UI.Controls
                     }
                     else
                     {
-                        this.gui.ShowNotification(validationError, Core.GUI.RadAlertIconType.Info, Page, null, null);
+                        this.gui.ShowNotification(validationError, Core.GUI.RadAlertIconType.Information, Page, null, null);
                     }
 
    
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.Exception, "Error in Presentation.Controls.MetaDataView.SaveMetadataToLocalCollection. Error: " + ex.Message); 
+                    Logging.AddNew(LogType.System, "Error in Presentation.Controls.MetaDataView.SaveMetadataToLocalCollection. Error: " + ex.Message); 
                 }    
             }
            
@@ -684,12 +684,12 @@ namespace GarneRel.UI.Controls
 
                     if (validationError == "")
                     {
-                        this.gui.ShowNotification("Package Value has been registered.", GUI.RadAlertIconType.Info, Page, null, null);   
+                        this.gui.ShowNotification("Package Value has been registered.", GUI.RadAlertIconType.Information, Page, null, null);   
                     }
                     else
                     {
                          
-                        this.gui.ShowNotification(validationError, GUI.RadAlertIconType.Info, Page, null, null);    
+                        this.gui.ShowNotification(validationError, GUI.RadAlertIconType.Information, Page, null, null);    
 
 
                     }
@@ -697,7 +697,7 @@ namespace GarneRel.UI.Controls
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.Exception, "Error in Presentation.Controls.MetaDataView.SaveMetadataToLocalCollection. Error: " + ex.Message); 
+                    Logging.AddNew(LogType.System, "Error in Presentation.Controls.MetaDataView.SaveMetadataToLocalCollection. Error: " + ex.Message); 
                 }        
             }
 
@@ -756,18 +756,18 @@ namespace GarneRel.UI.Controls
 
                     if (validationError == "")
                     {
-                        this.gui.ShowNotification("Value was saved.", GUI.RadAlertIconType.Info, Page, null, null);   
+                        this.gui.ShowNotification("Value was saved.", GUI.RadAlertIconType.Information, Page, null, null);   
                     }
                     else
                     {
-                        this.gui.ShowNotification(validationError, GUI.RadAlertIconType.Info, Page, null, null);    
+                        this.gui.ShowNotification(validationError, GUI.RadAlertIconType.Information, Page, null, null);    
 
                     }
 
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.Exception, "Error in Presentation.Controls.MetaDataView.SaveMetadataToLocalCollection. Error: " + ex.Message); 
+                    Logging.AddNew(LogType.System, "Error in Presentation.Controls.MetaDataView.SaveMetadataToLocalCollection. Error: " + ex.Message); 
                 }      
             }
 
@@ -798,7 +798,7 @@ namespace GarneRel.UI.Controls
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.Exception, "Error in Presentation.Controls.MetaDataView.SaveMetadataToLocalCollection. Error: " + ex.Message); 
+                    Logging.AddNew(LogType.System, "Error in Presentation.Controls.MetaDataView.SaveMetadataToLocalCollection. Error: " + ex.Message); 
                     return false;
                 }
             }
@@ -866,20 +866,20 @@ namespace GarneRel.UI.Controls
                     if (hasSaved)
                     {
                         if (showDefinitions)        
-                            this.gui.ShowNotification("All values and definitions were registered for the computer.", GUI.RadAlertIconType.Info, Page, null, null);
+                            this.gui.ShowNotification("All values and definitions were registered for the computer.", GUI.RadAlertIconType.Information, Page, null, null);
                         else
-                            this.gui.ShowNotification("All values were registered for the computer.", GUI.RadAlertIconType.Info, Page, null, null);
+                            this.gui.ShowNotification("All values were registered for the computer.", GUI.RadAlertIconType.Information, Page, null, null);
                         wasSaved = true;
                     }
                     else
                     {
-                        this.gui.ShowNotification(errString, GUI.RadAlertIconType.Info, Page, null, null);          
+                        this.gui.ShowNotification(errString, GUI.RadAlertIconType.Information, Page, null, null);          
                         wasSaved = false;
                     }
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.Exception, "Error in Controls.SaveMetadataToComputer Error: " + ex.Message);
+                    Logging.AddNew(LogType.System, "Error in Controls.SaveMetadataToComputer Error: " + ex.Message);
                 }
                 
 
@@ -891,14 +891,14 @@ namespace GarneRel.UI.Controls
 			    
                 try
                 {
-                    GarneRel.Core.Logging.AddNew(LogType.System, "Saving Metadata for computer having resourceID " + computerId + " on siteserver '" + siteServer + " (sitecode " + siteCode + ")", LogLevel.Development);
+                    GarneRel.Core.Logging.AddNew(LogType.System, "Saving Metadata for computer having resourceID " + computerId + " on siteserver '" + siteServer + " (sitecode " + siteCode + ")", LogLevel.Debug);
 
                     if (validateValue(c, tmpMetadataItem, ref errorText))
                     {
                         //value
                         var value = GetValue(c, tmpMetadataItem);
 
-                        GarneRel.Core.Logging.AddNew(LogType.System, "Saving Metadata, variable '" + tmpMetadataItem.Variable + "', value '" + value + "'.", LogLevel.Development);
+                        GarneRel.Core.Logging.AddNew(LogType.System, "Saving Metadata, variable '" + tmpMetadataItem.Variable + "', value '" + value + "'.", LogLevel.Debug);
                         tmpMetadataItem.Value = value;
 
                         //Save to Computer
@@ -908,12 +908,12 @@ namespace GarneRel.UI.Controls
                         tmpVar.AddVariable(Convert.ToInt32(computerId), siteCode, siteServer, tmpMetadataItem.Variable, tmpMetadataItem.Value);
                         return true;
                     }
-                    GarneRel.Core.Logging.AddNew(LogType.System, "Metadata was not validated", LogLevel.Development);
+                    GarneRel.Core.Logging.AddNew(LogType.System, "Metadata was not validated", LogLevel.Debug);
                     return false;
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.Exception, "Error in Controls.SaveMetadataToComputer Error: " + ex.Message);
+                    Logging.AddNew(LogType.System, "Error in Controls.SaveMetadataToComputer Error: " + ex.Message);
                     return false;
                 }
             }
@@ -929,7 +929,7 @@ namespace GarneRel.UI.Controls
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.Exception, "Error in Controls.SaveMetadataToComputer Error: " + ex.Message);
+                    Logging.AddNew(LogType.System, "Error in Controls.SaveMetadataToComputer Error: " + ex.Message);
                     return false;
                 }
             }
@@ -951,7 +951,7 @@ namespace GarneRel.UI.Controls
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.Exception, "Error in Controls.SaveMetadataToComputer Error: " + ex.Message);
+                    Logging.AddNew(LogType.System, "Error in Controls.SaveMetadataToComputer Error: " + ex.Message);
                     return false;
                 }
             }

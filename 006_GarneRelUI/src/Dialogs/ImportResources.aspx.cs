@@ -28,7 +28,7 @@ namespace GarneRel.UI.Dialogs
             if (RadUpload1.UploadedFiles.Count == 0)
             {
                 LabelFileName.Text = "";
-                gui.ShowNotification("The file extension is not allowed for this upload.", GUI.RadAlertIconType.Info, Page);
+                gui.ShowNotification("The file extension is not allowed for this upload.", GUI.RadAlertIconType.Information, Page);
             }
             else
             {

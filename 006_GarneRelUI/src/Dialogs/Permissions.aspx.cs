@@ -9,6 +9,7 @@ using Telerik.Web.UI;
 
 namespace GarneRel.UI.Dialogs
 {
+    using Query = GarneRel.MDT.Query;
     public partial class Permissions : BaseDialog
     {
         string securityType = "";
@@ -459,7 +460,7 @@ namespace GarneRel.UI.Dialogs
             {
                     //  Class
                 case "c":
-                    Caching.RemoveAll(Caching.OBJECT_TYPE.ALL);
+                    Caching.RemoveAll(Caching.OBJECT_TYPE.ClassPermissions);
                     break;
 
                     //  Instance
@@ -470,16 +471,16 @@ namespace GarneRel.UI.Dialogs
                     switch (classAlias.ToLower())
                     {
                         case "distribution":
-                            Caching.RemoveAll(Caching.OBJECT_TYPE.OSD_BOOT_IMAGE);
-                            Caching.RemoveAll(Caching.OBJECT_TYPE.OSD_DISTRIBUTION_SCOPE);
+                            Caching.RemoveAll(Caching.OBJECT_TYPE.BootImages);
+                            Caching.RemoveAll(Caching.OBJECT_TYPE.DistributionScopeCollections);
                             break;
 
                         case "mdtroles":
-                            Caching.RemoveAll(Caching.OBJECT_TYPE.MDT_ITEM);
+                            Caching.RemoveAll(Caching.OBJECT_TYPE.MDTRoles);
                             break;
 
                         case "packages":
-                            Caching.RemoveAll(Caching.OBJECT_TYPE.PACKAGE_ITEM);
+                            Caching.RemoveAll(Caching.OBJECT_TYPE.Packages);
                             break;
                     }
                     break;
@@ -493,7 +494,7 @@ namespace GarneRel.UI.Dialogs
 
 
             //  Clear list of accessible pages
-            Caching.RemoveAll(Caching.OBJECT_TYPE.ACCESSIBLE_PAGES);
+            Caching.RemoveAll(Caching.OBJECT_TYPE.SpecificPermissions);
             Caching.RemoveAllCustomStartingWith("SystemPages");
 
 
@@ -507,12 +508,12 @@ namespace GarneRel.UI.Dialogs
             SystemClassItem sci = SystemClass.GetItem(securityTypeId);
             if (securityType == "I" && sci.Alias == "packages")
             {
-                Logging.Trace(LogLevel.INFORMATION, "Package owners is allowed to access this page");
+                Logging.Trace(LogLevel.Information, "Package owners is allowed to access this page");
                 return;
             }
 
 
-            if (!IsSystemAdmin && !HasClassPermission(classID, GarneRel.Core.Security.PermissionType.ReadSecurity))
+            if (!IsSystemAdmin && !HasClassPermission(classID, GarneRel.Core.Security.PermissionType.view))
             {
                 Server.Transfer("/Error.aspx?type=" + PageError.AccessDenied + "&dialog=" + isDialog);
             }

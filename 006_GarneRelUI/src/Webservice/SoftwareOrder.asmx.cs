@@ -16,6 +16,7 @@ using System.DirectoryServices;
 
 namespace GarneRel.UI.Webservice
 {
+    using Query = GarneRel.ConfigMgr.Query;
     [WebService(Namespace = "http://portal.prirolio.com/GarneRel")]
     [WebServiceBinding(ConformsTo = WsiProfiles.BasicProfile1_1)]
     [System.ComponentModel.ToolboxItem(false)]
@@ -35,7 +36,7 @@ namespace GarneRel.UI.Webservice
             dt.Columns.Add("Path", typeof(string));
             dt.AcceptChanges();
 
-            foreach (GarneRel.Core.DAL.CategoryItem ci in GarneRel.Core.DAL.Category.GetAll(GarneRel.Core.DAL.CategoryItem.Field.Path))
+            foreach (GarneRel.Core.DAL.CategoryItem ci in GarneRel.Core.DAL.Category.GetAll(GarneRel.Core.DAL.CategoryItem.Field.Name))
             {
                 DataRow dr = dt.NewRow();
                 dr["ID"] = ci.Id;
@@ -55,22 +56,22 @@ namespace GarneRel.UI.Webservice
         {
             try
             {
-                Logging.AddNew(LogType.SoftwareOrder, "Checking if computer resource with name '" + ComputerName + "' exists.", LogLevel.Verbose, GlobalSettings.ApplicationPoolUserName);
+                Logging.AddNew(LogType.SoftwareOrder, "Checking if computer resource with name '" + ComputerName + "' exists.", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
 
                 if (Query.GetComputerIDByName(ComputerName) > 0)
                 {
-                    Logging.AddNew(LogType.SoftwareOrder, ComputerName + " exists.", LogLevel.Trace, GlobalSettings.ApplicationPoolUserName);
+                    Logging.AddNew(LogType.SoftwareOrder, ComputerName + " exists.", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                     return true;
                 }
                 else
                 {
-                    Logging.AddNew(LogType.SoftwareOrder, ComputerName + "does not exists.", LogLevel.Trace, GlobalSettings.ApplicationPoolUserName);
+                    Logging.AddNew(LogType.SoftwareOrder, ComputerName + "does not exists.", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                     return false;
                 }
             }
             catch (Exception ex)
             {
-                Logging.AddNew(LogType.SoftwareOrder, "Error looking up resource. " + ex.Message, LogLevel.Trace, GlobalSettings.ApplicationPoolUserName);
+                Logging.AddNew(LogType.SoftwareOrder, "Error looking up resource. " + ex.Message, LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                 throw;
             }
         }
@@ -88,9 +89,9 @@ namespace GarneRel.UI.Webservice
 
             try
             {
-                Logging.AddNew(LogType.SoftwareOrder, "*************** New Software Order ***************", LogLevel.Verbose, GlobalSettings.ApplicationPoolUserName);
-                Logging.AddNew(LogType.SoftwareOrder, "Computer: " + ComputerName, LogLevel.Verbose, GlobalSettings.ApplicationPoolUserName);
-                Logging.AddNew(LogType.SoftwareOrder, "User: " + UserName, LogLevel.Verbose, GlobalSettings.ApplicationPoolUserName);
+                Logging.AddNew(LogType.SoftwareOrder, "*************** New Software Order ***************", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
+                Logging.AddNew(LogType.SoftwareOrder, "Computer: " + ComputerName, LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
+                Logging.AddNew(LogType.SoftwareOrder, "User: " + UserName, LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
 
                 DataTable dtStatus = new DataTable();
                 dtStatus.Columns.Add("Name", typeof(string));
@@ -118,44 +119,44 @@ namespace GarneRel.UI.Webservice
                 foreach (DataRow drInput in dt.Rows)
                 {
                     softwareID = int.Parse(drInput["SoftwareID"].ToString());
-                    Logging.AddNew(LogType.SoftwareOrder, "SoftwareID: " + softwareID.ToString(), LogLevel.Verbose, GlobalSettings.ApplicationPoolUserName);
+                    Logging.AddNew(LogType.SoftwareOrder, "SoftwareID: " + softwareID.ToString(), LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
 
                     SoftwareItem si = Software.GetItem(softwareID);
 
                     if (si == null)
                         continue;
 
-                    Logging.AddNew(LogType.SoftwareOrder, "Software Name: " + si.Name, LogLevel.Verbose, GlobalSettings.ApplicationPoolUserName);
+                    Logging.AddNew(LogType.SoftwareOrder, "Software Name: " + si.Name, LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
 
                     switch (si.ApprovalMethod)
                     {
                         case (int)ApprovalMethod.ApproverRequired:
-                            Logging.AddNew(LogType.SoftwareOrder, "Approval method: Approver required.", LogLevel.Verbose, GlobalSettings.ApplicationPoolUserName);
+                            Logging.AddNew(LogType.SoftwareOrder, "Approval method: Approver required.", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                             ADUserItem adu = ADUser.GetItem(UserName);
 
                             if (adu != null)
                             {
                                 if (adu.Email != string.Empty)
-                                    Logging.AddNew(LogType.SoftwareOrder, "User " + UserName + " has email '" + adu.Email + "'", LogLevel.Trace, GlobalSettings.ApplicationPoolUserName);
+                                    Logging.AddNew(LogType.SoftwareOrder, "User " + UserName + " has email '" + adu.Email + "'", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                                 else
                                     Logging.AddNew(LogType.SoftwareOrder, "Warning. User " + UserName + " does not have an email set in AD.", LogLevel.Warning, GlobalSettings.ApplicationPoolUserName);
                             }
                             break;
                         case (int)ApprovalMethod.ApproverRequiredButReorderWithNoApprove:
-                            Logging.AddNew(LogType.SoftwareOrder, "Approval method: Approver required, but re-order does not require re-approvals.", LogLevel.Verbose, GlobalSettings.ApplicationPoolUserName);
-                            IList<OrderItem> orderItems = Order.GetItemsByField(OrderItem.Field.SoftwareID, Comparison.Equals, softwareID);
+                            Logging.AddNew(LogType.SoftwareOrder, "Approval method: Approver required, but re-order does not require re-approvals.", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
+                            IList<OrderItem> orderItems = Order.GetItemsByField(OrderItem.Field.SoftwareId, Comparison.Equals, softwareID);
                             foreach (OrderItem o in orderItems)
                             {
                                 if (o.UserName.ToLower() == UserName.ToLower())
                                 {
-                                    Logging.AddNew(LogType.SoftwareOrder, "Software has previously been approved, re-approval not required.", LogLevel.Verbose, GlobalSettings.ApplicationPoolUserName);
+                                    Logging.AddNew(LogType.SoftwareOrder, "Software has previously been approved, re-approval not required.", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                                     drInput["PreviouslyApproved"] = true.ToString();
                                     break;
                                 }
                             }
                             break;
                         default:
-                            Logging.AddNew(LogType.SoftwareOrder, "Approval method: No approver", LogLevel.Verbose, GlobalSettings.ApplicationPoolUserName);
+                            Logging.AddNew(LogType.SoftwareOrder, "Approval method: No approver", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                             drInput["Approver"] = "";
                             break;
                     }
@@ -204,9 +205,9 @@ namespace GarneRel.UI.Webservice
                             case "install":
                                 if (si.ApprovalMethod == (int)ApprovalMethod.NoApprover || (si.ApprovalMethod == (int)ApprovalMethod.ApproverRequiredButReorderWithNoApprove && reOrder))
                                 {
-                                    Logging.AddNew(LogType.SoftwareOrder, "Distributing package '" + packageName + "'", LogLevel.Verbose, GlobalSettings.ApplicationPoolUserName);
+                                    Logging.AddNew(LogType.SoftwareOrder, "Distributing package '" + packageName + "'", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                                     info = OrderWithoutApproval(ComputerName, UserName, packageName, installType);
-                                    Logging.AddNew(LogType.SoftwareOrder, "Success. Checking Info...", LogLevel.Trace, GlobalSettings.ApplicationPoolUserName);
+                                    Logging.AddNew(LogType.SoftwareOrder, "Success. Checking Info...", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                                     if (string.IsNullOrEmpty(info))
                                     {
                                         add = true;
@@ -215,7 +216,7 @@ namespace GarneRel.UI.Webservice
                                 }
                                 else
                                 {
-                                    Logging.AddNew(LogType.SoftwareOrder, "Ordering package '" + packageName + "'. Waiting for approval!", LogLevel.Verbose, GlobalSettings.ApplicationPoolUserName);
+                                    Logging.AddNew(LogType.SoftwareOrder, "Ordering package '" + packageName + "'. Waiting for approval!", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                                     info = OrderWithApproval(ComputerName, UserName, softwareID, packageName, reason);
                                     if (string.IsNullOrEmpty(info))
                                     {
@@ -224,7 +225,7 @@ namespace GarneRel.UI.Webservice
                                 }
                                 break;
                             case "uninstall":
-                                Logging.AddNew(LogType.SoftwareOrder, "Distributing package '" + packageName + "' (Uninstall)", LogLevel.Verbose, GlobalSettings.ApplicationPoolUserName);
+                                Logging.AddNew(LogType.SoftwareOrder, "Distributing package '" + packageName + "' (Uninstall)", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                                 info = OrderWithoutApproval(ComputerName, UserName, packageName, installType);
                                 if (string.IsNullOrEmpty(info))
                                 {
@@ -241,7 +242,7 @@ namespace GarneRel.UI.Webservice
                             uniqApprovers.Add(approver, orderID);
                         }
                     }
-                    Logging.AddNew(LogType.SoftwareOrder, "Finalizing. Setting up status datatable...", LogLevel.Trace, GlobalSettings.ApplicationPoolUserName);
+                    Logging.AddNew(LogType.SoftwareOrder, "Finalizing. Setting up status datatable...", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                     DataRow dr = dtStatus.NewRow();
                     dr["Name"] = si.Name;
                     dr["InstallType"] = installType;
@@ -251,7 +252,7 @@ namespace GarneRel.UI.Webservice
                     dtStatus.Rows.Add(dr);
                     dtStatus.AcceptChanges();
 
-                    Logging.AddNew(LogType.SoftwareOrder, "Done. Getting instance of Order.", LogLevel.Trace, GlobalSettings.ApplicationPoolUserName);
+                    Logging.AddNew(LogType.SoftwareOrder, "Done. Getting instance of Order.", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
 
                     OrderItem item = Order.GetItem(orderID);
 
@@ -263,7 +264,7 @@ namespace GarneRel.UI.Webservice
 
                 if (refreshed)
                 {
-                    Logging.AddNew(LogType.SoftwareOrder, "************* Refreshing Machine Policy *************", LogLevel.Verbose, GlobalSettings.ApplicationPoolUserName);
+                    Logging.AddNew(LogType.SoftwareOrder, "************* Refreshing Machine Policy *************", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
 
                     try
                     {
@@ -300,7 +301,7 @@ namespace GarneRel.UI.Webservice
             }
             finally
             {
-                Logging.AddNew(LogType.SoftwareOrder, "************************************************", LogLevel.Verbose, GlobalSettings.ApplicationPoolUserName);
+                Logging.AddNew(LogType.SoftwareOrder, "************************************************", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
             }
         }
 
@@ -337,7 +338,7 @@ namespace GarneRel.UI.Webservice
 
             if (refreshed)
             {
-                Logging.AddNew(LogType.SoftwareOrder, "************* Refreshing Machine Policy *************", LogLevel.Verbose, GlobalSettings.ApplicationPoolUserName);
+                Logging.AddNew(LogType.SoftwareOrder, "************* Refreshing Machine Policy *************", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                 Distribution Distribution = new Distribution();
                 Distribution.LogUserName = UserName;
                 Distribution.LogTypeName = "Software Order";
@@ -351,7 +352,7 @@ namespace GarneRel.UI.Webservice
                 t.IsBackground = true;
                 t.Start();
 
-                Logging.AddNew(LogType.SoftwareOrder, "************************************************", LogLevel.Verbose, GlobalSettings.ApplicationPoolUserName);
+                Logging.AddNew(LogType.SoftwareOrder, "************************************************", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
             }
 
             return ret;
@@ -393,26 +394,26 @@ namespace GarneRel.UI.Webservice
 
         private void CreateOrderlines(OrderItem order, SoftwareItem software, string UserName, string Reason)
         {
-            Logging.AddNew(LogType.SoftwareOrder, "Creating orderlines", LogLevel.Trace, GlobalSettings.ApplicationPoolUserName);
+            Logging.AddNew(LogType.SoftwareOrder, "Creating orderlines", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
 
             if (software != null)
             {
                 Dictionary<int, OrderlineItem> orderlines = new Dictionary<int, OrderlineItem>();
 
-                IList<SoftwareApproverItem> softwareApproverItems = SoftwareApprover.GetItemsByField(SoftwareApproverItem.Field.SoftwareID, Comparison.Equals, software.Id);
+                IList<SoftwareApproverItem> softwareApproverItems = SoftwareApprover.GetItemsByField(SoftwareApproverItem.Field.SoftwareId, Comparison.Equals, software.Id);
 
                 foreach (SoftwareApproverItem sai in softwareApproverItems)
                 {
-                    Logging.AddNew(LogType.SoftwareOrder, "Processing approver item " + sai.Id, LogLevel.Trace, GlobalSettings.ApplicationPoolUserName);
+                    Logging.AddNew(LogType.SoftwareOrder, "Processing approver item " + sai.Id, LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                     ApproverItem approver = sai.Approver;
 
                     if (approver != null)
                     {
-                        Logging.AddNew(LogType.SoftwareOrder, "Processing approver " + approver.Username + " (" + approver.FullName + ").", LogLevel.Trace, GlobalSettings.ApplicationPoolUserName);
+                        Logging.AddNew(LogType.SoftwareOrder, "Processing approver " + approver.Username + " (" + approver.FullName + ").", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
 
                         if (approver.Username.StartsWith("["))
                         {
-                            Logging.AddNew(LogType.SoftwareOrder, "Getting AD property item '" + approver.Username + "' for ordering user " + UserName, LogLevel.Trace, GlobalSettings.ApplicationPoolUserName);
+                            Logging.AddNew(LogType.SoftwareOrder, "Getting AD property item '" + approver.Username + "' for ordering user " + UserName, LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                             string property = approver.Username.Replace("[", "").Replace("]", "").ToLower();
 
                             string propertySource = "";
@@ -460,7 +461,7 @@ namespace GarneRel.UI.Webservice
 
                                 if (up2 != null)
                                 {
-                                    Logging.AddNew(LogType.SoftwareOrder, "User " + UserName + " has the following " + property + " set in AD: " + up2.DisplayName, LogLevel.Trace, GlobalSettings.ApplicationPoolUserName);
+                                    Logging.AddNew(LogType.SoftwareOrder, "User " + UserName + " has the following " + property + " set in AD: " + up2.DisplayName, LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
 
                                     ApproverItem ai = null;
                                     IList<ApproverItem> aiList = Approver.GetItemsByField(ApproverItem.Field.Username, Comparison.Equals, up2.SamAccountName);
@@ -488,7 +489,7 @@ namespace GarneRel.UI.Webservice
                                 Logging.AddNew(LogType.SoftwareOrder, "Warning. User " + propertyUserName + " could not be found in the AD lookup.", LogLevel.Warning, GlobalSettings.ApplicationPoolUserName);
                         }
 
-                        Logging.AddNew(LogType.SoftwareOrder, "Adding orderline for package " + software.Name + " for approver " + approver.FullName + " (rank " + sai.Rank.ToString() + ").", LogLevel.Verbose, GlobalSettings.ApplicationPoolUserName);
+                        Logging.AddNew(LogType.SoftwareOrder, "Adding orderline for package " + software.Name + " for approver " + approver.FullName + " (rank " + sai.Rank.ToString() + ").", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                         OrderlineItem ol = OrderLine.AddNew(approver.Id, order.Id, sai.Rank);
 
                         if (ol != null)
@@ -526,7 +527,7 @@ namespace GarneRel.UI.Webservice
         {
             try
             {
-                Logging.AddNew(LogType.SoftwareOrder, "Sending mail to first approver " + firstOrderLine.Approver.Username + " (having approverID " + firstOrderLine.ApproverId.ToString() + ").", LogLevel.Trace, GlobalSettings.ApplicationPoolUserName);
+                Logging.AddNew(LogType.SoftwareOrder, "Sending mail to first approver " + firstOrderLine.Approver.Username + " (having approverID " + firstOrderLine.ApproverId.ToString() + ").", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
 
                 DomainItem di = null;
 
@@ -550,7 +551,7 @@ namespace GarneRel.UI.Webservice
 
                     if (up != null)
                     {
-                        Logging.AddNew(LogType.SoftwareOrder, "Approver successfully found in AD, getting email address.", LogLevel.Trace, GlobalSettings.ApplicationPoolUserName);
+                        Logging.AddNew(LogType.SoftwareOrder, "Approver successfully found in AD, getting email address.", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                         string email = string.Empty;
 
                         if (!string.IsNullOrEmpty(up.EmailAddress))
@@ -558,7 +559,7 @@ namespace GarneRel.UI.Webservice
                             email = up.EmailAddress;
 
                             Core.SoftwareOrder.Mails om = new Core.SoftwareOrder.Mails();
-                            Logging.AddNew(LogType.SoftwareOrder, "Processing email to approver " + firstOrderLine.Approver.FullName + " (mailto:" + email + ")", LogLevel.Verbose, GlobalSettings.ApplicationPoolUserName);
+                            Logging.AddNew(LogType.SoftwareOrder, "Processing email to approver " + firstOrderLine.Approver.FullName + " (mailto:" + email + ")", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                             om.SendSoftwareRequestMail(firstOrderLine, orderingUserName);
                         }
                         else
@@ -601,7 +602,7 @@ namespace GarneRel.UI.Webservice
                     return "Program Name not specified!";
                 }
 
-                Logging.AddNew(LogType.SoftwareOrder, "Getting instance of requesting computer.", LogLevel.Trace, GlobalSettings.ApplicationPoolUserName);
+                Logging.AddNew(LogType.SoftwareOrder, "Getting instance of requesting computer.", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                 ComputerItem ci = Core.DAL.Computer.GetItem(ComputerName);
 
                 int resourceID = int.Parse(ci.ResourceID);
@@ -609,7 +610,7 @@ namespace GarneRel.UI.Webservice
                 string realPackageName = PackageName;
                 string realProgramName = (PackageName + " " + ProgramName).Trim();
 
-                Logging.AddNew(LogType.SoftwareOrder, "Getting instance of requested software.", LogLevel.Trace, GlobalSettings.ApplicationPoolUserName);
+                Logging.AddNew(LogType.SoftwareOrder, "Getting instance of requested software.", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                 // Modify search path if software is TaskSequence
                 SoftwareItem si = GarneRel.Core.DAL.Software.GetItem(PackageName);
                 if (si != null)
@@ -617,7 +618,7 @@ namespace GarneRel.UI.Webservice
                     if (si.PackageTypeId == 2)
                     {
                         // Software is Task Sequence
-                        Logging.AddNew(LogType.SoftwareOrder, "Software is a TaskSequence - modifying names.", LogLevel.Trace, GlobalSettings.ApplicationPoolUserName);
+                        Logging.AddNew(LogType.SoftwareOrder, "Software is a TaskSequence - modifying names.", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                         realPackageName = Settings.TaskSequencePrefix + realPackageName;
                         realProgramName = Settings.TaskSequencePrefix + realProgramName;
                     }
@@ -640,8 +641,8 @@ namespace GarneRel.UI.Webservice
                     return "Unable to order software! Collection was not found in Configuration Manager.";
                 }
 
-                Logging.AddNew(LogType.SoftwareOrder, "*************** Distributing Package ***************", LogLevel.Verbose, GlobalSettings.ApplicationPoolUserName);
-                Logging.AddNew(LogType.SoftwareOrder, "Package: " + PackageName + Environment.NewLine + "Program: " + ProgramName.ToLower() + Environment.NewLine + "ProgramCollectionName: " + realProgramName + Environment.NewLine + "Type: System" + Environment.NewLine + "ComputerName: " + ComputerName + Environment.NewLine + "ResourceID: " + resourceID.ToString(), LogLevel.Verbose, GlobalSettings.ApplicationPoolUserName);
+                Logging.AddNew(LogType.SoftwareOrder, "*************** Distributing Package ***************", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
+                Logging.AddNew(LogType.SoftwareOrder, "Package: " + PackageName + Environment.NewLine + "Program: " + ProgramName.ToLower() + Environment.NewLine + "ProgramCollectionName: " + realProgramName + Environment.NewLine + "Type: System" + Environment.NewLine + "ComputerName: " + ComputerName + Environment.NewLine + "ResourceID: " + resourceID.ToString(), LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
 
                 Hashtable siblingCollections = new Hashtable();
 
@@ -662,7 +663,7 @@ namespace GarneRel.UI.Webservice
                             if (CollectionID != string.Empty)
                             {
                                 // Delete the sibling
-                                Logging.AddNew(LogType.SoftwareOrder, "Bulk deleting direct rule for this computer on sibling collection '" + de.Value.ToString() + "' (CollectionID: " + CollectionID + ")", LogLevel.Trace, GlobalSettings.ApplicationPoolUserName);
+                                Logging.AddNew(LogType.SoftwareOrder, "Bulk deleting direct rule for this computer on sibling collection '" + de.Value.ToString() + "' (CollectionID: " + CollectionID + ")", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                                 sccmCollection.DeleteDirectRule(CollectionID, ComputerName);
                             }
                             else
@@ -671,24 +672,24 @@ namespace GarneRel.UI.Webservice
                     }
                 }
 
-                Logging.AddNew(LogType.SoftwareOrder, "************************************************", LogLevel.Trace, GlobalSettings.ApplicationPoolUserName);
-                Logging.AddNew(LogType.SoftwareOrder, "Creating direct rule between collection and computer!", LogLevel.Trace, GlobalSettings.ApplicationPoolUserName);
+                Logging.AddNew(LogType.SoftwareOrder, "************************************************", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
+                Logging.AddNew(LogType.SoftwareOrder, "Creating direct rule between collection and computer!", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                 Logging.AddNew(LogType.SoftwareOrder, "ProgramCollectionName: " + realProgramName +
                                                       Environment.NewLine + "ProgramCollectionID: " + collectionID +
-                                                      Environment.NewLine + "ComputerResourceID: " + resourceID, LogLevel.Trace, GlobalSettings.ApplicationPoolUserName);
-                Logging.AddNew(LogType.SoftwareOrder, "************************************************", LogLevel.Trace, GlobalSettings.ApplicationPoolUserName);
+                                                      Environment.NewLine + "ComputerResourceID: " + resourceID, LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
+                Logging.AddNew(LogType.SoftwareOrder, "************************************************", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
 
                 sccmCollection.CreateDirectRule(collectionID, "SMS_R_System", (uint)resourceID);
 
-                Logging.AddNew(LogType.SoftwareOrder, "Package successfully added for distribution!", LogLevel.Verbose, GlobalSettings.ApplicationPoolUserName);
-                Logging.AddNew(LogType.SoftwareOrder, "************************************************", LogLevel.Verbose, GlobalSettings.ApplicationPoolUserName);
+                Logging.AddNew(LogType.SoftwareOrder, "Package successfully added for distribution!", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
+                Logging.AddNew(LogType.SoftwareOrder, "************************************************", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
 
                 Distribution Distribution = new Distribution();
                 Distribution.LogUserName = UserName;
                 Distribution.LogTypeName = "Software Order";
 
-                Logging.AddNew(LogType.SoftwareOrder, "*************** Rerun Advertisement ***************", LogLevel.Verbose, GlobalSettings.ApplicationPoolUserName);
-                Logging.AddNew(LogType.SoftwareOrder, "Trying to Rerun Advertisement on system!", LogLevel.Verbose, GlobalSettings.ApplicationPoolUserName);
+                Logging.AddNew(LogType.SoftwareOrder, "*************** Rerun Advertisement ***************", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
+                Logging.AddNew(LogType.SoftwareOrder, "Trying to Rerun Advertisement on system!", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
 
                 Thread t = new Thread(() =>
                 {
@@ -699,7 +700,7 @@ namespace GarneRel.UI.Webservice
                 t.IsBackground = true;
                 t.Start();
 
-                Logging.AddNew(LogType.SoftwareOrder, "************************************************", LogLevel.Verbose, GlobalSettings.ApplicationPoolUserName);
+                Logging.AddNew(LogType.SoftwareOrder, "************************************************", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
             }
             catch (System.Exception ex)
             {
@@ -708,7 +709,7 @@ namespace GarneRel.UI.Webservice
                 if (ex.InnerException != null)
                     Logging.AddNew(LogType.SoftwareOrder, "Error distributing package to computer! InnerExeption: " + ex.InnerException.Message, LogLevel.Error, GlobalSettings.ApplicationPoolUserName);
 
-                Logging.AddNew(LogType.SoftwareOrder, "************************************************", LogLevel.Verbose, GlobalSettings.ApplicationPoolUserName);
+                Logging.AddNew(LogType.SoftwareOrder, "************************************************", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                 return "Error adding package for distribution to computer!";
             }
 
@@ -922,18 +923,18 @@ namespace GarneRel.UI.Webservice
 
             List<SoftwareItem> list = new List<SoftwareItem>();
 
-            Logging.AddNew(LogType.SoftwareOrder, "Getting computer item for computer having resourceID '" + resourceID + "'", LogLevel.Trace, GlobalSettings.ApplicationPoolUserName);
+            Logging.AddNew(LogType.SoftwareOrder, "Getting computer item for computer having resourceID '" + resourceID + "'", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
 
             ComputerItem ci = Core.DAL.Computer.GetFromResourceId(int.Parse(resourceID));
 
             if (ci != null)
             {
-                Logging.AddNew(LogType.SoftwareOrder, "Computer item found: '" + ci.Name + "'.", LogLevel.Trace, GlobalSettings.ApplicationPoolUserName);
+                Logging.AddNew(LogType.SoftwareOrder, "Computer item found: '" + ci.Name + "'.", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
 
                 // Get Computer Departments
                 foreach (DepartmentItem di in Core.DAL.Department.GetComputerDepartments(ci))
                 {
-                    Logging.AddNew(LogType.SoftwareOrder, "Computer linked to group '" + di.Name + "'", LogLevel.Trace, GlobalSettings.ApplicationPoolUserName);
+                    Logging.AddNew(LogType.SoftwareOrder, "Computer linked to group '" + di.Name + "'", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
 
                     // For each group, get the software linked to software
                     IList<SoftwareItem> softwareItems = GarneRel.Core.DAL.Software.GetSoftwareFromDepartment(di.Id);
@@ -953,7 +954,7 @@ namespace GarneRel.UI.Webservice
                             {
                                 if (si.SoftwareOrder)
                                 {
-                                    Logging.AddNew(LogType.SoftwareOrder, "Adding linked software '" + si.Name + "' to list.", LogLevel.Trace, GlobalSettings.ApplicationPoolUserName);
+                                    Logging.AddNew(LogType.SoftwareOrder, "Adding linked software '" + si.Name + "' to list.", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                                     list.Add(si);
                                 }
                             }
@@ -975,7 +976,7 @@ namespace GarneRel.UI.Webservice
                     categories += category.Name;
                 }
 
-                Logging.AddNew(LogType.SoftwareOrder, "'" + si.Name + "' is link to these categories: '" + categories + "'.", LogLevel.Trace, GlobalSettings.ApplicationPoolUserName);
+                Logging.AddNew(LogType.SoftwareOrder, "'" + si.Name + "' is link to these categories: '" + categories + "'.", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
 
                 DataRow dr = dt.NewRow();
                 dr["ID"] = si.Id;
@@ -985,14 +986,14 @@ namespace GarneRel.UI.Webservice
                 dr["Categories"] = categories;
                 dr["Price"] = si.Price;
                 dr["ApprovalMethod"] = si.ApprovalMethod;
-                Logging.AddNew(LogType.SoftwareOrder, "Adding '" + si.Name + "' to datatable.", LogLevel.Trace, GlobalSettings.ApplicationPoolUserName);
+                Logging.AddNew(LogType.SoftwareOrder, "Adding '" + si.Name + "' to datatable.", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                 dt.Rows.Add(dr);
             }
 
             dt.AcceptChanges();
 
-            Logging.AddNew(LogType.SoftwareOrder, "Returning datatable with " + dt.Rows.Count + " rows to client.", LogLevel.Trace, GlobalSettings.ApplicationPoolUserName);
-            Logging.Trace(LogLevel.Trace, "SoftwareOrder", "Returning datatable with " + dt.Rows.Count + " rows to client.");
+            Logging.AddNew(LogType.SoftwareOrder, "Returning datatable with " + dt.Rows.Count + " rows to client.", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
+            Logging.Trace(LogLevel.Debug, "SoftwareOrder", "Returning datatable with " + dt.Rows.Count + " rows to client.");
 
             return dt;
         }

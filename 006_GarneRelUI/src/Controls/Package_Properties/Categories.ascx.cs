@@ -52,8 +52,8 @@ namespace GarneRel.UI.Controls.Package_Properties
 
         private void PopulateCategories(int itemId)
         {
-            IList<CategoryItem> dataSource = Category.GetAll(CategoryItem.Field.ObjectClass);
-            IList<SoftwareToCategoryItem> linked = SoftwareToCategory.GetByField(SoftwareToCategoryItem.Field.SoftwareId, CodeEngine.Framework.QueryBuilder.Enums.Comparison.Equals, itemId);
+            IList<CategoryItem> dataSource = Category.GetAll(CategoryItem.Field.Name);
+            IList<SoftwareToCategoryItem> linked = SoftwareToCategory.GetByField(SoftwareToCategoryItem.Field.FK_SoftwareID, CodeEngine.Framework.QueryBuilder.Enums.Comparison.Equals, itemId);
 
             RadListBoxSourceCategories.DataSource = dataSource;
             RadListBoxSourceCategories.DataTextField = "Path";

@@ -5,7 +5,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using GarneRel.Core;
 using GarneRel.Core.DAL;
-using GarneRel.Core.GUI;
+using static GarneRel.Core.GUI;
 using Telerik.Web.UI;
 using GarneRel.Core.DAL.SoftwareOrder;
 
@@ -48,8 +48,8 @@ namespace GarneRel.UI.Controls.Package_Properties
                 this.ViewState["Users"] = User.GetAll();
             }
             RadSearchBoxPrimaryUser.DataSource = (System.Collections.Generic.IList<GarneRel.Core.DAL.UserItem>)this.ViewState["Users"];
-            RadSearchBoxPrimaryUser.DataTextField = GarneRel.Core.DAL.UserItem.Field.DisplayName.ToString();
-            RadSearchBoxPrimaryUser.DataValueField = GarneRel.Core.DAL.UserItem.Field.Username.ToString();
+            RadSearchBoxPrimaryUser.DataTextField = GarneRel.Core.DAL.UserItem.Field.FullName.ToString();
+            RadSearchBoxPrimaryUser.DataValueField = GarneRel.Core.DAL.UserItem.Field.Name.ToString();
             RadSearchBoxPrimaryUser.DataBind();
 
         }
@@ -173,7 +173,7 @@ namespace GarneRel.UI.Controls.Package_Properties
         private void EnableSO()
         {
             // A package with metadata locks every order control, whatever the checkboxes say.
-            bool _enableonstate = MetaData.ExistMetadata(packageId);
+            bool _enableonstate = Core.DAL.MetaData.ExistMetadata(packageId);
             CheckBoxEnableSO.Enabled = !_enableonstate;
             bool _active = CheckBoxEnableSO.Checked & !_enableonstate;
             // Approver controls need both boxes ticked and no metadata.
@@ -388,7 +388,7 @@ namespace GarneRel.UI.Controls.Package_Properties
         /// <summary>
         /// The page's master must contain a RadNotification named RadSiteNotification.
         /// </summary>
-        public void ShowNotification(string text, RadAlertIconType type, Page page)
+        public void ShowNotification(string text, RadAlertIconType type, System.Web.UI.Page page)
         {
             RadNotification rns = (RadNotification)page.Master.FindControl("RadSiteNotification");
 
@@ -411,7 +411,7 @@ namespace GarneRel.UI.Controls.Package_Properties
                 case RadAlertIconType.Error:
                     rns.Title = "Portal Error";
                     break;
-                case RadAlertIconType.Confirmation:
+                case RadAlertIconType.OK:
                     rns.Title = "Portal Confirmation";
                     break;
 

@@ -15,10 +15,11 @@ using GarneRel.Core;
 
 namespace GarneRel.UI.Pages.Distribution
 {
+    using Query = GarneRel.ConfigMgr.Query;
     public partial class Clean : BasePage
     {
         private Collection collection = new Collection();
-        private Log log = new Log();
+        private Core.Log log = new Core.Log();
 
         private string name = string.Empty;
         private List<ComputerItem> _currentBoostSourceComputerList;
@@ -146,7 +147,7 @@ namespace GarneRel.UI.Pages.Distribution
             if (RadGridPackages.Items.Count == 0)
             {
                 // No packages to cleanup!
-                gui.ShowNotification("No packages to clean!", GUI.RadAlertIconType.Alert, Page);
+                gui.ShowNotification("No packages to clean!", GUI.RadAlertIconType.Warning, Page);
             }
             else
             {

@@ -217,7 +217,7 @@ namespace GarneRel.UI.Pages.Distribution
             {
                 if (RadGridNewPackages.Items.Count == 0)
                 {
-                    gui.ShowNotification("No packages available for cloning!", Core.GUI.RadAlertIconType.Alert, Page);
+                    gui.ShowNotification("No packages available for cloning!", Core.GUI.RadAlertIconType.Warning, Page);
                 }
                 else
                 {
@@ -234,7 +234,7 @@ namespace GarneRel.UI.Pages.Distribution
                     {
                         if (!collection.IsBuiltIn(((GridEditableItem)item)["CollectionID"].Text))
                         {
-                            Core.Logging.AddNew(LogType.UserInformation, "Removing computer '" + strComputerName + "' from collection having ID " + ((GridEditableItem)item)["CollectionID"].Text);
+                            Core.Logging.AddNew(LogType.User, "Removing computer '" + strComputerName + "' from collection having ID " + ((GridEditableItem)item)["CollectionID"].Text);
 
                             collection.DeleteDirectRule(((GridEditableItem)item)["CollectionID"].Text.Trim(), strComputerName);
                             collection.RemoveComputerFromListOfWQL(((GridEditableItem)item)["CollectionID"].Text, strComputerName);

@@ -1,6 +1,6 @@
 using GarneRel.Core;
 using GarneRel.Core.DAL;
-using GarneRel.Core.GUI;
+using static GarneRel.Core.GUI;
 using GarneRel.Core.UI;
 using Microsoft.ConfigurationManagement.ManagementProvider;
 using System;

@@ -10,7 +10,6 @@ using GarneRel.Core;
 using GarneRel.UI.Webservice;
 using GarneRel.Core.DAL;
 using GarneRel.ConfigMgr;
-using CallContext = GarneRel.Core.CallContext;
 
 namespace GarneRel.UI.Pages.Distribution
 {
@@ -43,11 +42,11 @@ namespace GarneRel.UI.Pages.Distribution
                 allowedSoftware = (IList<SoftwareItem>)Caching.GetCustom("allDistributionSoftware", Page.User.Identity.Name);
                 if (allowedSoftware == null)
                 {
-                    Logging.Trace(LogLevel.VeryVerbose, "CheckData", "Getting software.");
+                    Logging.Trace(LogLevel.Debug, "CheckData", "Getting software.");
 
                     allowedSoftware = GetAllowedSoftware();
 
-                    Logging.Trace(LogLevel.VeryVerbose, "CheckData", DisplayCountResult(allowedSoftware.Count, "Software items returned", "item"));
+                    Logging.Trace(LogLevel.Debug, "CheckData", DisplayCountResult(allowedSoftware.Count, "Software items returned", "item"));
                     Caching.AddCustom("allDistributionSoftware", Page.User.Identity.Name, allowedSoftware);
                 }
             }
@@ -224,7 +223,7 @@ namespace GarneRel.UI.Pages.Distribution
                 Caching.AddCustom("allowedComputers", Page.User.Identity.Name, allowedComputers);
                 Caching.AddCustom("allowedComputersAreGroupFiltered", Page.User.Identity.Name, false);
 
-                Logging.Trace(LogLevel.VeryVerbose, "CheckData", allowedComputers.Count + " Computers items returned");
+                Logging.Trace(LogLevel.Debug, "CheckData", allowedComputers.Count + " Computers items returned");
             }
             else
             {
@@ -241,17 +240,17 @@ namespace GarneRel.UI.Pages.Distribution
             Caching.AddCustom("allowedComputers", Page.User.Identity.Name, allowedComputers);
             Caching.AddCustom("allowedComputersAreGroupFiltered", Page.User.Identity.Name, false);
 
-            Logging.Trace(LogLevel.VeryVerbose, "CheckData", allowedComputers.Count + " Computers items returned");
+            Logging.Trace(LogLevel.Debug, "CheckData", allowedComputers.Count + " Computers items returned");
 
             allowedUsers = (IList<UserItem>) Caching.GetCustom("allowedUsers", Page.User.Identity.Name);
 
             if (allowedUsers == null)
             {
                 allowedUsers = new List<UserItem>();
-                Logging.Trace(LogLevel.VeryVerbose, "Search", "Performing LINQ Query on allowed users.");
+                Logging.Trace(LogLevel.Debug, "Search", "Performing LINQ Query on allowed users.");
                 allowedUsers = GlobalSettings.PortalUserList();
                 Caching.AddCustom("allowedUsers", Page.User.Identity.Name, allowedUsers);
-                Logging.Trace(LogLevel.VeryVerbose, "CheckData", allowedUsers.Count + " user items returned");
+                Logging.Trace(LogLevel.Debug, "CheckData", allowedUsers.Count + " user items returned");
             }
 
             if (allowADGroupDeployment)
@@ -266,7 +265,7 @@ namespace GarneRel.UI.Pages.Distribution
                     {
                         allowedADGroups = GarneRel.ConfigMgr.Query.GetADGroups();
                         Caching.AddCustom("allowedADGroups", Page.User.Identity.Name, allowedADGroups);
-                        Logging.Trace(LogLevel.VeryVerbose, "CheckData", allowedADGroups.Count + " AD Groups returned");
+                        Logging.Trace(LogLevel.Debug, "CheckData", allowedADGroups.Count + " AD Groups returned");
                     }
                 }
             }
@@ -280,9 +279,9 @@ namespace GarneRel.UI.Pages.Distribution
                 if (currentQueryType == "AllResources" && typeIsComputer || currentQueryType == "Computer" &&
                     typeIsComputer)
                 {
-                    Logging.Trace(LogLevel.VeryVerbose, "CheckData", "Getting resources.");
+                    Logging.Trace(LogLevel.Debug, "CheckData", "Getting resources.");
 
-                    Logging.Trace(LogLevel.VeryVerbose, "CheckData", "Adding computers to resourcelist.");
+                    Logging.Trace(LogLevel.Debug, "CheckData", "Adding computers to resourcelist.");
                     var computersToAdd = allowedComputers.Where(x => x.Client).ToList();
                     // A user-only deployment scope adds no computers.
                     if (isDeploymentScope && isUserScope) computersToAdd = new List<ComputerItem>(); 
@@ -308,8 +307,8 @@ namespace GarneRel.UI.Pages.Distribution
                     // A computer-only deployment scope adds no users; this check runs after the
                     // user-scope check, so it wins when both flags are set.
                     if (isDeploymentScope && isComputerScope) usersToAdd = new List<UserItem>();
-                    Logging.Trace(LogLevel.VeryVerbose, "CheckData", usersToAdd.Count + " User items returned");
-                    Logging.Trace(LogLevel.VeryVerbose, "CheckData", "Adding users to resourcelist.");
+                    Logging.Trace(LogLevel.Debug, "CheckData", usersToAdd.Count + " User items returned");
+                    Logging.Trace(LogLevel.Debug, "CheckData", "Adding users to resourcelist.");
                     foreach (var item in usersToAdd)
                     {
                         var dr = new DistributionResourceItem();
@@ -330,8 +329,8 @@ namespace GarneRel.UI.Pages.Distribution
                         typeIsADGroup && !isDeploymentScope)
                     {
                         var groupsToAdd = GarneRel.ConfigMgr.Query.GetADGroups();
-                        Logging.Trace(LogLevel.VeryVerbose, "CheckData", groupsToAdd.Count + " AD Groups returned");
-                        Logging.Trace(LogLevel.VeryVerbose, "CheckData", "Adding AD groups to resourcelist.");
+                        Logging.Trace(LogLevel.Debug, "CheckData", groupsToAdd.Count + " AD Groups returned");
+                        Logging.Trace(LogLevel.Debug, "CheckData", "Adding AD groups to resourcelist.");
                         foreach (var item in groupsToAdd)
                         {
                             var dr = new DistributionResourceItem();
@@ -385,11 +384,11 @@ namespace GarneRel.UI.Pages.Distribution
 
             RadGridSelectedResources.DataSource = new string[] { };
             RadGridSelectedResources.DataBind();
-            Logging.Trace(LogLevel.VeryVerbose, "LoadData", "Binding Portal groups");
+            Logging.Trace(LogLevel.Debug, "LoadData", "Binding Portal groups");
             RadDropDownTreeGroup.DataSource = Core.DAL.Department.GetAll();
-            RadDropDownTreeGroup.DataFieldID = Core.DAL.DepartmentItem.Field.DepartmentId.ToString();
-            RadDropDownTreeGroup.DataFieldParentID = Core.DAL.DepartmentItem.Field.ParentDepartmentId.ToString();
-            RadDropDownTreeGroup.DataValueField = Core.DAL.DepartmentItem.Field.DepartmentId.ToString();
+            RadDropDownTreeGroup.DataFieldID = Core.DAL.DepartmentItem.Field.ID.ToString();
+            RadDropDownTreeGroup.DataFieldParentID = Core.DAL.DepartmentItem.Field.Parent.ToString();
+            RadDropDownTreeGroup.DataValueField = Core.DAL.DepartmentItem.Field.ID.ToString();
             RadDropDownTreeGroup.DataTextField = Core.DAL.DepartmentItem.Field.Name.ToString();
             RadDropDownTreeGroup.DataBind();
 
@@ -402,7 +401,7 @@ namespace GarneRel.UI.Pages.Distribution
             {
                 RadComboBoxDeploymentScopes.DataSource = Core.DAL.DistributionScope.GetAll();
                 RadComboBoxDeploymentScopes.DataTextField = Core.DAL.DistributionScopeItem.Field.Name.ToString();
-                RadComboBoxDeploymentScopes.DataValueField = Core.DAL.DistributionScopeItem.Field.Id.ToString();
+                RadComboBoxDeploymentScopes.DataValueField = Core.DAL.DistributionScopeItem.Field.ID.ToString();
             }
             else
             {
@@ -475,7 +474,7 @@ namespace GarneRel.UI.Pages.Distribution
                 allowADGroupDeployment = bool.Parse(ViewState["allowADGroupDeployment"].ToString());
             }
 
-            Logging.Trace(LogLevel.VeryVerbose, "LoadData", "Binding CM Queries");
+            Logging.Trace(LogLevel.Debug, "LoadData", "Binding CM Queries");
             RadDropDownTreeQueries.DataSource = GarneRel.ConfigMgr.Query.GetQueries(allowADGroupDeployment);
             RadDropDownTreeQueries.DataFieldID = "QueryID";
             RadDropDownTreeQueries.DataFieldParentID = "ParentID";
@@ -503,7 +502,7 @@ namespace GarneRel.UI.Pages.Distribution
 
                 var collectionMemberCount =
                     GarneRel.ConfigMgr.Query.GetRootCollectionMemberCount(
-                        (int) DistributionCollection.CollectionType.Device);
+                        (int) Core.Collection.CollectionType.Device);
 
                 // Rows are walked backwards while marked deleted, so removing one does not shift
                 // the index of rows not yet checked; AcceptChanges then removes them for good.

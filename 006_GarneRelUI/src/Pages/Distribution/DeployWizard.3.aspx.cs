@@ -47,9 +47,9 @@ namespace GarneRel.UI.Pages.Distribution
                 }
             }
 
-            Logging.Trace(LogLevel.Verbose, "RadGridResource_NeedDataSource", "Getting filter expressions");
+            Logging.Trace(LogLevel.Debug, "RadGridResource_NeedDataSource", "Getting filter expressions");
             string filterExpression = RadGridResource.MasterTableView.FilterExpression;
-            Logging.Trace(LogLevel.Verbose, "RadGridResource_NeedDataSource", "filter expression '" + filterExpression);
+            Logging.Trace(LogLevel.Debug, "RadGridResource_NeedDataSource", "filter expression '" + filterExpression);
 
             // By default, Telerik adds the column that the filter is applied to. But since we're using a completely custom grid,
             // we need to remove the ([\\Name] LIKE ...) part from the filter expression.
@@ -71,14 +71,14 @@ namespace GarneRel.UI.Pages.Distribution
                 if (recalculatedExpressionOne.Trim().EndsWith(" AND")) recalculatedExpressionOne = recalculatedExpressionOne.Substring(0, recalculatedExpressionOne.Length - 4);
 
                 RadGridResource.MasterTableView.FilterExpression = recalculatedExpressionOne;
-                Logging.Trace(LogLevel.Verbose, "RadGridResource_NeedDataSource", "Recalculated filter expression and returned '" + recalculatedExpressionOne);
+                Logging.Trace(LogLevel.Debug, "RadGridResource_NeedDataSource", "Recalculated filter expression and returned '" + recalculatedExpressionOne);
             }
 
             // filterExpression still holds the value read before the rewrite, so a filter made
             // only of a Name clause still takes this branch.
             if (filterExpression != string.Empty && currentFilterResourceList != null)
             {
-                Logging.Trace(LogLevel.Verbose, "RadGridResource_NeedDataSource", "Returning filtered resources");
+                Logging.Trace(LogLevel.Debug, "RadGridResource_NeedDataSource", "Returning filtered resources");
                 // An empty filter result falls back to allResources for the grid. The empty list
                 // is still what gets cached, so the add-all button then adds nothing.
                 if (currentFilterResourceList.Count > 0) RadGridResource.DataSource = currentFilterResourceList; else RadGridResource.DataSource = allResources;
@@ -87,7 +87,7 @@ namespace GarneRel.UI.Pages.Distribution
             }
             else
             {
-                Logging.Trace(LogLevel.Verbose, "RadGridResource_NeedDataSource", "Returning all (unfiltered) resources");
+                Logging.Trace(LogLevel.Debug, "RadGridResource_NeedDataSource", "Returning all (unfiltered) resources");
                 RadGridResource.DataSource = allResources;
                 // The count label and the cache are updated only in the unfiltered branch, so
                 // after filtering the label still shows the last unfiltered count.

@@ -12,13 +12,14 @@ using GarneRel.Core;
 using GarneRel.Core.UMF;
 using GarneRel.Core.DAL;
 using GarneRel.Core.DAL.BaseTypeDefinitions;
-using GarneRel.Core.DAL.MetaData;
+using static GarneRel.Core.DAL.MetaData;
 using Telerik.Web.UI;
 using CodeEngine.Framework.QueryBuilder;
 using CodeEngine.Framework.QueryBuilder.Enums;
 using GarneRel.ConfigMgr;
 
 namespace GarneRel.UI.Pages.Distribution {
+    using Query = GarneRel.ConfigMgr.Query;
     public partial class DeployWizard : GarneRel.Core.UI.BaseDialog {
 
         protected void RadComboBoxDeploymentTemplates_SelectedIndexChanged(object sender, RadComboBoxSelectedIndexChangedEventArgs e)
@@ -448,7 +449,7 @@ namespace GarneRel.UI.Pages.Distribution {
             }
             catch (Exception ex)
             {
-                Core.Logging.AddNew( LogType.Error, "Error in DeployWizard.SaveMetadataToComputer Error: " + ex.Message );
+                Core.Logging.AddNew( LogType.System, "Error in DeployWizard.SaveMetadataToComputer Error: " + ex.Message );
                 return false;
             }
         }
@@ -533,7 +534,7 @@ namespace GarneRel.UI.Pages.Distribution {
             var computerResult = new List<ComputerItem>();
             try
             {
-                var c = new Computer(Settings.ConfigMgr_Server);
+                var c = new Core.Computer(Core.Settings.ConfigMgr_Server);
 
                 var allowedComputers = GlobalSettings.PortalComputerList();
                 

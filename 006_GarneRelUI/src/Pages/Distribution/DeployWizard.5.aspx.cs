@@ -11,6 +11,8 @@ using GarneRel.ConfigMgr;
 
 namespace GarneRel.UI.Pages.Distribution
 {
+    using Query = GarneRel.ConfigMgr.Query;
+    using Settings = GarneRel.Core.Settings;
     public partial class DeployWizard : GarneRel.Core.UI.BaseDialog
     {
         #region Main methods
@@ -200,7 +202,7 @@ namespace GarneRel.UI.Pages.Distribution
                         if (searchComputers && scope.ResourceType == 5)
                         {
                             isComputerScope = true;
-                            computers = GarneRel.Core.DAL.Computer.GetFilteredResources3(scope.Filter, GlobalSettings.PortalComputerList()) ?? computers;
+                            computers = (IList<GarneRel.Core.DAL.ComputerItem>)GarneRel.Core.DAL.Computer.GetFilteredResources3(scope.Filter, GlobalSettings.PortalComputerList()) ?? computers;
                         }
 
                         if (searchUsers && scope.ResourceType == 4)
@@ -209,7 +211,7 @@ namespace GarneRel.UI.Pages.Distribution
                             // Users are only looked up when no computers were found, so a scope
                             // never fills both lists.
                             if (computers.Count == 0)
-                                users = GarneRel.Core.DAL.User.GetFilteredUsers(scope.Filter, GlobalSettings.PortalUserList()) ?? users;
+                                users = (IList<GarneRel.Core.DAL.UserItem>)GarneRel.Core.DAL.User.GetFilteredUsers(scope.Filter, GlobalSettings.PortalUserList()) ?? users;
                         }
                     }
                     else {

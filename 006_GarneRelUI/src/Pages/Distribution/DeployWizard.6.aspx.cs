@@ -7,7 +7,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using GarneRel.Core;
 using GarneRel.Core.DAL;
-using GarneRel.Core.Logging;
+using static GarneRel.Core.Logging;
 using GarneRel.ConfigMgr;
 using GarneRel.Core.UI;
 using CodeEngine.Framework.QueryBuilder;
@@ -41,7 +41,7 @@ namespace GarneRel.UI.Pages.Distribution
                             //package
                             LoadTemplateDataSource(DeploymenTemplateType.PackageDeploymentTemplate);
                             RadComboBoxDeploymentTemplates.DataTextField = PackageDeploymentTemplateItem.Field.Name.ToString();
-                            RadComboBoxDeploymentTemplates.DataValueField = PackageDeploymentTemplateItem.Field.Id.ToString();         
+                            RadComboBoxDeploymentTemplates.DataValueField = PackageDeploymentTemplateItem.Field.ID.ToString();         
                             RadComboBoxDeploymentTemplates.DataBind();
 
                             PanelDeploymentSchedulingApplications.Visible = false;
@@ -81,7 +81,7 @@ namespace GarneRel.UI.Pages.Distribution
                         { //task sequence
                             LoadTemplateDataSource(DeploymenTemplateType.TaskSequenceDeploymentTemplate);
                             RadComboBoxDeploymentTemplates.DataTextField = TaskSequenceDeploymentTemplateItem.Field.Name.ToString();
-                            RadComboBoxDeploymentTemplates.DataValueField = TaskSequenceDeploymentTemplateItem.Field.Id.ToString();
+                            RadComboBoxDeploymentTemplates.DataValueField = TaskSequenceDeploymentTemplateItem.Field.ID.ToString();
                             RadComboBoxDeploymentTemplates.DataBind();
                             
                             PanelDeploymentSchedulingApplications.Visible = false;
@@ -115,8 +115,8 @@ namespace GarneRel.UI.Pages.Distribution
                     case "6000":
                         { //application
                             LoadTemplateDataSource(DeploymenTemplateType.ApplicationDeploymentTemplate);
-                            RadComboBoxDeploymentTemplates.DataTextField = ApplicationDeploymentTemplateItem.Field.Name.ToString();
-                            RadComboBoxDeploymentTemplates.DataValueField = ApplicationDeploymentTemplateItem.Field.Id.ToString();
+                            RadComboBoxDeploymentTemplates.DataTextField = ApplicationDeploymentTemplateItem.Field.TemplateName.ToString();
+                            RadComboBoxDeploymentTemplates.DataValueField = ApplicationDeploymentTemplateItem.Field.ID.ToString();
                             RadComboBoxDeploymentTemplates.DataBind();
                             
                             PanelDeploymentSchedulingApplications.Visible = true;
@@ -168,7 +168,7 @@ namespace GarneRel.UI.Pages.Distribution
                         // System admins and holders of the class-wide read permission see every
                         // package template. Everyone else sees only the templates granted per
                         // instance through their security groups.
-                        if (IsSystemAdmin || HasClassPermission(systemClass.Id, Security.PermissionType.SoftwarePackageDeploymentRead))
+                        if (IsSystemAdmin || HasClassPermission(systemClass.Id, Security.PermissionType.view))
                         {
                             packageDeploymentTemplates = PackageDeploymentTemplate.GetAll();
                         }
@@ -203,7 +203,7 @@ namespace GarneRel.UI.Pages.Distribution
                     {
                         systemClass = GarneRel.Core.DAL.SystemClass.GetItem("applicationdeploymenttemplate");
                         IList<ApplicationDeploymentTemplateItem> appDeploymentTemplates = new List<ApplicationDeploymentTemplateItem>();
-                        if (IsSystemAdmin || HasClassPermission(systemClass.Id, Security.PermissionType.SoftwarePackageDeploymentRead))
+                        if (IsSystemAdmin || HasClassPermission(systemClass.Id, Security.PermissionType.view))
                         {
                             appDeploymentTemplates = ApplicationDeploymentTemplate.GetAll();
                         }
@@ -234,7 +234,7 @@ namespace GarneRel.UI.Pages.Distribution
                     {
                         systemClass = GarneRel.Core.DAL.SystemClass.GetItem("tasksequencedeploymenttemplate");
                         IList<TaskSequenceDeploymentTemplateItem> taskDeploymentTemplates = new List<TaskSequenceDeploymentTemplateItem>();
-                        if (IsSystemAdmin || HasClassPermission(systemClass.Id, Security.PermissionType.SoftwarePackageDeploymentRead))
+                        if (IsSystemAdmin || HasClassPermission(systemClass.Id, Security.PermissionType.view))
                         {
                             taskDeploymentTemplates = TaskSequenceDeploymentTemplate.GetAll();
                         }

@@ -66,7 +66,7 @@ namespace GarneRel.UI.Pages.Distribution
                     // user on the first step.
                     if (ws.GetSoftwareList().Count == 0)
                     {
-                        gui.ShowNotification("No software has been selected.", GUI.RadAlertIconType.Alert, Page);
+                        gui.ShowNotification("No software has been selected.", GUI.RadAlertIconType.Warning, Page);
                         // Step indexes: 0 is Software, 1 is Target, 2 is the step after Target.
                         newIndex = 0;
                         RadWizardDeploy.ActiveStepIndex = newIndex;
@@ -88,7 +88,7 @@ namespace GarneRel.UI.Pages.Distribution
                     }
                     else
                     {
-                        gui.ShowNotification("No target collection has been selected.", GUI.RadAlertIconType.Alert, Page);
+                        gui.ShowNotification("No target collection has been selected.", GUI.RadAlertIconType.Warning, Page);
                         newIndex = 1;
                     }
                     // Target sets the step in both branches, so a missing target keeps the wizard

@@ -326,7 +326,7 @@ namespace GarneRel.UI.Pages.Distribution
             // the service is not registered twice.
             if (ScriptManager.GetCurrent(this.Page).Services.Count == 0) //Local ajax handling
             {
-                Logging.Trace(LogLevel.Verbose, "Load", "Adding webservice reference.");
+                Logging.Trace(LogLevel.Debug, "Load", "Adding webservice reference.");
                 var servicePath = this.ResolveUrl("~/Webservice/DistSelection.asmx");
                 ScriptManager.GetCurrent(this.Page).Services.Add(new ServiceReference(servicePath));
             }
@@ -340,7 +340,7 @@ namespace GarneRel.UI.Pages.Distribution
                 Page.Header.Attributes["data-is-postback"] = "false";
 
                 //Clear old cache
-                Caching.Remove(Caching.OBJECT_TYPE.DistributionSettingsPortal, this.Page.User.Identity.Name);
+                Caching.Remove(Caching.OBJECT_TYPE.DistributionModes, this.Page.User.Identity.Name);
 
                 // Data is loaded only on the first request. Postbacks rely on the controls' own
                 // state.

@@ -133,10 +133,10 @@ namespace GarneRel.UI.Pages.Distribution
         {
             bool filteredApplied = false;
 
-            Logging.Trace(LogLevel.Verbose, "RadGridPackages_NeedDataSource", "Getting filter expressions");
+            Logging.Trace(LogLevel.Debug, "RadGridPackages_NeedDataSource", "Getting filter expressions");
             string rebindReason = e.RebindReason.ToString();
             string filterExpression = RadGridPackages.MasterTableView.FilterExpression;
-            Logging.Trace(LogLevel.Verbose, "RadGridPackages_NeedDataSource", "filter expression '" + filterExpression);
+            Logging.Trace(LogLevel.Debug, "RadGridPackages_NeedDataSource", "filter expression '" + filterExpression);
 
             #region RemoveSearchStringsFromFilterExpression
             // Only the first "([Name] LIKE ...)" clause is cut, up to its first closing bracket.
@@ -156,7 +156,7 @@ namespace GarneRel.UI.Pages.Distribution
 
                 RadGridPackages.MasterTableView.FilterExpression = newfilterExpression;
 
-                Logging.Trace(LogLevel.Verbose, "RadGridPackages_NeedDataSource", "Recalculated filter expression and returned '" + newfilterExpression);
+                Logging.Trace(LogLevel.Debug, "RadGridPackages_NeedDataSource", "Recalculated filter expression and returned '" + newfilterExpression);
                 filteredApplied = true;
             }
             #endregion
@@ -165,7 +165,7 @@ namespace GarneRel.UI.Pages.Distribution
             // request. Both operands of the non-short-circuit & are always evaluated.
             if (currentFilterSoftwareList != null & filteredApplied)
             {
-                Logging.Trace(LogLevel.Verbose, "RadGridPackages_NeedDataSource", "Returning filtered software");
+                Logging.Trace(LogLevel.Debug, "RadGridPackages_NeedDataSource", "Returning filtered software");
 
                 #region RemoveSelectedPackagesFromList
                 // Items already on the deployment list are matched by Id and removed from the
@@ -188,7 +188,7 @@ namespace GarneRel.UI.Pages.Distribution
             }
             else if (categorisedSoftware != null && categorisedSoftware.Count > 0)
             {
-                Logging.Trace(LogLevel.Verbose, "RadGridPackages_NeedDataSource", "Returning categories software");
+                Logging.Trace(LogLevel.Debug, "RadGridPackages_NeedDataSource", "Returning categories software");
                 RadGridPackages.DataSource = categorisedSoftware;
                 labelSoftwareCount.Text = DisplayCountResult(categorisedSoftware.Count, "software items", "item");
             }
@@ -199,7 +199,7 @@ namespace GarneRel.UI.Pages.Distribution
             }
             else
             {
-                Logging.Trace(LogLevel.Verbose, "RadGridPackages_NeedDataSource", "Returning all (unfiltered) software");
+                Logging.Trace(LogLevel.Debug, "RadGridPackages_NeedDataSource", "Returning all (unfiltered) software");
                 RadGridPackages.DataSource = RestrictSoftwareItemTypes();
                 labelSoftwareCount.Text = DisplayCountResult(RestrictSoftwareItemTypes().Count(), "software items", "item");
             }
@@ -273,7 +273,7 @@ namespace GarneRel.UI.Pages.Distribution
                 // items of that type, and that number is above 20.
                 if (RadGridPackages.Items.Count == packageTypes.Count && packageTypes.Count > 1 && packageTypes.Count > 20)
                 {
-                    gui.ShowNotification("Please be aware that you have added all software that met the query criteria to the deployment list.", GUI.RadAlertIconType.Alert, Page);
+                    gui.ShowNotification("Please be aware that you have added all software that met the query criteria to the deployment list.", GUI.RadAlertIconType.Warning, Page);
                 }
             }
         }

@@ -196,7 +196,7 @@ namespace GarneRel.UI.Pages.Distribution
             if (RadUpload1.UploadedFiles.Count == 0)
             {
                 LabelFileName.Text = "";
-                gui.ShowNotification("The file extension is not supported.", GUI.RadAlertIconType.Alert, Page);
+                gui.ShowNotification("The file extension is not supported.", GUI.RadAlertIconType.Warning, Page);
                 RadWizardImport.ActiveStepIndex = e.CurrentStepIndex;
             }
             else

@@ -202,7 +202,7 @@ namespace GarneRel.UI.Pages.Groups
                     RadTextBoxName.Text = depItem.Name;
                     switch(depItem.Type)
                     {
-                        case DepartmentItem.QueryType.ADGroup:
+                        case DepartmentItem.QueryType.Collection:
                             GetAllCollections();
                             collectionsLoaded = true;
                             Session[User.Identity.Name + "_collectionsLoaded"] = collectionsLoaded;

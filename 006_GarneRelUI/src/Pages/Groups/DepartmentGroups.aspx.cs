@@ -36,10 +36,10 @@ namespace GarneRel.UI.Pages.Groups
         private void LoadTree()
         {
             RadTreeView1.DataSource = Core.DAL.Department.GetAll();
-            RadTreeView1.DataValueField = Core.DAL.DepartmentItem.Field.Guid.ToString();
+            RadTreeView1.DataValueField = Core.DAL.DepartmentItem.Field.ID.ToString();
             RadTreeView1.DataTextField = Core.DAL.DepartmentItem.Field.Name.ToString();
-            RadTreeView1.DataFieldID = Core.DAL.DepartmentItem.Field.Id.ToString();
-            RadTreeView1.DataFieldParentID = Core.DAL.DepartmentItem.Field.ParentId.ToString();
+            RadTreeView1.DataFieldID = Core.DAL.DepartmentItem.Field.ID.ToString();
+            RadTreeView1.DataFieldParentID = Core.DAL.DepartmentItem.Field.Parent.ToString();
             RadTreeView1.DataBind();
             // An empty source keeps the grid from binding to null before any department is
             // selected.

@@ -14,6 +14,7 @@ using GarneRel.Core.DAL;
 
 namespace GarneRel.UI.Pages.Lists
 {
+    using Settings = GarneRel.Core.Settings;
     public class Computer_Add : GarneRel.Core.UI.BaseDialog
     {
         private string primaryUser;
@@ -172,7 +173,7 @@ namespace GarneRel.UI.Pages.Lists
 
             RadSearchBoxPrimaryUser.DataSource = (IList<UserItem>)this.ViewState["Users"];
             RadSearchBoxPrimaryUser.DataTextField = UserItem.Field.UniqueName.ToString();
-            RadSearchBoxPrimaryUser.DataValueField = UserItem.Field.Id.ToString();
+            RadSearchBoxPrimaryUser.DataValueField = UserItem.Field.ID.ToString();
             RadSearchBoxPrimaryUser.DataBind();
         }
 
@@ -222,9 +223,9 @@ namespace GarneRel.UI.Pages.Lists
                 bool isSuperAdmin = IsSystemAdmin;
 
                 scItem = SystemClass.GetItem("mdtroles");
-                bool hasResourcePermission = this.HasClassPermission(scItem.Id, Security.PermissionType.View);
+                bool hasResourcePermission = this.HasClassPermission(scItem.Id, Security.PermissionType.view);
 
-                Logging.AddNew(LogType.LogDebug, "Getting MDT Roles.", LogLevel.Verbose);
+                Logging.AddNew(LogType.System, "Getting MDT Roles.", LogLevel.Debug);
 
                 if (this.ViewState["Roles"] != null)
                 {
@@ -235,9 +236,9 @@ namespace GarneRel.UI.Pages.Lists
                     roles = MDT.Query.GetRoles();
                 }
 
-                Logging.AddNew(LogType.LogDebug, "Got " + roles.Rows.Count.ToString() + " MDT Roles.", LogLevel.Verbose);
+                Logging.AddNew(LogType.System, "Got " + roles.Rows.Count.ToString() + " MDT Roles.", LogLevel.Debug);
 
-                Logging.AddNew(LogType.LogDebug, "Getting MDT Role owners.", LogLevel.Verbose);
+                Logging.AddNew(LogType.System, "Getting MDT Role owners.", LogLevel.Debug);
 
                 //Get all owner roles for user
                 DataTable ownerRoles = MDT.UserToRole.GetOwnerRoles(this.User.Identity.Name);
@@ -326,7 +327,7 @@ namespace GarneRel.UI.Pages.Lists
 
             //Handle rights
             ouClassItem = SystemClass.GetItem("settings/ou");
-            bool hasResourceReadPermission = (this.HasClassPermission(ouClassItem.Id, Security.PermissionType.Read) || this.IsSystemAdmin);
+            bool hasResourceReadPermission = (this.HasClassPermission(ouClassItem.Id, Security.PermissionType.view) || this.IsSystemAdmin);
 
             RadComboBoxOU.DataSource = OrganizationalUnits.GetAll();
             RadComboBoxOU.DataValueField = "Id";
@@ -338,7 +339,7 @@ namespace GarneRel.UI.Pages.Lists
                 RadComboBoxOU.Items.Insert(0, new RadComboBoxItem("Select an OU", "-1"));
             }
 
-            bool hasResourcePermission = (IsSystemAdmin || this.HasClassPermission(ouClassItem.Id, Security.PermissionType.View));
+            bool hasResourcePermission = (IsSystemAdmin || this.HasClassPermission(ouClassItem.Id, Security.PermissionType.view));
 
             if (!hasResourcePermission)
             {
@@ -364,7 +365,7 @@ namespace GarneRel.UI.Pages.Lists
                                 {
                                     int permissionMask = sipi.Permissions;
                                     {
-                                        Security.PermissionType permissionType = Security.PermissionType.View;
+                                        Security.PermissionType permissionType = Security.PermissionType.view;
 
                                         if ((permissionMask & (int)permissionType) == (int)permissionType)
                                         {
@@ -402,7 +403,7 @@ namespace GarneRel.UI.Pages.Lists
             RadComboBoxTemplate.DataBind();
 
             int itemClass = Library.GetSystemClassID("settings/namingtemplates");
-            bool hasResourceReadPermission = (IsSystemAdmin || HasClassPermission(itemClass, Security.PermissionType.View));
+            bool hasResourceReadPermission = (IsSystemAdmin || HasClassPermission(itemClass, Security.PermissionType.view));
 
             //Handle deny functionality within per application security framework
             if (!hasResourceReadPermission)
@@ -429,7 +430,7 @@ namespace GarneRel.UI.Pages.Lists
                                 {
                                     int permissionMask = sipi.Permissions;
                                     {
-                                        Security.PermissionType permissionType = Security.PermissionType.View;
+                                        Security.PermissionType permissionType = Security.PermissionType.view;
 
                                         if ((permissionMask & (int)permissionType) == (int)permissionType)
                                         {
@@ -658,7 +659,7 @@ namespace GarneRel.UI.Pages.Lists
             bool existUser = GlobalSettings.PortalUserList().Any(x => x.UniqueName == primaryUser);
             bool duplicate = false;
 
-            Logging.AddNew(LogType.LogDebug, "Selected site. name: '" + siteName + "' server: '" + siteId + "'", LogLevel.Normal);
+            Logging.AddNew(LogType.System, "Selected site. name: '" + siteName + "' server: '" + siteId + "'", LogLevel.Information);
 
             DataTable dtRoles = new DataTable();
             dtRoles.Columns.Add("Role");
@@ -725,7 +726,7 @@ namespace GarneRel.UI.Pages.Lists
             }
 
             System.Web.HttpContext.Current.Session[Thread.CurrentPrincipal.Identity.Name + "_install"] = name;
-            System.Web.HttpContext.Current.Session[Caching.OBJECT_TYPE.ComputerList.ToString()] = null;
+            System.Web.HttpContext.Current.Session[Caching.OBJECT_TYPE.PortalComputerObjects.ToString()] = null;
             return true;
         }
 
@@ -994,7 +995,7 @@ namespace GarneRel.UI.Pages.Lists
                             this.Session[RadTextBoxName.Text + "_PackageVariablesSet"] = "false";
 
                             //Show message
-                            gui.ShowNotification("Installation of the computer '" + name + "' has started in the background.", Core.GUI.RadAlertIconType.Success, this.Page);
+                            gui.ShowNotification("Installation of the computer '" + name + "' has started in the background.", Core.GUI.RadAlertIconType.OK, this.Page);
                         }
                     }
                 }
@@ -1018,7 +1019,7 @@ namespace GarneRel.UI.Pages.Lists
                     foreach (DataRow dr in dt.Rows)
                     {
                         string packageID = dr.ItemArray[4].ToString().Split(':').GetValue(0).ToString();
-                        SoftwareItem swItem = Software.GetItemByPackageID(packageID);
+                        SoftwareItem swItem = Core.DAL.Software.GetItemByPackageID(packageID);
 
                         if (GarneRel.Core.DAL.MetaData.GetAll(swItem.Id).Count > 0)
                         { return true; }
@@ -1027,7 +1028,7 @@ namespace GarneRel.UI.Pages.Lists
             }
             catch(Exception ex)
             {
-                Logging.AddNew(LogType.LogError, "Error in Presentation.Computer_Add.ExistPackagesAndMetadata. Error: " + ex.Message, LogLevel.Debug);
+                Logging.AddNew(LogType.System, "Error in Presentation.Computer_Add.ExistPackagesAndMetadata. Error: " + ex.Message, LogLevel.Debug);
             }
 
             return false;
@@ -1068,7 +1069,7 @@ namespace GarneRel.UI.Pages.Lists
             }
             catch (Exception ex)
             {
-                Logging.AddNew(LogType.LogError, "Error in Controls.SaveMetadataToComputer Error: " + ex.Message, LogLevel.Debug);
+                Logging.AddNew(LogType.System, "Error in Controls.SaveMetadataToComputer Error: " + ex.Message, LogLevel.Debug);
                 return false;
             }
         }

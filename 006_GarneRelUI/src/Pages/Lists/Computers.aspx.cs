@@ -21,7 +21,7 @@ using Microsoft.Reporting.WebForms;
 using System.DirectoryServices;
 
 using GarneRel.Core;
-using GarneRel.Core.GUI;
+using static GarneRel.Core.GUI;
 using GarneRel.Core.DAL;
 using GarneRel.Core.Providers;
 using GarneRel.Core.Threads;
@@ -31,6 +31,7 @@ using GarneRel.MDT;
 
 namespace GarneRel.UI.Pages.Lists
 {
+    using Settings = GarneRel.Core.Settings;
     public partial class Computers : Core.UI.BasePage
     {
         #region Variables
@@ -389,7 +390,7 @@ namespace GarneRel.UI.Pages.Lists
                 requestQuery = true;
 			}
 
-            pageHelper.QueryCheck_RadWizard(Core.UI.PageHelper.BaseRadWizard.Settings_Computers, "OnClientClose", false);
+            pageHelper.QueryCheck_RadWizard(Core.UI.PageHelper.BaseRadWizard.Computer, "OnClientClose", false);
 		}
 
         /// <summary>
@@ -404,7 +405,7 @@ namespace GarneRel.UI.Pages.Lists
 
             if (ViewState["ViewPermission"] == null)
             {
-                ViewPermission = (IsSystemAdmin || (HasClassPermission(scItem.Id, Security.PermissionType.View) || HasClassPermission(scItem.Id, Security.PermissionType.FullAccess)));
+                ViewPermission = (IsSystemAdmin || (HasClassPermission(scItem.Id, Security.PermissionType.view) || HasClassPermission(scItem.Id, Security.PermissionType.manage)));
                 ViewState["ViewPermission"] = ViewPermission;
             }
             else
@@ -412,7 +413,7 @@ namespace GarneRel.UI.Pages.Lists
 
             if (ViewState["CreatePermission"] == null)
             {
-                CreatePermission = (IsSystemAdmin || (HasClassPermission(scItem.Id, Security.PermissionType.Create) || HasClassPermission(scItem.Id, Security.PermissionType.FullAccess)));
+                CreatePermission = (IsSystemAdmin || (HasClassPermission(scItem.Id, Security.PermissionType.create) || HasClassPermission(scItem.Id, Security.PermissionType.manage)));
                 ViewState["CreatePermission"] = CreatePermission;
             }
             else
@@ -420,7 +421,7 @@ namespace GarneRel.UI.Pages.Lists
 
             if (ViewState["ModifyPermission"] == null)
             {
-                ModifyPermission = (IsSystemAdmin || (HasClassPermission(scItem.Id, Security.PermissionType.Modify) || HasClassPermission(scItem.Id, Security.PermissionType.FullAccess)));
+                ModifyPermission = (IsSystemAdmin || (HasClassPermission(scItem.Id, Security.PermissionType.modify) || HasClassPermission(scItem.Id, Security.PermissionType.manage)));
                 ViewState["ModifyPermission"] = ModifyPermission;
             }
             else
@@ -428,7 +429,7 @@ namespace GarneRel.UI.Pages.Lists
 
             if (ViewState["DeletePermission"] == null)
             {
-                DeletePermission = (IsSystemAdmin || (HasClassPermission(scItem.Id, Security.PermissionType.Delete) || HasClassPermission(scItem.Id, Security.PermissionType.FullAccess)));
+                DeletePermission = (IsSystemAdmin || (HasClassPermission(scItem.Id, Security.PermissionType.delete) || HasClassPermission(scItem.Id, Security.PermissionType.manage)));
                 ViewState["DeletePermission"] = DeletePermission;
             }
             else
@@ -436,7 +437,7 @@ namespace GarneRel.UI.Pages.Lists
 
             if (ViewState["ManagePermission"] == null)
             {
-                ManagePermission = (IsSystemAdmin || HasClassPermission(scItem.Id, Security.PermissionType.FullAccess));
+                ManagePermission = (IsSystemAdmin || HasClassPermission(scItem.Id, Security.PermissionType.manage));
                 ViewState["ManagePermission"] = ManagePermission;
             }
             else
@@ -628,7 +629,7 @@ namespace GarneRel.UI.Pages.Lists
                     switch (e.CommandArgument.ToString())
                     {
                         case "clone":
-                            gui.ShowNotification("Computer cloning process has started in the background.", RadAlertIconType.Success, Page, null, null);
+                            gui.ShowNotification("Computer cloning process has started in the background.", RadAlertIconType.OK, Page, null, null);
                             break;
                     }
                     break;
@@ -802,7 +803,7 @@ namespace GarneRel.UI.Pages.Lists
             if (ViewState["allowedComputerViews"] == null)
             {
                 var scitem = SystemClass.GetItem("computerview");
-                bool hasClassPermissions = HasClassPermission(scitem.Id, Security.PermissionType.View) || IsSystemAdmin;
+                bool hasClassPermissions = HasClassPermission(scitem.Id, Security.PermissionType.view) || IsSystemAdmin;
 
                 IList<ComputerViewItem> allviews = ComputerView.GetAll();
                 allowedViews = new List<ComputerViewItem>();
@@ -817,24 +818,24 @@ namespace GarneRel.UI.Pages.Lists
                             if (cvPermission != null)
                             {
                                 int perms = cvPermission.Permissions;
-                                if ((perms & (int)Security.PermissionType.View) == (int)Security.PermissionType.View)
+                                if ((perms & (int)Security.PermissionType.view) == (int)Security.PermissionType.view)
                                 {
-                                    Logging.Trace(LogLevel.Verbose, "Computer View", "Security Group '" + securityGroup.Value + "' has access to Computer View '" + cvItem.Name + "', adding to list.");
+                                    Logging.Trace(LogLevel.Debug, "Computer View", "Security Group '" + securityGroup.Value + "' has access to Computer View '" + cvItem.Name + "', adding to list.");
                                     allowedViews.Add(cvItem);
                                 }
                                 else
-                                    Logging.Trace(LogLevel.Verbose, "Computer View", "Security Group '" + securityGroup.Value + "' does not have access to Computer View '" + cvItem.Name + "'.");
+                                    Logging.Trace(LogLevel.Debug, "Computer View", "Security Group '" + securityGroup.Value + "' does not have access to Computer View '" + cvItem.Name + "'.");
                             }                        
                         }
                     }
                     else
                     {
-                        Logging.Trace(LogLevel.Verbose, "Computer View", Page.User.Identity.Name + " has class permissions access to Computer View '" + cvItem.Name + "'. (IsSuperAdmin : " + IsSystemAdmin.ToString() + ")");
+                        Logging.Trace(LogLevel.Debug, "Computer View", Page.User.Identity.Name + " has class permissions access to Computer View '" + cvItem.Name + "'. (IsSuperAdmin : " + IsSystemAdmin.ToString() + ")");
                         allowedViews.Add(cvItem);
                     }
                 }
 
-                Logging.Trace(LogLevel.Verbose, "Computer View", Page.User.Identity.Name + " has access to " + allowedViews.Count + " Computer Views.");
+                Logging.Trace(LogLevel.Debug, "Computer View", Page.User.Identity.Name + " has access to " + allowedViews.Count + " Computer Views.");
 
                 if (allowedViews.Count == 0 || _useDeploymentFilter)
                 {
@@ -861,8 +862,8 @@ namespace GarneRel.UI.Pages.Lists
                 allowedViews = ViewState["allowedComputerViews"] as List<ComputerViewItem>;
 
             RadComboBoxViews.DataSource = allowedViews;
-			RadComboBoxViews.DataTextField = ComputerViewItem.Field.CVName.ToString();
-			RadComboBoxViews.DataValueField = ComputerViewItem.Field.CVId.ToString();
+			RadComboBoxViews.DataTextField = ComputerViewItem.Field.Name.ToString();
+			RadComboBoxViews.DataValueField = ComputerViewItem.Field.ID.ToString();
 			RadComboBoxViews.DataBind();
 		}
 
@@ -872,7 +873,7 @@ namespace GarneRel.UI.Pages.Lists
 			{
                 ComputerViewItem item = null;
 
-				Logging.Trace(LogLevel.Verbose, "Computer View", "Processing current Computer View '" + RadComboBoxViews.SelectedItem.Text + "'");
+				Logging.Trace(LogLevel.Debug, "Computer View", "Processing current Computer View '" + RadComboBoxViews.SelectedItem.Text + "'");
 
                 if (ViewState["currentComputerViewName"] != null && ViewState["currentComputerView"] != null)
                 {
@@ -908,7 +909,7 @@ namespace GarneRel.UI.Pages.Lists
 
                 if (item != null)
                 {
-                    Logging.Trace(LogLevel.Verbose, "Computer View", "Loading Computer View column definition for view having id '" + RadComboBoxViews.SelectedItem.Value + "'");
+                    Logging.Trace(LogLevel.Debug, "Computer View", "Loading Computer View column definition for view having id '" + RadComboBoxViews.SelectedItem.Value + "'");
 
                     if (!item.ColumnDataKey.Equals(Guid.Empty))
                     {
@@ -933,7 +934,7 @@ namespace GarneRel.UI.Pages.Lists
 
                     if (!_useDeploymentFilter)
                     {
-                        Logging.Trace(LogLevel.Verbose, "Computer View", "Loading current filterexpression (ID " + item.FK_FilterID + ") for Computer View '" + RadComboBoxViews.SelectedItem.Text + "'");
+                        Logging.Trace(LogLevel.Debug, "Computer View", "Loading current filterexpression (ID " + item.FK_FilterID + ") for Computer View '" + RadComboBoxViews.SelectedItem.Text + "'");
 
                         if (item.FK_FilterID > 0)
                         {
@@ -952,7 +953,7 @@ namespace GarneRel.UI.Pages.Lists
                             {
                                 try
                                 {                                    
-                                    Logging.Trace(LogLevel.Verbose, "Computer View", "Processing filter for Computer View '" + RadComboBoxViews.SelectedItem.Text + "'");
+                                    Logging.Trace(LogLevel.Debug, "Computer View", "Processing filter for Computer View '" + RadComboBoxViews.SelectedItem.Text + "'");
 
                                     RadFilterView.RecreateControl();
 
@@ -964,7 +965,7 @@ namespace GarneRel.UI.Pages.Lists
 
                                     ViewState["CurrentViewFilterExpression"] = RadGridComputers.MasterTableView.FilterExpression;
                                     SetColumnFilterFunctions();
-                                    Logging.Trace(LogLevel.Verbose, "Computer View", "Filter for Computer View '" + RadComboBoxViews.SelectedItem.Text + "' is now applied.");
+                                    Logging.Trace(LogLevel.Debug, "Computer View", "Filter for Computer View '" + RadComboBoxViews.SelectedItem.Text + "' is now applied.");
                                 }
                                 catch (Exception ex)
                                 {
@@ -992,7 +993,7 @@ namespace GarneRel.UI.Pages.Lists
 			}
 			catch (Exception ex)
 			{
-				Logging.AddNew(LogType.Computers, "Unable to load filter expression for field '" + filterFieldName  + "'. " + ex.Message);
+				Logging.AddNew(LogType.Computer, "Unable to load filter expression for field '" + filterFieldName  + "'. " + ex.Message);
 			}
 		}
 
@@ -1060,7 +1061,7 @@ namespace GarneRel.UI.Pages.Lists
             {
                 Dictionary<int, string> myAccessGroups = GlobalSettings.UserSecurityGroups();
                 var scitem = SystemClass.GetItem("remotetools");
-                bool hasClassPermissions = HasClassPermission(scitem.Id, Security.PermissionType.View) || IsSystemAdmin;
+                bool hasClassPermissions = HasClassPermission(scitem.Id, Security.PermissionType.view) || IsSystemAdmin;
 
                 List<RemoteToolItem> validTools = new List<RemoteToolItem>();
 
@@ -1075,7 +1076,7 @@ namespace GarneRel.UI.Pages.Lists
                             if (permitem != null && !IsSystemAdmin)
                             {
                                 int perms = permitem.Permissions;
-                                if ((perms & (int)Security.PermissionType.View) == (int)Security.PermissionType.View)
+                                if ((perms & (int)Security.PermissionType.view) == (int)Security.PermissionType.view)
                                 {
                                     validTools.Add(remote);
                                 }
@@ -1448,7 +1449,7 @@ namespace GarneRel.UI.Pages.Lists
                         th.IsBackground = true;
                         th.Start();
 
-                        gui.ShowNotification("The computer is now being deleted, please allow a few minutes before it completes.", RadAlertIconType.Success, Page, null, null);
+                        gui.ShowNotification("The computer is now being deleted, please allow a few minutes before it completes.", RadAlertIconType.OK, Page, null, null);
                     }
                     else
                     {
@@ -1474,9 +1475,9 @@ namespace GarneRel.UI.Pages.Lists
                     {
                         int dc = Core.DNS.DeleteDNSEntry(computer.Name, string.Empty);
                         if (dc > 0)
-                            gui.ShowNotification(dc.ToString() + " DNS Record" + (dc > 1 ? "s" : "") + " deleted.", RadAlertIconType.Success, Page, null, null);
+                            gui.ShowNotification(dc.ToString() + " DNS Record" + (dc > 1 ? "s" : "") + " deleted.", RadAlertIconType.OK, Page, null, null);
                         else
-                            gui.ShowNotification("No DNS Records found for this computer.", RadAlertIconType.Success, Page, null, null);
+                            gui.ShowNotification("No DNS Records found for this computer.", RadAlertIconType.OK, Page, null, null);
 
                     }
                     else
@@ -1491,7 +1492,7 @@ namespace GarneRel.UI.Pages.Lists
                                 totalcount += dc;
                             }
 
-                            gui.ShowNotification(totalcount.ToString() + " DNS Record" + (totalcount > 1 ? "s" : "") + " for " + count.ToString() + " computer deleted.", RadAlertIconType.Success, Page, null, null);
+                            gui.ShowNotification(totalcount.ToString() + " DNS Record" + (totalcount > 1 ? "s" : "") + " for " + count.ToString() + " computer deleted.", RadAlertIconType.OK, Page, null, null);
                         }
                     }
 
@@ -1649,18 +1650,18 @@ namespace GarneRel.UI.Pages.Lists
                             {
                                 Core.Computer cclient = new Core.Computer(Settings.ConfigMgr_Server);
 
-                                Logging.AddNew(LogType.Computers, "Clearing require PXE deployment for '" + computer.Name + "' having Resource ID " + rid.ToString() + " on central site. (" + Settings.ConfigMgr_Server + ").", LogLevel.Information, Page.User.Identity.Name);
+                                Logging.AddNew(LogType.Computer, "Clearing require PXE deployment for '" + computer.Name + "' having Resource ID " + rid.ToString() + " on central site. (" + Settings.ConfigMgr_Server + ").", LogLevel.Information, Page.User.Identity.Name);
                                 bool clearcentralsite = cclient.ClearPxeAdvertisement((uint)rid);
                                 if (clearcentralsite)
                                 {
-                                    Logging.AddNew(LogType.Computers, "Successfully cleared required PXE deployment for " + computer.Name + " (" + rid.ToString() + ").", LogLevel.Information, Page.User.Identity.Name);
+                                    Logging.AddNew(LogType.Computer, "Successfully cleared required PXE deployment for " + computer.Name + " (" + rid.ToString() + ").", LogLevel.Information, Page.User.Identity.Name);
                                     clearedPxe++;
                                 }
                                 else
-                                    Logging.AddNew(LogType.Computers, "Failed to clear required PXE deployment for " + computer.Name + " (" + rid.ToString() + "). There are no required PXE deployment record for this computer.", LogLevel.Warning, Page.User.Identity.Name);
+                                    Logging.AddNew(LogType.Computer, "Failed to clear required PXE deployment for " + computer.Name + " (" + rid.ToString() + "). There are no required PXE deployment record for this computer.", LogLevel.Warning, Page.User.Identity.Name);
                             }
                             else
-                                Logging.AddNew(LogType.Computers, "Error clearing required PXE deployment for computer " + computer.Name + ". The resourceID for the computer could not be found.", LogLevel.Error, Page.User.Identity.Name);
+                                Logging.AddNew(LogType.Computer, "Error clearing required PXE deployment for computer " + computer.Name + ". The resourceID for the computer could not be found.", LogLevel.Error, Page.User.Identity.Name);
                         }
 
                         // Clear all pxe advs with same name from 2012 remote site
@@ -1676,25 +1677,25 @@ namespace GarneRel.UI.Pages.Lists
                                 List<uint> AllResourceIDs = remotesite.WMIGetAllComputerIDs(computer.Name, false);
                                 foreach (uint computeridremote in AllResourceIDs)
                                 {
-                                    Logging.AddNew(LogType.Computers, "Clearing required PXE deployment on the computer '" + computer.Name + "' having Resource ID " + computeridremote.ToString() + " on Site " + sitecode + " (" + primarysite + ").", LogLevel.Information, Page.User.Identity.Name);
+                                    Logging.AddNew(LogType.Computer, "Clearing required PXE deployment on the computer '" + computer.Name + "' having Resource ID " + computeridremote.ToString() + " on Site " + sitecode + " (" + primarysite + ").", LogLevel.Information, Page.User.Identity.Name);
                                     bool clearremotesite = remotesite.ClearPxeAdvertisement(computeridremote);
                                     if (clearremotesite)
                                     {
-                                        Logging.AddNew(LogType.Computers, "Successfully cleared required PXE deployment for " + computer.Name + " (" + computeridremote.ToString() + ").", LogLevel.Information, Page.User.Identity.Name);
+                                        Logging.AddNew(LogType.Computer, "Successfully cleared required PXE deployment for " + computer.Name + " (" + computeridremote.ToString() + ").", LogLevel.Information, Page.User.Identity.Name);
                                         clearedPxe++;
                                     }
                                     else
-                                        Logging.AddNew(LogType.Computers, "Failed to clear required PXE deployment for " + computer.Name + " (" + computeridremote.ToString() + "). There are no required PXE deployment records for this computer.", LogLevel.Warning, Page.User.Identity.Name);
+                                        Logging.AddNew(LogType.Computer, "Failed to clear required PXE deployment for " + computer.Name + " (" + computeridremote.ToString() + "). There are no required PXE deployment records for this computer.", LogLevel.Warning, Page.User.Identity.Name);
                                 }
                             }
                             else
-                                Logging.AddNew(LogType.Computers, "Site code/server for computer '" + computer.Name + "' could not be evaluated.", LogLevel.Warning, Page.User.Identity.Name);
+                                Logging.AddNew(LogType.Computer, "Site code/server for computer '" + computer.Name + "' could not be evaluated.", LogLevel.Warning, Page.User.Identity.Name);
                         }
 
-                        gui.ShowNotification("Cleared " + clearedPxe.ToString() + " required PXE deployment" + (clearedPxe > 1 ? "s" : "") + " for " + computer.Name + ".", RadAlertIconType.Success, Page, null, null);
+                        gui.ShowNotification("Cleared " + clearedPxe.ToString() + " required PXE deployment" + (clearedPxe > 1 ? "s" : "") + " for " + computer.Name + ".", RadAlertIconType.OK, Page, null, null);
                     }
                     else
-                        gui.ShowNotification("There are no required PXE deployments to clear. No changes were made.", RadAlertIconType.Success, Page, null, null);
+                        gui.ShowNotification("There are no required PXE deployments to clear. No changes were made.", RadAlertIconType.OK, Page, null, null);
                 }
                 else
                     gui.ShowNotification("This computer is not present in Configuration Manager, no required PXE deployments to clear. No changes were made.", RadAlertIconType.Warning, Page, null, null);
@@ -1752,18 +1753,18 @@ namespace GarneRel.UI.Pages.Lists
                                 {
                                     Core.Computer cclient = new Core.Computer(Settings.ConfigMgr_Server);
 
-                                    Logging.AddNew(LogType.Computers, "Clearing required PXE deployment for '" + computer.Name + "' having Resource ID " + rid.ToString() + " on central site. (" + Settings.ConfigMgr_Server + ").", LogLevel.Information, Page.User.Identity.Name);
+                                    Logging.AddNew(LogType.Computer, "Clearing required PXE deployment for '" + computer.Name + "' having Resource ID " + rid.ToString() + " on central site. (" + Settings.ConfigMgr_Server + ").", LogLevel.Information, Page.User.Identity.Name);
                                     bool clearcentralsite = cclient.ClearPxeAdvertisement((uint)rid);
                                     if (clearcentralsite)
                                     {
-                                        Logging.AddNew(LogType.Computers, "Successfully cleared required PXE deployment for " + computer.Name + " (" + rid.ToString() + ").", LogLevel.Information, Page.User.Identity.Name);
+                                        Logging.AddNew(LogType.Computer, "Successfully cleared required PXE deployment for " + computer.Name + " (" + rid.ToString() + ").", LogLevel.Information, Page.User.Identity.Name);
                                         clearedPxe++;
                                     }
                                     else
-                                        Logging.AddNew(LogType.Computers, "Failed to clear required PXE deployment for " + computer.Name + " (" + rid.ToString() + "). There are no required PXE deployment record for this computer.", LogLevel.Warning, Page.User.Identity.Name);
+                                        Logging.AddNew(LogType.Computer, "Failed to clear required PXE deployment for " + computer.Name + " (" + rid.ToString() + "). There are no required PXE deployment record for this computer.", LogLevel.Warning, Page.User.Identity.Name);
                                 }
                                 else
-                                    Logging.AddNew(LogType.Computers, "Error clearing required PXE deployment for computer " + computer.Name + ". The resourceID for the computer could not be found.", LogLevel.Error, Page.User.Identity.Name);
+                                    Logging.AddNew(LogType.Computer, "Error clearing required PXE deployment for computer " + computer.Name + ". The resourceID for the computer could not be found.", LogLevel.Error, Page.User.Identity.Name);
                             }
 
                             // Clear all pxe advs with same name from 2012 remote site
@@ -1779,26 +1780,26 @@ namespace GarneRel.UI.Pages.Lists
                                     List<uint> AllResourceIDs = remotesite.WMIGetAllComputerIDs(computer.Name, false);
                                     foreach (uint computeridremote in AllResourceIDs)
                                     {
-                                        Logging.AddNew(LogType.Computers, "Clearing required PXE deployment on the computer '" + computer.Name + "' having Resource ID " + computeridremote.ToString() + " on Site " + sitecode + " (" + primarysite + ").", LogLevel.Information, Page.User.Identity.Name);
+                                        Logging.AddNew(LogType.Computer, "Clearing required PXE deployment on the computer '" + computer.Name + "' having Resource ID " + computeridremote.ToString() + " on Site " + sitecode + " (" + primarysite + ").", LogLevel.Information, Page.User.Identity.Name);
                                         bool clearremotesite = remotesite.ClearPxeAdvertisement(computeridremote);
                                         if (clearremotesite)
                                         {
-                                            Logging.AddNew(LogType.Computers, "Successfully cleared required PXE deployment for " + computer.Name + " (" + computeridremote.ToString() + ").", LogLevel.Information, Page.User.Identity.Name);
+                                            Logging.AddNew(LogType.Computer, "Successfully cleared required PXE deployment for " + computer.Name + " (" + computeridremote.ToString() + ").", LogLevel.Information, Page.User.Identity.Name);
                                             clearedPxe++;
                                         }
                                         else
-                                            Logging.AddNew(LogType.Computers, "Failed to clear required PXE deployment for " + computer.Name + " (" + computeridremote.ToString() + "). There are no required PXE deployment record for this computer.", LogLevel.Warning, Page.User.Identity.Name);
+                                            Logging.AddNew(LogType.Computer, "Failed to clear required PXE deployment for " + computer.Name + " (" + computeridremote.ToString() + "). There are no required PXE deployment record for this computer.", LogLevel.Warning, Page.User.Identity.Name);
                                     }
                                 }
                                 else
-                                    Logging.AddNew(LogType.Computers, "Site code/server for computer '" + computer.Name + "' could not be evaluated.", LogLevel.Warning, Page.User.Identity.Name);
+                                    Logging.AddNew(LogType.Computer, "Site code/server for computer '" + computer.Name + "' could not be evaluated.", LogLevel.Warning, Page.User.Identity.Name);
                             }
                         }
                     }
                 }
             }
 
-            gui.ShowNotification("Cleared " + clearedPxe.ToString() + " required PXE deployment" + (clearedPxe > 1 ? "s" : "") + " on " + clearedComps.ToString() + " computer" + (clearedComps > 1 ? "s" : "") + ".", RadAlertIconType.Success, Page, null, null);
+            gui.ShowNotification("Cleared " + clearedPxe.ToString() + " required PXE deployment" + (clearedPxe > 1 ? "s" : "") + " on " + clearedComps.ToString() + " computer" + (clearedComps > 1 ? "s" : "") + ".", RadAlertIconType.OK, Page, null, null);
         }
 
         private void DeleteMultiple(List<ComputerItem> computers)
@@ -1821,7 +1822,7 @@ namespace GarneRel.UI.Pages.Lists
                 }
             }
 
-            gui.ShowNotification("Deleted " + computers.Count.ToString() + "  computer" + (computers.Count > 1 ? "s" : "") + ". Please allow a few minutes before it completes.", RadAlertIconType.Success, Page, null, null);
+            gui.ShowNotification("Deleted " + computers.Count.ToString() + "  computer" + (computers.Count > 1 ? "s" : "") + ". Please allow a few minutes before it completes.", RadAlertIconType.OK, Page, null, null);
         }
 
         #endregion
@@ -2013,7 +2014,7 @@ namespace GarneRel.UI.Pages.Lists
 
             // Retrieve the collection where the computer is a member of
             List<string> colid = new List<string>();
-            Deployment tmpClient = new Deployment(LogType.Deployments);
+            Deployment tmpClient = new Deployment(LogType.Distribution);
             try
             {
                 // Get collections with osd task sequence for this computer
@@ -2030,7 +2031,7 @@ namespace GarneRel.UI.Pages.Lists
             }
             catch (Exception ex)
             {
-                Logging.AddNew(LogType.Deployments, "Failed to get OSD Collections. Exception: " + ex.Message + (ex.InnerException != null ? ", InnerException: " + ex.InnerException.Message : ""), LogLevel.Verbose);
+                Logging.AddNew(LogType.Distribution, "Failed to get OSD Collections. Exception: " + ex.Message + (ex.InnerException != null ? ", InnerException: " + ex.InnerException.Message : ""), LogLevel.Debug);
             }
 
 
@@ -2128,7 +2129,7 @@ namespace GarneRel.UI.Pages.Lists
                 List<string> colPS = new List<string>();
                 List<string> advpackagesCS = new List<string>();
 
-                Deployment tmpClient = new Deployment(LogType.Deployments);
+                Deployment tmpClient = new Deployment(LogType.Distribution);
                 try
                 {
                     // Get collections with osd task sequence for this computer
@@ -2156,7 +2157,7 @@ namespace GarneRel.UI.Pages.Lists
                 
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.Deployments, "Error. Required OS deployment on central site . " + ex.Message + (ex.InnerException != null ? ", InnerException: " + ex.InnerException.Message : ""), LogLevel.Verbose);
+                    Logging.AddNew(LogType.Distribution, "Error. Required OS deployment on central site . " + ex.Message + (ex.InnerException != null ? ", InnerException: " + ex.InnerException.Message : ""), LogLevel.Debug);
                 }
 
                 advTooltip = string.Empty;
@@ -2233,7 +2234,7 @@ namespace GarneRel.UI.Pages.Lists
                 catch (Exception ex)
                 {
                     resultTable.Add("PXE Advertisement", "<unable to retrieve data>");
-                    Logging.AddNew(LogType.Deployments, "Error getting PXE deployment. " + ex.Message + (ex.InnerException != null ? ", InnerException: " + ex.InnerException.Message : ""), LogLevel.Verbose);
+                    Logging.AddNew(LogType.Distribution, "Error getting PXE deployment. " + ex.Message + (ex.InnerException != null ? ", InnerException: " + ex.InnerException.Message : ""), LogLevel.Debug);
                 }
 
 
@@ -2277,7 +2278,7 @@ namespace GarneRel.UI.Pages.Lists
                 catch (Exception ex)
                 {
                     resultTable.Add("MAC Addresses", "<unable to retrieve data>");
-                    Logging.AddNew(LogType.Deployments, "Error getting MAC Addresses. " + ex.Message + (ex.InnerException != null ? ", InnerException: " + ex.InnerException.Message : ""), LogLevel.Verbose);
+                    Logging.AddNew(LogType.Distribution, "Error getting MAC Addresses. " + ex.Message + (ex.InnerException != null ? ", InnerException: " + ex.InnerException.Message : ""), LogLevel.Debug);
                 }
 
                 try
@@ -2295,7 +2296,7 @@ namespace GarneRel.UI.Pages.Lists
                 catch (Exception ex)
                 {
                     resultTable.Add("BIOS GUID (ConfigMgr)", "<unable to retrieve data");
-                    Logging.AddNew(LogType.Deployments, "Error getting BIOS GUID (ConfigMgr). " + ex.Message + (ex.InnerException != null ? ", InnerException: " + ex.InnerException.Message : ""), LogLevel.Verbose);
+                    Logging.AddNew(LogType.Distribution, "Error getting BIOS GUID (ConfigMgr). " + ex.Message + (ex.InnerException != null ? ", InnerException: " + ex.InnerException.Message : ""), LogLevel.Debug);
                 }
 
                 if (Settings.MDT_Enabled)
@@ -2307,7 +2308,7 @@ namespace GarneRel.UI.Pages.Lists
                     catch (Exception ex)
                     {
                         resultTable.Add("BIOS GUID (MDT)", "<unable to retrieve data>");
-                        Logging.AddNew(LogType.Deployments, "Error getting BIOS GUID (MDT). " + ex.Message + (ex.InnerException != null ? ", InnerException: " + ex.InnerException.Message : ""), LogLevel.Verbose);
+                        Logging.AddNew(LogType.Distribution, "Error getting BIOS GUID (MDT). " + ex.Message + (ex.InnerException != null ? ", InnerException: " + ex.InnerException.Message : ""), LogLevel.Debug);
                     }
                 }
 
@@ -2329,7 +2330,7 @@ namespace GarneRel.UI.Pages.Lists
                 catch (Exception ex)
                 {
                     resultTable.Add("Name duplicates (ConfigMgr)", "<unable to retrieve data>");
-                    Logging.AddNew(LogType.Deployments, "Error getting Name duplicates (ConfigMgr). " + ex.Message + (ex.InnerException != null ? ", InnerException: " + ex.InnerException.Message : ""), LogLevel.Verbose);
+                    Logging.AddNew(LogType.Distribution, "Error getting Name duplicates (ConfigMgr). " + ex.Message + (ex.InnerException != null ? ", InnerException: " + ex.InnerException.Message : ""), LogLevel.Debug);
                 }
 
                 // Check for mac and biosguid duplicates
@@ -2380,7 +2381,7 @@ namespace GarneRel.UI.Pages.Lists
                 catch (Exception ex)
                 {
                     resultTable.Add("MAC duplicates (ConfigMgr)", "<unable to retrieve data>");
-                    Logging.AddNew(LogType.Deployments, "Error getting MAC duplicates (ConfigMgr). " + ex.Message + (ex.InnerException != null ? ", InnerException: " + ex.InnerException.Message : ""), LogLevel.Verbose);
+                    Logging.AddNew(LogType.Distribution, "Error getting MAC duplicates (ConfigMgr). " + ex.Message + (ex.InnerException != null ? ", InnerException: " + ex.InnerException.Message : ""), LogLevel.Debug);
                 }
 
                 if (Settings.MDT_Enabled)
@@ -2392,7 +2393,7 @@ namespace GarneRel.UI.Pages.Lists
                     catch (Exception ex)
                     {
                         resultTable.Add("MAC duplicates (MDT)", "<unable to retrieve data>");
-                        Logging.AddNew(LogType.Deployments, "Error getting MAC duplicates (MDT). " + ex.Message + (ex.InnerException != null ? ", InnerException: " + ex.InnerException.Message : ""), LogLevel.Verbose);
+                        Logging.AddNew(LogType.Distribution, "Error getting MAC duplicates (MDT). " + ex.Message + (ex.InnerException != null ? ", InnerException: " + ex.InnerException.Message : ""), LogLevel.Debug);
                     }
                 }
 
@@ -2429,7 +2430,7 @@ namespace GarneRel.UI.Pages.Lists
                 catch (Exception ex)
                 {
                     resultTable.Add("BIOS GUID duplicates (ConfigMgr)", "<unable to retrieve data>");
-                    Logging.AddNew(LogType.Deployments, "Error getting BIOS GUID duplicates (ConfigMgr). " + ex.Message + (ex.InnerException != null ? ", InnerException: " + ex.InnerException.Message : ""), LogLevel.Verbose);
+                    Logging.AddNew(LogType.Distribution, "Error getting BIOS GUID duplicates (ConfigMgr). " + ex.Message + (ex.InnerException != null ? ", InnerException: " + ex.InnerException.Message : ""), LogLevel.Debug);
                 }
 
                 if (Settings.MDT_Enabled)
@@ -2452,7 +2453,7 @@ namespace GarneRel.UI.Pages.Lists
                     catch (Exception ex)
                     {
                         resultTable.Add("BIOS GUID duplicates (MDT)", "<unable to retrieve data>");
-                        Logging.AddNew(LogType.Deployments, "Error getting BIOS GUID duplicates (MDT). " + ex.Message + (ex.InnerException != null ? ", InnerException: " + ex.InnerException.Message : ""), LogLevel.Verbose);
+                        Logging.AddNew(LogType.Distribution, "Error getting BIOS GUID duplicates (MDT). " + ex.Message + (ex.InnerException != null ? ", InnerException: " + ex.InnerException.Message : ""), LogLevel.Debug);
                     }
                 }
             }
@@ -2560,7 +2561,7 @@ namespace GarneRel.UI.Pages.Lists
                 e.Item.OwnerTableView.ExtractValuesFromItem(newValues, dataItem);
 
                 string oldValue = (originalValues["Value"] == null ? "" : originalValues["Value"].ToString());
-                Logging.AddNew(LogType.Computers, "MDT Computer property '" + obj + "' changed from '" + oldValue + "' to '" + newValues["Value"].ToString() + "' for computer '" + c.Name + "'.", LogLevel.Information);
+                Logging.AddNew(LogType.Computer, "MDT Computer property '" + obj + "' changed from '" + oldValue + "' to '" + newValues["Value"].ToString() + "' for computer '" + c.Name + "'.", LogLevel.Information);
                 MDT.Query.UpdateComputerProperty(c.MdtID, obj.ToString(), newValues["Value"].ToString());
             }
         }

@@ -1,8 +1,8 @@
 using GarneRel.Core;
 using GarneRel.Core.DAL;
-using GarneRel.Core.GUI;
+using static GarneRel.Core.GUI;
 using GarneRel.Core.Providers;
-using GarneRel.Core.Security;
+using static GarneRel.Core.Security;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -148,7 +148,7 @@ namespace GarneRel.UI.Pages.Lists
                 int deviceCount = 0;
                 if (int.TryParse(System.Web.HttpContext.Current.Session[Thread.CurrentPrincipal.Identity.Name + "_reinstall"].ToString(), out deviceCount))
                 {
-                    gui.ShowNotification("Reinstallation for " + deviceCount.ToString() + " " + (deviceCount > 1 ? "computers" : "computer") + " has started in the background.", RadAlertIconType.Info, this.Page);
+                    gui.ShowNotification("Reinstallation for " + deviceCount.ToString() + " " + (deviceCount > 1 ? "computers" : "computer") + " has started in the background.", RadAlertIconType.Information, this.Page);
                 }
                 System.Web.HttpContext.Current.Session.Remove(Thread.CurrentPrincipal.Identity.Name + "_reinstall");
             }
@@ -159,7 +159,7 @@ namespace GarneRel.UI.Pages.Lists
             if (System.Web.HttpContext.Current.Session[Thread.CurrentPrincipal.Identity.Name + "_install"] != null)
             {
                 String computerName = System.Web.HttpContext.Current.Session[Thread.CurrentPrincipal.Identity.Name + "_install"].ToString();
-                gui.ShowNotification("Installation of the computer '" + computerName + "' has started in the background.", RadAlertIconType.Info, this.Page);
+                gui.ShowNotification("Installation of the computer '" + computerName + "' has started in the background.", RadAlertIconType.Information, this.Page);
                 System.Web.HttpContext.Current.Session.Remove(Thread.CurrentPrincipal.Identity.Name + "_install");
             }
         }
@@ -169,7 +169,7 @@ namespace GarneRel.UI.Pages.Lists
             if (System.Web.HttpContext.Current.Session[Thread.CurrentPrincipal.Identity.Name + "_register"] != null)
             {
                 String computerName = System.Web.HttpContext.Current.Session[Thread.CurrentPrincipal.Identity.Name + "_register"].ToString();
-                gui.ShowNotification("The computer has been registered and is ready for F12 installation.", RadAlertIconType.Info, this.Page);
+                gui.ShowNotification("The computer has been registered and is ready for F12 installation.", RadAlertIconType.Information, this.Page);
                 System.Web.HttpContext.Current.Session.Remove(Thread.CurrentPrincipal.Identity.Name + "_register");
             }
         }
@@ -341,7 +341,7 @@ namespace GarneRel.UI.Pages.Lists
             else
             {
                 // Notify user of need for selecting a view.
-                gui.ShowNotification("No view is selected. If you have no views available, contact your administrator to gain access.", RadAlertIconType.Alert, this.Page);
+                gui.ShowNotification("No view is selected. If you have no views available, contact your administrator to gain access.", RadAlertIconType.Warning, this.Page);
             }
         }
 
@@ -357,7 +357,7 @@ namespace GarneRel.UI.Pages.Lists
             Dictionary<int, string> securityGroups = Core.GlobalSettings.UserSecurityGroups();
 
             SystemClassItem deviceViewClass = SystemClass.GetItem("deviceview");
-            bool hasClassPermission = base.HasClassPermission(deviceViewClass.Id, PermissionType.Read) || base.IsSystemAdmin;
+            bool hasClassPermission = base.HasClassPermission(deviceViewClass.Id, PermissionType.view) || base.IsSystemAdmin;
 
             IList<DeviceViewItem> views = DeviceView.GetAll();
 
@@ -382,7 +382,7 @@ namespace GarneRel.UI.Pages.Lists
                             int perm = permisison.Permissions;
 
                             // apply permission binary
-                            if ((perm & (int)PermissionType.Read) != 0)
+                            if ((perm & (int)PermissionType.view) != 0)
                             {
                                 Core.Logging.Trace(Core.LogLevel.Debug, "Device View", "Security Group '" + secGroup.Value + "' has access to Device View '" + dvItem.Name + "', adding to list.");
                                 allowed.Add(dvItem);
@@ -405,7 +405,7 @@ namespace GarneRel.UI.Pages.Lists
             Core.Logging.Trace(Core.LogLevel.Debug, "Device View", Page.User.Identity.Name + " has access to " + allowed.Count + " Device Views.");
 
             RadComboBoxViews.DataSource = allowed;
-            RadComboBoxViews.DataTextField = DeviceViewItem.Field.viewName.ToString();
+            RadComboBoxViews.DataTextField = DeviceViewItem.Field.Name.ToString();
             RadComboBoxViews.DataValueField = DeviceViewItem.Field.ID.ToString();
             RadComboBoxViews.DataBind();
 
@@ -444,7 +444,7 @@ namespace GarneRel.UI.Pages.Lists
                             }
                             catch (Exception ex)
                             {
-                                gui.ShowNotification("There was an error loading the view '" + RadComboBoxViews.Text + "' " + ex.Message, RadAlertIconType.Alert, Page);
+                                gui.ShowNotification("There was an error loading the view '" + RadComboBoxViews.Text + "' " + ex.Message, RadAlertIconType.Warning, Page);
                             }
                         }
 
@@ -467,7 +467,7 @@ namespace GarneRel.UI.Pages.Lists
                             catch (Exception ex)
                             {
                                 Core.Logging.Trace(LogLevel.Error, "Device View", "Error processing filter for Device View '" + RadComboBoxViews.SelectedItem.Text + "'. " + ex.Message);
-                                gui.ShowNotification("There was an error loading the filtered computer items for the view '" + RadComboBoxViews.Text + "' " + ex.Message, RadAlertIconType.Alert, Page);
+                                gui.ShowNotification("There was an error loading the filtered computer items for the view '" + RadComboBoxViews.Text + "' " + ex.Message, RadAlertIconType.Warning, Page);
                             }
 
                         }
@@ -693,7 +693,7 @@ namespace GarneRel.UI.Pages.Lists
                 }
             }
 
-            gui.ShowNotification("Deleted " + devices.Count.ToString() + "  device" + (devices.Count > 1 ? "s" : "") + ". Please allow a few minutes before it completes.", RadAlertIconType.Info, this.Page);
+            gui.ShowNotification("Deleted " + devices.Count.ToString() + "  device" + (devices.Count > 1 ? "s" : "") + ". Please allow a few minutes before it completes.", RadAlertIconType.Information, this.Page);
         }
 
         protected void RadTabStripProperties_TabClick(object sender, RadTabStripEventArgs e)

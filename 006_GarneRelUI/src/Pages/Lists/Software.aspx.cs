@@ -10,25 +10,25 @@ using System.Web;
 using System.Web.UI;
 using GarneRel.Core;
 using GarneRel.Core.DAL;
-using GarneRel.Core.GUI;
+using static GarneRel.Core.GUI;
 using GarneRel.Core.Providers;
 using GarneRel.Core.Threads;
 using GarneRel.Core.UI;
 using GarneRel.UI.Pages.Distribution;
 using GarneRel.UI.Pages.OSD;
 using GarneRel.UI.Pages.Packages;
-using GarneRel.UI.Pages.Software;
 using GarneRel.UI.Pages.TaskSequence;
 using GarneRel.UI.Webservice;
 using Telerik.Web.UI;
 using GarneRel.ConfigMgr;
 using System.Web.UI.WebControls;
-using GarneRel.UI.Pages.MDT;
 using DeploymentStatus = GarneRel.Core.DeploymentStatus;
 using PermissionType = GarneRel.Core.Security.PermissionType;
 
 namespace GarneRel.UI.Pages.Lists
 {
+    using Query = GarneRel.ConfigMgr.Query;
+    using Settings = GarneRel.Core.Settings;
     public class Software : BasePage
     {
         RadComboBox _radComboBoxViews;
@@ -344,8 +344,8 @@ namespace GarneRel.UI.Pages.Lists
                 if (ViewState["ViewPermission"] == null)
                 {
                     ViewPermission = this.IsSystemAdmin ||
-                                     (HasClassPermission(scItem.Id, PermissionType.View) ||
-                                      HasClassPermission(scItem.Id, PermissionType.Admin));
+                                     (HasClassPermission(scItem.Id, PermissionType.view) ||
+                                      HasClassPermission(scItem.Id, PermissionType.manage));
                     ViewState["ViewPermission"] = ViewPermission;
                 }
                 else
@@ -354,8 +354,8 @@ namespace GarneRel.UI.Pages.Lists
                 if (ViewState["CreatePermission"] == null)
                 {
                     CreatePermission = this.IsSystemAdmin ||
-                                       (HasClassPermission(scItem.Id, PermissionType.Create) ||
-                                        HasClassPermission(scItem.Id, PermissionType.Admin));
+                                       (HasClassPermission(scItem.Id, PermissionType.create) ||
+                                        HasClassPermission(scItem.Id, PermissionType.manage));
                     ViewState["CreatePermission"] = CreatePermission;
                 }
                 else
@@ -363,8 +363,8 @@ namespace GarneRel.UI.Pages.Lists
 
                 if (ViewState["ModifyPermission"] == null)
                 {
-                    ModifyPermission = IsSystemAdmin || HasClassPermission(scItem.Id, PermissionType.Modify) ||
-                                       HasClassPermission(scItem.Id, PermissionType.Admin);
+                    ModifyPermission = IsSystemAdmin || HasClassPermission(scItem.Id, PermissionType.modify) ||
+                                       HasClassPermission(scItem.Id, PermissionType.manage);
                     ViewState["ModifyPermission"] = ModifyPermission;
                 }
                 else
@@ -372,8 +372,8 @@ namespace GarneRel.UI.Pages.Lists
 
                 if (ViewState["DeletePermission"] == null)
                 {
-                    DeletePermission = IsSystemAdmin || (HasClassPermission(scItem.Id, PermissionType.Delete)) ||
-                                       HasClassPermission(scItem.Id, PermissionType.Admin);
+                    DeletePermission = IsSystemAdmin || (HasClassPermission(scItem.Id, PermissionType.delete)) ||
+                                       HasClassPermission(scItem.Id, PermissionType.manage);
                     ViewState["DeletePermission"] = DeletePermission;
                 }
                 else
@@ -381,7 +381,7 @@ namespace GarneRel.UI.Pages.Lists
 
                 if (ViewState["ManagePermission"] == null)
                 {
-                    ManagePermission = this.IsSystemAdmin || (HasClassPermission(scItem.Id, PermissionType.Admin));
+                    ManagePermission = this.IsSystemAdmin || (HasClassPermission(scItem.Id, PermissionType.manage));
                     ViewState["ManagePermission"] = ManagePermission;
                 }
                 else
@@ -391,8 +391,8 @@ namespace GarneRel.UI.Pages.Lists
 
                 if (ViewState["TSViewPermission"] == null)
                 {
-                    TSViewPermission = IsSystemAdmin || (HasClassPermission(tsSc.Id, PermissionType.View)) ||
-                                       HasClassPermission(scItem.Id, PermissionType.Admin);
+                    TSViewPermission = IsSystemAdmin || (HasClassPermission(tsSc.Id, PermissionType.view)) ||
+                                       HasClassPermission(scItem.Id, PermissionType.manage);
                     ViewState["TSViewPermission"] = TSViewPermission;
                 }
                 else TSViewPermission = (bool) ViewState["TSViewPermission"];
@@ -444,7 +444,7 @@ namespace GarneRel.UI.Pages.Lists
                 {
                     gui.ShowNotification(
                         "Reinstallation for " + numUsers + " " + (numUsers > 1 ? "computers" : "computer") +
-                        " has started in the background.", RadAlertIconType.Inform, Page);
+                        " has started in the background.", RadAlertIconType.Information, Page);
                 }
                 HttpContext.Current.Session.Remove(Thread.CurrentPrincipal.Identity.Name + "_reinstall");
             }
@@ -525,7 +525,7 @@ namespace GarneRel.UI.Pages.Lists
                     if (source == null)
                     {
                         if (Caching.GetCustom("SoftwareView", Page.User.Identity.Name) == null)
-                            HttpContext.Current.Session[Caching.OBJECT_TYPE.PortalSoftwareList.ToString()] = null;
+                            HttpContext.Current.Session[Caching.OBJECT_TYPE.PortalSoftwareObjects.ToString()] = null;
 
                         source = GlobalSettings.PortalSoftwareList(Page.User.Identity.Name);
                     }
@@ -670,7 +670,7 @@ namespace GarneRel.UI.Pages.Lists
             if (ViewState["allowedSoftwareViews"] == null)
             {
                 SystemClassItem scViews = SystemClass.GetItem("softwareview");
-                var portalSuperAdmin = HasClassPermission(scViews.Id, PermissionType.View) || IsSystemAdmin;
+                var portalSuperAdmin = HasClassPermission(scViews.Id, PermissionType.view) || IsSystemAdmin;
                 IList<SoftwareViewItem> allViews = SoftwareView.GetAll();
 
                 userViewsList = new List<SoftwareViewItem>();
@@ -688,13 +688,13 @@ namespace GarneRel.UI.Pages.Lists
                                 int perms = ws.Permissions;
                                 if ((perms & 1) > 0)
                                 {
-                                    Logging.Trace(LogLevel.Verbose, "Software View",
+                                    Logging.Trace(LogLevel.Debug, "Software View",
                                         "Security Group '" + ug.Value + "' has access to Software View '" + viewItem.Name + "', adding to list.");
                                     userViewsList.Add(viewItem);
                                 }
                                 else
                                 {
-                                    Logging.Trace(LogLevel.Verbose, "Software View",
+                                    Logging.Trace(LogLevel.Debug, "Software View",
                                         "Security Group '" + ug.Value + "' does not have access to Software View '" + viewItem.Name + "'.");
                                 }
                             }
@@ -702,7 +702,7 @@ namespace GarneRel.UI.Pages.Lists
                     }
                     else
                     {
-                        Logging.Trace(LogLevel.Verbose, "Software View",
+                        Logging.Trace(LogLevel.Debug, "Software View",
                             Page.User.Identity.Name + " has class permissions access to Software View '" + viewItem.Name +
                             "'. (IsSuperAdmin : " + IsSystemAdmin + ")");
                         userViewsList.Add(viewItem);
@@ -725,12 +725,12 @@ namespace GarneRel.UI.Pages.Lists
             else
                 userViewsList = ((ViewState["allowedSoftwareViews"]) as List<SoftwareViewItem>);
 
-            Logging.Trace(LogLevel.Verbose, "Software View",
+            Logging.Trace(LogLevel.Debug, "Software View",
                 Page.User.Identity.Name + " has access to " + userViewsList.Count + " Software Views.");
 
             _radComboBoxViews.DataSource = userViewsList;
-            _radComboBoxViews.DataTextField = SoftwareViewItem.Field.ViewTitle.ToString();
-            _radComboBoxViews.DataValueField = SoftwareViewItem.Field.Id.ToString();
+            _radComboBoxViews.DataTextField = SoftwareViewItem.Field.Name.ToString();
+            _radComboBoxViews.DataValueField = SoftwareViewItem.Field.ID.ToString();
             _radComboBoxViews.DataBind();
         }
 
@@ -740,7 +740,7 @@ namespace GarneRel.UI.Pages.Lists
             {
                 SoftwareViewItem sv = null;
 
-                Logging.Trace(LogLevel.Verbose, "Software View",
+                Logging.Trace(LogLevel.Debug, "Software View",
                     "Processing current Software View '" + _radComboBoxViews.SelectedItem.Text + "'");
 
                 if (ViewState["currentSoftwareViewName"] != null && ViewState["currentSoftwareView"] != null)
@@ -757,7 +757,7 @@ namespace GarneRel.UI.Pages.Lists
 
                 if (sv != null)
                 {
-                    Logging.Trace(LogLevel.Verbose, "Software View",
+                    Logging.Trace(LogLevel.Debug, "Software View",
                         "Loading Software View column definition for view having id '" +
                         _radComboBoxViews.SelectedItem.Value + "'");
 
@@ -784,7 +784,7 @@ namespace GarneRel.UI.Pages.Lists
                         }
                     }
 
-                    Logging.Trace(LogLevel.Verbose, "Software View", "Loading current filterexpression (ID " + sv.FK_FilterID + ") for Software View '" + _radComboBoxViews.SelectedItem.Text + "'");
+                    Logging.Trace(LogLevel.Debug, "Software View", "Loading current filterexpression (ID " + sv.FK_FilterID + ") for Software View '" + _radComboBoxViews.SelectedItem.Text + "'");
                    
                     if (sv.FK_FilterID > 0)
                     {
@@ -804,13 +804,13 @@ namespace GarneRel.UI.Pages.Lists
                         {
                             try
                             {
-                                Logging.Trace(LogLevel.Verbose, "Software View", "Processing filter for Software View '" + _radComboBoxViews.SelectedItem.Text + "'");
+                                Logging.Trace(LogLevel.Debug, "Software View", "Processing filter for Software View '" + _radComboBoxViews.SelectedItem.Text + "'");
                                 
                                 RadFilterView.LoadSettings(fi.Expression);
                                 RadFilterView.FireApplyCommand();
                                 ViewState["CurrentViewFilterExpression"] = RadGridSoftware.MasterTableView.FilterExpression;
                                 SetColumnFilterFunctions();
-                                Logging.Trace(LogLevel.Verbose, "Software View", "Filter for Software View '" + _radComboBoxViews.SelectedItem.Text + "' is now applied.");
+                                Logging.Trace(LogLevel.Debug, "Software View", "Filter for Software View '" + _radComboBoxViews.SelectedItem.Text + "' is now applied.");
                             }
                             catch (Exception ex)
                             {
@@ -965,8 +965,8 @@ namespace GarneRel.UI.Pages.Lists
                     ViewState["allowedSoftwareViews"] = null;
                     ViewState["currentSoftwareViewName"] = null;
                     ViewState["currentSoftwareView"] = null;
-                    HttpContext.Current.Session[Caching.OBJECT_TYPE.PortalSoftwareList.ToString()] = null;
-                    Caching.Remove(Caching.OBJECT_TYPE.PortalSoftwareList, Page.User.Identity.Name);
+                    HttpContext.Current.Session[Caching.OBJECT_TYPE.PortalSoftwareObjects.ToString()] = null;
+                    Caching.Remove(Caching.OBJECT_TYPE.PortalSoftwareObjects, Page.User.Identity.Name);
                     Caching.RemoveCustom("SoftwareView", Page.User.Identity.Name);
                     allowedSoftware = null;
                     RadGridSoftware.Rebind();
@@ -1041,7 +1041,7 @@ namespace GarneRel.UI.Pages.Lists
                                 gui
                                     .ShowNotification(
                                         "The software is now being deleted, please allow a few minutes before it completes.",
-                                        RadAlertIconType.Inform, Page);
+                                        RadAlertIconType.Information, Page);
                             }
                         }
                         else
@@ -1057,7 +1057,7 @@ namespace GarneRel.UI.Pages.Lists
                             selectedSoftwareItem.Save();
 
                             gui.ShowNotification("'" + selectedSoftwareItem.Name + "' is now marked as retired.",
-                                RadAlertIconType.Inform, Page);
+                                RadAlertIconType.Information, Page);
                         }
                         else
                             gui.ShowNotification("'" + selectedSoftwareItem.Name + "' is already marked as retired !",
@@ -1189,7 +1189,7 @@ namespace GarneRel.UI.Pages.Lists
                 .ShowNotification(
                     "Deleted " + software.Count + "  software item" + (software.Count > 1 ? "s" : "") +
                     ". Please allow a few minutes before it completes.",
-                    RadAlertIconType.Inform, Page);
+                    RadAlertIconType.Information, Page);
         }
 
         #endregion

@@ -15,7 +15,7 @@ using GarneRel.UI.Webservice;
 using GarneRel.UI.WCF;
 using Telerik.Web.UI;
 using System.Data.SqlClient;
-using GarneRel.UI.Core;
+using static GarneRel.Core.GUI;
 using GarneRel.WebAPI.Core;
 using GarneRel.Core;
 using GarneRel.Core.UI;
@@ -26,6 +26,8 @@ using GarneRel.Core.Threads;
 
 namespace GarneRel.UI.Pages.Lists
 {
+    using Query = GarneRel.ConfigMgr.Query;
+    using Settings = GarneRel.Core.Settings;
     public class Users : BasePage
     {
         private RadComboBox RadComboBoxViews;
@@ -223,7 +225,7 @@ namespace GarneRel.UI.Pages.Lists
                         {
                             if (param == "PasswordChanged")
                             {
-                                gui.ShowNotification("The password for the user has been changed.", RadAlertIconType.Info, Page);
+                                gui.ShowNotification("The password for the user has been changed.", RadAlertIconType.Information, Page);
                             }
                         }
                     }
@@ -384,7 +386,7 @@ namespace GarneRel.UI.Pages.Lists
 
             if (ViewState["ViewPermission"] == null)
             {
-                this.ViewPermission = IsSystemAdmin || HasClassPermission(scItem.Id, Security.PermissionType.Read) || HasClassPermission(scItem.Id, Security.PermissionType.Manage);
+                this.ViewPermission = IsSystemAdmin || HasClassPermission(scItem.Id, Security.PermissionType.view) || HasClassPermission(scItem.Id, Security.PermissionType.manage);
                 ViewState["ViewPermission"] = this.ViewPermission;
             }
             else
@@ -394,7 +396,7 @@ namespace GarneRel.UI.Pages.Lists
 
             if (ViewState["CreatePermission"] == null)
             {
-                this.CreatePermission = IsSystemAdmin || HasClassPermission(scItem.Id, Security.PermissionType.Create) || HasClassPermission(scItem.Id, Security.PermissionType.Manage);
+                this.CreatePermission = IsSystemAdmin || HasClassPermission(scItem.Id, Security.PermissionType.create) || HasClassPermission(scItem.Id, Security.PermissionType.manage);
                 ViewState["CreatePermission"] = this.CreatePermission;
             }
             else
@@ -404,7 +406,7 @@ namespace GarneRel.UI.Pages.Lists
 
             if (ViewState["ModifyPermission"] == null)
             {
-                this.ModifyPermission = IsSystemAdmin || HasClassPermission(scItem.Id, Security.PermissionType.Modify) || HasClassPermission(scItem.Id, Security.PermissionType.Manage);
+                this.ModifyPermission = IsSystemAdmin || HasClassPermission(scItem.Id, Security.PermissionType.modify) || HasClassPermission(scItem.Id, Security.PermissionType.manage);
                 ViewState["ModifyPermission"] = this.ModifyPermission;
             }
             else
@@ -414,7 +416,7 @@ namespace GarneRel.UI.Pages.Lists
 
             if (ViewState["DeletePermission"] == null)
             {
-                this.DeletePermission = IsSystemAdmin || HasClassPermission(scItem.Id, Security.PermissionType.Delete) || HasClassPermission(scItem.Id, Security.PermissionType.Manage);
+                this.DeletePermission = IsSystemAdmin || HasClassPermission(scItem.Id, Security.PermissionType.delete) || HasClassPermission(scItem.Id, Security.PermissionType.manage);
                 ViewState["DeletePermission"] = this.DeletePermission;
             }
             else
@@ -424,7 +426,7 @@ namespace GarneRel.UI.Pages.Lists
 
             if (ViewState["ManagePermission"] == null)
             {
-                this.ManagePermission = IsSystemAdmin || HasClassPermission(scItem.Id, Security.PermissionType.Manage);
+                this.ManagePermission = IsSystemAdmin || HasClassPermission(scItem.Id, Security.PermissionType.manage);
                 ViewState["ManagePermission"] = this.ManagePermission;
             }
             else
@@ -515,7 +517,7 @@ namespace GarneRel.UI.Pages.Lists
                     }
                     break;
                     case "passwordchanged":
-                        gui.ShowNotification("The password for the user has been changed.", RadAlertIconType.Info, Page);
+                        gui.ShowNotification("The password for the user has been changed.", RadAlertIconType.Information, Page);
                         break;
             }
         }
@@ -588,7 +590,7 @@ namespace GarneRel.UI.Pages.Lists
             }
             else
             {
-                gui.ShowNotification("No view is selected. If you have no views available, contact your administrator to gain access.", RadAlertIconType.Alert, Page);
+                gui.ShowNotification("No view is selected. If you have no views available, contact your administrator to gain access.", RadAlertIconType.Warning, Page);
             }
         }
 
@@ -601,7 +603,7 @@ namespace GarneRel.UI.Pages.Lists
             if (ViewState["allowedUserViews"] == null)
             {
                 SystemClassItem scItem = SystemClass.GetItem("userview");
-                hasClassViewPermission = HasClassPermission(scItem.Id, Security.PermissionType.Read) || IsSystemAdmin;
+                hasClassViewPermission = HasClassPermission(scItem.Id, Security.PermissionType.view) || IsSystemAdmin;
 
                 var userViews = UserView.GetAll();
                 allowedUserViews = new List<UserViewItem>();
@@ -616,7 +618,7 @@ namespace GarneRel.UI.Pages.Lists
                             if (item != null)
                             {
                 		var permissions = item.Permissions;
-                                if ((permissions & (int)Security.PermissionType.Read) != 0)
+                                if ((permissions & (int)Security.PermissionType.view) != 0)
                                 {
                                     Logging.Trace(LogLevel.Information, "User View", "Security Group '" + group.Value + "' has access to User View '" + view.Name + "', adding to list.");
                                     allowedUserViews.Add(view);
@@ -666,8 +668,8 @@ namespace GarneRel.UI.Pages.Lists
             Logging.Trace(LogLevel.Information, "User View", Page.User.Identity.Name + " has access to " + allowedUserViews.Count + " User Views.");
 
             RadComboBoxViews.DataSource = allowedUserViews;
-            RadComboBoxViews.DataTextField = UserViewItem.Field.name.ToString();
-            RadComboBoxViews.DataValueField = UserViewItem.Field.id.ToString();
+            RadComboBoxViews.DataTextField = UserViewItem.Field.Name.ToString();
+            RadComboBoxViews.DataValueField = UserViewItem.Field.ID.ToString();
             RadComboBoxViews.DataBind();
         }
 
@@ -714,7 +716,7 @@ namespace GarneRel.UI.Pages.Lists
                                 }
                                 catch (Exception ex)
                                 {
-                                    gui.ShowNotification("There was an error loading the view '" + RadComboBoxViews.SelectedItem.Text + "' " + ex.Message, RadAlertIconType.Alert, Page);
+                                    gui.ShowNotification("There was an error loading the view '" + RadComboBoxViews.SelectedItem.Text + "' " + ex.Message, RadAlertIconType.Warning, Page);
                                 }
                             }
                         }
@@ -752,7 +754,7 @@ namespace GarneRel.UI.Pages.Lists
                                 catch (Exception ex)
                                 {
                                     Logging.Trace(LogLevel.Error, "User View", "Error processing filter for User View '" + RadComboBoxViews.SelectedItem.Text + "'. " + ex.Message);
-                                    gui.ShowNotification("There was an error loading the filtered Users items for the view '" + RadComboBoxViews.Text + "' " + ex.Message, RadAlertIconType.Alert, Page);
+                                    gui.ShowNotification("There was an error loading the filtered Users items for the view '" + RadComboBoxViews.Text + "' " + ex.Message, RadAlertIconType.Warning, Page);
                                 }
                             }
                         }
@@ -934,16 +936,16 @@ namespace GarneRel.UI.Pages.Lists
                             {
                                 if (AccountManagement.UnlockUserAccount(userItem.UniqueName))
                                 {
-                                    gui.ShowNotification("Account for '" + userItem.Name + "' has been unlocked.", RadAlertIconType.Info, Page);
+                                    gui.ShowNotification("Account for '" + userItem.Name + "' has been unlocked.", RadAlertIconType.Information, Page);
                                 }
                                 else
                                 {
-                                    gui.ShowNotification("Unable to unlock account for '" + userItem.Name + "'.", RadAlertIconType.Alert, Page);
+                                    gui.ShowNotification("Unable to unlock account for '" + userItem.Name + "'.", RadAlertIconType.Warning, Page);
                                 }
                             }
                             else
                             {
-                                gui.ShowNotification("Account for '" + userItem.Name + "' is not marked as locked.", RadAlertIconType.Alert, Page);
+                                gui.ShowNotification("Account for '" + userItem.Name + "' is not marked as locked.", RadAlertIconType.Warning, Page);
                             }
                         }
                         catch (Exception ex)
@@ -1027,7 +1029,7 @@ namespace GarneRel.UI.Pages.Lists
                             t.Priority = ThreadPriority.AboveNormal;
                             t.IsBackground = true;
                             t.Start();
-                            gui.ShowNotification("The user is now being deleted, please allow up to one minute before it completes.", RadAlertIconType.Info, Page);
+                            gui.ShowNotification("The user is now being deleted, please allow up to one minute before it completes.", RadAlertIconType.Information, Page);
                         }
                         else
                         {
@@ -1037,7 +1039,7 @@ namespace GarneRel.UI.Pages.Lists
                         Caching.FlushUserCache(Page.User.Identity.Name);
                         break;
                     case "uda":
-                        gui.OpenRadWindow("/pages/uda/uda_edit.aspx?resourceid=" + userItem.ResourceID + "&name=" + userItem.Name + "&resourcetype=" + ((int)ResourceTypeItem.ResourceTypeValues.User).ToString(), 650, 540, "Edit User Device Affinity", true, WindowBehaviors.Resize | WindowBehaviors.Close | WindowBehaviors.Move, false, Page);
+                        gui.OpenRadWindow("/pages/uda/uda_edit.aspx?resourceid=" + userItem.ResourceID + "&name=" + userItem.Name + "&resourcetype=" + "4", 650, 540, "Edit User Device Affinity", true, WindowBehaviors.Resize | WindowBehaviors.Close | WindowBehaviors.Move, false, Page);
                         break;
                 }
             }
@@ -1062,7 +1064,7 @@ namespace GarneRel.UI.Pages.Lists
                     t.Start();
                 }
             }
-            gui.ShowNotification("Deleted " + users.Count + " user" + (users.Count > 1 ? "s" : "") + ". Please allow a few minutes before it completes.", RadAlertIconType.Info, Page);
+            gui.ShowNotification("Deleted " + users.Count + " user" + (users.Count > 1 ? "s" : "") + ". Please allow a few minutes before it completes.", RadAlertIconType.Information, Page);
         }
 
         private void CaptureSelectedUsers()
@@ -1132,7 +1134,7 @@ namespace GarneRel.UI.Pages.Lists
                             {
                                 RadGridUserProperties.DataSource = null;
                                 RadGridUserProperties.DataBind();
-                                gui.ShowNotification("Unable to retrieve Active Directory properties. " + ex.Message, RadAlertIconType.Alert, Page);
+                                gui.ShowNotification("Unable to retrieve Active Directory properties. " + ex.Message, RadAlertIconType.Warning, Page);
                             }
 
                             break;

@@ -36,7 +36,7 @@ namespace GarneRel.UI.Pages.Log
 				oThread.Start();
 
 				// Add entry to the Log
-				Core.Logging.AddNew( Core.LogType.Log, ( tmpLog.DebugOnly ? "Debug " : "" ) + "Eventlog entries older than " + RadCalendarLog.SelectedDate.ToString() + " has been deleted by " + Page.User.Identity.Name + "." );
+				Core.Logging.AddNew( Core.LogType.System, ( tmpLog.DebugOnly ? "Debug " : "" ) + "Eventlog entries older than " + RadCalendarLog.SelectedDate.ToString() + " has been deleted by " + Page.User.Identity.Name + "." );
 
 				// Add caching flag
 				Core.Caching.AddCustom( "ReturnCleanUpMessage", Page.User.Identity.Name, "The clean up has begun in a seperate thread." );

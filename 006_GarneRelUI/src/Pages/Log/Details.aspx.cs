@@ -32,7 +32,7 @@ namespace GarneRel.UI.Pages.Log
 			if ( threadID != string.Empty )
 			{
 				builder.AddWhere( EventLogItem.Field.ThreadID.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Comparison.Equals, threadID );
-				builder.AddOrderBy( EventLogItem.Field.Time.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Sorting.Ascending );
+				builder.AddOrderBy( EventLogItem.Field.CreatedDate.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Sorting.Ascending );
 				builder.AddOrderBy( EventLogItem.Field.ID.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Sorting.Ascending );
 			}
 			else

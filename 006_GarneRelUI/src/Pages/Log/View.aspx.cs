@@ -5,7 +5,7 @@ using System.Web.UI;
 
 using GarneRel.Core;
 using GarneRel.Core.DAL;
-using GarneRel.Core.GUI;
+using static GarneRel.Core.GUI;
 using GarneRel.Core.UI;
 
 using Telerik.Web.UI;
@@ -36,7 +36,7 @@ namespace GarneRel.UI.Pages.Log
                 // reloaded so deleted entries disappear.
                 if (Caching.GetCustom("ReturnCleanUpMessage", this.Page.User.Identity.Name) != null)
                 {
-                    gui.ShowNotification(Caching.GetCustom("ReturnCleanUpMessage", this.Page.User.Identity.Name).ToString(), RadAlertIconType.Alert, this.Page, null, null);
+                    gui.ShowNotification(Caching.GetCustom("ReturnCleanUpMessage", this.Page.User.Identity.Name).ToString(), RadAlertIconType.Warning, this.Page, null, null);
                     Caching.RemoveCustom("ReturnCleanUpMessage", this.Page.User.Identity.Name);
                     Session[this.Page.User.Identity.Name + "Log"] = null;
                     this.LoadData();
@@ -142,30 +142,30 @@ namespace GarneRel.UI.Pages.Log
                 qry.TopRecords = numberOfEntries;
                 // Rows are sorted newest first, with Id as the tiebreak for equal timestamps.
                 // TopRecords then keeps the most recent N rows.
-                qry.AddOrderBy(EventLogItem.Field.EventTime.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Sorting.Descending);
-                qry.AddOrderBy(EventLogItem.Field.Id.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Sorting.Descending);
+                qry.AddOrderBy(EventLogItem.Field.CreatedDate.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Sorting.Descending);
+                qry.AddOrderBy(EventLogItem.Field.ID.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Sorting.Descending);
                 switch (selectedCategory)
                 {
                     case "Other":
-                        qry.AddWhere(EventLogItem.Field.Type.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Comparison.NotEqualTo, "Software");
-                        qry.AddWhere(EventLogItem.Field.Type.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Comparison.NotEqualTo, "Distribution");
-                        qry.AddWhere(EventLogItem.Field.Type.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Comparison.NotEqualTo, "OSD");
-                        qry.AddWhere(EventLogItem.Field.Type.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Comparison.NotEqualTo, "Packages");
-                        qry.AddWhere(EventLogItem.Field.Type.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Comparison.NotEqualTo, "MDTRole");
-                        qry.AddWhere(EventLogItem.Field.Type.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Comparison.NotEqualTo, "TaskSequence");
+                        qry.AddWhere(EventLogItem.Field.LogType.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Comparison.NotEqualTo, "Software");
+                        qry.AddWhere(EventLogItem.Field.LogType.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Comparison.NotEqualTo, "Distribution");
+                        qry.AddWhere(EventLogItem.Field.LogType.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Comparison.NotEqualTo, "OSD");
+                        qry.AddWhere(EventLogItem.Field.LogType.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Comparison.NotEqualTo, "Packages");
+                        qry.AddWhere(EventLogItem.Field.LogType.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Comparison.NotEqualTo, "MDTRole");
+                        qry.AddWhere(EventLogItem.Field.LogType.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Comparison.NotEqualTo, "TaskSequence");
                         break;
                     case "Software":
                     case "Packages":
-                        qry.AddWhere(EventLogItem.Field.Type.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Comparison.EqualTo, "Software");
+                        qry.AddWhere(EventLogItem.Field.LogType.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Comparison.EqualTo, "Software");
                         // Passing 2 puts the "Packages" test in a second condition group, so
                         // "Software" and "Packages" are both accepted rather than required at
                         // once. Picking either entry in the category list returns the same rows.
-                        qry.AddWhere(EventLogItem.Field.Type.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Comparison.EqualTo, "Packages", 2);
+                        qry.AddWhere(EventLogItem.Field.LogType.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Comparison.EqualTo, "Packages", 2);
                         break;
                     case "All":
                         break;
                     default:
-                        qry.AddWhere(EventLogItem.Field.Type.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Comparison.EqualTo, selectedCategory);
+                        qry.AddWhere(EventLogItem.Field.LogType.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Comparison.EqualTo, selectedCategory);
                         break;
                 }
                 if (searchString != "")
@@ -185,8 +185,8 @@ namespace GarneRel.UI.Pages.Log
                         radDateTimePickerSearchTo.SelectedDate = newDate;
                     }
 
-                    qry.AddWhere(EventLogItem.Field.EventTime.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Comparison.GreaterOrEqualTo, radDateTimePickerSearchFrom.SelectedDate.Value);
-                    qry.AddWhere(EventLogItem.Field.EventTime.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Comparison.LowerOrEqualTo, radDateTimePickerSearchTo.SelectedDate.Value);
+                    qry.AddWhere(EventLogItem.Field.CreatedDate.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Comparison.GreaterOrEqualTo, radDateTimePickerSearchFrom.SelectedDate.Value);
+                    qry.AddWhere(EventLogItem.Field.CreatedDate.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Comparison.LowerOrEqualTo, radDateTimePickerSearchTo.SelectedDate.Value);
                 }
                 
                 dtSessionLogs =  Logging.GetAll(qry);
@@ -203,7 +203,7 @@ namespace GarneRel.UI.Pages.Log
                 // This checks the Log instance's searchString, not the text typed into the search
                 // box.
                 if (dtSessionLogs.Rows.Count == 0 && log.searchString != String.Empty)
-                    gui.ShowNotification("No information found!", RadAlertIconType.Alert, this.Page, null, null);
+                    gui.ShowNotification("No information found!", RadAlertIconType.Warning, this.Page, null, null);
             }
             catch (Exception ex)
             {

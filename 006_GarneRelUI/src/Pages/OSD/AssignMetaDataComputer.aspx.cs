@@ -1,5 +1,6 @@
 namespace GarneRel.UI.Pages.OSD
 {
+    using Query = GarneRel.MDT.Query;
     using System;
 	using System.Collections;
 	using System.Collections.Generic;
@@ -78,7 +79,7 @@ namespace GarneRel.UI.Pages.OSD
             } catch (Exception ex) {
 				// Errors are logged and swallowed, so the page still loads with whatever packages
 				// were collected so far.
-				Logging.AddNew(LogType.Application, "error in presentation.assignmetadata.SetPackagesFromRoles. error: " + ex.Message, LogLevel.Error);
+				Logging.AddNew(LogType.System, "error in presentation.assignmetadata.SetPackagesFromRoles. error: " + ex.Message, LogLevel.Error);
             }
         }
         /// <summary>
@@ -125,7 +126,7 @@ namespace GarneRel.UI.Pages.OSD
 				node.Selected = true;
 				RadTreeViewMenu_NodeClick(null, new RadTreeNodeEventArgs(node));
             } catch (Exception ex) {
-				Logging.AddNew(LogType.Application, "error in presentation.assignmetadata.LoadTreeview. error: " + ex.Message, LogLevel.Error);
+				Logging.AddNew(LogType.System, "error in presentation.assignmetadata.LoadTreeview. error: " + ex.Message, LogLevel.Error);
             }
         }
 
@@ -164,7 +165,7 @@ namespace GarneRel.UI.Pages.OSD
             }
             catch (Exception ex)
             {
-				Logging.AddNew(LogType.Application, "error in presentation.assignmetadata.radtoolbarresourcesfooter_buttonclick. error: " + ex.Message, LogLevel.Error);
+				Logging.AddNew(LogType.System, "error in presentation.assignmetadata.radtoolbarresourcesfooter_buttonclick. error: " + ex.Message, LogLevel.Error);
             }
         }
         /// <summary>

@@ -11,16 +11,17 @@ using GarneRel.Core.UI;
 using GarneRel.Core.Exceptions;
 using System.Drawing;
 using GarneRel.Core.DAL;
-using GarneRel.Core.GUI;
+using static GarneRel.Core.GUI;
 using Telerik.Web.UI;
 
 namespace GarneRel.UI.Pages.OSD
 {
+    using Query = GarneRel.ConfigMgr.Query;
     public partial class AssignMetaDataRole : BaseDialog
     {
         private int resourceID = 0;
         private int packageID = 0;
-        private List<MetaData.ComputerPackageMetadata> computerList;
+        private List<Core.DAL.MetaData.ComputerPackageMetadata> computerList;
         /// <summary>
         /// Static field, so it is shared across all users and requests. The lookup below only reads
         /// it and never adds to it.
@@ -31,7 +32,7 @@ namespace GarneRel.UI.Pages.OSD
         {
             // Recreated on every request. Only the copy stored in session by LoadTree lasts beyond
             // the request.
-            computerList = new List<MetaData.ComputerPackageMetadata>();
+            computerList = new List<Core.DAL.MetaData.ComputerPackageMetadata>();
             if (!IsPostBack)
             {
                 if (CanConnect())
@@ -40,7 +41,7 @@ namespace GarneRel.UI.Pages.OSD
                 }
                 else
                 {
-                    gui.ShowNotification("Unable to connect to sms provider!", RadAlertIconType.Info, Page);
+                    gui.ShowNotification("Unable to connect to sms provider!", RadAlertIconType.Information, Page);
                 }
             }
         }
@@ -67,11 +68,11 @@ namespace GarneRel.UI.Pages.OSD
                             {
                                 try
                                 {
-                                    Computer c = new Computer(cServerName);
+                                    Core.Computer c = new Core.Computer(cServerName);
                                     // The resource ID comes from the site server's WMI, not from
                                     // the session ID. The tree node and metadata use this WMI ID.
                                     int rID = (int)c.WMIComputerID(computerName);
-                                    MetaData.ComputerPackageMetadata computerMetadata = new MetaData.ComputerPackageMetadata(rID, siteCode, cServerName);
+                                    Core.DAL.MetaData.ComputerPackageMetadata computerMetadata = new Core.DAL.MetaData.ComputerPackageMetadata(rID, siteCode, cServerName);
                                     // add computer to tree
                                     RadTreeNode compNode = new RadTreeNode();
                                     compNode.Text = computerName;
@@ -91,11 +92,11 @@ namespace GarneRel.UI.Pages.OSD
                                         if (packageMetaDict.ContainsKey(int.Parse(package)))
                                             packageMetaDict.TryGetValue(int.Parse(package), out metadata);
                                         else
-                                            metadata = MetaData.GetAll(int.Parse(package));
+                                            metadata = Core.DAL.MetaData.GetAll(int.Parse(package));
 
                                         if (metadata != null && metadata.Count > 0)
                                         {
-                                            computerMetadata.AddPackages(item, MetaData.ListEntry.GetListEntries(metadata, item.Id, item.PackageId));
+                                            computerMetadata.AddPackages(item, Core.DAL.MetaData.ListEntry.GetListEntries(metadata, item.Id, item.PackageId));
 
                                             // The same computerMetadata object is added once for
                                             // each package with metadata, so computerList can hold
@@ -120,7 +121,7 @@ namespace GarneRel.UI.Pages.OSD
                                 {
                                     // A failure for one computer is logged, and that computer is
                                     // left out of the tree while the rest still load.
-                                    Logging.AddNew(LogType.Application, "Unable to get package variables for the computer '" + computerName + "'. " + exx.Message, LogLevel._Debug);
+                                    Logging.AddNew(LogType.System, "Unable to get package variables for the computer '" + computerName + "'. " + exx.Message, LogLevel.Debug);
                                 }
                             }
                         }
@@ -146,7 +147,7 @@ namespace GarneRel.UI.Pages.OSD
             }
             catch (Exception ex)
             {
-                Logging.AddNew(LogType.MethodTermination, "error in presentation.assignmetadata.LoadTree. error: " + ex.Message, LogLevel._Debug);
+                Logging.AddNew(LogType.System, "error in presentation.assignmetadata.LoadTree. error: " + ex.Message, LogLevel.Debug);
                 throw;
             }
         }
@@ -207,13 +208,13 @@ namespace GarneRel.UI.Pages.OSD
                         }
                         else
                         {
-                            gui.ShowNotification("set all Package variables before saving packages!", RadAlertIconType.Info, Page);
+                            gui.ShowNotification("set all Package variables before saving packages!", RadAlertIconType.Information, Page);
                         }
                     }
             }
             catch (Exception ex)
             {
-                Logging.AddNew(LogType.MethodTermination, "error in presentation.assignmetadata.radtoolbarresourcesfooter_buttonclick. error: " + ex.Message, LogLevel._Debug);
+                Logging.AddNew(LogType.System, "error in presentation.assignmetadata.radtoolbarresourcesfooter_buttonclick. error: " + ex.Message, LogLevel.Debug);
             }
         }
 

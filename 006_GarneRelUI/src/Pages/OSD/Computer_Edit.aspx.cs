@@ -8,7 +8,7 @@ using GarneRel.Core;
 using GarneRel.Core.UI;
 using System.Data;
 using System.DirectoryServices.AccountManagement;
-using GarneRel.Core.Security;
+using static GarneRel.Core.Security;
 using Telerik.Web.UI;
 using GarneRel.MDT.Functions;
 
@@ -95,7 +95,7 @@ namespace GarneRel.UI.Pages.OSD
         {
             //check for security permission for OU
             ouSecItem = Core.DAL.SystemClass.GetItem("settings/ou");
-            ouManagePerm = HasClassPermission(ouSecItem.Id, PermissionType.Update) || IsSystemAdmin;
+            ouManagePerm = HasClassPermission(ouSecItem.Id, PermissionType.modify) || IsSystemAdmin;
 
             if (computer != null) RadSearchBoxPrimaryUser.Text = computer.PrimaryUser;
             if (Core.Settings.MDT_Enabled)
@@ -151,18 +151,18 @@ namespace GarneRel.UI.Pages.OSD
                 //Do not read all roles from MDT: read security role and individual MDT role and filter against it
                 bool isSysAdmin = IsSystemAdmin;
                 Core.DAL.SystemClassItem secClassItem = Core.DAL.SystemClass.GetItem("mdtroles");
-                bool hasViewAllPermission = HasClassPermission(secClassItem.Id, Core.Security.PermissionType.View);
+                bool hasViewAllPermission = HasClassPermission(secClassItem.Id, Core.Security.PermissionType.view);
 
-                Logging.AddNew(Core.LogType.Settings, "Getting MDT Roles.", LogLevel.Info);
+                Logging.AddNew(Core.LogType.Settings, "Getting MDT Roles.", LogLevel.Information);
 
                 if (ViewState["Roles"] != null)
                     dtCachedData = (DataTable)ViewState["Roles"];
                 else
                     dtCachedData = MDT.Query.GetRoles();
 
-                Logging.AddNew(Core.LogType.Settings, "Got " + dtCachedData.Rows.Count.ToString() + " MDT Roles.", LogLevel.Info);
+                Logging.AddNew(Core.LogType.Settings, "Got " + dtCachedData.Rows.Count.ToString() + " MDT Roles.", LogLevel.Information);
 
-                Logging.AddNew(Core.LogType.Settings, "Getting MDT Role owners.", LogLevel.Info);
+                Logging.AddNew(Core.LogType.Settings, "Getting MDT Role owners.", LogLevel.Information);
 
                 DataTable ownerRoles = MDT.UserToRole.GetOwnerRoles(Page.User.Identity.Name);
 
@@ -250,7 +250,7 @@ namespace GarneRel.UI.Pages.OSD
 
         private void PopulateOU()
         {
-            Core.Logging.Trace(LogLevel.Verbose, "Loading OUs.");
+            Core.Logging.Trace(LogLevel.Debug, "Loading OUs.");
 
             DrpDwnLstOURad.DataSource = Core.DAL.OrganizationalUnits.GetAll();
             DrpDwnLstOURad.DataValueField = "LDAPPath";
@@ -264,8 +264,8 @@ namespace GarneRel.UI.Pages.OSD
             }
 
             //check for view access
-            bool viewOU = IsSystemAdmin || HasClassPermission(ouSecItem.Id, PermissionType.View);
-            Core.Logging.Trace(LogLevel.Verbose, Page.User.Identity.Name + " has view class permission? " + viewOU.ToString());
+            bool viewOU = IsSystemAdmin || HasClassPermission(ouSecItem.Id, PermissionType.view);
+            Core.Logging.Trace(LogLevel.Debug, Page.User.Identity.Name + " has view class permission? " + viewOU.ToString());
             if (!viewOU)
             {
                 Dictionary<int, string> userGroups = GlobalSettings.UserSecurityGroups();
@@ -279,14 +279,14 @@ namespace GarneRel.UI.Pages.OSD
                     int itemLinkId = 0;
                     if (int.TryParse(item.Value, out itemLinkId))
                     {
-                        Core.Logging.Trace(LogLevel.Verbose, "Checking instance permissions for OU " + item.Text);
+                        Core.Logging.Trace(LogLevel.Debug, "Checking instance permissions for OU " + item.Text);
 
                         bool removeItem = true;
 
                         //we should stay if ANY OF the permissions have VIEW enabled.
                         foreach (KeyValuePair<int, string> group in userGroups)
                         {
-                            Core.Logging.Trace(LogLevel.Verbose, "Checking security group " + group.Value);
+                            Core.Logging.Trace(LogLevel.Debug, "Checking security group " + group.Value);
 
                             //get instance specific permissions
                             Core.DAL.SecurityInstancePermissionItem instancePermissions = Core.DAL.SecurityInstancePermission.GetItem(itemClass.Id, itemLinkId.ToString(), group.Key);
@@ -295,21 +295,21 @@ namespace GarneRel.UI.Pages.OSD
                             {
                                 int instancePerms = instancePermissions.Permissions;
 
-                                Core.Logging.Trace(LogLevel.Verbose, "OU entry has instance permission " + instancePerms.ToString());
+                                Core.Logging.Trace(LogLevel.Debug, "OU entry has instance permission " + instancePerms.ToString());
 
-                                if ((instancePerms & (int)Core.Security.PermissionType.View) == (int)Core.Security.PermissionType.View)
+                                if ((instancePerms & (int)Core.Security.PermissionType.view) == (int)Core.Security.PermissionType.view)
                                 {
-                                    Core.Logging.Trace(LogLevel.Verbose, "OU Entry has view permissions");
+                                    Core.Logging.Trace(LogLevel.Debug, "OU Entry has view permissions");
 
                                     removeItem = false;
                                     break;
                                 }
                                 else
-                                    Core.Logging.Trace(LogLevel.Verbose, "OU Entry does NOT have view permissions");
+                                    Core.Logging.Trace(LogLevel.Debug, "OU Entry does NOT have view permissions");
                             }
                             else
                             {
-                                Core.Logging.Trace(LogLevel.Verbose, "No instance permissions found.");
+                                Core.Logging.Trace(LogLevel.Debug, "No instance permissions found.");
                             }
                         }
                         if (removeItem)
@@ -320,7 +320,7 @@ namespace GarneRel.UI.Pages.OSD
                 //remove the blocked items       
                 foreach (RadComboBoxItem item in removeList)
                 {
-                    Core.Logging.Trace(LogLevel.Verbose, "Removing OU Entry " + item.Text);
+                    Core.Logging.Trace(LogLevel.Debug, "Removing OU Entry " + item.Text);
 
                     DrpDwnLstOURad.Items.Remove(item);
                 }
@@ -398,7 +398,7 @@ namespace GarneRel.UI.Pages.OSD
 
                     if (metadataList != null && computerId != 0)
                     {
-                        Core.Logging.AddNew(LogType.System, "Package variables have been identified for the computer with ID " + computerId.ToString(), LogLevel.Verbose);
+                        Core.Logging.AddNew(LogType.System, "Package variables have been identified for the computer with ID " + computerId.ToString(), LogLevel.Debug);
                         try
                         {
                             foreach (Core.DAL.MetaData.ComputerPackageMetadata item in metadataList)
@@ -408,7 +408,7 @@ namespace GarneRel.UI.Pages.OSD
                                     List<Core.DAL.MetaData.ListEntry> md = Core.DAL.MetaData.ComputerPackageMetadata.GetMedatadaList(metadataList, item.computerId, packageItem.PackageId);
                                     foreach (Core.DAL.MetaData.ListEntry tmpMetadataItem in md)
                                     {
-                                        Core.Logging.AddNew(LogType.System, "CfgMgr PackageID: " + tmpMetadataItem.PackagePackageId + " is ready to be saved to the computer.", LogLevel.Verbose);
+                                        Core.Logging.AddNew(LogType.System, "CfgMgr PackageID: " + tmpMetadataItem.PackagePackageId + " is ready to be saved to the computer.", LogLevel.Debug);
                                         SaveMetadataToComputer(tmpMetadataItem, int.Parse(computerId.ToString()), computer.SiteCode, siteServer);
                                     }
                                 }
@@ -451,7 +451,7 @@ namespace GarneRel.UI.Pages.OSD
                 {
                     if (DrpDwnLstOURad.SelectedIndex == 0)
                     {
-                        gui.ShowNotification("Select OU", Core.GUI.RadAlertIconType.Alert, this.Page);
+                        gui.ShowNotification("Select OU", Core.GUI.RadAlertIconType.Warning, this.Page);
                         gui.SetFocus(DrpDwnLstOURad);
                         return;
                     }
@@ -501,7 +501,7 @@ namespace GarneRel.UI.Pages.OSD
                     counter = 5;
 
                     MDT.Query.AddComputerRole(computer.MdtID, dt);
-                    Core.Logging.AddNew(LogType.System, "Saved roles for " + LabelComputerName.Text, LogLevel.Verbose);
+                    Core.Logging.AddNew(LogType.System, "Saved roles for " + LabelComputerName.Text, LogLevel.Debug);
                 }
 
                 counter = 6;
@@ -517,7 +517,7 @@ namespace GarneRel.UI.Pages.OSD
                 if (primaryUser != string.Empty)
                 {
                     ConfigMgr.UserDeviceAffinity uda = new ConfigMgr.UserDeviceAffinity();
-                    Logging.AddNew(LogType.System, "Creating User Device Affinity link between computer '" + computer.Name + "' and user '" + primaryUser + "'", LogLevel.Info);
+                    Logging.AddNew(LogType.System, "Creating User Device Affinity link between computer '" + computer.Name + "' and user '" + primaryUser + "'", LogLevel.Information);
 
                     var dbUD = uda.GetLinkedUsers(computer.ResourceID);
 
@@ -577,7 +577,7 @@ namespace GarneRel.UI.Pages.OSD
             }
             catch (Exception ex)
             {
-                Core.Logging.AddNew(LogType.Database, "Error in Presentation.Computer_Add.ExistPackagesAndMetadata. Error: " + ex.Message, LogLevel.Error);
+                Core.Logging.AddNew(LogType.System, "Error in Presentation.Computer_Add.ExistPackagesAndMetadata. Error: " + ex.Message, LogLevel.Error);
             }
 
             return false;
@@ -632,7 +632,7 @@ namespace GarneRel.UI.Pages.OSD
                 }
                 else
                 {
-                    gui.ShowNotification("The domain '" + domainName + "' is not registered in the database. Please register the domain in Settings.", Core.GUI.RadAlertIconType.Alert, this.Page);
+                    gui.ShowNotification("The domain '" + domainName + "' is not registered in the database. Please register the domain in Settings.", Core.GUI.RadAlertIconType.Warning, this.Page);
                     return false;
                 }
 
@@ -644,7 +644,7 @@ namespace GarneRel.UI.Pages.OSD
                     {
                         if (u.SamAccountName.ToLower() != userName.ToLower())
                         {
-                            gui.ShowNotification("The user '" + userName + "' could not be validated.", Core.GUI.RadAlertIconType.Alert, Page);
+                            gui.ShowNotification("The user '" + userName + "' could not be validated.", Core.GUI.RadAlertIconType.Warning, Page);
                             return false;
                         }
                         //WE'll use the netbios name from now on..
@@ -652,13 +652,13 @@ namespace GarneRel.UI.Pages.OSD
                     }
                     else
                     {
-                        gui.ShowNotification("The user '" + userName + "' could not be found in the specified domain.", Core.GUI.RadAlertIconType.Alert, Page);
+                        gui.ShowNotification("The user '" + userName + "' could not be found in the specified domain.", Core.GUI.RadAlertIconType.Warning, Page);
                         return false;
                     }
                 }
                 catch (Exception e)
                 {
-                    gui.ShowNotification("The user '" + userName + "' could not be found in the specified domain. " + e.Message, Core.GUI.RadAlertIconType.Alert, Page);
+                    gui.ShowNotification("The user '" + userName + "' could not be found in the specified domain. " + e.Message, Core.GUI.RadAlertIconType.Warning, Page);
                     return false;
                 }
             }
@@ -686,7 +686,7 @@ namespace GarneRel.UI.Pages.OSD
                 }
                 else
                 {
-                    gui.ShowNotification("The domain '" + domainName + "' is not registered in the database. Please register the domain in Settings.", Core.GUI.RadAlertIconType.Alert, this.Page);
+                    gui.ShowNotification("The domain '" + domainName + "' is not registered in the database. Please register the domain in Settings.", Core.GUI.RadAlertIconType.Warning, this.Page);
                     return false;
                 }
 
@@ -699,14 +699,14 @@ namespace GarneRel.UI.Pages.OSD
                     {
                         if (u.SamAccountName.ToLower() != userName.ToLower())
                         {
-                            gui.ShowNotification("The user '" + userName + "' could not be validated.", Core.GUI.RadAlertIconType.Alert, Page);
+                            gui.ShowNotification("The user '" + userName + "' could not be validated.", Core.GUI.RadAlertIconType.Warning, Page);
                             return false;
                         }
                         primaryUser = domain.NetBiosName + "\\" + userName;
                     }
                     else
                     {
-                        gui.ShowNotification("The user '" + userName + "' does not exist within the domain.", Core.GUI.RadAlertIconType.Alert, Page);
+                        gui.ShowNotification("The user '" + userName + "' does not exist within the domain.", Core.GUI.RadAlertIconType.Warning, Page);
                         return false;
                     }
                 }
@@ -722,7 +722,7 @@ namespace GarneRel.UI.Pages.OSD
             }
             else
             {
-                gui.ShowNotification("User must be specified as domain\\username or username@domain.", Core.GUI.RadAlertIconType.Alert, Page);
+                gui.ShowNotification("User must be specified as domain\\username or username@domain.", Core.GUI.RadAlertIconType.Warning, Page);
                 return false;
             }
 
@@ -742,7 +742,7 @@ namespace GarneRel.UI.Pages.OSD
 
         private void AddCollection(string parentCollectionID, ref List<ConfigMgr.Collections.collection> coll)
         {
-            List<ConfigMgr.Collections.collection> c = ConfigMgr.Collections.collection.GetCollectionFromParent(parentCollectionID);
+            List<ConfigMgr.Collections.collection> c = ConfigMgr.Collections.collection.GetCollectionFromParent(parentCollectionID).ToList();
 
             foreach (ConfigMgr.Collections.collection item in c)
             {

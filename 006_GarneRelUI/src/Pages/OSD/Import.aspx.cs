@@ -23,6 +23,8 @@ using GarneRel.Core.UI;
 
 namespace GarneRel.UI.Pages.OSD
 {
+    using Query = GarneRel.ConfigMgr.Query;
+    using Settings = GarneRel.Core.Settings;
     public class Import : BaseDialog
     {
         protected RadCodeBlock RadCodeBlockImport;
@@ -144,17 +146,17 @@ namespace GarneRel.UI.Pages.OSD
                 clsItem = GarneRel.Core.DAL.SystemClass.GetItem("mdtroles");
 
                 bool IsAdmin = this.IsSystemAdmin;
-                bool HasPermission = HasClassPermission(clsItem.Id, Core.Security.PermissionType.Read);
+                bool HasPermission = HasClassPermission(clsItem.Id, Core.Security.PermissionType.view);
 
                 //Start logging
-                GarneRel.Core.Logging.AddNew(GarneRel.Core.LogType.MDT, "Getting MDT Roles.", GarneRel.Core.LogLevel.Verbose);
+                GarneRel.Core.Logging.AddNew(GarneRel.Core.LogType.MDTRole, "Getting MDT Roles.", GarneRel.Core.LogLevel.Debug);
                 //Get MDT roles
                 Roles = GarneRel.MDT.Query.GetRoles();
                 //Write log
-                GarneRel.Core.Logging.AddNew(GarneRel.Core.LogType.MDT, "Got " + Roles.Rows.Count.ToString() + " MDT Roles.", GarneRel.Core.LogLevel.Verbose);
+                GarneRel.Core.Logging.AddNew(GarneRel.Core.LogType.MDTRole, "Got " + Roles.Rows.Count.ToString() + " MDT Roles.", GarneRel.Core.LogLevel.Debug);
                 
                 //Get owner roles
-                GarneRel.Core.Logging.AddNew(GarneRel.Core.LogType.MDT, "Getting MDT Role owners.", GarneRel.Core.LogLevel.Verbose);
+                GarneRel.Core.Logging.AddNew(GarneRel.Core.LogType.MDTRole, "Getting MDT Role owners.", GarneRel.Core.LogLevel.Debug);
                 DataTable dtOwnerRoles = GarneRel.MDT.UserToRole.GetOwnerRoles(Page.User.Identity.Name);
 
                 //Create new computers roles table to store roles

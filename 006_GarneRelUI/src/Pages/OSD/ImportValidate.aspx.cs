@@ -19,6 +19,7 @@ using GarneRel.Core.UI;
 
 namespace GarneRel.UI.Pages.OSD
 {
+    using Query = GarneRel.ConfigMgr.Query;
     public class ImportValidate : BaseDialog
     {
         protected RadCodeBlock RadCodeBlock2;
@@ -199,7 +200,7 @@ namespace GarneRel.UI.Pages.OSD
                     }
                 }
 
-                Computer cl = new GarneRel.Core.Computer(
+                Core.Computer cl = new GarneRel.Core.Computer(
                     SiteServer, ComputerName, MACAddress, CollectionID, OUName, MDTRoles, true, false, PrimaryUser);
 
                 cl.logUser = Page.User.Identity.Name;
@@ -242,7 +243,7 @@ namespace GarneRel.UI.Pages.OSD
             else
             {
                 gui.ShowNotification("No computers available for import!",
-                        GarneRel.Core.GUI.RadAlertIconType.Info,
+                        GarneRel.Core.GUI.RadAlertIconType.Information,
                         this.Page, null, null);
             }
         }

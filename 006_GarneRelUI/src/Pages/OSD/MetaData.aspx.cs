@@ -50,18 +50,18 @@ namespace GarneRel.UI.Pages.OSD
 			// bottom of this method.
 			if (centralResourceID > 0) {
 
-				Logging.AddNew(LogType.MDTComputer, "Prepare metaview call. Central Site resource id = " + centralResourceID, LogLevel.Debug);
+				Logging.AddNew(LogType.Computer, "Prepare metaview call. Central Site resource id = " + centralResourceID, LogLevel.Debug);
 
 				// Get computer name by id we got
 				string computername = ConfigMgr.Query.GetComputerNameByID(centralResourceID, true);
 				HeaderTitle = "Package Variables for Computer '" + computername + "'";
 
-                Logging.AddNew(LogType.MDTComputer, "Prepare metaview call. Computername by central site resource id " + computername, LogLevel.Debug);
+                Logging.AddNew(LogType.Computer, "Prepare metaview call. Computername by central site resource id " + computername, LogLevel.Debug);
 
 				// Get sitecode of the computer
 				string sitecode = ConfigMgr.Query.GetComputerSiteCode(centralResourceID);
 
-                Logging.AddNew(LogType.MDTComputer, "Prepare metaview call. Sitecode for computer = " + sitecode, LogLevel.Debug);
+                Logging.AddNew(LogType.Computer, "Prepare metaview call. Sitecode for computer = " + sitecode, LogLevel.Debug);
 
 
 				// Each lookup must return a non-empty value before the next one runs; name to
@@ -71,7 +71,7 @@ namespace GarneRel.UI.Pages.OSD
 					// Get siteserver of the computer
 					string siteserver = ConfigMgr.Query.GetSiteServer(sitecode);
 
-                    Logging.AddNew(LogType.MDTComputer, "Prepare metaview call. Siteserver from sitecode = " + siteserver, LogLevel.Debug);
+                    Logging.AddNew(LogType.Computer, "Prepare metaview call. Siteserver from sitecode = " + siteserver, LogLevel.Debug);
 
 					if (siteserver != String.Empty) {
 
@@ -82,22 +82,22 @@ namespace GarneRel.UI.Pages.OSD
 							// because it can differ from the central-site id.
 							resourceID = (int)comp.WMIComputerID(computername);
 
-                            Logging.AddNew(LogType.MDTComputer, "Prepare metaview call. Resource id for computer on siteserver = " + resourceID, LogLevel.Debug);
+                            Logging.AddNew(LogType.Computer, "Prepare metaview call. Resource id for computer on siteserver = " + resourceID, LogLevel.Debug);
 
-                            Logging.AddNew(LogType.MDTComputer, "Prepare metaview call. Now calling 'LoadMetadataOSDEditMetadata(" + resourceID + ", " + sitecode + ", " + siteserver + ")", LogLevel.Debug);
+                            Logging.AddNew(LogType.Computer, "Prepare metaview call. Now calling 'LoadMetadataOSDEditMetadata(" + resourceID + ", " + sitecode + ", " + siteserver + ")", LogLevel.Debug);
 
 							MetaDataView1.LoadMetadataOSDEditMetadata(resourceID, sitecode, siteserver, showDefinitions);
 						} catch (Exception ex) {
-                            gui.ShowNotification("Unable to get resource ID for the computer '" + computername + "' on site server '" + siteserver + "'. " + ex.Message, RadAlertIconType.Alert, Page);
+                            gui.ShowNotification("Unable to get resource ID for the computer '" + computername + "' on site server '" + siteserver + "'. " + ex.Message, RadAlertIconType.Warning, Page);
                         }
 
 					} else
-                        gui.ShowNotification("Unable to get site server from the sitecode '" + sitecode + "'.", RadAlertIconType.Alert, Page);
+                        gui.ShowNotification("Unable to get site server from the sitecode '" + sitecode + "'.", RadAlertIconType.Warning, Page);
 				} else
-                    gui.ShowNotification("Unable to get site server from the computer '" + computername + "'.", RadAlertIconType.Alert, Page);
+                    gui.ShowNotification("Unable to get site server from the computer '" + computername + "'.", RadAlertIconType.Warning, Page);
 
 			} else
-                gui.ShowNotification("This page must be called with a resourceid of the computer to examine.", RadAlertIconType.Alert, Page);
+                gui.ShowNotification("This page must be called with a resourceid of the computer to examine.", RadAlertIconType.Warning, Page);
 		}
 
 		protected void RadToolBarResourcesHeader_ButtonClick(object sender, RadToolBarEventArgs e)
@@ -113,7 +113,7 @@ namespace GarneRel.UI.Pages.OSD
 				}
             }
             catch (Exception ex) {
-                Logging.AddNew(LogType.MDTComputer, "Error in Pages.OSD.MetaData.RadToolBarResourcesHeader_ButtonClick error: " + ex.Message, LogLevel.Error);
+                Logging.AddNew(LogType.Computer, "Error in Pages.OSD.MetaData.RadToolBarResourcesHeader_ButtonClick error: " + ex.Message, LogLevel.Error);
             }
         }
 

@@ -78,7 +78,7 @@ namespace GarneRel.UI.Pages.OSD
             {
                if (mdtComputer.WMIGetComputerMACAddresses(RadTextBoxMAC.TextWithLiterals).Count > 0)
                {
-                   gui.ShowNotification("A computer with this MAC Address already exists in Configuration Manager", RadAlertIconType.Alert, Page);
+                   gui.ShowNotification("A computer with this MAC Address already exists in Configuration Manager", RadAlertIconType.Warning, Page);
                    return;
                }
             }
@@ -86,14 +86,14 @@ namespace GarneRel.UI.Pages.OSD
             {
                 if (mdtComputer.WMIComputerNamesBySMBIOSGUID(RadMaskedTextUUID.TextWithLiterals, true).Count > 0)
                 {
-                    gui.ShowNotification("A computer with this BIOS GUID already exists in Configuration Manager", RadAlertIconType.Alert, Page);
+                    gui.ShowNotification("A computer with this BIOS GUID already exists in Configuration Manager", RadAlertIconType.Warning, Page);
                     return;
                 }
             }
 
             // The name is taken as typed; its uniqueness is not checked here.
             uint resourceID = mdtComputer.CreateComputer(RadTextBoxName.Text, RadTextBoxMAC.TextWithLiterals, RadMaskedTextUUID.TextWithLiterals, false);
-            Logging.AddNew(LogType.MDTComputer, "The temporary computer with the name '" + RadTextBoxName.Text + "' (ResourceID (returned): " + resourceID.ToString() + ", MAC: " + RadTextBoxMAC.TextWithLiterals + ", BIOS GUID: " + RadMaskedTextUUID.TextWithLiterals + ")  was sucessfully registered in Configuration Manager", LogLevel.Success);
+            Logging.AddNew(LogType.Computer, "The temporary computer with the name '" + RadTextBoxName.Text + "' (ResourceID (returned): " + resourceID.ToString() + ", MAC: " + RadTextBoxMAC.TextWithLiterals + ", BIOS GUID: " + RadMaskedTextUUID.TextWithLiterals + ")  was sucessfully registered in Configuration Manager", LogLevel.Information);
             // The new name is stored under a per-user key so the page that opened the dialog can
             // pick it up.
             HttpContext.Current.Session[Thread.CurrentPrincipal.Identity.Name + "_register"] = RadTextBoxName.Text;

@@ -17,6 +17,7 @@ using System.Drawing;
 
 namespace GarneRel.UI.Pages.OSD
 {
+    using Settings = GarneRel.Core.Settings;
     public partial class Reinstall : GarneRel.Core.UI.BaseDialog
     {
         string primaryUser = ""; 
@@ -57,7 +58,7 @@ namespace GarneRel.UI.Pages.OSD
             ouSecItem = GarneRel.Core.DAL.SystemClass.GetItem("settings/ou");
             // Computed only on the first load. It decides whether PopulateOU adds the browse
             // entry.
-            ouManagePerm = HasClassPermission(ouSecItem.Id, GarneRel.Core.Security.PermissionType.Manage) || IsSystemAdmin;
+            ouManagePerm = HasClassPermission(ouSecItem.Id, GarneRel.Core.Security.PermissionType.manage) || IsSystemAdmin;
 
             if (Settings.MDT_Enabled)
             {
@@ -193,9 +194,9 @@ namespace GarneRel.UI.Pages.OSD
             {
                 bool securityAdmin = this.IsSystemAdmin;
                 GarneRel.Core.DAL.SystemClassItem sysClass = GarneRel.Core.DAL.SystemClass.GetItem("mdtroles");
-                bool hasPerm = this.HasClassPermission(sysClass.Id, GarneRel.Core.Security.PermissionType.Read);
+                bool hasPerm = this.HasClassPermission(sysClass.Id, GarneRel.Core.Security.PermissionType.view);
 
-                Logging.AddNew(GarneRel.Core.LogType.Trace, "Getting MDT Roles.", GarneRel.Core.LogLevel.Information);
+                Logging.AddNew(GarneRel.Core.LogType.System, "Getting MDT Roles.", GarneRel.Core.LogLevel.Information);
                 // On postbacks the table saved in ViewState at the end of this method is reused
                 // instead of querying MDT again.
                 if (ViewState["Roles"] != null)
@@ -203,9 +204,9 @@ namespace GarneRel.UI.Pages.OSD
                 else
                     dt = GarneRel.MDT.Query.GetRoles();
 
-                Logging.AddNew(GarneRel.Core.LogType.Trace, "Got " + dt.Rows.Count.ToString() + " MDT Roles.", GarneRel.Core.LogLevel.Information);
+                Logging.AddNew(GarneRel.Core.LogType.System, "Got " + dt.Rows.Count.ToString() + " MDT Roles.", GarneRel.Core.LogLevel.Information);
 
-                Logging.AddNew(GarneRel.Core.LogType.Trace, "Getting MDT Role owners.", GarneRel.Core.LogLevel.Information);
+                Logging.AddNew(GarneRel.Core.LogType.System, "Getting MDT Role owners.", GarneRel.Core.LogLevel.Information);
                 DataTable dtRoles = GarneRel.MDT.UserToRole.GetOwnerRoles(User.Identity.Name);
 
                 // Resort because the combo does not seem so...
@@ -297,7 +298,7 @@ namespace GarneRel.UI.Pages.OSD
             }
             
             RadSearchBoxPrimaryUser.DataSource = (IList<GarneRel.Core.DAL.UserItem>)ViewState["Users"];
-            RadSearchBoxPrimaryUser.DataTextField = GarneRel.Core.DAL.UserItem.Field.DisplayName.ToString();
+            RadSearchBoxPrimaryUser.DataTextField = GarneRel.Core.DAL.UserItem.Field.FullName.ToString();
             RadSearchBoxPrimaryUser.DataValueField = GarneRel.Core.DAL.UserItem.Field.UniqueName.ToString();
             RadSearchBoxPrimaryUser.DataBind();
         }
@@ -315,7 +316,7 @@ namespace GarneRel.UI.Pages.OSD
             DrpDwnLstOU.Items.Insert(0, new RadComboBoxItem("--select--", ""));
 
             // Has the user got permission for this OU?
-            bool hasOUPerm = this.IsSystemAdmin || HasClassPermission(ouSecItem.Id, GarneRel.Core.Security.PermissionType.Read);
+            bool hasOUPerm = this.IsSystemAdmin || HasClassPermission(ouSecItem.Id, GarneRel.Core.Security.PermissionType.view);
 
             // Without class-wide Read, an OU stays in the list only if one of the user's security
             // groups has a per-instance rule granting Read on it.
@@ -344,7 +345,7 @@ namespace GarneRel.UI.Pages.OSD
 
                                 // Read is tested as a bit flag, so the rule may grant other
                                 // permissions as well.
-                                if ((Permissions & (int)GarneRel.Core.Security.PermissionType.Read) == (int)GarneRel.Core.Security.PermissionType.Read)
+                                if ((Permissions & (int)GarneRel.Core.Security.PermissionType.view) == (int)GarneRel.Core.Security.PermissionType.view)
                                 {
                                     removeOU = false;
                                     // User has permission, break out
@@ -397,7 +398,7 @@ namespace GarneRel.UI.Pages.OSD
         {
             if (DrpDwnLstCollection.SelectedValue == "")
             {
-                gui.ShowNotification("Please select Collection!", GarneRel.Core.GUI.RadAlertIconType.Notice, Page);
+                gui.ShowNotification("Please select Collection!", GarneRel.Core.GUI.RadAlertIconType.Information, Page);
                 DrpDwnLstCollection.Focus();
                 return false;
             }
@@ -407,7 +408,7 @@ namespace GarneRel.UI.Pages.OSD
             {
                 if (DrpDwnLstOU.SelectedValue == "")
                 {
-                    gui.ShowNotification("Please select OU!", GarneRel.Core.GUI.RadAlertIconType.Notice, Page);
+                    gui.ShowNotification("Please select OU!", GarneRel.Core.GUI.RadAlertIconType.Information, Page);
                     DrpDwnLstOU.Focus();
                     return false;
                 }
@@ -618,7 +619,7 @@ namespace GarneRel.UI.Pages.OSD
                 }
                 else
                 {
-                    gui.ShowNotification("The domain '" + domain + "' is not registered in the database. Please register the domain in Settings.", GarneRel.Core.GUI.RadAlertIconType.Notice, Page);
+                    gui.ShowNotification("The domain '" + domain + "' is not registered in the database. Please register the domain in Settings.", GarneRel.Core.GUI.RadAlertIconType.Information, Page);
                     return false;
                 }
 
@@ -631,7 +632,7 @@ namespace GarneRel.UI.Pages.OSD
                         // For some reason the above function finds the user practically without regard to case, so we need to check this little oddity ourself
                         if (_user.SamAccountName.ToLower() != user.ToLower())
                         {
-                            gui.ShowNotification("The user '" + user + "' could not be validated.", GarneRel.Core.GUI.RadAlertIconType.Notice, Page);
+                            gui.ShowNotification("The user '" + user + "' could not be validated.", GarneRel.Core.GUI.RadAlertIconType.Information, Page);
                             return false;
                         }
 
@@ -639,13 +640,13 @@ namespace GarneRel.UI.Pages.OSD
                     }
                     else
                     {
-                        gui.ShowNotification("The user '" + user + "' does not exist within the domain.", GarneRel.Core.GUI.RadAlertIconType.Notice, Page);
+                        gui.ShowNotification("The user '" + user + "' does not exist within the domain.", GarneRel.Core.GUI.RadAlertIconType.Information, Page);
                         return false;
                     }
                 }
                 catch (Exception e)
                 {
-                    gui.ShowNotification("The user '" + user + "' does not exist within the domain. " + e.Message, GarneRel.Core.GUI.RadAlertIconType.Notice, Page);
+                    gui.ShowNotification("The user '" + user + "' does not exist within the domain. " + e.Message, GarneRel.Core.GUI.RadAlertIconType.Information, Page);
                     return false;
                 }
             }
@@ -671,7 +672,7 @@ namespace GarneRel.UI.Pages.OSD
                 }
                 else
                 {
-                    gui.ShowNotification("The domain '" + domain + "' is not registered in the database. Please register the domain in Settings.", GarneRel.Core.GUI.RadAlertIconType.Notice, Page);
+                    gui.ShowNotification("The domain '" + domain + "' is not registered in the database. Please register the domain in Settings.", GarneRel.Core.GUI.RadAlertIconType.Information, Page);
                     return false;
                 }
 
@@ -684,7 +685,7 @@ namespace GarneRel.UI.Pages.OSD
                         // For some reason the above function finds the user practically without regard to case, so we need to check this little oddity ourself
                         if (_user.SamAccountName.ToLower() != user.ToLower())
                         {
-                            gui.ShowNotification("The user '" + user + "' could not be validated.", GarneRel.Core.GUI.RadAlertIconType.Notice, Page);
+                            gui.ShowNotification("The user '" + user + "' could not be validated.", GarneRel.Core.GUI.RadAlertIconType.Information, Page);
                             return false;
                         }
 
@@ -692,13 +693,13 @@ namespace GarneRel.UI.Pages.OSD
                     }
                     else
                     {
-                        gui.ShowNotification("The user '" + user + "' does not exist within the domain.", GarneRel.Core.GUI.RadAlertIconType.Notice, Page);
+                        gui.ShowNotification("The user '" + user + "' does not exist within the domain.", GarneRel.Core.GUI.RadAlertIconType.Information, Page);
                         return false;
                     }
                 }
                 catch (Exception e)
                 {
-                    gui.ShowNotification("The user '" + user + "' does not exist within the domain. " + e.Message, GarneRel.Core.GUI.RadAlertIconType.Notice, Page);
+                    gui.ShowNotification("The user '" + user + "' does not exist within the domain. " + e.Message, GarneRel.Core.GUI.RadAlertIconType.Information, Page);
                     return false;
                 }
             }
@@ -708,7 +709,7 @@ namespace GarneRel.UI.Pages.OSD
                 // rejected.
                 if (!string.IsNullOrEmpty(primaryUser))
                 {
-                    gui.ShowNotification("User must be specified as domain\\username or username@domain.", GarneRel.Core.GUI.RadAlertIconType.Notice, Page);
+                    gui.ShowNotification("User must be specified as domain\\username or username@domain.", GarneRel.Core.GUI.RadAlertIconType.Information, Page);
                     return false;
                 }
             }
@@ -856,8 +857,8 @@ namespace GarneRel.UI.Pages.OSD
             }
             catch (Exception ex)
             {
-                gui.ShowNotification("Failed to save Package Variables." + ex.Message, GarneRel.Core.GUI.RadAlertIconType.Notice, Page);
-                Logging.AddNew(GarneRel.Core.LogType.Trace, "Role_Manage: Error in RadBtnSaveWithMetadata_Click: " + ex.Message);
+                gui.ShowNotification("Failed to save Package Variables." + ex.Message, GarneRel.Core.GUI.RadAlertIconType.Information, Page);
+                Logging.AddNew(GarneRel.Core.LogType.System, "Role_Manage: Error in RadBtnSaveWithMetadata_Click: " + ex.Message);
             }
         }
         private bool SaveAllMetadata()
@@ -876,13 +877,13 @@ namespace GarneRel.UI.Pages.OSD
                         List<GarneRel.Core.DAL.MetaData.ListEntry> entries = GarneRel.Core.DAL.MetaData.ComputerPackageMetadata.GetMedatadaList(metadataList, compMetadata.computerId, package.PackageId);
                         foreach (GarneRel.Core.DAL.MetaData.ListEntry entry in entries)
                         {
-                            Logging.Trace(GarneRel.Core.LogLevel.Verbose, "Saving package variables " + entry.Variable + " = " + entry.Value + " to computer having id " + compMetadata.computerId + " on siteserver " + compMetadata.siteServer);
+                            Logging.Trace(GarneRel.Core.LogLevel.Debug, "Saving package variables " + entry.Variable + " = " + entry.Value + " to computer having id " + compMetadata.computerId + " on siteserver " + compMetadata.siteServer);
                             SaveMetadataToComputer(entry, compMetadata.computerId, compMetadata.siteCode, compMetadata.siteServer);
                         }
                     }
                 }
 
-                Logging.Trace(GarneRel.Core.LogLevel.Verbose, "All package variables saved.");
+                Logging.Trace(GarneRel.Core.LogLevel.Debug, "All package variables saved.");
                 return true;
             }
             catch (Exception ex)

@@ -12,6 +12,7 @@ using Telerik.Web.UI;
 
 namespace GarneRel.UI.Pages.OSD
 {
+	using Query = GarneRel.MDT.Query;
 	public class Role : Core.UI.BasePage
 	{
 		protected RadScriptBlock ScriptBlock;
@@ -86,7 +87,7 @@ namespace GarneRel.UI.Pages.OSD
 			RadMenuItem miDelete = RadMenuMDT.FindItemByValue( "delete" );
 			RadMenuItem miPermissions = RadMenuMDT.FindItemByValue( "permissions" );
 
-			if ( Settings.EmptyLicense )
+			if ( Core.Settings.EmptyLicense )
 			{
 				IList<RadMenuItem> allitems = RadMenuMDT.GetAllItems();
 				foreach ( RadMenuItem item in allitems )
@@ -106,7 +107,7 @@ namespace GarneRel.UI.Pages.OSD
 
 		private void CheckQueryString()
 		{
-			pageHelper.QueryCheck_RadWizard( Core.UI.PageHelper.BaseRadWizard.Package_AddPackageToMDT, "OnClientClose", false );
+			pageHelper.QueryCheck_RadWizard( Core.UI.PageHelper.BaseRadWizard.MDT, "OnClientClose", false );
 		}
 
 		#region Load Grid
@@ -211,14 +212,14 @@ namespace GarneRel.UI.Pages.OSD
 						Query.DeleteRole( itemID );
 
 						// Create log entry
-						Logging.AddNew( LogType.MDT, "The MDT Role '" + itemCaller[ "Role" ].Text + "' (ID " + itemID.ToString() + ") has been deleted." );
+						Logging.AddNew( LogType.MDTRole, "The MDT Role '" + itemCaller[ "Role" ].Text + "' (ID " + itemID.ToString() + ") has been deleted." );
 
 						// Reset cached result with a forced query
 						ViewState[ "MDTRoles" ] = null;
 						RadRolesGridView.Rebind();
 
 						// Give the user some feedback
-						gui.ShowNotification( "MDT Role was successfully deleted.", Core.GUI.RadAlertIconType.Info, this.Page );
+						gui.ShowNotification( "MDT Role was successfully deleted.", Core.GUI.RadAlertIconType.Information, this.Page );
 						break;
 				}
 			}
@@ -230,11 +231,11 @@ namespace GarneRel.UI.Pages.OSD
 		{
 			SystemClassItem item = SystemClass.GetItem( "mdtroles" );
 
-			bool hasClassViewPermissions = ( IsSystemAdmin || HasClassPermission( item.Id, Security.PermissionType.View ) );
-			bool hasClassCreatePermissions = ( IsSystemAdmin || HasClassPermission( item.Id, Security.PermissionType.Create ) );
-			bool hasClassModifyPermissions = ( IsSystemAdmin || HasClassPermission( item.Id, Security.PermissionType.Modify ) );
-			bool hasClassDeletePermissions = ( IsSystemAdmin || HasClassPermission( item.Id, Security.PermissionType.Delete ) );
-			bool hasClassManagePermissions = ( IsSystemAdmin || HasClassPermission( item.Id, Security.PermissionType.ManagePermissions ) );
+			bool hasClassViewPermissions = ( IsSystemAdmin || HasClassPermission( item.Id, Security.PermissionType.view ) );
+			bool hasClassCreatePermissions = ( IsSystemAdmin || HasClassPermission( item.Id, Security.PermissionType.create ) );
+			bool hasClassModifyPermissions = ( IsSystemAdmin || HasClassPermission( item.Id, Security.PermissionType.modify ) );
+			bool hasClassDeletePermissions = ( IsSystemAdmin || HasClassPermission( item.Id, Security.PermissionType.delete ) );
+			bool hasClassManagePermissions = ( IsSystemAdmin || HasClassPermission( item.Id, Security.PermissionType.manage ) );
 
 			// Set HiddenFields for use in JavaScript
 			HiddenFieldClassID.Value = item.Id.ToString();
@@ -259,10 +260,10 @@ namespace GarneRel.UI.Pages.OSD
 
 				SystemClassItem item = SystemClass.GetItem( "mdtroles" );
 
-				bool hasRegularViewPermissions = HasClassPermission( Security.PermissionType.View );
+				bool hasRegularViewPermissions = HasClassPermission( Security.PermissionType.view );
 
 				DataTable dtRoles = Query.GetRoles();
-				Logging.AddNew( LogType.MDT, "Got " + dtRoles.Rows.Count.ToString() + " MDT Roles." );
+				Logging.AddNew( LogType.MDTRole, "Got " + dtRoles.Rows.Count.ToString() + " MDT Roles." );
 
 				DataTable dtOwnerRoles = UserToRole.GetOwnerRoles( Page.User.Identity.Name );
 

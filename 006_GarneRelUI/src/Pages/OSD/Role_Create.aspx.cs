@@ -1,5 +1,6 @@
 namespace GarneRel.UI.Pages.OSD
 {
+    using Query = GarneRel.MDT.Query;
     using System;
     using System.Web;
     using System.Web.UI;
@@ -45,7 +46,7 @@ namespace GarneRel.UI.Pages.OSD
 
 			// Display error if there were any
 			if (errorMessage != "") {
-                gui.ShowNotification(errorMessage, RadAlertIconType.Info, Page);
+                gui.ShowNotification(errorMessage, RadAlertIconType.Information, Page);
 				return;
 			}
 
@@ -53,7 +54,7 @@ namespace GarneRel.UI.Pages.OSD
 			try {
 				Query.AddRole(roleName, User.Identity.Name);
 
-				Logging.AddNew(LogType.MDTRole, "Role_Create: A role with the name \"" + roleName + "\" has been created.", LogLevel.Success);
+				Logging.AddNew(LogType.MDTRole, "Role_Create: A role with the name \"" + roleName + "\" has been created.", LogLevel.Information);
 
                 // Close popup, must be refreshed
                 GarneRel.Core.GUI.CloseRadWindow(Page, hasAccess);
@@ -62,7 +63,7 @@ namespace GarneRel.UI.Pages.OSD
 				Logging.AddNew(LogType.MDTRole, "Role_Create: Error in Pages.OSD.Save: " + ex.Message, LogLevel.Error);
 				// errorMessage is still empty at this point, so the notification shows no text;
 				// the cause appears only in the log.
-				gui.ShowNotification(errorMessage, RadAlertIconType.Alert, Page);
+				gui.ShowNotification(errorMessage, RadAlertIconType.Warning, Page);
 			}
 		}
 

@@ -1,5 +1,6 @@
 namespace GarneRel.UI.Pages.OSD
 {
+    using Query = GarneRel.MDT.Query;
     using System;
     using System.Web.UI.WebControls;
 	using Telerik.Web.UI;
@@ -59,7 +60,7 @@ namespace GarneRel.UI.Pages.OSD
             
 			// End if there are any errors
 			if (message != "") {
-                gui.ShowNotification(message, RadAlertIconType.Info, Page);               
+                gui.ShowNotification(message, RadAlertIconType.Information, Page);               
 				return;
 			}
 
@@ -77,7 +78,7 @@ namespace GarneRel.UI.Pages.OSD
 
 				string logMessage = String.Format("Role_Edit: MDT Role \"{1}\" (ID: {0}) successfully renamed to \"{2}\".", 
 			                                  itemId.ToString(), roleNameOld, roleNameNew);
-				Logging.AddNew(LogType.MDTRole, logMessage, LogLevel.Success);
+				Logging.AddNew(LogType.MDTRole, logMessage, LogLevel.Information);
 
 				// Refresh cache keys
 				Caching.RemoveAllCustomStartingWith("MDTRoles");
@@ -88,7 +89,7 @@ namespace GarneRel.UI.Pages.OSD
 				message = String.Format("Role_Edit: Error occurred while renaming MDT Role \"{1}\" (ID: {0}) to \"{2}\".\n\nError description: {3}",
 				                        itemId.ToString(), roleNameOld, roleNameNew, ex.Message);
 				Logging.AddNew(LogType.MDTRole, message, LogLevel.Error);
-                gui.ShowNotification(message, RadAlertIconType.Alert, Page);
+                gui.ShowNotification(message, RadAlertIconType.Warning, Page);
 			}
 		}
 

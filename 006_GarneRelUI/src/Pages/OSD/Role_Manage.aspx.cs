@@ -1,5 +1,6 @@
 namespace GarneRel.UI.Pages.OSD
 {
+    using Query = GarneRel.MDT.Query;
     #region
 
     using System;
@@ -13,8 +14,8 @@ namespace GarneRel.UI.Pages.OSD
 
     using GarneRel.Core;
     using GarneRel.Core.DAL;
-    using GarneRel.Core.DAL.MetaData;
-    using GarneRel.Core.Security;
+    using static GarneRel.Core.DAL.MetaData;
+    using static GarneRel.Core.Security;
     using GarneRel.Core.UI;
     using GarneRel.MDT;
 
@@ -88,7 +89,7 @@ namespace GarneRel.UI.Pages.OSD
             // Write access comes from class write permission, system admin, or owning the role;
             // failing those, any of the user's security groups with a Write override on this role
             // instance grants it.
-            bool hasWritePermission = base.HasClassPermission(PermissionType.Write) || base.IsSystemAdmin ||
+            bool hasWritePermission = base.HasClassPermission(PermissionType.modify) || base.IsSystemAdmin ||
                              User.Identity.Name == UserToRole.GetOwnerName(this.roleID);
 
             if (!hasWritePermission)
@@ -106,7 +107,7 @@ namespace GarneRel.UI.Pages.OSD
 
                         // Permissions is a bit field; any group whose override sets the Write bit
                         // grants write access.
-                        if ((permissions & (int)PermissionType.Write) != 0)
+                        if ((permissions & (int)PermissionType.modify) != 0)
                         {
                             hasWritePermission = true;
                             break;
@@ -124,8 +125,8 @@ namespace GarneRel.UI.Pages.OSD
             if (!IsPostBack)
             {
                 this.Session["groupExpanded"] = "true";
-                Logging.Trace(LogLevel.Verbose, "Load", "Get Role name for role having id " + this.roleID);
-                Logging.Trace(LogLevel.Verbose, "Load", "Loading packages");
+                Logging.Trace(LogLevel.Debug, "Load", "Get Role name for role having id " + this.roleID);
+                Logging.Trace(LogLevel.Debug, "Load", "Loading packages");
 
                 allPortalSoftware = null;
                 LoadPackages();
@@ -133,9 +134,9 @@ namespace GarneRel.UI.Pages.OSD
                 this.HeaderTitle = this.readonlyState
                                    ? @"View MDT Role: " + this.roleName
                                    : @"Manage MDT Role: " + this.roleName;
-                Logging.Trace(LogLevel.Verbose, "Load", "Role name is " + this.roleName);
+                Logging.Trace(LogLevel.Debug, "Load", "Role name is " + this.roleName);
 
-                Logging.Trace(LogLevel.Verbose, "Load", "Binding linked software");
+                Logging.Trace(LogLevel.Debug, "Load", "Binding linked software");
 
                 this.grdPendingOrders.ExportSettings.Pdf.Creator = Page.User.Identity.Name;
                 this.grdPendingOrders.ExportSettings.Pdf.PageTitle = "Packages and program for the MDT Role '" +
@@ -147,7 +148,7 @@ namespace GarneRel.UI.Pages.OSD
                 this.grdPendingOrders.ExportSettings.Pdf.PageLeftMargin = Unit.Point(60);
                 this.grdPendingOrders.ExportSettings.FileName = "MDTRole_Report_" + this.roleName;
 
-                Logging.Trace(LogLevel.Verbose, "Load", "Load completed");
+                Logging.Trace(LogLevel.Debug, "Load", "Load completed");
             }
             else
             {
@@ -201,12 +202,12 @@ namespace GarneRel.UI.Pages.OSD
 
         private void PopulateRolePackages()
         {
-            Logging.AddNew(LogType.Script,
+            Logging.AddNew(LogType.System,
                            "Role_Manage: Loading packages linked to the role '" + this.roleName + "' with ID " +
                            this.roleID,
-                           LogLevel.Normal);
+                           LogLevel.Information);
 
-            Logging.Trace(LogLevel.Verbose,
+            Logging.Trace(LogLevel.Debug,
                           "PopulateRolePackages",
                           "Loading packages for role '" + this.roleName + "' having ID '" + this.roleID + "'");
 
@@ -217,7 +218,7 @@ namespace GarneRel.UI.Pages.OSD
 
             char[] splitter = { ':' };
 
-            Logging.Trace(LogLevel.Verbose, "PopulateRolePackages", "Processing role packages.");
+            Logging.Trace(LogLevel.Debug, "PopulateRolePackages", "Processing role packages.");
             foreach (DataRow row in table.Rows)
             {
                 id = row["Packages"].ToString().Split(splitter)[0];
@@ -229,11 +230,11 @@ namespace GarneRel.UI.Pages.OSD
             DataView dv = table.DefaultView;
             dv.Sort = "Sequence ASC";
 
-            Logging.Trace(LogLevel.Verbose, "PopulateRolePackages", "Binding role packages");
+            Logging.Trace(LogLevel.Debug, "PopulateRolePackages", "Binding role packages");
 
             this.grdPendingOrders.DataSource = dv;
             this.grdPendingOrders.Rebind();
-            Logging.Trace(LogLevel.Verbose, "PopulateRolePackages", "Binding complete.");
+            Logging.Trace(LogLevel.Debug, "PopulateRolePackages", "Binding complete.");
         }
         #endregion
 
@@ -249,15 +250,15 @@ namespace GarneRel.UI.Pages.OSD
             // Get this as a common platform for linked software
             char[] splitter = { ':' };
             this.roleName = Query.GetRoleName(this.roleID);
-            Logging.AddNew(LogType.Script,
+            Logging.AddNew(LogType.System,
                            "Role_Manage: Loading packages linked to MDT role \"" + this.roleName + "\" (ID: " +
                            this.roleID + ")",
-                           LogLevel.Normal);
-            Logging.Trace(LogLevel.Verbose, "LoadPackages", "Load packages for role having id " + this.roleID);
+                           LogLevel.Information);
+            Logging.Trace(LogLevel.Debug, "LoadPackages", "Load packages for role having id " + this.roleID);
             DataTable table = Query.GetRolePackages(this.roleID);
             this.LinkedSoftware.Clear();
 
-            Logging.Trace(LogLevel.Verbose, "LoadPackages", "Processing packages for role.");
+            Logging.Trace(LogLevel.Debug, "LoadPackages", "Processing packages for role.");
             SoftwareItem portalApp = null;
 
             foreach (DataRow row in table.Rows)
@@ -285,7 +286,7 @@ namespace GarneRel.UI.Pages.OSD
 
                 if (portalApp != null)
                 {
-                    Logging.Trace(LogLevel.Verbose,
+                    Logging.Trace(LogLevel.Debug,
                                   "LoadPackages",
                                   string.Format("Adding linked package. PackageID: {0}, SoftwareName: {1}, PackageType: {2}, SoftwareItemID: {3}, Sequence: {4}",
                                     packageID, portalApp.Name, programName, portalApp.Id, sequence));
@@ -295,7 +296,7 @@ namespace GarneRel.UI.Pages.OSD
                 else
                 {
                     string packageName = GarneRel.ConfigMgr.Query.GetPackageFullName(packageID);
-                    Logging.Trace(LogLevel.Verbose,
+                    Logging.Trace(LogLevel.Debug,
                                   "LoadPackages",
                                   string.Format("Adding linked package. PackageID: {0}, SoftwareName: {1}, PackageType: {2}, SoftwareItemID: {3}, Sequence: {4}",
                                       packageID, packageName, programName, "null", sequence));
@@ -303,7 +304,7 @@ namespace GarneRel.UI.Pages.OSD
                 }
             }
 
-            Logging.Trace(LogLevel.Verbose, "LoadPackages", "Load applications for role having id " + this.roleID);
+            Logging.Trace(LogLevel.Debug, "LoadPackages", "Load applications for role having id " + this.roleID);
 
             DataTable applicationsDataTable = Query.GetRoleApplications(this.roleID);
 
@@ -329,14 +330,14 @@ namespace GarneRel.UI.Pages.OSD
                 else
                 {
                     IList<SoftwareItem> apps = Software.GetItemsByField(SoftwareItem.Field.Name,
-                                                                        QueryBuilder.Enums.Comparison.Equals,
+                                                                        CodeEngine.Framework.QueryBuilder.Enums.Comparison.Equals,
                                                                         applicationName);
                     portalApp = apps.FirstOrDefault();
                 }
 
                 if (portalApp != null)
                 {
-                    Logging.Trace(LogLevel.Verbose,
+                    Logging.Trace(LogLevel.Debug,
                                   "LoadPackages",
                                   string.Format("Adding linked application. PackageID: {0}, SoftwareName: {1}, PackageType: {2}, SoftwareItemID: {3}, Sequence: {4}",
                                       portalApp.PackageId, portalApp.Name, "Install", portalApp.Id, sequence));
@@ -348,7 +349,7 @@ namespace GarneRel.UI.Pages.OSD
                     // An application with no portal software item gets package id "0", so it
                     // cannot match a source row and cannot be added again by id.
                     string packageID = "0";
-                    Logging.Trace(LogLevel.Verbose,
+                    Logging.Trace(LogLevel.Debug,
                                   "LoadPackages",
                                   string.Format("Adding linked application. PackageID: {0}, SoftwareName: {1}, PackageType: {2}, SoftwareItemID: {3}, Sequence: {4}",
                                       packageID, applicationName, "Install", "null", sequence));
@@ -356,10 +357,10 @@ namespace GarneRel.UI.Pages.OSD
                 }
             }
 
-            Logging.AddNew(LogType.Script,
+            Logging.AddNew(LogType.System,
                            "Role_Manage: Done loading linked packages linked. Passing to viewstate.",
-                           LogLevel.Normal);
-            Logging.Trace(LogLevel.Verbose,
+                           LogLevel.Information);
+            Logging.Trace(LogLevel.Debug,
                           "LoadPackages",
                           "Done loading linked packages linked. Passing to viewstate.");
             // CustomPackage is Serializable so the list can go into ViewState; ListPackage is not,
@@ -491,7 +492,7 @@ namespace GarneRel.UI.Pages.OSD
                     // Software is shown when the user is a system admin, lists it among their
                     // packages, owns it, or has read permission on the packages class.
                     if (IsSystemAdmin || GlobalSettings.UserPackages().ContainsValue(portalSoftware.PackageId)
-                        || portalSoftware.Owner.ToLower() == Page.User.Identity.Name || HasClassPermission(mdtCriteriaId, PermissionType.Read))
+                        || portalSoftware.Owner.ToLower() == Page.User.Identity.Name || HasClassPermission(mdtCriteriaId, PermissionType.view))
                     {
                         // Items with PackageTypeId 2 are never offered in the source list.
                         if (portalSoftware.PackageTypeId != 2)
@@ -574,7 +575,7 @@ namespace GarneRel.UI.Pages.OSD
                             else
                             {
                                 gui.ShowNotification(
-                                    "Your session has timed out. Reloading the lists.", GUI.RadAlertIconType.None, this.Page);
+                                    "Your session has timed out. Reloading the lists.", GUI.RadAlertIconType.Information, this.Page);
                                 break;
                             }
                         }
@@ -584,7 +585,7 @@ namespace GarneRel.UI.Pages.OSD
             }
             catch (Exception ex)
             {
-                Logging.AddNew(LogType.Script,
+                Logging.AddNew(LogType.System,
                                 "Role_Manage: Error in Pages.OSD.RadToolBarResourcesFooter_addselected: " +
                                ex.Message,
                                LogLevel.Error);
@@ -597,7 +598,7 @@ namespace GarneRel.UI.Pages.OSD
             {
                 if (ViewState["LinkedSoftware"] != null)
                 {
-                    Logging.AddNew(LogType.Script,
+                    Logging.AddNew(LogType.System,
                                    "About to add the package with PackageID " + packageId + ", program " + program +
                                    " to the linked software list.",
                                    LogLevel.Debug);
@@ -612,11 +613,11 @@ namespace GarneRel.UI.Pages.OSD
                         {
                             CustomPackage newPackage = new CustomPackage(packageId, portalApp.Name, program, portalApp,
                                                                          (LinkedSoftware.Count + 1).ToString());
-                            Logging.AddNew(LogType.Script,
+                            Logging.AddNew(LogType.System,
                                            "Adding package " + newPackage.Name + " " + newPackage.Program +
                                            " to the linked software list.",
                                            LogLevel.Debug);
-                            Logging.Trace(LogLevel.Verbose,
+                            Logging.Trace(LogLevel.Debug,
                                           "Adding package " + newPackage.Name + " " + newPackage.Program +
                                           " to the linked software list.");
 
@@ -628,12 +629,12 @@ namespace GarneRel.UI.Pages.OSD
                 else
                 {
                     RebindLists();
-                    gui.ShowNotification("Your session has timed out. Reloading the lists.", GUI.RadAlertIconType.None, this.Page);
+                    gui.ShowNotification("Your session has timed out. Reloading the lists.", GUI.RadAlertIconType.Information, this.Page);
                 }
             }
             catch (Exception ex)
             {
-                Logging.AddNew(LogType.Script,
+                Logging.AddNew(LogType.System,
                                "Role_Manage: Error in Pages.OSD.AddPackage: " + ex.Message,
                                LogLevel.Error);
             }
@@ -646,7 +647,7 @@ namespace GarneRel.UI.Pages.OSD
             {
                 if (this.ViewState["LinkedSoftware"] != null)
                 {
-                    Logging.AddNew(LogType.Script,
+                    Logging.AddNew(LogType.System,
                                    "About to remove the package with PackageID " + packageId + ", program " + program +
                                    " from the linked software list.",
                                    LogLevel.Debug);
@@ -656,11 +657,11 @@ namespace GarneRel.UI.Pages.OSD
                     {
                         CustomPackage packageToDelete =
                             LinkedSoftware.Where(x => x.PackageID == packageId && x.Program == program).FirstOrDefault();
-                        Logging.AddNew(LogType.Script,
+                        Logging.AddNew(LogType.System,
                                        "Removing package " + packageToDelete.Name + " " + packageToDelete.Program +
                                        " from the linked software list.",
                                        LogLevel.Debug);
-                        Logging.Trace(LogLevel.Verbose,
+                        Logging.Trace(LogLevel.Debug,
                                       "Removing package " + packageToDelete.Name + " " + packageToDelete.Program +
                                       " from the linked software list.");
                         LinkedSoftware.Remove(packageToDelete);
@@ -670,12 +671,12 @@ namespace GarneRel.UI.Pages.OSD
                 {
                     RebindLists();
                     gui.ShowNotification(
-                        "Your session has timed out. Reloading the lists.", GUI.RadAlertIconType.None, this.Page);
+                        "Your session has timed out. Reloading the lists.", GUI.RadAlertIconType.Information, this.Page);
                 }
             }
             catch (Exception ex)
             {
-                Logging.AddNew(LogType.Script,
+                Logging.AddNew(LogType.System,
                                "Role_Manage: Error in Pages.OSD.removePackage: " + ex.Message,
                                LogLevel.Error);
             }
@@ -714,7 +715,7 @@ namespace GarneRel.UI.Pages.OSD
                     }
                     else
                     {
-                        Logging.AddNew(LogType.Script, "Saving MDT Role '" + this.roleName + "'", LogLevel.Normal);
+                        Logging.AddNew(LogType.System, "Saving MDT Role '" + this.roleName + "'", LogLevel.Information);
 
                         char[] splitter = { ':' };
                         IList<CustomPackage> orderToDelete = new List<CustomPackage>();
@@ -723,7 +724,7 @@ namespace GarneRel.UI.Pages.OSD
 
                         DataTable table = Query.GetRolePackages(this.roleID);
 
-                        Logging.AddNew(LogType.Script,
+                        Logging.AddNew(LogType.System,
                                        "Getting " + table.Rows.Count + " existing role packages.",
                                        LogLevel.Debug);
 
@@ -768,7 +769,7 @@ namespace GarneRel.UI.Pages.OSD
                             }
                         }
 
-                        Logging.AddNew(LogType.Script,
+                        Logging.AddNew(LogType.System,
                                        "Getting " + this.LinkedSoftware.Count + " linked software packages.",
                                        LogLevel.Debug);
 
@@ -779,10 +780,10 @@ namespace GarneRel.UI.Pages.OSD
                             // orderToAdd, so only they are checked for variables.
                             if (!this.ExistSoftwareInList(allCurrentDBOrders, order.PackageID, order.Program))
                             {
-                                Logging.AddNew(LogType.Script,
+                                Logging.AddNew(LogType.System,
                                                "The package " + order.Name + " with the program " + order.Program +
                                                " has been added to the MDT role.",
-                                               LogLevel.Normal);
+                                               LogLevel.Information);
                                 orderToAdd.Add(order);
                             }
                         }
@@ -792,15 +793,15 @@ namespace GarneRel.UI.Pages.OSD
                         {
                             if (!this.ExistSoftwareInList(this.LinkedSoftware, order.PackageID, order.Program))
                             {
-                                Logging.AddNew(LogType.Script,
+                                Logging.AddNew(LogType.System,
                                                "The package " + order.Name + " with the program " + order.Program +
                                                " has beed removed from the MDT role.",
-                                               LogLevel.Normal);
+                                               LogLevel.Information);
                                 orderToDelete.Add(order);
                             }
                         }
 
-                        Logging.AddNew(LogType.Script, "Getting computers linked to the MDT role.", LogLevel.Debug);
+                        Logging.AddNew(LogType.System, "Getting computers linked to the MDT role.", LogLevel.Debug);
 
                         DataTable computers = this.GetLinkedComputers();
 
@@ -821,7 +822,7 @@ namespace GarneRel.UI.Pages.OSD
                         else
                         {
                             int sequence = 0;
-                            Logging.AddNew(LogType.Script,
+                            Logging.AddNew(LogType.System,
                                            "About to update MDT role. First clearing the software from the role.",
                                            LogLevel.Debug);
                             // Stored packages and applications are deleted first and then
@@ -835,7 +836,7 @@ namespace GarneRel.UI.Pages.OSD
                                 GUI.CloseRadWindow(this.Page);
                             }
 
-                            Logging.AddNew(LogType.Script, "Adding " + this.grdPendingOrders.Items.Count + " packages to the role.", LogLevel.Debug);
+                            Logging.AddNew(LogType.System, "Adding " + this.grdPendingOrders.Items.Count + " packages to the role.", LogLevel.Debug);
 
                             // Rows are read from the rendered grid rather than LinkedSoftware, so
                             // the sequence written follows the visible row order.
@@ -846,7 +847,7 @@ namespace GarneRel.UI.Pages.OSD
                                 string program = (item)["program"].Text;
                                 string packageType = (item)["PackageType"].Text;
                                 this.roleName = Query.GetRoleName(this.roleID);
-                                Logging.Trace(LogLevel.Verbose,
+                                Logging.Trace(LogLevel.Debug,
                                               "Adding " + packageType + " '" + item["name"].Text + " " + program +
                                               "' (sequence " + sequence + ") to the MDT role.");
                                 // A row is matched to LinkedSoftware by both package id and
@@ -876,9 +877,9 @@ namespace GarneRel.UI.Pages.OSD
                                 }
                                 else
                                 {
-                                    Logging.Trace(LogLevel.Verbose,
+                                    Logging.Trace(LogLevel.Debug,
                                                   "Error adding package to the MDT role. Package could not be found in linked software list.");
-                                    Logging.AddNew(LogType.Script,
+                                    Logging.AddNew(LogType.System,
                                                    "Error adding package '" + item["name"].Text + " " + program +
                                                    "' (sequence " + sequence +
                                                    ") to the MDT role. Package could not be found in linked software list.",
@@ -894,12 +895,12 @@ namespace GarneRel.UI.Pages.OSD
                 {
                     this.RebindLists();
                     gui.ShowNotification(
-                        "Your session has timed out. Reloading the lists.", GUI.RadAlertIconType.None, this.Page);
+                        "Your session has timed out. Reloading the lists.", GUI.RadAlertIconType.Information, this.Page);
                 }
             }
             catch (Exception ex)
             {
-                Logging.AddNew(LogType.Script, "Failed to update Role! " + ex.Message, LogLevel.Error);
+                Logging.AddNew(LogType.System, "Failed to update Role! " + ex.Message, LogLevel.Error);
                 gui.ShowNotification("Failed to update Role! " + ex.Message, GUI.RadAlertIconType.Error, this.Page);
             }
         }
@@ -958,20 +959,20 @@ namespace GarneRel.UI.Pages.OSD
                 }
                 else
                 {
-                    Logging.AddNew(LogType.Script, "Note. Metadata/Package variables exists for packages in this role.", LogLevel.Debug);
-                    Logging.AddNew(LogType.Script, "About to update MDT role. First clearing the packages from the role.", LogLevel.Debug);
+                    Logging.AddNew(LogType.System, "Note. Metadata/Package variables exists for packages in this role.", LogLevel.Debug);
+                    Logging.AddNew(LogType.System, "About to update MDT role. First clearing the packages from the role.", LogLevel.Debug);
                     int sequence = 0;
                     // Only packages are cleared and recreated here, and every grid row is written
                     // as a package.
                     Query.DeletettingsPackages(this.roleID);
-                    Logging.AddNew(LogType.Script, "Adding " + this.grdPendingOrders.Items.Count + " packages to the role.", LogLevel.Debug);
+                    Logging.AddNew(LogType.System, "Adding " + this.grdPendingOrders.Items.Count + " packages to the role.", LogLevel.Debug);
                     foreach (GridDataItem item in this.grdPendingOrders.Items)
                     {
                         sequence++;
                         string id = item["packageID"].Text;
                         string program = item["program"].Text;
                         this.roleName = Query.GetRoleName(this.roleID);
-                        Logging.Trace(LogLevel.Verbose,
+                        Logging.Trace(LogLevel.Debug,
                                       "Adding package '" + item["name"].Text + " " + program + "' (sequence " +
                                       sequence + " to the MDT role.");
                         CustomPackage order = this.GetOrder(this.LinkedSoftware, id, program);
@@ -982,29 +983,29 @@ namespace GarneRel.UI.Pages.OSD
                         }
                         else
                         {
-                            Logging.Trace(LogLevel.Verbose,
+                            Logging.Trace(LogLevel.Debug,
                                           "Error adding package to the MDT role. Package could not be found in linked software list.");
-                            Logging.AddNew(LogType.Script,
+                            Logging.AddNew(LogType.System,
                                            "Error adding package '" + item["name"].Text + " " + program +
                                            "' (sequence " + sequence +
                                            " to the MDT role. Package could not be found in linked software list.",
                                            LogLevel.Error);
                         }
                     }
-                    Logging.Trace(LogLevel.Verbose, "Done adding packages, saving Metadata.");
+                    Logging.Trace(LogLevel.Debug, "Done adding packages, saving Metadata.");
                     
                     // Save all metadata
                     if (this.SaveAllMetadata())
                     {
-                        Logging.AddNew(LogType.Script, "Role and Package variables was updated.", LogLevel.Error);
+                        Logging.AddNew(LogType.System, "Role and Package variables was updated.", LogLevel.Error);
                         GUI.CloseRadWindow(this.Page);
                     }
                     else
                     {
-                        Logging.Trace(LogLevel.Verbose, "Role was updated but Package variables failed.");
-                        Logging.AddNew(LogType.Script, "Role was updated but Package variables failed.", LogLevel.Error);
-                        gui.ShowNotification("Role was updated but Package variables failed.", GUI.RadAlertIconType.Info, this.Page);
-                        Logging.Trace(LogLevel.Verbose, "Refreshing list.");
+                        Logging.Trace(LogLevel.Debug, "Role was updated but Package variables failed.");
+                        Logging.AddNew(LogType.System, "Role was updated but Package variables failed.", LogLevel.Error);
+                        gui.ShowNotification("Role was updated but Package variables failed.", GUI.RadAlertIconType.Information, this.Page);
+                        Logging.Trace(LogLevel.Debug, "Refreshing list.");
                         this.LoadPackages();
                         this.RebindLists();
                     }
@@ -1013,7 +1014,7 @@ namespace GarneRel.UI.Pages.OSD
             catch (Exception ex)
             {
                 gui.ShowNotification("Failed to update Role." + ex.Message, GUI.RadAlertIconType.Warning, this.Page);
-                Logging.AddNew(LogType.Script,
+                Logging.AddNew(LogType.System,
                                "Role_Manage: Error in Pages.OSD.RadBtnSaveWithMetadata_Click: " + ex.Message,
                                LogLevel.Error);
             }
@@ -1124,19 +1125,19 @@ namespace GarneRel.UI.Pages.OSD
                         
                         foreach (ListEntry item2 in tmpList)
                         {
-                            Logging.Trace(LogLevel.Verbose, "Saving package variables " + item2.Variable + " = " + item2.Value + " to computer having id " + item.computerId + " on siteserver " + item.siteServer);
+                            Logging.Trace(LogLevel.Debug, "Saving package variables " + item2.Variable + " = " + item2.Value + " to computer having id " + item.computerId + " on siteserver " + item.siteServer);
                             // The return value is ignored, so a failed variable write is only
                             // logged and the run still reports success.
                             this.SaveMetadataToComputer(item2, item.computerId, item.siteCode, item.siteServer);
                         }
                     }
                 }
-                Logging.Trace(LogLevel.Verbose, "All package variables saved.");
+                Logging.Trace(LogLevel.Debug, "All package variables saved.");
                 return true;
             }
             catch (Exception ex)
             {
-                Logging.AddNew(LogType.Script,
+                Logging.AddNew(LogType.System,
                    "Role_Manage: Error in Pages.OSD.SaveAllMetadata: " + ex.Message,
                    LogLevel.Error);
                 return false;
@@ -1153,7 +1154,7 @@ namespace GarneRel.UI.Pages.OSD
             }
             catch (Exception ex)
             {
-                Logging.AddNew(LogType.Script,
+                Logging.AddNew(LogType.System,
                    "Role_Manage: Error in Pages.OSD.SaveMetadataToComputer: " + ex.Message,
                    LogLevel.Error);
                 return false;
@@ -1179,7 +1180,7 @@ namespace GarneRel.UI.Pages.OSD
                     {
                         if (e.DestDataItem != null && e.DestDataItem.OwnerGridID == this.grdPendingOrders.ClientID)
                         {
-                            Logging.Trace(LogLevel.Verbose, "Reordering rows upon DragnDrop action.");
+                            Logging.Trace(LogLevel.Debug, "Reordering rows upon DragnDrop action.");
                             IList<CustomPackage> orderList = this.LinkedSoftware;
 
                             string destOrderId = e.DestDataItem["packageID"].Text;
@@ -1285,7 +1286,7 @@ namespace GarneRel.UI.Pages.OSD
         {
             try
             {
-                Logging.Trace(LogLevel.Verbose, "Removing selected/checked packages...");
+                Logging.Trace(LogLevel.Debug, "Removing selected/checked packages...");
 
                 foreach (GridDataItem item in grdPendingOrders.Items)
                 {
@@ -1294,13 +1295,13 @@ namespace GarneRel.UI.Pages.OSD
                     {
                         if (this.ViewState["LinkedSoftware"] != null)
                         {
-                            Logging.Trace(LogLevel.Verbose, "Removing package " + item["name"].Text + " " + item["Program"].Text + ".");
+                            Logging.Trace(LogLevel.Debug, "Removing package " + item["name"].Text + " " + item["Program"].Text + ".");
                             this.RemovePackage(item["packageID"].Text, item["Program"].Text);
                         }
                         else
                         {
                             gui.ShowNotification(
-                                "Your session has timed out. Reloading the lists.", GUI.RadAlertIconType.None, this.Page);
+                                "Your session has timed out. Reloading the lists.", GUI.RadAlertIconType.Information, this.Page);
                             break;
                         }
                     }
@@ -1313,7 +1314,7 @@ namespace GarneRel.UI.Pages.OSD
             }
             catch (Exception ex)
             {
-                Logging.AddNew(LogType.Script,
+                Logging.AddNew(LogType.System,
                                "Role_Manage: Error in Pages.OSD.RadToolBarResourcesFooter_removeselected: " +
                                ex.Message,
                                LogLevel.Error);
@@ -1327,7 +1328,7 @@ namespace GarneRel.UI.Pages.OSD
         /// </summary>
         private DataTable GetLinkedComputers()
         {
-            Logging.AddNew(LogType.Script,
+            Logging.AddNew(LogType.System,
                            "Role_Manage: Getting linked computers for this role (" + this.roleID + ").",
                            LogLevel.Debug);
             DataTable computers = Query.GetLinkedComputerIds(this.roleID.ToString());
@@ -1346,7 +1347,7 @@ namespace GarneRel.UI.Pages.OSD
                     tmpTable.ImportRow(item);
                 }
             }
-            Logging.AddNew(LogType.Script,
+            Logging.AddNew(LogType.System,
                            "Role_Manage: " + tmpTable.Rows.Count + " linked computers for this role.",
                            LogLevel.Debug);
             return tmpTable;
@@ -1361,7 +1362,7 @@ namespace GarneRel.UI.Pages.OSD
             GridItemCollection items = this.grdPendingOrders.SelectedItems;
             IList<CustomPackage> orderList = this.LinkedSoftware;
 
-            Logging.Trace(LogLevel.Verbose, "Reordering rows upon button up action.");
+            Logging.Trace(LogLevel.Debug, "Reordering rows upon button up action.");
             int destIndex = -1;
             try
             {
@@ -1371,7 +1372,7 @@ namespace GarneRel.UI.Pages.OSD
             }
             catch (ArgumentOutOfRangeException ex)
             {
-                gui.ShowNotification("Select an item to move! " + ex.Message, GUI.RadAlertIconType.None, this);
+                gui.ShowNotification("Select an item to move! " + ex.Message, GUI.RadAlertIconType.Information, this);
             }
             // Selecting the top row gives destIndex -1, so the move is skipped.
             if (destIndex >= 0)
@@ -1415,7 +1416,7 @@ namespace GarneRel.UI.Pages.OSD
             GridItemCollection items = this.grdPendingOrders.SelectedItems;
             IList<CustomPackage> orderList = this.LinkedSoftware;
 
-            Logging.Trace(LogLevel.Verbose, "Reordering rows upon button down action.");
+            Logging.Trace(LogLevel.Debug, "Reordering rows upon button down action.");
             int destIndex = -1;
             // destIndex ends up as the index of the last row in the selection plus one; with
             // nothing selected it stays -1 and the move is refused below.
@@ -1460,7 +1461,7 @@ namespace GarneRel.UI.Pages.OSD
             }
             else
             {
-                gui.ShowNotification("Select an item to move!", GUI.RadAlertIconType.None, this);
+                gui.ShowNotification("Select an item to move!", GUI.RadAlertIconType.Information, this);
             }
         }
 

@@ -42,7 +42,7 @@ namespace GarneRel.UI.Pages.Packages
                 }
                 else
                 {
-                    gui.ShowNotification("Unable to connect to sms provider!", GUI.RadAlertIconType.Info, Page);
+                    gui.ShowNotification("Unable to connect to sms provider!", GUI.RadAlertIconType.Information, Page);
                 }
             }
         }
@@ -116,7 +116,7 @@ namespace GarneRel.UI.Pages.Packages
                                 }
                                 catch (Exception hg)
                                 {
-                                    Logging.AddNew(LogType.Email, "Unable to get package variables for the computer '" + _computerName + "'. " + hg.Message, LogLevel.Information);
+                                    Logging.AddNew(LogType.Mail, "Unable to get package variables for the computer '" + _computerName + "'. " + hg.Message, LogLevel.Information);
                                 }
                             }
                         }
@@ -134,7 +134,7 @@ namespace GarneRel.UI.Pages.Packages
             }
             catch (Exception exc)
             {
-                GarneRel.Core.Logging.AddNew(GarneRel.Core.LogType.Presentation, "error in presentation.assignmetadata.LoadTree. error: " + exc.Message);
+                GarneRel.Core.Logging.AddNew(GarneRel.Core.LogType.System, "error in presentation.assignmetadata.LoadTree. error: " + exc.Message);
                 throw;
             }
         }
@@ -182,14 +182,14 @@ namespace GarneRel.UI.Pages.Packages
                     }
                     else
                     {
-                        gui.ShowNotification("set all Package variables before saving packages!", GUI.RadAlertIconType.Info, Page);
+                        gui.ShowNotification("set all Package variables before saving packages!", GUI.RadAlertIconType.Information, Page);
                     }
                 
                 }
             }
             catch (Exception exc)
             {
-                GarneRel.Core.Logging.AddNew(GarneRel.Core.LogType.Presentation, "error in presentation.assignmetadata.radtoolbarresourcesfooter_buttonclick. error: " + exc.Message);
+                GarneRel.Core.Logging.AddNew(GarneRel.Core.LogType.System, "error in presentation.assignmetadata.radtoolbarresourcesfooter_buttonclick. error: " + exc.Message);
             }
         }
 

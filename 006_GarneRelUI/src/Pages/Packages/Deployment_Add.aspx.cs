@@ -29,7 +29,7 @@ namespace GarneRel.UI.Pages.Packages
             }
             else
             {
-                gui.ShowNotification("A deployment with the name '" + RadTextBoxName.Text + "' already exists", GUI.RadAlertIconType.Alert, Page);                
+                gui.ShowNotification("A deployment with the name '" + RadTextBoxName.Text + "' already exists", GUI.RadAlertIconType.Warning, Page);                
             }            
         }
 

@@ -46,7 +46,7 @@ namespace GarneRel.UI.Pages.Packages
 
             radComboBoxScript.DataSource = DetectionScript.GetAll();
             radComboBoxScript.DataTextField = DetectionScriptItem.Field.Name.ToString();
-            radComboBoxScript.DataValueField = DetectionScriptItem.Field.Id.ToString();
+            radComboBoxScript.DataValueField = DetectionScriptItem.Field.ID.ToString();
             radComboBoxScript.DataBind();
             // Inserted after DataBind, which would otherwise drop it, so the list always starts
             // with an empty choice.

@@ -9,12 +9,13 @@ using GarneRel.MDT;
 
 using GarneRel.Core;
 using GarneRel.Core.DAL;
-using GarneRel.Core.GUI;
+using static GarneRel.Core.GUI;
 using GarneRel.Core.UI;
 using System.Data;
 
 namespace GarneRel.UI.Pages.Packages
 {
+    using Query = GarneRel.MDT.Query;
     public partial class NewMetaData : BaseDialog
     {
         /// <summary>
@@ -249,7 +250,7 @@ namespace GarneRel.UI.Pages.Packages
                         // The item is linked to the package again after every edit, not only when
                         // first created.
                         newMetaDataItem.AddToPackage(package);
-                        gui.ShowNotification("Successfully updated Package variable '" + RadTextBoxVariable.Text + "' for the package '" + package.Name + "'", RadAlertIconType.Info, this.Page);
+                        gui.ShowNotification("Successfully updated Package variable '" + RadTextBoxVariable.Text + "' for the package '" + package.Name + "'", RadAlertIconType.Information, this.Page);
                         return true;
                     }
                     else
@@ -310,11 +311,11 @@ namespace GarneRel.UI.Pages.Packages
                         if (package != null)
                         {
                             newMetaDataItem.AddToPackage(package);
-                            gui.ShowNotification("Successfully added metadata definition '" + RadTextBoxVariable.Text + "' for the package '" + package.Name + "'", RadAlertIconType.Info, this.Page);
+                            gui.ShowNotification("Successfully added metadata definition '" + RadTextBoxVariable.Text + "' for the package '" + package.Name + "'", RadAlertIconType.Information, this.Page);
                         }
                         else
                         {
-                            gui.ShowNotification("Successfully added metadata definition '" + RadTextBoxVariable.Text, RadAlertIconType.Info, this.Page);
+                            gui.ShowNotification("Successfully added metadata definition '" + RadTextBoxVariable.Text, RadAlertIconType.Information, this.Page);
                         }
                         return
                             true;
@@ -368,11 +369,11 @@ namespace GarneRel.UI.Pages.Packages
         {
             if (SaveAllMetadata())
             {
-                gui.ShowNotification("Successfully updated metadata", RadAlertIconType.Info, this.Page);
+                gui.ShowNotification("Successfully updated metadata", RadAlertIconType.Information, this.Page);
             }
             else
             {
-                gui.ShowNotification("Failed to update metadata definition", RadAlertIconType.Info, this.Page);
+                gui.ShowNotification("Failed to update metadata definition", RadAlertIconType.Information, this.Page);
             }
         }
 
@@ -426,7 +427,7 @@ namespace GarneRel.UI.Pages.Packages
             }
             catch (Exception exp)
             {
-                Logging.AddNew(LogType.PackageManagement, "Error in Controls.SaveMetadataToComputer Error: " + exp.Message);
+                Logging.AddNew(LogType.Packages, "Error in Controls.SaveMetadataToComputer Error: " + exp.Message);
                 return false;
             }
 

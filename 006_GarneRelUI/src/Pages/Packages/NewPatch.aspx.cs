@@ -59,7 +59,7 @@ namespace GarneRel.UI.Pages.Packages
         /// </summary>
         private void PopulatePackageShare() {
             try {
-                RadDropDownListPackageShares.DataSource = Repository.GetAll();
+                RadDropDownListPackageShares.DataSource = Repository.GetAll(null);
                 RadDropDownListPackageShares.DataTextField = "Name";
                 RadDropDownListPackageShares.DataValueField = "RepPath";
                 RadDropDownListPackageShares.DataBind();
@@ -146,7 +146,7 @@ namespace GarneRel.UI.Pages.Packages
             // The release list holds bare numbers, so the "R" prefix is put back here to match the
             // folder name.
             path = path + "_R" + RadDropDownListRelease.SelectedValue;
-            path = path + Settings.PackageSourceFolder;
+            path = path + Core.Settings.PackageSourceFolder;
 
             RadDropDownListPatch.DataSource = folderStructure.GetPatches(path,  "Patch*");
             RadDropDownListPatch.DataTextField = "FolderName";
@@ -196,7 +196,7 @@ namespace GarneRel.UI.Pages.Packages
                 if (newFolder != "-1")
                 {                        
                     Logging.AddNew(LogType.System, "Patch folder successfully created!");
-                    gui.ShowNotification("New patch folder has been created!", GUI.RadAlertIconType.Message, Page); 
+                    gui.ShowNotification("New patch folder has been created!", GUI.RadAlertIconType.Information, Page); 
                 }
                 else {
                     Logging.AddNew(LogType.System, "Error, could not create patch folder!");

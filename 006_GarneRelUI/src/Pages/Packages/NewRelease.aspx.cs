@@ -6,6 +6,7 @@ using GarneRel.Core.DAL;
 
 namespace GarneRel.UI.Pages.Packages
 {
+    using Settings = GarneRel.Core.Settings;
     public partial class NewRelease : Core.UI.BaseDialog
     {
         /// <summary>
@@ -51,7 +52,7 @@ namespace GarneRel.UI.Pages.Packages
         }
         private void PopulatePackageShare() {
             try {
-                RadDropDownListPackageShares.DataSource = Repository.GetAll();
+                RadDropDownListPackageShares.DataSource = Repository.GetAll(null);
                 RadDropDownListPackageShares.DataTextField = "Name";
                 RadDropDownListPackageShares.DataValueField = "RepPath";
                 RadDropDownListPackageShares.DataBind();
@@ -214,7 +215,7 @@ namespace GarneRel.UI.Pages.Packages
                 settingFile.WriteWrapperXML(packageSettingsFile);
 
                 Logging.AddNew(LogType.System, "Release folder successfully created!");
-                gui.ShowNotification("New release folder has been created!", GUI.RadAlertIconType.Message, Page);
+                gui.ShowNotification("New release folder has been created!", GUI.RadAlertIconType.Information, Page);
                 // Rebinding makes the new release the last item, so the label moves up and a
                 // repeated Create makes the next release.
                 PopulateRelease();

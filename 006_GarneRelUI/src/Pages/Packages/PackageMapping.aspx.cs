@@ -7,8 +7,8 @@ using System.Web.UI.WebControls;
 using CodeEngine.Framework.QueryBuilder.Enums;
 using GarneRel.Core;
 using GarneRel.Core.DAL;
-using GarneRel.Core.GUI;
-using GarneRel.Core.Security;
+using static GarneRel.Core.GUI;
+using static GarneRel.Core.Security;
 using GarneRel.Core.UI;
 using Telerik.Web.UI;
 
@@ -84,7 +84,7 @@ namespace GarneRel.UI.Pages.Packages
 
 		private void LoadControlPermissions()
 		{
-			managePerm = IsSystemAdmin | HasClassPermission(PermissionType.Manage);
+			managePerm = IsSystemAdmin | HasClassPermission(PermissionType.manage);
             RadButtonLink.Enabled = managePerm;
 		}
 
@@ -179,11 +179,11 @@ namespace GarneRel.UI.Pages.Packages
 				var templatesId = SystemClass.GetItemID("packages");
 
 				filteredSoftwareItemList = new List<SoftwareItem>();
-				IList<SoftwareItem> itemList = Software.GetItemsByField(SoftwareItem.Field.DataSourceId, Comparison.NotEquals,
+				IList<SoftwareItem> itemList = Software.GetItemsByField(SoftwareItem.Field.PackageTypeID, Comparison.NotEquals,
 					1);
 				foreach (SoftwareItem item in itemList)
 				{
-					if (IsSystemAdmin || HasClassPermission(templatesId, PermissionType.Read) ||
+					if (IsSystemAdmin || HasClassPermission(templatesId, PermissionType.view) ||
 						GlobalSettings.UserPackages().ContainsValue(item.PackageId))
 					{
 						filteredSoftwareItemList.Add(item);
@@ -272,7 +272,7 @@ namespace GarneRel.UI.Pages.Packages
 					{
 						AddRemoveItem arp = currentResult.ToList()[Int32.Parse(nArp)];
 						MDT.Query.AddPackageMapping(arp.ProdID, grItemPkg["PackageID"].Text + ":" + cbInstallType.SelectedValue);
-						Logging.AddNew(LogType.UserAction, "Add/Remove software entry '" + arp.DisplayName + "' (" + arp.ProdID + ") linked to '" + grItemPkg["PackageID"].Text + ":" + cbInstallType.SelectedValue, LogLevel.Information);
+						Logging.AddNew(LogType.User, "Add/Remove software entry '" + arp.DisplayName + "' (" + arp.ProdID + ") linked to '" + grItemPkg["PackageID"].Text + ":" + cbInstallType.SelectedValue, LogLevel.Information);
 
 					}
 
@@ -301,7 +301,7 @@ namespace GarneRel.UI.Pages.Packages
 						if ((strARP != string.Empty) & (strPackageID != string.Empty) & (strProgram != string.Empty))
 						{
 							MDT.Query.DeletePackageMapping(strARP, strPackageID + ":" + strProgram);
-							Logging.AddNew(LogType.UserAction, "Removing linked arp entry '" + strARP + "' from package/program '" + strPackage + ":" + strProgram + "'" , LogLevel.Information);
+							Logging.AddNew(LogType.User, "Removing linked arp entry '" + strARP + "' from package/program '" + strPackage + ":" + strProgram + "'" , LogLevel.Information);
 						}
 						else
 						{

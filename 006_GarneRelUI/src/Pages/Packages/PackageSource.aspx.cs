@@ -12,12 +12,13 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using GarneRel.Core;
 using GarneRel.Core.DAL;
-using GarneRel.Core.Security;
+using static GarneRel.Core.Security;
 using GarneRel.Core.UI;
 using Telerik.Web.UI;
 
 namespace GarneRel.UI.Pages.Packages
 {
+    using Settings = GarneRel.Core.Settings;
     public class PackageSource : BasePage
     {
         protected RadScriptBlock RadScriptBlockjava;
@@ -299,7 +300,7 @@ namespace GarneRel.UI.Pages.Packages
                             swStopWatch.Stop();
                             // The time logged covers the whole L1 scan, including the nested
                             // directory searches for every wrapper name.
-                            Logging.Trace(LogLevel.INFO, "Loaded all subfolders from " + currentRepository + " in " + swStopWatch.ElapsedMilliseconds + " msecs");
+                            Logging.Trace(LogLevel.Information, "Loaded all subfolders from " + currentRepository + " in " + swStopWatch.ElapsedMilliseconds + " msecs");
                             break;
                         #endregion
 
@@ -312,7 +313,7 @@ namespace GarneRel.UI.Pages.Packages
             {
                 // Any error not caught earlier, such as an unreadable first-level folder, aborts
                 // the rest of this expansion and is shown as one notification.
-                gui.ShowNotification(ex.Message, GUI.RadAlertIconType.ERROR, this.Page);
+                gui.ShowNotification(ex.Message, GUI.RadAlertIconType.Error, this.Page);
             }
         }
 
@@ -686,9 +687,9 @@ namespace GarneRel.UI.Pages.Packages
 
                 // get class permissions
                 var packageClass = SystemClass.GetItem("packages");
-                bool hasReadPermission = HasClassPermission(packageClass.Id, PermissionType.Read);
+                bool hasReadPermission = HasClassPermission(packageClass.Id, PermissionType.view);
 
-                IList<SoftwareItem> programs = Software.GetAll(Software.SoftwareType.Programs);
+                IList<SoftwareItem> programs = Software.GetAll(Software.SoftwareType.Packages);
 
                 // restrict list. Either Admin (no restrictions) or user has specifically been given permission
                 foreach (SoftwareItem item in programs)

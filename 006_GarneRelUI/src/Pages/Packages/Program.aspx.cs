@@ -4,12 +4,13 @@ using System.Data;
 using System.Text;
 using GarneRel.ConfigMgr;
 using GarneRel.Core;
-using GarneRel.Core.Security;
+using static GarneRel.Core.Security;
 using GarneRel.Core.Threads;
 using Telerik.Web.UI;
 
 namespace GarneRel.UI.Pages.Packages
 {
+    using Query = GarneRel.ConfigMgr.Query;
     public partial class Program : Core.UI.BaseDialog
     {
         protected void Page_Load(object sender, EventArgs e) {
@@ -53,7 +54,7 @@ namespace GarneRel.UI.Pages.Packages
             bool isSysAdmin;
             bool permission;
             isSysAdmin = this.IsSystemAdmin;
-            permission = this.HasClassPermission(PermissionType.ManageSecurityScopes);
+            permission = this.HasClassPermission(PermissionType.manage);
             DataTable getData = GarneRel.ConfigMgr.Query.GetSoftwareByPackageType(0);
             
             foreach(DataRow r in getData.Rows)
@@ -83,7 +84,7 @@ namespace GarneRel.UI.Pages.Packages
         }
         private bool CanManagePackage(string packageId) {
             return this.IsSystemAdmin
-                || this.HasClassPermission(PermissionType.ManageSecurityScopes)
+                || this.HasClassPermission(PermissionType.manage)
                 || GlobalSettings.UserPackages().ContainsValue(packageId);
         }
         /// <summary>
@@ -149,9 +150,9 @@ namespace GarneRel.UI.Pages.Packages
                     cmpkg.CreateCustomProgram(packageId, TextBoxProgramName.Text.Trim());
                     SMSWrapper settingFile = new SMSWrapper();
                     settingFile.logUser = Page.User.Identity.Name;
-                    string path = Package.GetPackagePath(packageId) + "\\" + Settings.PackageSettingsFilename;
+                    string path = Package.GetPackagePath(packageId) + "\\" + Core.Settings.PackageSettingsFilename;
                     settingFile.WriteNewProgram(path, TextBoxProgramName.Text.Trim());
-                    gui.ShowNotification("The program has been created!", GUI.RadAlertIconType.Message, Page);
+                    gui.ShowNotification("The program has been created!", GUI.RadAlertIconType.Information, Page);
                     if (!CheckBoxKeepOpen.Checked)
                     {
                         GUI.CloseRadWindow(Page);

@@ -38,7 +38,7 @@ namespace GarneRel.UI.Pages.Packages
             }
             else
             {
-                gui.ShowNotification("A program with the name '" + RadTextBoxName.Text + "' already exists", GUI.RadAlertIconType.WARNING, Page);
+                gui.ShowNotification("A program with the name '" + RadTextBoxName.Text + "' already exists", GUI.RadAlertIconType.Warning, Page);
             }
         }
 

@@ -266,13 +266,13 @@ namespace GarneRel.UI.Pages.Packages
 
                 taskSequence.Save();
 
-                GarneRel.Core.Logging.AddNew(GarneRel.Core.LogType.Caching, "Clear list of cached packages", LogLevel.Debug);
+                GarneRel.Core.Logging.AddNew(GarneRel.Core.LogType.System, "Clear list of cached packages", LogLevel.Debug);
 
                 // Cached lists are cleared so the next read of the package lists includes the new
                 // task sequence.
-                GarneRel.Core.Caching.RemoveAll(Caching.OBJECT_TYPE.List);
+                GarneRel.Core.Caching.RemoveAll(Caching.OBJECT_TYPE.Packages);
 
-                byte _swType = (byte)SoftwareType.TaskSequence;
+                byte _swType = (byte)Core.DAL.Software.SoftwareType.TaskSequence;
                 
                 // Looked up before the ID check. When the ID is empty, the result is not used.
                 item = Software.GetItemByPackageID(taskSequence.ID);
@@ -298,7 +298,7 @@ namespace GarneRel.UI.Pages.Packages
                     // The package ID is already registered, so nothing further is saved. success
                     // stays true and the dialog still closes.
                     _duplicate = true;
-                    GarneRel.Core.Logging.AddNew(GarneRel.Core.LogType.Archive, "Package already registered in database", LogLevel.Information);
+                    GarneRel.Core.Logging.AddNew(GarneRel.Core.LogType.System, "Package already registered in database", LogLevel.Information);
                 }
 
                 taskSequence = null;
@@ -478,8 +478,8 @@ namespace GarneRel.UI.Pages.Packages
                 if (checkBoxApprovalMethod.Checked)
                 {
                     // Allowing reorder selects UniqueApprover; otherwise Standard is used.
-                    if (enableReorder.Checked) { item.ApprovalMethod = (byte)ApprovalMethod.UniqueApprover; }
-                    else { item.ApprovalMethod = (byte)ApprovalMethod.Standard; }
+                    if (enableReorder.Checked) { item.ApprovalMethod = (byte)ApprovalMethod.ApproverRequiredButReorderWithNoApprove; }
+                    else { item.ApprovalMethod = (byte)ApprovalMethod.ApproverRequired; }
 
                     Dictionary<int, int> freshList = new Dictionary<int, int>();
 
@@ -499,10 +499,10 @@ namespace GarneRel.UI.Pages.Packages
                             // The code and the suffix are checked in separate queries. The
                             // approver used is then found by the item's Value as email, and
                             // indexing [0] needs at least one match.
-                            if ((Approver.GetItemsByField(ApproverItem.Field.ProcessingCode, CodeEngine.Framework.QueryBuilder.Enums.Comparison.Equals, processCode).Count > 0) &&
-                                (Approver.GetItemsByField(ApproverItem.Field.DomainSuffix, CodeEngine.Framework.QueryBuilder.Enums.Comparison.Equals, suffix).Count > 0))
+                            if ((Approver.GetItemsByField(ApproverItem.Field.Username, CodeEngine.Framework.QueryBuilder.Enums.Comparison.Equals, processCode).Count > 0) &&
+                                (Approver.GetItemsByField(ApproverItem.Field.Domain, CodeEngine.Framework.QueryBuilder.Enums.Comparison.Equals, suffix).Count > 0))
                             {
-                                 IList<ApproverItem> existingProcessor = Approver.GetItemsByField(ApproverItem.Field.Email, CodeEngine.Framework.QueryBuilder.Enums.Comparison.Equals, item_test.Value);
+                                 IList<ApproverItem> existingProcessor = Approver.GetItemsByField(ApproverItem.Field.FullName, CodeEngine.Framework.QueryBuilder.Enums.Comparison.Equals, item_test.Value);
                                     // Dictionary.Add throws ArgumentException if the same approver
                                     // id appears twice in the list.
                                     freshList.Add(existingProcessor[0].Id, userCount);
@@ -518,14 +518,14 @@ namespace GarneRel.UI.Pages.Packages
                         {
                             // Text without "@" is used as the processing code and the email, with
                             // an empty domain suffix, when a new approver is created.
-                            if (Approver.GetItemsByField(ApproverItem.Field.Email, CodeEngine.Framework.QueryBuilder.Enums.Comparison.Equals, item_test.Value).Count == 0)
+                            if (Approver.GetItemsByField(ApproverItem.Field.FullName, CodeEngine.Framework.QueryBuilder.Enums.Comparison.Equals, item_test.Value).Count == 0)
                             {
                                 ApproverItem approver = Approver.AddNew(item_test.Value, item_test.Value, String.Empty);
                                 freshList.Add(approver.Id, userCount);
                             }
                             else
                             {
-                                IList<ApproverItem> existingProcessor = Approver.GetItemsByField(ApproverItem.Field.Email, CodeEngine.Framework.QueryBuilder.Enums.Comparison.Equals, item_test.Value);
+                                IList<ApproverItem> existingProcessor = Approver.GetItemsByField(ApproverItem.Field.FullName, CodeEngine.Framework.QueryBuilder.Enums.Comparison.Equals, item_test.Value);
                                 freshList.Add(existingProcessor[0].Id, userCount);
                             }
                         }
@@ -534,7 +534,7 @@ namespace GarneRel.UI.Pages.Packages
                     // All existing approver links for the item are deleted and then re-added from
                     // freshList. The stored order therefore follows the current list, and any
                     // approver removed from the list loses its link.
-                    IList<SoftwareApproverItem> list = SoftwareApprover.GetItemsByField(SoftwareApproverItem.Field.SwItemId, CodeEngine.Framework.QueryBuilder.Enums.Comparison.Equals, swItemId);
+                    IList<SoftwareApproverItem> list = SoftwareApprover.GetItemsByField(SoftwareApproverItem.Field.SoftwareId, CodeEngine.Framework.QueryBuilder.Enums.Comparison.Equals, swItemId);
 
                     foreach (SoftwareApproverItem sw in list)
                     {
@@ -553,7 +553,7 @@ namespace GarneRel.UI.Pages.Packages
                 {
                     // Existing approver links are kept when approval is turned off; only the
                     // method changes.
-                    item.ApprovalMethod = (byte)ApprovalMethod.None; 
+                    item.ApprovalMethod = (byte)ApprovalMethod.NoApprover; 
                 }
 
                 item.LogUser = this.Page.User.Identity.Name;

@@ -24,6 +24,8 @@ using Microsoft.ConfigurationManagement.ApplicationManagement;
 
 namespace GarneRel.UI.Pages.Packages
 {
+	using Query = GarneRel.ConfigMgr.Query;
+	using Settings = GarneRel.Core.Settings;
 	public partial class PublishApplication : BaseDialog
 	{
 
@@ -109,7 +111,7 @@ namespace GarneRel.UI.Pages.Packages
 
             if (applications == null)
             {
-                applications = Software.GetAll(Software.SoftwareType.Software);
+                applications = Software.GetAll(Software.SoftwareType.Applications);
                 if (currentPackageID != string.Empty)
                 {
                     GarneRel.Core.DAL.SoftwareItem currentApp = Software.GetItemByPackageID(currentPackageID);
@@ -145,7 +147,7 @@ namespace GarneRel.UI.Pages.Packages
             RadComboBoxType.Items.Add(new RadComboBoxItem("Version", "version"));
 
             RadComboBoxScript.DataSource = DetectionScript.GetAll();
-            RadComboBoxScript.DataTextField = DetectionScriptItem.Field.ScriptName.ToString();
+            RadComboBoxScript.DataTextField = DetectionScriptItem.Field.Name.ToString();
             RadComboBoxScript.DataValueField = DetectionScriptItem.Field.ID.ToString();
             RadComboBoxScript.DataBind();
 
@@ -182,7 +184,7 @@ namespace GarneRel.UI.Pages.Packages
             CreateDPTreeView(RadDropDownTreeDP.EmbeddedTree, new List<String>(), new List<String>());
 
             if (Session["ApplicationList"] == null)
-				Session["ApplicationList"] = Software.GetAll(Software.SoftwareType.Software);
+				Session["ApplicationList"] = Software.GetAll(Software.SoftwareType.Applications);
 
             if (RadComboBoxReqCategories.Items.Count == 0)
                 PopulateRequirementCategories();
@@ -193,7 +195,7 @@ namespace GarneRel.UI.Pages.Packages
             bool showAll = base.IsSystemAdmin;
             GarneRel.Core.DAL.SystemClassItem SC = SystemClass.GetItem("softwaresources");
             System.Collections.Generic.Dictionary<int, string> adGroups = GarneRel.Core.GlobalSettings.UserSecurityGroups();
-            bool _hasClassPermissions = base.HasClassPermission(SC.Id, Security.PermissionType.Read);
+            bool _hasClassPermissions = base.HasClassPermission(SC.Id, Security.PermissionType.view);
 
             foreach (RepositoryItem _item in items)
             {
@@ -208,7 +210,7 @@ namespace GarneRel.UI.Pages.Packages
                         {
                             int _iPermission = _spItem.Permissions;
 
-                            if (((_iPermission & (int)Security.PermissionType.Read) != 0) || _hasClassPermissions)
+                            if (((_iPermission & (int)Security.PermissionType.view) != 0) || _hasClassPermissions)
                             {
                                 allowedItems.Add(_item);
                             }
@@ -261,7 +263,7 @@ namespace GarneRel.UI.Pages.Packages
             if (ViewState["allowedApplicationTemplates"] == null)
             {
                 GarneRel.Core.DAL.SystemClassItem SC = SystemClass.GetItem("applicationtemplate");
-                bool showAll = (base.IsSystemAdmin || base.HasClassPermission(SC.Id, Security.PermissionType.Read));
+                bool showAll = (base.IsSystemAdmin || base.HasClassPermission(SC.Id, Security.PermissionType.view));
 
                 IList<GarneRel.Core.DAL.ApplicationTemplateItem> items = ApplicationTemplate.GetAll();
 
@@ -278,7 +280,7 @@ namespace GarneRel.UI.Pages.Packages
                             {
                                 int _iPermission = _spItem.Permissions;
 
-                                if ((_iPermission & (int)Security.PermissionType.Read) != 0)
+                                if ((_iPermission & (int)Security.PermissionType.view) != 0)
                                 {
                                     Logging.Trace(LogLevel.Debug, "Application Template", "Security Group '" + group.Value + "' has access to Computer View '" + _item.TemplateName + "', adding to list.");
                                     allowedTemplates.Add(_item);
@@ -677,23 +679,23 @@ namespace GarneRel.UI.Pages.Packages
                         ApplicationManagement _wrapper = null;
 
                         Thread publishThread = null;
-                        ApplicationManagement.InstallationMethod _method = ApplicationManagement.InstallationMethod.AppModel_MSI;
+                        ApplicationManagement.InstallationMethod _method = ApplicationManagement.InstallationMethod.MSI;
 
                         switch (deploymentType)
                         {
                             case "msi":
                                 break;
                             case "script":
-                                _method = ApplicationManagement.InstallationMethod.AppModel_Script;
-                                _wrapper = new GarneRel.ConfigMgr.ApplicationManagement(pubData, ApplicationManagement.InstallationMethod.AppModel_Script);
+                                _method = ApplicationManagement.InstallationMethod.Script;
+                                _wrapper = new GarneRel.ConfigMgr.ApplicationManagement(pubData, ApplicationManagement.InstallationMethod.Script);
                                 break;
                             case "appv4":
-                                _method = ApplicationManagement.InstallationMethod.AppModel_APPV4;
-                                _wrapper = new GarneRel.ConfigMgr.ApplicationManagement(pubData, ApplicationManagement.InstallationMethod.AppModel_APPV4);
+                                _method = ApplicationManagement.InstallationMethod.Appv4;
+                                _wrapper = new GarneRel.ConfigMgr.ApplicationManagement(pubData, ApplicationManagement.InstallationMethod.Appv4);
                                 break;
                             case "appv5":
-                                _method = ApplicationManagement.InstallationMethod.AppModel_APPV5;
-                                _wrapper = new GarneRel.ConfigMgr.ApplicationManagement(pubData, ApplicationManagement.InstallationMethod.AppModel_APPV5);
+                                _method = ApplicationManagement.InstallationMethod.Appv5;
+                                _wrapper = new GarneRel.ConfigMgr.ApplicationManagement(pubData, ApplicationManagement.InstallationMethod.Appv5);
                                 break;
                             default:
                                 throw new NotImplementedException();
@@ -717,7 +719,7 @@ namespace GarneRel.UI.Pages.Packages
                                             detection.RequiredFile = RadTextBoxFileOrFolder.Text;
                                             if (RadTextBoxFileOrFolder.Text == string.Empty)
                                             {
-                                                gui.ShowNotification("You must specify a file or folder to detect.", GUI.RadAlertIconType.Exclamation, Page);
+                                                gui.ShowNotification("You must specify a file or folder to detect.", GUI.RadAlertIconType.Warning, Page);
                                                 return;
                                             }
 
@@ -733,7 +735,7 @@ namespace GarneRel.UI.Pages.Packages
                                             detection.RequiredFolder = RadTextBoxFileOrFolder.Text;
                                             if (RadTextBoxFileOrFolder.Text == string.Empty)
                                             {
-                                                gui.ShowNotification("You must specify a file or folder to detect.", GUI.RadAlertIconType.Exclamation, Page);
+                                                gui.ShowNotification("You must specify a file or folder to detect.", GUI.RadAlertIconType.Warning, Page);
                                                 return;
                                             }
 
@@ -753,20 +755,20 @@ namespace GarneRel.UI.Pages.Packages
                                 regDetect.Value = RadTextBoxRegValue.Text;
                                 if (RadTextBoxKey.Text == string.Empty)
                                 {
-                                    gui.ShowNotification(@"Registry ""Key"" field is required and cannot be empty", GUI.RadAlertIconType.Exclamation, Page);
+                                    gui.ShowNotification(@"Registry ""Key"" field is required and cannot be empty", GUI.RadAlertIconType.Warning, Page);
                                     return;
                                 }
 
                                 if (RadTextBoxEquals.Text == string.Empty)
                                 {
-                                    gui.ShowNotification(@"Registry ""Must Equal"" field is required and cannot be empty", GUI.RadAlertIconType.Exclamation, Page);
+                                    gui.ShowNotification(@"Registry ""Must Equal"" field is required and cannot be empty", GUI.RadAlertIconType.Warning, Page);
                                     return;
                                 }
 
                                 switch (RadComboBoxType.SelectedItem.Value)
                                 {
                                     case "string":
-                                        regDetect.ValueType = GarneRel.ConfigMgr.AppDetection.Registry.eValueType.Text;
+                                        regDetect.ValueType = GarneRel.ConfigMgr.AppDetection.Registry.eValueType.String;
                                         break;
                                     case "int":
                                         regDetect.ValueType = GarneRel.ConfigMgr.AppDetection.Registry.eValueType.Integer;

@@ -21,6 +21,7 @@ using WebControls = System.Web.UI.WebControls;
 
 namespace GarneRel.UI.Pages.Packages
 {
+    using Query = GarneRel.ConfigMgr.Query;
     public partial class PublishPackage : GarneRel.Core.UI.BaseDialog
     {
         #region Members
@@ -82,7 +83,7 @@ namespace GarneRel.UI.Pages.Packages
             packages = (IList<DAL.SoftwareItem>)Caching.GetCustom("PackageList", Page.User.Identity.Name);
             if (packages == null)
             {
-                packages = GarneRel.Core.DAL.Software.GetAll(DAL.Software.SoftwareType.Package);
+                packages = GarneRel.Core.DAL.Software.GetAll(DAL.Software.SoftwareType.Packages);
                 if (currentPackageID != string.Empty)
                 {
                     DAL.SoftwareItem cp = GarneRel.Core.DAL.Software.GetItemByPackageID(currentPackageID);
@@ -212,13 +213,13 @@ namespace GarneRel.UI.Pages.Packages
 
         private List<DAL.RepositoryItem> GetAllowedRepositories()
         {
-            List<DAL.RepositoryItem> data = DAL.Repository.GetAll();
+            List<DAL.RepositoryItem> data = DAL.Repository.GetAll(null);
             List<DAL.RepositoryItem> list = new List<DAL.RepositoryItem>();
 
             bool isAdmin = IsSystemAdmin;
             DAL.SystemClassItem sc = DAL.SystemClass.GetItem("softwaresources");
             Dictionary<int, string> securityGroups = GlobalSettings.UserSecurityGroups();
-            bool hasClassPermission = HasClassPermission(sc.Id, Security.PermissionType.TypeA);
+            bool hasClassPermission = HasClassPermission(sc.Id, Security.PermissionType.view);
             foreach (DAL.RepositoryItem dr in data)
             {
                 if (isAdmin || hasClassPermission)
@@ -263,7 +264,7 @@ namespace GarneRel.UI.Pages.Packages
             if (ViewState["allowedPackageTemplates"] == null)
             {
                 DAL.SystemClassItem sc = DAL.SystemClass.GetItem("packagetemplate");
-                hasClassPermission = HasClassPermission(sc.Id, Security.PermissionType.TypeA) || IsSystemAdmin;
+                hasClassPermission = HasClassPermission(sc.Id, Security.PermissionType.view) || IsSystemAdmin;
                 IList<DAL.PackageTemplateItem> dbTemplates = DAL.PackageTemplate.GetAll();
                 templates = new List<DAL.PackageTemplateItem>();
                 foreach (DAL.PackageTemplateItem item in dbTemplates)
@@ -278,13 +279,13 @@ namespace GarneRel.UI.Pages.Packages
                                 int permission = permissionItem.Permissions;
                                 if ((permission & 1) != 0)
                                 {
-                                    Core.Logging.Trace(Core.LogLevel.Verbose, "Package Template",
+                                    Core.Logging.Trace(Core.LogLevel.Debug, "Package Template",
                                            "Security Group '" + group.Value + "' has access to Computer View '" + item.TemplateName + "', adding to list.");
                                     templates.Add(item);
                                 }
                                 else
                                 {
-                                    Core.Logging.Trace(Core.LogLevel.Verbose, "Package Template",
+                                    Core.Logging.Trace(Core.LogLevel.Debug, "Package Template",
                                            "Security Group '" + group.Value + "' does not have access to Computer View '" + item.TemplateName + "'.");
                                 }
                             }
@@ -292,12 +293,12 @@ namespace GarneRel.UI.Pages.Packages
                     }
                     else
                     {
-                        Core.Logging.Trace(Core.LogLevel.Verbose, "Package Template",
+                        Core.Logging.Trace(Core.LogLevel.Debug, "Package Template",
                              Page.User.Identity.Name + " has class permissions access to Computer View '" + item.TemplateName + "'. (IsSuperAdmin : " + IsSystemAdmin.ToString() + ")");
                         templates.Add(item);
                     }
                 }
-                Core.Logging.Trace(Core.LogLevel.Verbose, "Package Template", Page.User.Identity.Name + " has access to " + templates.Count + " Computer Views.");
+                Core.Logging.Trace(Core.LogLevel.Debug, "Package Template", Page.User.Identity.Name + " has access to " + templates.Count + " Computer Views.");
                 ViewState["allowedPackageTemplates"] = templates;
             }
             else
@@ -305,7 +306,7 @@ namespace GarneRel.UI.Pages.Packages
                 templates = ViewState["allowedPackageTemplates"] as List<DAL.PackageTemplateItem>;
             }
             this.RadComboBoxPubProfile.DataSource = templates;
-            this.RadComboBoxPubProfile.DataValueField = DAL.PackageTemplateItem.Field.Id.ToString();
+            this.RadComboBoxPubProfile.DataValueField = DAL.PackageTemplateItem.Field.ID.ToString();
             this.RadComboBoxPubProfile.DataTextField = DAL.PackageTemplateItem.Field.TemplateName.ToString();
             this.RadComboBoxPubProfile.DataBind();
             this.RadComboBoxPubProfile.Items.Insert(0, new RadComboBoxItem("Select a template", "0"));
@@ -659,7 +660,7 @@ namespace GarneRel.UI.Pages.Packages
                     t.Start();
                     Caching.RemoveCustom("PackageDictionary", Page.User.Identity.Name);
                     Caching.RemoveCustom("SoftwareView", Page.User.Identity.Name);
-                    HttpContext.Current.Session[Caching.OBJECT_TYPE.SoftwareView.ToString()] = null;
+                    HttpContext.Current.Session[Caching.OBJECT_TYPE.PortalSoftwareObjects.ToString()] = null;
 
                 }
 

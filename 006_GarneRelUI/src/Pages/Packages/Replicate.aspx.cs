@@ -10,7 +10,7 @@ using System.Web.UI.WebControls;
 using GarneRel.ConfigMgr;
 using GarneRel.Core;
 using GarneRel.Core.DAL;
-using GarneRel.Core.GUI;
+using static GarneRel.Core.GUI;
 using GarneRel.Core.Threads;
 using GarneRel.UI.Controls;
 using Telerik.Web.UI;
@@ -19,6 +19,7 @@ using GarneRel.Core.UI;
 
 namespace GarneRel.UI.Pages.Packages
 {
+    using Query = GarneRel.ConfigMgr.Query;
     public partial class Replicate : BaseDialog
     {
         /// <summary>
@@ -117,7 +118,7 @@ namespace GarneRel.UI.Pages.Packages
                 // View or Distribute permission on the "packages" class, or system admin, shows
                 // every package. Otherwise a user sees only packages they own or packages in
                 // UserPackages.
-                bool showAll = (IsSystemAdmin || HasClassPermission(sc.Id, Security.PermissionType.View) || HasClassPermission(sc.Id, Security.PermissionType.Distribute));
+                bool showAll = (IsSystemAdmin || HasClassPermission(sc.Id, Security.PermissionType.view) || HasClassPermission(sc.Id, Security.PermissionType.manage));
                 foreach (SoftwareItem i in _psitemsBlocking)
                 {
                     if (showAll || (i.Owner.ToLower() == Page.User.Identity.Name.ToLower()) || GlobalSettings.UserPackages().ContainsValue(i.PackageId))
@@ -186,7 +187,7 @@ namespace GarneRel.UI.Pages.Packages
         private DataTable GetApplications()
         {
             var allowed = IsSystemAdmin;
-            var isAppManager = HasClassPermission(Security.PermissionType.View);
+            var isAppManager = HasClassPermission(Security.PermissionType.view);
             var _psitems = GlobalSettings.PortalSoftwareList(Page.User.Identity.Name);
             int dpCount = Query.GetDistributionPoints().Rows.Count;
             _dtApplications = Query.GetPackagesAndDistributionPointCount();
@@ -436,7 +437,7 @@ namespace GarneRel.UI.Pages.Packages
                 else
                     operation = "distribution";
 
-                gui.ShowNotification("Content " + operation + " is now running in the background. Please allow some time for the software items to be updated on the Distribution Points.", RadAlertIconType.Info, Page);
+                gui.ShowNotification("Content " + operation + " is now running in the background. Please allow some time for the software items to be updated on the Distribution Points.", RadAlertIconType.Information, Page);
             }
             catch (Exception ex)
             {

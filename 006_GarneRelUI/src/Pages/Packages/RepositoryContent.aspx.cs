@@ -9,12 +9,13 @@ using GarneRel.Core.DAL;
 using GarneRel.Core.UI;
 using System.IO;
 using GarneRel.Core;
-using GarneRel.Core.GUI;
+using static GarneRel.Core.GUI;
 using System.Threading;
 
 
 namespace GarneRel.UI.Pages.Packages
 {
+    using Settings = GarneRel.Core.Settings;
     public partial class RepositoryContent : BasePage
     {
         /// <summary>
@@ -245,7 +246,7 @@ namespace GarneRel.UI.Pages.Packages
                             }
 
                             sw.Stop();
-                            Logging.Trace(LogLevel.DEBUG, "Loaded all subfoldes from " + currentRepository +
+                            Logging.Trace(LogLevel.Debug, "Loaded all subfoldes from " + currentRepository +
                                                           " in " + sw.ElapsedMilliseconds + " msecs");
 
                             break;

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Telerik.Web.UI;
-using GarneRel.ConfigMgr.Collections;
+using static GarneRel.ConfigMgr.Collections;
 using GarneRel.Core;
-using GarneRel.ConfigMgr.DeploymentSchedule;
+using static GarneRel.ConfigMgr.DeploymentSchedule;
 using GarneRel.Core.UI;
 
 namespace GarneRel.UI.Pages.Packages
@@ -136,13 +136,13 @@ namespace GarneRel.UI.Pages.Packages
 
                 switch (scheduleWeekly.day)
                 {
-                    case ScheduleWeekly.weekDays.Monday:
+                    case ScheduleWeekly.weekDays.monday:
                         RbWeeklyWeekdays.SelectedIndex = 0;
                         break;
                     case ScheduleWeekly.weekDays.Tuesday:
                         RbWeeklyWeekdays.SelectedIndex = 1;
                         break;
-                    case ScheduleWeekly.weekDays.Wednesday:
+                    case ScheduleWeekly.weekDays.Wednsday:
                         RbWeeklyWeekdays.SelectedIndex = 2;
                         break;
                     case ScheduleWeekly.weekDays.Thursday:
@@ -154,7 +154,7 @@ namespace GarneRel.UI.Pages.Packages
                     case ScheduleWeekly.weekDays.Saturday:
                         RbWeeklyWeekdays.SelectedIndex = 5;
                         break;
-                    case ScheduleWeekly.weekDays.Sunday:
+                    case ScheduleWeekly.weekDays.sunday:
                         RbWeeklyWeekdays.SelectedIndex = 6;
                         break;
                 }
@@ -228,7 +228,7 @@ namespace GarneRel.UI.Pages.Packages
             }
             catch (Exception ex)
             {
-                Logging.AddNew(LogType.ErrorMessage, "error in Pages.Packages.RadButtonOK_click. error: " + ex.Message, LogLevel.Normal);
+                Logging.AddNew(LogType.System, "error in Pages.Packages.RadButtonOK_click. error: " + ex.Message, LogLevel.Information);
             }
         }
 
@@ -256,7 +256,7 @@ namespace GarneRel.UI.Pages.Packages
         {
             if (RbWeeklyWeekdays.SelectedIndex == 0)
             {
-                return ScheduleWeekly.weekDays.Monday;
+                return ScheduleWeekly.weekDays.monday;
             }
             else if (RbWeeklyWeekdays.SelectedIndex == 1)
             {
@@ -264,7 +264,7 @@ namespace GarneRel.UI.Pages.Packages
             }
             else if (RbWeeklyWeekdays.SelectedIndex == 2)
             {
-                return ScheduleWeekly.weekDays.Wednesday;
+                return ScheduleWeekly.weekDays.Wednsday;
             }
             else if (RbWeeklyWeekdays.SelectedIndex == 3)
             {
@@ -280,7 +280,7 @@ namespace GarneRel.UI.Pages.Packages
             }
             else
             {
-                return ScheduleWeekly.weekDays.Sunday;
+                return ScheduleWeekly.weekDays.sunday;
             }
         }
         private ScheduleMonthlyByWeedorder.WeekOrder GetSelectedWeekIndex()
@@ -334,7 +334,7 @@ namespace GarneRel.UI.Pages.Packages
             catch (Exception ex)
             {
                 gui.ShowNotification("Error updating schedule!", GUI.RadAlertIconType.Warning, Page);
-                Logging.AddNew(LogType.ErrorMessage, "error in Pages.Packages.CreateScheduleNone. error: " + ex.Message, LogLevel.Normal);
+                Logging.AddNew(LogType.System, "error in Pages.Packages.CreateScheduleNone. error: " + ex.Message, LogLevel.Information);
             }
         }
         private void CreateWeekly()
@@ -361,7 +361,7 @@ namespace GarneRel.UI.Pages.Packages
             catch (Exception ex)
             {
                 gui.ShowNotification("Error updating schedule!", GUI.RadAlertIconType.Warning, Page);
-                Logging.AddNew(LogType.ErrorMessage, "error in Pages.Packages.CreateWeekly. error: " + ex.Message, LogLevel.Normal);
+                Logging.AddNew(LogType.System, "error in Pages.Packages.CreateWeekly. error: " + ex.Message, LogLevel.Information);
             }
         }
         private void CreateMonthly()
@@ -430,7 +430,7 @@ namespace GarneRel.UI.Pages.Packages
             catch (Exception ex)
             {
                 gui.ShowNotification("Error updating schedule!", GUI.RadAlertIconType.Warning, Page);
-                Logging.AddNew(LogType.ErrorMessage, "error in Pages.Packages.CreateMonthly. error: " + ex.Message, LogLevel.Normal);
+                Logging.AddNew(LogType.System, "error in Pages.Packages.CreateMonthly. error: " + ex.Message, LogLevel.Information);
             }
         }
         private void CreateScheduleDaily()
@@ -438,18 +438,18 @@ namespace GarneRel.UI.Pages.Packages
             try
             {
                 int recurEvery = int.Parse(TbDailyRecurEvery.Text);
-                ScheduleCustom.EnumCustom recurType = ScheduleCustom.EnumCustom.Day;
+                ScheduleCustom.EnumCustom recurType = ScheduleCustom.EnumCustom.Days;
                 if (CbCustomType.SelectedIndex == 0)
                 {
-                    recurType = ScheduleCustom.EnumCustom.Hour;
+                    recurType = ScheduleCustom.EnumCustom.Hours;
                 }
                 else if (CbCustomType.SelectedIndex == 1)
                 {
-                    recurType = ScheduleCustom.EnumCustom.Minute;
+                    recurType = ScheduleCustom.EnumCustom.Minuts;
                 }
                 else if (CbCustomType.SelectedIndex == 2)
                 {
-                    recurType = ScheduleCustom.EnumCustom.Day;
+                    recurType = ScheduleCustom.EnumCustom.Days;
                 }
                 ScheduleCustom schdailyCustom = new ScheduleCustom(GetStartDatetime(), CbUTC.Checked, mSelectedAdvertisementProgram, recurEvery, recurType);
                 
@@ -468,7 +468,7 @@ namespace GarneRel.UI.Pages.Packages
             catch (Exception ex)
             {
                 gui.ShowNotification("Error updating schedule!", GUI.RadAlertIconType.Warning, Page);
-                Logging.AddNew(LogType.ErrorMessage, "error in Pages.Packages.CreateScheduleDaily. error: " + ex.Message, LogLevel.Normal);
+                Logging.AddNew(LogType.System, "error in Pages.Packages.CreateScheduleDaily. error: " + ex.Message, LogLevel.Information);
             }
         }
     }

@@ -51,7 +51,7 @@ namespace GarneRel.UI.Pages.Reports
 
                 this.scItem = SystemClass.GetItem("reports");
 
-                bool canCreate = base.HasClassPermission(this.scItem.Id, Security.PermissionType.Create) || base.IsSystemAdmin;
+                bool canCreate = base.HasClassPermission(this.scItem.Id, Security.PermissionType.create) || base.IsSystemAdmin;
                 RadDataGridReports.MasterTableView.CommandItemSettings.ShowAddNewRecordButton = canCreate;
                 
                 LoadPermissions();
@@ -77,11 +77,11 @@ namespace GarneRel.UI.Pages.Reports
         private void LoadPermissions()
         {                        
             SystemClassItem mdtScItem = SystemClass.GetItem("mdtroles");
-            bool hasClassViewPermissions = (IsSystemAdmin || HasClassPermission(mdtScItem.Id, Security.PermissionType.View));
-            bool hasClassCreatePermissions = (IsSystemAdmin || HasClassPermission(mdtScItem.Id, Security.PermissionType.Create));
-            bool hasClassModifyPermissions = (IsSystemAdmin || HasClassPermission(mdtScItem.Id, Security.PermissionType.Modify));
-            bool hasClassDeletePermissions = (IsSystemAdmin || HasClassPermission(mdtScItem.Id, Security.PermissionType.Delete));
-            bool hasClassManagePermissions = (IsSystemAdmin || HasClassPermission(mdtScItem.Id, Security.PermissionType.Manage));            
+            bool hasClassViewPermissions = (IsSystemAdmin || HasClassPermission(mdtScItem.Id, Security.PermissionType.view));
+            bool hasClassCreatePermissions = (IsSystemAdmin || HasClassPermission(mdtScItem.Id, Security.PermissionType.create));
+            bool hasClassModifyPermissions = (IsSystemAdmin || HasClassPermission(mdtScItem.Id, Security.PermissionType.modify));
+            bool hasClassDeletePermissions = (IsSystemAdmin || HasClassPermission(mdtScItem.Id, Security.PermissionType.delete));
+            bool hasClassManagePermissions = (IsSystemAdmin || HasClassPermission(mdtScItem.Id, Security.PermissionType.manage));            
 
             HiddenFieldClassID.Value = mdtScItem.Id.ToString();
             HiddenFieldIsSystemAdmin.Value = IsSystemAdmin.ToString();
@@ -106,7 +106,7 @@ namespace GarneRel.UI.Pages.Reports
             this.securityGroups = GlobalSettings.UserSecurityGroups();
 
             Webservice.InstancePermissions wsInstancePermissions = new Webservice.InstancePermissions();
-            bool hasClassViewPermissions = HasClassPermission(this.scItem.Id, Security.PermissionType.View);
+            bool hasClassViewPermissions = HasClassPermission(this.scItem.Id, Security.PermissionType.view);
 
             if (IsSystemAdmin)
             {

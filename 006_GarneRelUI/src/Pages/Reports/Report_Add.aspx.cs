@@ -6,6 +6,7 @@ using GarneRel.Core;
 
 namespace GarneRel.UI.Pages.Reports
 {
+    using Query = GarneRel.Reporting.Query;
     public class Report_Add : Core.UI.BaseDialog
     {
         protected Telerik.Web.UI.RadCodeBlock RadCodeBlock1;
@@ -19,13 +20,13 @@ namespace GarneRel.UI.Pages.Reports
         {
             if (!IsPostBack)
             {
-                if (!string.IsNullOrEmpty(Settings.Reporting_DBServer))
+                if (!string.IsNullOrEmpty(Core.Settings.Reporting_DBServer))
 	            {
                     LoadReports();
 	            }
                 else
                 {
-                    gui.ShowNotification("Reporting Services has not been registered. Please register the Reporting Services Server in Configuration Manager Settings.", GUI.RadAlertIconType.Alert, Page);
+                    gui.ShowNotification("Reporting Services has not been registered. Please register the Reporting Services Server in Configuration Manager Settings.", GUI.RadAlertIconType.Warning, Page);
                 }
             }
         }        
@@ -52,7 +53,7 @@ namespace GarneRel.UI.Pages.Reports
                 GarneRel.Core.DAL.ReportItem item = GarneRel.Core.DAL.Report.GetItem(reportID);
                 if (item != null)
                 {
-                    gui.ShowNotification("Selected Report is already registered in database", GUI.RadAlertIconType.Alert, Page);
+                    gui.ShowNotification("Selected Report is already registered in database", GUI.RadAlertIconType.Warning, Page);
                     return;
                 }
 

@@ -38,7 +38,7 @@ namespace GarneRel.UI.Pages.Reports
 
                 if (rsi != null)
                 {
-                    if (rsi.AuthenticationMode == ReportingServer.AuthenticationMode.Specified.ToString())
+                    if (rsi.AuthenticationMode == ReportingServer.AuthenticationMode.Custom.ToString())
                     {
                         CustomReportCredentials CrCredentials = new CustomReportCredentials(rsi.UserName, DPAPICrypt.Decrypt(rsi.UserPwd));
                         ReportViewerCM.ServerReport.ReportServerCredentials = CrCredentials;
@@ -49,7 +49,7 @@ namespace GarneRel.UI.Pages.Reports
                 }
                 else
                 {
-                    gui.ShowNotification("Reporting Server is not registered, cannot load report", GUI.RadAlertIconType.Critical, Page);
+                    gui.ShowNotification("Reporting Server is not registered, cannot load report", GUI.RadAlertIconType.Error, Page);
                 }
             }
         }

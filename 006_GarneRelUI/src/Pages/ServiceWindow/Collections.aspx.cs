@@ -95,7 +95,7 @@ namespace GarneRel.UI.Pages.ServiceWindow
             }
             catch (Exception ex)
             {
-                Core.Logging.AddNew(Core.LogType.WebUI, "Error in Pages.ServiceWindow.LoadTreeview Error: " + ex.Message, Core.LogLevel.Error);
+                Core.Logging.AddNew(Core.LogType.System, "Error in Pages.ServiceWindow.LoadTreeview Error: " + ex.Message, Core.LogLevel.Error);
             }
         }
         

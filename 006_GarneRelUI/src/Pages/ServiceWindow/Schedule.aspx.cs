@@ -4,7 +4,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using GarneRel.Core.UI;
-using GarneRel.ConfigMgr.Collections;
+using static GarneRel.ConfigMgr.Collections;
 using Telerik.Web.UI;
 
 namespace GarneRel.UI.Pages.ServiceWindow
@@ -366,17 +366,17 @@ namespace GarneRel.UI.Pages.ServiceWindow
                 // with seconds set to zero. For example, 12 Mar and 09:45:30 give 12 Mar 09:45:00.
                 start = new DateTime(start.Year, start.Month, start.Day, date.Hour, date.Minute, 0);
                 bool GMT = CbUTC.Checked;
-                MaintainceWindows.ServiceWindowType type = MaintainceWindows.ServiceWindowType.AllDeployments;
+                MaintainceWindows.ServiceWindowType type = MaintainceWindows.ServiceWindowType.GENERAL;
                 switch (RadComboBoxScheduleType.SelectedValue)
                 {
                     case "all":
-                        type = MaintainceWindows.ServiceWindowType.AllDeployments;
+                        type = MaintainceWindows.ServiceWindowType.GENERAL;
                         break;
                     case "softwareupdates":
-                        type = MaintainceWindows.ServiceWindowType.SoftwareUpdatesOnly;
+                        type = MaintainceWindows.ServiceWindowType.SoftwareUpdates;
                         break;
                     case "ts":
-                        type = MaintainceWindows.ServiceWindowType.TaskSequence;
+                        type = MaintainceWindows.ServiceWindowType.OSD;
                         break;
                 }
                 MaintainceWindowsNone window = new MaintainceWindowsNone(name, descr, duration, start, GMT, type, selectedCollectionId);
@@ -385,14 +385,14 @@ namespace GarneRel.UI.Pages.ServiceWindow
                 if (CbWindows.SelectedIndex == 0)
                 {
                     if (window.create())
-                        gui.ShowNotification("Schedule was created.", GarneRel.Core.GUI.RadAlertIconType.Message, Page, null, null);
+                        gui.ShowNotification("Schedule was created.", GarneRel.Core.GUI.RadAlertIconType.Information, Page, null, null);
                     else
                         gui.ShowNotification("Error creating schedule!", GarneRel.Core.GUI.RadAlertIconType.Warning, Page, null, null);
                 }
                 else
                 {
                     if (window.UpdateSchedule(CbWindows.SelectedValue))
-                        gui.ShowNotification("Schedule was updated.", GarneRel.Core.GUI.RadAlertIconType.Message, Page, null, null);
+                        gui.ShowNotification("Schedule was updated.", GarneRel.Core.GUI.RadAlertIconType.Information, Page, null, null);
                     else
                         gui.ShowNotification("Error updating schedule!", GarneRel.Core.GUI.RadAlertIconType.Warning, Page, null, null);
                 }
@@ -415,17 +415,17 @@ namespace GarneRel.UI.Pages.ServiceWindow
                 DateTime start = DatePickerEffectiveDate.SelectedDate.Value;
                 start = new DateTime(start.Year, start.Month, start.Day, date.Hour, date.Minute, 0);
                 bool GMT = CbUTC.Checked;
-                MaintainceWindows.ServiceWindowType type = MaintainceWindows.ServiceWindowType.AllDeployments;
+                MaintainceWindows.ServiceWindowType type = MaintainceWindows.ServiceWindowType.GENERAL;
                 switch (RadComboBoxScheduleType.SelectedValue)
                 {
                     case "all":
-                        type = MaintainceWindows.ServiceWindowType.AllDeployments;
+                        type = MaintainceWindows.ServiceWindowType.GENERAL;
                         break;
                     case "softwareupdates":
-                        type = MaintainceWindows.ServiceWindowType.SoftwareUpdatesOnly;
+                        type = MaintainceWindows.ServiceWindowType.SoftwareUpdates;
                         break;
                     case "ts":
-                        type = MaintainceWindows.ServiceWindowType.TaskSequence;
+                        type = MaintainceWindows.ServiceWindowType.OSD;
                         break;
                 }
                 var weekDay = GetWeeklySelectedWeekDay();
@@ -437,14 +437,14 @@ namespace GarneRel.UI.Pages.ServiceWindow
                 if (CbWindows.SelectedIndex == 0)
                 {
                     if (window.create())
-                        gui.ShowNotification("Schedule was created.", GarneRel.Core.GUI.RadAlertIconType.Message, Page, null, null);
+                        gui.ShowNotification("Schedule was created.", GarneRel.Core.GUI.RadAlertIconType.Information, Page, null, null);
                     else
                         gui.ShowNotification("Error creating schedule!", GarneRel.Core.GUI.RadAlertIconType.Warning, Page, null, null);
                 }
                 else
                 {
                     if (window.UpdateSchedule(CbWindows.SelectedValue))
-                        gui.ShowNotification("Schedule was updated.", GarneRel.Core.GUI.RadAlertIconType.Message, Page, null, null);
+                        gui.ShowNotification("Schedule was updated.", GarneRel.Core.GUI.RadAlertIconType.Information, Page, null, null);
                     else
                         gui.ShowNotification("Error updating schedule!", GarneRel.Core.GUI.RadAlertIconType.Warning, Page, null, null);
                 }
@@ -467,17 +467,17 @@ namespace GarneRel.UI.Pages.ServiceWindow
                 DateTime start = DatePickerEffectiveDate.SelectedDate.Value;
                 start = new DateTime(start.Year, start.Month, start.Day, date.Hour, date.Minute, 0);
                 bool GMT = CbUTC.Checked;
-                MaintainceWindows.ServiceWindowType type = MaintainceWindows.ServiceWindowType.AllDeployments;
+                MaintainceWindows.ServiceWindowType type = MaintainceWindows.ServiceWindowType.GENERAL;
                 switch (RadComboBoxScheduleType.SelectedValue)
                 {
                     case "all":
-                        type = MaintainceWindows.ServiceWindowType.AllDeployments;
+                        type = MaintainceWindows.ServiceWindowType.GENERAL;
                         break;
                     case "softwareupdates":
-                        type = MaintainceWindows.ServiceWindowType.SoftwareUpdatesOnly;
+                        type = MaintainceWindows.ServiceWindowType.SoftwareUpdates;
                         break;
                     case "ts":
-                        type = MaintainceWindows.ServiceWindowType.TaskSequence;
+                        type = MaintainceWindows.ServiceWindowType.OSD;
                         break;
                 }
 
@@ -494,14 +494,14 @@ namespace GarneRel.UI.Pages.ServiceWindow
                     if (CbWindows.SelectedIndex == 0)
                     {
                         if (window.create())
-                            gui.ShowNotification("Schedule was created.", GarneRel.Core.GUI.RadAlertIconType.Message, Page, null, null);
+                            gui.ShowNotification("Schedule was created.", GarneRel.Core.GUI.RadAlertIconType.Information, Page, null, null);
                         else
                             gui.ShowNotification("Error creating schedule!", GarneRel.Core.GUI.RadAlertIconType.Warning, Page, null, null);
                     }
                     else
                     {
                         if (window.UpdateSchedule(CbWindows.SelectedValue))
-                            gui.ShowNotification("Schedule was updated.", GarneRel.Core.GUI.RadAlertIconType.Message, Page, null, null);
+                            gui.ShowNotification("Schedule was updated.", GarneRel.Core.GUI.RadAlertIconType.Information, Page, null, null);
                         else
                             gui.ShowNotification("Error updating schedule!", GarneRel.Core.GUI.RadAlertIconType.Warning, Page, null, null);
                     }
@@ -513,14 +513,14 @@ namespace GarneRel.UI.Pages.ServiceWindow
                     if (CbWindows.SelectedIndex == 0)
                     {
                         if (window.create())
-                            gui.ShowNotification("Schedule was created.", GarneRel.Core.GUI.RadAlertIconType.Message, Page, null, null);
+                            gui.ShowNotification("Schedule was created.", GarneRel.Core.GUI.RadAlertIconType.Information, Page, null, null);
                         else
                             gui.ShowNotification("Error creating schedule!", GarneRel.Core.GUI.RadAlertIconType.Warning, Page, null, null);
                     }
                     else
                     {
                         if (window.UpdateSchedule(CbWindows.SelectedValue))
-                            gui.ShowNotification("Schedule was updated.", GarneRel.Core.GUI.RadAlertIconType.Message, Page, null, null);
+                            gui.ShowNotification("Schedule was updated.", GarneRel.Core.GUI.RadAlertIconType.Information, Page, null, null);
                         else
                             gui.ShowNotification("Error updating schedule!", GarneRel.Core.GUI.RadAlertIconType.Warning, Page, null, null);
                     }
@@ -535,14 +535,14 @@ namespace GarneRel.UI.Pages.ServiceWindow
                     if (CbWindows.SelectedIndex == 0)
                     {
                         if (window.create())
-                            gui.ShowNotification("Schedule was created.", GarneRel.Core.GUI.RadAlertIconType.Message, Page, null, null);
+                            gui.ShowNotification("Schedule was created.", GarneRel.Core.GUI.RadAlertIconType.Information, Page, null, null);
                         else
                             gui.ShowNotification("Error creating schedule!", GarneRel.Core.GUI.RadAlertIconType.Warning, Page, null, null);
                     }
                     else
                     {
                         if (window.UpdateSchedule(CbWindows.SelectedValue))
-                            gui.ShowNotification("Schedule was updated.", GarneRel.Core.GUI.RadAlertIconType.Message, Page, null, null);
+                            gui.ShowNotification("Schedule was updated.", GarneRel.Core.GUI.RadAlertIconType.Information, Page, null, null);
                         else
                             gui.ShowNotification("Error updating schedule!", GarneRel.Core.GUI.RadAlertIconType.Warning, Page, null, null);
                     }
@@ -565,17 +565,17 @@ namespace GarneRel.UI.Pages.ServiceWindow
                 DateTime start = DatePickerEffectiveDate.SelectedDate.Value;
                 start = new DateTime(start.Year, start.Month, start.Day, date.Hour, date.Minute, 0);
                 bool GMT = CbUTC.Checked;
-                MaintainceWindows.ServiceWindowType type = MaintainceWindows.ServiceWindowType.AllDeployments;
+                MaintainceWindows.ServiceWindowType type = MaintainceWindows.ServiceWindowType.GENERAL;
                 switch (RadComboBoxScheduleType.SelectedValue)
                 {
                     case "all":
-                        type = MaintainceWindows.ServiceWindowType.AllDeployments;
+                        type = MaintainceWindows.ServiceWindowType.GENERAL;
                         break;
                     case "softwareupdates":
-                        type = MaintainceWindows.ServiceWindowType.SoftwareUpdatesOnly;
+                        type = MaintainceWindows.ServiceWindowType.SoftwareUpdates;
                         break;
                     case "ts":
-                        type = MaintainceWindows.ServiceWindowType.TaskSequence;
+                        type = MaintainceWindows.ServiceWindowType.OSD;
                         break;
                 }
 
@@ -587,14 +587,14 @@ namespace GarneRel.UI.Pages.ServiceWindow
                 if (CbWindows.SelectedIndex == 0)
                 {
                     if (window.create())
-                        gui.ShowNotification("Schedule was created.", GarneRel.Core.GUI.RadAlertIconType.Message, Page, null, null);
+                        gui.ShowNotification("Schedule was created.", GarneRel.Core.GUI.RadAlertIconType.Information, Page, null, null);
                     else
                         gui.ShowNotification("Error creating schedule!", GarneRel.Core.GUI.RadAlertIconType.Warning, Page, null, null);
                 }
                 else
                 {
                     if (window.UpdateSchedule(CbWindows.SelectedValue))
-                        gui.ShowNotification("Schedule was updated.", GarneRel.Core.GUI.RadAlertIconType.Message, Page, null, null);
+                        gui.ShowNotification("Schedule was updated.", GarneRel.Core.GUI.RadAlertIconType.Information, Page, null, null);
                     else
                         gui.ShowNotification("Error updating schedule!", GarneRel.Core.GUI.RadAlertIconType.Warning, Page, null, null);
                 }

@@ -45,7 +45,7 @@ namespace GarneRel.UI.Pages.ServiceWindow
         {
             try
             {
-                ViewPermission = IsSystemAdmin || HasClassPermission(global::GarneRel.Core.Security.PermissionType.ServiceWindows);
+                ViewPermission = IsSystemAdmin || HasClassPermission(global::GarneRel.Core.Security.PermissionType.view);
 
                 if (!IsPostBack)
                 {
@@ -54,7 +54,7 @@ namespace GarneRel.UI.Pages.ServiceWindow
             }
             catch (Exception ex)
             {
-                Core.Logging.AddNew(Core.LogType.WebUI, "Error in Pages.ServiceWindow.Page_Load Error: " + ex.Message, Core.LogLevel.Error);
+                Core.Logging.AddNew(Core.LogType.System, "Error in Pages.ServiceWindow.Page_Load Error: " + ex.Message, Core.LogLevel.Error);
             }
         }
 
@@ -190,7 +190,7 @@ namespace GarneRel.UI.Pages.ServiceWindow
             }
             catch (Exception ex)
             {
-                Core.Logging.AddNew(Core.LogType.WebUI, "Error in Pages.ServiceWindow.GetComputersNotInCollection Error: " + ex.Message, Core.LogLevel.Error);
+                Core.Logging.AddNew(Core.LogType.System, "Error in Pages.ServiceWindow.GetComputersNotInCollection Error: " + ex.Message, Core.LogLevel.Error);
                 return null;
             }
         }
@@ -203,7 +203,7 @@ namespace GarneRel.UI.Pages.ServiceWindow
             }
             catch (Exception ex)
             {
-                Core.Logging.AddNew(Core.LogType.WebUI, "Error in Pages.ServiceWindow.GetComputersFromCollection Error: " + ex.Message, Core.LogLevel.Error);
+                Core.Logging.AddNew(Core.LogType.System, "Error in Pages.ServiceWindow.GetComputersFromCollection Error: " + ex.Message, Core.LogLevel.Error);
                 return null;
             }
         }
@@ -264,7 +264,7 @@ namespace GarneRel.UI.Pages.ServiceWindow
             }
             catch (Exception ex)
             {
-                Core.Logging.AddNew(Core.LogType.WebUI, "Error in Pages.ServiceWindow.LoadTreeview Error: " + ex.Message, Core.LogLevel.Error);
+                Core.Logging.AddNew(Core.LogType.System, "Error in Pages.ServiceWindow.LoadTreeview Error: " + ex.Message, Core.LogLevel.Error);
             }
         }
 
@@ -352,7 +352,7 @@ namespace GarneRel.UI.Pages.ServiceWindow
                 }
                 else
                 {
-                    gui.ShowNotification("All resources was successfully added.", Core.GUI.RadAlertIconType.Ok, this.Page, null, null);
+                    gui.ShowNotification("All resources was successfully added.", Core.GUI.RadAlertIconType.OK, this.Page, null, null);
                 }
                 ReselectTreenode();
                 
@@ -389,7 +389,7 @@ namespace GarneRel.UI.Pages.ServiceWindow
             }
             else
             {
-                gui.ShowNotification("All resources was successfully removed.", Core.GUI.RadAlertIconType.Ok, this.Page, null, null);
+                gui.ShowNotification("All resources was successfully removed.", Core.GUI.RadAlertIconType.OK, this.Page, null, null);
 
             }
             Thread.Sleep(3000);
@@ -425,7 +425,7 @@ namespace GarneRel.UI.Pages.ServiceWindow
             }
             catch (Exception ex)
             {
-                Core.Logging.AddNew(Core.LogType.WebUI, "Error in Pages.ServiceWindow.AddComputer Error: " + ex.Message, Core.LogLevel.Error);
+                Core.Logging.AddNew(Core.LogType.System, "Error in Pages.ServiceWindow.AddComputer Error: " + ex.Message, Core.LogLevel.Error);
             }
             return false;
         }
@@ -442,7 +442,7 @@ namespace GarneRel.UI.Pages.ServiceWindow
             }
             catch (Exception ex)
             {
-                Core.Logging.AddNew(Core.LogType.WebUI, "Error in Pages.ServiceWindow.RemoveComputer Error: " + ex.Message, Core.LogLevel.Error);
+                Core.Logging.AddNew(Core.LogType.System, "Error in Pages.ServiceWindow.RemoveComputer Error: " + ex.Message, Core.LogLevel.Error);
             }
             return false;
         }

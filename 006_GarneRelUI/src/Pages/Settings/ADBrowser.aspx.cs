@@ -138,7 +138,7 @@ namespace GarneRel.UI.Pages.Settings
                 ldap = "LDAP://" + dn;
             }
 
-            Logging.AddNew(LogType.LogPage, "ldap: " + ldap, (LogLevel.Debug));
+            Logging.AddNew(LogType.System, "ldap: " + ldap, (LogLevel.Debug));
 
             return ldap;
         }
@@ -156,7 +156,7 @@ namespace GarneRel.UI.Pages.Settings
                 ldap = "LDAP://" + path;
             }
 
-            Logging.AddNew(LogType.LogPage, "ldap: " + ldap, (LogLevel.Debug));
+            Logging.AddNew(LogType.System, "ldap: " + ldap, (LogLevel.Debug));
 
             return ldap;
         }
@@ -282,22 +282,22 @@ namespace GarneRel.UI.Pages.Settings
 
                     // domainController.Name is dereferenced here, before the null check below
                     // runs.
-                    Logging.AddNew(LogType.LogPage, "domain controller:" + domainController.Name, (LogLevel.Debug));
+                    Logging.AddNew(LogType.System, "domain controller:" + domainController.Name, (LogLevel.Debug));
 
                     if (domainController == null)
                     {
                         // Unable to get the domain controller
-                        Logging.AddNew(LogType.LogPage, "domain controller could not be found. ", (LogLevel.Debug));
+                        Logging.AddNew(LogType.System, "domain controller could not be found. ", (LogLevel.Debug));
                     }
                     else
                     {
                         if (domainController.Name.Trim() == "")
                         {
-                            Logging.AddNew(LogType.LogPage, "domain controller could not be found.", (LogLevel.Debug));
+                            Logging.AddNew(LogType.System, "domain controller could not be found.", (LogLevel.Debug));
                         }
                         else
                         {
-                            Logging.AddNew(LogType.LogPage, "domain controller:" + domainController.Name, (LogLevel.Debug));
+                            Logging.AddNew(LogType.System, "domain controller:" + domainController.Name, (LogLevel.Debug));
                             dcName = domainController.Name;
                         }
                     }
@@ -307,7 +307,7 @@ namespace GarneRel.UI.Pages.Settings
             }
             catch (Exception ex)
             {
-                Logging.AddNew(LogType.LogPage, "Error in Presentation.ADBrowser.GetDomainControllerFromDomain. Error: " + ex.Message, (LogLevel.Error));
+                Logging.AddNew(LogType.System, "Error in Presentation.ADBrowser.GetDomainControllerFromDomain. Error: " + ex.Message, (LogLevel.Error));
             }
 
             // Callers pass this null straight into GetLDAP or GetLDAPFromPath.
@@ -342,34 +342,34 @@ namespace GarneRel.UI.Pages.Settings
                         server = GetDomainControllerFromDomain(domain.Name, domain.NetBiosName, domain.UserName, DPAPICrypt.Decrypt(domain.UserPwd));
                         if (server == null)
                         {
-                            Logging.AddNew(LogType.LogPage, "Unable to get domain controller using username and password", (LogLevel.Debug));
+                            Logging.AddNew(LogType.System, "Unable to get domain controller using username and password", (LogLevel.Debug));
                         }
                         else
                         {
-                            Logging.AddNew(LogType.LogPage, "Server used for LDAP: " + server, (LogLevel.Debug));
+                            Logging.AddNew(LogType.System, "Server used for LDAP: " + server, (LogLevel.Debug));
                         }
 
-                        Logging.AddNew(LogType.LogPage, "setting ldap", (LogLevel.Debug));
+                        Logging.AddNew(LogType.System, "setting ldap", (LogLevel.Debug));
 
                         string ldap = GetLDAP(server, domain.Name);
                         entry = new DirectoryEntry(ldap, domain.UserName, DPAPICrypt.Decrypt(domain.UserPwd));
-                        Logging.AddNew(LogType.LogPage, "ldap:" + ldap.ToString(), (LogLevel.Debug));
+                        Logging.AddNew(LogType.System, "ldap:" + ldap.ToString(), (LogLevel.Debug));
                     }
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.LogPage, "Error in Presentation.ADBrowser.GetDirectoryEntry. Error: " + ex.Message, (LogLevel.Error));
+                    Logging.AddNew(LogType.System, "Error in Presentation.ADBrowser.GetDirectoryEntry. Error: " + ex.Message, (LogLevel.Error));
                 }
                     
             }
 
-            Logging.AddNew(LogType.LogPage, "returning directory entry", (LogLevel.Debug));
+            Logging.AddNew(LogType.System, "returning directory entry", (LogLevel.Debug));
             return entry;
         }
 
         private DirectoryEntry GetDirectoryEntry(DomainItem domain, string path)
         {
-            Logging.AddNew(LogType.LogPage, "entering GetDirectoryEntry", (LogLevel.Debug));
+            Logging.AddNew(LogType.System, "entering GetDirectoryEntry", (LogLevel.Debug));
             DirectoryEntry entry = null;
             string server = null;
 
@@ -388,29 +388,29 @@ namespace GarneRel.UI.Pages.Settings
                         server = GetDomainControllerFromDomain(domain.Name, domain.NetBiosName, domain.UserName, DPAPICrypt.Decrypt(domain.UserPwd));
                         if (server == null)
                         {
-                            Logging.AddNew(LogType.LogPage, "Unable to get domain controller using username and password", (LogLevel.Debug));
+                            Logging.AddNew(LogType.System, "Unable to get domain controller using username and password", (LogLevel.Debug));
                         }
                         else
                         {
-                            Logging.AddNew(LogType.LogPage, "server: " + server, (LogLevel.Debug));
+                            Logging.AddNew(LogType.System, "server: " + server, (LogLevel.Debug));
                         }
 
-                        Logging.AddNew(LogType.LogPage, "setting ldap", (LogLevel.Debug));
+                        Logging.AddNew(LogType.System, "setting ldap", (LogLevel.Debug));
 
                         string ldap = GetLDAPFromPath(server, path);
 
-                        Logging.AddNew(LogType.LogPage, "ldap: " + ldap, (LogLevel.Debug));
+                        Logging.AddNew(LogType.System, "ldap: " + ldap, (LogLevel.Debug));
                         
                         entry = new DirectoryEntry(ldap, domain.UserName, DPAPICrypt.Decrypt(domain.UserPwd));
                     }
                 }
                 catch (Exception ex)
                 {
-                    Logging.AddNew(LogType.LogPage, "Error in Presentation.ADBrowser.GetDirectoryEntry. Error: " + ex.Message, (LogLevel.Error));
+                    Logging.AddNew(LogType.System, "Error in Presentation.ADBrowser.GetDirectoryEntry. Error: " + ex.Message, (LogLevel.Error));
                 }
             }
 
-            Logging.AddNew(LogType.LogPage, "returning directory entry", (LogLevel.Verbose));
+            Logging.AddNew(LogType.System, "returning directory entry", (LogLevel.Debug));
             return entry;
         }
 
@@ -459,7 +459,7 @@ namespace GarneRel.UI.Pages.Settings
             }
             catch (Exception ex)
             {
-                Logging.AddNew(LogType.LogPage, "Error in Presentation.ADBrowser.LoadAD. Error: " + ex.Message, (LogLevel.Error));
+                Logging.AddNew(LogType.System, "Error in Presentation.ADBrowser.LoadAD. Error: " + ex.Message, (LogLevel.Error));
                 gui.ShowNotification("Error loading from Active Directory. " + ex.Message, GUI.RadAlertIconType.Error, Page);
             }
         }
@@ -506,7 +506,7 @@ namespace GarneRel.UI.Pages.Settings
             }
             catch (Exception ex)
             {
-                Logging.AddNew(LogType.LogPage, "Error in Presentation.ADBrowser.RadTreeViewAD_NodeExpand. Error: " + ex.Message, (LogLevel.Error));
+                Logging.AddNew(LogType.System, "Error in Presentation.ADBrowser.RadTreeViewAD_NodeExpand. Error: " + ex.Message, (LogLevel.Error));
                 gui.ShowNotification("Error expanding AD node. " + ex.Message, GUI.RadAlertIconType.Error, Page);
             }
         }
@@ -592,7 +592,7 @@ namespace GarneRel.UI.Pages.Settings
 
             RadComboDomains.DataSource = GarneRel.Core.DAL.Domain.GetAll();
             RadComboDomains.DataTextField = "Name";
-            RadComboDomains.DataValueField = DomainItem.Field.DomainId.ToString();
+            RadComboDomains.DataValueField = DomainItem.Field.ID.ToString();
             RadComboDomains.DataBind();
         }
         /// <summary>

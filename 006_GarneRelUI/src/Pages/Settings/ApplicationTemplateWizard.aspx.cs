@@ -9,12 +9,13 @@ using GarneRel.Core;
 using GarneRel.Core.DAL;
 using GarneRel.Core.UI;
 using GarneRel.ConfigMgr;
-using GarneRel.ConfigMgr.ApplicationManagement;
+using static GarneRel.ConfigMgr.ApplicationManagement;
 using Microsoft.ConfigurationManagement.ApplicationManagement;
 using Telerik.Web.UI;
 
 namespace GarneRel.UI.Pages.Settings
 {
+    using Query = GarneRel.ConfigMgr.Query;
     public partial class ApplicationTemplateWizard : BaseDialog
     {
         /// <summary>

@@ -172,19 +172,19 @@ namespace GarneRel.UI.Pages.Settings
                         {
                             case "Computer View":
                                 GarneRel.Core.DAL.ComputerView.GetItem(id).Delete();
-                                gui.ShowNotification("The Computer View has been deleted !", GUI.RadAlertIconType.Info, Page);
+                                gui.ShowNotification("The Computer View has been deleted !", GUI.RadAlertIconType.Information, Page);
                                 break;
                             case "Software View":
                                 GarneRel.Core.DAL.SoftwareView.GetItem(id).Delete();
-                                gui.ShowNotification("The Software View has been deleted !", GUI.RadAlertIconType.Info, Page);
+                                gui.ShowNotification("The Software View has been deleted !", GUI.RadAlertIconType.Information, Page);
                                 break;
                             case "User View":
                                 GarneRel.Core.DAL.UserView.GetItem(id).Delete();
-                                gui.ShowNotification("The User View has been deleted !", GUI.RadAlertIconType.Info, Page);
+                                gui.ShowNotification("The User View has been deleted !", GUI.RadAlertIconType.Information, Page);
                                 break;
                             case "Device View":
                                 GarneRel.Core.DAL.DeviceView.GetItem(id).Delete();
-                                gui.ShowNotification("The Device View has been deleted!", GUI.RadAlertIconType.Info, Page);
+                                gui.ShowNotification("The Device View has been deleted!", GUI.RadAlertIconType.Information, Page);
                                 break;
                         }
                         RadGridDefault.Rebind();

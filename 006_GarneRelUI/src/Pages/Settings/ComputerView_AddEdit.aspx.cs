@@ -75,7 +75,7 @@ namespace GarneRel.UI.Pages.Settings
 
         private void LoadExistingFilter()
         {
-            ComputerViewItem item = ComputerView.GetItem(itemId);
+            ComputerViewItem item = Core.DAL.ComputerView.GetItem(itemId);
             if (item != null)
             {
                 RadTextBoxName.Text = item.Name;
@@ -178,7 +178,7 @@ namespace GarneRel.UI.Pages.Settings
             }
             if (isInEditMode)
             {
-                ComputerViewItem view = ComputerView.GetItem(itemId);
+                ComputerViewItem view = Core.DAL.ComputerView.GetItem(itemId);
                 if (view != null)
                 {
                     view.Name = RadTextBoxName.Text;
@@ -215,7 +215,7 @@ namespace GarneRel.UI.Pages.Settings
                 if (string.IsNullOrWhiteSpace(RadTextBoxName.Text.Trim()))
                     return;
 
-                ComputerViewItem view = ComputerView.AddNew(RadTextBoxName.Text, dbExpression);
+                ComputerViewItem view = Core.DAL.ComputerView.AddNew(RadTextBoxName.Text, dbExpression);
                 // The state is saved first and the key is assigned to the view afterwards, so a
                 // stored view key always has saved state behind it.
                 Guid key = Guid.NewGuid();

@@ -9,7 +9,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 
 using GarneRel.Core.Interfaces;
-using GarneRel.Core.Security;
+using static GarneRel.Core.Security;
 using GarneRel.Core.Common;
 using GarneRel.UI.Controls;
 
@@ -102,7 +102,7 @@ namespace GarneRel.UI.Pages.Settings
 
                 SLQLogin1.SaveSettings();
 
-                gui.ShowNotification("Settings saved!", Core.GUI.RadAlertIconType.Success, Page);
+                gui.ShowNotification("Settings saved!", Core.GUI.RadAlertIconType.OK, Page);
             }
             catch (Exception E)
             {

@@ -77,7 +77,7 @@ namespace GarneRel.UI.Pages.Settings
                         }
                         else
                         {
-                            gui.ShowNotification("The DNS Server entry cannot be unregistered.  Unable to retrieve item from database.", RadAlertIconType.Alert, Page);
+                            gui.ShowNotification("The DNS Server entry cannot be unregistered.  Unable to retrieve item from database.", RadAlertIconType.Warning, Page);
                         }
                         break;
                     default:
@@ -128,7 +128,7 @@ namespace GarneRel.UI.Pages.Settings
             item = CheckBoxListDNS.Items.FindByValue("onDemand");
             if (item != null) GarneRel.Core.Settings.DNS_DeleteOnDemand = item.Selected;
 
-            gui.ShowNotification("Settings saved", RadAlertIconType.Success, Page);
+            gui.ShowNotification("Settings saved", RadAlertIconType.OK, Page);
         }
     }
 }

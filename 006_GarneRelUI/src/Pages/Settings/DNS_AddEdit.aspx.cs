@@ -109,7 +109,7 @@ namespace GarneRel.UI.Pages.Settings
 
             if (msg != "")
             {
-                gui.ShowNotification(msg, RadAlertIconType.Alert, Page);
+                gui.ShowNotification(msg, RadAlertIconType.Warning, Page);
                 return false;
             }
             else return true;
@@ -150,7 +150,7 @@ namespace GarneRel.UI.Pages.Settings
             }
             catch (Exception ex)
             {
-                Logging.AddNew(LogType.Application, "Error in Presentation.DNS.SaveData. Error: " + ex.Message);
+                Logging.AddNew(LogType.System, "Error in Presentation.DNS.SaveData. Error: " + ex.Message);
                 gui.ShowNotification(ex.Message, RadAlertIconType.Error, Page);
             }
 

@@ -86,7 +86,7 @@ namespace GarneRel.UI.Pages.Settings
                     // after which the grid is rebound to drop the row.
                     int itemid = int.Parse(item["ID"].Text);
                     DetectionScript.GetItem(itemid).Delete();
-                    gui.ShowNotification("The Detection Script has been deleted!", RadAlertIconType.Info, Page);
+                    gui.ShowNotification("The Detection Script has been deleted!", RadAlertIconType.Information, Page);
                     RadGridDefault.Rebind();
                     break;
             }            

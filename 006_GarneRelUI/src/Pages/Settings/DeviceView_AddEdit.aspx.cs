@@ -125,8 +125,8 @@ namespace GarneRel.UI.Pages.Settings
 
                 bool allowView = false;
 
-                SystemClassItem classItem = SystemClass.GetItem("computer");
-                allowView = this.IsSystemAdmin || (this.HasClassPermission(classItem.Id, Security.PermissionType.Browse) || this.HasClassPermission(classItem.Id, Security.PermissionType.RunReport));
+                SystemClassItem classItem = Core.DAL.SystemClass.GetItem("computer");
+                allowView = this.IsSystemAdmin || (this.HasClassPermission(classItem.Id, Core.Security.PermissionType.view) || this.HasClassPermission(classItem.Id, Core.Security.PermissionType.view));
 
                 foreach (DeviceItem devItem in allDevices)
                 {

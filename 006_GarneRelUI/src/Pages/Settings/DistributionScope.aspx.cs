@@ -84,7 +84,7 @@ namespace GarneRel.UI.Pages.Settings
                         // Deletion happens right away, with no confirmation on the server side.
                         // The grid is rebound afterwards so the removed row disappears.
                         GarneRel.Core.DAL.DistributionScope.GetItem(id).Delete();
-                        this.gui.ShowNotification("The Deployment Scope has been deleted!", RadAlertIconType.Success, Page);
+                        this.gui.ShowNotification("The Deployment Scope has been deleted!", GUI.RadAlertIconType.OK, Page);
                         this.RadGridDefault.Rebind();
                         break;
                     
@@ -97,7 +97,7 @@ namespace GarneRel.UI.Pages.Settings
         {
             // The grid is filled through NeedDataSource, so each Rebind call reloads every scope
             // from the data layer.
-            RadGridDefault.DataSource = GarneRel.Core.DAL.DistributionScope.GetAll(DistributionScopeItem.Field.SourceType);
+            RadGridDefault.DataSource = GarneRel.Core.DAL.DistributionScope.GetAll(DistributionScopeItem.Field.Type);
         }
 
         protected void RadGridDefault_ItemCommand(object sender, GridCommandEventArgs e)

@@ -10,6 +10,7 @@ using RadAlertIconType = GarneRel.Core.GUI.RadAlertIconType;
 
 namespace GarneRel.UI.Pages.Settings
 {
+    using Query = GarneRel.ConfigMgr.Query;
     public partial class DistributionScopeUser_AddEdit : BaseDialog
     {
         #region === Init ===
@@ -41,7 +42,7 @@ namespace GarneRel.UI.Pages.Settings
 
                 if (isInEditMode)
                 {
-                    DistributionScopeItem item = DistributionScope.GetItem(itemId);
+                    DistributionScopeItem item = Core.DAL.DistributionScope.GetItem(itemId);
                     if (item != null)
                     {
                         RadComboBoxType.SelectedValue = item.Type.ToLower();
@@ -100,7 +101,7 @@ namespace GarneRel.UI.Pages.Settings
             }
             else
             {
-                DistributionScopeItem item = DistributionScope.GetItem(itemId);
+                DistributionScopeItem item = Core.DAL.DistributionScope.GetItem(itemId);
                 if (item != null)
                 {
                     HeaderTitle = "Edit Deployment Scope";
@@ -113,7 +114,7 @@ namespace GarneRel.UI.Pages.Settings
                     if (item.Type == "Collection" )
                     {
                         LabelCollectionID.Text = item.CollectionID;
-                        LabelCollectionName.Text = ConfigMgr.Query.GetCollectionName(item.CollectionID);
+                        LabelCollectionName.Text = GarneRel.ConfigMgr.Query.GetCollectionName(item.CollectionID);
                         collectionsLoaded = true;
                         ViewState[User.Identity.Name + "_collectionsLoaded"] = collectionsLoaded;
 
@@ -142,7 +143,7 @@ namespace GarneRel.UI.Pages.Settings
                 }
                 else
                 {
-                    gui.ShowNotification("You need to select a collection holding your users.", RadAlertIconType.Alert, Page);
+                    gui.ShowNotification("You need to select a collection holding your users.", RadAlertIconType.Warning, Page);
                     return;
                 }
             }
@@ -153,7 +154,7 @@ namespace GarneRel.UI.Pages.Settings
             }
             else
             {
-                Int32 itemNameExists = DistributionScope.GetItemID(name, DistributionScopeTableType.UserScope);
+                Int32 itemNameExists = Core.DAL.DistributionScope.GetItemID(name, 4);
 
                 if (itemNameExists != 0 && itemNameExists != itemId)
                 {
@@ -167,17 +168,17 @@ namespace GarneRel.UI.Pages.Settings
                 return;
             }
 
-            DistributionScopeItem item = DistributionScope.GetItem(itemId);
+            DistributionScopeItem item = Core.DAL.DistributionScope.GetItem(itemId);
             if (item == null)
             {
                 if (RadComboBoxType.SelectedValue == "collection")
-                    item = DistributionScope.AddNew(name, collectionID, DistributionScopeTableType.UserScope);
+                    item = Core.DAL.DistributionScope.AddNew(name, collectionID, 4);
                 else
                 {
                     String filter = RadFilter1.SaveSettings();
 
                     if (filter.Length < 7168)
-                        item = DistributionScope.AddNew(name, collectionID, filter, DistributionScopeTableType.UserScope);
+                        item = Core.DAL.DistributionScope.AddNew(name, collectionID, filter, 4);
                     else
                     {
                         gui.ShowNotification("The specificed filter is too big to fit the database table. Please split your filter into two filters.", RadAlertIconType.Error, Page);
@@ -212,7 +213,7 @@ namespace GarneRel.UI.Pages.Settings
                 #endregion
             }
 
-            Caching.RemoveAll(Caching.OBJECT_TYPE.SCOPES);
+            Caching.RemoveAll(Caching.OBJECT_TYPE.DistributionScopeCollections);
             Caching.FlushUserCache(Page.User.Identity.Name);
             GUI.CloseRadWindow(Page);
         }
@@ -224,7 +225,7 @@ namespace GarneRel.UI.Pages.Settings
 
         protected void RadComboBoxType_SelectedIndexChanged(object sender, RadComboBoxSelectedIndexChangedEventArgs e)
         {
-            DistributionScopeItem item = DistributionScope.GetItem(itemId);
+            DistributionScopeItem item = Core.DAL.DistributionScope.GetItem(itemId);
 
 
             #region === Clear filter to prevent conflicts ===
@@ -286,7 +287,7 @@ namespace GarneRel.UI.Pages.Settings
 
         private void LoadExistingFilter(RadFilter filterControl)
         {
-            DistributionScopeItem item = DistributionScope.GetItem(itemId);
+            DistributionScopeItem item = Core.DAL.DistributionScope.GetItem(itemId);
             if (item != null)
             {
                 if (item.Filter != String.Empty)

@@ -341,7 +341,7 @@ namespace GarneRel.UI.Pages.Settings
 
                 // Caches are cleared only after a successful save, so the lists elsewhere pick up
                 // the changed scope.
-                Core.Caching.RemoveAll(Core.Caching.OBJECT_TYPE.ALL);
+                Core.Caching.RemoveAll(Core.Caching.OBJECT_TYPE.DistributionScopeCollections);
                 Core.Caching.FlushComputerCache(Page.User.Identity.Name);
                 Core.GUI.CloseRadWindow(Page);
             }

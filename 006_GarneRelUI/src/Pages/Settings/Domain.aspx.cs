@@ -89,7 +89,7 @@ namespace GarneRel.UI.Pages.Settings
                 case "rebindgrid":
                     // Both the object cache and the domain list cache are cleared before
                     // rebinding, so the grid shows fresh data after an edit dialog closes.
-                    Core.Caching.Remove(Core.Caching.OBJECT_TYPE.DOMAIN, "SYSTEM"); // reset object cache
+                    Core.Caching.Remove(Core.Caching.OBJECT_TYPE.CMPDomains, "SYSTEM"); // reset object cache
                     Core.Caching.RemoveCustom("Domains", "SYSTEM"); // reset domains cache
                     RadGridDefault.Rebind();
                     break;

@@ -9,7 +9,7 @@ using System.Web.UI.WebControls;
 using GarneRel.ConfigMgr;
 using GarneRel.Core;
 using GarneRel.Core.DAL;
-using GarneRel.Core.GUI;
+using static GarneRel.Core.GUI;
 using GarneRel.Core.UI;
 using Telerik.Web.UI;
 using GarneRel.Core.TaskScheduler;
@@ -17,6 +17,7 @@ using GarneRel.Core.TaskScheduler;
 
 namespace GarneRel.UI.Pages.Settings
 {
+    using Query = GarneRel.ConfigMgr.Query;
     public partial class Domain_AddEdit : BaseDialog
     {
         #region Page events
@@ -168,8 +169,8 @@ namespace GarneRel.UI.Pages.Settings
             }
             catch (Exception ex)
             {
-                Logging.AddNew(LogType.Error, "Error in Presentation.Domain.SaveData. Error: " + ex.Message);
-                gui.ShowNotification(ex.Message, RadAlertIconType.Exclamation, Page, null, null);
+                Logging.AddNew(LogType.System, "Error in Presentation.Domain.SaveData. Error: " + ex.Message);
+                gui.ShowNotification(ex.Message, RadAlertIconType.Warning, Page, null, null);
             }
 
             // The window closes even after a failed save, so the notification from the catch block
@@ -244,7 +245,7 @@ namespace GarneRel.UI.Pages.Settings
             }
             catch (Exception e)
             {
-                Logging.AddNew(LogType.Error, "Error in Presentation.Domain.GetSiteServersWithNoAccess. Error: " + e.Message);
+                Logging.AddNew(LogType.System, "Error in Presentation.Domain.GetSiteServersWithNoAccess. Error: " + e.Message);
             }
             return serversWithNoAccess;
         }
@@ -265,7 +266,7 @@ namespace GarneRel.UI.Pages.Settings
             }
             catch (Exception e)
             {
-                Logging.AddNew(LogType.Error, "Error in Presentation.Domain.ExtractDomain. Error: " + e.Message);
+                Logging.AddNew(LogType.System, "Error in Presentation.Domain.ExtractDomain. Error: " + e.Message);
             }
             return "";
         }
@@ -302,7 +303,7 @@ namespace GarneRel.UI.Pages.Settings
             }
             catch (Exception ex)
             {
-                Logging.AddNew(LogType.Error, "Error in Presentation.Domain.NotifySiteAccess. Error: " + ex.Message);
+                Logging.AddNew(LogType.System, "Error in Presentation.Domain.NotifySiteAccess. Error: " + ex.Message);
             }
         }
         #endregion

@@ -6,7 +6,7 @@ using GarneRel.Core.DAL;
 using CodeEngine.Framework.QueryBuilder;
 using CodeEngine.Framework.QueryBuilder.Enums;
 using GarneRel.Core.DataObjects;
-using GarneRel.Core.Security;
+using static GarneRel.Core.Security;
 
 namespace GarneRel.UI.Pages.Settings
 {
@@ -68,7 +68,7 @@ namespace GarneRel.UI.Pages.Settings
                             string name = lang.Value;
                             lang.Delete();
 
-                            gui.ShowNotification("The '" + name + "' language entry has been deleted !", Core.GUI.RadAlertIconType.Info, Page);
+                            gui.ShowNotification("The '" + name + "' language entry has been deleted !", Core.GUI.RadAlertIconType.Information, Page);
                             RadDataGrid.Rebind();
                             break;
                         }
@@ -82,7 +82,7 @@ namespace GarneRel.UI.Pages.Settings
         {
             try
             {
-                RadDataGrid.DataSource = GarneRel.Core.DAL.LanguageAndCountry.GetAll();
+                RadDataGrid.DataSource = GarneRel.Core.DAL.LanguageAndCountry.GetAll(null);
                 RadDataGrid.DataBind();
             }
             catch (Exception E)
@@ -98,7 +98,7 @@ namespace GarneRel.UI.Pages.Settings
         #region NeedDataSource
         protected void RadDataGrid_NeedDataSource(object source, GridNeedDataSourceEventArgs e)
         {
-            RadDataGrid.DataSource = GarneRel.Core.DAL.LanguageAndCountry.GetAll();
+            RadDataGrid.DataSource = GarneRel.Core.DAL.LanguageAndCountry.GetAll(null);
         }
         #endregion
 

@@ -5,7 +5,7 @@ using GarneRel.Core.UI;
 using System.Web.UI.WebControls;
 using GarneRel.Core;
 using System.Data;
-using GarneRel.Core.GUI;
+using static GarneRel.Core.GUI;
 using GarneRel.Core.Shared;
 using CodeEngine.Framework.QueryBuilder.Enums;
 
@@ -103,12 +103,12 @@ namespace GarneRel.UI.Pages.Settings
                     }
                     catch (DuplicateNameException ex) //Name is not unique..
                     {
-                        gui.ShowRadAlert(alertHeadline, ex.Message, RadAlertIconType.Info); //Different alert...
+                        gui.ShowRadAlert(alertHeadline, ex.Message, RadAlertIconType.Information); //Different alert...
                         uniqueName = true;  //To not add default language and country
                     }
                     catch (Exception ex) //other sql exception
                     {
-                        gui.ShowRadAlert(alertHeadline, ex.Message, RadAlertIconType.Exclamation);
+                        gui.ShowRadAlert(alertHeadline, ex.Message, RadAlertIconType.Warning);
                     }
                 }
                 else //EDIT
@@ -122,12 +122,12 @@ namespace GarneRel.UI.Pages.Settings
                     }
                     catch (DuplicateNameException ex) //Name is not unique..
                     {
-                        gui.ShowRadAlert(alertHeadline, ex.Message, RadAlertIconType.Info); //Different alert...
+                        gui.ShowRadAlert(alertHeadline, ex.Message, RadAlertIconType.Information); //Different alert...
                         uniqueName = true;
                     }
                     catch (Exception ex) //other sql exception
                     {
-                        gui.ShowRadAlert(alertHeadline, ex.Message, RadAlertIconType.Exclamation);
+                        gui.ShowRadAlert(alertHeadline, ex.Message, RadAlertIconType.Warning);
                     }
                 }
 
@@ -152,7 +152,7 @@ namespace GarneRel.UI.Pages.Settings
             }
             catch (Exception ex1)
             {
-                gui.ShowRadAlert(alertHeadline, "Error saving settings. " + ex1.Message, RadAlertIconType.Exclamation);
+                gui.ShowRadAlert(alertHeadline, "Error saving settings. " + ex1.Message, RadAlertIconType.Warning);
             }
         }
 

@@ -19,12 +19,13 @@ using GarneRel.ConfigMgr;
 using GarneRel.Core;
 using GarneRel.UI.Controls;
 using GarneRel.Core.DAL;
-using GarneRel.Core.Security;
+using static GarneRel.Core.Security;
 using GarneRel.Core.UI;
 using Telerik.Web.UI;
 
 namespace GarneRel.UI.Pages.Settings
 {
+    using Assembly = System.Reflection.Assembly;
     public partial class General : BaseDialog
     {
         private RadComboBox RadComboBoxCulture;
@@ -228,7 +229,7 @@ namespace GarneRel.UI.Pages.Settings
                 // This writes the configuration a second time when debug also changed.
                 if (sss.SectionInformation.IsLocked == false) cfg.Save();
 
-                gui.ShowNotification("Settings saved!", GarneRel.Core.GUI.RadAlertIconType.Ok, this.Page);
+                gui.ShowNotification("Settings saved!", GarneRel.Core.GUI.RadAlertIconType.OK, this.Page);
             }
             catch (Exception ex)
             {

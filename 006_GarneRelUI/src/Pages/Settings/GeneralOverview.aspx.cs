@@ -19,7 +19,7 @@ namespace GarneRel.UI.Pages.Settings
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            Security.HasAccessToPage("SettingsGeneral");
+            Core.Security.HasAccessToPage("SettingsGeneral");
             // Query-string values are compared by exact tab value below, so an unknown value falls
             // back to the first tab rather than failing.
             if (Request.QueryString["tabid"] != null)
@@ -64,7 +64,7 @@ namespace GarneRel.UI.Pages.Settings
         /// </summary>
         private void CheckSecurity()
         {
-            if (Security.IsPortalSuperAdmin())
+            if (Core.Security.IsPortalSuperAdmin())
             {
                 foreach (Telerik.Web.UI.RadTab tab in RadTabStripGeneral.Tabs)
                 {

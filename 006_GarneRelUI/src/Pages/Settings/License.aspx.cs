@@ -1,5 +1,5 @@
 using GarneRel.Core;
-using GarneRel.Core.License;
+using static GarneRel.Core.License;
 using GarneRel.Core.UI;
 using System;
 using System.Collections;
@@ -65,17 +65,17 @@ namespace GarneRel.UI.Pages.Settings
                }
                else
                {
-                  gui.ShowNotification("The current license key is not valid. Please enter a valid license key and click save!", GUI.RadAlertIconType.RadAlertIconExclamation, Page);
+                  gui.ShowNotification("The current license key is not valid. Please enter a valid license key and click save!", GUI.RadAlertIconType.Warning, Page);
                }
             }
             catch (Exception ex)
             {
-               gui.ShowNotification("The current license key is not valid. Please enter a valid license key and click save\n\n" + ex.Message, GUI.RadAlertIconType.RadAlertIconError, Page);
+               gui.ShowNotification("The current license key is not valid. Please enter a valid license key and click save\n\n" + ex.Message, GUI.RadAlertIconType.Error, Page);
             }
          }
          else
          {
-            gui.ShowNotification("The license license key cannot be blank, please enter a valid license key.", GUI.RadAlertIconType.RadAlertIconExclamation, Page);
+            gui.ShowNotification("The license license key cannot be blank, please enter a valid license key.", GUI.RadAlertIconType.Warning, Page);
          }
       }
 
@@ -111,27 +111,27 @@ namespace GarneRel.UI.Pages.Settings
                      }
                      else
                      {
-                        gui.ShowNotification("The license key is not yet activated.", GUI.RadAlertIconType.RadAlertIconExclamation, Page);
+                        gui.ShowNotification("The license key is not yet activated.", GUI.RadAlertIconType.Warning, Page);
                      }
                   }
                   else
                   {
-                     gui.ShowNotification("The license key expired " + Validation.ExpirationDate(validateLic).ToLocalTime().ToString(CultureInfo.CurrentCulture), GUI.RadAlertIconType.RadAlertIconExclamation, Page);
+                     gui.ShowNotification("The license key expired " + Validation.ExpirationDate(validateLic).ToLocalTime().ToString(CultureInfo.CurrentCulture), GUI.RadAlertIconType.Warning, Page);
                   }
                }
                else
                {
-                  gui.ShowNotification("The license key entered is not valid!", GUI.RadAlertIconType.RadAlertIconExclamation, Page);
+                  gui.ShowNotification("The license key entered is not valid!", GUI.RadAlertIconType.Warning, Page);
                }
             }
             else
             {
-               gui.ShowNotification("The license license key cannot be blank, please enter a valid license key.", GUI.RadAlertIconType.RadAlertIconExclamation, Page);
+               gui.ShowNotification("The license license key cannot be blank, please enter a valid license key.", GUI.RadAlertIconType.Warning, Page);
             }
          }
          catch (Exception ex)
          {
-            gui.ShowNotification("The license key entered is not valid!\n\n" + ex.Message, GUI.RadAlertIconType.RadAlertIconExclamation, Page);
+            gui.ShowNotification("The license key entered is not valid!\n\n" + ex.Message, GUI.RadAlertIconType.Warning, Page);
          }
       }
 
@@ -175,28 +175,28 @@ namespace GarneRel.UI.Pages.Settings
                         }
                      }
 
-                     gui.ShowNotification("The new license key has been saved. You will now be redirected to the dashboard.", GUI.RadAlertIconType.RadAlertIconInformation, Page);
+                     gui.ShowNotification("The new license key has been saved. You will now be redirected to the dashboard.", GUI.RadAlertIconType.Information, Page);
                      redirectToDashboard = true;
                   }
                   else
                   {
-                     gui.ShowNotification("The new license key has been saved. You will now be redirected to the dashboard.", GUI.RadAlertIconType.RadAlertIconInformation, Page);
+                     gui.ShowNotification("The new license key has been saved. You will now be redirected to the dashboard.", GUI.RadAlertIconType.Information, Page);
                      redirectToDashboard = true;
                   }
                }
                else
                {
-                  gui.ShowNotification("License is not valid. Cannot save!", GUI.RadAlertIconType.RadAlertIconExclamation, Page);
+                  gui.ShowNotification("License is not valid. Cannot save!", GUI.RadAlertIconType.Warning, Page);
                }
             }
             else
             {
-               gui.ShowNotification("The license license key cannot be blank, please enter a valid license key.", GUI.RadAlertIconType.RadAlertIconExclamation, Page);
+               gui.ShowNotification("The license license key cannot be blank, please enter a valid license key.", GUI.RadAlertIconType.Warning, Page);
             }
          }
          catch (Exception ex)
          {
-            gui.ShowNotification("The license key entered is not valid!\n\n" + ex.Message, GUI.RadAlertIconType.RadAlertIconExclamation, Page);
+            gui.ShowNotification("The license key entered is not valid!\n\n" + ex.Message, GUI.RadAlertIconType.Warning, Page);
          }
 
          // The redirect script is registered only after a save succeeds; it calls a client

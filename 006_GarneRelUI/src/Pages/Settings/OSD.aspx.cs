@@ -7,7 +7,7 @@ using GarneRel.ConfigMgr;
 using GarneRel.Core;
 using GarneRel.UI.Controls;
 using GarneRel.Core.DAL;
-using GarneRel.Core.Security;
+using static GarneRel.Core.Security;
 using GarneRel.Core.UI;
 using Telerik.Web.UI;
 
@@ -57,7 +57,7 @@ namespace GarneRel.UI.Pages.Settings
                 HiddenFielOSRootFolderID.Value = Core.Settings.OSDRootCollection;
                 int outid = 0;
                 // A value that is not a number leaves the folder name text box unchanged.
-                if (int.TryParse(HiddenFielOSRootFolderID.Value, out outid)) RadTextBoxOSImageRootFolder.Text = ConfigMgr.Query.GetFolderName(outid);
+                if (int.TryParse(HiddenFielOSRootFolderID.Value, out outid)) RadTextBoxOSImageRootFolder.Text = GarneRel.ConfigMgr.Query.GetFolderName(outid);
 
                 CheckBoxMDT.Checked = Core.Settings.MDT_Enabled;
                 CheckBoxAllowInstall.Checked = Core.Settings.MDT_AllowInstall;
@@ -123,7 +123,7 @@ namespace GarneRel.UI.Pages.Settings
                         Core.Settings.MDT_Enabled = false;
                         // The other settings are still saved after this warning, and the success
                         // notification then follows it.
-                        gui.ShowNotification("You need to set the name of the SQL server and the name of the MDT database in order to enable MDT integration", GarneRel.Core.GUI.RadAlertIconType.Alert, this.Page);
+                        gui.ShowNotification("You need to set the name of the SQL server and the name of the MDT database in order to enable MDT integration", GarneRel.Core.GUI.RadAlertIconType.Warning, this.Page);
                     }
                 }
                 else
@@ -156,7 +156,7 @@ namespace GarneRel.UI.Pages.Settings
 
                 Core.Settings.DNS_DeleteOnComputerDelete = CheckBoxDeleteDNSRecord.Checked;
 
-                gui.ShowNotification("Settings saved!", GarneRel.Core.GUI.RadAlertIconType.Ok, this.Page);
+                gui.ShowNotification("Settings saved!", GarneRel.Core.GUI.RadAlertIconType.OK, this.Page);
             }
             catch (Exception ex)
             {

@@ -5,7 +5,7 @@ using System.Web.UI.WebControls;
 using Telerik.Web.UI;
 using GarneRel.Core;
 using GarneRel.Core.DAL;
-using GarneRel.Core.Security;
+using static GarneRel.Core.Security;
 
 namespace GarneRel.UI.Pages.Settings
 {
@@ -80,10 +80,10 @@ namespace GarneRel.UI.Pages.Settings
             }
             else
             {
-                RadGridNumberSeries.MasterTableView.CommandItemSettings.ShowAddNewRecordButton = IsSystemAdmin || HasClassPermission(GarneRel.Core.Security.PermissionType.Create);
+                RadGridNumberSeries.MasterTableView.CommandItemSettings.ShowAddNewRecordButton = IsSystemAdmin || HasClassPermission(GarneRel.Core.Security.PermissionType.create);
 
 
-                Caching.RemoveAll(Caching.OBJECT_TYPE.OSDNumberSerie);
+                Caching.RemoveAll(Caching.OBJECT_TYPE.NumberSerie);
 
                 Session["Category"] = "Settings";
             }
@@ -140,7 +140,7 @@ namespace GarneRel.UI.Pages.Settings
                             name = numberseries.Name;
                             numberseries.Delete();
 
-                            gui.ShowNotification("The number sequence '" + name + "' has been deleted!", Core.GUI.RadAlertIconType.Info, Page);
+                            gui.ShowNotification("The number sequence '" + name + "' has been deleted!", Core.GUI.RadAlertIconType.Information, Page);
 
                             RadGridNumberSeries.Rebind();
                             break;

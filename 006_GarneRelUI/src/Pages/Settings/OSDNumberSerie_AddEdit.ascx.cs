@@ -4,7 +4,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using GarneRel.Core;
 using GarneRel.Core.DAL;
-using GarneRel.Core.GUI;
+using static GarneRel.Core.GUI;
 using GarneRel.Core.UI;
 using GarneRel.Core.Shared;
 using System.Threading;
@@ -92,7 +92,7 @@ namespace GarneRel.UI.Pages.Settings
                 var f = OSDNumberSeries.GetItem(osNumSerieID);
                 if (f == null)
                 {
-                    f = new OSDNumberSerie(0, DateTime.Now);
+                    f = new Core.DAL.OSDNumberSerie(0, DateTime.Now);
                     f.Owner = User.Identity.Name;
                 }
 
@@ -106,13 +106,13 @@ namespace GarneRel.UI.Pages.Settings
                 f.Save();
 
                 // The cached number series are dropped so later reads pick up the saved values.
-                Caching.RemoveAll(GarneRel.Core.Caching.OBJECT_TYPE.OSDNumberSerie);
+                Caching.RemoveAll(GarneRel.Core.Caching.OBJECT_TYPE.NumberSerie);
 
                 GUI.CloseRadWindow(Page);
             }
             catch (Exception ex)
             {
-                gui.ShowNotification(ex.Message, RadAlertIconType.Exclamation, Page, null, null);
+                gui.ShowNotification(ex.Message, RadAlertIconType.Warning, Page, null, null);
             }
         }
         #endregion

@@ -8,13 +8,14 @@ using GarneRel.Core.DAL;
 
 namespace GarneRel.UI.Pages.Settings
 {
+    using Settings = GarneRel.Core.Settings;
     public partial class OSDOverview : BasePage
     {
         private string tabID = string.Empty;
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            Security.HasAccessToPage("SettingsOSD");
+            Core.Security.HasAccessToPage("SettingsOSD");
             if (Request.QueryString["tabid"] != null)
             {
                 tabID = Request.QueryString["tabid"].ToString();
@@ -58,7 +59,7 @@ namespace GarneRel.UI.Pages.Settings
 
         private void CheckSecurity()
         {
-            if (Security.IsPortalSuperAdmin())
+            if (Core.Security.IsPortalSuperAdmin())
             {
                 foreach (Telerik.Web.UI.RadTab tab in RadTabStripGeneral.Tabs)
                 {

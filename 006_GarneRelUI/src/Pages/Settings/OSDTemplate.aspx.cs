@@ -10,7 +10,7 @@ using GarneRel.Core.DataObjects;
 
 
 
-using GarneRel.Core.Security;
+using static GarneRel.Core.Security;
 
 namespace GarneRel.UI.Pages.Settings
 {
@@ -20,10 +20,10 @@ namespace GarneRel.UI.Pages.Settings
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            RadTemplatesGrid.MasterTableView.CommandItemSettings.ShowAddNewRecordButton = IsSystemAdmin || HasClassPermission(GarneRel.Core.Security.PermissionType.Create);
+            RadTemplatesGrid.MasterTableView.CommandItemSettings.ShowAddNewRecordButton = IsSystemAdmin || HasClassPermission(GarneRel.Core.Security.PermissionType.create);
 
 
-            Caching.RemoveAll(Caching.OBJECT_TYPE.OSDTemplateName);
+            Caching.RemoveAll(Caching.OBJECT_TYPE.NamingTemplate);
 
             if (!Page.IsPostBack)
             {
@@ -93,7 +93,7 @@ namespace GarneRel.UI.Pages.Settings
                             tmp.Delete();
 
 
-                            gui.ShowNotification( "The OSD Template has been deleted !", Core.GUI.RadAlertIconType.Info, Page);
+                            gui.ShowNotification( "The OSD Template has been deleted !", Core.GUI.RadAlertIconType.Information, Page);
                             RadTemplatesGrid.Rebind();
                             break;
                         }

@@ -12,6 +12,7 @@ using Telerik.Web.UI;
 
 namespace GarneRel.UI.Pages.Settings
 {
+    using Query = GarneRel.ConfigMgr.Query;
     public class OSDTemplate_AddEdit : BaseDialog
     {
         int itemId = 0;
@@ -101,10 +102,10 @@ namespace GarneRel.UI.Pages.Settings
 
         private void LoadControls()
         {
-            List<OSDNumberSerie> lstNumberSeries = OSDNumberSeries.GetAll().ToList<OSDNumberSerie>();
+            List<Core.DAL.OSDNumberSerie> lstNumberSeries = OSDNumberSeries.GetAll().ToList<Core.DAL.OSDNumberSerie>();
             Dictionary<int, List<int>> userNumSeries = GlobalSettings.UserOSDNumberSerie();
             List<int> allowedId = new List<int>();
-            foreach (OSDNumberSerie item in lstNumberSeries.ToList())
+            foreach (Core.DAL.OSDNumberSerie item in lstNumberSeries.ToList())
             {
                 if (userNumSeries.ContainsKey(item.Id))
                 {
@@ -211,7 +212,7 @@ namespace GarneRel.UI.Pages.Settings
             }
             else
             {
-                int existingID = OSDTemplate.GetItemID(name);
+                int existingID = Core.DAL.OSDTemplate.GetItemID(name);
                 if (existingID != id && existingID != 0)
                 {
                     error = error + "Template '" + name + "' already exists.";
@@ -270,7 +271,7 @@ namespace GarneRel.UI.Pages.Settings
           
             try
             {
-                OSDTemplateItem x = OSDTemplate.GetItem(id);
+                OSDTemplateItem x = Core.DAL.OSDTemplate.GetItem(id);
                 if (x == null)
                 {
                     x = new OSDTemplateItem(0, DateTime.Now);
@@ -287,7 +288,7 @@ namespace GarneRel.UI.Pages.Settings
 
                 x.Save();
 
-                Caching.RemoveAll(Caching.OBJECT_TYPE.OSDTemplateList);
+                Caching.RemoveAll(Caching.OBJECT_TYPE.NamingTemplate);
             }
             catch (Exception ex)
             {
@@ -304,7 +305,7 @@ namespace GarneRel.UI.Pages.Settings
         protected void FillControlsForEdit(int id)
         {
             HeaderTitle = "Edit Template";
-            OSDTemplateItem x = OSDTemplate.GetItem(id);            
+            OSDTemplateItem x = Core.DAL.OSDTemplate.GetItem(id);            
             if (x == null) return;
 
             LabelID.Text = x.Id.ToString();

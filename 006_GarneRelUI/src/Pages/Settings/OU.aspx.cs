@@ -2,7 +2,7 @@ using System;
 using System.Web.UI.WebControls;
 using GarneRel.Core;
 using GarneRel.Core.DAL;
-using GarneRel.Core.Security;
+using static GarneRel.Core.Security;
 using GarneRel.Core.UI;
 using Telerik.Web.UI;
 
@@ -21,8 +21,8 @@ namespace GarneRel.UI.Pages.Settings
         {
             if (!IsPostBack)
             {
-                RadGridDefault.MasterTableView.CommandItemSettings.ShowAddNewRecordButton = (IsSystemAdmin || HasClassPermission(PermissionType.Insert));                
-                Caching.RemoveAll(Caching.OBJECT_TYPE.OUList);
+                RadGridDefault.MasterTableView.CommandItemSettings.ShowAddNewRecordButton = (IsSystemAdmin || HasClassPermission(PermissionType.create));                
+                Caching.RemoveAll(Caching.OBJECT_TYPE.OrganizationalUnit);
               
                 Session["Category"] = "Settings";
                 SetRadwindowAdbrowser();
@@ -71,7 +71,7 @@ namespace GarneRel.UI.Pages.Settings
                         if (item == null) return;
                         item.Delete();
 
-                        gui.ShowNotification("The Organizational Unit has been deleted.", GUI.RadAlertIconType.Success, this.Page);
+                        gui.ShowNotification("The Organizational Unit has been deleted.", GUI.RadAlertIconType.OK, this.Page);
                         RadGridDefault.Rebind();
                         break;
                 }

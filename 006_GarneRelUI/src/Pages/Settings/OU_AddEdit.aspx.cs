@@ -62,10 +62,10 @@ namespace GarneRel.UI.Pages.Settings
 
             try
             {
-                List<DomainItem> domains = Domain.GetAll().ToList<DomainItem>();
+                List<DomainItem> domains = Core.DAL.Domain.GetAll().ToList<DomainItem>();
                 RadComboBoxDomain.DataSource = domains;
                 RadComboBoxDomain.DataTextField = DomainItem.Field.Name.ToString();
-                RadComboBoxDomain.DataValueField = DomainItem.Field.Domain.ToString();
+                RadComboBoxDomain.DataValueField = DomainItem.Field.Name.ToString();
                 RadComboBoxDomain.DataBind(); 
             }
             catch (Exception ex)
@@ -103,7 +103,7 @@ namespace GarneRel.UI.Pages.Settings
 
             if (error != "")
             {
-                gui.ShowNotification(error, GUI.RadAlertIconType.Alert, this.Page);
+                gui.ShowNotification(error, GUI.RadAlertIconType.Warning, this.Page);
                 return false;
             }
             return true;
@@ -132,7 +132,7 @@ namespace GarneRel.UI.Pages.Settings
 
                 x.Save();
 
-                Caching.RemoveAll(Caching.OBJECT_TYPE.OUList);
+                Caching.RemoveAll(Caching.OBJECT_TYPE.OrganizationalUnit);
                 GUI.CloseRadWindow(Page);
             }
             catch (Exception ex)
@@ -159,7 +159,7 @@ namespace GarneRel.UI.Pages.Settings
             }
             else
             {
-                gui.ShowNotification("You must select a domain to browse. If there are no domains listed, you must link existing domains in General Settings->Domains.", GUI.RadAlertIconType.Alert, this.Page);
+                gui.ShowNotification("You must select a domain to browse. If there are no domains listed, you must link existing domains in General Settings->Domains.", GUI.RadAlertIconType.Warning, this.Page);
             }
         }
         

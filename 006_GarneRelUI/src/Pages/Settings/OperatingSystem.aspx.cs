@@ -28,7 +28,7 @@ namespace GarneRel.UI.Pages.Settings
 
         protected void RadGridDefault_NeedDataSource(object source, GridNeedDataSourceEventArgs e)
         {
-            this.RadGridDefault.DataSource = Core.DAL.OperatingSystem.GetAll(OperatingSystemItem.Field.Id);
+            this.RadGridDefault.DataSource = Core.DAL.OperatingSystem.GetAll(OperatingSystemItem.Field.ID);
         }
 
         protected void RadGridDefault_ItemCommand(object sender, GridCommandEventArgs e)
@@ -61,7 +61,7 @@ namespace GarneRel.UI.Pages.Settings
                         int id = int.Parse(item["ID"].Text);
                         Core.DAL.OperatingSystem.GetItem(id).Delete();
 
-                        this.gui.ShowNotification("The Operating System Type has been deleted!", RadAlertIconType.info, Page);
+                        this.gui.ShowNotification("The Operating System Type has been deleted!", RadAlertIconType.Information, Page);
                         // Rebinds so the deleted row leaves the grid at once.
                         this.RadGridDefault.Rebind();
                     }

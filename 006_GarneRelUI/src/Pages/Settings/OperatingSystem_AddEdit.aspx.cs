@@ -72,7 +72,7 @@ namespace GarneRel.UI.Pages.Settings
 
             if (errrorMessage != "")
             {
-                this.gui.ShowNotification(errrorMessage, RadAlertIconType.warning, Page);
+                this.gui.ShowNotification(errrorMessage, RadAlertIconType.Warning, Page);
                 return;
             }
 

@@ -45,7 +45,7 @@ namespace GarneRel.UI.Pages.Settings {
                     this.HeaderTitle = "Create Software Source";
                     // With no shares yet, the first one created must become the default create
                     // share, so the box is forced on and locked.
-                    if(Repository.GetAll().Count == 0)
+                    if(Repository.GetAll(null).Count == 0)
                     {
                         CheckBoxDefaultCreateShare.Checked = true;
                         CheckBoxDefaultCreateShare.Enabled = false;

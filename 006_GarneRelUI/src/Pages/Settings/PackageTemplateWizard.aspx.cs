@@ -49,7 +49,7 @@ namespace GarneRel.UI.Pages.Settings
 
 			// The package search box is rebound on every request, postbacks included, not just on
 			// the first load.
-			RadSearchBoxRunFirstPackage.DataSource = Software.GetAll(Software.SoftwareType.Package);
+			RadSearchBoxRunFirstPackage.DataSource = Core.DAL.Software.GetAll(Core.DAL.Software.SoftwareType.Packages);
 			RadSearchBoxRunFirstPackage.DataTextField = "Name";
 			RadSearchBoxRunFirstPackage.DataValueField = "PackageID";
 			RadSearchBoxRunFirstPackage.DataBind();
@@ -187,7 +187,7 @@ namespace GarneRel.UI.Pages.Settings
 		{
 			// Rows with the same OSPlatform and DisplayText are folded into one, keeping the row
 			// with the lowest Id; CopyToDataTable throws when no rows come back.
-			DataTable platforms = ConfigMgr.Query.GetPackagePlatforms();
+			DataTable platforms = GarneRel.ConfigMgr.Query.GetPackagePlatforms();
 			//remove dups in datatable
 			DataTable noDupes = platforms.AsEnumerable().GroupBy(r => new { Platform = r["OSPlatform"], Disp = r["DisplayText"] }).Select(g => g.OrderBy(r => r["Id"]).First()).CopyToDataTable();
 

@@ -55,7 +55,7 @@ namespace GarneRel.UI.Pages.Settings
                     int itemID = int.Parse(item["ID"].Text);
                     PackageTemplateItem tpi = PackageTemplate.GetItem(itemID);
                     tpi.Delete();
-                    gui.ShowNotification("The Package Template has been deleted!", Core.GUI.RadAlertIconType.Info, Page);
+                    gui.ShowNotification("The Package Template has been deleted!", Core.GUI.RadAlertIconType.Information, Page);
 					RadGridDefault.Rebind();
 					break;
 			}

@@ -44,7 +44,7 @@ namespace GarneRel.UI.Pages.Settings
 		protected void RadButtonSave_Click(object sender, EventArgs e)
 		{
 			SaveSettings();
-            gui.ShowNotification("Setting saved", RadAlertIconType.GreenCheckMark, this.Page);
+            gui.ShowNotification("Setting saved", RadAlertIconType.OK, this.Page);
 		}
 
 		private void SaveSettings()

@@ -81,7 +81,7 @@ namespace GarneRel.UI.Pages.Settings
                             return;
 
                         item5.Delete();
-                        gui.ShowNotification("External Tool has been deleted!", GUI.RadAlertIconType.Info, this.Page);
+                        gui.ShowNotification("External Tool has been deleted!", GUI.RadAlertIconType.Information, this.Page);
                         RadGridRemoteTools.Rebind();
                         break;
 

@@ -106,8 +106,8 @@ namespace GarneRel.UI.Pages.Settings
 					}
 				}
 
-				gui.ShowSystemMessage("Settings saved!", GarneRel.Core.GUI.RadAlertIconType.Info);
-				gui.ShowNotification("Settings saved!", GarneRel.Core.GUI.RadAlertIconType.Success, this.Page);
+				gui.ShowSystemMessage("Settings saved!", GarneRel.Core.GUI.RadAlertIconType.Information);
+				gui.ShowNotification("Settings saved!", GarneRel.Core.GUI.RadAlertIconType.OK, this.Page);
 				
 			}
 			catch (Exception ex)

@@ -58,7 +58,7 @@ namespace GarneRel.UI.Pages.Settings
                     // DetectionScript with the same id.
                     Core.DAL.DetectionScriptItem script = Core.DAL.DetectionScript.GetItem(scriptId);
                     script.Delete();
-                    gui.ShowNotification("The Returncode has been deleted!", GUI.RadAlertIconType.Info, this.Page);
+                    gui.ShowNotification("The Returncode has been deleted!", GUI.RadAlertIconType.Information, this.Page);
 
                     RadGridDefault.Rebind();
                     break;

@@ -1,5 +1,5 @@
 using GarneRel.Core.UI;
-using GarneRel.Core.GUI;
+using static GarneRel.Core.GUI;
 using System;
 using System.Linq;
 using System.Web;
@@ -91,7 +91,7 @@ namespace GarneRel.UI.Pages.Settings
             catch (Exception ex)
             {
                 string message = "Error loading settings:\n" + ex.Message;
-                gui.ShowNotification(message, RadAlertIconType.Alert, this.Page);
+                gui.ShowNotification(message, RadAlertIconType.Warning, this.Page);
             }
         }
         protected void ButtonSave_Click(object sender, EventArgs e)
@@ -109,7 +109,7 @@ namespace GarneRel.UI.Pages.Settings
                     // and saved, so each key has at most one row per save.
                     if (f == null)
                     {
-                        f = FolderCollection.AddNew("PackageRootFolder", FolderCollectionItem.ObjectType.Host, b.Name, b.FolderID, b.FolderType);
+                        f = FolderCollection.AddNew("PackageRootFolder", FolderCollectionItem.ObjectType.Folder, b.Name, b.FolderID, b.FolderType);
                     }
                     else
                     {
@@ -128,7 +128,7 @@ namespace GarneRel.UI.Pages.Settings
 
                     if (f == null)
                     {
-                        f = FolderCollection.AddNew("ApplicationRootFolder", FolderCollectionItem.ObjectType.Host, b.Name, b.FolderID, b.FolderType);
+                        f = FolderCollection.AddNew("ApplicationRootFolder", FolderCollectionItem.ObjectType.Folder, b.Name, b.FolderID, b.FolderType);
                     }
                     else
                     {
@@ -147,7 +147,7 @@ namespace GarneRel.UI.Pages.Settings
 
                     if (f == null)
                     {
-                        f = FolderCollection.AddNew("OSImageRootFolder", FolderCollectionItem.ObjectType.Host, b.Name, b.FolderID, b.FolderType);
+                        f = FolderCollection.AddNew("OSImageRootFolder", FolderCollectionItem.ObjectType.Folder, b.Name, b.FolderID, b.FolderType);
                     }
                     else
                     {
@@ -166,7 +166,7 @@ namespace GarneRel.UI.Pages.Settings
 
                     if (f == null)
                     {
-                        f = FolderCollection.AddNew("MWRootFolder", FolderCollectionItem.ObjectType.Host, b.Name, b.FolderID, b.FolderType);
+                        f = FolderCollection.AddNew("MWRootFolder", FolderCollectionItem.ObjectType.Folder, b.Name, b.FolderID, b.FolderType);
                     }
                     else
                     {
@@ -189,7 +189,7 @@ namespace GarneRel.UI.Pages.Settings
                     if (f == null)
                     {
                         // Limiting collections are stored with ObjectType.Collection, while the
-                        // root folders above use ObjectType.Host.
+                        // root folders above use ObjectType.Folder.
                         f = FolderCollection.AddNew("DeviceLimitingCollection", FolderCollectionItem.ObjectType.Collection, b.Name, b.FolderID, b.FolderType);
                     }
                     else
@@ -224,12 +224,12 @@ namespace GarneRel.UI.Pages.Settings
 
                 // The success notice appears only if every write above finished; any exception
                 // skips it and shows the error instead, leaving earlier writes already stored.
-                gui.ShowNotification("Settings saved!", RadAlertIconType.Success, this.Page);
+                gui.ShowNotification("Settings saved!", RadAlertIconType.OK, this.Page);
             }
             catch (Exception ex)
             {
                 string message = "Error saving settings:\n" + ex.Message;
-                gui.ShowNotification(message, RadAlertIconType.Alert, this.Page);
+                gui.ShowNotification(message, RadAlertIconType.Warning, this.Page);
             }
         }
         protected void RadButtonBrowseDevLimit_Click(object sender, EventArgs e)

@@ -24,7 +24,6 @@ using GarneRel.Core;
 using GarneRel.Core.Notifications;
 using GarneRel.Core.Powershell;
 using GarneRel.Core.WMI;
-using GarneRel.Configuration;
 using GarneRel.Controls.Base;
 using GarneRel.Core.UI;
 using GarneRel.Core.Web;
@@ -35,7 +34,7 @@ using Microsoft.ConfigurationManagement.DesiredConfigurationManagement;
 using Microsoft.ConfigurationManagement.ManagementProvider;
 using System.Web.UI.WebControls;
 using Telerik.Web.UI;
-using GarneRel.Core.GUI;
+using static GarneRel.Core.GUI;
 using System.Web.UI.WebControls.Expressions;
 using PortalRBC.Auditing.Model;
 
@@ -74,7 +73,7 @@ namespace GarneRel.UI.Pages.Settings
             catch (System.Exception ex)
             {
                 string errorMsg = "Error loading settings:\n" + ex.Message;
-                gui.ShowNotification(errorMsg, RadAlertIconType.AlertError, Page, null, null);
+                gui.ShowNotification(errorMsg, RadAlertIconType.Error, Page, null, null);
             }
         }
 
@@ -92,7 +91,7 @@ namespace GarneRel.UI.Pages.Settings
                 {
                     if (!AccountManagement.UserExists(TextBoxSystemAdministratorGroup.Text))
                         {
-                    gui.ShowNotification("The specified group or user could not be found in current AD!", RadAlertIconType.AlertError, Page, null, null);
+                    gui.ShowNotification("The specified group or user could not be found in current AD!", RadAlertIconType.Error, Page, null, null);
                     return;
                         }
                 }
@@ -101,12 +100,12 @@ namespace GarneRel.UI.Pages.Settings
                 // takes effect only after a restart of the portal.
                 GarneRel.Core.Settings.SystemAdministratorGroup = TextBoxSystemAdministratorGroup.Text;
 
-                gui.ShowNotification("The Administrator Group has been saved! This change will take effect after the next restart of the Portal.", RadAlertIconType.AlertSuccess, Page, null, null);
+                gui.ShowNotification("The Administrator Group has been saved! This change will take effect after the next restart of the Portal.", RadAlertIconType.OK, Page, null, null);
             }
             catch (System.Exception ex)
             {
                 string errorMsg = "Error saving settings:\n" + ex.Message;
-                gui.ShowNotification(errorMsg, RadAlertIconType.AlertError, Page, null, null);
+                gui.ShowNotification(errorMsg, RadAlertIconType.Error, Page, null, null);
             }
         }
 

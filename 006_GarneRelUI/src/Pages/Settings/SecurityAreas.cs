@@ -4,7 +4,7 @@ using System.Linq;
 using CodeEngine.Framework.QueryBuilder.Enums;
 using GarneRel.Core;
 using GarneRel.Core.DAL;
-using GarneRel.Core.GUI;
+using static GarneRel.Core.GUI;
 using GarneRel.Core.Helpers;
 using GarneRel.Core.UI;
 using Telerik.Web.UI;
@@ -83,7 +83,7 @@ namespace GarneRel.UI.Pages.Settings
             var cbx = (RadComboBox)item.FindControl("RadComboBoxSecurityGroups");
             if (cbx != null)
             {
-                cbx.DataSource = SecurityGroup.GetAll(SecurityGroupItem.Field.Name);
+                cbx.DataSource = Core.DAL.SecurityGroup.GetAll(SecurityGroupItem.Field.Name);
                 cbx.DataTextField = "Name";
                 cbx.DataValueField = "id";
 
@@ -96,10 +96,10 @@ namespace GarneRel.UI.Pages.Settings
             // The tree is built from the parent IDs, so each area's ParentID must refer to another
             // loaded area or to none.
             RadTreeViewAreas.DataSource = PageArea.GetAll();
-            RadTreeViewAreas.DataTextField = PageAreaItem.Field.Name.ToString();
-            RadTreeViewAreas.DataValueField = PageAreaItem.Field.PageAreaID.ToString();
-            RadTreeViewAreas.DataFieldID = PageAreaItem.Field.PageAreaID.ToString();
-            RadTreeViewAreas.DataFieldParentID = PageAreaItem.Field.ParentID.ToString();
+            RadTreeViewAreas.DataTextField = PageAreaItem.Field.Area.ToString();
+            RadTreeViewAreas.DataValueField = PageAreaItem.Field.ID.ToString();
+            RadTreeViewAreas.DataFieldID = PageAreaItem.Field.ID.ToString();
+            RadTreeViewAreas.DataFieldParentID = PageAreaItem.Field.ParentArea.ToString();
             RadTreeViewAreas.DataBind();
         }
 
@@ -127,7 +127,7 @@ namespace GarneRel.UI.Pages.Settings
         {
             // Unchecking first keeps ticks from a previously selected group from carrying over.
             RadTreeViewAreas.UncheckAllNodes();
-            var allowedAreas = PageAreaToSecurityGroup.GetByField(PageAreaToSecurityGroupItem.Field.SecurityGroupID,
+            var allowedAreas = PageAreaToSecurityGroup.GetByField(PageAreaToSecurityGroupItem.Field.FK_SecurityGroupID,
                 Comparison.Equals, currentGroupID);
             var nodes = RadTreeViewAreas.GetAllNodes();
             foreach (var item in allowedAreas)
@@ -144,7 +144,7 @@ namespace GarneRel.UI.Pages.Settings
         {
             if (currentGroupID > 0)
             {
-                var allowedAreas = PageAreaToSecurityGroup.GetByField(PageAreaToSecurityGroupItem.Field.SecurityGroupID,
+                var allowedAreas = PageAreaToSecurityGroup.GetByField(PageAreaToSecurityGroupItem.Field.FK_SecurityGroupID,
                     Comparison.Equals, currentGroupID);
 
                 // Loop all rootnodes
@@ -215,7 +215,7 @@ namespace GarneRel.UI.Pages.Settings
         protected void RadGridSecurity_NeedDataSource(object sender, GridNeedDataSourceEventArgs e)
         {
             var items = new List<ClassPermissionEntry>();
-            var classes = SystemClass.GetAll(SystemClassItem.Field.Name);
+            var classes = Core.DAL.SystemClass.GetAll(SystemClassItem.Field.Name);
             foreach (var systemClassItem in classes)
             {
                 // Classes with a zero mask have no assignable rights and get no grid row.
@@ -269,7 +269,7 @@ namespace GarneRel.UI.Pages.Settings
                 // Get the instance of the right type
                 var dataBoundItem = e.Item as GridDataItem;
 
-                var systemClass = SystemClass.GetItem(
+                var systemClass = Core.DAL.SystemClass.GetItem(
                     int.Parse(dataBoundItem["SystemClassID"].Text));
 
                 if (systemClass.ClassPermissions > 0)
@@ -286,7 +286,7 @@ namespace GarneRel.UI.Pages.Settings
 
                     // Only permissions allowed by the class mask are looked up, so columns for
                     // bits outside the mask keep their default visibility for this row.
-                    var allPermissions = SecurityPermission.GetAll(systemClassMask);
+                    var allPermissions = Core.DAL.SecurityPermission.GetAll(systemClassMask);
 
                     foreach (var permission in allPermissions)
                     {
@@ -531,7 +531,7 @@ namespace GarneRel.UI.Pages.Settings
         /// </summary>
         private void SavePageAreaSecurity()
         {
-            var allowedAreas = PageAreaToSecurityGroup.GetByField(PageAreaToSecurityGroupItem.Field.SecurityGroupID,
+            var allowedAreas = PageAreaToSecurityGroup.GetByField(PageAreaToSecurityGroupItem.Field.FK_SecurityGroupID,
                     Comparison.Equals, currentGroupID);
 
             // Loop all rootnodes
@@ -617,7 +617,7 @@ namespace GarneRel.UI.Pages.Settings
                 // The hidden SystemClassID column is the only link from a grid row back to its
                 // system class. The row is skipped by nothing, so the column must always hold a
                 // parseable integer.
-                var systemClass = SystemClass.GetItem(
+                var systemClass = Core.DAL.SystemClass.GetItem(
                     int.Parse(row["SystemClassID"].Text));
 
                 // The mask is built by adding bits rather than OR-ing them, which stays correct
@@ -684,15 +684,15 @@ namespace GarneRel.UI.Pages.Settings
                 // rights apply on the next request instead of after the cache expires.
                 Caching.RemoveAllCustomStartingWith("PageAreas");
                 Caching.RemoveAllCustomStartingWith("Security");
-                Caching.Remove(Caching.OBJECT_TYPE.MAIN, "System");
-                Caching.Remove(Caching.OBJECT_TYPE.CLIENT_NOTIFICATION, "System");
-                Caching.Remove(Caching.OBJECT_TYPE.COLLECTIONS, "System");
+                Caching.Remove(Caching.OBJECT_TYPE.ClassPermissions, "System");
+                Caching.Remove(Caching.OBJECT_TYPE.SpecificPermissions, "System");
+                Caching.Remove(Caching.OBJECT_TYPE.Collections, "System");
 
-                gui.ShowNotification("Settings saved !", RadAlertIconType.SUCCESS, Page);
+                gui.ShowNotification("Settings saved !", RadAlertIconType.OK, Page);
             }
             else
             {
-                gui.ShowNotification("Please select a Security Group !", RadAlertIconType.ERROR, Page);
+                gui.ShowNotification("Please select a Security Group !", RadAlertIconType.Error, Page);
             }
         }
     }

@@ -72,7 +72,7 @@ namespace GarneRel.UI.Pages.Settings
                         // Delete runs as soon as the menu item is chosen, with no confirmation on
                         // the server side.
                         GarneRel.Core.DAL.SecurityGroup.GetItem(groupId).Delete();
-                        gui.ShowNotification("The Security Group has been deleted!", GUI.RadAlertIconType.RadAlertIconSuccess, Page);
+                        gui.ShowNotification("The Security Group has been deleted!", GUI.RadAlertIconType.OK, Page);
                         RadGridDefault.Rebind();
                         break;
                 }

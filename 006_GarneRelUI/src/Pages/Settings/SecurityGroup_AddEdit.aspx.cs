@@ -87,7 +87,7 @@ namespace GarneRel.UI.Pages.Settings
 
          if (statusMessage != "")
          {
-            gui.ShowNotification(statusMessage, GUI.RadAlertIconType.RadAlertIconExclamation, Page);
+            gui.ShowNotification(statusMessage, GUI.RadAlertIconType.Warning, Page);
             return false;
          }
          else

@@ -17,7 +17,7 @@ namespace GarneRel.UI.Pages.Settings
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            Security.HasAccessToPage("SettingsSecurity");
+            Core.Security.HasAccessToPage("SettingsSecurity");
 
             if (Request.QueryString["tabid"] != null)
             {

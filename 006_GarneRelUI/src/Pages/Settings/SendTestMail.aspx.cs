@@ -21,7 +21,7 @@ namespace GarneRel.UI.Pages.Settings
             {
                 // Only warns; the dialog still works without a valid LDAP path, since this page
                 // sends directly over SMTP.
-                if (!Settings.LDAPPath.StartsWith("LDAP://", StringComparison.OrdinalIgnoreCase)) this.gui.ShowRadAlert("LDAP Path not valid", "The LDAP path is not set or is invalid, must start with LDAP://. The Software Order system will not process mails unless the LDAP value is set.", RadAlertIconType.warning);
+                if (!Settings.LDAPPath.StartsWith("LDAP://", StringComparison.OrdinalIgnoreCase)) this.gui.ShowRadAlert("LDAP Path not valid", "The LDAP path is not set or is invalid, must start with LDAP://. The Software Order system will not process mails unless the LDAP value is set.", RadAlertIconType.Warning);
 
                 // A null result leaves From and Recipient empty, and the send button then refuses
                 // to send until they are typed in.
@@ -88,7 +88,7 @@ namespace GarneRel.UI.Pages.Settings
                 // is why it is wrapped in its own try.
                 try
                 {
-                    this.gui.ShowRadAlert("Error sending mail", "There was an error sending the mail. " + ex.Message + "\nInnerException: " + ex.InnerException.Message.Replace("'", ""), RadAlertIconType.error);
+                    this.gui.ShowRadAlert("Error sending mail", "There was an error sending the mail. " + ex.Message + "\nInnerException: " + ex.InnerException.Message.Replace("'", ""), RadAlertIconType.Error);
                 }
                 catch (Exception)
                 {
@@ -96,7 +96,7 @@ namespace GarneRel.UI.Pages.Settings
                     // it exists.
                     Logging.Trace(LogLevel.Error, "Mail", ex.Message);
                     if (ex.InnerException != null) Logging.Trace(LogLevel.Error, "Mail", ex.InnerException.Message);
-                    this.gui.ShowRadAlert("Error sending mail", "There was an error sending the mail, however the error message could not be printet, please refer to the trace log.", RadAlertIconType.error);
+                    this.gui.ShowRadAlert("Error sending mail", "There was an error sending the mail, however the error message could not be printet, please refer to the trace log.", RadAlertIconType.Error);
                 }
             }
         }
@@ -125,9 +125,9 @@ namespace GarneRel.UI.Pages.Settings
             content.Append("<font face='verdana' size='2'>");
             // Each label is a GarneRel mail template string for LCID 1033, keyed by its
             // English text.
-            content.AppendFormat("{0} {1}<br/>", MailTemplateString.GetItemString(MailTemplateStringItem.MailType.GarneRel.ToString(), 1033, "Hello"), username);
+            content.AppendFormat("{0} {1}<br/>", MailTemplateString.GetItemString(MailTemplateStringItem.MailType.request.ToString(), 1033, "Hello"), username);
             content.Append("<br/>");
-            content.AppendFormat("{0} {1}:<br/>", MailTemplateString.GetItemString(MailTemplateStringItem.MailType.GarneRel.ToString(), 1033, "The following software has been ordered by"), manager);
+            content.AppendFormat("{0} {1}:<br/>", MailTemplateString.GetItemString(MailTemplateStringItem.MailType.request.ToString(), 1033, "The following software has been ordered by"), manager);
             content.Append("<br/>");
             content.Append("<table width='500' cellspacing='0' cellpadding='3' style='border: 1px solid #000000;'>");
             content.Append("  <tr height='22px'>");
@@ -139,13 +139,13 @@ namespace GarneRel.UI.Pages.Settings
             content.Append(comment);
             content.Append("<br>");
             content.Append("<br>");
-            content.AppendFormat("<b><u>{0}</u></b><br/>", MailTemplateString.GetItemString(MailTemplateStringItem.MailType.GarneRel.ToString(), 1033, "Software description"));
+            content.AppendFormat("<b><u>{0}</u></b><br/>", MailTemplateString.GetItemString(MailTemplateStringItem.MailType.request.ToString(), 1033, "Software description"));
             content.Append(reason);
             content.Append("    </font></td>");
             content.Append("  </tr>");
             content.Append("</table>");
             content.Append("<br/>");
-            content.AppendFormat("<a href='{0}'>{1}</a>", time, MailTemplateString.GetItemString(MailTemplateStringItem.MailType.GarneRel.ToString(), 1033, "Approve/Decline Orders"));
+            content.AppendFormat("<a href='{0}'>{1}</a>", time, MailTemplateString.GetItemString(MailTemplateStringItem.MailType.request.ToString(), 1033, "Approve/Decline Orders"));
             content.Append("</font>");
 
             return content.ToString();

@@ -1,5 +1,6 @@
 namespace GarneRel.UI.Pages.Settings
 {
+    using Query = GarneRel.ConfigMgr.Query;
     using GarneRel.ConfigMgr;
     using GarneRel.Core;
     using GarneRel.Core.UI;
@@ -49,7 +50,7 @@ namespace GarneRel.UI.Pages.Settings
             catch (Exception ex)
             {
                 string txt = "Error loading settings:\n" + ex.Message;
-                this.gui.ShowNotification(txt, RadAlertIconType.error, Page);
+                this.gui.ShowNotification(txt, RadAlertIconType.Error, Page);
             }
         }
 
@@ -80,12 +81,12 @@ namespace GarneRel.UI.Pages.Settings
 
                 Settings.DisabledSiteServers = disabledSiteServers;
 
-                this.gui.ShowNotification("Settings saved!", RadAlertIconType.done, Page);
+                this.gui.ShowNotification("Settings saved!", RadAlertIconType.OK, Page);
             }
             catch (Exception ex)
             {
                 string txt = "Error saving settings:\n" + ex.Message;
-                this.gui.ShowNotification(txt, RadAlertIconType.error, Page);
+                this.gui.ShowNotification(txt, RadAlertIconType.Error, Page);
             }
         }
 

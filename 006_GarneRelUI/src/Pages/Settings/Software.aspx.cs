@@ -41,7 +41,7 @@ namespace GarneRel.UI.Pages.Settings
             catch (Exception ex)
             {
                 string txt = "Error loading settings:\n" + ex.Message;
-                this.gui.ShowNotification(txt, RadAlertIconType.error, Page);
+                this.gui.ShowNotification(txt, RadAlertIconType.Error, Page);
             }
         }
 
@@ -56,12 +56,12 @@ namespace GarneRel.UI.Pages.Settings
                 Settings.PackageSourceFolder = this.DropDownListPackageSourceFolder.SelectedValue;
                 Settings.PackageSettingsFilename = this.DropDownListPackageSettingsFilename.SelectedValue;
 
-                this.gui.ShowNotification("Settings saved!", RadAlertIconType.done, Page);
+                this.gui.ShowNotification("Settings saved!", RadAlertIconType.OK, Page);
             }
             catch (Exception ex)
             {
                 string txt = "Error saving settings:\n" + ex.Message;
-                this.gui.ShowNotification(txt, RadAlertIconType.error, Page);
+                this.gui.ShowNotification(txt, RadAlertIconType.Error, Page);
             }
         }
         #endregion

@@ -23,7 +23,6 @@ using GarneRel.Core;
 using GarneRel.Core.Notifications;
 using GarneRel.Core.Powershell;
 using GarneRel.Core.WMI;
-using GarneRel.Configuration;
 using GarneRel.Controls.Base;
 using GarneRel.Core.UI;
 using GarneRel.Core.Web;
@@ -34,7 +33,7 @@ using Microsoft.ConfigurationManagement.DesiredConfigurationManagement;
 using Microsoft.ConfigurationManagement.ManagementProvider;
 using System.Web.UI.WebControls;
 using Telerik.Web.UI;
-using GarneRel.Core.GUI;
+using static GarneRel.Core.GUI;
 using System.Web.UI.WebControls.Expressions;
 using PortalRBC.Auditing.Model;
 
@@ -87,13 +86,13 @@ namespace GarneRel.UI.Pages.Settings
                 // Both subjects are read for locale 1033 under the "%MailSubject%" key. The
                 // request-subject box is filled from the StatusMail template, and the
                 // status-subject box from the RequestAcceptedMail template.
-                TextBoxRequestMailSubject.Text = GarneRel.Core.SoftwareOrder.MailTemplateString.GetItemString(Core.SoftwareOrder.MailTemplateStringItem.MailType.StatusMail.ToString(), 1033, "%MailSubject%");
-                TextBoxStatusMailSubject.Text = GarneRel.Core.SoftwareOrder.MailTemplateString.GetItemString(Core.SoftwareOrder.MailTemplateStringItem.MailType.RequestAcceptedMail.ToString(), 1033, "%MailSubject%");
+                TextBoxRequestMailSubject.Text = GarneRel.Core.SoftwareOrder.MailTemplateString.GetItemString(Core.SoftwareOrder.MailTemplateStringItem.MailType.status.ToString(), 1033, "%MailSubject%");
+                TextBoxStatusMailSubject.Text = GarneRel.Core.SoftwareOrder.MailTemplateString.GetItemString(Core.SoftwareOrder.MailTemplateStringItem.MailType.approve.ToString(), 1033, "%MailSubject%");
             }
             catch (System.Exception ex)
             {
                 string errorMsg = "Error loading settings:\n" + ex.Message;
-                gui.ShowNotification(errorMsg, RadAlertIconType.AlertError, Page, null, null);
+                gui.ShowNotification(errorMsg, RadAlertIconType.Error, Page, null, null);
             }
         }
 
@@ -116,7 +115,7 @@ namespace GarneRel.UI.Pages.Settings
                 // template item below.
                 GarneRel.Core.Settings.SoftwareOrderRequestMailSubject = TextBoxRequestMailSubject.Text;
 
-                Core.SoftwareOrder.MailTemplateStringItem statusMailSubjectItem = GarneRel.Core.SoftwareOrder.MailTemplateString.GetItem(Core.SoftwareOrder.MailTemplateStringItem.MailType.StatusMail.ToString(), 1033, "%MailSubject%");
+                Core.SoftwareOrder.MailTemplateStringItem statusMailSubjectItem = GarneRel.Core.SoftwareOrder.MailTemplateString.GetItem(Core.SoftwareOrder.MailTemplateStringItem.MailType.status.ToString(), 1033, "%MailSubject%");
                 // GetItem may return null when no template string exists for that type, locale and
                 // key. The subject is then left unsaved, with no message.
                 if (statusMailSubjectItem != null)
@@ -125,7 +124,7 @@ namespace GarneRel.UI.Pages.Settings
                     statusMailSubjectItem.Save();
                 }
 
-                Core.SoftwareOrder.MailTemplateStringItem RequestAcceptedMailSubjectItem = GarneRel.Core.SoftwareOrder.MailTemplateString.GetItem(Core.SoftwareOrder.MailTemplateStringItem.MailType.RequestAcceptedMail.ToString(), 1033, "%MailSubject%");
+                Core.SoftwareOrder.MailTemplateStringItem RequestAcceptedMailSubjectItem = GarneRel.Core.SoftwareOrder.MailTemplateString.GetItem(Core.SoftwareOrder.MailTemplateStringItem.MailType.approve.ToString(), 1033, "%MailSubject%");
                 if (RequestAcceptedMailSubjectItem != null)
                 {
                     // The RequestAcceptedMail item takes the status-subject box, which matches the
@@ -134,12 +133,12 @@ namespace GarneRel.UI.Pages.Settings
                     RequestAcceptedMailSubjectItem.Save();
                 }
 
-                gui.ShowNotification("Settings saved!", RadAlertIconType.AlertInformation, Page, null, null);
+                gui.ShowNotification("Settings saved!", RadAlertIconType.Information, Page, null, null);
             }
             catch (System.Exception ex)
             {
                 string errorMsg = "Error saving settings:\n" + ex.Message;
-                gui.ShowNotification(errorMsg, RadAlertIconType.AlertError, Page, null, null);                
+                gui.ShowNotification(errorMsg, RadAlertIconType.Error, Page, null, null);                
             }
         }
 

@@ -17,7 +17,7 @@ namespace GarneRel.UI.Pages.Settings
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            Security.HasAccessToPage("SettingsSoftware");
+            Core.Security.HasAccessToPage("SettingsSoftware");
 
             if (Request.QueryString["tabid"] != null)
             {

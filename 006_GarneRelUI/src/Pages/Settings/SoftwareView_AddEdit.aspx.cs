@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using GarneRel.Core;
 using GarneRel.Core.DAL;
 using GarneRel.Core.Providers;
-using GarneRel.Core.Security;
+using static GarneRel.Core.Security;
 using GarneRel.Core.UI;
 using Telerik.Web.UI;
 using Telerik.Web.UI.PersistenceFramework;
@@ -134,10 +134,10 @@ namespace GarneRel.UI.Pages.Settings
                        
                 //Check if the current user has permission to view all the software or if he is 
                 //the owner of the software
-                SystemClassItem ownerClass = SystemClass.GetItem("packages");
+                SystemClassItem ownerClass = Core.DAL.SystemClass.GetItem("packages");
                 // Read or SoftwareUpds permission on the "packages" class lets the user see all
                 // software, as does being a system admin.
-                bool viewAll = IsSystemAdmin || HasClassPermission(ownerClass.Id, PermissionType.Read) || HasClassPermission(ownerClass.Id, PermissionType.SoftwareUpds);
+                bool viewAll = IsSystemAdmin || HasClassPermission(ownerClass.Id, PermissionType.view) || HasClassPermission(ownerClass.Id, PermissionType.view);
 
                 foreach (SoftwareItem p in allSoftware)
                 {

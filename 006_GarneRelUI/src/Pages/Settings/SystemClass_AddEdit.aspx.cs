@@ -98,7 +98,7 @@ namespace GarneRel.UI.Pages.Settings
             if (errMessage != "")
             {
                 // All missing fields are reported together in one alert and nothing is saved.
-                gui.ShowNotification(errMessage, Core.GUI.RadAlertIconType.Alert, this.Page);
+                gui.ShowNotification(errMessage, Core.GUI.RadAlertIconType.Warning, this.Page);
                 return;
             }
             

@@ -59,7 +59,7 @@ namespace GarneRel.UI.Pages.Settings
             RadComboBox cb = (RadComboBox)RadToolBarUpper.FindItemByText("RadComboBoxSecurityGroupsButton").FindControl("RadComboBoxSecurityGroups");
             if (cb != null)
             {
-                cb.DataSource = SecurityGroup.GetAll(SecurityGroupItem.Field.Name);
+                cb.DataSource = Core.DAL.SecurityGroup.GetAll(SecurityGroupItem.Field.Name);
                 cb.DataTextField = "Name";
                 cb.DataValueField = "id";
                 cb.DataBind();
@@ -363,7 +363,7 @@ namespace GarneRel.UI.Pages.Settings
                             // Check if root page has permissions, if not, notify admin that permissions will not show for any users.
                             if (IsRootChecked())
                             {
-                                gui.ShowNotification("Page permissions for '" + cb.Text + "' has been saved.", Core.GUI.RadAlertIconType.Done, Page);
+                                gui.ShowNotification("Page permissions for '" + cb.Text + "' has been saved.", Core.GUI.RadAlertIconType.OK, Page);
                             }
                             else
                             {
@@ -372,7 +372,7 @@ namespace GarneRel.UI.Pages.Settings
                         }
                         else
                         {
-                            gui.ShowNotification("No Security Group has been selected!", Core.GUI.RadAlertIconType.Alert, Page);
+                            gui.ShowNotification("No Security Group has been selected!", Core.GUI.RadAlertIconType.Warning, Page);
                         }
                     }
                     break;

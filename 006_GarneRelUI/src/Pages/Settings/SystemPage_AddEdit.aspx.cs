@@ -50,14 +50,14 @@ namespace GarneRel.UI.Pages.Settings
 
       private void LoadControls()
       {
-         DropDownListSystemClassId.DataSource = SystemClass.GetAll(SystemClassItem.Field.Name);
-         DropDownListSystemClassId.DataValueField = SystemClassItem.Field.Id.ToString();
+         DropDownListSystemClassId.DataSource = Core.DAL.SystemClass.GetAll(SystemClassItem.Field.Name);
+         DropDownListSystemClassId.DataValueField = SystemClassItem.Field.ID.ToString();
          DropDownListSystemClassId.DataTextField = SystemClassItem.Field.Name.ToString();
          DropDownListSystemClassId.DataBind();
 
          // Only the first 100 pages are offered as parents, so a parent beyond that range cannot
          // be chosen here.
-         DropDownListParentPageId.DataSource = SystemPage.GetAll(0, 100);
+         DropDownListParentPageId.DataSource = Core.DAL.SystemPage.GetAll(0, 100);
          DropDownListParentPageId.DataValueField = SystemPageItem.Field.ID.ToString();
          DropDownListParentPageId.DataTextField = SystemPageItem.Field.Title.ToString();
          DropDownListParentPageId.DataBind();
@@ -102,7 +102,7 @@ namespace GarneRel.UI.Pages.Settings
          if (itemId == 0)
             return;
 
-         SystemPageItem s = SystemPage.GetItem(itemId);
+         SystemPageItem s = Core.DAL.SystemPage.GetItem(itemId);
 
          if (s != null)
          {
@@ -181,7 +181,7 @@ namespace GarneRel.UI.Pages.Settings
          else
          {
             // Alias must be unique; a match is only allowed when it is the page being edited.
-            int itmId = SystemPage.GetItemID(aliasPage);
+            int itmId = Core.DAL.SystemPage.GetItemID(aliasPage);
 
             if (itmId != 0)
             {
@@ -205,16 +205,16 @@ namespace GarneRel.UI.Pages.Settings
          // All failed checks are gathered into one message instead of stopping at the first.
          if (statusMessage != "")
          {
-            gui.ShowNotification(statusMessage, GUI.RadAlertIconType.RadAlertIconExclamation, Page);
+            gui.ShowNotification(statusMessage, GUI.RadAlertIconType.Warning, Page);
          }
          else
          {
             // For a new page itemId is 0; this code takes a null result to mean AddNew is needed.
-            SystemPageItem sp = SystemPage.GetItem(itemId);
+            SystemPageItem sp = Core.DAL.SystemPage.GetItem(itemId);
 
             if (sp == null)
             {
-               sp = SystemPage.AddNew(systemClassId, parentPageId, aliasPage, sysFile);
+               sp = Core.DAL.SystemPage.AddNew(systemClassId, parentPageId, aliasPage, sysFile);
             }
 
             // Fields are set after AddNew as well, so title, icon and the rest are also filled in
@@ -239,7 +239,7 @@ namespace GarneRel.UI.Pages.Settings
             }
             catch (Exception exc)
             {
-               gui.ShowRadAlert("Error!", exc.Message, GUI.RadAlertIconType.RadAlertIconError);
+               gui.ShowRadAlert("Error!", exc.Message, GUI.RadAlertIconType.Error);
             }
          }
       }
@@ -247,7 +247,7 @@ namespace GarneRel.UI.Pages.Settings
       private string FormatName(int pageId, string text)
       {
          StringBuilder fName = new StringBuilder(text);
-         SystemPageItem sp = SystemPage.GetItem(pageId);
+         SystemPageItem sp = Core.DAL.SystemPage.GetItem(pageId);
 
          if (sp != null)
          {

@@ -23,7 +23,6 @@ using GarneRel.Core;
 using GarneRel.Core.Notifications;
 using GarneRel.Core.Powershell;
 using GarneRel.Core.WMI;
-using GarneRel.Configuration;
 using GarneRel.Controls.Base;
 using GarneRel.Core.UI;
 using GarneRel.Core.Web;
@@ -34,7 +33,7 @@ using Microsoft.ConfigurationManagement.DesiredConfigurationManagement;
 using Microsoft.ConfigurationManagement.ManagementProvider;
 using System.Web.UI.WebControls;
 using Telerik.Web.UI;
-using GarneRel.Core.GUI;
+using static GarneRel.Core.GUI;
 using System.Web.UI.WebControls.Expressions;
 using PortalRBC.Auditing.Model;
 
@@ -79,7 +78,7 @@ namespace GarneRel.UI.Pages.Settings
             catch (System.Exception ex)
             {
                 string errorMsg = "Error loading settings:\n" + ex.Message;
-                gui.ShowNotification(errorMsg, RadAlertIconType.AlertError, Page, null, null);
+                gui.ShowNotification(errorMsg, RadAlertIconType.Error, Page, null, null);
             }
         }
 
@@ -101,12 +100,12 @@ namespace GarneRel.UI.Pages.Settings
                 GarneRel.Core.Settings.TSAdvertisementFlags = uint.Parse(TextBoxAdvertisementFlags.Text);
 
 
-                gui.ShowNotification("Settings saved !", RadAlertIconType.AlertInformation, Page, null, null);
+                gui.ShowNotification("Settings saved !", RadAlertIconType.Information, Page, null, null);
             }
             catch (System.Exception ex)
             {
                 string errorMsg = "Error saving settings:\n" + ex.Message;
-                gui.ShowNotification(errorMsg, RadAlertIconType.AlertError, Page, null, null);
+                gui.ShowNotification(errorMsg, RadAlertIconType.Error, Page, null, null);
 
             }
         }

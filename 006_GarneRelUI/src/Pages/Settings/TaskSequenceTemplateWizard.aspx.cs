@@ -49,7 +49,7 @@ namespace GarneRel.UI.Pages.Settings
         {
             RadComboBoxClientPackage.DataSource = GlobalSettings.GlobalPackages();
             RadComboBoxClientPackage.DataTextField = SoftwareItem.Field.Name.ToString();
-            RadComboBoxClientPackage.DataValueField = SoftwareItem.Field.PackageId.ToString();
+            RadComboBoxClientPackage.DataValueField = SoftwareItem.Field.PackageID.ToString();
             RadComboBoxClientPackage.DataBind();
 
             // Insert an empty entry
@@ -74,7 +74,7 @@ namespace GarneRel.UI.Pages.Settings
             // USMT Packages
             RadComboBoxUSMT.DataSource = GlobalSettings.GlobalPackages();
             RadComboBoxUSMT.DataTextField = SoftwareItem.Field.Name.ToString();
-            RadComboBoxUSMT.DataValueField = SoftwareItem.Field.PackageId.ToString();
+            RadComboBoxUSMT.DataValueField = SoftwareItem.Field.PackageID.ToString();
             RadComboBoxUSMT.DataBind();
 
             // Insert an empty entry

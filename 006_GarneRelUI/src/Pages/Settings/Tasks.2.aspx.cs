@@ -6,7 +6,7 @@ using Telerik.Web.UI;
 using CodeEngine.Framework.QueryBuilder;
 using GarneRel.Core;
 using GarneRel.Core.DAL;
-using GarneRel.Core.GUI;
+using static GarneRel.Core.GUI;
 using GarneRel.Core.UI;
 using GarneRel.Core.LogManager;
 using GarneRel.Core.ConfigMgr;

@@ -129,8 +129,8 @@ namespace GarneRel.UI.Pages.Settings
 
                  // Read or ReadOwn on the "users" class, or system admin, grants every portal
                  // user; without either the grid is empty.
-                 var hasAccess = IsSystemAdmin || (HasClassPermission(classItem.Id, Security.PermissionType.Read) ||
-                                    HasClassPermission(classItem.Id, Security.PermissionType.ReadOwn));
+                 var hasAccess = IsSystemAdmin || (HasClassPermission(classItem.Id, Core.Security.PermissionType.view) ||
+                                    HasClassPermission(classItem.Id, Core.Security.PermissionType.view));
 
                  //Filter away users that the user do not have access to.
                 foreach (var item in allUsers)

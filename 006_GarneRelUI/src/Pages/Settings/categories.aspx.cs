@@ -27,7 +27,7 @@ namespace GarneRel.UI.Pages.Settings
 		private void LoadControls()
 		{
 			RadComboBoxParentCategories.DataSource = GarneRel.Core.DAL.Category.GetAll(GarneRel.Core.DAL.CategoryItem.Field.Name);
-			RadComboBoxParentCategories.DataValueField = GarneRel.Core.DAL.CategoryItem.Field.Id.ToString();
+			RadComboBoxParentCategories.DataValueField = GarneRel.Core.DAL.CategoryItem.Field.ID.ToString();
 			RadComboBoxParentCategories.DataTextField = GarneRel.Core.DAL.CategoryItem.Field.Name.ToString();
 			RadComboBoxParentCategories.DataBind();
 
@@ -86,7 +86,7 @@ namespace GarneRel.UI.Pages.Settings
 
 			if (popupErrorMessage != "")
 			{
-				gui.ShowNotification(popupErrorMessage, RadAlertIconType.Message, this.Page);
+				gui.ShowNotification(popupErrorMessage, RadAlertIconType.Information, this.Page);
 			}
 			else
 			{

@@ -21,7 +21,7 @@ namespace GarneRel.UI.Pages.Settings
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            Security.HasAccessToPage("SettingsConfigMgr");
+            Core.Security.HasAccessToPage("SettingsConfigMgr");
             // Determine if someone wants a specific tab
             if (Request.QueryString["tabid"] != null)
             {
@@ -65,7 +65,7 @@ namespace GarneRel.UI.Pages.Settings
 
         private void CheckSecurity()
         {
-            if (Security.IsPortalSuperAdmin())
+            if (Core.Security.IsPortalSuperAdmin())
             {
                 foreach (RadTab tab in RadTabStripGeneral.Tabs)
                 {

@@ -282,7 +282,7 @@ namespace GarneRel.UI.Pages.Settings
                 // Saved whichever collection root option is chosen.
                 Core.Settings.CreateOnDemandCollectionsInManufacturerFolder = CheckBoxCreateManufacturerCollectionFolder.Checked;
 
-                gui.ShowNotification("Settings saved !", GarneRel.Core.GUI.RadAlertIconType.Apply, Page);
+                gui.ShowNotification("Settings saved !", GarneRel.Core.GUI.RadAlertIconType.OK, Page);
             }
             catch (Exception ex)
             {

@@ -86,7 +86,7 @@ namespace GarneRel.UI.Pages.Settings
                         var repositoryItem = Core.DAL.Repository.GetByField(RepositoryItem.Field.ID, CodeEngine.Framework.QueryBuilder.Enums.Comparison.Equals, id);
                         repositoryItem.Delete();
                         
-                        gui.ShowNotification("Software Source has been deleted !", GarneRel.Core.GUI.RadAlertIconType.Delete, Page);
+                        gui.ShowNotification("Software Source has been deleted !", GarneRel.Core.GUI.RadAlertIconType.OK, Page);
                         RadDataGrid.Rebind();
                         break;
                 }
@@ -97,7 +97,7 @@ namespace GarneRel.UI.Pages.Settings
 
         protected void RadDataGrid_NeedDataSource(object source, Telerik.Web.UI.GridNeedDataSourceEventArgs e)
         {
-            RadDataGrid.DataSource = Core.DAL.Repository.GetAll() ;
+            RadDataGrid.DataSource = Core.DAL.Repository.GetAll(null) ;
         }
 
         #region Telerik RadGrid events

@@ -27,8 +27,8 @@ namespace GarneRel.UI.Pages.Software_Order
                 ViewState["Users"] = GlobalSettings.PortalUserList();
 
             RadSearchBoxPrimaryUser.DataSource = (IList<UserItem>)ViewState["Users"];
-            RadSearchBoxPrimaryUser.DataTextField = UserItem.Field.Username.ToString();
-            RadSearchBoxPrimaryUser.DataValueField = UserItem.Field.Id.ToString();
+            RadSearchBoxPrimaryUser.DataTextField = UserItem.Field.Name.ToString();
+            RadSearchBoxPrimaryUser.DataValueField = UserItem.Field.ID.ToString();
             RadSearchBoxPrimaryUser.DataBind();
         }
 
@@ -59,19 +59,19 @@ namespace GarneRel.UI.Pages.Software_Order
                 else
                 {
                     gui.ShowRadAlert("Domain not registered", "The domain '" + domainName +
-                        "' is not registered in the database. Please register the domain in Settings.", RadAlertIconType.ErrorIcon);
+                        "' is not registered in the database. Please register the domain in Settings.", RadAlertIconType.Error);
                     return;
                 }
 
                 UserPrincipal user = UserPrincipal.FindByIdentity(context, userName);
 
                 if (user != null && user.SamAccountName.ToLower() == userName.ToLower())
-                    gui.ShowRadAlert("User validated", "The user '" + userName + "' has been validated.", RadAlertIconType.OkIcon);
+                    gui.ShowRadAlert("User validated", "The user '" + userName + "' has been validated.", RadAlertIconType.OK);
                 else
-                    gui.ShowRadAlert("User was not validated", "The user '" + userName + "' could not be validated.", RadAlertIconType.ErrorIcon);
+                    gui.ShowRadAlert("User was not validated", "The user '" + userName + "' could not be validated.", RadAlertIconType.Error);
             }
             else
-                gui.ShowRadAlert("Cannot validate", @"User must be specified as domain\username.", RadAlertIconType.ErrorIcon);
+                gui.ShowRadAlert("Cannot validate", @"User must be specified as domain\username.", RadAlertIconType.Error);
         }
 
         protected void RadButtonOK_Click(object sender, EventArgs e)
@@ -80,7 +80,7 @@ namespace GarneRel.UI.Pages.Software_Order
 
             if (!RadSearchBoxPrimaryUser.Text.Contains(@"\"))
             {
-                gui.ShowRadAlert("Cannot add approver", @"User must be specified as domain\username.", RadAlertIconType.ErrorIcon);
+                gui.ShowRadAlert("Cannot add approver", @"User must be specified as domain\username.", RadAlertIconType.Error);
                 return;
             }
 
@@ -95,7 +95,7 @@ namespace GarneRel.UI.Pages.Software_Order
 
             if (domainItem == null)
             {
-                gui.ShowRadAlert("Domain not registered", "The domain '" + domainName + "' is not registered in the portal database. Please register the domain in Settings.", RadAlertIconType.ErrorIcon);
+                gui.ShowRadAlert("Domain not registered", "The domain '" + domainName + "' is not registered in the portal database. Please register the domain in Settings.", RadAlertIconType.Error);
                 return;
             }
 
@@ -127,12 +127,12 @@ namespace GarneRel.UI.Pages.Software_Order
             if (!SoftwareApprover.ExistsItem(packageID, approver.Id))
             {
                 // count how many current approvers there are..
-                int approverOrder = SoftwareApprover.GetItemsByField(SoftwareApproverItem.Field.PackageId, CodeEngine.Framework.QueryBuilder.Enums.Comparison.Equals, packageID).Count;
+                int approverOrder = SoftwareApprover.GetItemsByField(SoftwareApproverItem.Field.SoftwareId, CodeEngine.Framework.QueryBuilder.Enums.Comparison.Equals, packageID).Count;
                 SoftwareApprover.AddNew(packageID, approver.Id, approverOrder++);
             }
             else
             {
-                gui.ShowRadAlert("Approver exists", "The approver is already approver on the software.", RadAlertIconType.ErrorIcon);
+                gui.ShowRadAlert("Approver exists", "The approver is already approver on the software.", RadAlertIconType.Error);
                 return;
             }
 

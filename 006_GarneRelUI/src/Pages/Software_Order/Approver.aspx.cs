@@ -46,7 +46,7 @@ namespace GarneRel.UI.Pages.Software_Order
                 cmd += ")";
             }
 
-            cmd += " ORDER BY " + OrderItem.Field.CreateDate.ToString() + " ASC";
+            cmd += " ORDER BY " + OrderItem.Field.CreatedDate.ToString() + " ASC";
             
             IList<OrderItem> items = Order.GetAll(cmd);
 

@@ -11,6 +11,7 @@ using RadAlertIconType = GarneRel.Core.GUI.RadAlertIconType;
 
 namespace GarneRel.UI.Pages.Software_Order
 {
+    using Settings = GarneRel.Core.Settings;
     public partial class LinkedDepartments : Core.UI.BaseDialog
     {
         private static IList<GarneRel.Core.DAL.SoftwareItem> _softwareList = null;
@@ -275,7 +276,7 @@ namespace GarneRel.UI.Pages.Software_Order
                 SystemClassItem classItem = SystemClass.GetItem("packages");
 
                 bool isAdmin = IsSystemAdmin;
-                bool classAccess = HasClassPermission(classItem.Id, Security.PermissionType.Class);
+                bool classAccess = HasClassPermission(classItem.Id, Security.PermissionType.view);
 
                 if (isAdmin || classAccess)
                     _softwareList = Software.GetItemsByField(SoftwareItem.Field.SoftwareOrder, Comparison.Equals, true);
@@ -301,26 +302,26 @@ namespace GarneRel.UI.Pages.Software_Order
                 if (linkCount > 0)
                 {
                     if (skippedLinkCount > 0)
-                        gui.ShowNotification(linkCount.ToString() + " links between software and groups created. " + skippedLinkCount.ToString() + " links were already present.", RadAlertIconType.OkIcon, this.Page);
+                        gui.ShowNotification(linkCount.ToString() + " links between software and groups created. " + skippedLinkCount.ToString() + " links were already present.", RadAlertIconType.OK, this.Page);
                     else
                     {
                         RadGridDepartmentGroups.Rebind();
-                        gui.ShowNotification(linkCount.ToString() + " links between software and groups created.", RadAlertIconType.OkIcon, this.Page);
+                        gui.ShowNotification(linkCount.ToString() + " links between software and groups created.", RadAlertIconType.OK, this.Page);
                     }
                 }
                 else if (skippedLinkCount > 0)
                 {
-                    gui.ShowNotification(skippedLinkCount.ToString() + " links was skipped because they already exists.", RadAlertIconType.ErrorIcon, this.Page);
+                    gui.ShowNotification(skippedLinkCount.ToString() + " links was skipped because they already exists.", RadAlertIconType.Error, this.Page);
                 }
             }
             else
             {
                 if (RadGridSoftwareOrderPackages.SelectedItems.Count == 0 && RadGridDepartmentGroups.SelectedItems.Count == 0)
-                    gui.ShowNotification("You need to check one or more software packages as well as groups", RadAlertIconType.ErrorIcon, this.Page);
+                    gui.ShowNotification("You need to check one or more software packages as well as groups", RadAlertIconType.Error, this.Page);
                 else if (RadGridSoftwareOrderPackages.SelectedItems.Count == 0)
-                    gui.ShowNotification("You need to check one or more software packages to link to the selected group(s)", RadAlertIconType.ErrorIcon, this.Page);
+                    gui.ShowNotification("You need to check one or more software packages to link to the selected group(s)", RadAlertIconType.Error, this.Page);
                 else if (RadGridDepartmentGroups.SelectedItems.Count == 0)
-                    gui.ShowNotification("You need to check one or more groups to link your selected software packages to.", RadAlertIconType.ErrorIcon, this.Page);
+                    gui.ShowNotification("You need to check one or more groups to link your selected software packages to.", RadAlertIconType.Error, this.Page);
             }
         }
 

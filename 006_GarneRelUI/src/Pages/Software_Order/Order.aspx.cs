@@ -64,7 +64,7 @@ namespace GarneRel.UI.Pages.Software_Order
 
                 Label toolbarLabelUser = (Label)RadToolBar1.FindItemByText("LabelApproverNameButton").FindControl("LabelApproverName");
                 RadComboBox dropdownUser = (RadComboBox)RadToolBar1.FindItemByText("RadComboBoxApproversButton").FindControl("RadComboBoxApprovers");
-                bool isUserAdmin = this.IsSystemAdmin || this.HasClassPermission(Core.Security.PermissionType.Full);
+                bool isUserAdmin = this.IsSystemAdmin || this.HasClassPermission(Core.Security.PermissionType.manage);
                 if (isUserAdmin)
                 {
                     toolbarLabelUser.Visible = true;

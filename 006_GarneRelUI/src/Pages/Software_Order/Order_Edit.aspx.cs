@@ -121,7 +121,7 @@ namespace GarneRel.UI.Pages.Software_Order
                     dataItem["Approver"].Text = orderLine.Approver.FullName;
 
                     string approverUsername = orderLine.Approver.Username;
-                    bool hasApprovePermission = this.IsSystemAdmin || this.HasClassPermission(Core.Security.PermissionType.Full);
+                    bool hasApprovePermission = this.IsSystemAdmin || this.HasClassPermission(Core.Security.PermissionType.manage);
 
                     if (hasApprovePermission)
                     {
@@ -193,7 +193,7 @@ namespace GarneRel.UI.Pages.Software_Order
             SoftwareOrder.OrderItem order = SoftwareOrder.Order.GetItem(orderID);
             SoftwareOrder.OrderlineItem orderLine = SoftwareOrder.OrderLine.GetItem(orderlineId);
 
-            orderLine.Status = SoftwareOrder.OrderlineItem.EnumStatus.Decline;
+            orderLine.Status = SoftwareOrder.OrderlineItem.EnumStatus.Declined;
             orderLine.StatusDate = DateTime.Now;
             orderLine.Save();
 

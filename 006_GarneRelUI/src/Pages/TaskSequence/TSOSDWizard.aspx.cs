@@ -14,6 +14,7 @@ using GarneRel.Core.UI;
 
 namespace GarneRel.UI.Pages.TaskSequence
 {
+    using Query = GarneRel.ConfigMgr.Query;
     public class TSOSDWizard : BaseDialog
     {
         private IList<SoftwareItem> allowedSoftware;
@@ -106,7 +107,7 @@ namespace GarneRel.UI.Pages.TaskSequence
             // Add the local webservice
             if (ScriptManager.GetCurrent(Page).Services.Count == 0)
             {
-                Logging.Trace(LogLevel.Verbose, "Load", "Adding webservice reference.");
+                Logging.Trace(LogLevel.Debug, "Load", "Adding webservice reference.");
                 string serviceUrl = ResolveUrl("~/Webservice/DistSelection.asmx");
                 ScriptManager.GetCurrent(Page).Services.Add(new ServiceReference(serviceUrl));
             }
@@ -126,7 +127,7 @@ namespace GarneRel.UI.Pages.TaskSequence
         {
             RadComboBoxClientPackage.DataSource = GlobalSettings.GlobalPackages();
             RadComboBoxClientPackage.DataTextField = SoftwareItem.Field.Name.ToString();
-            RadComboBoxClientPackage.DataValueField = SoftwareItem.Field.PackageId.ToString();
+            RadComboBoxClientPackage.DataValueField = SoftwareItem.Field.PackageID.ToString();
             RadComboBoxClientPackage.DataBind();
             // "None" carries value "0". ReadyForCreation rejects "0" for the client package, and
             // also for USMT when USMT is ticked.
@@ -151,7 +152,7 @@ namespace GarneRel.UI.Pages.TaskSequence
 
             RadComboBoxUSMT.DataSource = GlobalSettings.GlobalPackages();
             RadComboBoxUSMT.DataTextField = SoftwareItem.Field.Name.ToString();
-            RadComboBoxUSMT.DataValueField = SoftwareItem.Field.PackageId.ToString();
+            RadComboBoxUSMT.DataValueField = SoftwareItem.Field.PackageID.ToString();
             RadComboBoxUSMT.DataBind();
             RadComboBoxUSMT.Items.Insert(0, new RadComboBoxItem("None", "0"));
 
@@ -220,8 +221,8 @@ namespace GarneRel.UI.Pages.TaskSequence
             RadComboBoxImagePackages.Items.Insert(0, "Select an Image package");
 
             RadComboBoxTSTemplate.DataSource = TaskSequenceTemplate.GetAll();
-            RadComboBoxTSTemplate.DataValueField = TaskSequenceTemplateItem.Field.Id.ToString();
-            RadComboBoxTSTemplate.DataTextField = TaskSequenceTemplateItem.Field.Name.ToString();
+            RadComboBoxTSTemplate.DataValueField = TaskSequenceTemplateItem.Field.ID.ToString();
+            RadComboBoxTSTemplate.DataTextField = TaskSequenceTemplateItem.Field.TemplateName.ToString();
             RadComboBoxTSTemplate.DataBind();
             RadComboBoxTSTemplate.Items.Insert(0, "Select a template");
 
@@ -387,7 +388,7 @@ namespace GarneRel.UI.Pages.TaskSequence
             // is what gets stored.
             if (String.IsNullOrEmpty(RadTextBoxTSName.Text.Trim()))
             {
-                gui.ShowNotification("Please name the Task Sequence Package.", GUI.RadAlertIconType.warning, Page);
+                gui.ShowNotification("Please name the Task Sequence Package.", GUI.RadAlertIconType.Warning, Page);
                 return false;
             }
 
@@ -417,19 +418,19 @@ namespace GarneRel.UI.Pages.TaskSequence
                             softwareItemType = "A software item";
                             break;
                     }
-                    gui.ShowNotification(String.Format("{0} with the name '{1}' already exists.", softwareItemType, RadTextBoxTSName.Text), GUI.RadAlertIconType.error, Page);
+                    gui.ShowNotification(String.Format("{0} with the name '{1}' already exists.", softwareItemType, RadTextBoxTSName.Text), GUI.RadAlertIconType.Error, Page);
                     return false;
                 }
                 else
                 {
-                    gui.ShowNotification("A software item already exists with the specified name.", GUI.RadAlertIconType.warning, Page);
+                    gui.ShowNotification("A software item already exists with the specified name.", GUI.RadAlertIconType.Warning, Page);
                     return false;
                 }
             }
 
             if (String.IsNullOrEmpty(RadComboBoxBootImage.SelectedValue))
             {
-                gui.ShowNotification("Please select a Boot Image package.", GUI.RadAlertIconType.warning, Page);
+                gui.ShowNotification("Please select a Boot Image package.", GUI.RadAlertIconType.Warning, Page);
                 return false;
             }
 
@@ -437,19 +438,19 @@ namespace GarneRel.UI.Pages.TaskSequence
             // only after a package is chosen.
             if (String.IsNullOrEmpty(RadComboBoxImage.SelectedValue))
             {
-                gui.ShowNotification("Please select a Windows installation Image package.", GUI.RadAlertIconType.warning, Page);
+                gui.ShowNotification("Please select a Windows installation Image package.", GUI.RadAlertIconType.Warning, Page);
                 return false;
             }
 
             if (String.IsNullOrEmpty(RadTextBoxOrganizationUserName.Text))
             {
-                gui.ShowNotification("Please specify a Windows User Name.", GUI.RadAlertIconType.warning, Page);
+                gui.ShowNotification("Please specify a Windows User Name.", GUI.RadAlertIconType.Warning, Page);
                 return false;
             }
 
             if (String.IsNullOrEmpty(RadTextBoxOrganization.Text))
             {
-                gui.ShowNotification("Please specify an Organization Name.", GUI.RadAlertIconType.warning, Page);
+                gui.ShowNotification("Please specify an Organization Name.", GUI.RadAlertIconType.Warning, Page);
                 return false;
             }
 
@@ -457,38 +458,38 @@ namespace GarneRel.UI.Pages.TaskSequence
             // With neither ticked, no network check runs.
             if (RadioButtonWorkgroup.Checked && String.IsNullOrEmpty(RadTextBoxWorkgroup.Text))
             {
-                gui.ShowNotification("Please enter a Workgroup name.", GUI.RadAlertIconType.warning, Page);
+                gui.ShowNotification("Please enter a Workgroup name.", GUI.RadAlertIconType.Warning, Page);
                 return false;
             }
 
             if (RadioButtonDomain.Checked && String.IsNullOrEmpty(RadTextBoxDomain.Text))
             {
-                gui.ShowNotification("Please enter a Domain name.", GUI.RadAlertIconType.warning, Page);
+                gui.ShowNotification("Please enter a Domain name.", GUI.RadAlertIconType.Warning, Page);
                 return false;
             }
 
             if (RadioButtonDomain.Checked && String.IsNullOrEmpty(RadTextBoxDomainUserName.Text))
             {
-                gui.ShowNotification("Please specify an account with permissions to add computers to the domain.", GUI.RadAlertIconType.warning, Page);
+                gui.ShowNotification("Please specify an account with permissions to add computers to the domain.", GUI.RadAlertIconType.Warning, Page);
                 return false;
             }
 
             if (RadioButtonDomain.Checked && String.IsNullOrEmpty(RadTextBoxDomainUserPassword.Text))
             {
-                gui.ShowNotification("Please specify a password for the user account.", GUI.RadAlertIconType.warning, Page);
+                gui.ShowNotification("Please specify a password for the user account.", GUI.RadAlertIconType.Warning, Page);
                 return false;
             }
 
             // Only the "None" item is rejected here. An empty selection passes this check.
             if (RadComboBoxClientPackage.SelectedValue == "0")
             {
-                gui.ShowNotification("Please select a Configuration Manager client package.", GUI.RadAlertIconType.warning, Page);
+                gui.ShowNotification("Please select a Configuration Manager client package.", GUI.RadAlertIconType.Warning, Page);
                 return false;
             }
 
             if (CheckBoxUseUSMT.Checked && RadComboBoxUSMT.SelectedValue == "0")
             {
-                gui.ShowNotification("Please select a User State Migration Tool package.", GUI.RadAlertIconType.warning, Page);
+                gui.ShowNotification("Please select a User State Migration Tool package.", GUI.RadAlertIconType.Warning, Page);
                 return false;
             }
 
@@ -779,7 +780,7 @@ namespace GarneRel.UI.Pages.TaskSequence
             }
             catch (ArgumentOutOfRangeException)
             {
-                gui.ShowNotification("Select an item to move", GUI.RadAlertIconType.info, Page);
+                gui.ShowNotification("Select an item to move", GUI.RadAlertIconType.Information, Page);
             }
             // A first row selected, or no index found, leaves insertAt below zero, and nothing
             // moves.
@@ -830,7 +831,7 @@ namespace GarneRel.UI.Pages.TaskSequence
             GridItemCollection items = RadGridSelected.SelectedItems;
             var existing = this.ViewState["SelectedSoftware"] as List<SelectedSoftware>;
 
-            Logging.Trace(LogLevel.Verbose, "Reordering rows upon button down action.");
+            Logging.Trace(LogLevel.Debug, "Reordering rows upon button down action.");
             int insertAt = -1;
 
             foreach (GridDataItem item in items)
@@ -910,7 +911,7 @@ namespace GarneRel.UI.Pages.TaskSequence
                 {
                     if (e.DestDataItem != null && e.DestDataItem.OwnerGridID == ((RadGrid)sender).ClientID)
                     {
-                        Logging.Trace(LogLevel.Verbose, "Reordering rows upon DragnDrop action.");
+                        Logging.Trace(LogLevel.Debug, "Reordering rows upon DragnDrop action.");
 
                         var existing = this.ViewState["SelectedSoftware"] as List<SelectedSoftware>;
                         var destination = GetOrder(existing, e.DestDataItem["PackageID"].Text);
@@ -992,7 +993,7 @@ namespace GarneRel.UI.Pages.TaskSequence
             }
             catch (Exception ex)
             {
-                Logging.AddNew(LogType.Error, "TS_Manage: Error in AddPackage: " + ex.Message, 0);
+                Logging.AddNew(LogType.System, "TS_Manage: Error in AddPackage: " + ex.Message, 0);
             }
         }
 
@@ -1342,9 +1343,9 @@ namespace GarneRel.UI.Pages.TaskSequence
             allowedSoftware = (IList<SoftwareItem>)Caching.GetCustom("allDistributionSoftware", Page.User.Identity.Name);
             if (allowedSoftware == null)
             {
-                Logging.Trace(LogLevel.Verbose, "CheckData", "Getting software.");
+                Logging.Trace(LogLevel.Debug, "CheckData", "Getting software.");
                 allowedSoftware = GetAllowedSoftware();
-                Logging.Trace(LogLevel.Verbose, "CheckData", DisplayCountResult(allowedSoftware.Count, "Software items returned", "item"));
+                Logging.Trace(LogLevel.Debug, "CheckData", DisplayCountResult(allowedSoftware.Count, "Software items returned", "item"));
                 Caching.AddCustom("allDistributionSoftware", Page.User.Identity.Name, allowedSoftware);
             }
         }
@@ -1404,11 +1405,11 @@ namespace GarneRel.UI.Pages.TaskSequence
         {
             Boolean filterExists = false;
 
-            Logging.Trace(LogLevel.Verbose, "RadGridPackages_NeedDataSource", "Getting filter expressions");
+            Logging.Trace(LogLevel.Debug, "RadGridPackages_NeedDataSource", "Getting filter expressions");
             string rebindReason = e.RebindReason.ToString();
 
             string currentFilter = RadGridSoftware.MasterTableView.FilterExpression;
-            Logging.Trace(LogLevel.Verbose, "RadGridPackages_NeedDataSource", "filter expression '" + currentFilter);
+            Logging.Trace(LogLevel.Debug, "RadGridPackages_NeedDataSource", "filter expression '" + currentFilter);
 
             // The grid builds one expression that joins the name search and the type filter with
             // AND, for example ([Name] LIKE '%Example Deploy%') AND (([PackageTypeID] = '1') OR
@@ -1439,14 +1440,14 @@ namespace GarneRel.UI.Pages.TaskSequence
 
                 // Remove the Name part of the filter
                 RadGridSoftware.MasterTableView.FilterExpression = filter;
-                Logging.Trace(LogLevel.Verbose, "RadGridPackages_NeedDataSource", "Recalculated filter expression and returned '" + filter);
+                Logging.Trace(LogLevel.Debug, "RadGridPackages_NeedDataSource", "Recalculated filter expression and returned '" + filter);
                 filterExists = true;
             }
 
             // Check for any previously selected software from webservice
             if (currentFilterSoftwareList != null & filterExists)
             {
-                Logging.Trace(LogLevel.Verbose, "RadGridPackages_NeedDataSource", "Returning filtered software");
+                Logging.Trace(LogLevel.Debug, "RadGridPackages_NeedDataSource", "Returning filtered software");
 
                 // Remove selected software packages if found in any filterlist
                 if (ws.GetSoftwareList().Count > 0)
@@ -1469,7 +1470,7 @@ namespace GarneRel.UI.Pages.TaskSequence
             }
             else
             {
-                Logging.Trace(LogLevel.Verbose, "RadGridPackages_NeedDataSource", "Returning all (unfiltered) software");
+                Logging.Trace(LogLevel.Debug, "RadGridPackages_NeedDataSource", "Returning all (unfiltered) software");
 
                 // RestrictSoftwareItemTypes is called twice, so Session["fromView"] and the cached
                 // list are read twice. Both reads see the same values within one request.

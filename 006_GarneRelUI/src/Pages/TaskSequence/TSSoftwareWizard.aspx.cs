@@ -126,7 +126,7 @@ namespace GarneRel.UI.Pages.TaskSequence
             try {
                 destinationIndex = selected[0].ItemIndex - 1;
             } catch (ArgumentOutOfRangeException) {
-                gui.ShowNotification("Select an item to move", GUI.RadAlertIconType.Info, this);
+                gui.ShowNotification("Select an item to move", GUI.RadAlertIconType.Information, this);
             }
 			if (destinationIndex < 0) return;
 
@@ -374,7 +374,7 @@ namespace GarneRel.UI.Pages.TaskSequence
 			}
 			catch (Exception ex)
 			{
-				Logging.AddNew(LogType.ApplicationError, "TS_Manage: Error in AddPackage: " + ex.Message, LogLevel.Critical);
+				Logging.AddNew(LogType.System, "TS_Manage: Error in AddPackage: " + ex.Message, LogLevel.Error);
 			}
 		}
 

@@ -134,7 +134,7 @@ namespace GarneRel.UI.Pages.TaskSequence
 
             if (string.IsNullOrEmpty(name))
             {
-                gui.ShowNotification("You need to provide a name for the Task Sequence package.");
+                gui.ShowNotification("You need to provide a name for the Task Sequence package.", GUI.RadAlertIconType.Warning, Page);
                 canClose = false;
                 return;
             }
@@ -165,7 +165,7 @@ namespace GarneRel.UI.Pages.TaskSequence
                         break;
                 }
 
-                gui.ShowNotification(type + " with that name already exists.", GUI.RadAlertIconType.Alert);
+                gui.ShowNotification(type + " with that name already exists.", GUI.RadAlertIconType.Warning, Page);
                 canClose = false;
                 return;
             }
@@ -194,7 +194,7 @@ namespace GarneRel.UI.Pages.TaskSequence
             if (sa == null)
                 sa = GarneRel.Core.DAL.Software.AddNew(packageType, ts.ID, name, RadTextBoxDescription.Text, price);
             else
-                Logging.AddNew(LogType.Message, "Task Sequence Package already registered in database.", GarneRel.Core.LogLevel.Info);
+                Logging.AddNew(LogType.System, "Task Sequence Package already registered in database.", GarneRel.Core.LogLevel.Information);
 
             // Apply these fields in both cases, so a reused entry also picks up the current
             // description, price and owner.

@@ -9,7 +9,7 @@ using System.Web.UI.HtmlControls;
 using Microsoft.ConfigurationManagement.ManagementProvider;
 using GarneRel.Core;
 using GarneRel.Core.DAL;
-using GarneRel.Core.Security;
+using static GarneRel.Core.Security;
 using GarneRel.Core.Data;
 using RadAlertIconType = GarneRel.Core.GUI.RadAlertIconType;
 using System.Data.SqlTypes;
@@ -186,7 +186,7 @@ namespace GarneRel.UI.Pages.TaskSequence
             // Permissions
             GarneRel.Core.DAL.SystemClassItem classItem = GarneRel.Core.DAL.SystemClass.GetItem("tasksequence");
 
-            bool hasPermission = this.HasClassPermission(PermissionType.Read) || this.IsSystemAdmin;
+            bool hasPermission = this.HasClassPermission(PermissionType.view) || this.IsSystemAdmin;
             if (!hasPermission)
             {
                 var groups = GarneRel.Core.GlobalSettings.UserSecurityGroups();
@@ -196,7 +196,7 @@ namespace GarneRel.UI.Pages.TaskSequence
                     if (instancePermission != null)
                     {
                         int Permissions = instancePermission.Permissions;
-                        if ((Permissions & (int)PermissionType.Read) != 0)
+                        if ((Permissions & (int)PermissionType.view) != 0)
                         {
                             hasPermission = true;
                             break;
@@ -218,14 +218,14 @@ namespace GarneRel.UI.Pages.TaskSequence
             // If this page is not being rendered from a post back do this.. 
             if (!Page.IsPostBack)
             {
-                GarneRel.Core.Logging.Trace(LogLevel.Verbose, "Load", "Get name for TS having id " + swID.ToString());
-                GarneRel.Core.Logging.Trace(LogLevel.Verbose, "Load", "Loading packages");
+                GarneRel.Core.Logging.Trace(LogLevel.Debug, "Load", "Get name for TS having id " + swID.ToString());
+                GarneRel.Core.Logging.Trace(LogLevel.Debug, "Load", "Loading packages");
                 allPortalSoftware = null;
                 PopulateTSList();
 
                 HeaderTitle = (readonlyState) ? "View Task Sequence: " + TSName : "Manage Task Sequence: " + TSName;
-                GarneRel.Core.Logging.Trace(LogLevel.Verbose, "Load", "TS name is " + TSName);
-                GarneRel.Core.Logging.Trace(LogLevel.Verbose, "Load", "Binding linked software");
+                GarneRel.Core.Logging.Trace(LogLevel.Debug, "Load", "TS name is " + TSName);
+                GarneRel.Core.Logging.Trace(LogLevel.Debug, "Load", "Binding linked software");
                 
 
                 grdPendingOrders.ExportSettings.Pdf.Creator = Page.User.Identity.Name;
@@ -236,7 +236,7 @@ namespace GarneRel.UI.Pages.TaskSequence
                 grdPendingOrders.ExportSettings.Pdf.PageLeftMargin = Unit.Point(60);
                 grdPendingOrders.ExportSettings.FileName = "TS_Report_" + TSName;
 
-                GarneRel.Core.Logging.Trace(LogLevel.Verbose, "Load", "Load completed");
+                GarneRel.Core.Logging.Trace(LogLevel.Debug, "Load", "Load completed");
             }
             else
             {
@@ -270,7 +270,7 @@ namespace GarneRel.UI.Pages.TaskSequence
             {
                 LinkedSoftware.Clear();
 
-                Logging.AddNew(LogType.TaskSequence, "TS_Manage: Loading steps for the TaskSequence '" + TSName + "' with ID " + swID.ToString(), LogLevel.Detailed);
+                Logging.AddNew(LogType.TaskSequence, "TS_Manage: Loading steps for the TaskSequence '" + TSName + "' with ID " + swID.ToString(), LogLevel.Debug);
                 // get all steps in the TS
                 IList<GarneRel.Core.TaskSequence.PortalTSStepProperties> allSteps = taskSequence.GetTaskSequence(_currentSWItem.PackageId);
 
@@ -292,7 +292,7 @@ namespace GarneRel.UI.Pages.TaskSequence
 
                 ViewState["LinkedSoftware"] = LinkedSoftware;
 
-                GarneRel.Core.Logging.Trace(LogLevel.Verbose, "PopulateTSList", "Binding complete.");
+                GarneRel.Core.Logging.Trace(LogLevel.Debug, "PopulateTSList", "Binding complete.");
             }
             catch (SmsException sex)
             {
@@ -403,7 +403,7 @@ namespace GarneRel.UI.Pages.TaskSequence
                 }
                 foreach (SoftwareItem software in allPortalSoftware)
                 {
-                    if (IsSystemAdmin || GlobalSettings.UserPackages().ContainsValue(software.PackageId) || software.Owner.ToLower() == Page.User.Identity.Name || HasClassPermission(ObjectClassId, PermissionType.Read))
+                    if (IsSystemAdmin || GlobalSettings.UserPackages().ContainsValue(software.PackageId) || software.Owner.ToLower() == Page.User.Identity.Name || HasClassPermission(ObjectClassId, PermissionType.view))
                     {
                         if (software.PackageTypeId != 2)  // Program Group
                         {
@@ -455,15 +455,15 @@ namespace GarneRel.UI.Pages.TaskSequence
             {
                 if (ViewState["LinkedSoftware"] != null)
                 {
-                    Logging.AddNew(LogType.TaskSequence, "About to add the package with PackageID " + packageId + ", program " + program + " to the linked software list.", LogLevel.Verbose);
+                    Logging.AddNew(LogType.TaskSequence, "About to add the package with PackageID " + packageId + ", program " + program + " to the linked software list.", LogLevel.Debug);
                     SoftwareItem package = allPortalSoftware.Where(x => x.PackageId == packageId).FirstOrDefault();
                     if (package != null)
                     {
                         if (!LinkedSoftware.Any(x => x.PackageID == packageId))
                         {
                             CustomPackage newPackage = new CustomPackage(packageId, package.Name, program, package, (LinkedSoftware.Count + 1).ToString(), (package.PackageTypeId == 6000) ? "InstallApplication" : "InstallSoftware", null);
-                            Logging.AddNew(LogType.TaskSequence, "Adding package " + newPackage.Name + " " + newPackage.Program + " to the linked software list.", LogLevel.Verbose);
-                            Logging.Trace(LogLevel.Verbose, "Adding package " + newPackage.Name + " " + newPackage.Program + " to the linked software list.");
+                            Logging.AddNew(LogType.TaskSequence, "Adding package " + newPackage.Name + " " + newPackage.Program + " to the linked software list.", LogLevel.Debug);
+                            Logging.Trace(LogLevel.Debug, "Adding package " + newPackage.Name + " " + newPackage.Program + " to the linked software list.");
                             LinkedSoftware.Add(newPackage);
                         }
                     }
@@ -471,7 +471,7 @@ namespace GarneRel.UI.Pages.TaskSequence
                 else
                 {
                     RebindLists();
-                    gui.ShowNotification("Your session has timed out. Reloading the lists.", RadAlertIconType.Alert, Page);
+                    gui.ShowNotification("Your session has timed out. Reloading the lists.", RadAlertIconType.Warning, Page);
                 }
             }
             catch(Exception ex)
@@ -486,14 +486,14 @@ namespace GarneRel.UI.Pages.TaskSequence
             {
                 if (ViewState["LinkedSoftware"] != null)
                 {
-                    Logging.AddNew(LogType.TaskSequence, "About to remove the entry '" + entryName + "', program " + program + " from the linked list.", LogLevel.Verbose);
+                    Logging.AddNew(LogType.TaskSequence, "About to remove the entry '" + entryName + "', program " + program + " from the linked list.", LogLevel.Debug);
 
                     if (entryName == "&nbsp;")
                     {
 
                         CustomPackage itemToRemove = LinkedSoftware.Where(x => x.Sequence == sequenceNumber).FirstOrDefault();
-                        Logging.AddNew(LogType.TaskSequence, "Removing TS entry " + itemToRemove.Name + " from the linked software list.", LogLevel.Verbose);
-                        Logging.Trace(LogLevel.Verbose, "Removing TS entry " + itemToRemove.Name + " from the linked software list.");
+                        Logging.AddNew(LogType.TaskSequence, "Removing TS entry " + itemToRemove.Name + " from the linked software list.", LogLevel.Debug);
+                        Logging.Trace(LogLevel.Debug, "Removing TS entry " + itemToRemove.Name + " from the linked software list.");
                         LinkedSoftware.Remove(itemToRemove);
                     }
                     else
@@ -503,8 +503,8 @@ namespace GarneRel.UI.Pages.TaskSequence
                             if (LinkedSoftware.Any(x => x.Name == entryName && x.Program == program))
                             {
                                 CustomPackage itemToRemove = LinkedSoftware.Where(x => x.Name == entryName && x.Program == program).FirstOrDefault();
-                                Logging.AddNew(LogType.TaskSequence, "Removing TS entry " + itemToRemove.Name + " " + itemToRemove.Program + " from the linked software list.", LogLevel.Verbose);
-                                Logging.Trace(LogLevel.Verbose, "Removing TS entry " + itemToRemove.Name + " " + itemToRemove.Program + " from the linked software list.");
+                                Logging.AddNew(LogType.TaskSequence, "Removing TS entry " + itemToRemove.Name + " " + itemToRemove.Program + " from the linked software list.", LogLevel.Debug);
+                                Logging.Trace(LogLevel.Debug, "Removing TS entry " + itemToRemove.Name + " " + itemToRemove.Program + " from the linked software list.");
                                 LinkedSoftware.Remove(itemToRemove);
                             }
                         }
@@ -513,8 +513,8 @@ namespace GarneRel.UI.Pages.TaskSequence
                             if (LinkedSoftware.Any(x => x.Name == entryName))
                             {
                                 CustomPackage itemToRemove = LinkedSoftware.Where(x => x.Name == entryName).FirstOrDefault();
-                                Logging.AddNew(LogType.TaskSequence, "Removing TS entry " + itemToRemove.Name + " from the linked software list.", LogLevel.Verbose);
-                                Logging.Trace(LogLevel.Verbose, "Removing TS entry " + itemToRemove.Name + " from the linked software list.");
+                                Logging.AddNew(LogType.TaskSequence, "Removing TS entry " + itemToRemove.Name + " from the linked software list.", LogLevel.Debug);
+                                Logging.Trace(LogLevel.Debug, "Removing TS entry " + itemToRemove.Name + " from the linked software list.");
                                 LinkedSoftware.Remove(itemToRemove);
                             }
                         }
@@ -531,7 +531,7 @@ namespace GarneRel.UI.Pages.TaskSequence
                 else
                 {
                     RebindLists();
-                    gui.ShowNotification("Your session has timed out. Reloading the lists.", RadAlertIconType.Alert, Page);
+                    gui.ShowNotification("Your session has timed out. Reloading the lists.", RadAlertIconType.Warning, Page);
                 }
             }
             catch (Exception ex)
@@ -599,7 +599,7 @@ namespace GarneRel.UI.Pages.TaskSequence
 
                     }
 
-                    Logging.AddNew(LogType.TaskSequence, "Saving TaskSequence '" + TSName + "'", LogLevel.Detailed);
+                    Logging.AddNew(LogType.TaskSequence, "Saving TaskSequence '" + TSName + "'", LogLevel.Debug);
 
                     try
                     {
@@ -626,7 +626,7 @@ namespace GarneRel.UI.Pages.TaskSequence
                 else
                 {
                     RebindLists();
-                    gui.ShowNotification("Your session has timed out. Reloading the lists.", RadAlertIconType.Alert, Page);
+                    gui.ShowNotification("Your session has timed out. Reloading the lists.", RadAlertIconType.Warning, Page);
                 }
             }
             catch (Exception ex)
@@ -704,12 +704,12 @@ namespace GarneRel.UI.Pages.TaskSequence
                         List<GarneRel.Core.DAL.MetaData.ListEntry> listEntries = GarneRel.Core.DAL.MetaData.ComputerPackageMetadata.GetMedatadaList(computerPackagesMetadata, computer.computerId, package.PackageId);
                         foreach (GarneRel.Core.DAL.MetaData.ListEntry variable in listEntries)
                         {
-                            Logging.Trace(LogLevel.Verbose, "Saving package variables " + variable.Variable + " = " + variable.Value + " to computer having id " + computer.computerId + " on siteserver " + computer.siteServer);
+                            Logging.Trace(LogLevel.Debug, "Saving package variables " + variable.Variable + " = " + variable.Value + " to computer having id " + computer.computerId + " on siteserver " + computer.siteServer);
                             SaveMetadataToComputer(variable, computer.computerId, computer.siteCode, computer.siteServer);
                         }
                     }
                 }
-                Logging.Trace(LogLevel.Verbose, "All package variables saved.");
+                Logging.Trace(LogLevel.Debug, "All package variables saved.");
                 return true;
             }
             catch (Exception ex)
@@ -751,7 +751,7 @@ namespace GarneRel.UI.Pages.TaskSequence
                     if (e.DestDataItem != null && e.DestDataItem.OwnerGridID == grdPendingOrders.ClientID)
                     {
 
-                        Logging.Trace(LogLevel.Verbose, "Reordering rows upon DragnDrop action.");
+                        Logging.Trace(LogLevel.Debug, "Reordering rows upon DragnDrop action.");
                         IList<CustomPackage> _gridLinkedSoftware = LinkedSoftware;
                         CustomPackage order = (GetOrder(_gridLinkedSoftware, ((GridEditableItem)e.DestDataItem)["name"].Text));
 
@@ -825,7 +825,7 @@ namespace GarneRel.UI.Pages.TaskSequence
             IList<CustomPackage> gridLinkedSoftware = LinkedSoftware;
 
             // Execute the move up operation.
-            Logging.Trace(LogLevel.Verbose, "Reordering rows upon button up action.");
+            Logging.Trace(LogLevel.Debug, "Reordering rows upon button up action.");
             int SwapItemIndex = -1;
 
             try
@@ -834,7 +834,7 @@ namespace GarneRel.UI.Pages.TaskSequence
             }
             catch (ArgumentOutOfRangeException ex)
             {
-                gui.ShowNotification("Select an item to move! ", RadAlertIconType.Alert, this);
+                gui.ShowNotification("Select an item to move! ", RadAlertIconType.Warning, this);
             }
 
             if (SwapItemIndex >= 0)
@@ -873,7 +873,7 @@ namespace GarneRel.UI.Pages.TaskSequence
             IList<CustomPackage> gridLinkedSoftware = LinkedSoftware;
 
             // Execute the move down operation.
-            Logging.Trace(LogLevel.Verbose, "Reordering rows upon button down action.");
+            Logging.Trace(LogLevel.Debug, "Reordering rows upon button down action.");
             int swapItemIndex = -1;
 
             foreach (GridDataItem item in selectedTmp)
@@ -908,7 +908,7 @@ namespace GarneRel.UI.Pages.TaskSequence
             }
             else
             {
-                gui.ShowNotification("Select an item to move!", RadAlertIconType.Alert, (Page)this);
+                gui.ShowNotification("Select an item to move!", RadAlertIconType.Warning, this);
             }
         }
 

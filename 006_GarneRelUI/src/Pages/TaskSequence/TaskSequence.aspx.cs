@@ -12,6 +12,7 @@ using GarneRel.Core.DAL;
 
 namespace GarneRel.UI.Pages.TaskSequence
 {
+    using Settings = GarneRel.Core.Settings;
     public partial class TaskSequence : Core.UI.BasePage
     {
         private string action = string.Empty;
@@ -149,11 +150,11 @@ namespace GarneRel.UI.Pages.TaskSequence
         private void LoadControlPermissions()
         {
             SystemClassItem sc = SystemClass.GetItem("tasksequence");
-            bool HasClassViewPermissions = IsSystemAdmin || base.HasClassPermission(sc.Id, Security.PermissionType.View);
-            bool HasClassCreatePermissions = IsSystemAdmin || base.HasClassPermission(sc.Id, Security.PermissionType.Create);
-            bool HasClassModifyPermissions = IsSystemAdmin || base.HasClassPermission(sc.Id, Security.PermissionType.Modify);
-            bool HasClassDeletePermissions = IsSystemAdmin || base.HasClassPermission(sc.Id, Security.PermissionType.Delete);
-            bool HasClassManagePermissions = IsSystemAdmin || base.HasClassPermission(sc.Id, Security.PermissionType.Manage);
+            bool HasClassViewPermissions = IsSystemAdmin || base.HasClassPermission(sc.Id, Security.PermissionType.view);
+            bool HasClassCreatePermissions = IsSystemAdmin || base.HasClassPermission(sc.Id, Security.PermissionType.create);
+            bool HasClassModifyPermissions = IsSystemAdmin || base.HasClassPermission(sc.Id, Security.PermissionType.modify);
+            bool HasClassDeletePermissions = IsSystemAdmin || base.HasClassPermission(sc.Id, Security.PermissionType.delete);
+            bool HasClassManagePermissions = IsSystemAdmin || base.HasClassPermission(sc.Id, Security.PermissionType.manage);
 
             HiddenFieldClassID.Value = sc.Id.ToString();
             HiddenFieldIsSystemAdmin.Value = IsSystemAdmin.ToString();
@@ -174,8 +175,8 @@ namespace GarneRel.UI.Pages.TaskSequence
             switch (e.CommandName.ToLower())
             {
                 case "rebindgrid":
-                    HttpContext.Current.Session[Caching.OBJECT_TYPE.BrowseTasks.ToString()] = null;
-                    Caching.Remove(Caching.OBJECT_TYPE.BrowseTasks, this.Page.User.Identity.Name);
+                    HttpContext.Current.Session[Caching.OBJECT_TYPE.Packages.ToString()] = null;
+                    Caching.Remove(Caching.OBJECT_TYPE.Packages, this.Page.User.Identity.Name);
                     RadGridDefault.DataSource = null;
                     RadGridDefault.Rebind();
                     break;
@@ -390,7 +391,7 @@ namespace GarneRel.UI.Pages.TaskSequence
                     thread.logUserName = this.Page.User.Identity.Name;
 
                     thread.Unpublish();
-                    gui.ShowNotification("Deleted " + tsPackages.Count + " Task Sequence Package" + (tsPackages.Count > 1 ? "s." : ".") + " Please allow a few minutes before it completes.", Core.GUI.RadAlertIconType.Info, Page);
+                    gui.ShowNotification("Deleted " + tsPackages.Count + " Task Sequence Package" + (tsPackages.Count > 1 ? "s." : ".") + " Please allow a few minutes before it completes.", Core.GUI.RadAlertIconType.Information, Page);
                 }
             }
         }
@@ -404,7 +405,7 @@ namespace GarneRel.UI.Pages.TaskSequence
                 bool IsSystemAdmin = base.IsSystemAdmin;
                 SystemClassItem sc = SystemClass.GetItem("tasksequence");
 
-                bool HasClassViewPermissions = base.HasClassPermission(sc.Id, Security.PermissionType.View);
+                bool HasClassViewPermissions = base.HasClassPermission(sc.Id, Security.PermissionType.view);
                 Dictionary<int, string> userSecurityGroups = GlobalSettings.UserSecurityGroups();
 
                 DataTable tsdt = ConfigMgr.Query.GetTaskSequences();

@@ -34,7 +34,7 @@ namespace GarneRel.UI.Pages.TaskSequence
 
 			if (itemId == 0)
 			{
-				gui.ShowNotification("The Task Sequence item was not found. Please close this window and retry.", GUI.RadAlertIconType.Alert, Page);
+				gui.ShowNotification("The Task Sequence item was not found. Please close this window and retry.", GUI.RadAlertIconType.Warning, Page);
 			}
 			else
 			{
@@ -44,7 +44,7 @@ namespace GarneRel.UI.Pages.TaskSequence
 				{
 					if (item.PackageTypeId != 2)
 					{
-						gui.ShowNotification("The software package '" + item.Name + "' is not a Task Sequence.", GUI.RadAlertIconType.Alert, Page);
+						gui.ShowNotification("The software package '" + item.Name + "' is not a Task Sequence.", GUI.RadAlertIconType.Warning, Page);
 					}
 					else
 					{
@@ -82,7 +82,7 @@ namespace GarneRel.UI.Pages.TaskSequence
 						}
 						else
 						{
-							gui.ShowNotification("The Task Sequence '" + item.Name + "' with PackageID " + packageId + " could not be loaded. Please try again.", GUI.RadAlertIconType.Alert, Page);
+							gui.ShowNotification("The Task Sequence '" + item.Name + "' with PackageID " + packageId + " could not be loaded. Please try again.", GUI.RadAlertIconType.Warning, Page);
 						}
 
 					}

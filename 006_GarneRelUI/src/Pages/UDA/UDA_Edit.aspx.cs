@@ -9,6 +9,7 @@ using Telerik.Web.UI;
 
 namespace GarneRel.UI.Pages.UDA
 {
+    using Settings = GarneRel.Core.Settings;
     public partial class UDA_Edit : BaseDialog
     {
         #region Variables
@@ -294,13 +295,13 @@ namespace GarneRel.UI.Pages.UDA
                     if (resourceType == 5) // Computer
                     {
                         userName = GlobalSettings.PortalUserList().FirstOrDefault(x => x.ResourceID == entry.ResourceID).UniqueName;
-                        Logging.AddNew(LogType.INFO, "Adding UDA relationship between computer '" + name + "' and user '" + entry.Name, LogLevel.Normal);
+                        Logging.AddNew(LogType.System, "Adding UDA relationship between computer '" + name + "' and user '" + entry.Name, LogLevel.Information);
                         udaManager.AddRelation(Convert.ToUInt32(resourceID), userName);
                     }
                     else // User
                     {
                         userName = GlobalSettings.PortalUserList().FirstOrDefault(x => x.ResourceID == resourceID).UniqueName;
-                        Logging.AddNew(LogType.INFO, "Adding UDA relationship between computer '" + entry.Name + "' and user '" + name, LogLevel.Normal);
+                        Logging.AddNew(LogType.System, "Adding UDA relationship between computer '" + entry.Name + "' and user '" + name, LogLevel.Information);
                         udaManager.AddRelation(Convert.ToUInt32(entry.ResourceID), userName);
                     }
                 }
@@ -315,13 +316,13 @@ namespace GarneRel.UI.Pages.UDA
                     if (resourceType == 5) // Computer
                     {
                         userName = GlobalSettings.PortalUserList().FirstOrDefault(x => x.ResourceID == entry.ResourceID).UniqueName;
-                        Logging.AddNew(LogType.INFO, "Removing UDA relationship between computer '" + name + "' and user '" + entry.Name, LogLevel.Normal);
+                        Logging.AddNew(LogType.System, "Removing UDA relationship between computer '" + name + "' and user '" + entry.Name, LogLevel.Information);
                         udaManager.RemoveRelation(Convert.ToUInt32(resourceID), userName);
                     }
                     else // User
                     {
                         userName = GlobalSettings.PortalUserList().FirstOrDefault(x => x.ResourceID == resourceID).UniqueName;
-                        Logging.AddNew(LogType.INFO, "Removing UDA relationship between computer '" + entry.Name + "' and user '" + name, LogLevel.Normal);
+                        Logging.AddNew(LogType.System, "Removing UDA relationship between computer '" + entry.Name + "' and user '" + name, LogLevel.Information);
                         udaManager.RemoveRelation(Convert.ToUInt32(entry.ResourceID), userName);
                     }
                 }

@@ -15,6 +15,8 @@ using Telerik.Web.UI;
 
 namespace GarneRel.UI.Pages.Wizards
 {
+	using DAL = GarneRel.Core.DAL;
+	using Settings = GarneRel.Core.Settings;
 	public partial class StartupWizard : System.Web.UI.Page
 	{
         private GUI gui;

@@ -1,0 +1,7 @@
+namespace GarneRel.UI.Pages.Settings
+{
+    public partial class Platforms
+    {
+        protected global::Telerik.Web.UI.RadGrid RadDataGrid;
+    }
+}
