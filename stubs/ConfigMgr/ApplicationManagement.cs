@@ -80,6 +80,7 @@ namespace Microsoft.ConfigurationManagement.ApplicationManagement
     {
         public Application() : base(null)
         {
+            Enabled = true;
             Tags = new CustomCollection<string>();
             DisplayInfo = new AppDisplayInfoCollection();
             DeploymentTypes = new CustomCollection<DeploymentType>();
@@ -88,6 +89,7 @@ namespace Microsoft.ConfigurationManagement.ApplicationManagement
         public string Publisher { get; set; }
         public string SoftwareVersion { get; set; }
         public bool AutoInstall { get; set; }
+        public bool Enabled { get; set; }
         public CustomCollection<string> Tags { get; private set; }
         public AppDisplayInfoCollection DisplayInfo { get; private set; }
         public CustomCollection<DeploymentType> DeploymentTypes { get; private set; }

@@ -147,12 +147,22 @@ namespace Telerik.Web.UI
         public NotificationPosition Position { get; set; } = NotificationPosition.BottomRight;
         public Panel ContentContainer { get { return _content; } }
         public event RadNotificationEventHandler CallbackUpdate;
+        [PersistenceMode(PersistenceMode.InnerProperty)]
+        [TemplateInstance(TemplateInstance.Single)]
+        public ITemplate ContentTemplate { get; set; }
 
         public void Show() { _show = true; }
 
         protected override void CreateChildControls()
         {
             Controls.Add(_content);
+        }
+
+        protected override void OnInit(EventArgs e)
+        {
+            base.OnInit(e);
+            EnsureChildControls();
+            if (ContentTemplate != null) ContentTemplate.InstantiateIn(_content);
         }
 
         protected override void Render(HtmlTextWriter w)

@@ -1,4 +1,4 @@
-// Stands in for Telerik UI for ASP.NET AJAX (Telerik.Web.UI, Telerik.Windows.Zip): tab strip, multi-page, wizard, persistence, file explorer, chart series and zip archives.
+// Stands in for Telerik UI for ASP.NET AJAX (Telerik.Web.UI, Telerik.Windows.Zip): tab strip, multi-page, wizard, persistence, file explorer and its content provider base, chart series and zip archives.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,6 +10,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Xml.Linq;
 using Telerik.Web.UI.PersistenceFramework;
+using Telerik.Web.UI.Widgets;
 
 namespace Telerik.Web.UI
 {
@@ -463,37 +464,32 @@ namespace Telerik.Web.UI
         }
     }
 
-    /// <summary>Lists folders and files of the file explorer's view paths.</summary>
-    public class FileSystemProvider
-    {
-        public virtual IEnumerable<string> GetDirectories(string path) { return Directory.GetDirectories(path).OrderBy(d => d); }
-
-        public virtual IEnumerable<string> GetFiles(string path, string[] searchPatterns)
-        {
-            var patterns = searchPatterns == null || searchPatterns.Length == 0 ? new[] { "*" } : searchPatterns;
-            return patterns.SelectMany(p => Directory.GetFiles(path, p)).Distinct().OrderBy(f => f);
-        }
-    }
-
     public class FileManagerDialogConfiguration
     {
         public string ContentProviderTypeName { get; set; }
         public string[] ViewPaths { get; set; } = new string[0];
+        public string[] UploadPaths { get; set; } = new string[0];
+        public string[] DeletePaths { get; set; } = new string[0];
         public string[] SearchPatterns { get; set; } = new[] { "*.*" };
     }
 
     /// <summary>
-    /// Folder browser over the first view path: folders post back to open them; a file click calls
+    /// Folder browser over the first view path, through the content provider that
+    /// Configuration.ContentProviderTypeName names: folders post back to open them; a file click calls
     /// the client function OnClientItemSelected with an item exposing get_path() and get_name().
-    /// CurrentFolder reads "/root/sub/".
+    /// Where the provider grants Upload, a file input stores into the folder; items it grants Delete
+    /// get a delete link. CurrentFolder reads "/root/sub/".
     /// </summary>
     public class RadFileExplorer : WebControl, IPostBackEventHandler
     {
+        FileBrowserContentProvider _provider;
+        DirectoryItem _folders, _files;
         public FileManagerDialogConfiguration Configuration { get; } = new FileManagerDialogConfiguration();
         public string OnClientItemSelected { get; set; }
         public string Skin { get; set; }
         string Relative { get { return (string)ViewState["Relative"] ?? ""; } set { ViewState["Relative"] = value; } }
         string Root { get { return Configuration.ViewPaths.FirstOrDefault() ?? ""; } }
+        string Folder { get { return Path.Combine(Root, Relative.Replace('/', Path.DirectorySeparatorChar)); } }
 
         public string CurrentFolder
         {
@@ -504,46 +500,89 @@ namespace Telerik.Web.UI
             }
         }
 
-        FileSystemProvider Provider
+        FileBrowserContentProvider Provider
         {
             get
             {
-                Type t = string.IsNullOrEmpty(Configuration.ContentProviderTypeName) ? null : Type.GetType(Configuration.ContentProviderTypeName);
-                return t != null && typeof(FileSystemProvider).IsAssignableFrom(t) ? (FileSystemProvider)Activator.CreateInstance(t) : new FileSystemProvider();
+                return _provider ?? (_provider = (FileBrowserContentProvider)Activator.CreateInstance(Type.GetType(Configuration.ContentProviderTypeName, true),
+                    Context, Configuration.SearchPatterns, Configuration.ViewPaths, Configuration.UploadPaths, Configuration.DeletePaths, "", ""));
             }
         }
 
+        static bool Allows(PathPermissions granted, PathPermissions wanted) { return (granted & wanted) == wanted; }
+
         public void RaisePostBackEvent(string argument)
         {
+            if (argument == "upload")
+            {
+                HttpPostedFile posted = Context.Request.Files[UniqueID + "$file"];
+                if (posted != null && posted.ContentLength > 0)
+                {
+                    var file = new UploadedFile(posted);
+                    Provider.StoreFile(file, Folder, file.GetName());
+                }
+                return;
+            }
+            if (argument.StartsWith("delete:"))
+            {
+                string name = argument.Substring(7);
+                DirectoryItem folders = Provider.ResolveRootDirectoryAsTree(Folder), files = Provider.ResolveDirectory(Folder);
+                if (folders != null && folders.Directories.Any(d => d.Name == name)) Provider.DeleteDirectory(Path.Combine(Folder, name));
+                else if (files != null && files.Files.Any(f => f.Name == name)) Provider.DeleteFile(Path.Combine(Folder, name));
+                return;
+            }
             string next = argument == ".." ? (Relative.Contains("/") ? Relative.Substring(0, Relative.LastIndexOf('/')) : "") : (Relative == "" ? argument : Relative + "/" + argument);
             if (next.Split('/').Any(p => p == ".." || p == ".")) return;
             Relative = next;
         }
 
+        protected override void OnPreRender(EventArgs e)
+        {
+            base.OnPreRender(e);
+            if (Root == "") return;
+            _folders = Provider.ResolveRootDirectoryAsTree(Folder);
+            _files = Provider.ResolveDirectory(Folder);
+            if (_folders != null && Allows(_folders.Permissions, PathPermissions.Upload) && Page.Form != null) Page.Form.Enctype = "multipart/form-data";
+        }
+
         protected override void RenderContents(HtmlTextWriter w)
         {
             w.WriteEncodedText(CurrentFolder);
-            string dir = Path.Combine(Root, Relative.Replace('/', Path.DirectorySeparatorChar));
-            if (Root == "" || !Directory.Exists(dir)) return;
-            w.RenderBeginTag(HtmlTextWriterTag.Ul);
-            Action<string, string> li = (text, href) =>
+            if (_folders == null || _files == null) return;
+            Action<string, string> a = (text, href) =>
             {
-                w.RenderBeginTag(HtmlTextWriterTag.Li);
                 w.AddAttribute(HtmlTextWriterAttribute.Href, href);
                 w.RenderBeginTag(HtmlTextWriterTag.A);
                 w.WriteEncodedText(text);
                 w.RenderEndTag();
+            };
+            Action<string, string, string> li = (text, href, deletable) =>
+            {
+                w.RenderBeginTag(HtmlTextWriterTag.Li);
+                a(text, href);
+                if (deletable != null) a(" [delete]", "javascript:" + Page.ClientScript.GetPostBackEventReference(this, "delete:" + deletable));
                 w.RenderEndTag();
             };
-            if (Relative != "") li("..", "javascript:" + Page.ClientScript.GetPostBackEventReference(this, ".."));
-            foreach (string d in Provider.GetDirectories(dir))
-                li(Path.GetFileName(d) + "/", "javascript:" + Page.ClientScript.GetPostBackEventReference(this, Path.GetFileName(d)));
-            foreach (string f in Provider.GetFiles(dir, Configuration.SearchPatterns))
+            w.RenderBeginTag(HtmlTextWriterTag.Ul);
+            if (Relative != "") li("..", "javascript:" + Page.ClientScript.GetPostBackEventReference(this, ".."), null);
+            foreach (DirectoryItem d in _folders.Directories)
+                li(d.Name + "/", "javascript:" + Page.ClientScript.GetPostBackEventReference(this, d.Name), Allows(d.Permissions, PathPermissions.Delete) ? d.Name : null);
+            foreach (FileItem f in _files.Files)
             {
-                string name = Path.GetFileName(f);
-                string item = "{get_path:function(){return '" + HttpUtility.JavaScriptStringEncode(CurrentFolder + name) + "';},get_name:function(){return '" + HttpUtility.JavaScriptStringEncode(name) + "';}}";
-                li(name, "javascript:void((window['" + HttpUtility.JavaScriptStringEncode(OnClientItemSelected ?? "") + "']||function(){})(null,{get_item:function(){return " + item + ";}}))");
+                string item = "{get_path:function(){return '" + HttpUtility.JavaScriptStringEncode(CurrentFolder + f.Name) + "';},get_name:function(){return '" + HttpUtility.JavaScriptStringEncode(f.Name) + "';}}";
+                li(f.Name, "javascript:void((window['" + HttpUtility.JavaScriptStringEncode(OnClientItemSelected ?? "") + "']||function(){})(null,{get_item:function(){return " + item + ";}}))",
+                    Allows(f.Permissions, PathPermissions.Delete) ? f.Name : null);
             }
+            w.RenderEndTag();
+            if (!Allows(_folders.Permissions, PathPermissions.Upload)) return;
+            w.AddAttribute(HtmlTextWriterAttribute.Type, "file");
+            w.AddAttribute(HtmlTextWriterAttribute.Name, UniqueID + "$file");
+            w.RenderBeginTag(HtmlTextWriterTag.Input);
+            w.RenderEndTag();
+            w.AddAttribute(HtmlTextWriterAttribute.Type, "button");
+            w.AddAttribute(HtmlTextWriterAttribute.Value, "Upload");
+            w.AddAttribute(HtmlTextWriterAttribute.Onclick, Page.ClientScript.GetPostBackEventReference(this, "upload"));
+            w.RenderBeginTag(HtmlTextWriterTag.Input);
             w.RenderEndTag();
         }
     }
@@ -591,6 +630,69 @@ namespace Telerik.Web.UI
         public string ErrorMessage { get; set; }
         public InputSettingValidation Validation { get; } = new InputSettingValidation();
         public List<TargetInput> TargetControls { get; } = new List<TargetInput>();
+    }
+}
+
+namespace Telerik.Web.UI.Widgets
+{
+    [Flags]
+    public enum PathPermissions { Read = 1, Upload = 2, Delete = 4 }
+
+    public class FileItem
+    {
+        public FileItem(string name, string extension, long length, string location, string url, string tag, PathPermissions permissions)
+        {
+            Name = name; Extension = extension; Length = length; Location = location; Url = url; Tag = tag; Permissions = permissions;
+        }
+        public string Name { get; private set; }
+        public string Extension { get; private set; }
+        public long Length { get; private set; }
+        public string Location { get; private set; }
+        public string Url { get; private set; }
+        public string Tag { get; private set; }
+        public PathPermissions Permissions { get; private set; }
+    }
+
+    public class DirectoryItem
+    {
+        public DirectoryItem(string name, string location, string fullPath, string tag, PathPermissions permissions, FileItem[] files, DirectoryItem[] directories)
+        {
+            Name = name; Location = location; FullPath = fullPath; Tag = tag; Permissions = permissions;
+            Files = files ?? new FileItem[0];
+            Directories = directories ?? new DirectoryItem[0];
+        }
+        public string Name { get; private set; }
+        public string Location { get; private set; }
+        public string FullPath { get; private set; }
+        public string Tag { get; private set; }
+        public PathPermissions Permissions { get; private set; }
+        public FileItem[] Files { get; private set; }
+        public DirectoryItem[] Directories { get; private set; }
+    }
+
+    /// <summary>
+    /// Storage behind RadFileExplorer, made from Configuration.ContentProviderTypeName with the
+    /// configuration's paths; the explorer passes folder paths as the view path spells them.
+    /// </summary>
+    public abstract class FileBrowserContentProvider
+    {
+        protected FileBrowserContentProvider(HttpContext context, string[] searchPatterns, string[] viewPaths, string[] uploadPaths, string[] deletePaths, string selectedUrl, string selectedItemTag)
+        {
+            Context = context; SearchPatterns = searchPatterns; ViewPaths = viewPaths; UploadPaths = uploadPaths; DeletePaths = deletePaths; SelectedUrl = selectedUrl;
+        }
+        protected HttpContext Context { get; private set; }
+        protected string[] SearchPatterns { get; private set; }
+        protected string[] ViewPaths { get; private set; }
+        protected string[] UploadPaths { get; private set; }
+        protected string[] DeletePaths { get; private set; }
+        protected string SelectedUrl { get; set; }
+        /// <summary>The folder at path with its sub folders in Directories.</summary>
+        public abstract DirectoryItem ResolveRootDirectoryAsTree(string path);
+        /// <summary>The folder at path with its files in Files.</summary>
+        public abstract DirectoryItem ResolveDirectory(string path);
+        public abstract string StoreFile(UploadedFile file, string path, string name, params string[] arguments);
+        public abstract string DeleteFile(string path);
+        public abstract string DeleteDirectory(string path);
     }
 }
 

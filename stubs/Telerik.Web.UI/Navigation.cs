@@ -219,6 +219,8 @@ namespace Telerik.Web.UI
         public string Category { get { return (string)ViewState["Category"] ?? ""; } set { ViewState["Category"] = value; } }
         public TreeNodeExpandMode ExpandMode { get { return (TreeNodeExpandMode?)ViewState["ExpandMode"] ?? TreeNodeExpandMode.ClientSide; } set { ViewState["ExpandMode"] = value; } }
         public RadTreeNode ParentNode { get { return ParentItem as RadTreeNode; } }
+        /// <summary>The node holding this one; null at the top level.</summary>
+        public new RadTreeNode Parent { get { return ParentNode; } }
         public RadTreeView TreeView { get { return OwnerControl as RadTreeView; } }
         public int Level { get { int l = 0; for (var p = ParentNode; p != null; p = p.ParentNode) l++; return l; } }
         public string FullPath { get { return GetFullPath("/"); } }
