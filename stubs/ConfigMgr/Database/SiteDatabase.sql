@@ -301,6 +301,14 @@ CREATE VIEW v_CIAssignmentSummary AS SELECT AssignmentID, NumberSuccess AS NumSu
 GO
 CREATE VIEW DeploymentSummary AS SELECT CASE WHEN AssignmentID = 0 THEN DeploymentID ELSE '' END AS OfferID, AssignmentID, 0 AS ModelID, CollectionID, SoftwareName AS Description, FeatureType AS Type, SummaryType, DeploymentIntent, DeploymentTime, ModificationTime, SummarizationTime, NumberSuccess AS NumberInstalled, NumberInProgress, NumberUnknown, NumberErrors, NumberOther AS NumberReqsNotMet, (SELECT TOP 1 SiteNumber FROM SMSData) AS SiteNumber FROM SMS_DeploymentSummary
 GO
+CREATE TABLE SMS_AppDeploymentAssetDetails (AssignmentID int NOT NULL, AssignmentUniqueID nvarchar(256), AppCI int, AppName nvarchar(256), DTCI int, DTName nvarchar(256), CollectionID nvarchar(8), CollectionName nvarchar(256), DeploymentIntent int, MachineID int NOT NULL, MachineName nvarchar(256), UserName nvarchar(256) NOT NULL, PolicyModelID int, StatusType int, EnforcementState int, ErrorCode bigint, StartTime datetime, PRIMARY KEY (AssignmentID, MachineID, UserName))
+GO
+CREATE VIEW v_AppDeploymentAssetDetails AS SELECT AssignmentID, AssignmentUniqueID, AppCI, AppName, DTCI, DTName, CollectionID, CollectionName, DeploymentIntent, MachineID, MachineName, UserName, PolicyModelID, StatusType, EnforcementState, StartTime FROM SMS_AppDeploymentAssetDetails
+GO
+CREATE VIEW v_AppDeploymentErrorAssetDetails AS SELECT AssignmentID, AssignmentUniqueID, AppCI, AppName, DTCI, DTName, CollectionID, CollectionName, DeploymentIntent, MachineID, MachineName, UserName, PolicyModelID, StatusType, EnforcementState, ErrorCode, StartTime FROM SMS_AppDeploymentAssetDetails WHERE StatusType = 5
+GO
+CREATE VIEW v_ClassicDeploymentAssetDetails AS SELECT a.CollectionID, c.Name AS CollectionName, a.AdvertisementID AS DeploymentID, cas.ResourceID AS DeviceID, s.Name AS DeviceName, cas.LastStatusMessageID AS MessageID, a.PackageID, p.Name AS PackageName, a.ProgramName, cas.LastStatusMessageIDName AS StatusDescription, CASE cas.LastStateName WHEN 'Succeeded' THEN 1 WHEN 'Failed' THEN 5 WHEN 'Running' THEN 2 WHEN 'Waiting' THEN 2 WHEN 'Retrying' THEN 2 WHEN 'Reboot Pending' THEN 2 ELSE 4 END AS StatusType, cas.LastStatusTime AS SummarizationTime, s.LastLogonUserDomain + '\' + s.LastLogonUserName AS UserName FROM SMS_ClientAdvertisementStatus cas INNER JOIN SMS_Advertisement a ON a.AdvertisementID = cas.AdvertisementID LEFT JOIN SMS_Collection c ON c.CollectionID = a.CollectionID LEFT JOIN v_Package p ON p.PackageID = a.PackageID LEFT JOIN SMS_R_System s ON s.ResourceID = cas.ResourceID
+GO
 -- Administrative users and security
 CREATE TABLE SMS_Admin (AdminID int NOT NULL PRIMARY KEY, LogonName nvarchar(256), DisplayName nvarchar(256), AdminSid nvarchar(128), AccountType int, SourceSite nvarchar(3), CreatedBy nvarchar(256), CreatedDate datetime)
 GO

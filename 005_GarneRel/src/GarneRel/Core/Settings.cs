@@ -280,6 +280,8 @@ namespace GarneRel.Core
             set { WriteValue("General", "UploadFolder", value); }
         }
 
+        public static string PortalCompanySettingsContentLocation { get { return HostingEnvironment.MapPath("~/CompanySettings.xml"); } }
+
         public static bool EmptyLicense
         {
             get
@@ -2115,7 +2117,7 @@ namespace GarneRel.Core
             {
                 // MapPath returns null when the code is not running under ASP.NET hosting, and
                 // that triggers the fallback below.
-                string path = HostingEnvironment.MapPath("\\Configuration.xml");
+                string path = HostingEnvironment.MapPath("~/Configuration.xml");
                 if (path == null)
                 {
                     path = System.IO.Path.Combine(!string.IsNullOrEmpty(ConfigurationManager.AppSettings["BaseFolder"]) ? ConfigurationManager.AppSettings["BaseFolder"] : AppDomain.CurrentDomain.BaseDirectory, "Configuration.xml");
@@ -2134,7 +2136,7 @@ namespace GarneRel.Core
         public static List<string> GetDatabaseScripts()
         {
             List<string> getDatabaseScripts = new List<string>();
-            DirectoryInfo dir = new DirectoryInfo(HostingEnvironment.MapPath("\\_Setup\\Database\\"));
+            DirectoryInfo dir = new DirectoryInfo(HostingEnvironment.MapPath("~/_Setup/Database/"));
             foreach (FileInfo file in dir.GetFiles("*.sql"))
             {
                 getDatabaseScripts.Add(file.Name);
@@ -2157,7 +2159,7 @@ namespace GarneRel.Core
         /// </summary>
         public static int RunScript(string script)
         {
-            DirectoryInfo dir = new DirectoryInfo(HostingEnvironment.MapPath("\\_Setup\\Database\\"));
+            DirectoryInfo dir = new DirectoryInfo(HostingEnvironment.MapPath("~/_Setup/Database/"));
             FileInfo file = dir.GetFiles(script)[0];
             StreamReader reader = file.OpenText();
             string sql = reader.ReadToEnd();
