@@ -19,22 +19,7 @@ namespace GarneRel.Tests
 
         private List<object[]> Sql(string sql, params object[] args)
         {
-            var rows = new List<object[]>();
-            using (var connection = new SqlConnection(_site))
-            using (var command = new SqlCommand(sql, connection))
-            {
-                connection.Open();
-                for (var i = 0; i < args.Length; i++)
-                    command.Parameters.AddWithValue("@p" + i, args[i]);
-                using (var reader = command.ExecuteReader())
-                    while (reader.Read())
-                    {
-                        var row = new object[reader.FieldCount];
-                        reader.GetValues(row);
-                        rows.Add(row);
-                    }
-            }
-            return rows;
+            return PortalDatabase.Sql(_site, sql, args);
         }
 
         [Fact]

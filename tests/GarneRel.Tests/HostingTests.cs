@@ -27,29 +27,9 @@ namespace GarneRel.Tests
         private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
         private readonly string _portal = PortalDatabase.ConnectionString;
 
-        private static List<object[]> Sql(string connectionString, string sql, params object[] args)
-        {
-            var rows = new List<object[]>();
-            using (var connection = new SqlConnection(connectionString))
-            using (var command = new SqlCommand(sql, connection))
-            {
-                connection.Open();
-                for (var i = 0; i < args.Length; i++)
-                    command.Parameters.AddWithValue("@p" + i, args[i]);
-                using (var reader = command.ExecuteReader())
-                    while (reader.Read())
-                    {
-                        var row = new object[reader.FieldCount];
-                        reader.GetValues(row);
-                        rows.Add(row);
-                    }
-            }
-            return rows;
-        }
-
         private static IEnumerable<string> Column(string connectionString, string sql)
         {
-            return Sql(connectionString, sql).Select(row => row[0] as string);
+            return PortalDatabase.Sql(connectionString, sql).Select(row => row[0] as string);
         }
 
         /// <summary>The host's registration step as StartUp runs it, for a service of the given name.</summary>
@@ -104,13 +84,13 @@ namespace GarneRel.Tests
             var row = HostingService.GetFromServicename(name);
             Assert.Equal(new[] { Environment.MachineName, "1.0.0.0", "1.0.0.0", Settings.SetConfigPath(null) }, new[] { row.ServerName, row.Version, row.ProductVersion, row.ConfigLocation });
 
-            Sql(_portal, "UPDATE HostingService SET HeartBeat = @p0 WHERE Id = @p1", new DateTime(2000, 1, 1), row.Id);
+            PortalDatabase.Sql(_portal, "UPDATE HostingService SET HeartBeat = @p0 WHERE Id = @p1", new DateTime(2000, 1, 1), row.Id);
             typeof(Host).GetMethod("StartHeartBeat", Private).Invoke(host, new object[] { null, null });
             Assert.InRange(HostingService.GetFromServicename(name).HeartBeat, DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
 
             // A restart after an upgrade updates the same row.
             Register(name, "2.0.0.0");
-            Assert.Equal(new object[] { row.Id, "2.0.0.0" }, Sql(_portal, "SELECT Id, Version FROM HostingService WHERE ServiceName = @p0", name).Single());
+            Assert.Equal(new object[] { row.Id, "2.0.0.0" }, PortalDatabase.Sql(_portal, "SELECT Id, Version FROM HostingService WHERE ServiceName = @p0", name).Single());
         }
 
         [Fact]
@@ -149,7 +129,7 @@ namespace GarneRel.Tests
         {
             // A portal computer the site no longer has.
             var gone = "GONE" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            Sql(_portal, "INSERT INTO Computer (Name, ResourceID, CMPresent) VALUES (@p0, @p1, 1)", gone, "16999999");
+            PortalDatabase.Sql(_portal, "INSERT INTO Computer (Name, ResourceID, CMPresent) VALUES (@p0, @p1, 1)", gone, "16999999");
 
             Tick(SyncType.Computer);
             Tick(SyncType.User);
@@ -160,7 +140,7 @@ namespace GarneRel.Tests
             Assert.Subset(new HashSet<string>(Column(_portal, "SELECT SID FROM [User]")), new HashSet<string>(Column(site, "SELECT SID0 FROM v_R_User")));
             // Packages, task sequences and applications' content; boot and OS images are not offered.
             Assert.Subset(new HashSet<string>(Column(_portal, "SELECT PackageID FROM Software")), new HashSet<string>(Column(site, "SELECT PkgID FROM SMSPackages_G WHERE PackageType IN (0, 4, 8)")));
-            Assert.Empty(Sql(_portal, "SELECT ID FROM Computer WHERE Name = @p0", gone));
+            Assert.Empty(PortalDatabase.Sql(_portal, "SELECT ID FROM Computer WHERE Name = @p0", gone));
         }
 
         [Fact]
@@ -185,7 +165,7 @@ namespace GarneRel.Tests
         {
             var service = new DeploymentService();
             var name = "DS" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            Sql(_portal, "INSERT INTO Computer (Name, ResourceID) VALUES (@p0, @p1)", name, "16999998");
+            PortalDatabase.Sql(_portal, "INSERT INTO Computer (Name, ResourceID) VALUES (@p0, @p1)", name, "16999998");
             try
             {
                 var computers = service.GetComputers();
@@ -194,7 +174,7 @@ namespace GarneRel.Tests
             }
             finally
             {
-                Sql(_portal, "DELETE FROM Computer WHERE Name = @p0", name);
+                PortalDatabase.Sql(_portal, "DELETE FROM Computer WHERE Name = @p0", name);
             }
             Assert.True(service.ExistsCollection("SMS00001"));
             Assert.False(service.ExistsCollection("PS1" + Guid.NewGuid().ToString("N").Substring(0, 5)));

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
 using System.Runtime.CompilerServices;
@@ -29,6 +30,27 @@ namespace GarneRel.Tests
             Create(new SqlConnectionStringBuilder(ConnectionString).InitialCatalog, Path.Combine("006_GarneRelUI", "src", "_Setup", "Database", "dbTables.sql"), Path.Combine("006_GarneRelUI", "src", "_Setup", "Database", "dbSeed.sql"));
             Create("MDT", Path.Combine("stubs", "ConfigMgr", "Database", "MdtDatabase.sql"));
             Create("CM_PS1", Path.Combine("stubs", "ConfigMgr", "Database", "SiteDatabase.sql"));
+        }
+
+        /// <summary>Runs SQL with @p0, @p1, ... bound to args and returns the rows.</summary>
+        public static List<object[]> Sql(string connectionString, string sql, params object[] args)
+        {
+            var rows = new List<object[]>();
+            using (var connection = new SqlConnection(connectionString))
+            using (var command = new SqlCommand(sql, connection))
+            {
+                connection.Open();
+                for (var i = 0; i < args.Length; i++)
+                    command.Parameters.AddWithValue("@p" + i, args[i]);
+                using (var reader = command.ExecuteReader())
+                    while (reader.Read())
+                    {
+                        var row = new object[reader.FieldCount];
+                        reader.GetValues(row);
+                        rows.Add(row);
+                    }
+            }
+            return rows;
         }
 
         public static string Root
