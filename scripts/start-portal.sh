@@ -2,12 +2,23 @@
 # Starts the portal with its stand-ins: the SQL Server stand-in (portal, ConfigMgr site and MDT databases), the
 # Samba domain controller, and the web app under fastcgi-mono-server4 behind nginx on http://127.0.0.1:8080/.
 # Build first (bash .ci/run, or dotnet build GarneRel.sln). Needs root (Samba, /etc/hosts).
+# "start-portal.sh stop" stops what it started. WEB (web root), DATA (state folder), PORT and FCGI_PORT may be set.
 set -eu
 cd "$(dirname "$0")/.."
 ROOT="$PWD"
 PORT="${PORT:-8080}"
+FCGI_PORT="${FCGI_PORT:-9000}"
+WEB="$(cd "${WEB:-006_GarneRelUI/src}" && pwd)"
+DATA="${DATA:-$ROOT/.data}"
 export MONO_IOMAP=all USERDNSDOMAIN=garne.test
-mkdir -p .data
+mkdir -p "$DATA"
+
+# Processes started with setsid lead their own group, which the stop takes down whole.
+stop() { [ -f "$1" ] && { kill -- -"$(cat "$1")" 2>/dev/null || kill "$(cat "$1")" 2>/dev/null; }; rm -f "$1"; }
+if [ "${1:-}" = stop ]; then
+	stop "$DATA/nginx.pid"; stop "$DATA/fastcgi.pid"; stop "$DATA/sql.pid"; stop .data/ad/run/samba.pid
+	exit 0
+fi
 
 bash scripts/start-ad.sh
 
@@ -15,30 +26,41 @@ bash scripts/start-ad.sh
 # creates the empty portal database that the product's setup wizard fills.
 if ! ss -ltn | grep -q '127.0.0.1:1433 '; then
 	scripts=()
-	if [ ! -f .data/sql/cm_ps1.sqlite ]; then
+	if [ ! -f "$DATA/sql/CM_PS1.sqlite" ]; then
 		scripts=(--script master stubs/ConfigMgr/Database/SiteDatabase.sql --script master stubs/ConfigMgr/Database/MdtDatabase.sql --script GarneRel /dev/null)
 	fi
-	nohup dotnet stubs/SqlServer/bin/Debug/SqlServer.dll --port 1433 --data .data/sql "${scripts[@]}" > .data/sql.log 2>&1 &
-	for i in $(seq 120); do grep -q listening .data/sql.log && break; sleep 1; done
+	rm -f "$DATA/sql.log"
+	setsid nohup dotnet stubs/SqlServer/bin/Debug/SqlServer.dll --port 1433 --data "$DATA/sql" "${scripts[@]}" > "$DATA/sql.log" 2>&1 < /dev/null &
+	echo $! > "$DATA/sql.pid"
+	for i in $(seq 120); do grep -qs listening "$DATA/sql.log" && break; sleep 1; done
 fi
 
-# The web app: fastcgi-mono-server4 on 127.0.0.1:9000, nginx in front of it.
-pkill -f "fastcgi-mono-server4.exe /applications=/:$ROOT/006_GarneRelUI/src" || true
-nohup fastcgi-mono-server4 "/applications=/:$ROOT/006_GarneRelUI/src" /socket=tcp:127.0.0.1:9000 > .data/fastcgi.log 2>&1 &
-cat > .data/nginx.conf <<CONF
+# The web app: fastcgi-mono-server4 on 127.0.0.1:$FCGI_PORT, nginx in front of it. IIS restarts an application
+# when its web.config changes (the setup wizard writes it); Mono's host does not, so this loop restarts it.
+stop "$DATA/fastcgi.pid"
+setsid nohup bash -c '
+	trap "kill \$p 2>/dev/null; exit" TERM
+	while :; do
+		fastcgi-mono-server4 "/applications=/:$0" /socket=tcp:127.0.0.1:$1 >> "$2/fastcgi.log" 2>&1 < /dev/null & p=$!
+		m=$(stat -c %Y "$0/web.config")
+		while kill -0 $p 2>/dev/null && [ "$(stat -c %Y "$0/web.config")" = "$m" ]; do sleep 1; done
+		sleep 2; kill $p 2>/dev/null; wait $p
+	done' "$WEB" "$FCGI_PORT" "$DATA" > /dev/null 2>&1 < /dev/null &
+echo $! > "$DATA/fastcgi.pid"
+cat > "$DATA/nginx.conf" <<CONF
 worker_processes 1;
-pid $ROOT/.data/nginx.pid;
-error_log $ROOT/.data/nginx-error.log;
+pid $DATA/nginx.pid;
+error_log $DATA/nginx-error.log;
 events { worker_connections 64; }
 http {
 	access_log off;
 	client_max_body_size 100m;
 	server {
 		listen 127.0.0.1:$PORT;
-		root $ROOT/006_GarneRelUI/src;
+		root $WEB;
 		index Default.aspx;
 		location / {
-			fastcgi_pass 127.0.0.1:9000;
+			fastcgi_pass 127.0.0.1:$FCGI_PORT;
 			include /etc/nginx/fastcgi_params;
 			fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
 			fastcgi_param PATH_INFO "";
@@ -47,6 +69,7 @@ http {
 	}
 }
 CONF
-[ -f .data/nginx.pid ] && kill "$(cat .data/nginx.pid)" 2>/dev/null && sleep 1 || true
-nginx -c "$ROOT/.data/nginx.conf"
-echo "Portal: http://127.0.0.1:$PORT/"
+stop "$DATA/nginx.pid" && sleep 1
+nginx -c "$DATA/nginx.conf"
+for i in $(seq 60); do ss -ltn | grep -q "127.0.0.1:$FCGI_PORT " && break; sleep 1; done
+echo "Portal: http://127.0.0.1:$PORT/ (stop: bash scripts/start-portal.sh stop)"

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="Default.aspx.cs" Inherits="GarneRel.UI.Default" MasterPageFile="~/Default.Master" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="Default.aspx.cs" Inherits="GarneRel.UI.Default" MasterPageFile="~/Page.Master" %>
 <asp:Content ID="ContentMain" ContentPlaceHolderID="Content" runat="server">
     <telerik:RadBinaryImage ID="RadBinaryImageLogo" runat="server" AlternateText="" />
 </asp:Content>

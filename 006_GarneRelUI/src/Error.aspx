@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="Error.aspx.cs" Inherits="GarneRel.UI.Error" MasterPageFile="~/Default.Master" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="Error.aspx.cs" Inherits="GarneRel.UI.Error" MasterPageFile="~/Page.Master" %>
 <asp:Content ID="ContentMain" ContentPlaceHolderID="Content" runat="server">
     <asp:Literal ID="LiteralDescription" runat="server" />
 </asp:Content>

@@ -28,7 +28,7 @@ namespace GarneRel.UI
             bool isDialog = false;
             bool.TryParse(Request["dialog"], out isDialog);
             if (isDialog)
-                this.MasterPageFile = "~/Dialog.master";
+                this.MasterPageFile = "~/Dialog.Master";
         }
         protected void Page_Load(object sender, EventArgs e)
         {

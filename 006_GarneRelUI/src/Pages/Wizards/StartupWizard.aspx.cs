@@ -730,9 +730,10 @@ namespace GarneRel.UI.Pages.Wizards
                 {
                     jsonConfig = new System.Web.Configuration.ScriptingJsonSerializationSection();
                 }
-                // The limit is in characters: 5,000,000.
+                // The limit is in characters: 5,000,000. web.config is written only when the limit changes.
+                bool jsonLimitChanged = jsonConfig.MaxJsonLength != 5000000;
                 jsonConfig.MaxJsonLength = 5000000;
-                appConfig.Save();
+                if (jsonLimitChanged) appConfig.Save();
 
                 // The window closes only when everything above succeeded. On an exception the
                 // catch shows the error instead.
@@ -796,6 +797,10 @@ namespace GarneRel.UI.Pages.Wizards
 
         public void ButtonRunDBScriptsClick(Object sender, EventArgs e)
         {
+            RunUpgradeMandatory();
+            DataTable scriptsRun = Settings.GetDatabaseScriptsAlreadyRun();
+            foreach (string script in Settings.GetDatabaseScripts())
+                if (scriptsRun.Select("Name = '" + script + "'").Length == 0) Settings.RunScript(script);
         }
 
         /// <summary>

@@ -6,11 +6,11 @@ namespace GarneRel.UI._Setup.Wizards
     public partial class Default : System.Web.UI.Page
     {
         /// <summary>
-        /// Nothing is prepared on load; the page renders from its markup.
+        /// The wizard window gets this page's query, so "?step=license" opens the wizard on its license step.
         /// </summary>
         protected void Page_Load(object sender, EventArgs e)
         {
-
+            RadWindowWizard.NavigateUrl += Request.Url.Query;
         }
     }
 }

@@ -89,7 +89,7 @@ namespace GarneRel.Core.DAL
             {
               // A missing EventLog table is quietly treated as a failure and returns -1 without
               // logging, which also avoids logging about the log table itself.
-              if (exSql.Message.Equals("Invalid object name 'EventLog'."))
+              if (exSql.Message.StartsWith("Invalid object name 'EventLog'."))
               {
                 return -1;
               }
@@ -186,7 +186,7 @@ namespace GarneRel.Core.DAL
             {
               // A missing DatabaseHistory table gives an empty DataSet with no tables.
               // ExecuteDataTable then fails on Tables[0].
-              if (e.Message.Equals("Invalid object name 'dbo.DatabaseHistory'."))
+              if (e.Message.StartsWith("Invalid object name 'dbo.DatabaseHistory'."))
               {
                 return new DataSet();
               }

@@ -174,11 +174,10 @@ namespace GarneRel.Core.UI
 
         protected override void OnInit(EventArgs e)
         {
+            if (string.IsNullOrEmpty(GlobalSettings.ConfigurationVersion)) Response.Redirect("/_setup/", true);
             try
             {
                 bool fatalError = false;
-
-                if (string.IsNullOrEmpty(GlobalSettings.ConfigurationVersion)) Response.Redirect("/_setup/", true);
 
                 // THERE IS NO NEED TO CONTINUE IF THE DATABASE CONNECTION FAILED
                 if (!Query.TestDatabaseConnection(Settings.Portal_DBConnString))

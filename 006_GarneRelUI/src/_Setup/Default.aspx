@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="Default.aspx.cs" Inherits="GarneRel.UI._Setup.Wizards.Default" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="Wizards/Default.aspx.cs" Inherits="GarneRel.UI._Setup.Wizards.Default" %>
 <!DOCTYPE html>
 <html>
 <head runat="server">
