@@ -22,18 +22,7 @@ fi
 
 bash scripts/start-ad.sh
 
-# SQL Server stand-in on 127.0.0.1:1433. On the first start it loads the ConfigMgr site and MDT databases and
-# creates the empty portal database that the product's setup wizard fills.
-if ! ss -ltn | grep -q '127.0.0.1:1433 '; then
-	scripts=()
-	if [ ! -f "$DATA/sql/CM_PS1.sqlite" ]; then
-		scripts=(--script master stubs/ConfigMgr/Database/SiteDatabase.sql --script master stubs/ConfigMgr/Database/MdtDatabase.sql --script GarneRel /dev/null)
-	fi
-	rm -f "$DATA/sql.log"
-	setsid nohup dotnet stubs/SqlServer/bin/Debug/SqlServer.dll --port 1433 --data "$DATA/sql" "${scripts[@]}" > "$DATA/sql.log" 2>&1 < /dev/null &
-	echo $! > "$DATA/sql.pid"
-	for i in $(seq 120); do grep -qs listening "$DATA/sql.log" && break; sleep 1; done
-fi
+DATA="$DATA" bash scripts/start-sql.sh
 
 # The web app: fastcgi-mono-server4 on 127.0.0.1:$FCGI_PORT, nginx in front of it. IIS restarts an application
 # when its web.config changes (the setup wizard writes it); Mono's host does not, so this loop restarts it.
