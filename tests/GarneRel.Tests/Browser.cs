@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.Net;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+
+namespace GarneRel.Tests
+{
+    /// <summary>
+    /// A browser session on a running portal: cookies kept, forms posted back with their fields as a browser sends them.
+    /// <see cref="Installed"/> is the portal .ci/run starts behind the setup wizard (tests/install-portal.sh):
+    /// INSTALLED_URL, its web root INSTALLED_WEB and its database INSTALLED_DB.
+    /// </summary>
+    public class Browser
+    {
+        public static readonly string InstalledUrl = Environment.GetEnvironmentVariable("INSTALLED_URL") ?? "http://127.0.0.1:8082/";
+        public static readonly string InstalledWeb = Environment.GetEnvironmentVariable("INSTALLED_WEB") ?? ".data/ci-installed";
+        public static readonly string InstalledDb = "Data Source=127.0.0.1;Initial Catalog=" + (Environment.GetEnvironmentVariable("INSTALLED_DB") ?? "GarneRelInstalled") + ";User ID=sa;Password=";
+
+        readonly HttpClient client;
+
+        /// <summary>The page the last request ended on (after redirects), or null when it failed.</summary>
+        public string Landed { get; private set; }
+
+        public Browser(string url)
+        {
+            client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(url), Timeout = TimeSpan.FromMinutes(3) };
+            client.DefaultRequestHeaders.Add("User-Agent", "Mozilla/5.0");
+        }
+
+        /// <summary>A new session on the installed portal.</summary>
+        public static Browser Installed() { return new Browser(InstalledUrl); }
+
+        public string Get(string path)
+        {
+            return Read(client.GetAsync(path).Result);
+        }
+
+        /// <summary>
+        /// Posts the page's form back as a browser does: its fields, the changed ones, and the clicked button. A button
+        /// given as "target|argument" is sent as a __doPostBack event instead.
+        /// </summary>
+        public string Post(string path, string page, string button, params string[] changed)
+        {
+            var fields = new Dictionary<string, string>();
+            foreach (Match input in Regex.Matches(page, "<input([^>]*)>"))
+            {
+                string a = input.Groups[1].Value, type = Attr(a, "type") ?? "text", name = Attr(a, "name");
+                if (name != null && type != "submit" && type != "image" && type != "button" && ((type != "checkbox" && type != "radio") || a.Contains("checked")))
+                    fields[name] = WebUtility.HtmlDecode(Attr(a, "value") ?? "");
+            }
+            foreach (Match area in Regex.Matches(page, "<textarea[^>]*name=\"([^\"]*)\"[^>]*>(.*?)</textarea>", RegexOptions.Singleline))
+                fields[area.Groups[1].Value] = WebUtility.HtmlDecode(area.Groups[2].Value);
+            foreach (Match select in Regex.Matches(page, "<select[^>]*name=\"([^\"]*)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
+            {
+                Match option = Regex.Match(select.Groups[2].Value, "<option[^>]*selected[^>]*>");
+                string value = Attr(option.Success ? option.Value : Regex.Match(select.Groups[2].Value, "<option[^>]*>").Value, "value");
+                if (value != null)
+                    fields[select.Groups[1].Value] = WebUtility.HtmlDecode(value);
+            }
+            for (int i = 0; i < changed.Length; i += 2)
+                fields[changed[i]] = changed[i + 1];
+            if (button.Contains("|"))
+            {
+                fields["__EVENTTARGET"] = button.Split('|')[0];
+                fields["__EVENTARGUMENT"] = button.Split('|')[1];
+            }
+            else if (button != "")
+                fields[button] = "x";
+            return Read(client.PostAsync(path, new FormUrlEncodedContent(fields)).Result);
+        }
+
+        string Read(HttpResponseMessage response)
+        {
+            Landed = response.IsSuccessStatusCode ? response.RequestMessage.RequestUri.AbsolutePath : null;
+            return response.Content.ReadAsStringAsync().Result;
+        }
+
+        static string Attr(string attributes, string name)
+        {
+            Match m = Regex.Match(attributes, "\\b" + name + "=\"([^\"]*)\"");
+            return m.Success ? m.Groups[1].Value : null;
+        }
+
+        /// <summary>The page's visible text, tags dropped and white space folded, for asserting what a user reads.</summary>
+        public static string Text(string page)
+        {
+            page = Regex.Replace(page, "<(script|style)[^>]*>.*?</\\1>", " ", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+            return Regex.Replace(WebUtility.HtmlDecode(Regex.Replace(page, "<[^>]*>", " ")), "\\s+", " ");
+        }
+    }
+}
