@@ -107,8 +107,8 @@ namespace GarneRel.UI
             // The trailing separator stops a sibling folder such as "C:\RepoX" from passing as
             // inside "C:\Repo".
             string root = Path.GetFullPath(string.IsNullOrEmpty(folder) ? "." : folder.Replace("/", @"\"));
-            if (!root.EndsWith(@"\"))
-                root += @"\";
+            if (!root.EndsWith(Path.DirectorySeparatorChar.ToString()))
+                root += Path.DirectorySeparatorChar;
             return Path.GetFullPath(filePath).StartsWith(root, StringComparison.OrdinalIgnoreCase);
         }
 

@@ -271,6 +271,8 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                 bool isNew = stored == null;
                 if (Is(table, "SMS_Application")) DeriveApplication(o, stored);
                 if (isNew) Create(table, o);
+                // An SMS_Package instance is always of type 0 (regular software package).
+                if (isNew && Is(table, "SMS_Package") && Value(o, "PackageType") == null) o.Values["PackageType"] = 0;
                 if (Is(table, "SMS_R_System")) o.Values["rowversion"] = NextNumber(table, "rowversion", 0);
                 string[] keys = Keys(table);
                 List<string> set = columns[table].Keys.Where(c => o.Values.ContainsKey(c) && !keys.Contains(c, StringComparer.OrdinalIgnoreCase)).ToList();

@@ -127,6 +127,9 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
 
         public override void Delete() { Connection.Provider.Delete(this); }
 
+        /// <summary>An instance enumerates as itself: callers loop over what GetInstance returns to delete it.</summary>
+        public override IEnumerator<IResultObject> GetEnumerator() { yield return this; }
+
         public override string ToString()
         {
             StringBuilder sb = new StringBuilder("instance of " + ClassName + " {");

@@ -87,8 +87,13 @@ namespace SqlServer
                     if (st is AlterViewStatement && !exists) throw Invalid(v.SchemaObjectName);
                     Exec("DROP VIEW IF EXISTS " + name);
                     string cols = v.Columns.Count > 0 ? " (" + string.Join(", ", v.Columns.Select(c => Q(c.Value))) + ")" : "";
+                    var top = v.SelectStatement.QueryExpression;
+                    while (!(top is QuerySpecification) && top != null)
+                        top = top is BinaryQueryExpression bq ? bq.FirstQueryExpression : (top as QueryParenthesisExpression)?.QueryExpression;
+                    t.Top = top as QuerySpecification;
                     Exec("CREATE VIEW " + name + cols + " AS " + t.Render(v.SelectStatement));
-                    Register(prefix, b, "V", null);
+                    // SQLite keeps no type for a computed view column (CAST(... AS bit), ...): the types go with the view's object row.
+                    Register(prefix, b, "V", v.Columns.Count > 0 ? null : string.Join(";", t.Types.Select(k => k.Key + "=" + k.Value.Item1.ToString().ToLowerInvariant())));
                     return true;
                 }
                 case CreateIndexStatement ci:
@@ -156,6 +161,32 @@ namespace SqlServer
         static string PrefixOf(string qualified)
         {
             return qualified.StartsWith("temp.") ? "temp." : qualified.StartsWith("\"db_") ? qualified.Substring(0, qualified.IndexOf("\".") + 2) : "";
+        }
+
+        /// <summary>
+        /// The base table and columns an INSERT into a view writes, as SQL Server inserts through a view whose inserted
+        /// columns all come straight from one base table (errors 4405/4406 otherwise); null when the target is no view.
+        /// </summary>
+        internal (string Table, List<string> Columns)? ViewInsertTarget(string name, string view, IList<string> listed)
+        {
+            string prefix = PrefixOf(name);
+            if (System.Convert.ToInt64(Scalar(null, "SELECT count(*) FROM " + (prefix == "" ? "main." : prefix) + "sqlite_master WHERE type = 'view' AND name = " + Translator.Lit(view) + " COLLATE NOCASE")) == 0) return null;
+            var tables = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            var bases = new List<string>();
+            using (var cmd = conn.CreateCommand())
+            {
+                cmd.CommandText = "SELECT " + (listed.Count > 0 ? string.Join(", ", listed.Select(Q)) : "*") + " FROM " + name + " LIMIT 0";
+                using (var r = cmd.ExecuteReader())
+                    foreach (System.Data.DataRow row in r.GetSchemaTable().Rows)
+                    {
+                        if (!(row["BaseTableName"] is string table) || !(row["BaseColumnName"] is string column))
+                            throw new SqlError(4406, "Update or insert of view or function '" + view + "' failed because it contains a derived or constant field.");
+                        tables.Add(table);
+                        bases.Add(column);
+                    }
+            }
+            if (tables.Count != 1) throw new SqlError(4405, "View or function '" + view + "' is not updatable because the modification affects multiple base tables.");
+            return (prefix + Q(tables.First()), bases);
         }
 
         SqlError Exists(string name) { return new SqlError(2714, "There is already an object named '" + name + "' in the database."); }

@@ -82,6 +82,19 @@ namespace SqlServer
                     while (r.Read()) cols[r.GetString(1)] = r.IsDBNull(2) || r.GetString(2) == "" ? null : r.GetString(2);
             }
             if (cols.Count == 0) return null;
+            if (cols.Values.Contains(null))
+                using (var cmd = conn.CreateCommand())
+                {
+                    // A view's computed columns take the types recorded when it was created.
+                    cmd.CommandText = "SELECT body FROM " + prefix + "__objects WHERE name = @n AND type = 'V'";
+                    cmd.Parameters.AddWithValue("@n", table);
+                    foreach (string pair in ((cmd.ExecuteScalar() as string) ?? "").Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+                    {
+                        int eq = pair.LastIndexOf('=');
+                        string col = pair.Substring(0, eq);
+                        if (cols.ContainsKey(col) && cols[col] == null) cols[col] = pair.Substring(eq + 1);
+                    }
+                }
             columns[key] = cols;
             return cols;
         }
@@ -561,6 +574,8 @@ namespace SqlServer
                     if (t.Types.TryGetValue(r.GetName(i), out var ty)) type = ty;
                     if (type == null && decl[i] != null && !new[] { "INTEGER", "REAL", "TEXT", "BLOB" }.Contains(decl[i].ToUpperInvariant()))
                         type = (Engine.TypeOf(decl[i], out int size), size);
+                    // A computed view column read through SELECT *: the type the view recorded for it.
+                    if (type == null) type = t.TypeOfColumn(null, r.GetName(i));
                     bool integer = decl[i] != null && decl[i].ToUpperInvariant() == "INTEGER";
                     if (type == null || (integer && type.Value.Item1 == SqlType.Int)) type = FromValues(raw, i, integer ? SqlType.Int : SqlType.NVarChar);
                     Fill(col, raw, i, type.Value, decl[i]);

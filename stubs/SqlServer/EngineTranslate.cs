@@ -427,7 +427,13 @@ namespace SqlServer
             while (toks[t].TokenType == TSqlTokenType.WhiteSpace) t++;
             if (toks[t].TokenType != TSqlTokenType.Into) repl[ins.FirstTokenIndex] = (ins.FirstTokenIndex, "INSERT INTO");
             if (ins.TopRowFilter != null) repl[ins.TopRowFilter.FirstTokenIndex] = (ins.TopRowFilter.LastTokenIndex, "");
-            if (ins.Target is NamedTableReference n) repl[n.FirstTokenIndex] = (n.LastTokenIndex, TableName(n.SchemaObject));
+            if (ins.Target is NamedTableReference n)
+            {
+                string name = TableName(n.SchemaObject);
+                var view = s.ViewInsertTarget(name, n.SchemaObject.BaseIdentifier.Value, ins.Columns.Select(c => c.MultiPartIdentifier.Identifiers.Last().Value).ToList());
+                repl[n.FirstTokenIndex] = (n.LastTokenIndex, view == null ? name : view.Value.Table + (ins.Columns.Count == 0 ? " (" + string.Join(", ", view.Value.Columns.Select(Q)) + ")" : ""));
+                for (int i = 0; view != null && i < ins.Columns.Count; i++) repl[ins.Columns[i].FirstTokenIndex] = (ins.Columns[i].LastTokenIndex, Q(view.Value.Columns[i]));
+            }
             if (ins.OutputClause != null || ins.OutputIntoClause != null || ins.InsertSource is ExecuteInsertSource)
                 throw new SqlError(102, "Incorrect syntax near 'OUTPUT'.", 15);
             return Range(ins.FirstTokenIndex, ins.LastTokenIndex, ins, repl);
@@ -565,7 +571,7 @@ namespace SqlServer
 
         static (SqlType, int) Of(string typeText) { var t = Engine.TypeOf(typeText, out int size); return (t, size); }
 
-        (SqlType, int)? TypeOfColumn(string qualifier, string column)
+        internal (SqlType, int)? TypeOfColumn(string qualifier, string column)
         {
             foreach (var t in tables)
             {

@@ -30,7 +30,7 @@ namespace Telerik.Web.UI
             "setUrl:function(u){f.src=u;},show:function(){d.style.display='';},center:function(){},setSize:function(){},autoSize:function(){},add_close:function(){}," +
             "close:function(a){d.style.display='none';var fn=onClose&&window[onClose];if(fn)fn(win,{get_argument:function(){return a;}});}};" +
             "f.radWindow=win;x.onclick=function(){win.close();return false;};document.body.appendChild(d);return win;};" +
-            "window.radopen=window.radopen||function(u,n){return __radWin(n||'radopen',u,'','700px','500px',true,null);};" +
+            "window.radopen=window.radopen||function(u,n){var d=(window.__radWinDefs||{})[n]||{};return __radWin(n||'radopen',u,d.title||'',d.w||'700px',d.h||'500px',true,d.onClose||null);};" +
             "window.radalert=window.radalert||function(m,w,h,t,cb){alert((t?t+'\\n\\n':'')+String(m).replace(/<[^>]*>/g,''));if(typeof cb=='function')cb();};" +
             "window.radconfirm=window.radconfirm||function(m,cb,w,h,o,t){var r=confirm((t?t+'\\n\\n':'')+String(m).replace(/<[^>]*>/g,''));var fn=typeof cb=='function'?cb:window[cb];if(fn)fn(r);};}";
 
@@ -73,6 +73,9 @@ namespace Telerik.Web.UI
         {
             base.OnPreRender(e);
             WindowScript.Register(Page);
+            // radopen(url, ID) opens a declared window with its own title, size and close handler.
+            Page.ClientScript.RegisterStartupScript(typeof(RadWindow), "def" + ClientID, "(window.__radWinDefs=window.__radWinDefs||{})[" + WindowScript.Js(ID) + "]={title:" + WindowScript.Js(Title) +
+                ",w:" + WindowScript.Js(Width.IsEmpty ? "" : Width.ToString()) + ",h:" + WindowScript.Js(Height.IsEmpty ? "" : Height.ToString()) + ",onClose:" + WindowScript.Js(OnClientClose) + "};", true);
             if (VisibleOnPageLoad && !string.IsNullOrEmpty(NavigateUrl))
                 Page.ClientScript.RegisterStartupScript(typeof(RadWindow), ClientID, "window.addEventListener('load',function(){" + OpenScript() + "});", true);
         }
@@ -92,6 +95,8 @@ namespace Telerik.Web.UI
         public bool VisibleStatusbar { get; set; }
         public WindowBehaviors Behaviors { get; set; }
         public bool Modal { get; set; }
+        /// <summary>The close handler of the windows that name none themselves.</summary>
+        public string OnClientClose { get; set; }
 
         public void RadAlert(string text, int? width, int? height, string title, string clientCallBackFunction)
         {
@@ -112,7 +117,11 @@ namespace Telerik.Web.UI
         {
             base.OnPreRender(e);
             WindowScript.Register(Page);
-            foreach (var w in Windows) if (w.Parent == null) Controls.Add(w);
+            foreach (var w in Windows)
+            {
+                if (string.IsNullOrEmpty(w.OnClientClose)) w.OnClientClose = OnClientClose;
+                if (w.Parent == null) Controls.Add(w);
+            }
             if (_scripts.Count > 0)
                 Page.ClientScript.RegisterStartupScript(typeof(RadWindowManager), ClientID, "window.addEventListener('load',function(){" + string.Concat(_scripts) + "});", true);
         }
@@ -381,6 +390,8 @@ namespace Telerik.Web.UI
     }
 
     /// <summary>Layout container of panes.</summary>
+    [ParseChildren(false)]
+    [PersistChildren(true)]
     public class RadSplitter : WebControl
     {
         public RadSplitter() : base(HtmlTextWriterTag.Div) { }

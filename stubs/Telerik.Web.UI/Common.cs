@@ -120,6 +120,13 @@ namespace Telerik.Web.UI
 
         protected override void InsertItem(int index, T item)
         {
+            // An item belongs to one collection: adding it again moves it.
+            if (item.OwnerList != null && item.OwnerList.Contains(item))
+            {
+                int old = item.OwnerList.IndexOf(item);
+                item.OwnerList.Remove(item);
+                if (item.OwnerList == this && old < index) index--;
+            }
             item.OwnerList = this;
             item.ParentItem = ParentItem;
             item.OwnerControl = Owner;

@@ -371,7 +371,7 @@ namespace Telerik.Web.UI
                     for (int c = 0; c < cols.Length; c++) cols[c].BindCell(item.Cells[c], item);
                     item.DataBind();
                     if (item.IsInEditMode) ExtractValuesFromItem(item.SavedOldValues, item);
-                    if (grid != null) grid.OnItemDataBound(new GridItemEventArgs(item));
+                    if (grid != null) grid.OnItemDataBound(new GridItemEventArgs(item, new GridItemEventInfo("ItemDataBound")));
                 }
                 if (SelfHierarchical)
                 {
@@ -410,7 +410,7 @@ namespace Telerik.Web.UI
                     {
                         nested.DataItem = data[i];
                         nested.DataBind();
-                        if (grid != null) grid.OnItemDataBound(new GridItemEventArgs(nested));
+                        if (grid != null) grid.OnItemDataBound(new GridItemEventArgs(nested, new GridItemEventInfo("ItemDataBound")));
                     }
                 }
             }
@@ -449,7 +449,7 @@ namespace Telerik.Web.UI
         {
             _table.Rows.Add(item);
             _rows.Add(item);
-            if (OwnerGrid != null) OwnerGrid.OnItemCreated(new GridItemEventArgs(item));
+            if (OwnerGrid != null) OwnerGrid.OnItemCreated(new GridItemEventArgs(item, new GridItemEventInfo("ItemCreated")));
         }
 
         void AddCommandItem(int span, string id)
@@ -733,11 +733,29 @@ namespace Telerik.Web.UI
             _asking = true;
             try { if (NeedDataSource != null) NeedDataSource(this, new GridNeedDataSourceEventArgs(reason)); }
             finally { _asking = false; }
+            if (NeedDataSource == null && DataSource == null && string.IsNullOrEmpty(DataSourceID) && ClientSettings.DataBinding.SelectMethod != "" && Page != null) BindPageMethods();
             if (NeedDataSource == null && DataSource == null && string.IsNullOrEmpty(DataSourceID)) return;
             Bind(allPages);
         }
 
         public override void DataBind() { OnDataBinding(EventArgs.Empty); Bind(false); }
+
+        /// <summary>
+        /// Client-side binding: the browser asks the page's static SelectMethod for the rows of the current page and
+        /// SelectCountMethod for their number; here the grid calls them while it binds, one page at a time.
+        /// </summary>
+        void BindPageMethods()
+        {
+            var b = ClientSettings.DataBinding;
+            const System.Reflection.BindingFlags Static = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.FlattenHierarchy;
+            var count = string.IsNullOrEmpty(b.SelectCountMethod) ? null : Page.GetType().GetMethod(b.SelectCountMethod, Static);
+            var select = Page.GetType().GetMethod(b.SelectMethod, Static);
+            if (select == null) return;
+            _master.AllowCustomPaging = true;
+            _master.VirtualItemCount = count == null ? 0 : Convert.ToInt32(count.Invoke(null, null));
+            int start = _master.CurrentPageIndex * _master.PageSize;
+            DataSource = select.Invoke(null, select.GetParameters().Select(p => (object)(p.Name == b.MaximumRowsParameterName ? _master.PageSize : p.Name == b.StartRowIndexParameterName ? start : 0)).ToArray());
+        }
 
         void Bind(bool allPages)
         {
@@ -904,6 +922,7 @@ namespace Telerik.Web.UI
             {
                 bool on = chosen.Contains(i.ItemIndexHierarchical);
                 if (on != i.Selected) { i.Selected = on; changed = true; }
+                RowSelectBox.Sync(i);
             }
             return changed;
         }

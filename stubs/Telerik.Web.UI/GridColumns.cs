@@ -348,7 +348,7 @@ namespace Telerik.Web.UI
         }
     }
 
-    /// <summary>Check box per row whose state selects the row when the form posts.</summary>
+    /// <summary>Check box per row whose state selects the row when the form posts; the header holds a select-all check box.</summary>
     public class GridClientSelectColumn : GridColumn
     {
         public override bool SupportsFiltering() { return false; }
@@ -356,14 +356,32 @@ namespace Telerik.Web.UI
         public override void InitializeCell(TableCell cell, int columnIndex, GridItem inItem)
         {
             if (inItem is GridDataItem) cell.Controls.Add(new RowSelectBox((GridDataItem)inItem));
+            else if (inItem is GridHeaderItem) cell.Controls.Add(new CheckBox { ID = "SelectColumnSelectCheckBox" });
             else base.InitializeCell(cell, columnIndex, inItem);
         }
     }
 
-    internal class RowSelectBox : Control
+    /// <summary>The row's check box: checked as the row is selected; checking or clearing it from code selects the row.</summary>
+    internal class RowSelectBox : CheckBox
     {
         readonly GridDataItem _item;
-        public RowSelectBox(GridDataItem item) { _item = item; }
+        public RowSelectBox(GridDataItem item) { _item = item; Checked = item.Selected; EnableViewState = false; }
+
+        // The grid reads the posted selection (grid$sel) and syncs the box; the box has no field of its own.
+        protected override bool LoadPostData(string postDataKey, System.Collections.Specialized.NameValueCollection postCollection) { return false; }
+        protected override void RaisePostDataChangedEvent() { }
+
+        internal static void Sync(GridDataItem item)
+        {
+            foreach (TableCell cell in item.Cells)
+                foreach (var box in cell.Controls.OfType<RowSelectBox>()) box.Checked = item.Selected;
+        }
+
+        protected override void OnPreRender(EventArgs e)
+        {
+            base.OnPreRender(e);
+            _item.Selected = Checked;
+        }
 
         protected override void Render(HtmlTextWriter w)
         {
@@ -371,7 +389,7 @@ namespace Telerik.Web.UI
             w.AddAttribute(HtmlTextWriterAttribute.Type, "checkbox");
             w.AddAttribute(HtmlTextWriterAttribute.Name, grid.UniqueID + "$sel");
             w.AddAttribute(HtmlTextWriterAttribute.Value, _item.ItemIndexHierarchical);
-            if (_item.Selected) w.AddAttribute(HtmlTextWriterAttribute.Checked, "checked");
+            if (Checked) w.AddAttribute(HtmlTextWriterAttribute.Checked, "checked");
             w.RenderBeginTag(HtmlTextWriterTag.Input);
             w.RenderEndTag();
         }

@@ -26,7 +26,7 @@ namespace Telerik.Web.UI
     /// <summary>A grid row. It is a naming container and the data item container of its templates.</summary>
     public class GridItem : TableRow, INamingContainer, IDataItemContainer
     {
-        internal readonly Dictionary<string, TableCell> CellsByName = new Dictionary<string, TableCell>(StringComparer.Ordinal);
+        internal readonly Dictionary<string, TableCell> CellsByName = new Dictionary<string, TableCell>(StringComparer.OrdinalIgnoreCase);
         bool _selected;
 
         public GridItem(GridTableView ownerTableView, int itemIndex, int dataSetIndex, GridItemType itemType)
@@ -137,10 +137,31 @@ namespace Telerik.Web.UI
         }
     }
 
-    public class GridDataItem : GridEditableItem
+    /// <summary>A data row. Kept in page state (view state), it keeps its index and its cells' texts by column.</summary>
+    [Serializable]
+    public class GridDataItem : GridEditableItem, System.Runtime.Serialization.ISerializable
     {
         public GridDataItem(GridTableView ownerTableView, int itemIndex, int dataSetIndex)
             : base(ownerTableView, itemIndex, dataSetIndex, itemIndex % 2 == 0 ? GridItemType.Item : GridItemType.AlternatingItem) { }
+
+        protected GridDataItem(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+            : base(null, info.GetInt32("ItemIndex"), info.GetInt32("DataSetIndex"), GridItemType.Item)
+        {
+            foreach (System.Runtime.Serialization.SerializationEntry e in info)
+            {
+                if (!e.Name.StartsWith("Cell:")) continue;
+                var cell = new TableCell { Text = (string)e.Value };
+                Cells.Add(cell);
+                CellsByName[e.Name.Substring(5)] = cell;
+            }
+        }
+
+        void System.Runtime.Serialization.ISerializable.GetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+        {
+            info.AddValue("ItemIndex", ItemIndex);
+            info.AddValue("DataSetIndex", DataSetIndex);
+            foreach (var c in CellsByName) info.AddValue("Cell:" + c.Key, c.Value.Text);
+        }
 
         public GridNestedViewItem ChildItem { get; internal set; }
         public override bool Selected
@@ -406,6 +427,17 @@ namespace Telerik.Web.UI
         public GridSelectingSettings Selecting { get; } = new GridSelectingSettings();
         public GridVirtualizationSettings Virtualization { get; } = new GridVirtualizationSettings();
         public bool AllowRowsDragDrop { get; set; }
+        public GridClientDataBindingSettings DataBinding { get; } = new GridClientDataBindingSettings();
+    }
+
+    /// <summary>Binding through the page's static methods (page methods): the rows of one page and their number.</summary>
+    public class GridClientDataBindingSettings
+    {
+        public string SelectMethod { get; set; } = "";
+        public string SelectCountMethod { get; set; } = "";
+        public string StartRowIndexParameterName { get; set; } = "startRowIndex";
+        public string MaximumRowsParameterName { get; set; } = "maximumRows";
+        public string Location { get; set; } = "";
     }
 
     public class GridSortingSettings

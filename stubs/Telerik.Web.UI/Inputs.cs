@@ -57,13 +57,34 @@ namespace Telerik.Web.UI
         }
     }
 
-    /// <summary>Input with a mask (# digit, L letter, a letter or digit, &amp; any); Text is the entry without the mask's literals.</summary>
+    /// <summary>Input with a mask (# digit, L letter, a letter or digit, &amp; any, &lt;x|y&gt; one of the listed entries); Text is the entry without the mask's literals.</summary>
     public class RadMaskedTextBox : RadTextBox
     {
-        public string Mask { get; set; } = "";
+        public string Mask { get { return (string)ViewState["Mask"] ?? ""; } set { ViewState["Mask"] = value; } }
         public string PromptChar { get; set; } = "_";
 
         static bool Slot(char m) { return m == '#' || m == 'L' || m == 'l' || m == 'a' || m == 'A' || m == '&' || m == '9'; }
+
+        /// <summary>The mask's parts: a literal (null options, not a slot), a one-character slot, or an enumeration's options.</summary>
+        List<Tuple<char, string[]>> Parts()
+        {
+            var parts = new List<Tuple<char, string[]>>();
+            for (int i = 0; i < Mask.Length; i++)
+            {
+                int close = Mask[i] == '<' ? Mask.IndexOf('>', i) : -1;
+                if (close > i) { parts.Add(Tuple.Create('<', Mask.Substring(i + 1, close - i - 1).Split('|'))); i = close; }
+                else parts.Add(Tuple.Create(Mask[i], (string[])null));
+            }
+            return parts;
+        }
+
+        /// <summary>The length of the part's entry at position at of text, or -1 when it takes none.</summary>
+        static int Take(Tuple<char, string[]> part, string text, int at)
+        {
+            if (part.Item2 != null)
+                return part.Item2.Where(o => o.Length > 0 && string.Compare(text, at, o, 0, o.Length, StringComparison.OrdinalIgnoreCase) == 0).Select(o => o.Length).DefaultIfEmpty(-1).Max();
+            return Slot(part.Item1) && at < text.Length ? 1 : -1;
+        }
 
         public string TextWithLiterals
         {
@@ -72,11 +93,13 @@ namespace Telerik.Web.UI
                 if (string.IsNullOrEmpty(Mask)) return Text;
                 var sb = new StringBuilder();
                 int i = 0;
-                foreach (char m in Mask)
+                foreach (var part in Parts())
                 {
-                    if (!Slot(m)) sb.Append(m);
-                    else if (i < Text.Length) sb.Append(Text[i++]);
-                    else break;
+                    if (part.Item2 == null && !Slot(part.Item1)) { sb.Append(part.Item1); if (i < Text.Length && Text[i] == part.Item1) i++; continue; }
+                    int n = Take(part, Text, i);
+                    if (n < 0) break;
+                    sb.Append(Text, i, n);
+                    i += n;
                 }
                 return sb.ToString();
             }
@@ -86,13 +109,19 @@ namespace Telerik.Web.UI
         {
             string posted = postCollection[postDataKey];
             if (posted == null || string.IsNullOrEmpty(Mask)) return base.LoadPostData(postDataKey, postCollection);
+            posted = posted.Replace(PromptChar, "");
             var raw = new StringBuilder();
-            for (int i = 0; i < posted.Length; i++)
+            int at = 0;
+            foreach (var part in Parts())
             {
-                char m = i < Mask.Length ? Mask[i] : '&';
-                if (Slot(m) || posted[i] != m) raw.Append(posted[i]);
+                if (at >= posted.Length) break;
+                if (part.Item2 == null && !Slot(part.Item1)) { if (posted[at] == part.Item1) at++; continue; }
+                int n = Take(part, posted, at);
+                if (n < 0) break;
+                raw.Append(posted, at, n);
+                at += n;
             }
-            string text = raw.ToString().Replace(PromptChar, "");
+            string text = raw.ToString();
             bool changed = text != Text;
             Text = text;
             return changed;
@@ -346,8 +375,10 @@ namespace Telerik.Web.UI
                 var files = new List<UploadedFile>();
                 HttpRequest request = Context == null ? null : Context.Request;
                 if (request != null && Page != null && Page.IsPostBack)
-                    foreach (HttpPostedFile f in request.Files.GetMultiple(UniqueID))
+                    for (int i = 0; i < request.Files.Count; i++)
                     {
+                        if (request.Files.GetKey(i) != UniqueID) continue;
+                        HttpPostedFile f = request.Files[i];
                         if (f == null || f.ContentLength == 0 && f.FileName == "") continue;
                         var u = new UploadedFile(f);
                         if (Valid(u)) files.Add(u);

@@ -83,6 +83,7 @@ namespace Telerik.Web.UI
     /// </summary>
     [ParseChildren(true)]
     [PersistChildren(false)]
+    [ValidationProperty("Text")]
     public class RadComboBox : RadDataBoundControl
     {
         readonly RadComboBoxItemCollection _items;
@@ -190,7 +191,7 @@ namespace Telerik.Web.UI
 
         protected override void PerformDataBinding(IEnumerable data)
         {
-            if (!AppendDataBoundItems) _items.Clear();
+            if (!AppendDataBoundItems && data != null) _items.Clear();
             if (data != null)
                 foreach (object row in data)
                 {
@@ -237,7 +238,7 @@ namespace Telerik.Web.UI
                 return true;
             }
             int index;
-            if (int.TryParse(posted, out index) && index >= 0 && index < _items.Count && !_items[index].Selected)
+            if (int.TryParse(posted, out index) && index >= 0 && index < _items.Count && SelectedItem != _items[index])
             {
                 Select(_items[index]);
                 return _oldValue != SelectedValue || _oldText != Text;
@@ -395,6 +396,10 @@ namespace Telerik.Web.UI
         public ListSelectionMode SelectionMode { get; set; } = ListSelectionMode.Multiple;
         public string EmptyMessage { get; set; }
         public RadListBoxSort Sort { get; set; }
+        /// <summary>Transfer buttons move the selected items to or from the list box TransferToID names (on postback).</summary>
+        public bool AllowTransfer { get; set; }
+        public string TransferToID { get; set; }
+        string _transfer;
 
         public event RadListBoxEventHandler ItemDataBound;
         public event EventHandler SelectedIndexChanged;
@@ -441,6 +446,8 @@ namespace Telerik.Web.UI
         protected override bool LoadPostData(string key, NameValueCollection post)
         {
             if (post[UniqueID + "$posted"] == null) return false;
+            _transfer = AllowTransfer ? post[UniqueID + "$transfer"] : null;
+            if (_transfer != null) _changed = true;
             var chosen = new HashSet<string>((post.GetValues(UniqueID) ?? new string[0]));
             for (int i = 0; i < _items.Count; i++)
             {
@@ -453,6 +460,14 @@ namespace Telerik.Web.UI
 
         protected override void RaisePostDataChangedEvent()
         {
+            var other = _transfer == null ? null : DataHelper.Find(this, TransferToID) as RadListBox;
+            if (other != null)
+            {
+                RadListBox from = _transfer == "Add" ? this : other, to = _transfer == "Add" ? other : this;
+                foreach (var i in from.SelectedItems) { from._items.Remove(i); i.Selected = false; to._items.Add(i); }
+                _transfer = null;
+                return;
+            }
             if (CheckBoxes) { if (ItemCheck != null) foreach (var i in _items) ItemCheck(this, new RadListBoxItemEventArgs(i)); }
             else if (SelectedIndexChanged != null) SelectedIndexChanged(this, EventArgs.Empty);
         }
@@ -505,6 +520,15 @@ namespace Telerik.Web.UI
                 }
                 w.RenderEndTag();
             }
+            if (AllowTransfer)
+                foreach (string arrow in new[] { "Add", "Remove" })
+                {
+                    w.AddAttribute(HtmlTextWriterAttribute.Type, "submit");
+                    w.AddAttribute(HtmlTextWriterAttribute.Name, UniqueID + "$transfer");
+                    w.AddAttribute(HtmlTextWriterAttribute.Value, arrow, true);
+                    w.RenderBeginTag(HtmlTextWriterTag.Input);
+                    w.RenderEndTag();
+                }
             w.RenderEndTag();
         }
     }

@@ -112,9 +112,16 @@ namespace Telerik.Web.UI
         }
     }
 
-    /// <summary>A page of a RadMultiPage.</summary>
+    /// <summary>A page of a RadMultiPage; with a ContentUrl it shows that page in a frame.</summary>
     public class RadPageView : Panel
     {
+        protected override void RenderContents(HtmlTextWriter w)
+        {
+            if (!string.IsNullOrEmpty(ContentUrl))
+                w.Write("<iframe src=\"" + HttpUtility.HtmlAttributeEncode(ResolveClientUrl(ContentUrl)) + "\" style=\"border:0;width:100%;height:600px\"></iframe>");
+            base.RenderContents(w);
+        }
+
         public bool Selected
         {
             get { var mp = Parent as RadMultiPage; return mp != null && mp.SelectedIndex == mp.PageViews.IndexOf(this); }
@@ -257,9 +264,27 @@ namespace Telerik.Web.UI
         public event WizardEventHandler NavigationBarButtonClick;
         public event EventHandler ActiveStepChanged;
 
+        int? _leaving;
+
+        /// <summary>
+        /// The real wizard moves between steps on the client, so on a Previous, Next or step click the step it
+        /// moves to is active from the start of the postback; the events then come as usual.
+        /// </summary>
+        protected override void LoadViewState(object savedState)
+        {
+            base.LoadViewState(savedState);
+            if (Page == null || Page.Request.Form["__EVENTTARGET"] != UniqueID) return;
+            string a = Page.Request.Form["__EVENTARGUMENT"];
+            int n, current = ActiveStepIndex, next = a == "next" ? current + 1 : a == "prev" ? current - 1 : int.TryParse(a, out n) ? n : current;
+            next = Math.Max(0, Math.Min(next, _steps.Count - 1));
+            if (next == current) return;
+            _leaving = current;
+            ActiveStepIndex = next;
+        }
+
         public void RaisePostBackEvent(string argument)
         {
-            int current = ActiveStepIndex, next = current;
+            int current = _leaving ?? ActiveStepIndex, next = current;
             WizardEventHandler handler = null;
             switch (argument)
             {
@@ -274,17 +299,20 @@ namespace Telerik.Web.UI
                     handler = NavigationBarButtonClick;
                     break;
             }
-            if ((argument == "next" || argument == "finish") && ActiveStep != null && ActiveStep.CausesValidation && Page != null)
+            var leaving = current < _steps.Count ? _steps[current] : null;
+            if ((argument == "next" || argument == "finish") && leaving != null && leaving.CausesValidation && Page != null)
             {
-                Page.Validate(ActiveStep.ValidationGroup);
-                if (!Page.IsValid) return;
+                Page.Validate(leaving.ValidationGroup);
+                if (!Page.IsValid) { ActiveStepIndex = current; return; }
             }
             next = Math.Max(0, Math.Min(next, _steps.Count - 1));
-            var e = new WizardEventArgs(current, next) { CurrentStep = ActiveStep, NextStep = next < _steps.Count ? _steps[next] : null };
+            var e = new WizardEventArgs(current, next) { CurrentStep = leaving, NextStep = next < _steps.Count ? _steps[next] : null };
             if (handler != null) handler(this, e);
-            if (e.Cancel || e.NextStepIndex == current || argument == "finish" || argument == "cancel") return;
-            ActiveStepIndex = Math.Max(0, Math.Min(e.NextStepIndex, _steps.Count - 1));
-            if (ActiveStepChanged != null) ActiveStepChanged(this, EventArgs.Empty);
+            if (argument == "finish" || argument == "cancel") return;
+            // A handler may cancel, name another step, or set ActiveStepIndex itself; the last wins.
+            if (e.Cancel) ActiveStepIndex = current;
+            else if (ActiveStepIndex == (_leaving == null ? current : next)) ActiveStepIndex = Math.Max(0, Math.Min(e.NextStepIndex, _steps.Count - 1));
+            if (ActiveStepIndex != current && ActiveStepChanged != null) ActiveStepChanged(this, EventArgs.Empty);
         }
 
         protected override void RenderContents(HtmlTextWriter w)
@@ -301,7 +329,12 @@ namespace Telerik.Web.UI
                 w.RenderEndTag();
             }
             w.RenderEndTag();
-            foreach (var s in _steps) if (s == ActiveStep) s.RenderControl(w);
+            // Every step is on the page, as with the real wizard, so the inputs of the other steps post back too.
+            foreach (var s in _steps)
+            {
+                if (s == ActiveStep) s.Style.Remove("display"); else s.Style["display"] = "none";
+                s.RenderControl(w);
+            }
             if (!DisplayNavigationButtons) return;
             w.RenderBeginTag(HtmlTextWriterTag.Div);
             Action<string, string, bool> button = (text, arg, on) =>

@@ -215,7 +215,7 @@ namespace Telerik.Web.UI
         }
         public TreeNodeCheckState CheckState { get { return Checked ? TreeNodeCheckState.Checked : TreeNodeCheckState.Unchecked; } }
         public bool Checkable { get { return (bool?)ViewState["Checkable"] ?? true; } set { ViewState["Checkable"] = value; } }
-        public bool AllowEdit { get { return (bool?)ViewState["AllowEdit"] ?? false; } set { ViewState["AllowEdit"] = value; } }
+        public bool AllowEdit { get { return (bool?)ViewState["AllowEdit"] ?? true; } set { ViewState["AllowEdit"] = value; } }
         public string Category { get { return (string)ViewState["Category"] ?? ""; } set { ViewState["Category"] = value; } }
         public TreeNodeExpandMode ExpandMode { get { return (TreeNodeExpandMode?)ViewState["ExpandMode"] ?? TreeNodeExpandMode.ClientSide; } set { ViewState["ExpandMode"] = value; } }
         public RadTreeNode ParentNode { get { return ParentItem as RadTreeNode; } }
@@ -300,6 +300,8 @@ namespace Telerik.Web.UI
         public bool CheckBoxes { get; set; }
         public bool MultipleSelect { get; set; }
         public string LoadingMessage { get; set; }
+        /// <summary>The selected node shows a box for its new text and a link that raises NodeEdit.</summary>
+        public bool AllowNodeEditing { get; set; }
 
         public event RadTreeViewEventHandler NodeClick;
         public event RadTreeViewEventHandler NodeExpand;
@@ -334,7 +336,10 @@ namespace Telerik.Web.UI
             {
                 case "expand":
                     node.Expanded = true;
-                    if (node.ExpandMode != TreeNodeExpandMode.ClientSide && node.Nodes.Count == 0 && NodeExpand != null)
+                    // A callback node is populated on its first expand, placeholder children or not; then it expands on the client.
+                    bool callback = node.ExpandMode == TreeNodeExpandMode.ServerSideCallBack;
+                    if (callback) node.ExpandMode = TreeNodeExpandMode.ClientSide;
+                    if ((callback || (node.ExpandMode != TreeNodeExpandMode.ClientSide && node.Nodes.Count == 0)) && NodeExpand != null)
                         NodeExpand(this, new RadTreeNodeEventArgs(node));
                     break;
                 case "collapse":
@@ -361,7 +366,25 @@ namespace Telerik.Web.UI
         {
             base.OnPreRender(e);
             if (CheckBoxes && Page != null) Page.RegisterRequiresPostBack(this);
+            if (Page != null) Page.ClientScript.RegisterStartupScript(typeof(RadTreeView), ClientID, ClientObject(), true);
         }
+
+        /// <summary>
+        /// The tree's client object, found with $find(ClientID): get_selectedNode and findNodeByValue give nodes with
+        /// get_text, get_value and startEdit (which focuses the selected node's edit box).
+        /// </summary>
+        string ClientObject()
+        {
+            var nodes = GetAllNodes().Select(n => "{t:" + Js(n.Text) + ",v:" + Js(n.Value) + ",s:" + (n.Selected ? "true" : "false") + "}");
+            return "(function(){var id=" + Js(ClientID) + ",all=[" + string.Join(",", nodes) + "];" +
+                "function node(n){return n?{get_text:function(){return n.t;},get_value:function(){return n.v;},startEdit:function(){var b=document.getElementById(id+'_edit');if(b){b.focus();b.select();}}}:null;}" +
+                "var tree={get_id:function(){return id;},get_element:function(){return document.getElementById(id);}," +
+                "get_selectedNode:function(){for(var i=0;i<all.length;i++)if(all[i].s)return node(all[i]);return null;}," +
+                "findNodeByValue:function(v){for(var i=0;i<all.length;i++)if(all[i].v==v)return node(all[i]);return null;}};" +
+                "if(window.Sys&&Sys.Application){try{Sys.Application.addComponent(tree);}catch(e){Sys.Application._components[id]=tree;}}})();";
+        }
+
+        static string Js(string s) { return "'" + System.Web.HttpUtility.JavaScriptStringEncode(s ?? "") + "'"; }
 
         bool IPostBackDataHandler.LoadPostData(string key, NameValueCollection post)
         {
@@ -424,6 +447,21 @@ namespace Telerik.Web.UI
             if (node.Selected) w.AddStyleAttribute(HtmlTextWriterStyle.FontWeight, "bold");
             if (!node.ForeColor.IsEmpty) w.AddStyleAttribute(HtmlTextWriterStyle.Color, System.Drawing.ColorTranslator.ToHtml(node.ForeColor));
             node.RenderLink(w, Enabled ? ItemScript("click", node) : null);
+            if (node.Selected && Enabled && AllowNodeEditing && node.AllowEdit)
+            {
+                w.Write(" ");
+                w.AddAttribute(HtmlTextWriterAttribute.Type, "text");
+                w.AddAttribute(HtmlTextWriterAttribute.Name, UniqueID + "$edit");
+                w.AddAttribute(HtmlTextWriterAttribute.Id, ClientID + "_edit");
+                w.AddAttribute(HtmlTextWriterAttribute.Value, node.Text);
+                w.RenderBeginTag(HtmlTextWriterTag.Input);
+                w.RenderEndTag();
+                w.Write(" ");
+                w.AddAttribute(HtmlTextWriterAttribute.Href, "javascript:" + ItemScript("edit", node));
+                w.RenderBeginTag(HtmlTextWriterTag.A);
+                w.Write("Rename");
+                w.RenderEndTag();
+            }
             if (node.Selected && Enabled)
             {
                 for (int m = 0; m < _menus.Count; m++)

@@ -48,7 +48,7 @@ namespace GarneRel.Tests
             {
                 string a = input.Groups[1].Value, type = Attr(a, "type") ?? "text", name = Attr(a, "name");
                 if (name != null && type != "submit" && type != "image" && type != "button" && ((type != "checkbox" && type != "radio") || a.Contains("checked")))
-                    fields[name] = WebUtility.HtmlDecode(Attr(a, "value") ?? "");
+                    fields[name] = WebUtility.HtmlDecode(Attr(a, "value") ?? (type == "checkbox" || type == "radio" ? "on" : ""));
             }
             foreach (Match area in Regex.Matches(page, "<textarea[^>]*name=\"([^\"]*)\"[^>]*>(.*?)</textarea>", RegexOptions.Singleline))
                 fields[area.Groups[1].Value] = WebUtility.HtmlDecode(area.Groups[2].Value);

@@ -163,7 +163,7 @@ CREATE TABLE SMS_ContentPackage (PackageID nvarchar(8) NOT NULL PRIMARY KEY, Nam
 GO
 CREATE TABLE SMS_Program (PackageID nvarchar(8) NOT NULL, ProgramName nvarchar(256) NOT NULL, CommandLine nvarchar(512), Comment nvarchar(512), Description nvarchar(512), ProgramFlags int, DependentProgram nvarchar(512), DiskSpaceReq nvarchar(64), DriveLetter nvarchar(8), Duration int, MSIFilePath nvarchar(512), MSIProductID nvarchar(64), PackageVersion nvarchar(64), WorkingDirectory nvarchar(512), PRIMARY KEY (PackageID, ProgramName))
 GO
-CREATE TABLE SupportedPlatforms (OSName nvarchar(64), OSPlatform nvarchar(64), OSMinVersion nvarchar(64), OSMaxVersion nvarchar(64), DisplayText nvarchar(256), StringID int, ClientSupported bit)
+CREATE TABLE SupportedPlatforms (Id int, OSName nvarchar(64), OSPlatform nvarchar(64), OSMinVersion nvarchar(64), OSMaxVersion nvarchar(64), DisplayText nvarchar(256), StringID int, ClientSupported bit)
 GO
 CREATE VIEW v_Package AS SELECT PackageID, Name, Description, Manufacturer, Version, Language, PackageType, PkgSourcePath, PkgSourceFlag, PkgFlags, ShareName, SourceDate, SourceVersion, SourceSite, LastRefreshTime FROM SMS_Package
 UNION ALL SELECT PackageID, Name, Description, Manufacturer, Version, Language, PackageType, PkgSourcePath, PkgSourceFlag, PkgFlags, ShareName, SourceDate, SourceVersion, SourceSite, LastRefreshTime FROM SMS_TaskSequencePackage
@@ -551,10 +551,17 @@ INSERT INTO SMS_TaskSequencePackage (PackageID, Name, Description, Manufacturer,
 INSERT INTO SMS_TaskSequencePackageReference (PackageID, RefPackageID, ProgramName) VALUES ('PS100006', 'PS100004', ''), ('PS100006', 'PS100005', ''), ('PS100006', 'PS100003', ''), ('PS100006', 'PS100001', 'Install')
 INSERT INTO SMS_ContentPackage (PackageID, Name, Description, Manufacturer, Version, Language, PackageType, PkgSourcePath, PkgSourceFlag, PkgFlags, ShareName, SourceDate, SourceVersion, SourceSite, LastRefreshTime) VALUES
 ('PS100007', 'Contoso Timesheet', 'Content of application Contoso Timesheet', 'Contoso', '1.0', '', 8, '\\CM01.corp.local\Sources$\Applications\Contoso Timesheet 1.0', 2, 0, '', '2026-11-20T09:00:00', 1, 'PS1', '2026-11-20T09:05:00')
-INSERT INTO SupportedPlatforms (OSName, OSPlatform, OSMinVersion, OSMaxVersion, DisplayText, StringID, ClientSupported) VALUES
-('Win NT', 'x64', '10.00.0000.0', '10.00.99999.9999', 'All Windows 10 (64-bit)', 1001, 1),
-('Win NT', 'x86', '10.00.0000.0', '10.00.99999.9999', 'All Windows 10 (32-bit)', 1002, 1),
-('Win NT', 'x64', '10.00.14393.0', '10.00.14393.9999', 'All Windows Server 2016 (64-bit)', 1003, 1)
+INSERT INTO SupportedPlatforms (Id, OSName, OSPlatform, OSMinVersion, OSMaxVersion, DisplayText, StringID, ClientSupported) VALUES
+(1, 'Win NT', 'x64', '10.00.0000.0', '10.00.99999.9999', 'All Windows 10 (64-bit)', 1001, 1),
+(2, 'Win NT', 'x86', '10.00.0000.0', '10.00.99999.9999', 'All Windows 10 (32-bit)', 1002, 1),
+(3, 'Win NT', 'x64', '10.00.14393.0', '10.00.14393.9999', 'All Windows Server 2016 (64-bit)', 1003, 1)
+GO
+-- Seed: built-in global conditions of the Device category
+INSERT INTO SMS_GlobalCondition (CI_ID, CI_UniqueID, ModelName, LocalizedDisplayName, LocalizedDescription, DataType, IsLatest, CreatedBy, DateCreated) VALUES
+(16777300, 'GLOBAL/Device-CPU_Speed/1', 'GLOBAL/Device-CPU_Speed', 'CPU speed', 'Processor speed of the device', 'Int64', 1, 'SYSTEM', '2026-09-01T09:00:00'),
+(16777301, 'GLOBAL/Device-Physical_Memory/1', 'GLOBAL/Device-Physical_Memory', 'Total physical memory', 'Physical memory of the device', 'Int64', 1, 'SYSTEM', '2026-09-01T09:00:00'),
+(16777302, 'GLOBAL/Device-Free_Disk_Space/1', 'GLOBAL/Device-Free_Disk_Space', 'Disk space', 'Free disk space of the device', 'Int64', 1, 'SYSTEM', '2026-09-01T09:00:00')
+INSERT INTO SMS_GlobalCondition_LocalizedCategoryInstanceNames (CI_ID, LocalizedCategoryInstanceNames) VALUES (16777300, 'Device'), (16777301, 'Device'), (16777302, 'Device')
 GO
 -- Seed: content on the distribution points
 INSERT INTO SMS_DistributionPoint (PackageID, ServerNALPath, SiteCode, SiteName, SourceSite, Status, RefreshNow, LastRefreshTime) VALUES

@@ -43,7 +43,7 @@ namespace GarneRel.Core
         }
 
         /// <summary>
-        /// Returns the release folder path on success, "-1" when the version folder already exists,
+        /// Returns the release folder path on success, "-1" when the release folder already exists,
         /// and "" when the share is missing or any step throws. Callers must tell these three
         /// results apart.
         /// </summary>
@@ -67,14 +67,14 @@ namespace GarneRel.Core
                     if (!string.IsNullOrEmpty(this.versionFolder))
                     {
                         // With a version, the release-level folders go under
-                        // Share\Manufacturer\Application\Version. The releaseFolder field is never
-                        // used in the path.
+                        // Share\Manufacturer\Application\Version, in its release subfolder when one
+                        // is given.
                         this.versionFolderPath = this.applicationFolderPath + "\\" + this.versionFolder;
-                        this.releaseFolderPath = this.versionFolderPath;
-                        // Only an existing version folder stops the run. An existing manufacturer
-                        // or application folder is reused, so a second package for the same
-                        // application still succeeds.
-                        if (!Directory.Exists(this.versionFolderPath)) Directory.CreateDirectory(this.versionFolderPath);
+                        this.releaseFolderPath = string.IsNullOrEmpty(this.releaseFolder) ? this.versionFolderPath : this.versionFolderPath + "\\" + this.releaseFolder;
+                        // Only an existing release folder stops the run. An existing manufacturer,
+                        // application or version folder is reused, so a second package or release
+                        // for the same application still succeeds.
+                        if (!Directory.Exists(this.releaseFolderPath)) Directory.CreateDirectory(this.releaseFolderPath);
                         else
                         {
                             Logging.AddNew(LogType.Packages, "Folder structure already exists", LogLevel.Information, logUser);
@@ -190,7 +190,7 @@ namespace GarneRel.Core
                 {
                     dr = dtbl.NewRow();
                     // Keeps only the last path segment, e.g. "\\srv\pkg\Adobe" gives "Adobe".
-                    dr["FolderName"] = folder.Substring(folder.LastIndexOf(@"\") + 1);
+                    dr["FolderName"] = Path.GetFileName(folder);
                     dtbl.Rows.Add(dr);
                 }
             }
@@ -213,7 +213,7 @@ namespace GarneRel.Core
                 string val;
                 foreach (string folder in System.IO.Directory.GetDirectories(SourceFolder, SearchPattern))
                 {
-                    val = folder.Substring(folder.LastIndexOf(@"\") + 1);
+                    val = Path.GetFileName(folder);
                     // Names without an underscore are skipped. Otherwise only the text before the
                     // first underscore is kept, e.g. "Win7_EN_R2" gives "Win7".
                     if (val.Contains("_")) // Applicatiin folder must contain minimum one "_" to be able to split the value into manufacturer and release
@@ -249,7 +249,7 @@ namespace GarneRel.Core
                 string val;
                 foreach (string folder in System.IO.Directory.GetDirectories(SourceFolder, SearchPattern))
                 {
-                    val = folder.Substring(folder.LastIndexOf(@"\") + 1);
+                    val = Path.GetFileName(folder);
                     // Takes the text between the first and last underscore, e.g. "Win7_EN_R2"
                     // gives "EN" and "A_B_C_R1" gives "B_C". A name with one underscore gives an
                     // empty string. A name with no underscore makes Substring throw, and nothing
@@ -285,7 +285,7 @@ namespace GarneRel.Core
                 string val;
                 foreach (string folder in System.IO.Directory.GetDirectories(SourceFolder, SearchPattern))
                 {
-                    val = folder.Substring(folder.LastIndexOf(@"\") + 1);
+                    val = Path.GetFileName(folder);
                     // Skips the last underscore and the single character after it, e.g.
                     // "Win7_EN_R12" gives "12". What remains must parse as an int or
                     // Convert.ToInt32 throws.
@@ -322,7 +322,7 @@ namespace GarneRel.Core
                 string val;
                 foreach (string folder in System.IO.Directory.GetDirectories(SourceFolder, SearchPattern))
                 {
-                    val = folder.Substring(folder.LastIndexOf(@"\") + 1);
+                    val = Path.GetFileName(folder);
                     // Takes the text after "Patch", e.g. "Patch12" gives "12". If "Patch" is
                     // absent, IndexOf returns -1 and Substring(4) keeps all but the first four
                     // characters.

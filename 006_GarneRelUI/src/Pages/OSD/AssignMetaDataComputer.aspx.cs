@@ -41,6 +41,17 @@ namespace GarneRel.UI.Pages.OSD
 		private List<GarneRel.Core.DAL.MetaData.ComputerPackageMetadata> computerList;
 		private IList<MetaDataItem> packageMeta;
 
+		protected void Page_Load(object sender, EventArgs e)
+		{
+			if (!IsPostBack && CanConnect()) {
+				PackageIds = new List<string>();
+				PackageNames = new List<string>();
+				computerList = new List<GarneRel.Core.DAL.MetaData.ComputerPackageMetadata>();
+				SetPackagesFromRoles();
+				LoadTreeview();
+			}
+		}
+
         /// <summary>
         /// Collect the roles from the role feature of this computer
         /// Then locate all the packages used by these roles

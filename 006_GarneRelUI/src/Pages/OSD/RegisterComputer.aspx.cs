@@ -76,7 +76,7 @@ namespace GarneRel.UI.Pages.OSD
             // its text is still sent to CreateComputer.
             if (RadioButtonListIDType.SelectedValue == "mac")
             {
-               if (mdtComputer.WMIGetComputerMACAddresses(RadTextBoxMAC.TextWithLiterals).Count > 0)
+               if (mdtComputer.WMIComputerIDByMACAddress(RadTextBoxMAC.TextWithLiterals, true) > 0)
                {
                    gui.ShowNotification("A computer with this MAC Address already exists in Configuration Manager", RadAlertIconType.Warning, Page);
                    return;

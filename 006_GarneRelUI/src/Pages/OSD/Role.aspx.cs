@@ -32,6 +32,7 @@ namespace GarneRel.UI.Pages.OSD
 		protected RadGrid RadRolesGridView;
 		protected RadContextMenu RadMenuMDT;
 
+		[Serializable]
 		private class MDTRoleItem
 		{
 			public int ID { get; set; }

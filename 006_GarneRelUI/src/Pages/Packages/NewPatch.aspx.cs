@@ -146,7 +146,7 @@ namespace GarneRel.UI.Pages.Packages
             // The release list holds bare numbers, so the "R" prefix is put back here to match the
             // folder name.
             path = path + "_R" + RadDropDownListRelease.SelectedValue;
-            path = path + Core.Settings.PackageSourceFolder;
+            path = path + "\\" + Core.Settings.PackageSourceFolder;
 
             RadDropDownListPatch.DataSource = folderStructure.GetPatches(path,  "Patch*");
             RadDropDownListPatch.DataTextField = "FolderName";

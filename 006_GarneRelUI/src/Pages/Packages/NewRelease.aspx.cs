@@ -141,7 +141,7 @@ namespace GarneRel.UI.Pages.Packages
                     + "\\" + RadDropDownListPlatform.SelectedValue
                     + "_" + RadDropDownListLanguageAndCountry.SelectedValue
                     + "_R" + RadDropDownListRelease.SelectedValue
-                    + Settings.PackageSourceFolder + "\\" + Settings.PackageSettingsFilename;
+                    + "\\" + Settings.PackageSourceFolder + "\\" + Settings.PackageSettingsFilename;
 
                 if (File.Exists(path))
                 {
@@ -196,7 +196,7 @@ namespace GarneRel.UI.Pages.Packages
                 string newFolder = folderStructure.CreateFolderStructure(repositoryShare, vendor, package, version, platform + "_" + languageAndCountry + "_" + release);
                 // The settings file goes in the package source subfolder of the new release, the
                 // same place SetPackageType reads it from.
-                string packageSourceFolder = (newFolder + Settings.PackageSourceFolder);
+                string packageSourceFolder = (newFolder + "\\" + Settings.PackageSourceFolder);
                 string packageSettingsFile = packageSourceFolder + "\\" + Settings.PackageSettingsFilename;
                 SMSWrapper settingFile = new SMSWrapper();
                 settingFile.name = packageName;

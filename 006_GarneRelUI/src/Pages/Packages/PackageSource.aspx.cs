@@ -165,8 +165,8 @@ namespace GarneRel.UI.Pages.Packages
                                         // "\\srv\src\Contoso" the node shows "Contoso", and L1
                                         // later rebuilds the path from the repository plus this
                                         // text.
-                                        node.Text = folder.Substring(folder.LastIndexOf("\\") + 1);
-                                        node.Value = folder.Substring(folder.LastIndexOf("\\") + 1);
+                                        node.Text = Path.GetFileName(folder);
+                                        node.Value = Path.GetFileName(folder);
                                         node.ExpandMode = TreeNodeExpandMode.ServerSideCallBack;
                                         // The placeholder child makes the node show an expand
                                         // arrow, so a server callback fires on first expand. The
@@ -326,7 +326,7 @@ namespace GarneRel.UI.Pages.Packages
 
             // Without a wrapper, the folder name is the application name and the parent node text
             // is the version.
-            string appName = baseFolder.Substring(baseFolder.LastIndexOf("\\") + 1);
+            string appName = Path.GetFileName(baseFolder);
             string appVersion = currentNode.Text;
 
             if (!String.IsNullOrEmpty(wrapperName))

@@ -60,6 +60,9 @@ namespace GarneRel.UI.Pages.Packages
                 // The page view ID "General" is used twice. PageViewCreated turns it into the file
                 // name General.ascx, and GetUserControlPage finds the view by it.
                 AddTab("General", "General");
+                AddTab("Categories", "Categories");
+                AddTab("MetaData", "Package Variables");
+                AddTab("SoftwareOrder", "Software Order");
 
                 if(packageId == 0)
                     base.HeaderTitle = "New Task Sequence";
@@ -95,7 +98,7 @@ namespace GarneRel.UI.Pages.Packages
                 // so the control sees it during its own load.
                 Session["PackagePropertyID"] = packageId.ToString();
 
-                UserControl ctrl = (UserControl)Page.LoadControl("~/Controls/Package Properties/" + userControlName);
+                UserControl ctrl = (UserControl)Page.LoadControl("~/Controls/Package_Properties/" + userControlName);
 
                 // A fixed ID keeps posted values and view state matched to the same control from
                 // one request to the next.

@@ -146,10 +146,9 @@ namespace GarneRel.UI.Pages.Packages
                                     // Create node
                                     RadTreeNode nd = new RadTreeNode();
 
-                                    // Takes the last path segment. If there is no backslash,
-                                    // LastIndexOf returns -1 and the whole string is kept.
-                                    nd.Text = folder.Substring(folder.LastIndexOf(@"\") + 1);
-                                    nd.Value = folder.Substring(folder.LastIndexOf(@"\") + 1);
+                                    // Takes the last path segment.
+                                    nd.Text = Path.GetFileName(folder);
+                                    nd.Value = Path.GetFileName(folder);
                                     // A server-side callback makes expanding the node raise
                                     // NodeExpand, which loads the packages below it.
                                     nd.ExpandMode = TreeNodeExpandMode.ServerSideCallBack;
@@ -189,12 +188,12 @@ namespace GarneRel.UI.Pages.Packages
                                     foreach (string L3folder in Directory.GetDirectories(L2folder))
                                     {
                                         // Construct key
-                                        string tmpKey = L1folder.Substring(L1folder.LastIndexOf(@"\") + 1) + " " +
-                                                        L2folder.Substring(L2folder.LastIndexOf(@"\") + 1) + " " +
-                                                        L3folder.Substring(L3folder.LastIndexOf(@"\") + 1);
+                                        string tmpKey = Path.GetFileName(L1folder) + " " +
+                                                        Path.GetFileName(L2folder) + " " +
+                                                        Path.GetFileName(L3folder);
 
                                         // Get folder itself
-                                        string tmpPath = L3folder + Settings.PackageSourceFolder;
+                                        string tmpPath = L3folder + @"\" + Settings.PackageSourceFolder;
 
                                         // Create node
                                         RadTreeNode nd = new RadTreeNode();

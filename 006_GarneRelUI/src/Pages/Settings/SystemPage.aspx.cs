@@ -156,7 +156,7 @@ namespace GarneRel.UI.Pages.Settings
                     title.Text = page.Title;
 
                     // Add caution icon if physical file does not exist
-                    FileInfo pageFile = new FileInfo(Server.MapPath(page.SysFile));
+                    FileInfo pageFile = new FileInfo(Server.MapPath(page.SysFile.Replace("\\", "/")));
                     if (!pageFile.Exists)
                     {
                         Image warning = (Image)e.Item.FindControl("ImageWarning");

@@ -339,6 +339,7 @@ namespace GarneRel.UI.Pages.UDA
         #endregion
 
         #region Classes
+        [Serializable]
         private class UDAData
         {
             public string ResourceID { get; set; }

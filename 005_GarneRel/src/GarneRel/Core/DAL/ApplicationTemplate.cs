@@ -11,6 +11,7 @@ namespace GarneRel.Core.DAL
     /// One application template row plus its deployment-type child items. The members of Field are
     /// used as the SQL column names.
     /// </summary>
+    [Serializable]
     public class ApplicationTemplateItem : Interfaces.ITemplate
     {
         /// <summary>

@@ -10,6 +10,7 @@ namespace GarneRel.Core.DAL
     /// One row of the Computer table. Id is fixed at construction and never written by Save, so it
     /// must match an existing row for Save or Delete to affect anything.
     /// </summary>
+    [Serializable]
     public class ComputerItem : Interfaces.IDbObject
     {
         private static SQLHelper SqlHelper = new SQLHelper(GlobalSettings.DBConnString);

@@ -11,6 +11,7 @@ namespace GarneRel.Core.DAL
     /// Data object for one package and program template row; Save and Delete act on the row whose
     /// ID equals Id, so an item built without an id targets ID 0.
     /// </summary>
+    [Serializable]
     public class PackageTemplateItem : Interfaces.ITemplate
     {
         #region Members

@@ -191,6 +191,7 @@ namespace GarneRel.Core.DAL
     /// <summary>
     /// Class which describes a single software view record
     /// </summary>
+    [Serializable]
     public class SoftwareViewItem
     {
         /// <summary>

@@ -142,6 +142,7 @@ namespace GarneRel.Core.DAL
 
     #region UserViewItem Class
 
+    [Serializable]
     public class UserViewItem
     {
         #region Database Fields Enum

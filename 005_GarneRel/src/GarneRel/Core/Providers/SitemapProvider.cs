@@ -110,10 +110,11 @@ namespace GarneRel.Core.Providers
         public override SiteMapNode BuildSiteMap()
         {
             // Re-entry guard: while a build is running on this thread, nested calls from base
-            // methods such as AddNode get null and not a half-built tree. The lock below is
-            // re-entrant, so it does not block those calls.
+            // methods such as AddNode get the root being built (AddNode reads RootNode to tell
+            // the root from its children). The lock below is re-entrant, so it does not block
+            // those calls.
             if (_building)
-                return null;
+                return _rootNode;
 
             // Once a tree exists it is returned without the lock, and it stays until Clear sets
             // _rootNode to null.

@@ -1,0 +1,2 @@
+<%@ Control Language="C#" AutoEventWireup="true" CodeBehind="MaskedTextBox.cs" Inherits="CALLEMEX.Controls.MaskedTextBox" %>
+<asp:TextBox ID="TextBoxMaskedInput" runat="server" />

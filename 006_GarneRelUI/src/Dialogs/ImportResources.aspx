@@ -1,0 +1,23 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="ImportResources.aspx.cs" Inherits="GarneRel.UI.Dialogs.ImportResources" MasterPageFile="~/Dialog.Master" %>
+<asp:Content ID="ContentMain" ContentPlaceHolderID="Content" runat="server">
+    <telerik:RadCodeBlock ID="RadCodeBlock1" runat="server" />
+    <p><asp:Label ID="LabelReportName" runat="server" Text="Choose a text or CSV file with one computer a line." /></p>
+    <telerik:RadUpload ID="RadUpload1" runat="server" MaxFileInputsCount="1" />
+    <p>Field separator
+        <telerik:RadComboBox ID="RadComboBoxFieldSep" runat="server">
+            <Items>
+                <telerik:RadComboBoxItem Text="Comma (,)" Value="," />
+                <telerik:RadComboBoxItem Text="Semicolon (;)" Value=";" />
+            </Items>
+        </telerik:RadComboBox>
+        <asp:Label ID="LabelSubmit" runat="server" Text="Upload the file to choose its name column." />
+        <telerik:RadButton ID="ButtonUpload" runat="server" Text="Upload" OnClick="ButtonUpload_Click" /></p>
+    <p><asp:Label ID="LabelFileNameDesc" runat="server" Text="File" Enabled="false" />
+        <asp:Label ID="LabelFileName" runat="server" Enabled="false" /></p>
+    <p><asp:Label ID="LabelNameColumnDesc" runat="server" Text="Column with the computer name" Enabled="false" />
+        <telerik:RadComboBox ID="RadComboBoxNameColumn" runat="server" Enabled="false" /></p>
+    <p><asp:Label ID="LabelExcludeRow" runat="server" Text="Skip the first row" Enabled="false" />
+        <asp:CheckBox ID="CheckBoxOmitFirstRow" runat="server" Enabled="false" /></p>
+    <p><asp:Label ID="LabelImportDesc" runat="server" Text="Import the computer names." Enabled="false" />
+        <telerik:RadButton ID="RadButtonSubmit" runat="server" Text="Import" OnClick="RadButtonSubmit_Click" /></p>
+</asp:Content>

@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="DistSelection.asmx.cs" Class="GarneRel.UI.Webservice.DistSelection" %>

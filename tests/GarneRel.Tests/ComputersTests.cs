@@ -1,0 +1,266 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using System.Threading;
+using GarneRel.Caching.Service;
+using Xunit;
+using SyncType = GarneRel.Core.DAL.CachingServiceSyncSchedule.EnumSyncType;
+
+namespace GarneRel.Tests
+{
+    /// <summary>
+    /// Job W3, managing computers, through the installed portal over HTTP. The portal's computer list reads the
+    /// portal's Computer table, which the Caching Service fills from the site database: its computer and user syncs
+    /// run in-process, in an application domain of their own that reads the installed portal's Configuration.xml.
+    /// </summary>
+    public class ComputersTests
+    {
+        const string Site = "Data Source=127.0.0.1;Initial Catalog=CM_PS1;User ID=sa;Password=";
+        const string Mdt = "Data Source=127.0.0.1;Initial Catalog=MDT;User ID=sa;Password=";
+        const string List = "Pages/Lists/Computers.aspx", Add = "Pages/Lists/Computer_Add.aspx", Register = "Pages/OSD/RegisterComputer.aspx";
+
+        /// <summary>Runs the Caching Service's computer and user syncs against the installed portal's database.</summary>
+        public class InstalledSync : MarshalByRefObject
+        {
+            public void Run(string configuration)
+            {
+                GarneRel.Core.Settings.SetConfigPath(configuration);
+                const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+                foreach (var type in new[] { SyncType.Computer, SyncType.User })
+                {
+                    var task = Activator.CreateInstance(typeof(Tasks), Private, null, new object[] { type }, null);
+                    typeof(Tasks).GetMethod("StartSync", Private).Invoke(task, new object[] { null, null });
+                }
+            }
+        }
+
+        static void Sync()
+        {
+            var setup = new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile };
+            var domain = AppDomain.CreateDomain("InstalledSync", null, setup);
+            try
+            {
+                var sync = (InstalledSync)domain.CreateInstanceAndUnwrap(typeof(InstalledSync).Assembly.FullName, typeof(InstalledSync).FullName);
+                sync.Run(Path.Combine(Path.GetFullPath(Browser.InstalledWeb), "Configuration.xml"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        static string Name(string prefix) { return prefix + (DateTime.Now.Ticks % 100000000).ToString("D8"); }
+
+        static string Mac()
+        {
+            var b = BitConverter.GetBytes(DateTime.Now.Ticks);
+            return "02:" + string.Join(":", b.Take(5).Select(x => x.ToString("X2")));
+        }
+
+        /// <summary>The posted value of the option with the given text in a list or combo box.</summary>
+        static string Option(string page, string name, string text)
+        {
+            var select = Regex.Match(page, "<select[^>]*name=\"" + Regex.Escape(name) + "\"[^>]*>(.*?)</select>", RegexOptions.Singleline);
+            return Regex.Match(select.Groups[1].Value, "<option[^>]*value=\"([^\"]*)\"[^>]*>\\s*" + Regex.Escape(WebUtility.HtmlEncode(text)) + "\\s*</option>").Groups[1].Value;
+        }
+
+        static object[] Row(string connection, string sql, params object[] args)
+        {
+            return PortalDatabase.Sql(connection, sql, args).FirstOrDefault();
+        }
+
+        /// <summary>Waits for a background thread of the portal to have written a row.</summary>
+        static object[] Await(string connection, string sql, params object[] args)
+        {
+            for (int i = 0; i < 60; i++)
+            {
+                var row = Row(connection, sql, args);
+                if (row != null) return row;
+                Thread.Sleep(500);
+            }
+            return null;
+        }
+
+        static int AddOU(string name)
+        {
+            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO OrganizationalUnit (Name, LDAPPath, Owner) VALUES (@p0, @p1, 'test')", name, "OU=" + name + ",DC=garne,DC=test");
+            return Convert.ToInt32(Row(Browser.InstalledDb, "SELECT ID FROM OrganizationalUnit WHERE Name = @p0", name)[0]);
+        }
+
+        /// <summary>Adds a computer through the add dialog (MDT on, so with an OU) and waits for its portal row.</summary>
+        static object[] AddComputer(Browser browser, string name, string ou)
+        {
+            string page = browser.Get(Add);
+            browser.Post(Add, page, "ctl00$Content$RadButtonOK", "ctl00$Content$RadTextBoxName", name, "ctl00$Content$RadTextBoxMAC", Mac(),
+                "ctl00$Content$RadComboBoxOU", Option(page, "ctl00$Content$RadComboBoxOU", ou));
+            return Await(Browser.InstalledDb, "SELECT ID, ResourceID, MdtID FROM Computer WHERE Name = @p0 AND CMPresent = 1", name);
+        }
+
+        /// <summary>Posts a form with a file, as a browser does for a file input, in the given session.</summary>
+        static string PostFile(HttpClient client, string path, string page, string button, string fileField, string content)
+        {
+            var form = new MultipartFormDataContent();
+            foreach (Match input in Regex.Matches(page, "<input([^>]*)>"))
+            {
+                string a = input.Groups[1].Value;
+                string type = Regex.Match(a, "type=\"([^\"]*)\"").Groups[1].Value, name = Regex.Match(a, "name=\"([^\"]*)\"").Groups[1].Value;
+                if (name != "" && (type == "hidden" || type == "text"))
+                    form.Add(new StringContent(WebUtility.HtmlDecode(Regex.Match(a, "value=\"([^\"]*)\"").Groups[1].Value)), name);
+            }
+            form.Add(new StringContent("x"), button);
+            form.Add(new ByteArrayContent(System.Text.Encoding.UTF8.GetBytes(content)), fileField, "computers.csv");
+            return client.PostAsync(path, form).Result.Content.ReadAsStringAsync().Result;
+        }
+
+        [Fact]
+        public void ListShowsTheSiteComputersInTheDefaultViewAndFiltersThem()
+        {
+            Sync();
+            var browser = Browser.Installed();
+            string page = browser.Get(List);
+            Assert.Contains("All Computers", page);
+            foreach (var name in new[] { "CM01", "SRV001", "PC001", "PC002", "PC003" })
+                Assert.Contains(">" + name + "<", page);
+
+            page = browser.Post(List, page, "ctl00$Content$RadGridComputers$ctl00$ctl00$f$Filter_Name", "ctl00$Content$RadGridComputers$ctl00$ctl00$f$FilterTextBox_Name", "PC00");
+            Assert.Contains(">PC002<", page);
+            Assert.DoesNotContain(">SRV001<", page);
+        }
+
+        [Fact]
+        public void PreRegisterImportsTheComputerIntoConfigMgrAndRefusesAKnownMac()
+        {
+            var browser = Browser.Installed();
+            string name = Name("PXE"), mac = Mac();
+            string page = browser.Get(Register);
+            Assert.Contains("value=\"PXE\"", page);
+            browser.Post(Register, page, "ctl00$Content$RadButtonOK", "ctl00$Content$RadTextBoxName", name, "ctl00$Content$RadTextBoxMAC", mac);
+            Assert.NotNull(Row(Site, "SELECT ResourceID FROM v_R_System WHERE Name0 = @p0", name));
+
+            page = browser.Post(Register, browser.Get(Register), "ctl00$Content$RadButtonOK", "ctl00$Content$RadTextBoxName", Name("PXE"), "ctl00$Content$RadTextBoxMAC", mac);
+            Assert.Contains("A computer with this MAC Address already exists in Configuration Manager", Browser.Text(page));
+        }
+
+        [Fact]
+        public void AddComputerCreatesItInMdtConfigMgrAndThePortalAndRequiresAName()
+        {
+            var browser = Browser.Installed();
+            string ou = Name("OU"), name = Name("WSADD"), mac = Mac();
+            AddOU(ou);
+            string page = browser.Get(Add);
+            string ouValue = Option(page, "ctl00$Content$RadComboBoxOU", ou);
+            string missing = browser.Post(Add, page, "ctl00$Content$RadButtonOK", "ctl00$Content$RadTextBoxMAC", mac, "ctl00$Content$RadComboBoxOU", ouValue);
+            Assert.Contains("The Computer Name is missing", Browser.Text(missing));
+
+            page = browser.Post(Add, page, "ctl00$Content$RadButtonOK", "ctl00$Content$RadTextBoxName", name, "ctl00$Content$RadTextBoxMAC", mac, "ctl00$Content$RadComboBoxOU", ouValue);
+            Assert.Contains("RadClose(", page);
+            var computer = Await(Browser.InstalledDb, "SELECT ResourceID, MdtID, MACAddress FROM Computer WHERE Name = @p0 AND CMPresent = 1", name);
+            Assert.NotNull(computer);
+            Assert.Equal(computer[0].ToString(), Row(Site, "SELECT ResourceID FROM v_R_System WHERE Name0 = @p0", name)[0].ToString());
+            Assert.Equal("OU=" + ou + ",DC=garne,DC=test", Row(Mdt, "SELECT MachineObjectOU FROM Settings WHERE Type = 'C' AND ID = @p0", computer[1])[0]);
+            PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM OrganizationalUnit WHERE Name = @p0", ou);
+        }
+
+        [Fact]
+        public void ImportValidatesTheFileThenCreatesItsComputers()
+        {
+            string ou = Name("OU"), name = Name("WSIMP");
+            AddOU(ou);
+            var client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(Browser.InstalledUrl) };
+            const string Import = "Pages/OSD/Import.aspx", Validate = "Pages/OSD/ImportValidate.aspx", Upload = "ctl00$Content$RadAsyncUploadImport", Button = "ctl00$Content$ButtonImport";
+            string page = client.GetStringAsync(Import).Result;
+            Assert.Contains("The MAC Address has an invalid format!", Browser.Text(PostFile(client, Import, page, Button, Upload, name + ";00-11;" + ou + ";PS1;;;")));
+
+            page = PostFile(client, Import, page, Button, Upload, name + ";" + Mac() + ";" + ou + ";PS1;;;\n" + name + "B;" + Mac() + ";NoSuchOU;PS1;;;");
+            Assert.Contains("showRadwindowImportValidate", page);
+            page = client.GetStringAsync(Validate).Result;
+            Assert.Contains(name + "B", page);
+            Assert.Contains("OU Name entry does not exist", page);
+            Assert.Contains("disabled", Regex.Match(page, "<input[^>]*ButtonImport[^>]*>").Value);
+
+            page = PostFile(client, Import, client.GetStringAsync(Import).Result, Button, Upload, name + ";" + Mac() + ";" + ou + ";PS1;;;");
+            page = client.GetStringAsync(Validate).Result;
+            Assert.DoesNotContain("disabled", Regex.Match(page, "<input[^>]*ButtonImport[^>]*>").Value);
+            PostFile(client, Validate, page, Button, "none", "");
+            Assert.NotNull(Await(Browser.InstalledDb, "SELECT ResourceID FROM Computer WHERE Name = @p0 AND CMPresent = 1", name));
+            Assert.NotNull(Row(Mdt, "SELECT ID FROM ComputerIdentity WHERE Description = @p0", name));
+            PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM OrganizationalUnit WHERE Name = @p0", ou);
+        }
+
+        [Fact]
+        public void EditSavesTheMdtSettingsAndThePrimaryUser()
+        {
+            var browser = Browser.Installed();
+            string ou = Name("OU"), other = Name("OU"), name = Name("WSEDT");
+            AddOU(ou);
+            AddOU(other);
+            var computer = AddComputer(browser, name, ou);
+            string edit = "Pages/OSD/Computer_Edit.aspx?ID=" + computer[0] + "&cmpPresent=True&isClient=False";
+            string page = browser.Get(edit);
+            Assert.Contains(name, page);
+            string missing = browser.Post(edit, page, "ctl00$Content$ButtonSave", "ctl00$Content$DrpDwnLstOURad", "0");
+            Assert.Contains("Select OU", Browser.Text(missing));
+
+            page = browser.Post(edit, page, "ctl00$Content$ButtonSave", "ctl00$Content$DrpDwnLstOURad", Option(page, "ctl00$Content$DrpDwnLstOURad", other),
+                "ctl00$Content$RadSearchBoxPrimaryUser", "CORP\\carol");
+            Assert.Contains("RadClose(", page);
+            var settings = Row(Mdt, "SELECT MachineObjectOU, OSInstall, JoinDomain FROM Settings WHERE Type = 'C' AND ID = @p0", computer[2]);
+            Assert.Equal(new object[] { "OU=" + other + ",DC=garne,DC=test", "YES", "garne.test" }, settings);
+            Assert.NotNull(Row(Site, "SELECT RelationshipResourceID FROM SMS_UserMachineRelationship WHERE ResourceID = @p0 AND UniqueUserName = @p1", Convert.ToInt64(computer[1]), "CORP\\carol"));
+            PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM OrganizationalUnit WHERE Name IN (@p0, @p1)", ou, other);
+        }
+
+        [Fact]
+        public void DeleteRemovesTheComputerFromConfigMgrAndThePortal()
+        {
+            var browser = Browser.Installed();
+            string name = Name("PXE");
+            browser.Post(Register, browser.Get(Register), "ctl00$Content$RadButtonOK", "ctl00$Content$RadTextBoxName", name, "ctl00$Content$RadTextBoxMAC", Mac());
+            Sync();
+            var computer = Row(Browser.InstalledDb, "SELECT ResourceID FROM Computer WHERE Name = @p0", name);
+            string page = browser.Get(List);
+            Assert.Contains(">" + name + "<", page);
+            page = browser.Post(List, page, "$$RadMenu1_delete|true", "ctl00$Content$HiddenFieldSelectedResourceID", computer[0].ToString());
+            Assert.Contains("The computer is now being deleted", Browser.Text(page));
+            for (int i = 0; i < 60 && Row(Site, "SELECT ResourceID FROM v_R_System WHERE Name0 = @p0", name) != null; i++)
+                Thread.Sleep(500);
+            Assert.Null(Row(Site, "SELECT ResourceID FROM v_R_System WHERE Name0 = @p0", name));
+            Assert.NotNull(Await(Browser.InstalledDb, "SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM Computer WHERE Name = @p0)", name));
+        }
+
+        [Fact]
+        public void InfoShowsTheComputerAndItsInstalledSoftware()
+        {
+            string page = Browser.Text(Browser.Installed().Get("Pages/Common/ViewInfo.aspx?ResourceID=16777222"));
+            Assert.Contains("pc001.corp", page);
+            Assert.Contains("CORP\\alice", page);
+            Assert.Contains("7-Zip", page);
+        }
+
+        [Fact]
+        public void AffinityEditorAddsAndRemovesAPrimaryUser()
+        {
+            Sync();
+            var browser = Browser.Installed();
+            string uda = "Pages/UDA/UDA_Edit.aspx?resourceid=16777222&name=PC001&resourcetype=5", user = "CORP\\carol";
+            string page = browser.Get(uda);
+            Assert.Contains("Manage Primary Users for 'PC001'", page);
+            page = browser.Post(uda, page, "ctl00$Content$RadSearchBoxResources$search", "ctl00$Content$RadSearchBoxResources", user);
+            page = browser.Post(uda, page, "ctl00$Content$RadButtonAdd");
+            Assert.Contains(user, page);
+            browser.Post(uda, page, "ctl00$Content$RadButtonSave");
+            Assert.NotNull(Row(Site, "SELECT 1 FROM SMS_UserMachineRelationship WHERE ResourceID = 16777222 AND UniqueUserName = @p0", user));
+
+            page = browser.Get(uda);
+            var remove = Regex.Match(page, "<tr[^>]*>(?:(?!</tr>).)*" + Regex.Escape(user) + "(?:(?!</tr>).)*__doPostBack\\(&#39;([^&]*)&#39;", RegexOptions.Singleline);
+            page = browser.Post(uda, page, remove.Groups[1].Value + "|");
+            Assert.DoesNotContain(user, Regex.Match(page, "<table.*</table>", RegexOptions.Singleline).Value);
+            browser.Post(uda, page, "ctl00$Content$RadButtonSave");
+            Assert.Null(Row(Site, "SELECT 1 FROM SMS_UserMachineRelationship WHERE ResourceID = 16777222 AND UniqueUserName = @p0", user));
+        }
+    }
+}

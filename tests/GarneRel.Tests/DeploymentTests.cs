@@ -1,0 +1,194 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Http;
+using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using GarneRel.Core;
+using Xunit;
+
+namespace GarneRel.Tests
+{
+    /// <summary>
+    /// Deploying software through the deployment wizard and watching its status (W10), and cleaning or cloning a
+    /// computer's software (W11), through the installed portal. The wizard's lists read the portal's Computer, User
+    /// and Software tables, which the Caching Service fills from the site database: its sync runs first.
+    /// </summary>
+    public class DeploymentTests
+    {
+        /// <summary>
+        /// The Caching Service's computer, user and software syncs, one tick each as its task runs them. They keep
+        /// their database connections in static fields, so they run in a process of their own (Mono cannot nest an
+        /// application domain in the test runner's), with the installed portal's Configuration.xml as settings.
+        /// </summary>
+        private const string SyncProgram = @"using System; using System.Reflection; using GarneRel.Caching.Service;
+public static class Sync { public static void Main(string[] args) {
+    GarneRel.Core.Settings.SetConfigPath(args[0]);
+    foreach (var type in new[] { ""Computer"", ""User"", ""Software"" }) {
+        var syncType = Enum.Parse(typeof(GarneRel.Core.DAL.CachingServiceSyncSchedule.EnumSyncType), type);
+        var task = Activator.CreateInstance(typeof(Tasks), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { syncType }, null);
+        typeof(Tasks).GetMethod(""StartSync"", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(task, new object[] { null, null });
+    } } }";
+
+        static DeploymentTests()
+        {
+            // The test databases' settings are read before the portal's classes start System.Web's configuration.
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(PortalDatabase).TypeHandle);
+            var bin = AppDomain.CurrentDomain.BaseDirectory;
+            var dir = Path.Combine(Path.GetTempPath(), "garnerel-sync-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "Sync.cs"), SyncProgram);
+            Run(dir, "mcs", "-out:Sync.exe -r:\"" + Path.Combine(bin, "GarneRel.Caching.Service.dll") + "\" -r:\"" + Path.Combine(bin, "GarneRel.Core.dll") + "\" Sync.cs");
+            Run(dir, "mono", "Sync.exe \"" + Path.Combine(Path.GetFullPath(Browser.InstalledWeb), "Configuration.xml") + "\"", bin);
+            Directory.Delete(dir, true);
+        }
+
+        private static void Run(string dir, string program, string arguments, string monoPath = null)
+        {
+            var start = new ProcessStartInfo(program, arguments) { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            if (monoPath != null)
+                start.EnvironmentVariables["MONO_PATH"] = monoPath;
+            using (var process = Process.Start(start))
+            {
+                var output = process.StandardOutput.ReadToEndAsync();
+                var error = process.StandardError.ReadToEnd();
+                process.WaitForExit();
+                if (process.ExitCode != 0)
+                    throw new InvalidOperationException(program + " failed: " + output.Result + error);
+            }
+        }
+
+        private const string Wizard = "/pages/distribution/deploywizard.aspx?wizardtype=";
+        private const string WizardControl = "ctl00$Content$RadWizardDeploy";
+
+        /// <summary>What the wizard's script does when a row's Add button is clicked: a JSON call to the DistSelection web service in the session.</summary>
+        private static void Select(Browser browser, string method, string json)
+        {
+            var client = (HttpClient)typeof(Browser).GetField("client", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(browser);
+            var response = client.PostAsync("/Webservice/DistSelection.asmx/" + method, new StringContent(json, Encoding.UTF8, "application/json")).Result;
+            Assert.True(response.IsSuccessStatusCode, response.Content.ReadAsStringAsync().Result);
+        }
+
+        /// <summary>The wizard's Software step: the named software's Add button, which adds it with its default action.</summary>
+        private static void AddSoftware(Browser browser, string page, string name)
+        {
+            var add = Regex.Match(page, @"value=""(\w+)"" onclick=""return AddSoftware\((\d+), [^>]*data-name=""" + Regex.Escape(name) + @"""");
+            Assert.True(add.Success, name + " is not offered");
+            Select(browser, "AddSoftware", string.Format("{{\"id\":{0},\"name\":\"{1}\",\"type\":\"1\",\"action\":\"{2}\"}}", add.Groups[2].Value, name, add.Groups[1].Value));
+        }
+
+        /// <summary>The wizard's Resources step: the named computer's Add link.</summary>
+        private static void AddComputer(Browser browser, string page, string name)
+        {
+            var add = Regex.Match(page, "data-name='" + name + @"' onclick='return AddResource\((\d+),");
+            Assert.True(add.Success, name + " is not offered");
+            Select(browser, "AddResource", string.Format("{{\"id\":{0},\"name\":\"{1}\",\"type\":\"Computer\"}}", add.Groups[1].Value, name));
+        }
+
+        private static List<object[]> Site(string sql, params object[] args) { return PortalDatabase.Sql(SiteDatabase.ConnectionString, sql, args); }
+
+        /// <summary>Waits for a background deployment thread's effect in the site database.</summary>
+        private static bool Eventually(Func<bool> done)
+        {
+            for (var i = 0; i < 60 && !done(); i++)
+                Thread.Sleep(500);
+            return done();
+        }
+
+        /// <summary>A new collection with a direct rule for the computer and a deployment of Notepad++ on it, through the portal's own classes.</summary>
+        private static string DeployedCollection(string computer)
+        {
+            var name = "Deployment test " + DateTime.Now.Ticks;
+            var collection = new Collection(Settings.ConfigMgr_Server);
+            var id = collection.CreateCollection(name, "", true, Collection.PERIODIC_REFRESH, false, "0");
+            collection.CreateDirectRule(id, "SMS_R_System", Convert.ToUInt32(Site("SELECT ResourceID FROM v_R_System WHERE Name0 = @p0", computer)[0][0]));
+            new Deployment().CreateDeployment(id, "PS100002", "Install", name, "", Settings.AdvertisementFlags, Settings.AdvertisementRemoteClientFlags);
+            return id;
+        }
+
+        private static bool IsMember(string collectionId, string computer)
+        {
+            return Site("SELECT r.ResourceID FROM SMS_CollectionRuleDirect r JOIN v_R_System s ON s.ResourceID = r.ResourceID WHERE r.CollectionID = @p0 AND s.Name0 = @p1", collectionId, computer).Count > 0;
+        }
+
+        [Fact]
+        public void StandardWizardDeploysSoftwareToAComputer()
+        {
+            var browser = Browser.Installed();
+            var page = browser.Get(Wizard + "standard");
+            AddSoftware(browser, page, "Notepad++ Team Notepad++ 8.1 English");
+            page = browser.Post(Wizard + "standard", page, WizardControl + "|next");
+            Assert.Contains("Deploy to an existing collection", Browser.Text(page));
+            page = browser.Post(Wizard + "standard", page, WizardControl + "|next");
+            AddComputer(browser, page, "PC002");
+            page = browser.Post(Wizard + "standard", page, WizardControl + "|next");
+            page = browser.Post(Wizard + "standard", page, WizardControl + "|finish");
+            Assert.Contains("You must specify an assignment schedule.", Browser.Text(page));
+            page = browser.Post(Wizard + "standard", page, WizardControl + "$RadToolBarAssignmentSchedule|click:0");
+            page = browser.Post(Wizard + "standard", page, WizardControl + "|finish");
+
+            Func<List<object[]>> deployed = () => Site("SELECT a.AdvertisementID FROM SMS_Advertisement a JOIN v_Collection c ON c.CollectionID = a.CollectionID WHERE c.Name = @p0 AND a.PackageID = 'PS100002' AND a.ProgramName = 'Install'", "Notepad++ Team Notepad++ 8.1 English Install");
+            Assert.True(Eventually(() => deployed().Count > 0));
+            var collectionId = (string)Site("SELECT CollectionID FROM v_Collection WHERE Name = @p0", "Notepad++ Team Notepad++ 8.1 English Install")[0][0];
+            Assert.True(Eventually(() => IsMember(collectionId, "PC002")));
+        }
+
+        [Fact]
+        public void WizardAsksForSoftwareAndForADeploymentTemplate()
+        {
+            var browser = Browser.Installed();
+            var page = browser.Get(Wizard + "quick");
+            Select(browser, "ClearSoftwareList", "{}");
+            page = browser.Post(Wizard + "quick", page, WizardControl + "|next");
+            Assert.Contains("No software has been selected.", Browser.Text(page));
+
+            AddSoftware(browser, page, "Notepad++ Team Notepad++ 8.1 English");
+            page = browser.Post(Wizard + "quick", page, WizardControl + "|next");
+            AddComputer(browser, page, "PC002");
+            page = browser.Post(Wizard + "quick", page, WizardControl + "|next");
+            page = browser.Post(Wizard + "quick", page, WizardControl + "|finish");
+            // The quick wizard deploys only with a deployment template.
+            Assert.Matches("no deployment templates assigned|select a Deployment Template", Browser.Text(page));
+        }
+
+        [Fact]
+        public void DeploymentStatusShowsTheSiteSummaries()
+        {
+            var browser = Browser.Installed();
+            var page = browser.Get("/pages/distribution/deploy.aspx");
+            const string interval = "ctl00$Content$RadToolBarDeployments$ctl00$RadComboBoxInterval";
+            page = browser.Post("/pages/distribution/deploy.aspx", page, interval + "|", interval, "8");
+            // The seeded OSD deployment: one computer in progress.
+            Assert.Contains("value=\"Deploy Windows 10\"", page);
+            Assert.Contains("value=\"In Progress\"", page);
+        }
+
+        [Fact]
+        public void CleanRemovesTheComputerFromItsCollections()
+        {
+            var collectionId = DeployedCollection("CM01");
+            var browser = Browser.Installed();
+            var page = browser.Get("/pages/distribution/clean.aspx?name=CM01");
+            Assert.Contains(collectionId, Browser.Text(page));
+            browser.Post("/pages/distribution/clean.aspx?name=CM01", page, "ctl00$Content$RadButtonClean");
+            Assert.True(Eventually(() => !IsMember(collectionId, "CM01")));
+        }
+
+        [Fact]
+        public void CloneCopiesTheSoftwareOntoAnotherComputer()
+        {
+            var collectionId = DeployedCollection("SRV001");
+            var browser = Browser.Installed();
+            const string clone = "/pages/distribution/clone.aspx?name=SRV001", destination = "ctl00$Content$RadComboBoxDestination";
+            var page = browser.Get(clone);
+            page = browser.Post(clone, page, "", destination, "CM");
+            page = browser.Post(clone, page, "", destination, "CM01");
+            Assert.Contains(collectionId, Browser.Text(page.Substring(page.IndexOf("RadGridNewPackages"))));
+            browser.Post(clone, page, "ctl00$Content$RadButtonClone");
+            Assert.True(Eventually(() => IsMember(collectionId, "CM01")));
+        }
+    }
+}

@@ -1,0 +1,131 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace GarneRel.Tests
+{
+    /// <summary>
+    /// Reinstalling a computer with its package variables (W4) and the MDT roles with their packages and the
+    /// installed-program mapping (W5), through the installed portal. The pages read the portal's Computer and Software
+    /// tables, which the Caching Service fills from the site database; the tests put the rows its sync would write for
+    /// the site's PC003, 7-Zip (PS100001) and Notepad++ (PS100002) there when they are missing.
+    /// </summary>
+    public class OsdTests
+    {
+        const string Mdt = "Data Source=127.0.0.1;Initial Catalog=MDT;User ID=sa;Password=";
+        const string Site = "Data Source=127.0.0.1;Initial Catalog=CM_PS1;User ID=sa;Password=";
+
+        static OsdTests()
+        {
+            Db("IF NOT EXISTS (SELECT 1 FROM Computer WHERE Name = 'PC003') INSERT INTO Computer (Name, ResourceID, MdtID, InConfigMgr, InMDT, SiteCode, SMBIOSGUID, Active, PrimaryUser) VALUES ('PC003', '16777224', 1, 1, 1, 'PS1', '5A1F0C3E-7D2B-4C8E-9A10-000000000005', 1, '')");
+            Db("IF NOT EXISTS (SELECT 1 FROM Software WHERE PackageID = 'PS100001') INSERT INTO Software (Name, PackageID, PackageTypeID, Owner) VALUES ('7-Zip', 'PS100001', 0, '')");
+            Db("IF NOT EXISTS (SELECT 1 FROM Software WHERE PackageID = 'PS100002') INSERT INTO Software (Name, PackageID, PackageTypeID, Owner) VALUES ('Notepad++', 'PS100002', 0, '')");
+        }
+
+        static System.Collections.Generic.List<object[]> Db(string sql, params object[] args) { return PortalDatabase.Sql(Browser.InstalledDb, sql, args); }
+
+        /// <summary>The name of the form field whose name ends with the suffix, in the table row that shows the text.</summary>
+        static string Field(string page, string rowText, string suffix)
+        {
+            foreach (Match row in Regex.Matches(page, "<tr[^>]*>(.*?)</tr>", RegexOptions.Singleline))
+                if (row.Value.Contains(rowText) && !row.Groups[1].Value.Contains("<tr"))
+                {
+                    Match m = Regex.Match(row.Value, "(?:name=\"|__doPostBack\\(&#39;)([^\"&]*" + Regex.Escape(suffix) + ")[\"&]");
+                    if (m.Success) return m.Groups[1].Value;
+                }
+            return null;
+        }
+
+        [Fact]
+        public void W4_PackageVariableOfAComputerIsSavedToConfigMgrAndMdtAndDeleted()
+        {
+            string variable = "OsdVar" + DateTime.Now.Ticks;
+            Db("INSERT INTO MetaData (Variable, ValueType, DefaultValue, Required, Description) VALUES (@p0, 'String', 'en', 1, '')", variable);
+            Db("INSERT INTO SoftwareToMetaData (FK_SoftwareID, FK_MetaDataID) SELECT (SELECT MIN(ID) FROM Software WHERE PackageID = 'PS100001'), ID FROM MetaData WHERE Variable = @p0", variable);
+            var browser = Browser.Installed();
+            const string url = "Pages/OSD/MetaData.aspx?ID=16777224";
+            string page = browser.Get(url);
+            Assert.Contains(variable, page);
+            string value = Field(page, variable, "RadTextStringValue00000000-0000-0000-0000-000000000000");
+            page = browser.Post(url, page, Field(page, variable, "$ctl01") + "|", value, "de");
+            Assert.Contains("Value was saved.", page);
+            Assert.Equal("de", Db("SELECT Value FROM [CM_PS1].dbo.SMS_MachineSettings_MachineVariables WHERE ResourceID = 16777224 AND Name = @p0", variable).Single()[0]);
+            Assert.Equal("de", PortalDatabase.Sql(Mdt, "SELECT Value FROM ComputerVariables WHERE FK_ComputerID = 1 AND Variable = @p0", variable).Single()[0]);
+
+            page = browser.Post(url, page, Field(page, variable, "$ctl02") + "|");
+            Assert.Contains("Variable was deleted from Configuration Manager.", page);
+            Assert.Empty(PortalDatabase.Sql(Site, "SELECT Value FROM SMS_MachineSettings_MachineVariables WHERE ResourceID = 16777224 AND Name = @p0", variable));
+            Assert.Empty(PortalDatabase.Sql(Mdt, "SELECT Value FROM ComputerVariables WHERE FK_ComputerID = 1 AND Variable = @p0", variable));
+        }
+
+        [Fact]
+        public void W4_ReinstallOfAComputerPicksItsRolesAndAsksForAnOU()
+        {
+            var browser = Browser.Installed();
+            string page = browser.Get("Pages/Lists/Computers.aspx");
+            browser.Post("Pages/Lists/Computers.aspx", page, "$$RadMenu1_reinstall|true", Field(page, "", "HiddenFieldSelectedResourceID") ?? "ctl00$Content$HiddenFieldSelectedResourceID", "16777224");
+            page = browser.Get("Pages/OSD/Reinstall.aspx");
+            Assert.DoesNotContain("Unable to load selected computer", page);
+            string text = Browser.Text(page);
+            Assert.Contains("OSD Deployment", text);
+            Assert.Contains("Standard Workstation", text);
+            page = browser.Post("Pages/OSD/Reinstall.aspx", page, Regex.Match(page, "name=\"([^\"]*ButtonReinstall)\"").Groups[1].Value);
+            Assert.Contains("Please select OU!", page);
+        }
+
+        [Fact]
+        public void W5_RoleIsCreatedRenamedGivenAPackageAndDeleted()
+        {
+            string name = "OSD Role " + DateTime.Now.Ticks;
+            var browser = Browser.Installed();
+            string page = browser.Get("Pages/Dashboard/Index.aspx?action=add-mdt-role");
+            Assert.Contains("/Pages/OSD/Role_Create.aspx", page);
+
+            page = browser.Get("Pages/OSD/Role_Create.aspx");
+            string box = Regex.Match(page, "name=\"([^\"]*RadTextBoxRoleName)\"").Groups[1].Value, save = Regex.Match(page, "name=\"([^\"]*RadButtonSave)\"").Groups[1].Value;
+            browser.Post("Pages/OSD/Role_Create.aspx", page, save, box, name);
+            int id = Convert.ToInt32(PortalDatabase.Sql(Mdt, "SELECT ID FROM RoleIdentity WHERE Role = @p0", name).Single()[0]);
+            Assert.Contains("Role with that name already exist.", browser.Post("Pages/OSD/Role_Create.aspx", page, save, box, name));
+
+            string edit = "Pages/OSD/Role_Edit.aspx?ID=" + id;
+            page = browser.Get(edit);
+            browser.Post(edit, page, Regex.Match(page, "name=\"([^\"]*RadButton1)\"").Groups[1].Value, Regex.Match(page, "name=\"([^\"]*TextBoxName)\"").Groups[1].Value, name + " renamed");
+            Assert.Equal(name + " renamed", PortalDatabase.Sql(Mdt, "SELECT Role FROM RoleIdentity WHERE ID = @p0", id).Single()[0]);
+
+            string manage = "Pages/OSD/Role_Manage.aspx?ID=" + id;
+            page = browser.Get(manage);
+            page = browser.Post(manage, page, Field(page, "PS100001", "RadButtonAdd"));
+            page = browser.Post(manage, page, Regex.Match(page, "name=\"([^\"]*RadBtnSave)\"").Groups[1].Value);
+            Assert.Equal("PS100001:Install", PortalDatabase.Sql(Mdt, "SELECT Packages FROM RolePackages WHERE ID = @p0", id).Single()[0]);
+
+            page = browser.Get("Pages/OSD/Role.aspx");
+            Assert.Contains(name + " renamed", Browser.Text(page));
+            page = browser.Post("Pages/OSD/Role.aspx", page, "$$RadMenuMDT_delete|true", Regex.Match(page, "name=\"([^\"]*HiddenFieldSelectedRoleID)\"").Groups[1].Value, id.ToString());
+            Assert.Contains("MDT Role was successfully deleted.", page);
+            Assert.Empty(PortalDatabase.Sql(Mdt, "SELECT ID FROM RoleIdentity WHERE ID = @p0", id));
+        }
+
+        [Fact]
+        public void W5_InstalledProgramIsMappedToAPackageProgramAndUnmapped()
+        {
+            var browser = Browser.Installed();
+            const string url = "Pages/Packages/PackageMapping.aspx";
+            string page = browser.Get(url);
+            Match arp = Regex.Match(page, "<tr[^>]*>((?:(?!</tr>).)*?\\{[0-9A-F-]+\\}(?:(?!</tr>).)*)</tr>", RegexOptions.Singleline);
+            string prodId = Regex.Match(arp.Value, "\\{[0-9A-F-]+\\}").Value;
+            Match select = Regex.Match(arp.Value, "type=\"checkbox\" name=\"([^\"]*)\" value=\"([^\"]*)\"");
+            PortalDatabase.Sql(Mdt, "DELETE FROM PackageMapping WHERE ARPName = @p0 AND Packages = 'PS100002:Install'", prodId);
+            string program = Field(page, "PS100002", "RadComboboxInstalltype");
+            string install = Regex.Match(page, Regex.Escape(program) + "\">.*?<option value=\"(\\d+)\">\\s*Install\\s*<", RegexOptions.Singleline).Groups[1].Value;
+            page = browser.Post(url, page, Regex.Match(page, "name=\"([^\"]*RadButtonLink)\"").Groups[1].Value, select.Groups[1].Value, select.Groups[2].Value, program, install);
+            Assert.Single(PortalDatabase.Sql(Mdt, "SELECT 1 FROM PackageMapping WHERE ARPName = @p0 AND Packages = 'PS100002:Install'", prodId));
+
+            string delete = Regex.Matches(page, "<tr[^>]*>((?:(?!</?tr).)*)</tr>", RegexOptions.Singleline).Cast<Match>()
+                .Where(row => row.Value.Contains(prodId) && row.Value.Contains("PS100002"))
+                .SelectMany(row => Regex.Matches(row.Value, "__doPostBack\\(&#39;([^&]*RadGridPackageMappings[^&]*)&#39;").Cast<Match>()).Last().Groups[1].Value;
+            page = browser.Post(url, page, delete + "|");
+            Assert.Empty(PortalDatabase.Sql(Mdt, "SELECT 1 FROM PackageMapping WHERE ARPName = @p0 AND Packages = 'PS100002:Install'", prodId));
+        }
+    }
+}

@@ -1,0 +1,151 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Xunit;
+
+namespace GarneRel.Tests
+{
+    /// <summary>Job W8: publishing packages and applications to ConfigMgr through the portal's wizards and their dialogs.</summary>
+    public class PublishTests
+    {
+        const string W = "ctl00$Content$RadWizardPubWizard$";
+        static readonly string Site = new SqlConnectionStringBuilder(Browser.InstalledDb) { InitialCatalog = "CM_PS1" }.ConnectionString;
+
+        [Fact]
+        public void PublishPackageCreatesPackageProgramsAndDistribution()
+        {
+            string name = "Pkg " + DateTime.Now.Ticks, url = "/pages/packages/publishpackage.aspx";
+            var browser = Browser.Installed();
+            string page = Upload(url, SourcePage(browser, url), name + ".cmd");
+            page = browser.Post(url, page, W + "RadComboBoxPrograms", W + "RadComboBoxPrograms", "1", W + "RadTextBoxCommandLine", "setup.cmd /install",
+                W + "RadTextBoxPackageName", name, W + "RadTextBoxManufacturer", "Acme", W + "RadTextBoxVersion", "1.0", W + "distributionPointOptions$RadComboBoxDP$0", "on");
+            page = browser.Post(url, page, W.TrimEnd('$') + "|finish", W + "RadTextBoxCommandLine", "setup.cmd /uninstall");
+
+            Assert.Contains("RadClose('true')", page);
+            string id = (string)Wait(Site, "SELECT PackageID FROM SMS_Package WHERE Name = @p0 AND Manufacturer = 'Acme'", name)[0];
+            Assert.Equal(new[] { "Install|setup.cmd /install", "Uninstall|setup.cmd /uninstall" },
+                PortalDatabase.Sql(Site, "SELECT ProgramName, CommandLine FROM SMS_Program WHERE PackageID = @p0 ORDER BY ProgramName", id).Select(r => r[0] + "|" + r[1]));
+            Assert.Contains("CM01.corp.local", (string)PortalDatabase.Sql(Site, "SELECT ServerNALPath FROM SMS_DistributionPoint WHERE PackageID = @p0", id).Single()[0]);
+            Assert.Equal(1, Wait(Browser.InstalledDb, "SELECT PackageTypeID FROM Software WHERE PackageID = @p0", id)[0]);
+        }
+
+        [Fact]
+        public void PublishApplicationCreatesApplicationWithDeploymentType()
+        {
+            string name = "App" + DateTime.Now.Ticks, url = "/pages/packages/publishapplication.aspx";
+            var browser = Browser.Installed();
+            string page = Upload(url, SourcePage(browser, url), name + ".cmd");
+            Assert.Contains("value=\"" + name + ".cmd\"", page);
+            page = browser.Post(url, page, W.TrimEnd('$') + "|finish", W + "RadDropDownTreeDP$EmbeddedTree$c", "0", W + "RadComboBoxDetection", "2",
+                W + "RadTextBoxKey", "SOFTWARE\\Acme\\" + name, W + "RadTextBoxEquals", "1.0", W + "RadTextBoxInstallCommand", name + ".cmd", W + "RadTextBoxManufacturer", "Acme");
+
+            Assert.Contains("RadClose('true')", page);
+            object[] app = Wait(Site, "SELECT ModelName, PackageID, NumberOfDeploymentTypes, SDMPackageXML FROM SMS_Application WHERE LocalizedDisplayName = @p0 AND IsLatest = 1", name);
+            Assert.Equal(1, app[2]);
+            Assert.Contains("Acme", (string)app[3]);
+            Assert.Equal("Script", PortalDatabase.Sql(Site, "SELECT Technology FROM SMS_DeploymentType WHERE AppModelName = @p0 AND IsLatest = 1", app[0]).Single()[0]);
+            Assert.Equal(2, PortalDatabase.Sql(Site, "SELECT ServerNALPath FROM SMS_DistributionPoint WHERE PackageID = @p0", app[1]).Count);
+            Assert.Equal(6000, Wait(Browser.InstalledDb, "SELECT PackageTypeID FROM Software WHERE PackageID = @p0", app[1])[0]);
+        }
+
+        [Fact]
+        public void WizardsRefuseIncompleteInput()
+        {
+            string name = "Bad " + DateTime.Now.Ticks, url = "/pages/packages/publishpackage.aspx";
+            var browser = Browser.Installed();
+            string page = Upload(url, SourcePage(browser, url), name + ".cmd");
+            string refused = browser.Post(url, page, W.TrimEnd('$') + "|finish", W + "RadTextBoxPackageName", name, W + "RadTextBoxCommandLine", "setup.cmd");
+            Assert.Contains("No Distribution Points or groups selected!", Browser.Text(refused));
+            refused = browser.Post(url, page, W.TrimEnd('$') + "|finish", W + "RadTextBoxPackageName", name, W + "RadTextBoxCommandLine", "setup.cmd", W + "distributionPointOptions$RadComboBoxDP$0", "on");
+            Assert.Contains("The program 'Uninstall' does not have a command line defined.", Browser.Text(refused));
+
+            url = "/pages/packages/publishapplication.aspx";
+            page = Upload(url, SourcePage(browser, url), name + ".cmd");
+            refused = browser.Post(url, page, W.TrimEnd('$') + "|finish", W + "RadDropDownTreeDP$EmbeddedTree$c", "0", W + "RadComboBoxDetection", "2", W + "RadTextBoxInstallCommand", "setup.cmd");
+            Assert.Contains("Registry \"Key\" field is required and cannot be empty", Browser.Text(refused));
+            Assert.Empty(PortalDatabase.Sql(Site, "SELECT PackageID FROM v_Package WHERE Name LIKE @p0", name + "%"));
+        }
+
+        [Fact]
+        public void DialogsReturnTheChosenValues()
+        {
+            var browser = Browser.Installed();
+            string url = "/pages/packages/program_add.aspx?exclude=Install,Uninstall", page = browser.Get(url);
+            Assert.Contains("A program with the name 'Install' already exists", Browser.Text(browser.Post(url, page, "ctl00$Content$RadButtonOK", "ctl00$Content$RadTextBoxName", "Install")));
+            Assert.Contains("RadClose('Repair')", browser.Post(url, page, "ctl00$Content$RadButtonOK", "ctl00$Content$RadTextBoxName", "Repair"));
+
+            url = "/pages/packages/schedule.aspx?caller=dpschedule";
+            string closed = browser.Post(url, browser.Get(url), "ctl00$Content$RadButtonOK", "ctl00$Content$RadioListReccurrence", "weekly");
+            Assert.Matches("RadClose\\('\"Occurs every 1 weeks on monday [^$]*\\$\\$instance of SMS_ST_RecurWeekly [^$]*\\$\\$dpschedule\"'\\)", closed);
+
+            url = "/dialogs/programflag.aspx?value=16";
+            Assert.Contains("value=\"65552\"", browser.Post(url, browser.Get(url), "EVERYUSER|", "DEFAULT_PROGRAM", "on", "EVERYUSER", "on"));
+        }
+
+        [Fact]
+        public void NewMenuOpensThePublishWizards()
+        {
+            var browser = Browser.Installed();
+            Assert.Contains("'/pages/packages/publishpackage.aspx','Create New Software Package'", browser.Get("/pages/dashboard/index.aspx?action=create-software-package"));
+            Assert.Contains("'/pages/packages/publishapplication.aspx','Create New Software Application'", browser.Get("/pages/dashboard/index.aspx?action=create-software-application"));
+        }
+
+        /// <summary>The wizard's first page with a new software source of its own chosen.</summary>
+        static string SourcePage(Browser browser, string url)
+        {
+            string name = "Source " + DateTime.Now.Ticks, folder = Path.Combine(Path.GetTempPath(), name.Replace(' ', '_'));
+            Directory.CreateDirectory(folder);
+            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO Repository (Name, RepPath, DefaultCreate, DefaultImport) VALUES (@p0, @p1, 0, 0)", name, folder);
+            string page = browser.Get(url);
+            var options = Regex.Matches(Regex.Match(page, "<select[^>]*RadComboBoxPackageSource.*?</select>", RegexOptions.Singleline).Value, "<option value=\"(\\d+)\"[^>]*>\\s*([^<]*?)\\s*<");
+            string index = options.Cast<Match>().Single(m => m.Groups[2].Value == name).Groups[1].Value;
+            return Regex.Replace(page, "(<select[^>]*RadComboBoxPackageSource[^>]*>)(.*?)(</select>)", m => m.Groups[1].Value + m.Groups[2].Value.Replace(" selected=\"selected\"", "")
+                .Replace("<option value=\"" + index + "\"", "<option selected=\"selected\" value=\"" + index + "\"") + m.Groups[3].Value, RegexOptions.Singleline);
+        }
+
+        /// <summary>Picks a source file as the upload box does: the form posted back with the file, its target "RadAsyncUploadSource".</summary>
+        static string Upload(string url, string page, string fileName)
+        {
+            var form = new MultipartFormDataContent();
+            foreach (Match input in Regex.Matches(page, "<input([^>]*)>"))
+            {
+                string a = input.Groups[1].Value, type = Attr(a, "type") ?? "text", name = Attr(a, "name");
+                if (name != null && (type == "hidden" || type == "text" || (type == "checkbox" || type == "radio") && a.Contains("checked")))
+                    form.Add(new StringContent(name == "__EVENTTARGET" ? "RadAsyncUploadSource" : WebUtility.HtmlDecode(Attr(a, "value") ?? "")), name);
+            }
+            foreach (Match select in Regex.Matches(page, "<select[^>]*name=\"([^\"]*)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
+            {
+                string value = Attr(Regex.Match(select.Groups[2].Value, "<option[^>]*selected[^>]*>").Value, "value") ?? Attr(Regex.Match(select.Groups[2].Value, "<option[^>]*>").Value, "value");
+                if (value != null) form.Add(new StringContent(value), select.Groups[1].Value);
+            }
+            form.Add(new ByteArrayContent(Encoding.ASCII.GetBytes("@echo setup\r\n")), W + "RadAsyncUploadSource", fileName);
+            using (var client = new HttpClient { BaseAddress = new Uri(Browser.InstalledUrl) })
+                return client.PostAsync(url, form).Result.Content.ReadAsStringAsync().Result;
+        }
+
+        static string Attr(string attributes, string name)
+        {
+            Match m = Regex.Match(attributes, "\\b" + name + "=\"([^\"]*)\"");
+            return m.Success ? m.Groups[1].Value : null;
+        }
+
+        /// <summary>The first row of a query, once the wizard's background thread has written it.</summary>
+        static object[] Wait(string connectionString, string sql, params object[] args)
+        {
+            for (int i = 0; i < 60; i++)
+            {
+                var rows = PortalDatabase.Sql(connectionString, sql, args);
+                if (rows.Count > 0) return rows[0];
+                Thread.Sleep(500);
+            }
+            throw new TimeoutException("No row for: " + sql);
+        }
+    }
+}

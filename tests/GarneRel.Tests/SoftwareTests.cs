@@ -1,0 +1,256 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Xunit;
+
+namespace GarneRel.Tests
+{
+    /// <summary>
+    /// Browsing and maintaining software (W9) through the installed portal: the software list, the software
+    /// properties with their categories, package variables and software order settings, the content status of a
+    /// package on the distribution points, distributing content, and deleting software. The list reads the portal's
+    /// Software table, which the Caching Service's software sync fills from the site database.
+    /// </summary>
+    public class SoftwareTests
+    {
+        private const string Content = "ctl00$Content$";
+
+        /// <summary>
+        /// Creates a ConfigMgr package through the portal's Package class when given a name, then runs one tick of the
+        /// Caching Service's software sync. Both keep their connections in static fields, so they run in a process of
+        /// their own with the installed portal's Configuration.xml as settings.
+        /// </summary>
+        private const string SyncProgram = @"using System; using System.Reflection; using GarneRel.Caching.Service;
+public static class Sync { public static void Main(string[] args) {
+    GarneRel.Core.Settings.SetConfigPath(args[0]);
+    if (args.Length > 1) Console.Write(new GarneRel.Core.Package().CreatePackage(args[1], ""Test package"", 2, @""\\CM01.corp.local\Sources$\Packages\"" + args[1]));
+    var task = Activator.CreateInstance(typeof(Tasks), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { GarneRel.Core.DAL.CachingServiceSyncSchedule.EnumSyncType.Software }, null);
+    typeof(Tasks).GetMethod(""StartSync"", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(task, new object[] { null, null });
+} }";
+
+        private static readonly string SyncExe = Compile();
+
+        private static string Compile()
+        {
+            var bin = AppDomain.CurrentDomain.BaseDirectory;
+            var dir = Path.Combine(Path.GetTempPath(), "garnerel-softwaresync-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "Sync.cs"), SyncProgram);
+            Run(dir, "mcs", "-out:Sync.exe -r:\"" + Path.Combine(bin, "GarneRel.Caching.Service.dll") + "\" -r:\"" + Path.Combine(bin, "GarneRel.Core.dll") + "\" Sync.cs");
+            return Path.Combine(dir, "Sync.exe");
+        }
+
+        /// <summary>Runs the sync (after creating the named package, if any); returns the new package's ID.</summary>
+        private static string Sync(string newPackage = null)
+        {
+            var config = Path.Combine(Path.GetFullPath(Browser.InstalledWeb), "Configuration.xml");
+            return Run(Path.GetDirectoryName(SyncExe), "mono", "\"" + SyncExe + "\" \"" + config + "\"" + (newPackage == null ? "" : " \"" + newPackage + "\""), AppDomain.CurrentDomain.BaseDirectory);
+        }
+
+        private static string Run(string dir, string program, string arguments, string monoPath = null)
+        {
+            var start = new ProcessStartInfo(program, arguments) { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            if (monoPath != null)
+                start.EnvironmentVariables["MONO_PATH"] = monoPath;
+            using (var process = Process.Start(start))
+            {
+                var output = process.StandardOutput.ReadToEndAsync();
+                var error = process.StandardError.ReadToEnd();
+                process.WaitForExit();
+                if (process.ExitCode != 0)
+                    throw new InvalidOperationException(program + " failed: " + output.Result + error);
+                return output.Result;
+            }
+        }
+
+        private static object Scalar(string sql, params object[] args)
+        {
+            var rows = PortalDatabase.Sql(Browser.InstalledDb, sql, args);
+            return rows.Count == 0 ? null : rows[0][0];
+        }
+
+        private static string Unique(string prefix) { return prefix + DateTime.Now.Ticks; }
+
+        /// <summary>A new ConfigMgr package synced into the portal; returns its portal ID and package ID.</summary>
+        private static Tuple<int, string> NewPackage(string name)
+        {
+            var packageId = Sync(name).Trim();
+            return Tuple.Create(Convert.ToInt32(Scalar("SELECT ID FROM Software WHERE PackageID = @p0", packageId)), packageId);
+        }
+
+        /// <summary>The "target|argument" of the postback link with this text whose target contains owner.</summary>
+        private static string Link(string page, string owner, string text)
+        {
+            var m = Regex.Match(page, "__doPostBack\\(&#39;([^&]*" + Regex.Escape(owner) + "[^&]*)&#39;,&#39;([^&]*)&#39;\\)\"[^>]*>" + Regex.Escape(text) + "</a>");
+            Assert.True(m.Success, "no link " + text);
+            return m.Groups[1].Value + "|" + m.Groups[2].Value;
+        }
+
+        /// <summary>The name of the first check box in the table row that shows this text.</summary>
+        private static string CheckBoxInRow(string page, string rowText)
+        {
+            var row = Regex.Matches(page, "<tr[^>]*>(?:(?!</tr>).)*</tr>", RegexOptions.Singleline).Cast<Match>().First(r => r.Value.Contains(rowText));
+            return Regex.Match(row.Value, "<input[^>]*type=\"checkbox\"[^>]*name=\"([^\"]*)\"").Groups[1].Value;
+        }
+
+        private static bool Eventually(Func<bool> condition)
+        {
+            for (var i = 0; i < 60 && !condition(); i++)
+                Thread.Sleep(500);
+            return condition();
+        }
+
+        private static bool OnDistributionPoint(string packageId, string server)
+        {
+            return PortalDatabase.Sql(SiteDatabase.ConnectionString, "SELECT PackageID FROM SMS_DistributionPoint WHERE PackageID = @p0 AND ServerNALPath LIKE @p1", packageId, "%" + server + "%").Count > 0;
+        }
+
+        [Fact]
+        public void SoftwareListShowsTheSyncedSoftwareAndTheDistributionPointsOfTheSelectedItem()
+        {
+            Sync();
+            var browser = Browser.Installed();
+            var page = browser.Get("Pages/Lists/Software.aspx");
+            Assert.Contains("All Software", Browser.Text(page));
+            // The list is cached for the user until Refresh.
+            page = browser.Post("Pages/Lists/Software.aspx", page, Link(page, "RadToolBarSoftware", "Refresh"));
+            Assert.Contains("Igor Pavlov 7-Zip 19.00 English", Browser.Text(page));
+            Assert.Contains("Notepad++ Team Notepad++ 8.1 English", Browser.Text(page));
+
+            page = browser.Post("Pages/Lists/Software.aspx", page, Link(page, "RadTabStripProperties", "Distribution Points"), Content + "HiddenFieldPackageID", "PS100001");
+            var tab = Browser.Text(page).Substring(Browser.Text(page).IndexOf("Package ID N/A"));
+            Assert.Contains("CM01.corp.local Distribution Point PS1", tab);
+            Assert.Contains("DP02.corp.local Distribution Point PS1", tab);
+            Assert.Contains("All Distribution Points Distribution Point Group PS1", tab);
+        }
+
+        [Fact]
+        public void PropertiesSaveTheGeneralFieldsCategoriesAndSoftwareOrderSettings()
+        {
+            var package = NewPackage(Unique("W9Props"));
+            var category = Unique("Tools ");
+            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO Category (ParentCategoryID, Name) VALUES (0, @p0)", category);
+            var categoryId = Convert.ToInt32(Scalar("SELECT ID FROM Category WHERE Name = @p0", category));
+            var browser = Browser.Installed();
+            var url = "Pages/Packages/Properties.aspx?ID=" + package.Item1;
+            var page = browser.Get(url);
+            Assert.Contains("General Categories Package Variables Software Order", Browser.Text(page));
+
+            var source = Content + "Categories_userControl$RadListBoxSourceCategories";
+            var option = Regex.Match(page, "<option value=\"(\\d+)\">\\s*" + Regex.Escape(category) + "\\s*</option>").Groups[1].Value;
+            page = browser.Post(url, page, "", source, option, source + "$transfer", "Add");
+            page = browser.Post(url, page, Content + "RadButtonSave",
+                Content + "General_userControl$RadTextBoxOwner", @"GARNE\bob",
+                Content + "General_userControl$RadTextBoxPackageDescription", "Archiver",
+                Content + "SoftwareOrder_userControl$CheckBoxEnableSO", "on",
+                Content + "SoftwareOrder_userControl$RadTextBoxLicensePrice", "25");
+
+            Assert.Equal(new object[] { @"GARNE\bob", "Archiver", 25, true, 0 },
+                PortalDatabase.Sql(Browser.InstalledDb, "SELECT Owner, Description, Price, SoftwareOrder, ApprovalMethod FROM Software WHERE ID = @p0", package.Item1).Single());
+            Assert.NotNull(Scalar("SELECT ID FROM SoftwareToCategory WHERE FK_SoftwareID = @p0 AND FK_CategoryID = @p1", package.Item1, categoryId));
+            Assert.Contains("Software Order is enabled for this package", Browser.Text(browser.Get(url)));
+        }
+
+        [Fact]
+        public void NewPackageVariableIsListedInThePropertiesAndDeletedThere()
+        {
+            var package = NewPackage(Unique("W9Vars"));
+            var browser = Browser.Installed();
+            var url = "Pages/Packages/NewMetaData.aspx?id=" + package.Item1 + "&mode=new";
+            var page = browser.Get(url);
+            page = browser.Post(url, page, Content + "RadButtonCreate", Content + "RadTextBoxVariable", "InstallDir", Content + "RadTextBoxDefaultValue", @"C:\Tools");
+            Assert.Contains("Successfully added metadata definition 'InstallDir'", Browser.Text(page));
+            var metaId = Scalar("SELECT m.ID FROM MetaData m JOIN SoftwareToMetaData s ON s.FK_MetaDataID = m.ID WHERE s.FK_SoftwareID = @p0 AND m.Variable = 'InstallDir' AND m.DefaultValue = @p1", package.Item1, @"C:\Tools");
+            Assert.NotNull(metaId);
+
+            url = "Pages/Packages/Properties.aspx?ID=" + package.Item1;
+            page = browser.Get(url);
+            Assert.Contains(@"InstallDir String C:\Tools", Browser.Text(page));
+            // Software ordering is locked for a package with variables.
+            Assert.Contains("Software Order is not available for this package because it has Package variables!", Browser.Text(page));
+            page = browser.Post(url, page, Link(page, "RadGridMeta", "Delete"));
+            Assert.DoesNotContain("InstallDir", Browser.Text(page));
+            Assert.Null(Scalar("SELECT ID FROM MetaData WHERE ID = @p0", metaId));
+        }
+
+        [Fact]
+        public void ContentStatusTargetsAndRemovesADistributionPoint()
+        {
+            var package = NewPackage(Unique("W9Dp"));
+            var browser = Browser.Installed();
+            var url = "Pages/Packages/DP_View.aspx?PackageID=" + package.Item2;
+            var page = browser.Get(url);
+            Assert.Contains("DP02.corp.local Distribution Point PS1 Not targeted", Browser.Text(page));
+            browser.Post(url, page, Content + "RadButtonLink", CheckBoxInRow(page, "DP02.corp.local"), "on");
+            Assert.True(Eventually(() => OnDistributionPoint(package.Item2, "DP02")));
+
+            page = browser.Get(url);
+            Assert.DoesNotContain("DP02.corp.local Distribution Point PS1 Not targeted", Browser.Text(page));
+            browser.Post(url, page, Content + "RadButtonLink", CheckBoxInRow(page, "DP02.corp.local"), null);
+            Assert.True(Eventually(() => !OnDistributionPoint(package.Item2, "DP02")));
+        }
+
+        [Fact]
+        public void ReplicateDistributesTheCheckedSoftwareToTheCheckedDistributionPoint()
+        {
+            var package = NewPackage(Unique("W9Rep"));
+            var browser = Browser.Installed();
+            var page = browser.Get("Pages/Packages/Replicate.aspx");
+            var box = Regex.Match(page, "data-packageid=\"" + package.Item2 + "\"><input[^>]*name=\"([^\"]*)\"").Groups[1].Value;
+            page = browser.Post("Pages/Packages/Replicate.aspx", page, Content + "RadButtonReplicate", box, "on", CheckBoxInRow(page, @"\\DP02.corp.local\"), "on");
+            Assert.Contains("Content distribution is now running in the background.", Browser.Text(page));
+            Assert.True(Eventually(() => OnDistributionPoint(package.Item2, "DP02")));
+            Assert.False(OnDistributionPoint(package.Item2, "CM01"));
+        }
+
+        [Fact]
+        public void DeletingSoftwareUnpublishesItFromConfigMgrAndTheNextSyncDropsIt()
+        {
+            var package = NewPackage(Unique("W9Del"));
+            var browser = Browser.Installed();
+            var page = browser.Get("Pages/Lists/Software.aspx");
+            page = browser.Post("Pages/Lists/Software.aspx", page, Link(page, "RadToolBarSoftware", "Refresh"));
+            Assert.Contains(package.Item2, page);
+            // The context menu posts its item's value; without a licence key the menu's items are shown disabled.
+            page = browser.Post("Pages/Lists/Software.aspx", page, "$$RadMenu1_delete|true", Content + "HiddenFieldSelectedPackageIDs", package.Item2, Content + "HiddenFieldPackageID", package.Item2);
+            Assert.Contains("The software is now being deleted", page);
+            Assert.True(Eventually(() => PortalDatabase.Sql(SiteDatabase.ConnectionString, "SELECT PackageID FROM SMS_Package WHERE PackageID = @p0", package.Item2).Count == 0));
+            Sync();
+            Assert.Null(Scalar("SELECT ID FROM Software WHERE PackageID = @p0", package.Item2));
+        }
+
+        [Fact]
+        public void PagesRefuseAnInvalidPriceADuplicateVariableAndADistributionWithoutSelection()
+        {
+            var package = NewPackage(Unique("W9Err"));
+            var browser = Browser.Installed();
+            var url = "Pages/Packages/Properties.aspx?ID=" + package.Item1;
+            var page = browser.Post(url, browser.Get(url), Content + "RadButtonSave", Content + "SoftwareOrder_userControl$RadTextBoxLicensePrice", "ten");
+            Assert.Contains("The format of the value entered for 'Price per licence' is invalid.", Browser.Text(page));
+            Assert.Equal(0, Scalar("SELECT Price FROM Software WHERE ID = @p0", package.Item1));
+
+            url = "Pages/Packages/NewMetaData.aspx?id=" + package.Item1 + "&mode=new";
+            page = browser.Get(url);
+            browser.Post(url, page, Content + "RadButtonCreate", Content + "RadTextBoxVariable", "Edition");
+            Assert.Contains("The variable already exists.", Browser.Text(browser.Post(url, page, Content + "RadButtonCreate", Content + "RadTextBoxVariable", "EDITION")));
+            Assert.Contains("Missing value for parameter!", Browser.Text(browser.Post(url, page, Content + "RadButtonCreate", Content + "RadTextBoxVariable", "")));
+
+            page = browser.Get("Pages/Packages/Replicate.aspx");
+            Assert.Contains("You have to select at least one software item", Browser.Text(browser.Post("Pages/Packages/Replicate.aspx", page, Content + "RadButtonReplicate")));
+            var box = Regex.Match(page, "data-packageid=\"" + package.Item2 + "\"><input[^>]*name=\"([^\"]*)\"").Groups[1].Value;
+            Assert.Contains("You have to check at least one Distribution Point or Distribution Point Group", Browser.Text(browser.Post("Pages/Packages/Replicate.aspx", page, Content + "RadButtonReplicate", box, "on")));
+        }
+
+        [Fact]
+        public void PackagesLandingPageAndTabPageRender()
+        {
+            var browser = Browser.Installed();
+            Assert.Contains("License key is missing", Browser.Text(browser.Get("Pages/Packages/Default.aspx")));
+            Assert.Equal("/Pages/Packages/Default.aspx", browser.Landed);
+            Assert.Contains("Package Program", Browser.Text(browser.Get("Pages/Packages/Packages.aspx?tabid=program")));
+        }
+    }
+}

@@ -1,0 +1,207 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Text.RegularExpressions;
+using GarneRel.Caching.Service;
+using GarneRel.Core;
+using Xunit;
+
+namespace GarneRel.Tests
+{
+    /// <summary>
+    /// Jobs W6 (users: list with views, unlock, set password, delete, user-device affinity) and W14 (portal groups: the
+    /// tree, its filters and members) through the installed portal over HTTP. The portal's User, Computer and group
+    /// member rows come from the Caching Service's syncs, run in-process against the installed portal's database.
+    /// </summary>
+    public class UsersTests
+    {
+        const string List = "Pages/Lists/Users.aspx", Groups = "Pages/Groups/DepartmentGroups.aspx";
+        static readonly string Site = SiteDatabase.ConnectionString;
+
+        /// <summary>
+        /// The Caching Service's user, computer and group syncs over the installed portal's database. They run in an
+        /// application domain of their own, whose settings file is the installed portal's Configuration.xml, so that
+        /// the product's static connections of this test process stay on its own database.
+        /// </summary>
+        static void Sync()
+        {
+            var domain = AppDomain.CreateDomain("installed portal", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.SetData("config", Path.GetFullPath(Path.Combine(Browser.InstalledWeb, "Configuration.xml")));
+                domain.DoCallBack(SyncInDomain);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        static void SyncInDomain()
+        {
+            Settings.SetConfigPath((string)AppDomain.CurrentDomain.GetData("config"));
+            RunSyncs();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static void RunSyncs()
+        {
+            Users.SyncConfigMgrUsers();
+            // The computer sync class is internal to the Caching Service.
+            typeof(Users).Assembly.GetType("GarneRel.Caching.Service.Computers").GetMethod("SyncComputers").Invoke(null, null);
+            Department.SyncGroups();
+        }
+
+        static object Scalar(string sql, params object[] args)
+        {
+            var rows = PortalDatabase.Sql(Browser.InstalledDb, sql, args);
+            return rows.Count == 0 ? null : rows[0][0];
+        }
+
+        /// <summary>A user as ConfigMgr's user discovery records it, for a test to change or delete.</summary>
+        static string DiscoverUser(string name, int resourceId)
+        {
+            PortalDatabase.Sql(Site, "INSERT INTO SMS_R_User (ResourceID, ResourceType, Name, UserName, UniqueUserName, WindowsNTDomain, FullUserName, Mail, SID, CreationDate) " +
+                "VALUES (@p0, 4, @p1, @p2, @p1, 'CORP', @p3, @p4, @p5, GETDATE())", resourceId, @"CORP\" + name, name, "Test " + name, name + "@corp.local", "S-1-5-21-1-2-3-" + resourceId);
+            return name;
+        }
+
+        /// <summary>The users list with a user selected, as a click on its row leaves it.</summary>
+        static string Select(Browser browser, string page, string resourceId)
+        {
+            return browser.Post(List, page, TabClick(page, "Overview"), "ctl00$Content$HiddenFieldSelectedResourceID", resourceId);
+        }
+
+        /// <summary>The postback a tab's link makes ("target|argument").</summary>
+        static string TabClick(string page, string tab)
+        {
+            var m = Regex.Match(page, @"__doPostBack\(&#39;([^&]*)&#39;,&#39;(click:\d+)&#39;\)""[^>]*>" + tab + "<");
+            Assert.True(m.Success, "tab " + tab);
+            return m.Groups[1].Value + "|" + m.Groups[2].Value;
+        }
+
+        [Fact]
+        public void W6_UsersAreListedShownUnlockedGivenAPasswordLinkedAndDeleted()
+        {
+            var name = DiscoverUser("w6user" + DateTime.Now.Ticks % 1000000, 2063700000 + (int)(DateTime.Now.Ticks % 90000));
+            Sync();
+            var id = Scalar("SELECT ResourceID FROM [User] WHERE Name = @p0", name).ToString();
+            var bob = Scalar("SELECT ResourceID FROM [User] WHERE Name = 'bob'").ToString();
+
+            var browser = Browser.Installed();
+            string page = browser.Get(List);
+            Assert.Equal("/Pages/Lists/Users.aspx", browser.Landed);
+            Assert.Contains("All Users", page);
+            foreach (var user in new[] { @"CORP\alice", @"CORP\bob", @"CORP\carol", @"CORP\" + name })
+                Assert.Contains(user, Browser.Text(page));
+
+            // A click on bob's row shows him in the overview tab; the Active Directory tab reads him from the directory.
+            page = Select(browser, page, bob);
+            Assert.Contains("Bob Berg", Browser.Text(page));
+            page = browser.Post(List, page, TabClick(page, "Active Directory"));
+            Assert.Contains("bob", Browser.Text(page.Substring(page.IndexOf("RadGridUserProperties"))));
+
+            // Unlock asks the directory first; bob is not locked out.
+            page = browser.Post(List, page, "$$RadMenu1_unlock|true");
+            Assert.Contains(@"Account for 'bob' is not marked as locked.", Browser.Text(page));
+
+            // Set password opens the dialog for the user; the dialog takes the password to the directory.
+            page = browser.Post(List, page, "$$RadMenu1_password|true");
+            var userId = Scalar("SELECT ID FROM [User] WHERE Name = 'bob'");
+            Assert.Contains("/Pages/User/SetUserPassword.aspx?userid=" + userId, page);
+
+            // User device affinity opens its dialog for the user.
+            page = browser.Post(List, page, "$$RadMenu1_uda|true");
+            Assert.Contains("/pages/uda/uda_edit.aspx?resourceid=" + bob + "&name=bob&resourcetype=4", page);
+
+            // The affinity dialog links a device to the user in ConfigMgr; the Primary Devices tab then shows it.
+            var uda = "Pages/UDA/UDA_Edit.aspx?resourceid=" + id + "&name=" + name + "&resourcetype=4";
+            string dialog = browser.Get(uda);
+            Assert.Contains("Manage Primary Devices for '" + name + "'", dialog);
+            dialog = browser.Post(uda, dialog, "ctl00$Content$RadSearchBoxResources$search", "ctl00$Content$RadSearchBoxResources", "PC003");
+            dialog = browser.Post(uda, dialog, "ctl00$Content$RadButtonAdd");
+            Assert.Contains("PC003", Browser.Text(dialog));
+            dialog = browser.Post(uda, dialog, "ctl00$Content$RadButtonSave");
+            Assert.Contains("RadClose()", dialog);
+            page = Select(browser, page, id);
+            page = browser.Post(List, page, TabClick(page, "Primary Devices"));
+            Assert.Contains("PC003", Browser.Text(page.Substring(page.IndexOf("RadGridLinked"))));
+            // Removed again in the dialog, the link is gone from ConfigMgr.
+            dialog = browser.Get(uda);
+            var remove = Regex.Match(dialog, @"__doPostBack\(&#39;([^&]*)&#39;,&#39;([^&]*)&#39;\)""[^>]*>Remove<");
+            dialog = browser.Post(uda, dialog, remove.Groups[1].Value + "|" + remove.Groups[2].Value);
+            Assert.DoesNotContain("PC003", Browser.Text(dialog.Substring(dialog.IndexOf("RadGridUDA"))));
+            browser.Post(uda, dialog, "ctl00$Content$RadButtonSave");
+            Assert.Empty(PortalDatabase.Sql(Site, "SELECT ResourceID FROM SMS_UserMachineRelationship WHERE UniqueUserName = @p0", @"CORP\" + name));
+
+            // Delete removes the user from ConfigMgr and from the portal, on a thread of its own.
+            page = browser.Post(List, page, "$$RadMenu1_delete|true");
+            Assert.Contains("The user is now being deleted", Browser.Text(page));
+            for (int i = 0; i < 50 && Scalar("SELECT COUNT(*) FROM [User] WHERE Name = @p0", name).ToString() != "0"; i++)
+                System.Threading.Thread.Sleep(200);
+            Assert.Equal("0", Scalar("SELECT COUNT(*) FROM [User] WHERE Name = @p0", name).ToString());
+            Assert.Empty(PortalDatabase.Sql(Site, "SELECT ResourceID FROM SMS_R_User WHERE Name = @p0", @"CORP\" + name));
+        }
+    
+        /// <summary>The postback of a link by its text ("target|argument").</summary>
+        static string Link(string page, string text)
+        {
+            var m = Regex.Match(page, @"__doPostBack\(&#39;([^&]*)&#39;,&#39;([^&]*)&#39;\)""[^>]*>(<img[^>]*>)?" + Regex.Escape(text) + "<");
+            Assert.True(m.Success, "link " + text);
+            return m.Groups[1].Value + "|" + m.Groups[2].Value;
+        }
+
+        static string FieldName(string page, string pattern)
+        {
+            var m = Regex.Match(page, "name=\"(" + pattern + ")\"");
+            Assert.True(m.Success, pattern);
+            return m.Groups[1].Value;
+        }
+
+        /// <summary>A new portal group under the top group, with a one-condition filter on the given field, through its dialog.</summary>
+        static string AddGroup(Browser browser, string name, string field, string function, string value)
+        {
+            var dialog = "Pages/Groups/Default.aspx?action=add&name=Portal%20Groups";
+            string page = browser.Get(dialog);
+            page = browser.Post(dialog, page, Link(page, "+ condition"));
+            page = browser.Post(dialog, page, FieldName(page, @"ctl00\$Content\$RadFilter1[^""]*\$field") + "|",
+                FieldName(page, @"ctl00\$Content\$RadFilter1[^""]*\$field"), field, FieldName(page, @"ctl00\$Content\$RadFilter1[^""]*\$fn"), function);
+            var values = Regex.Matches(page, @"name=""(ctl00\$Content\$RadFilter1[^""]*\$ed\$[^""]*)""").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
+            var changes = new System.Collections.Generic.List<string> { "ctl00$Content$RadTextBoxName", name };
+            foreach (var part in value.Split('-').Zip(values, (v, n) => new[] { n, v })) changes.AddRange(part);
+            page = browser.Post(dialog, page, "ctl00$Content$RadButtonPreview", changes.ToArray());
+            return browser.Post(dialog, page, "ctl00$Content$RadButtonSave", changes.ToArray());
+        }
+
+        [Fact]
+        public void W14_PortalGroupsAreAddedWithAFilterFilledBySyncRenamedAndDeleted()
+        {
+            var name = "Workstations " + DateTime.Now.Ticks;
+            var browser = Browser.Installed();
+            string page = AddGroup(browser, name, "Name", "StartsWith", "PC");
+            Assert.Contains("RadClose()", page);
+            var group = PortalDatabase.Sql(Browser.InstalledDb, "SELECT d.ID, d.Type, d.Parent, f.Name FROM Department d JOIN Filter f ON f.ID = d.FK_FilterID WHERE d.Name = @p0", name).Single();
+            Assert.Equal(new object[] { 0, 1, "DepartmentFilter_" + name }, group.Skip(1).ToArray());
+
+            // The Caching Service's group sync links the portal computers that match the filter.
+            Sync();
+            page = browser.Get(Groups);
+            page = browser.Post(Groups, page, Link(page, "[+]"));
+            Assert.Contains(name, Browser.Text(page));
+            page = browser.Post(Groups, page, Link(page, name));
+            var members = Browser.Text(page.Substring(page.IndexOf("RadGridMembers")));
+            Assert.Contains("PC001", members);
+            Assert.Contains("PC003", members);
+            Assert.DoesNotContain("CM01", members);
+
+            // Renamed in the tree, then deleted from its menu.
+            page = browser.Post(Groups, page, Link(page, "Rename"), "ctl00$Content$RadTreeView1$edit", name + " renamed");
+            Assert.Equal(1, PortalDatabase.Sql(Browser.InstalledDb, "SELECT ID FROM Department WHERE Name = @p0", name + " renamed").Count);
+            page = browser.Post(Groups, page, Link(page, "Delete"));
+            Assert.DoesNotContain(name, Browser.Text(page));
+            Assert.Empty(PortalDatabase.Sql(Browser.InstalledDb, "SELECT ID FROM Department WHERE ID = @p0", group[0]));
+        }
+    }
+}
