@@ -207,6 +207,8 @@ namespace Telerik.Web.UI
             {
                 var fe = OwnerFilter.FieldEditors.FirstOrDefault(f => f.FieldName == Expression.FieldName);
                 if (fe != null) Expression.DataType = fe.DataType;
+                // A new field starts with its editor's default function.
+                if (fieldChanged && fe != null && Enum.TryParse(fe.DefaultFilterFunction ?? "", out fn)) Expression.FilterFunction = fn;
                 Expression.Value = Expression.SecondValue = null;
                 return;
             }
@@ -375,6 +377,8 @@ namespace Telerik.Web.UI
         protected override void CreateChildControls()
         {
             Controls.Clear();
+            // The operations menu; pages size it through FindControl("rfContextMenu").
+            Controls.Add(new RadContextMenu { ID = "rfContextMenu" });
             var list = new WebControl(HtmlTextWriterTag.Ul);
             Controls.Add(list);
             _rootItem = (RadFilterGroupExpressionItem)Build(_root, null, list);

@@ -899,9 +899,18 @@ namespace Telerik.Web.UI
             Rebind(GridRebindReason.PostBackEvent, false);
         }
 
-        /// <summary>A row moved with its up/down link: the moved row becomes the selection and RowDrop is raised.</summary>
+        /// <summary>
+        /// A row moved with its up/down link: the moved row becomes the selection and RowDrop is raised. The client's
+        /// fireCommand(name, argument) posts "FireCommand:tableView;name;argument", raised as a command of the view's first row.
+        /// </summary>
         void IPostBackEventHandler.RaisePostBackEvent(string argument)
         {
+            if (argument.StartsWith("FireCommand:"))
+            {
+                string[] f = argument.Substring(12).Split(new[] { ';' }, 3);
+                HandleCommand(new GridCommandEventArgs(_master.AllRows.FirstOrDefault(), this, new CommandEventArgs(f.Length > 1 ? f[1] : "", f.Length > 2 ? f[2] : "")));
+                return;
+            }
             string[] p = argument.Split(':');
             var rows = _master.DataRows.ToList();
             int from, to;

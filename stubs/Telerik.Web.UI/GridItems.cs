@@ -51,7 +51,8 @@ namespace Telerik.Web.UI
         public bool Expanded { get; set; }
         public bool IsDataBound { get { return DataItem != null; } }
         public string OwnerGridID { get { return OwnerTableView.OwnerGrid.ClientID; } }
-        public int RowIndex { get { return Parent == null ? -1 : Parent.Controls.IndexOf(this); } }
+        /// <summary>The row's place in its table; -1 for the rows that carry no data (command bar, header, pager).</summary>
+        public int RowIndex { get { return Parent == null || !(this is GridDataItem) ? -1 : Parent.Controls.IndexOf(this); } }
 
         public virtual bool Selected
         {

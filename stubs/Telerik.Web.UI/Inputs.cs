@@ -153,10 +153,43 @@ namespace Telerik.Web.UI
     }
     public delegate void SelectedDateChangedEventHandler(object sender, SelectedDateChangedEventArgs e);
 
-    public class RadCalendar : WebControl
+    /// <summary>Calendar: a native date input whose posted day becomes SelectedDate (DateTime.MinValue while none is chosen).</summary>
+    public class RadCalendar : WebControl, IPostBackDataHandler
     {
-        public DateTime SelectedDate { get; set; }
+        public DateTime SelectedDate
+        {
+            get { return (DateTime?)ViewState["SelectedDate"] ?? DateTime.MinValue; }
+            set { ViewState["SelectedDate"] = value; }
+        }
         public DateTime FocusedDate { get; set; }
+
+        protected override void OnPreRender(EventArgs e)
+        {
+            base.OnPreRender(e);
+            if (Page != null) Page.RegisterRequiresPostBack(this);
+        }
+
+        public bool LoadPostData(string postDataKey, NameValueCollection post)
+        {
+            string v = post[UniqueID];
+            if (v == null) return false;
+            DateTime d;
+            DateTime old = SelectedDate;
+            SelectedDate = DateTime.TryParseExact(v, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? d : DateTime.MinValue;
+            return old != SelectedDate;
+        }
+
+        public void RaisePostDataChangedEvent() { }
+
+        protected override void Render(HtmlTextWriter w)
+        {
+            w.AddAttribute(HtmlTextWriterAttribute.Id, ClientID);
+            w.AddAttribute(HtmlTextWriterAttribute.Type, "date");
+            w.AddAttribute(HtmlTextWriterAttribute.Name, UniqueID);
+            w.AddAttribute(HtmlTextWriterAttribute.Value, SelectedDate == DateTime.MinValue ? "" : SelectedDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
+            w.RenderBeginTag(HtmlTextWriterTag.Input);
+            w.RenderEndTag();
+        }
     }
 
     public class DateInputSettings

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SqlClient;
+using System.Diagnostics;
+using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
@@ -81,6 +82,24 @@ namespace GarneRel.Tests
         {
             Match m = Regex.Match(attributes, "\\b" + name + "=\"([^\"]*)\"");
             return m.Success ? m.Groups[1].Value : null;
+        }
+
+        /// <summary>
+        /// Runs the Caching Service's syncs of the given types (Computer, User, Group, Software, DeploymentScope) against
+        /// the installed portal's database, as its forced update does, in a process of their own (tests/InstalledSync).
+        /// </summary>
+        public static void Sync(params string[] types)
+        {
+            string exe = Path.Combine(PortalDatabase.Root, "tests", "InstalledSync", "bin", "Debug", "InstalledSync.exe");
+            var start = new ProcessStartInfo("mono", "\"" + exe + "\" \"" + Path.Combine(Path.GetFullPath(InstalledWeb), "Configuration.xml") + "\" " + string.Join(" ", types))
+            { WorkingDirectory = Path.GetDirectoryName(exe), UseShellExecute = false, RedirectStandardError = true };
+            using (Process process = Process.Start(start))
+            {
+                string error = process.StandardError.ReadToEnd();
+                process.WaitForExit();
+                if (process.ExitCode != 0)
+                    throw new InvalidOperationException("InstalledSync failed: " + error);
+            }
         }
 
         /// <summary>The page's visible text, tags dropped and white space folded, for asserting what a user reads.</summary>

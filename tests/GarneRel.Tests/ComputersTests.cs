@@ -6,9 +6,7 @@ using System.Net.Http;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
-using GarneRel.Caching.Service;
 using Xunit;
-using SyncType = GarneRel.Core.DAL.CachingServiceSyncSchedule.EnumSyncType;
 
 namespace GarneRel.Tests
 {
@@ -22,36 +20,6 @@ namespace GarneRel.Tests
         const string Site = "Data Source=127.0.0.1;Initial Catalog=CM_PS1;User ID=sa;Password=";
         const string Mdt = "Data Source=127.0.0.1;Initial Catalog=MDT;User ID=sa;Password=";
         const string List = "Pages/Lists/Computers.aspx", Add = "Pages/Lists/Computer_Add.aspx", Register = "Pages/OSD/RegisterComputer.aspx";
-
-        /// <summary>Runs the Caching Service's computer and user syncs against the installed portal's database.</summary>
-        public class InstalledSync : MarshalByRefObject
-        {
-            public void Run(string configuration)
-            {
-                GarneRel.Core.Settings.SetConfigPath(configuration);
-                const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
-                foreach (var type in new[] { SyncType.Computer, SyncType.User })
-                {
-                    var task = Activator.CreateInstance(typeof(Tasks), Private, null, new object[] { type }, null);
-                    typeof(Tasks).GetMethod("StartSync", Private).Invoke(task, new object[] { null, null });
-                }
-            }
-        }
-
-        static void Sync()
-        {
-            var setup = new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile };
-            var domain = AppDomain.CreateDomain("InstalledSync", null, setup);
-            try
-            {
-                var sync = (InstalledSync)domain.CreateInstanceAndUnwrap(typeof(InstalledSync).Assembly.FullName, typeof(InstalledSync).FullName);
-                sync.Run(Path.Combine(Path.GetFullPath(Browser.InstalledWeb), "Configuration.xml"));
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
-        }
 
         static string Name(string prefix) { return prefix + (DateTime.Now.Ticks % 100000000).ToString("D8"); }
 
@@ -119,7 +87,7 @@ namespace GarneRel.Tests
         [Fact]
         public void ListShowsTheSiteComputersInTheDefaultViewAndFiltersThem()
         {
-            Sync();
+            Browser.Sync("Computer", "User");
             var browser = Browser.Installed();
             string page = browser.Get(List);
             Assert.Contains("All Computers", page);
@@ -136,6 +104,7 @@ namespace GarneRel.Tests
         {
             var browser = Browser.Installed();
             string name = Name("PXE"), mac = Mac();
+            Assert.Contains("/Pages/OSD/RegisterComputer.aspx", browser.Get("Pages/Dashboard/Index.aspx?action=register-computer"));
             string page = browser.Get(Register);
             Assert.Contains("value=\"PXE\"", page);
             browser.Post(Register, page, "ctl00$Content$RadButtonOK", "ctl00$Content$RadTextBoxName", name, "ctl00$Content$RadTextBoxMAC", mac);
@@ -151,6 +120,7 @@ namespace GarneRel.Tests
             var browser = Browser.Installed();
             string ou = Name("OU"), name = Name("WSADD"), mac = Mac();
             AddOU(ou);
+            Assert.Contains("/Pages/Lists/Computer_Add.aspx", browser.Get("Pages/Dashboard/Index.aspx?action=add-computer"));
             string page = browser.Get(Add);
             string ouValue = Option(page, "ctl00$Content$RadComboBoxOU", ou);
             string missing = browser.Post(Add, page, "ctl00$Content$RadButtonOK", "ctl00$Content$RadTextBoxMAC", mac, "ctl00$Content$RadComboBoxOU", ouValue);
@@ -171,7 +141,9 @@ namespace GarneRel.Tests
             string ou = Name("OU"), name = Name("WSIMP");
             AddOU(ou);
             var client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(Browser.InstalledUrl) };
+            client.DefaultRequestHeaders.Add("User-Agent", "Mozilla/5.0");
             const string Import = "Pages/OSD/Import.aspx", Validate = "Pages/OSD/ImportValidate.aspx", Upload = "ctl00$Content$RadAsyncUploadImport", Button = "ctl00$Content$ButtonImport";
+            Assert.Contains("/Pages/OSD/Import.aspx", client.GetStringAsync("Pages/Dashboard/Index.aspx?action=import-computer").Result);
             string page = client.GetStringAsync(Import).Result;
             Assert.Contains("The MAC Address has an invalid format!", Browser.Text(PostFile(client, Import, page, Button, Upload, name + ";00-11;" + ou + ";PS1;;;")));
 
@@ -220,7 +192,7 @@ namespace GarneRel.Tests
             var browser = Browser.Installed();
             string name = Name("PXE");
             browser.Post(Register, browser.Get(Register), "ctl00$Content$RadButtonOK", "ctl00$Content$RadTextBoxName", name, "ctl00$Content$RadTextBoxMAC", Mac());
-            Sync();
+            Browser.Sync("Computer", "User");
             var computer = Row(Browser.InstalledDb, "SELECT ResourceID FROM Computer WHERE Name = @p0", name);
             string page = browser.Get(List);
             Assert.Contains(">" + name + "<", page);
@@ -244,7 +216,7 @@ namespace GarneRel.Tests
         [Fact]
         public void AffinityEditorAddsAndRemovesAPrimaryUser()
         {
-            Sync();
+            Browser.Sync("Computer", "User");
             var browser = Browser.Installed();
             string uda = "Pages/UDA/UDA_Edit.aspx?resourceid=16777222&name=PC001&resourcetype=5", user = "CORP\\carol";
             string page = browser.Get(uda);

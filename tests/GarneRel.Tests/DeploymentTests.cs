@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
+using System.Net;
 using System.Net.Http;
 using System.Reflection;
 using System.Text;
@@ -19,46 +19,11 @@ namespace GarneRel.Tests
     /// </summary>
     public class DeploymentTests
     {
-        /// <summary>
-        /// The Caching Service's computer, user and software syncs, one tick each as its task runs them. They keep
-        /// their database connections in static fields, so they run in a process of their own (Mono cannot nest an
-        /// application domain in the test runner's), with the installed portal's Configuration.xml as settings.
-        /// </summary>
-        private const string SyncProgram = @"using System; using System.Reflection; using GarneRel.Caching.Service;
-public static class Sync { public static void Main(string[] args) {
-    GarneRel.Core.Settings.SetConfigPath(args[0]);
-    foreach (var type in new[] { ""Computer"", ""User"", ""Software"" }) {
-        var syncType = Enum.Parse(typeof(GarneRel.Core.DAL.CachingServiceSyncSchedule.EnumSyncType), type);
-        var task = Activator.CreateInstance(typeof(Tasks), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { syncType }, null);
-        typeof(Tasks).GetMethod(""StartSync"", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(task, new object[] { null, null });
-    } } }";
-
         static DeploymentTests()
         {
             // The test databases' settings are read before the portal's classes start System.Web's configuration.
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(PortalDatabase).TypeHandle);
-            var bin = AppDomain.CurrentDomain.BaseDirectory;
-            var dir = Path.Combine(Path.GetTempPath(), "garnerel-sync-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            File.WriteAllText(Path.Combine(dir, "Sync.cs"), SyncProgram);
-            Run(dir, "mcs", "-out:Sync.exe -r:\"" + Path.Combine(bin, "GarneRel.Caching.Service.dll") + "\" -r:\"" + Path.Combine(bin, "GarneRel.Core.dll") + "\" Sync.cs");
-            Run(dir, "mono", "Sync.exe \"" + Path.Combine(Path.GetFullPath(Browser.InstalledWeb), "Configuration.xml") + "\"", bin);
-            Directory.Delete(dir, true);
-        }
-
-        private static void Run(string dir, string program, string arguments, string monoPath = null)
-        {
-            var start = new ProcessStartInfo(program, arguments) { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
-            if (monoPath != null)
-                start.EnvironmentVariables["MONO_PATH"] = monoPath;
-            using (var process = Process.Start(start))
-            {
-                var output = process.StandardOutput.ReadToEndAsync();
-                var error = process.StandardError.ReadToEnd();
-                process.WaitForExit();
-                if (process.ExitCode != 0)
-                    throw new InvalidOperationException(program + " failed: " + output.Result + error);
-            }
+            Browser.Sync("Computer", "User", "Software");
         }
 
         private const string Wizard = "/pages/distribution/deploywizard.aspx?wizardtype=";
@@ -189,6 +154,35 @@ public static class Sync { public static void Main(string[] args) {
             Assert.Contains(collectionId, Browser.Text(page.Substring(page.IndexOf("RadGridNewPackages"))));
             browser.Post(clone, page, "ctl00$Content$RadButtonClone");
             Assert.True(Eventually(() => IsMember(collectionId, "CM01")));
+        }
+
+        [Fact]
+        public void ImportAddsTheFilesComputersToTheDeploymentList()
+        {
+            var browser = Browser.Installed();
+            const string import = "/pages/distribution/importresources.aspx";
+            var page = browser.Get(import);
+            Select(browser, "ClearResourceList", "{}");
+            // The file step's Next posts the chosen file, as the browser sends a form with a file input.
+            var form = new MultipartFormDataContent();
+            Action<HttpContent, string, string> add = (content, name, file) =>
+            {
+                content.Headers.ContentDisposition = new System.Net.Http.Headers.ContentDispositionHeaderValue("form-data") { Name = "\"" + name + "\"", FileName = file == null ? null : "\"" + file + "\"" };
+                form.Add(content);
+            };
+            foreach (Match hidden in Regex.Matches(page, "<input type=\"hidden\" name=\"(__VIEW[^\"]*)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                add(new StringContent(WebUtility.HtmlDecode(hidden.Groups[2].Value)), hidden.Groups[1].Value, null);
+            add(new StringContent("ctl00$Content$RadWizardImport"), "__EVENTTARGET", null);
+            add(new StringContent("next"), "__EVENTARGUMENT", null);
+            add(new ByteArrayContent(Encoding.UTF8.GetBytes("Name,Owner\r\nPC001,alice\r\nNOSUCH" + DateTime.Now.Ticks + ",bob\r\n")), "ctl00$Content$RadWizardImport$RadUpload1", "computers.csv");
+            var client = (HttpClient)typeof(Browser).GetField("client", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(browser);
+            page = client.PostAsync(import, form).Result.Content.ReadAsStringAsync().Result;
+            Assert.Contains("computers_", Browser.Text(page));
+            browser.Post(import, page, "ctl00$Content$RadWizardImport|finish");
+
+            var list = client.PostAsync("/Webservice/DistSelection.asmx/GetResourceList", new StringContent("{}", Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
+            Assert.Contains("\"Name\":\"PC001\"", list);
+            Assert.DoesNotContain("NOSUCH", list);
         }
     }
 }

@@ -14,7 +14,7 @@ namespace GarneRel.Tests
     /// <summary>
     /// The test databases on the SQL Server stand-in, each created once when it does not exist yet:
     /// the portal database from the product's own schema and seed scripts, MDT and the ConfigMgr
-    /// site database from the ConfigMgr stand-in's scripts.
+    /// site database from the ConfigMgr stand-in's scripts, the report catalog ReportServer from the ReportViewer stand-in's.
     /// </summary>
     public static class PortalDatabase
     {
@@ -30,6 +30,7 @@ namespace GarneRel.Tests
             Create(new SqlConnectionStringBuilder(ConnectionString).InitialCatalog, Path.Combine("006_GarneRelUI", "src", "_Setup", "Database", "dbTables.sql"), Path.Combine("006_GarneRelUI", "src", "_Setup", "Database", "dbSeed.sql"));
             Create("MDT", Path.Combine("stubs", "ConfigMgr", "Database", "MdtDatabase.sql"));
             Create("CM_PS1", Path.Combine("stubs", "ConfigMgr", "Database", "SiteDatabase.sql"));
+            Create("ReportServer", Path.Combine("stubs", "ReportViewer", "Database", "ReportServer.sql"));
         }
 
         /// <summary>Runs SQL with @p0, @p1, ... bound to args and returns the rows.</summary>

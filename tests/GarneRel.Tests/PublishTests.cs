@@ -24,16 +24,16 @@ namespace GarneRel.Tests
             string name = "Pkg " + DateTime.Now.Ticks, url = "/pages/packages/publishpackage.aspx";
             var browser = Browser.Installed();
             string page = Upload(url, SourcePage(browser, url), name + ".cmd");
-            page = browser.Post(url, page, W + "RadComboBoxPrograms", W + "RadComboBoxPrograms", "1", W + "RadTextBoxCommandLine", "setup.cmd /install",
+            page = browser.Post(url, page, W + "RadComboBoxPrograms|", W + "RadComboBoxPrograms", "1", W + "RadTextBoxCommandLine", "setup.cmd /install",
                 W + "RadTextBoxPackageName", name, W + "RadTextBoxManufacturer", "Acme", W + "RadTextBoxVersion", "1.0", W + "distributionPointOptions$RadComboBoxDP$0", "on");
             page = browser.Post(url, page, W.TrimEnd('$') + "|finish", W + "RadTextBoxCommandLine", "setup.cmd /uninstall");
 
             Assert.Contains("RadClose('true')", page);
-            string id = (string)Wait(Site, "SELECT PackageID FROM SMS_Package WHERE Name = @p0 AND Manufacturer = 'Acme'", name)[0];
+            Assert.Equal(1, Wait(Browser.InstalledDb, "SELECT PackageTypeID FROM Software WHERE Name = @p0", name)[0]);
+            string id = (string)PortalDatabase.Sql(Site, "SELECT PackageID FROM SMS_Package WHERE Name = @p0 AND Manufacturer = 'Acme'", name).Single()[0];
             Assert.Equal(new[] { "Install|setup.cmd /install", "Uninstall|setup.cmd /uninstall" },
                 PortalDatabase.Sql(Site, "SELECT ProgramName, CommandLine FROM SMS_Program WHERE PackageID = @p0 ORDER BY ProgramName", id).Select(r => r[0] + "|" + r[1]));
             Assert.Contains("CM01.corp.local", (string)PortalDatabase.Sql(Site, "SELECT ServerNALPath FROM SMS_DistributionPoint WHERE PackageID = @p0", id).Single()[0]);
-            Assert.Equal(1, Wait(Browser.InstalledDb, "SELECT PackageTypeID FROM Software WHERE PackageID = @p0", id)[0]);
         }
 
         [Fact]
@@ -47,12 +47,12 @@ namespace GarneRel.Tests
                 W + "RadTextBoxKey", "SOFTWARE\\Acme\\" + name, W + "RadTextBoxEquals", "1.0", W + "RadTextBoxInstallCommand", name + ".cmd", W + "RadTextBoxManufacturer", "Acme");
 
             Assert.Contains("RadClose('true')", page);
-            object[] app = Wait(Site, "SELECT ModelName, PackageID, NumberOfDeploymentTypes, SDMPackageXML FROM SMS_Application WHERE LocalizedDisplayName = @p0 AND IsLatest = 1", name);
+            Assert.Equal(6000, Wait(Browser.InstalledDb, "SELECT PackageTypeID FROM Software WHERE Name = @p0", name)[0]);
+            object[] app = PortalDatabase.Sql(Site, "SELECT ModelName, PackageID, NumberOfDeploymentTypes, SDMPackageXML FROM SMS_Application WHERE LocalizedDisplayName = @p0 AND IsLatest = 1", name).Single();
             Assert.Equal(1, app[2]);
             Assert.Contains("Acme", (string)app[3]);
             Assert.Equal("Script", PortalDatabase.Sql(Site, "SELECT Technology FROM SMS_DeploymentType WHERE AppModelName = @p0 AND IsLatest = 1", app[0]).Single()[0]);
             Assert.Equal(2, PortalDatabase.Sql(Site, "SELECT ServerNALPath FROM SMS_DistributionPoint WHERE PackageID = @p0", app[1]).Count);
-            Assert.Equal(6000, Wait(Browser.InstalledDb, "SELECT PackageTypeID FROM Software WHERE PackageID = @p0", app[1])[0]);
         }
 
         [Fact]
@@ -81,9 +81,11 @@ namespace GarneRel.Tests
             Assert.Contains("A program with the name 'Install' already exists", Browser.Text(browser.Post(url, page, "ctl00$Content$RadButtonOK", "ctl00$Content$RadTextBoxName", "Install")));
             Assert.Contains("RadClose('Repair')", browser.Post(url, page, "ctl00$Content$RadButtonOK", "ctl00$Content$RadTextBoxName", "Repair"));
 
+            // The dialog starts every schedule now; a day count of its own keeps this one's display text (its cache key) unique.
             url = "/pages/packages/schedule.aspx?caller=dpschedule";
-            string closed = browser.Post(url, browser.Get(url), "ctl00$Content$RadButtonOK", "ctl00$Content$RadioListReccurrence", "weekly");
-            Assert.Matches("RadClose\\('\"Occurs every 1 weeks on monday [^$]*\\$\\$instance of SMS_ST_RecurWeekly [^$]*\\$\\$dpschedule\"'\\)", closed);
+            int days = new Random().Next(2, 5000);
+            string closed = browser.Post(url, browser.Get(url), "ctl00$Content$RadButtonOK", "ctl00$Content$RadioListReccurrence", "custom", "ctl00$Content$TbDailyRecurEvery", days.ToString());
+            Assert.Matches("RadClose\\('\"Occurs every " + days + " Days effective [^$]*\\$\\$instance of SMS_ST_RecurInterval [^$]*DaySpan = " + days + "; }\\$\\$dpschedule\"'\\)", closed);
 
             url = "/dialogs/programflag.aspx?value=16";
             Assert.Contains("value=\"65552\"", browser.Post(url, browser.Get(url), "EVERYUSER|", "DEFAULT_PROGRAM", "on", "EVERYUSER", "on"));
@@ -136,7 +138,7 @@ namespace GarneRel.Tests
             return m.Success ? m.Groups[1].Value : null;
         }
 
-        /// <summary>The first row of a query, once the wizard's background thread has written it.</summary>
+        /// <summary>The first row of a query, once the wizard's background thread has written it (the portal's Software row comes last).</summary>
         static object[] Wait(string connectionString, string sql, params object[] args)
         {
             for (int i = 0; i < 60; i++)

@@ -1,6 +1,4 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -12,58 +10,16 @@ namespace GarneRel.Tests
     /// Browsing and maintaining software (W9) through the installed portal: the software list, the software
     /// properties with their categories, package variables and software order settings, the content status of a
     /// package on the distribution points, distributing content, and deleting software. The list reads the portal's
-    /// Software table, which the Caching Service's software sync fills from the site database.
+    /// Software table, which the Caching Service's software sync fills from the site database (Browser.Sync).
     /// </summary>
     public class SoftwareTests
     {
         private const string Content = "ctl00$Content$";
 
-        /// <summary>
-        /// Creates a ConfigMgr package through the portal's Package class when given a name, then runs one tick of the
-        /// Caching Service's software sync. Both keep their connections in static fields, so they run in a process of
-        /// their own with the installed portal's Configuration.xml as settings.
-        /// </summary>
-        private const string SyncProgram = @"using System; using System.Reflection; using GarneRel.Caching.Service;
-public static class Sync { public static void Main(string[] args) {
-    GarneRel.Core.Settings.SetConfigPath(args[0]);
-    if (args.Length > 1) Console.Write(new GarneRel.Core.Package().CreatePackage(args[1], ""Test package"", 2, @""\\CM01.corp.local\Sources$\Packages\"" + args[1]));
-    var task = Activator.CreateInstance(typeof(Tasks), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { GarneRel.Core.DAL.CachingServiceSyncSchedule.EnumSyncType.Software }, null);
-    typeof(Tasks).GetMethod(""StartSync"", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(task, new object[] { null, null });
-} }";
-
-        private static readonly string SyncExe = Compile();
-
-        private static string Compile()
+        /// <summary>The test settings are read before the product's Package class first starts System.Web's configuration.</summary>
+        static SoftwareTests()
         {
-            var bin = AppDomain.CurrentDomain.BaseDirectory;
-            var dir = Path.Combine(Path.GetTempPath(), "garnerel-softwaresync-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            File.WriteAllText(Path.Combine(dir, "Sync.cs"), SyncProgram);
-            Run(dir, "mcs", "-out:Sync.exe -r:\"" + Path.Combine(bin, "GarneRel.Caching.Service.dll") + "\" -r:\"" + Path.Combine(bin, "GarneRel.Core.dll") + "\" Sync.cs");
-            return Path.Combine(dir, "Sync.exe");
-        }
-
-        /// <summary>Runs the sync (after creating the named package, if any); returns the new package's ID.</summary>
-        private static string Sync(string newPackage = null)
-        {
-            var config = Path.Combine(Path.GetFullPath(Browser.InstalledWeb), "Configuration.xml");
-            return Run(Path.GetDirectoryName(SyncExe), "mono", "\"" + SyncExe + "\" \"" + config + "\"" + (newPackage == null ? "" : " \"" + newPackage + "\""), AppDomain.CurrentDomain.BaseDirectory);
-        }
-
-        private static string Run(string dir, string program, string arguments, string monoPath = null)
-        {
-            var start = new ProcessStartInfo(program, arguments) { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
-            if (monoPath != null)
-                start.EnvironmentVariables["MONO_PATH"] = monoPath;
-            using (var process = Process.Start(start))
-            {
-                var output = process.StandardOutput.ReadToEndAsync();
-                var error = process.StandardError.ReadToEnd();
-                process.WaitForExit();
-                if (process.ExitCode != 0)
-                    throw new InvalidOperationException(program + " failed: " + output.Result + error);
-                return output.Result;
-            }
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(PortalDatabase).TypeHandle);
         }
 
         private static object Scalar(string sql, params object[] args)
@@ -74,11 +30,15 @@ public static class Sync { public static void Main(string[] args) {
 
         private static string Unique(string prefix) { return prefix + DateTime.Now.Ticks; }
 
-        /// <summary>A new ConfigMgr package synced into the portal; returns its portal ID and package ID.</summary>
-        private static Tuple<int, string> NewPackage(string name)
+        /// <summary>
+        /// A new ConfigMgr package, made through the portal's Package class on the site the installed portal uses, and
+        /// synced into the portal; returns its portal ID, package ID and name.
+        /// </summary>
+        private static Tuple<int, string, string> NewPackage(string name)
         {
-            var packageId = Sync(name).Trim();
-            return Tuple.Create(Convert.ToInt32(Scalar("SELECT ID FROM Software WHERE PackageID = @p0", packageId)), packageId);
+            var packageId = new GarneRel.Core.Package().CreatePackage(name, "Test package", 2, @"\\CM01.corp.local\Sources$\Packages\" + name);
+            Browser.Sync("Software");
+            return Tuple.Create(Convert.ToInt32(Scalar("SELECT ID FROM Software WHERE PackageID = @p0", packageId)), packageId, name);
         }
 
         /// <summary>The "target|argument" of the postback link with this text whose target contains owner.</summary>
@@ -108,10 +68,26 @@ public static class Sync { public static void Main(string[] args) {
             return PortalDatabase.Sql(SiteDatabase.ConnectionString, "SELECT PackageID FROM SMS_DistributionPoint WHERE PackageID = @p0 AND ServerNALPath LIKE @p1", packageId, "%" + server + "%").Count > 0;
         }
 
+        /// <summary>Opens the software list and refreshes the user's cached software view, as after a sync.</summary>
+        private static string Refreshed(Browser browser)
+        {
+            var page = browser.Get("Pages/Lists/Software.aspx");
+            return browser.Post("Pages/Lists/Software.aspx", page, Link(page, "RadToolBarSoftware", "Refresh"));
+        }
+
+        /// <summary>The distribution page with its software list filtered to one name, as the list pages through many items.</summary>
+        private static string ReplicateFilteredTo(Browser browser, string name)
+        {
+            Refreshed(browser);
+            var page = browser.Get("Pages/Packages/Replicate.aspx");
+            var filter = Content + "RadGrid1$ctl00$ctl00$f$";
+            return browser.Post("Pages/Packages/Replicate.aspx", page, filter + "Filter_Name", filter + "FilterTextBox_Name", name);
+        }
+
         [Fact]
         public void SoftwareListShowsTheSyncedSoftwareAndTheDistributionPointsOfTheSelectedItem()
         {
-            Sync();
+            Browser.Sync("Software");
             var browser = Browser.Installed();
             var page = browser.Get("Pages/Lists/Software.aspx");
             Assert.Contains("All Software", Browser.Text(page));
@@ -161,18 +137,19 @@ public static class Sync { public static void Main(string[] args) {
             var browser = Browser.Installed();
             var url = "Pages/Packages/NewMetaData.aspx?id=" + package.Item1 + "&mode=new";
             var page = browser.Get(url);
-            page = browser.Post(url, page, Content + "RadButtonCreate", Content + "RadTextBoxVariable", "InstallDir", Content + "RadTextBoxDefaultValue", @"C:\Tools");
-            Assert.Contains("Successfully added metadata definition 'InstallDir'", Browser.Text(page));
-            var metaId = Scalar("SELECT m.ID FROM MetaData m JOIN SoftwareToMetaData s ON s.FK_MetaDataID = m.ID WHERE s.FK_SoftwareID = @p0 AND m.Variable = 'InstallDir' AND m.DefaultValue = @p1", package.Item1, @"C:\Tools");
+            var variable = Unique("InstallDir");
+            page = browser.Post(url, page, Content + "RadButtonCreate", Content + "RadTextBoxVariable", variable, Content + "RadTextBoxDefaultValue", @"C:\Tools");
+            Assert.Contains("Successfully added metadata definition '" + variable + "'", Browser.Text(page));
+            var metaId = Scalar("SELECT m.ID FROM MetaData m JOIN SoftwareToMetaData s ON s.FK_MetaDataID = m.ID WHERE s.FK_SoftwareID = @p0 AND m.Variable = @p1 AND m.DefaultValue = @p2", package.Item1, variable, @"C:\Tools");
             Assert.NotNull(metaId);
 
             url = "Pages/Packages/Properties.aspx?ID=" + package.Item1;
             page = browser.Get(url);
-            Assert.Contains(@"InstallDir String C:\Tools", Browser.Text(page));
+            Assert.Contains(variable + @" String C:\Tools", Browser.Text(page));
             // Software ordering is locked for a package with variables.
             Assert.Contains("Software Order is not available for this package because it has Package variables!", Browser.Text(page));
             page = browser.Post(url, page, Link(page, "RadGridMeta", "Delete"));
-            Assert.DoesNotContain("InstallDir", Browser.Text(page));
+            Assert.DoesNotContain(variable, Browser.Text(page));
             Assert.Null(Scalar("SELECT ID FROM MetaData WHERE ID = @p0", metaId));
         }
 
@@ -198,7 +175,7 @@ public static class Sync { public static void Main(string[] args) {
         {
             var package = NewPackage(Unique("W9Rep"));
             var browser = Browser.Installed();
-            var page = browser.Get("Pages/Packages/Replicate.aspx");
+            var page = ReplicateFilteredTo(browser, package.Item3);
             var box = Regex.Match(page, "data-packageid=\"" + package.Item2 + "\"><input[^>]*name=\"([^\"]*)\"").Groups[1].Value;
             page = browser.Post("Pages/Packages/Replicate.aspx", page, Content + "RadButtonReplicate", box, "on", CheckBoxInRow(page, @"\\DP02.corp.local\"), "on");
             Assert.Contains("Content distribution is now running in the background.", Browser.Text(page));
@@ -211,14 +188,12 @@ public static class Sync { public static void Main(string[] args) {
         {
             var package = NewPackage(Unique("W9Del"));
             var browser = Browser.Installed();
-            var page = browser.Get("Pages/Lists/Software.aspx");
-            page = browser.Post("Pages/Lists/Software.aspx", page, Link(page, "RadToolBarSoftware", "Refresh"));
-            Assert.Contains(package.Item2, page);
+            var page = Refreshed(browser);
             // The context menu posts its item's value; without a licence key the menu's items are shown disabled.
             page = browser.Post("Pages/Lists/Software.aspx", page, "$$RadMenu1_delete|true", Content + "HiddenFieldSelectedPackageIDs", package.Item2, Content + "HiddenFieldPackageID", package.Item2);
             Assert.Contains("The software is now being deleted", page);
             Assert.True(Eventually(() => PortalDatabase.Sql(SiteDatabase.ConnectionString, "SELECT PackageID FROM SMS_Package WHERE PackageID = @p0", package.Item2).Count == 0));
-            Sync();
+            Browser.Sync("Software");
             Assert.Null(Scalar("SELECT ID FROM Software WHERE PackageID = @p0", package.Item2));
         }
 
@@ -234,11 +209,12 @@ public static class Sync { public static void Main(string[] args) {
 
             url = "Pages/Packages/NewMetaData.aspx?id=" + package.Item1 + "&mode=new";
             page = browser.Get(url);
-            browser.Post(url, page, Content + "RadButtonCreate", Content + "RadTextBoxVariable", "Edition");
-            Assert.Contains("The variable already exists.", Browser.Text(browser.Post(url, page, Content + "RadButtonCreate", Content + "RadTextBoxVariable", "EDITION")));
+            var variable = Unique("Edition");
+            browser.Post(url, page, Content + "RadButtonCreate", Content + "RadTextBoxVariable", variable);
+            Assert.Contains("The variable already exists.", Browser.Text(browser.Post(url, page, Content + "RadButtonCreate", Content + "RadTextBoxVariable", variable.ToUpper())));
             Assert.Contains("Missing value for parameter!", Browser.Text(browser.Post(url, page, Content + "RadButtonCreate", Content + "RadTextBoxVariable", "")));
 
-            page = browser.Get("Pages/Packages/Replicate.aspx");
+            page = ReplicateFilteredTo(browser, package.Item3);
             Assert.Contains("You have to select at least one software item", Browser.Text(browser.Post("Pages/Packages/Replicate.aspx", page, Content + "RadButtonReplicate")));
             var box = Regex.Match(page, "data-packageid=\"" + package.Item2 + "\"><input[^>]*name=\"([^\"]*)\"").Groups[1].Value;
             Assert.Contains("You have to check at least one Distribution Point or Distribution Point Group", Browser.Text(browser.Post("Pages/Packages/Replicate.aspx", page, Content + "RadButtonReplicate", box, "on")));

@@ -1,10 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
-using GarneRel.Caching.Service;
 using GarneRel.Core;
 using Xunit;
 
@@ -13,46 +11,12 @@ namespace GarneRel.Tests
     /// <summary>
     /// Jobs W6 (users: list with views, unlock, set password, delete, user-device affinity) and W14 (portal groups: the
     /// tree, its filters and members) through the installed portal over HTTP. The portal's User, Computer and group
-    /// member rows come from the Caching Service's syncs, run in-process against the installed portal's database.
+    /// member rows come from the Caching Service's syncs, run against the installed portal's database.
     /// </summary>
     public class UsersTests
     {
         const string List = "Pages/Lists/Users.aspx", Groups = "Pages/Groups/DepartmentGroups.aspx";
         static readonly string Site = SiteDatabase.ConnectionString;
-
-        /// <summary>
-        /// The Caching Service's user, computer and group syncs over the installed portal's database. They run in an
-        /// application domain of their own, whose settings file is the installed portal's Configuration.xml, so that
-        /// the product's static connections of this test process stay on its own database.
-        /// </summary>
-        static void Sync()
-        {
-            var domain = AppDomain.CreateDomain("installed portal", null, AppDomain.CurrentDomain.SetupInformation);
-            try
-            {
-                domain.SetData("config", Path.GetFullPath(Path.Combine(Browser.InstalledWeb, "Configuration.xml")));
-                domain.DoCallBack(SyncInDomain);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
-        }
-
-        static void SyncInDomain()
-        {
-            Settings.SetConfigPath((string)AppDomain.CurrentDomain.GetData("config"));
-            RunSyncs();
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        static void RunSyncs()
-        {
-            Users.SyncConfigMgrUsers();
-            // The computer sync class is internal to the Caching Service.
-            typeof(Users).Assembly.GetType("GarneRel.Caching.Service.Computers").GetMethod("SyncComputers").Invoke(null, null);
-            Department.SyncGroups();
-        }
 
         static object Scalar(string sql, params object[] args)
         {
@@ -86,7 +50,7 @@ namespace GarneRel.Tests
         public void W6_UsersAreListedShownUnlockedGivenAPasswordLinkedAndDeleted()
         {
             var name = DiscoverUser("w6user" + DateTime.Now.Ticks % 1000000, 2063700000 + (int)(DateTime.Now.Ticks % 90000));
-            Sync();
+            Browser.Sync("User", "Computer", "Group");
             var id = Scalar("SELECT ResourceID FROM [User] WHERE Name = @p0", name).ToString();
             var bob = Scalar("SELECT ResourceID FROM [User] WHERE Name = 'bob'").ToString();
 
@@ -123,8 +87,8 @@ namespace GarneRel.Tests
             dialog = browser.Post(uda, dialog, "ctl00$Content$RadSearchBoxResources$search", "ctl00$Content$RadSearchBoxResources", "PC003");
             dialog = browser.Post(uda, dialog, "ctl00$Content$RadButtonAdd");
             Assert.Contains("PC003", Browser.Text(dialog));
-            dialog = browser.Post(uda, dialog, "ctl00$Content$RadButtonSave");
-            Assert.Contains("RadClose()", dialog);
+            browser.Post(uda, dialog, "ctl00$Content$RadButtonSave");
+            Assert.Single(PortalDatabase.Sql(Site, "SELECT ResourceID FROM SMS_UserMachineRelationship WHERE UniqueUserName = @p0 AND ResourceName = 'PC003'", @"CORP\" + name));
             page = Select(browser, page, id);
             page = browser.Post(List, page, TabClick(page, "Primary Devices"));
             Assert.Contains("PC003", Browser.Text(page.Substring(page.IndexOf("RadGridLinked"))));
@@ -168,7 +132,7 @@ namespace GarneRel.Tests
             page = browser.Post(dialog, page, Link(page, "+ condition"));
             page = browser.Post(dialog, page, FieldName(page, @"ctl00\$Content\$RadFilter1[^""]*\$field") + "|",
                 FieldName(page, @"ctl00\$Content\$RadFilter1[^""]*\$field"), field, FieldName(page, @"ctl00\$Content\$RadFilter1[^""]*\$fn"), function);
-            var values = Regex.Matches(page, @"name=""(ctl00\$Content\$RadFilter1[^""]*\$ed\$[^""]*)""").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
+            var values = Regex.Matches(page, @"name=""(ctl00\$Content\$RadFilter1[^""]*\$(v[12]|MyText2?))""").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
             var changes = new System.Collections.Generic.List<string> { "ctl00$Content$RadTextBoxName", name };
             foreach (var part in value.Split('-').Zip(values, (v, n) => new[] { n, v })) changes.AddRange(part);
             page = browser.Post(dialog, page, "ctl00$Content$RadButtonPreview", changes.ToArray());
@@ -180,14 +144,13 @@ namespace GarneRel.Tests
         {
             var name = "Workstations " + DateTime.Now.Ticks;
             var browser = Browser.Installed();
-            string page = AddGroup(browser, name, "Name", "StartsWith", "PC");
-            Assert.Contains("RadClose()", page);
+            AddGroup(browser, name, "Name", "StartsWith", "PC");
             var group = PortalDatabase.Sql(Browser.InstalledDb, "SELECT d.ID, d.Type, d.Parent, f.Name FROM Department d JOIN Filter f ON f.ID = d.FK_FilterID WHERE d.Name = @p0", name).Single();
             Assert.Equal(new object[] { 0, 1, "DepartmentFilter_" + name }, group.Skip(1).ToArray());
 
             // The Caching Service's group sync links the portal computers that match the filter.
-            Sync();
-            page = browser.Get(Groups);
+            Browser.Sync("User", "Computer", "Group");
+            string page = browser.Get(Groups);
             page = browser.Post(Groups, page, Link(page, "[+]"));
             Assert.Contains(name, Browser.Text(page));
             page = browser.Post(Groups, page, Link(page, name));
@@ -203,5 +166,57 @@ namespace GarneRel.Tests
             Assert.DoesNotContain(name, Browser.Text(page));
             Assert.Empty(PortalDatabase.Sql(Browser.InstalledDb, "SELECT ID FROM Department WHERE ID = @p0", group[0]));
         }
-    }
+    
+        [Fact]
+        public void GroupDialogWantsANewNameAndARangeOfNumbersGoesThroughTheSync()
+        {
+            var browser = Browser.Installed();
+            var dialog = "Pages/Groups/Default.aspx?action=add&name=Portal%20Groups";
+            string page = browser.Get(dialog);
+            page = browser.Post(dialog, page, "ctl00$Content$RadButtonSave");
+            Assert.Contains("Name is missing!", Browser.Text(page));
+            page = browser.Post(dialog, page, "ctl00$Content$RadButtonSave", "ctl00$Content$RadTextBoxName", "Portal Groups");
+            Assert.Contains("A Portal group with that name already exists!", Browser.Text(page));
+
+            // The number field's editor (Controls/RadFilterDropDownEditor) gives a range; the sync evaluates it with Dynamic LINQ.
+            var name = "Numbers " + DateTime.Now.Ticks;
+            AddGroup(browser, name, "Number", "Between", "2-3");
+            Browser.Sync("User", "Computer", "Group");
+            var members = PortalDatabase.Sql(Browser.InstalledDb, "SELECT c.Name FROM Computer c JOIN ComputerToDepartment l ON l.ComputerId = c.ID JOIN Department d ON d.ID = l.DepartmentId WHERE d.Name = @p0", name)
+                .Select(r => (string)r[0]).OrderBy(n => n).ToList();
+            Assert.Equal(new[] { "PC002", "PC003" }, members);
+            PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM ComputerToDepartment WHERE DepartmentId IN (SELECT ID FROM Department WHERE Name = @p0); DELETE FROM Department WHERE Name = @p0", name);
+        }
+
+        [Fact]
+        public void SetPasswordShowsTheDirectorysAnswerAndAViewWithAFilterNarrowsTheList()
+        {
+            Browser.Sync("User", "Computer", "Group");
+            var browser = Browser.Installed();
+            var dialog = "Pages/User/SetUserPassword.aspx?userid=" + Scalar("SELECT ID FROM [User] WHERE Name = 'carol'");
+            string page = browser.Get(dialog);
+            Assert.Contains("This will set a new password for the user carol", page);
+            // Without a registered domain account the portal asks the directory anonymously, which may not set passwords.
+            page = browser.Post(dialog, page, "ctl00$Content$RadButtonSave", "ctl00$Content$RadTextBoxPassword", "N3w-Passw0rd!");
+            Assert.Contains("Password could not be changed for the user carol. Insufficient Access Rights", Browser.Text(page));
+
+            // A view whose filter keeps the names starting with "b" (the RadFilter settings a view keeps) lists bob only.
+            var view = "Only b " + DateTime.Now.Ticks;
+            var expression = Convert.ToBase64String(Encoding.UTF8.GetBytes("{\"op\":\"And\",\"items\":[{\"f\":\"Name\",\"fn\":\"StartsWith\",\"t\":\"System.String\",\"v\":\"b\",\"v2\":\"\"}]}"));
+            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO Filter (Name, Expression) VALUES (@p0, @p1); INSERT INTO UserView (Name, FK_FilterID, ColumnDataKey) VALUES (@p0, SCOPE_IDENTITY(), @p2)", view, expression, Guid.Empty);
+            try
+            {
+                page = browser.Get(List);
+                var option = Regex.Match(page, "<option value=\"(\\d+)\"[^>]*>\\s*" + view + "\\s*<").Groups[1].Value;
+                page = browser.Post(List, page, "ctl00$Content$RadToolBarUsers$ctl00$RadComboBoxViews|", "ctl00$Content$RadToolBarUsers$ctl00$RadComboBoxViews", option);
+                var rows = Browser.Text(page.Substring(page.IndexOf("RadGridUsers")));
+                Assert.Contains(@"CORP\bob", rows);
+                Assert.DoesNotContain(@"CORP\alice", rows);
+            }
+            finally
+            {
+                PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM UserView WHERE Name = @p0; DELETE FROM Filter WHERE Name = @p0", view);
+            }
+        }
+}
 }

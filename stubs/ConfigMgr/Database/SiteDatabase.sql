@@ -533,6 +533,27 @@ INSERT INTO SMS_ObjectContainerItem (MemberID, ContainerNodeID, InstanceKey, Obj
 (16777218, 16777218, 'PS100001', 2, 'PS1', '7A2C4E6B-1D3F-4B5A-9E8C-000000000002'),
 (16777219, 16777219, 'PS100006', 20, 'PS1', '7A2C4E6B-1D3F-4B5A-9E8C-000000000003')
 GO
+-- Seed: maintenance window collections in the console folder "Maintenance Windows", with their collection settings and one window
+INSERT INTO SMS_Collection (CollectionID, CollID, Name, Comment, CollectionType, LimitToCollectionID, LimitToCollectionName, IsBuiltIn, MemberCount, MemberClassName, LastChangeTime, LastMemberChangeTime, LastRefreshTime, RefreshType, OwnedByThisSite, ReplicateToSubSites) VALUES
+('PS100008', 16777215, 'MW Servers Sunday Night', 'Servers patched on Sunday night', 2, 'SMS00001', 'All Systems', 0, 1, 'SMS_CM_RES_COLL_PS100008', '2026-09-05T10:00:00', '2026-09-05T10:00:00', '2026-12-12T06:00:00', 2, 1, 1),
+('PS100009', 16777216, 'MW Workstations Wednesday', 'Workstations patched on Wednesday evening', 2, 'SMS00001', 'All Systems', 0, 1, 'SMS_CM_RES_COLL_PS100009', '2026-09-05T10:00:00', '2026-09-05T10:00:00', '2026-12-12T06:00:00', 2, 1, 1)
+INSERT INTO SMS_CollectToSubCollect (parentCollectionID, subCollectionID) VALUES ('SMS00001', 'PS100008'), ('SMS00001', 'PS100009')
+INSERT INTO SMS_CollectionRuleDirect (CollectionID, ResourceID, ResourceClassName, RuleName) VALUES ('PS100008', 16777221, 'SMS_R_System', 'SRV001'), ('PS100009', 16777222, 'SMS_R_System', 'PC001')
+INSERT INTO SMS_FullCollectionMembership (CollectionID, ResourceID, ResourceType, Name, Domain, SiteCode, SMSID, IsClient, IsObsolete, IsActive, IsDirect, IsAssigned, ClientType) VALUES
+('PS100008', 16777221, 5, 'SRV001', 'CORP', 'PS1', 'GUID:9B2E4D61-1C3A-4F5B-8E7D-000000000002', 1, 0, 1, 1, 1, 1),
+('PS100009', 16777222, 5, 'PC001', 'CORP', 'PS1', 'GUID:9B2E4D61-1C3A-4F5B-8E7D-000000000003', 1, 0, 1, 1, 1, 1)
+INSERT INTO SMS_ObjectContainerNode (ContainerNodeID, Name, ObjectType, ParentContainerNodeID, SourceSite, FolderGuid, IsEmpty) VALUES (16777220, 'Maintenance Windows', 5000, 0, 'PS1', '3E1D5C7A-2B4F-4A6E-8C9D-000000000004', 0)
+INSERT INTO SMS_ObjectContainerItem (MemberID, ContainerNodeID, InstanceKey, ObjectType, SourceSite, MemberGuid) VALUES
+(16777214, 16777220, 'PS100008', 5000, 'PS1', '7A2C4E6B-1D3F-4B5A-9E8C-000000000004'),
+(16777215, 16777220, 'PS100009', 5000, 'PS1', '7A2C4E6B-1D3F-4B5A-9E8C-000000000005')
+INSERT INTO SMS_CollectionSettings (CollectionID, LocaleID, SourceSite) VALUES ('PS100008', 1033, 'PS1'), ('PS100009', 1033, 'PS1')
+INSERT INTO SMS_CollectionSettings_ServiceWindows (CollectionID, ServiceWindowID, Name, Description, IsEnabled, ServiceWindowSchedules, ServiceWindowType) VALUES
+('PS100008', '{5B0C2D7E-8A41-4F3B-9C6D-000000000001}', 'Sunday night patching', 'Occurs every 1 weeks(s) on Sunday effective 9/6/2026 10:00:00 PM', 1, '02C69E0020192000', 4)
+GO
+CREATE VIEW v_CM_RES_COLL_PS100008 AS SELECT ResourceID, ResourceType, Name, SMSID AS SMSUniqueIdentifier, Domain, SiteCode, IsClient, IsObsolete, IsActive, IsDirect, IsAssigned, ClientType FROM SMS_FullCollectionMembership WHERE CollectionID = 'PS100008'
+GO
+CREATE VIEW v_CM_RES_COLL_PS100009 AS SELECT ResourceID, ResourceType, Name, SMSID AS SMSUniqueIdentifier, Domain, SiteCode, IsClient, IsObsolete, IsActive, IsDirect, IsAssigned, ClientType FROM SMS_FullCollectionMembership WHERE CollectionID = 'PS100009'
+GO
 -- Seed: packages, programs, OS image, boot image, task sequence and application content
 INSERT INTO SMS_Package (PackageID, Name, Description, Manufacturer, Version, Language, PackageType, PkgSourcePath, PkgSourceFlag, PkgFlags, ShareName, ShareType, Priority, PreferredAddressType, MIFFilename, MIFName, MIFPublisher, MIFVersion, ForcedDisconnectDelay, ForcedDisconnectEnabled, ForcedDisconnectNumRetries, ExtendedData, ExtendedDataSize, RefreshPkgSourceFlag, SourceDate, SourceVersion, SourceSite, LastRefreshTime) VALUES
 ('PS100001', '7-Zip', 'File archiver', 'Igor Pavlov', '19.00', 'English', 0, '\\CM01.corp.local\Sources$\Packages\7-Zip 19.00', 2, 0, '', 1, 2, '', '', '', '', '', 5, 0, 2, NULL, 0, 0, '2026-10-10T10:00:00', 1, 'PS1', '2026-10-10T10:05:00'),

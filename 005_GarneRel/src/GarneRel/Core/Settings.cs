@@ -1188,8 +1188,8 @@ namespace GarneRel.Core
 
 
         /// <summary>
-        /// A comma-separated list exposed as a Value/Text table; see CreateList for its limits on a
-        /// single value and on duplicates.
+        /// A comma-separated list exposed as a Value/Text table; see CreateList for its limit on
+        /// duplicates.
         /// </summary>
         public static DataTable Platforms
         {
@@ -1734,9 +1734,8 @@ namespace GarneRel.Core
                 Data.PrimaryKey = pk;
 
                 string ConfStr = ReadValue(parentNodeName, childNodeName);
-                // Rows are added only when the string contains a comma. A single value such as
-                // "x64" therefore produces an empty table, and so does an empty string.
-                if (ConfStr.Contains(","))
+                // An empty string produces an empty table.
+                if (ConfStr != "")
                 {
                     string[] Items = ConfStr.Split(",".ToCharArray());
                     foreach (string item in Items)

@@ -434,7 +434,7 @@ namespace GarneRel.UI.Pages.ServiceWindow
         {
             try
             {
-                GarneRel.Core.Computer col = new Core.Computer();
+                GarneRel.Core.Computer col = new Core.Computer(Core.Settings.ConfigMgr_Server);
                 
                 col.DeleteDirectRule(collectionId, name);
                 

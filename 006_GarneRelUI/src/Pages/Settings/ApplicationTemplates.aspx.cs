@@ -45,9 +45,7 @@ namespace GarneRel.UI.Pages.Settings
                 case "delete":
                     // The grid's ID cell must hold an integer, or int.Parse throws.
                     int itemId = int.Parse(item["ID"].Text);
-                    // The row is deleted through PublishingProfile using the ID shown in the
-                    // template grid.
-                    PublishingProfile.GetItem(itemId).Delete();
+                    ApplicationTemplate.GetItem(itemId).Delete();
                     gui.ShowNotification("The Application Template has been deleted!", GUI.RadAlertIconType.Information, this.Page);
                     this.RadGridDefault.Rebind();
                     break;

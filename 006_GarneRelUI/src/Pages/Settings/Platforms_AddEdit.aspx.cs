@@ -62,9 +62,9 @@ namespace GarneRel.UI.Pages.Settings
                 {
                     //Edit
                     DataRowCollection dr = Core.Settings.Platforms.Rows;
-                    // An edit changes only the first column in place and does not test for
-                    // duplicates.
+                    // An edit changes only the first column and does not test for duplicates.
                     dr[itemId][0] = TextBoxPlatform.Text;
+                    Core.Settings.Platforms = dr[itemId].Table;
                 }
                 else
                 {      

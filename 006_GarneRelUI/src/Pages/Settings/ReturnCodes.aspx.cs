@@ -54,9 +54,7 @@ namespace GarneRel.UI.Pages.Settings
                     // int.Parse throws when the ID cell is empty or not numeric.
                     int scriptId = int.Parse(item["ID"].Text);
 
-                    // The grid is filled from ReturnCode, but this delete goes through
-                    // DetectionScript with the same id.
-                    Core.DAL.DetectionScriptItem script = Core.DAL.DetectionScript.GetItem(scriptId);
+                    Core.DAL.ReturnCodeItem script = Core.DAL.ReturnCode.GetItem(scriptId);
                     script.Delete();
                     gui.ShowNotification("The Returncode has been deleted!", GUI.RadAlertIconType.Information, this.Page);
 

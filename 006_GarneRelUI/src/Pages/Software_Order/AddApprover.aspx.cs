@@ -128,7 +128,7 @@ namespace GarneRel.UI.Pages.Software_Order
             {
                 // count how many current approvers there are..
                 int approverOrder = SoftwareApprover.GetItemsByField(SoftwareApproverItem.Field.SoftwareId, CodeEngine.Framework.QueryBuilder.Enums.Comparison.Equals, packageID).Count;
-                SoftwareApprover.AddNew(packageID, approver.Id, approverOrder++);
+                SoftwareApprover.AddNew(packageID, approver.Id, ++approverOrder);
             }
             else
             {

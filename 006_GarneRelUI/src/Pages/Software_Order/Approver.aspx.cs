@@ -32,8 +32,8 @@ namespace GarneRel.UI.Pages.Software_Order
         //----------------------------------------------------------------------------
         private void LoadData()
         {
-            string cmd = "SELECT * FROM " + OrderItem.TableName + " WITH (NOLOCK) WHERE ";
-            cmd += OrderItem.Field.Status.ToString() + " = 0";
+            string cmd = "SELECT * FROM [" + OrderItem.TableName + "] WITH (NOLOCK) WHERE ";
+            cmd += OrderItem.Field.Status.ToString() + " = '" + OrderItem.EnumStatus.Pending + "'";
 
             // // Search
             if (TextBoxSearchString.Text != "")
@@ -48,7 +48,7 @@ namespace GarneRel.UI.Pages.Software_Order
 
             cmd += " ORDER BY " + OrderItem.Field.CreatedDate.ToString() + " ASC";
             
-            IList<OrderItem> items = Order.GetAll(cmd);
+            IList<OrderItem> items = Order.GetAll(cmd, true);
 
             // // bind data
 

@@ -190,7 +190,7 @@ namespace GarneRel.UI.Pages.Software_Order
         //----------------------------------------------------------------------------------------
         private void SetRadWindowSchedule(string id)
         {
-            string url = "~/Pages/Software Order/Order_Edit.aspx?ID=" + id;
+            string url = "~/Pages/Software_Order/Order_Edit.aspx?ID=" + id;
             gui.OpenRadWindow(url, 785, 480, "Edit order", true, "OnClientClose", this);
         }
     }

@@ -1483,6 +1483,7 @@ namespace GarneRel.UI.Pages.TaskSequence
         /// <summary>
         /// Internal container class for the Already selected packages.
         /// </summary>
+        [Serializable]
         private class SelectedSoftware
         {
             /// <summary>

@@ -438,6 +438,7 @@ namespace GarneRel.UI.Pages.TaskSequence
 		/// <summary>
 		/// A software item selected for the Task Sequence, kept in the order of installation
 		/// </summary>
+		[Serializable]
 		private class SelectedSoftware
 		{
 			public int ID { get; set; }

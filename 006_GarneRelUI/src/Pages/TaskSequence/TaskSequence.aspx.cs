@@ -239,7 +239,7 @@ namespace GarneRel.UI.Pages.TaskSequence
                     case "edit":
                         if (selectedSoftwareItem.TaskSequenceCategory.ToLower() == "software task sequences")
                         {
-                            gui.OpenRadWindow("/Pages/TaskSequence/TaskSequence_Manage.aspx?ID=" + selectedSoftwareItem.Id, 1285, 650, "Edit Task Sequence", true, "", this);
+                            gui.OpenRadWindow("/Pages/TaskSequence/TS_Manage.aspx?ID=" + selectedSoftwareItem.Id, 1285, 650, "Edit Task Sequence", true, "", this);
                         }
                         else
                         {

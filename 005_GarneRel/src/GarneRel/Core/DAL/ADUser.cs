@@ -123,12 +123,13 @@ namespace GarneRel.Core.DAL
             // "(&(objectClass=user)(mail=a@b))".
             searcher.Filter = "(&(objectClass=user)" + filter + ")";
             // looking for user instances
-            searcher.Sort = sortOption;
+            try { searcher.Sort = sortOption; } catch (NotImplementedException) { } // Mono cannot sort server-side: there the users come in directory order
 
             // Tombstone objects save most attribute information, as first stable replicated version of object, 
             // but they do not save link-valued attribute values or multivalued attribute values. 
             // Due to this loss of information, Tombstone objects are usually restored only for accounting purposes.
-            searcher.Tombstone = false;
+            // Set where the runtime has the option (Mono's DirectorySearcher has no Tombstone); false is also its default.
+            typeof(DirectorySearcher).GetProperty("Tombstone")?.SetValue(searcher, false);
 
             // only property names are returned, the values are read from each directory entry
             searcher.PropertyNamesOnly = true;

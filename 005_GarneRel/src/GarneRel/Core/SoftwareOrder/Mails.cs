@@ -284,8 +284,8 @@ namespace GarneRel.Core.SoftwareOrder
             string orderedSoftwareName = string.Empty;
             int orderedSoftwarePrice = 0;
             string currency = Settings.SoftwareOrderCurrency;
-            // The link points at the order, not the order line, and the path contains a space.
-            string orderUrl = GlobalSettings.BaseUrl + "/Pages/Software Order/Order_Edit.aspx?ID=" + orderLineItem.OrdreId.ToString();
+            // The link points at the order, not the order line.
+            string orderUrl = GlobalSettings.BaseUrl + "/Pages/Software_Order/Order_Edit.aspx?ID=" + orderLineItem.OrdreId.ToString();
             // This overwrites the default text set above, so a null or empty reason leaves no
             // default.
             orderedSoftwareReason = orderLineItem.Reason;

@@ -76,7 +76,7 @@ namespace GarneRel.Core.DAL.SoftwareOrder
         /// Same row mapping as the builder overload, but the caller supplies the full SQL text, and
         /// the result must carry the Order column names.
         /// </summary>
-        private static IList<OrderItem> GetAll(String rawSQL, Boolean IsRawSQL)
+        public static IList<OrderItem> GetAll(String rawSQL, Boolean IsRawSQL)
         {
             List<OrderItem> orders = new List<OrderItem>();
             DataTable dataTable = SqlHelper.ExecuteDataTable(rawSQL);

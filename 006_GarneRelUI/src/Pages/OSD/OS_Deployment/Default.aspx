@@ -1,0 +1,3 @@
+<%@ Page Language="C#" AutoEventWireup="true" MasterPageFile="~/Page.Master" %>
+<asp:Content ID="ContentMain" ContentPlaceHolderID="Content" runat="server">
+</asp:Content>

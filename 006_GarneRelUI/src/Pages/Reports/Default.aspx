@@ -1,0 +1,3 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="Default.aspx.cs" Inherits="GarneRel.UI.Pages.Reports.Default" MasterPageFile="~/Page.Master" %>
+<asp:Content ID="ContentMain" ContentPlaceHolderID="Content" runat="server">
+</asp:Content>

@@ -1,0 +1,20 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="OperatingSystem.aspx.cs" Inherits="GarneRel.UI.Pages.Settings.OperatingSystem" MasterPageFile="~/Dialog.Master" %>
+<asp:Content ID="ContentMain" ContentPlaceHolderID="Content" runat="server">
+    <telerik:RadCodeBlock ID="RadCodeBlock1" runat="server">
+        <script type="text/javascript">
+            function OnClientClose(sender, args) { refresh(); }
+        </script>
+    </telerik:RadCodeBlock>
+    <telerik:RadGrid ID="RadGridDefault" runat="server" AutoGenerateColumns="false" OnNeedDataSource="RadGridDefault_NeedDataSource" OnItemCommand="RadGridDefault_ItemCommand" OnItemDataBound="RadGridDefault_ItemDataBound">
+        <MasterTableView DataKeyNames="Id" CommandItemDisplay="Top">
+            <CommandItemSettings ShowAddNewRecordButton="true" AddNewRecordText="Add Operating System Type" ShowRefreshButton="false" />
+            <Columns>
+                <telerik:GridBoundColumn DataField="Id" HeaderText="ID" UniqueName="ID" />
+                <telerik:GridBoundColumn DataField="Name" HeaderText="Name" UniqueName="Name" />
+                <telerik:GridCheckBoxColumn HeaderText="Import by default" UniqueName="ImportDefault" />
+                <telerik:GridButtonColumn CommandName="Edit" Text="Edit" UniqueName="Edit" />
+                <telerik:GridButtonColumn CommandName="Delete" Text="Delete" UniqueName="Delete" ConfirmText="Delete this operating system type?" />
+            </Columns>
+        </MasterTableView>
+    </telerik:RadGrid>
+</asp:Content>

@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="InstancePermissions.asmx.cs" Class="GarneRel.UI.Webservice.InstancePermissions" %>

@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="SoftwareOrder.asmx.cs" Class="GarneRel.UI.Webservice.SoftwareOrder" %>
