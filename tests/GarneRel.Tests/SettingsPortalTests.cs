@@ -302,49 +302,5 @@ namespace GarneRel.Tests
             Assert.DoesNotContain("English (United States)", page);
             Assert.Contains("RadClose('$$')", browser.Post(S + "SoftwareOrder_AddLanguage.aspx", page, C + "ButtonSubmit"));
         }
-
-        /// <summary>A one-message SMTP server on a free loopback port: it accepts one mail and keeps the whole conversation.</summary>
-        class SmtpSink : IDisposable
-        {
-            readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            readonly Task<string> received;
-
-            public int Port { get { return ((IPEndPoint)listener.LocalEndpoint).Port; } }
-
-            public SmtpSink()
-            {
-                listener.Start();
-                received = Task.Run(() =>
-                {
-                    using (TcpClient client = listener.AcceptTcpClient())
-                    using (var reader = new StreamReader(client.GetStream(), Encoding.ASCII))
-                    using (var writer = new StreamWriter(client.GetStream(), Encoding.ASCII) { NewLine = "\r\n", AutoFlush = true })
-                    {
-                        var log = new StringBuilder();
-                        writer.WriteLine("220 sink");
-                        string line;
-                        bool data = false;
-                        while ((line = reader.ReadLine()) != null)
-                        {
-                            log.AppendLine(line);
-                            if (data) { if (line == ".") { data = false; writer.WriteLine("250 queued"); } continue; }
-                            string verb = line.Split(' ')[0].ToUpperInvariant();
-                            if (verb == "DATA") { data = true; writer.WriteLine("354 go on"); }
-                            else if (verb == "QUIT") { writer.WriteLine("221 bye"); break; }
-                            else writer.WriteLine("250 ok");
-                        }
-                        return log.ToString();
-                    }
-                });
-            }
-
-            public string Mail()
-            {
-                Assert.True(received.Wait(TimeSpan.FromSeconds(30)), "no mail arrived");
-                return received.Result;
-            }
-
-            public void Dispose() { listener.Stop(); }
-        }
     }
 }

@@ -94,6 +94,7 @@ namespace GarneRel.Core
             public string friendlyTypeName { get; set; }
         }
 
+        [Serializable]
         public class Step
         {
             public string Name { get; set; }
@@ -101,6 +102,7 @@ namespace GarneRel.Core
             public string ParentGroupName { get; set; }
             public string ObjectClass { get; set; }
             public bool HasSubSteps { get; set; }
+            [field: NonSerialized]
             public IResultObject ResultObject { get; set; }
             public Step ParentStep { get; set; }
             public Guid UniqueIdentifier { get; set; }

@@ -3,12 +3,12 @@
 <asp:Content ID="ContentMain" ContentPlaceHolderID="Content" runat="server">
     <telerik:RadCodeBlock ID="RadCodeBlockRootFolders" runat="server">
         <script type="text/javascript">
-            // The folder browser returns "name$$path$$folderID$$caller".
+            // The folder browser, the only window this page opens, returns "name$$path$$folderID$$caller".
             function OnClientClose(sender, args) {
                 var arg = args ? args.get_argument() : null;
                 if (!arg) return;
                 var parts = arg.split('$$');
-                if (parts[3] != 'osdrootfolder' || !parts[2]) return;
+                if (!parts[2]) return;
                 document.getElementById('<%= HiddenFielOSRootFolderID.ClientID %>').value = parts[2];
                 var box = document.querySelector('input[name$="RadTextBoxOSImageRootFolder"]');
                 if (box) box.value = parts[0];

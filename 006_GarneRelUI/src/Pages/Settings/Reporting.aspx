@@ -6,7 +6,7 @@
         <tr><td><asp:Label ID="LabelReportingServer" runat="server" Text="Report server URL" /></td><td><telerik:RadTextBox ID="RadTextBoxReportingURL" runat="server" Width="350px" /></td></tr>
         <tr><td><asp:Label ID="LabelCredentials" runat="server" Text="Credentials" /></td><td>
             <asp:RadioButtonList ID="RadioButtonListCredentials" runat="server">
-                <asp:ListItem Text="The application pool account (IIS)" Value="IIS" Selected="True" />
+                <asp:ListItem Text="The application pool account (IIS)" Value="IIS" />
                 <asp:ListItem Text="A custom account" Value="Custom" />
             </asp:RadioButtonList></td></tr>
         <tr><td><asp:Label ID="LabelReportingAccount" runat="server" Text="Account" /></td><td><telerik:RadTextBox ID="RadTextBoxReportingUserName" runat="server" /></td></tr>
