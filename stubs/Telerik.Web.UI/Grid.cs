@@ -214,6 +214,22 @@ namespace Telerik.Web.UI
 
         internal IEnumerable<GridItem> AllRows { get { return _rows; } }
 
+        /// <summary>Shows or hides the cells of each column as the column's Display stands when the grid renders.</summary>
+        internal void ApplyColumnDisplay()
+        {
+            foreach (GridColumn col in RenderColumns)
+            {
+                if (col == _expandColumn) continue;
+                foreach (GridItem row in _rows)
+                {
+                    TableCell cell;
+                    if (!row.CellsByName.TryGetValue(col.UniqueName, out cell)) continue;
+                    if (col.Display) cell.Style.Remove("display");
+                    else cell.Style["display"] = "none";
+                }
+            }
+        }
+
         /// <summary>Filters, sorts and pages the data, then builds the rows.</summary>
         internal void Bind(IEnumerable data, bool allPages)
         {
@@ -959,6 +975,7 @@ namespace Telerik.Web.UI
                 else if (row.ItemType == GridItemType.AlternatingItem) row.ApplyStyle(AlternatingItemStyle);
                 if (row is GridDataItem && row.Selected) row.ApplyStyle(SelectedItemStyle);
             }
+            _master.ApplyColumnDisplay();
             base.RenderContents(w);
         }
 

@@ -13,7 +13,7 @@
             function OnClientClose() { location.href = location.pathname; }
         </script>
     </telerik:RadCodeBlock>
-    <input type="hidden" id="radGridClickedRowIndex" name="radGridClickedRowIndex" />
+    <input type="hidden" id="radGridClickedRowIndex" name="radGridClickedRowIndex" value="0" />
     <asp:HiddenField ID="HiddenFieldSelectedRowIndex" runat="server" />
     <asp:HiddenField ID="HiddenFieldSelectedRoleID" runat="server" />
     <asp:HiddenField ID="HiddenFieldClassID" runat="server" />
