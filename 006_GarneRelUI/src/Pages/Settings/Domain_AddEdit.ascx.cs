@@ -45,6 +45,7 @@ namespace GarneRel.UI.Pages.Settings
                     RadTextBoxDomainName.Text = domain.Name;
                     RadTextBoxNetbiosDomainName.Text = domain.NetBiosName;
                     RadTextBoxAdmin.Text = domain.UserName;
+                    HiddenFieldPass.Value = domain.UserPwd;
                 }
                 else
                 {

@@ -1,0 +1,344 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace GarneRel.Tests
+{
+    /// <summary>
+    /// Settings jobs S4-S6, S9-S12 and S16-S20 (directory, ConfigMgr, reporting and OSD settings) through the installed
+    /// portal over HTTP. Pages shown in the overview tabs and popups are opened directly, as their frames do.
+    /// </summary>
+    public class SettingsSiteTests
+    {
+        const string S = "Pages/Settings/", C = "ctl00$Content$";
+
+        static object Scalar(string sql, params object[] args)
+        {
+            var rows = PortalDatabase.Sql(Browser.InstalledDb, sql, args);
+            return rows.Count == 0 ? null : rows[0][0];
+        }
+
+        static string Config() { return File.ReadAllText(Path.Combine(Browser.InstalledWeb, "Configuration.xml")); }
+
+        /// <summary>The message a page shows in its notification.</summary>
+        static string Notice(string page, string start) { return Regex.Match(page, Regex.Escape(start) + "[^<]*").Value.Trim(); }
+
+        /// <summary>What a list page's popup does when it closes: the grid's client fireCommand("RebindGrid").</summary>
+        static string Rebind(string grid) { return C + grid + "|FireCommand:" + C + grid + "$ctl00;RebindGrid;"; }
+
+        /// <summary>The posted name of the field with this ID (inside panels, grids and user controls).</summary>
+        static string Field(string page, string id) { return Regex.Match(page, "name=\"([^\"]*\\$" + id + ")\"").Groups[1].Value; }
+
+        [Fact]
+        public void S4_DomainsAreRegisteredEditedAndDeleted()
+        {
+            var browser = Browser.Installed();
+            string stamp = DateTime.Now.Ticks.ToString(), name = "d" + stamp + ".test", netbios = "L" + stamp.Substring(stamp.Length - 9), form = S + "Domain_AddEdit.aspx", list = S + "Domain.aspx";
+            string page = browser.Get(list);
+            Assert.Contains("Domain_AddEdit.aspx", browser.Post(list, page, Regex.Match(page, "__doPostBack\\(&#39;([^&]*)&#39;,&#39;&#39;\\)\">Register New Domain").Groups[1].Value + "|"));
+            page = browser.Post(form, browser.Get(form), C + "ButtonSubmit", C + "RadTextBoxDomainName", name, C + "RadTextBoxNetbiosDomainName", netbios,
+                C + "RadTextBoxAdmin", "LAB\\admin", C + "RadTextBoxPassword", "Passw0rd!");
+            Assert.Contains("RadClose()", page);
+            int id = (int)Scalar("SELECT ID FROM Domain WHERE Name = @p0", name);
+            int sealedLength = ((string)Scalar("SELECT UserPwd FROM Domain WHERE ID = @p0", id)).Length;
+            Assert.True(sealedLength > "Passw0rd!".Length);
+
+            page = browser.Get(list);
+            Assert.Contains("LAB\\admin", Browser.Text(page));
+            Assert.Contains("Domain_AddEdit.aspx?ID=" + id, browser.Post(list, page, "$$RadMenuDomain_edit|true", C + "HiddenFieldSelectedRoleID", id.ToString()));
+            browser.Post(form + "?ID=" + id, browser.Get(form + "?ID=" + id), C + "ButtonSubmit", C + "RadTextBoxNetbiosDomainName", netbios + "B");
+            Assert.Equal(netbios + "B", Scalar("SELECT NetBiosName FROM Domain WHERE ID = @p0", id));
+            Assert.Equal(sealedLength, ((string)Scalar("SELECT UserPwd FROM Domain WHERE ID = @p0", id)).Length);
+            Assert.Contains(netbios + "B", Browser.Text(browser.Post(list, page, Rebind("RadGridDefault"))));
+
+            page = browser.Post(list, browser.Get(list), "$$RadMenuDomain_delete|true", C + "HiddenFieldSelectedRoleID", id.ToString());
+            Assert.Contains("The domain entry has been deleted !", page);
+            Assert.Null(Scalar("SELECT ID FROM Domain WHERE ID = @p0", id));
+        }
+
+        /// <summary>
+        /// With two domains the form lists the site servers whose domain has no account: the seeded site server
+        /// CM01.corp.local is in corp.local, which no domain covers.
+        /// </summary>
+        [Fact]
+        public void S4_DomainFormChecksItsFieldsAndWarnsOfSiteServersWithoutAccess()
+        {
+            var browser = Browser.Installed();
+            string name = "d" + DateTime.Now.Ticks + ".test", form = S + "Domain_AddEdit.aspx";
+            string page = browser.Post(form, browser.Get(form), C + "ButtonSubmit", C + "RadTextBoxDomainName", name, C + "RadTextBoxAdmin", "LAB\\admin");
+            Assert.Equal("NetBIOS Domain Name must be specified.Password must be specified.", Notice(page, "NetBIOS"));
+            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO Domain (Name, NetBiosName, UserName, UserPwd) VALUES (@p0, 'A', '', ''), (@p1, 'B', '', '')", name, "b" + name);
+            page = browser.Get(form);
+            Assert.Contains("These sites has no user access !", page);
+            Assert.Contains("fqdn:'cm01.corp.local'", page);
+            Assert.Equal("Domain Name '" + name + "' already exists.", Notice(browser.Post(form, page, C + "ButtonSubmit", C + "RadTextBoxDomainName", name), "Domain Name '"));
+            PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM Domain WHERE Name IN (@p0, @p1)", name, "b" + name);
+        }
+
+        /// <summary>
+        /// The cleanup options are settings only; the records themselves are removed over WMI on the DNS server
+        /// (System.Management), which cannot run here.
+        /// </summary>
+        [Fact]
+        public void S5_DnsServersAreRegisteredAndRecordCleanupIsSet()
+        {
+            var browser = Browser.Installed();
+            string server = "dns" + DateTime.Now.Ticks + ".garne.test", form = S + "DNS_AddEdit.aspx", list = S + "DNS.aspx";
+            string page = browser.Post(form, browser.Get(form), C + "ButtonSubmit", C + "RadTextBoxServerName", server, C + "RadTextBoxAdmin", "GARNE\\dave");
+            Assert.Equal("Domain Name must be specified.Password must be specified.", Notice(page, "Domain Name"));
+            page = browser.Post(form, page, C + "ButtonSubmit", C + "RadTextBoxServerName", server, C + "RadTextBoxDomain", "garne.test", C + "RadTextBoxAdmin", "GARNE\\dave", C + "RadTextBoxPassword", "Passw0rd!1");
+            Assert.Contains("RadClose()", page);
+            int id = (int)Scalar("SELECT ID FROM DNSServer WHERE ServerName = @p0", server);
+            Assert.Equal("DNS Server '" + server + "' is already registered.", Notice(browser.Post(form, browser.Get(form), C + "ButtonSubmit", C + "RadTextBoxServerName", server, C + "RadTextBoxDomain", "garne.test"), "DNS Server '"));
+
+            browser.Post(form + "?ID=" + id, browser.Get(form + "?ID=" + id), C + "ButtonSubmit", C + "RadTextBoxDomain", "lab.garne.test");
+            Assert.Equal("lab.garne.test", Scalar("SELECT DomainName FROM DNSServer WHERE ID = @p0", id));
+
+            page = browser.Get(list);
+            Assert.Contains("lab.garne.test", Browser.Text(page));
+            page = browser.Post(list, page, C + "ButtonSave", C + "CheckBoxListDNS$1", "onInstall", C + "CheckBoxListDNS$3", "onDemand");
+            Assert.Contains("Settings saved", page);
+            Assert.Contains("<DeleteOnInstall>True</DeleteOnInstall>", Config());
+            Assert.Contains("<DeleteOnDemand>True</DeleteOnDemand>", Config());
+            page = browser.Post(list, page, "$$RadMenuDNS_delete|true", C + "HiddenFieldSelectedRoleID", id.ToString());
+            Assert.Contains("The DNS Server entry has been unregistered.", page);
+            Assert.Null(Scalar("SELECT ID FROM DNSServer WHERE ID = @p0", id));
+        }
+
+        [Fact]
+        public void S6_PreStagingAutoNamingIsSaved()
+        {
+            var browser = Browser.Installed();
+            string form = S + "PreStaging.aspx", page = browser.Get(form);
+            page = browser.Post(form, page, C + "RadButtonSave", C + "RadioButtonListAutonaming", "NoAuto", C + "RadTextBoxPrefix", "LAB");
+            Assert.Contains("Setting saved", page);
+            Assert.Matches("value=\"NoAuto\" checked", page);
+            Assert.Contains("<NamingMethod>NoAuto</NamingMethod>", Config());
+            Assert.Contains("<NamingPrefix>LAB</NamingPrefix>", Config());
+            page = browser.Post(form, page, C + "RadButtonSave", C + "RadioButtonListAutonaming", "PrefixMAC", C + "RadTextBoxPrefix", "PXE");
+            Assert.Contains("<NamingMethod>PrefixMAC</NamingMethod>", Config());
+        }
+
+        [Fact]
+        public void S9_ExternalToolsAreAddedEditedAndDeleted()
+        {
+            var browser = Browser.Installed();
+            string name = "Tool " + DateTime.Now.Ticks, form = S + "RemoteTools_AddEdit.aspx", list = S + "RemoteTools.aspx";
+            string page = browser.Get(form);
+            Assert.Equal("Name must be specified.", Notice(browser.Post(form, page, C + "RadButtonSave"), "Name must"));
+            Assert.Equal("Invalid Url or Url can't be opened on a browser tab.", Notice(browser.Post(form, page, C + "RadButtonSave", C + "RadTextName", name, C + "RadTextBoxUrl", "no url", C + "WebsiteCheck", "on"), "Invalid Url"));
+            Assert.Contains("RadClose()", browser.Post(form, page, C + "RadButtonSave", C + "RadTextName", name, C + "RadTextBoxUrl", "http://127.0.0.1/console", C + "WebsiteCheck", "on"));
+            int id = (int)Scalar("SELECT ID FROM RemoteTools WHERE DisplayName = @p0", name);
+
+            page = browser.Get(list);
+            Assert.Contains("http://127.0.0.1/console", page);
+            Assert.Contains("RemoteTools_AddEdit.aspx?ID=" + id, browser.Post(list, page, "$$RadMenuExt_edit|true", C + "HiddenFieldSelectedID", id.ToString()));
+            browser.Post(form + "?ID=" + id, browser.Get(form + "?ID=" + id), C + "RadButtonSave", C + "RadTextBoxUrl", "http://127.0.0.1/tools", C + "WebsiteCheck", "");
+            Assert.Equal(false, Scalar("SELECT IsTab FROM RemoteTools WHERE ID = @p0", id));
+            Assert.Contains("http://127.0.0.1/tools", browser.Post(list, page, Rebind("RadGridRemoteTools")));
+
+            page = browser.Post(list, page, "$$RadMenuExt_delete|true", C + "HiddenFieldSelectedID", id.ToString());
+            Assert.Contains("External Tool has been deleted!", page);
+            Assert.Null(Scalar("SELECT ID FROM RemoteTools WHERE ID = @p0", id));
+        }
+
+        /// <summary>
+        /// The stand-in SQL Server's sa has no password, which the database login part refuses as long as none is
+        /// stored; a typed password (which the stand-in does not check) is stored encrypted.
+        /// </summary>
+        [Fact]
+        public void S10_ConfigMgrConnectionIsSavedAndTheSiteIsShown()
+        {
+            var browser = Browser.Installed();
+            string form = S + "ConfigMgr.aspx", page = browser.Get(form), password = Field(page, "TextBoxPassword");
+            Assert.Contains("value=\"CM_PS1\"", page);
+            page = browser.Post(form, page, C + "ButtonSave", C + "RadMaskedTextBoxInterval", "12", password, "stand-in");
+            Assert.Contains("Settings saved!", page);
+            Assert.Contains("<ADGroupQueryIntervalValue>12</ADGroupQueryIntervalValue>", Config());
+            Assert.Contains("Successfully connected to database 'CM_PS1'", browser.Post(form, page, Field(page, "buttonTestCon"), password, "stand-in"));
+            Assert.Contains("ConfigMgrInfo.aspx", browser.Post(form, page, C + "RadButtonInfo"));
+            Assert.Contains("PS1 1 Primary Site 1 CM01.corp.local", Browser.Text(browser.Get(S + "ConfigMgrInfo.aspx")));
+        }
+
+        [Fact]
+        public void S11_ReportingServerAndItsAccountAreSaved()
+        {
+            var browser = Browser.Installed();
+            string form = S + "Reporting.aspx", page = browser.Get(form), url = "http://127.0.0.1/ReportServer" + DateTime.Now.Ticks;
+            page = browser.Post(form, page, C + "ButtonSave", C + "RadTextBoxReportingURL", url, C + "RadioButtonListCredentials", "Custom",
+                C + "RadTextBoxReportingUserName", "GARNE\\bob", C + "RadTextBoxReportingPwd", "Passw0rd!1", Field(page, "TextBoxPassword"), "stand-in");
+            Assert.Contains("Settings saved!", page);
+            int sealedLength = ((string)Scalar("SELECT UserPwd FROM ReportingServer WHERE ServerURL = @p0 AND UserName = 'GARNE\\bob' AND AuthenticationMode = 'Custom'", url)).Length;
+            page = browser.Get(form);
+            Assert.Matches("value=\"Custom\" checked", page);
+            browser.Post(form, page, C + "ButtonSave", Field(page, "TextBoxPassword"), "stand-in");
+            Assert.Equal(sealedLength, ((string)Scalar("SELECT UserPwd FROM ReportingServer WHERE ServerURL = @p0", url)).Length);
+        }
+
+        [Fact]
+        public void S12_SiteServersAreDisabledAndEnabled()
+        {
+            var browser = Browser.Installed();
+            string form = S + "Sites.aspx", page = browser.Get(form), box = Field(page, "CB_enabled");
+            Assert.Contains("Primary Site 1", page);
+            page = browser.Post(form, page, C + "ButtonSave", box, null);
+            Assert.Contains("Settings saved!", page);
+            Assert.Contains("<DisabledSiteServers>CM01.corp.local</DisabledSiteServers>", Config());
+            Assert.DoesNotContain("PS1", Browser.Text(browser.Get(S + "OSDTemplate_AddEdit.aspx")));
+            page = browser.Post(form, browser.Get(form), C + "ButtonSave", box, "on");
+            Assert.DoesNotContain("<DisabledSiteServers>CM01.corp.local</DisabledSiteServers>", Config());
+        }
+
+        /// <summary>MDT integration needs the MDT database's name: without it the save turns MDT off.</summary>
+        [Fact]
+        public void S16_OsdSettingsAreSavedAndMdtNeedsItsDatabase()
+        {
+            var browser = Browser.Installed();
+            string form = S + "OSD.aspx", page = browser.Get(form), password = Field(page, "TextBoxPassword");
+            page = browser.Post(form, page, C + "ButtonSave", password, "stand-in", Field(page, "CheckBoxEnableUSMT"), "on", Field(page, "RadTextBoxBackupLocation"), "\\\\127.0.0.1\\backup");
+            Assert.Contains("Settings saved!", page);
+            Assert.Contains("<ComputerBackupLocation>\\\\127.0.0.1\\backup</ComputerBackupLocation>", Config());
+            Assert.Contains("<EnableUSMT>True</EnableUSMT>", Config());
+            Assert.Contains("browsefolder.aspx?collections=true", browser.Post(form, page, Field(page, "RadButtonOSImageRootFolder")));
+
+            browser.Post(form, page, C + "ButtonSave", password, "stand-in", Field(page, "TextBoxDatabase"), "");
+            Assert.Contains("<Enabled>False</Enabled>", Config());
+            browser.Post(form, page, C + "ButtonSave", password, "stand-in");
+            Assert.Contains("<Enabled>True</Enabled>", Config());
+        }
+
+        /// <summary>
+        /// The AD browser finds the domain controller through NetGetDCName (Netapi32.dll, Win32), which cannot load
+        /// here; it then binds a path without a server, which only Windows resolves, and shows the error.
+        /// </summary>
+        [Fact]
+        public void S17_OrganizationalUnitsAreAddedEditedAndDeleted()
+        {
+            var browser = Browser.Installed();
+            string name = "OU " + DateTime.Now.Ticks, path = "OU=Lab" + DateTime.Now.Ticks + ",DC=garne,DC=test", form = S + "OU_AddEdit.aspx", list = S + "OU.aspx";
+            string page = browser.Get(form);
+            Assert.Equal("Name must be specified.\nLDAP Path must be specified.", Notice(browser.Post(form, page, C + "ButtonSubmit"), "Name must"));
+            Assert.Contains("RadClose()", browser.Post(form, page, C + "ButtonSubmit", C + "RadTextBoxName", name, C + "RadTextBoxLDAPPath", path));
+            int id = (int)Scalar("SELECT ID FROM OrganizationalUnit WHERE Name = @p0", name);
+            Assert.Equal("GARNE\\alice", Scalar("SELECT Owner FROM OrganizationalUnit WHERE ID = @p0", id));
+
+            browser.Post(form + "?ID=" + id, browser.Get(form + "?ID=" + id), C + "ButtonSubmit", C + "RadTextBoxName", name + " 2");
+            Assert.Equal(name + " 2", Scalar("SELECT Name FROM OrganizationalUnit WHERE ID = @p0", id));
+            page = browser.Get(list);
+            Assert.Contains(path, page);
+            Assert.Contains("Permissions.aspx?type=I", browser.Post(list, page, "$$RadMenuOU_permissions|true", C + "HiddenFieldSelectedID", id.ToString()));
+            Assert.Contains("The Organizational Unit has been deleted.", browser.Post(list, page, "$$RadMenuOU_delete|true", C + "HiddenFieldSelectedID", id.ToString()));
+            Assert.Null(Scalar("SELECT ID FROM OrganizationalUnit WHERE ID = @p0", id));
+
+            string domain = "garne.test";
+            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO Domain (Name, NetBiosName, UserName, UserPwd) VALUES (@p0, 'GARNE', '', '')", domain);
+            int domainId = Convert.ToInt32(Scalar("SELECT MAX(ID) FROM Domain WHERE Name = @p0", domain));
+            Assert.Contains("showRadwindowAdbrowser('garne.test')", browser.Post(form, browser.Get(form), C + "RadTextBoxBrowse"));
+            page = browser.Get(S + "ADBrowser.aspx?id=" + domainId);
+            Assert.Contains("Browsing Active Directory for the domain 'garne.test'", page);
+            Assert.Contains("Error loading from Active Directory.", page);
+            PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM Domain WHERE ID = @p0", domainId);
+        }
+
+        [Fact]
+        public void S18_NumberSeriesAreAddedEditedAndDeleted()
+        {
+            var browser = Browser.Installed();
+            string name = "Series " + DateTime.Now.Ticks, form = S + "OSDNumberSerie_AddEdit.aspx", list = S + "OSDNumberSerie.aspx";
+            string page = browser.Get(form);
+            Assert.Contains("value=\"9999\"", page);
+            Assert.Equal("Name must be specified.", Notice(browser.Post(form, page, C + "RadButtonSave"), "Name must"));
+            Assert.Contains("RadClose()", browser.Post(form, page, C + "RadButtonSave", C + "RadTextBoxName", name, C + "RadNumericTextBoxStart", "100", C + "RadNumericTextBoxEnd", "199"));
+            int id = (int)Scalar("SELECT ID FROM OSDNumberSerie WHERE Name = @p0", name);
+            Assert.Equal("Number Serie '" + name + "' already exists.", Notice(browser.Post(form, browser.Get(form), C + "RadButtonSave", C + "RadTextBoxName", name), "Number Serie"));
+
+            browser.Post(form + "?ID=" + id, browser.Get(form + "?ID=" + id), C + "RadButtonSave", C + "RadNumericTextBoxEnd", "149");
+            Assert.Equal(149, Convert.ToInt32(Scalar("SELECT EndNumber FROM OSDNumberSerie WHERE ID = @p0", id)));
+            page = browser.Get(list);
+            Assert.Contains(name + " 100 149 50 GARNE\\alice", Browser.Text(page));
+            page = browser.Post(list, page, "$$RadMenuNum_delete|true", C + "HiddenFieldSelectedID", id.ToString());
+            Assert.Contains("The number sequence '" + name + "' has been deleted!", page);
+            Assert.Null(Scalar("SELECT ID FROM OSDNumberSerie WHERE ID = @p0", id));
+        }
+
+        [Fact]
+        public void S19_NamingTemplatesAreAddedEditedAndDeleted()
+        {
+            var browser = Browser.Installed();
+            string name = "Template " + DateTime.Now.Ticks, form = S + "OSDTemplate_AddEdit.aspx", list = S + "OSDTemplate.aspx";
+            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO OSDNumberSerie (Name, Description, StartNumber, EndNumber, Owner) VALUES (@p0, '', 1, 99, '')", name);
+            int series = (int)Scalar("SELECT ID FROM OSDNumberSerie WHERE Name = @p0", name);
+            string page = browser.Get(form), seriesField = C + "ComboBoxNumberSerieID";
+            string seriesOption = Regex.Match(page, "<option value=\"(\\d+)\"[^>]*>\\s*" + Regex.Escape(name)).Groups[1].Value;
+            Assert.Contains("Number Sequencing must be selected.", browser.Post(form, page, C + "ButtonSave", C + "RadTextBoxName", name, seriesField, "0"));
+
+            page = browser.Post(form, page, "", C + "RadListBoxRoles", "0", C + "RadListBoxRoles$transfer", "Add");
+            page = browser.Post(form, page, C + "RadSearchBoxCollection$search", C + "RadSearchBoxCollection", "All Systems");
+            page = browser.Post(form, page, C + "ButtonSave", C + "RadTextBoxName", name, C + "RadTextBoxNamingTemplate", "LAB-##", seriesField, seriesOption, C + "ComboBoxListSite", "1");
+            Assert.Contains("RadClose()", page);
+            var row = PortalDatabase.Sql(Browser.InstalledDb, "SELECT ID, SiteServerName, CollectionID, MDTRoles, FK_NumberSerieID FROM OSDTemplate WHERE Name = @p0", name)[0];
+            Assert.Equal(new object[] { "CM01.corp.local", "SMS00001", series }, new[] { row[1], row[2], row[4] });
+            Assert.Matches("^\\d+$", (string)row[3]);
+            int id = (int)row[0];
+
+            page = browser.Get(form + "?ID=" + id);
+            Assert.Contains("value=\"All Systems\"", page);
+            browser.Post(form + "?ID=" + id, page, C + "ButtonSave", C + "RadTextBoxNamingTemplate", "LAB-###");
+            Assert.Equal("LAB-###", Scalar("SELECT NamingTemplate FROM OSDTemplate WHERE ID = @p0", id));
+            page = browser.Get(list);
+            Assert.Contains(name + " LAB-### " + name + " (1-99)", Browser.Text(page));
+            Assert.Contains("The OSD Template has been deleted !", browser.Post(list, page, "$$RadMenuOSTemplate_delete|true", C + "HiddenFieldSelectedID", id.ToString()));
+            Assert.Null(Scalar("SELECT ID FROM OSDTemplate WHERE ID = @p0", id));
+            PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM OSDNumberSerie WHERE ID = @p0", series);
+        }
+
+        [Fact]
+        public void S20_ComputerScopesAreFilteredSavedAndEdited()
+        {
+            var browser = Browser.Installed();
+            string stamp = DateTime.Now.Ticks.ToString(), name = "Scope " + stamp, form = S + "DistributionScope_AddEdit.aspx?action=add", list = S + "DistributionScope.aspx";
+            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO Computer (Name, Domain, ResourceID) VALUES (@p0, 'GARNE', '1'), (@p1, 'GARNE', '2')", "LAB" + stamp, "SRV" + stamp);
+            string page = browser.Post(form, browser.Get(form), C + "RadFilter_v3$ctl01$AddExpression|");
+            string value = C + "RadFilter_v3$ctl01$ctl01$v1";
+            page = browser.Post(form, page, C + "RadToolBarComputers_v3|click:0", value, "LAB" + stamp);
+            Assert.Contains("LAB" + stamp, page);
+            Assert.DoesNotContain("SRV" + stamp, page);
+            Assert.Equal("- Name is missing!", Notice(browser.Post(form, page, C + "RadButtonSave", value, "LAB" + stamp), "- Name"));
+            Assert.Contains("RadClose()", browser.Post(form, page, C + "RadButtonSave", C + "RadTextBoxName", name, value, "LAB" + stamp));
+            int id = (int)Scalar("SELECT ID FROM DistributionScope WHERE Name = @p0 AND ResourceType = 5 AND Type = 'Filter' AND Version = 3", name);
+
+            page = browser.Get(list);
+            Assert.Contains(name + " 5 Computers Filter SMS00001", Browser.Text(page));
+            Assert.Contains("DistributionScope_AddEdit.aspx?ID=" + id + "&action=edit", browser.Post(list, page, "$$RadMenuDS_edit|true", C + "HiddenFieldSelectedID", id.ToString()));
+            string edit = S + "DistributionScope_AddEdit.aspx?ID=" + id + "&action=edit";
+            page = browser.Get(edit);
+            Assert.Contains("value=\"LAB" + stamp + "\"", page);
+            Assert.DoesNotContain("SRV" + stamp, page);
+            browser.Post(edit, page, C + "RadButtonSave", C + "RadTextBoxName", name + " 2");
+            Assert.Equal(name + " 2", Scalar("SELECT Name FROM DistributionScope WHERE ID = @p0", id));
+            Assert.Contains("The Deployment Scope has been deleted!", browser.Post(list, browser.Get(list), "$$RadMenuDS_delete|true", C + "HiddenFieldSelectedID", id.ToString()));
+            Assert.Null(Scalar("SELECT ID FROM DistributionScope WHERE ID = @p0", id));
+            PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM Computer WHERE Name IN (@p0, @p1)", "LAB" + stamp, "SRV" + stamp);
+        }
+
+        /// <summary>A user scope by collection needs a collection: the one picked in the collection browser is kept.</summary>
+        [Fact]
+        public void S20_UserScopesTakeTheirMembersFromACollection()
+        {
+            var browser = Browser.Installed();
+            string name = "Users " + DateTime.Now.Ticks, form = S + "DistributionScopeUser_AddEdit.aspx?action=add";
+            string page = browser.Get(S + "DistributionScope.aspx");
+            Assert.Contains("DistributionScopeUser_AddEdit.aspx?action=add", browser.Post(S + "DistributionScope.aspx", page, C + "RadToolBarDistScope|click:1"));
+            page = browser.Post(form, browser.Get(form), C + "RadComboBoxType|", C + "RadComboBoxType", "1");
+            Assert.Contains("usercollections=true", browser.Post(form, page, C + "RadButtonBrowseCollections"));
+            Assert.Equal("You need to select a collection holding your users.", Notice(browser.Post(form, page, C + "RadButtonSave", C + "RadTextBoxName", name), "You need"));
+            page = browser.Post(form, page, "", C + "HiddenFieldCollectionName", "All Users", C + "HiddenFieldCollectionID", "SMS00002");
+            Assert.Contains("SMS00002", Browser.Text(page));
+            Assert.Contains("RadClose()", browser.Post(form, page, C + "RadButtonSave", C + "RadTextBoxName", name));
+            Assert.Equal("SMS00002", Scalar("SELECT CollectionID FROM DistributionScope WHERE Name = @p0 AND ResourceType = 4 AND Type = 'Collection'", name));
+            Assert.Equal("Deployment Scope with same name already exists!", Notice(browser.Post(form, browser.Get(form), C + "RadButtonSave", C + "RadTextBoxName", name), "Deployment Scope with"));
+            PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM DistributionScope WHERE Name = @p0", name);
+        }
+    }
+}
