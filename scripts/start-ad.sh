@@ -25,6 +25,9 @@ if [ ! -f "$D/.seeded" ]; then
 	# Anonymous binds may read the domain, as the portal's lookups without credentials need.
 	samba-tool forest directory_service dsheuristics 0000002 $H >/dev/null
 	samba-tool dsacl set --action=allow --objectdn=DC=garne,DC=test --sddl='(A;CI;RPLCLORC;;;AN)' $H >/dev/null
+	# Three wrong passwords lock an account for five minutes, so the portal's unlock has something to do.
+	samba-tool domain passwordsettings set --account-lockout-threshold=3 --account-lockout-duration=5 \
+		--reset-account-lockout-after=5 $H >/dev/null
 	user() { samba-tool user create "$@" "$PASS" $H >/dev/null; }
 	user alice --given-name=Alice --surname=Smith --mail-address=alice@garne.test --telephone-number=555-1234 \
 		--department=IT --job-title='IT Manager' --company=Garne

@@ -26,11 +26,13 @@ DATA="$DATA" bash scripts/start-sql.sh
 
 # The web app: fastcgi-mono-server4 on 127.0.0.1:$FCGI_PORT, nginx in front of it. IIS restarts an application
 # when its web.config changes (the setup wizard writes it); Mono's host does not, so this loop restarts it.
+# Mono runs the assemblies from shadow copies, so it finds the native stand-in in bin (libNetapi32.so)
+# on LD_LIBRARY_PATH.
 stop "$DATA/fastcgi.pid"
 setsid nohup bash -c '
 	trap "kill \$p 2>/dev/null; exit" TERM
 	while :; do
-		fastcgi-mono-server4 "/applications=/:$0" /socket=tcp:127.0.0.1:$1 >> "$2/fastcgi.log" 2>&1 < /dev/null & p=$!
+		LD_LIBRARY_PATH="$0/bin" fastcgi-mono-server4 "/applications=/:$0" /socket=tcp:127.0.0.1:$1 >> "$2/fastcgi.log" 2>&1 < /dev/null & p=$!
 		m=$(stat -c %Y "$0/web.config")
 		while kill -0 $p 2>/dev/null && [ "$(stat -c %Y "$0/web.config")" = "$m" ]; do sleep 1; done
 		sleep 2; kill $p 2>/dev/null; wait $p

@@ -290,6 +290,7 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                 WriteArrays(table, o);
                 if (Is(table, "SMS_Collection")) Saved(o, isNew);
                 if (Is(table, "SMS_Application")) SaveDeploymentTypes(o);
+                if (Is(table, "SMS_Advertisement") || Is(table, "SMS_ApplicationAssignment")) Summarize(table, Value(o, keys[0]), true);
             }
         }
 
@@ -348,6 +349,8 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                     }
                 }
             if (columns[table].ContainsKey("SourceSite") && Value(o, "SourceSite") == null) o.Values["SourceSite"] = SiteCode;
+            if (Is(table, "SMS_Advertisement") && Value(o, "CreationTime") == null) o.Values["CreationTime"] = DateTime.Now;
+            if (Is(table, "SMS_ApplicationAssignment") && IsEmpty(Value(o, "AssignmentUniqueID"))) o.Values["AssignmentUniqueID"] = "{" + Guid.NewGuid().ToString().ToUpperInvariant() + "}";
             if (!Is(table, "SMS_Collection")) return;
             string id = (string)o.Values["CollectionID"];
             string limit = Value(o, "LimitToCollectionID") as string;
@@ -365,6 +368,69 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
             string[] tables = column.Equals("CI_ID", StringComparison.OrdinalIgnoreCase) ? new[] { "SMS_Application", "SMS_DeploymentType", "SMS_GlobalCondition" } : new[] { table };
             return tables.Select(t => Read("SELECT MAX([" + column + "]) AS m FROM [" + t + "]")[0]["m"]).Where(m => m != null)
                 .Select(m => Convert.ToInt64(m, CultureInfo.InvariantCulture)).Concat(new[] { floor }).Max() + 1;
+        }
+
+        // The site server's summarizer: one SMS_DeploymentSummary row per deployment, named from the deployed software and
+        // the target collection, its members counted as targeted; members that have sent no status yet count as unknown.
+        private void Summarize(string table, object id, bool changed)
+        {
+            bool app = Is(table, "SMS_ApplicationAssignment");
+            WqlResultObject d = Load(null, table, "[" + Keys(table)[0] + "] = @p0", id).FirstOrDefault();
+            if (d == null) return;
+            Func<string, object> v = n => Value(d, n);
+            Func<string, object, Dictionary<string, object>> one = (sql, arg) => Read(sql, arg).FirstOrDefault() ?? new Dictionary<string, object>();
+            string collectionId = (string)v(app ? "TargetCollectionID" : "CollectionID");
+            Dictionary<string, object> collection = one("SELECT Name, MemberCount FROM SMS_Collection WHERE CollectionID = @p0", collectionId);
+            DateTime now = DateTime.Now;
+            Dictionary<string, object> before = one("SELECT * FROM SMS_DeploymentSummary WHERE DeploymentID = @p0", app ? v("AssignmentUniqueID") : id);
+            Dictionary<string, object> row = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase)
+            {
+                { "CollectionID", collectionId }, { "CollectionName", Value(collection, "Name") }, { "SummaryType", 1 }, { "CreationTime", v("CreationTime") ?? Value(before, "CreationTime") ?? now }, { "SummarizationTime", now },
+                { "DeploymentIntent", Convert.ToInt32(v(app ? "OfferTypeID" : "OfferType") ?? 0, CultureInfo.InvariantCulture) == 2 ? 2 : 1 }
+            };
+            if (app)
+            {
+                int ci = ((v("AssignedCIs") as int[]) ?? new int[0]).FirstOrDefault();
+                Dictionary<string, object> application = one("SELECT ModelName, LocalizedDisplayName, PackageID FROM SMS_Application WHERE CI_ID = @p0", ci);
+                row["DeploymentID"] = v("AssignmentUniqueID");
+                row["AssignmentID"] = id;
+                row["SoftwareName"] = row["ApplicationName"] = Value(application, "LocalizedDisplayName") ?? v("ApplicationName");
+                row["PackageID"] = Value(application, "PackageID");
+                row["CI_ID"] = ci;
+                row["ModelName"] = Value(application, "ModelName");
+                row["FeatureType"] = 1;
+                row["DeploymentTime"] = v("StartTime") ?? row["CreationTime"];
+                row["ModificationTime"] = v("LastModificationTime") ?? now;
+                row["EnforcementDeadline"] = v("EnforcementDeadline");
+            }
+            else
+            {
+                Dictionary<string, object> package = one("SELECT Name, PackageType FROM v_Package WHERE PackageID = @p0", v("PackageID"));
+                List<IResultObject> schedule = (v("AssignedSchedule") as List<IResultObject>) ?? new List<IResultObject>();
+                row["DeploymentID"] = id;
+                row["AssignmentID"] = 0;
+                row["PackageID"] = v("PackageID");
+                row["ProgramName"] = v("ProgramName");
+                row["SoftwareName"] = Value(package, "Name");
+                row["FeatureType"] = Convert.ToInt32(Value(package, "PackageType") ?? 0, CultureInfo.InvariantCulture) == 4 ? 7 : 2;
+                row["DeploymentTime"] = ResultObjectBase.ToBool(v("PresentTimeEnabled")) && v("PresentTime") != null ? v("PresentTime") : row["CreationTime"];
+                row["EnforcementDeadline"] = ResultObjectBase.ToBool(v("AssignedScheduleEnabled")) && schedule.Count > 0 ? (object)schedule.Min(t => t["StartTime"].DateTimeValue) : null;
+            }
+            if (!app) row["ModificationTime"] = changed ? now : Value(before, "ModificationTime") ?? now;
+            int reported = 0, targeted = Convert.ToInt32(Value(collection, "MemberCount") ?? 0, CultureInfo.InvariantCulture);
+            foreach (string count in new[] { "NumberSuccess", "NumberInProgress", "NumberErrors", "NumberOther" })
+                reported += (int)(row[count] = Convert.ToInt32(Value(before, count) ?? 0, CultureInfo.InvariantCulture));
+            row["NumberTargeted"] = targeted;
+            row["NumberUnknown"] = Math.Max(targeted - reported, 0);
+            Exec("DELETE FROM SMS_DeploymentSummary WHERE DeploymentID = @p0", row["DeploymentID"]);
+            Insert("SMS_DeploymentSummary", row);
+        }
+
+        private static object Value(Dictionary<string, object> row, string name)
+        {
+            object v;
+            row.TryGetValue(name, out v);
+            return v;
         }
 
         private void Saved(WqlResultObject collection, bool isNew)
@@ -395,7 +461,9 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                 foreach (string t in new[] { table }.Concat(ArrayTables(table)))
                     Exec("DELETE FROM [" + t + "] WHERE " + KeyWhere(keys, 0), keys.Select(k => ToColumn(t, k, Value(o, k))).ToArray());
                 object id = Value(o, keys[0]);
-                if (Is(table, "SMS_Collection"))
+                if (Is(table, "SMS_Advertisement") || Is(table, "SMS_ApplicationAssignment"))
+                    Exec("DELETE FROM SMS_DeploymentSummary WHERE " + (Is(table, "SMS_Advertisement") ? "DeploymentID" : "AssignmentID") + " = @p0", ToColumn(table, keys[0], id));
+                else if (Is(table, "SMS_Collection"))
                 {
                     foreach (string t in RuleTables.Concat(new[] { "SMS_FullCollectionMembership", "SMS_CollectionSettings" })) Exec("DELETE FROM [" + t + "] WHERE CollectionID = @p0", id);
                     Exec("DELETE FROM SMS_CollectToSubCollect WHERE parentCollectionID = @p0 OR subCollectionID = @p0", id);
@@ -597,6 +665,8 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
             DateTime now = DateTime.Now;
             bool changed = !before.SetEquals(members.Keys);
             Exec("UPDATE SMS_Collection SET MemberCount = @p0, LastRefreshTime = @p1" + (changed ? ", LastMemberChangeTime = @p1" : string.Empty) + " WHERE CollectionID = @p2", members.Count, now, collectionId);
+            foreach (string[] t in new[] { new[] { "SMS_Advertisement", "AdvertisementID", "CollectionID" }, new[] { "SMS_ApplicationAssignment", "AssignmentID", "TargetCollectionID" } })
+                foreach (Dictionary<string, object> deployment in Read("SELECT [" + t[1] + "] FROM [" + t[0] + "] WHERE [" + t[2] + "] = @p0", collectionId)) Summarize(t[0], deployment[t[1]], false);
             if (includeSubCollections)
                 foreach (Dictionary<string, object> sub in Read("SELECT CollectionID FROM SMS_Collection WHERE LimitToCollectionID = @p0", collectionId)) Refresh((string)sub["CollectionID"], true);
         }

@@ -12,6 +12,72 @@ namespace Telerik.Web.UI
     public enum RadComboBoxDropDownAutoWidth { Disabled, Enabled }
     public enum RadListBoxSort { None, Ascending, Descending }
 
+    /// <summary>
+    /// Client object of the combo and list boxes, found with $find(ClientID): get_items() (add, remove, getItem,
+    /// get_count), get_selectedItem, and new Telerik.Web.UI.RadComboBoxItem / RadListBoxItem with set_text, set_value
+    /// and select (which posts back as picking the option does). Items added or removed between trackChanges and
+    /// commitChanges are written as a log to the hidden client state field, which the control applies to its Items
+    /// when it loads the post data.
+    /// </summary>
+    internal static class ListScript
+    {
+        const string Helpers =
+            "if(!window.__radList)(function(){window.Telerik=window.Telerik||{};Telerik.Web=Telerik.Web||{};Telerik.Web.UI=Telerik.Web.UI||{};" +
+            "var P={get_text:function(){return this._t;},set_text:function(t){this._t=t;},get_value:function(){return this._v;},set_value:function(v){this._v=v;}," +
+            "select:function(){if(this._o)this._o._select(this);}};" +
+            "Telerik.Web.UI.RadComboBoxItem=function(){this._t='';this._v='';};Telerik.Web.UI.RadComboBoxItem.prototype=P;" +
+            "Telerik.Web.UI.RadListBoxItem=function(){this._t='';this._v='';};Telerik.Web.UI.RadListBoxItem.prototype=P;" +
+            "window.__radList=function(id,name,items){var all=[],log=null,done=[],c;" +
+            "function box(){var e=document.getElementsByName(name);for(var i=0;i<e.length;i++)if(e[i].tagName=='SELECT')return e[i];return null;}" +
+            "function draw(){var s=box();if(!s)return;while(s.options.length)s.remove(0);for(var i=0;i<all.length;i++)if(!all[i]._h){var o=document.createElement('option');o.value=i;o.text=all[i]._t;o.selected=!!all[i]._s;s.appendChild(o);}}" +
+            "var coll={get_count:function(){return all.length;},getItem:function(i){return all[i]||null;}," +
+            "add:function(it){it._o=c;all.push(it);if(log)log.push({Type:'Insert',Index:all.length-1,Text:it._t,Value:it._v});draw();}," +
+            "remove:function(it){var i=all.indexOf(it);if(i<0)return;all.splice(i,1);it._o=null;if(log)log.push({Type:'Remove',Index:i});draw();}};" +
+            "c={get_id:function(){return id;},get_element:function(){return document.getElementById(id);},get_items:function(){return coll;}," +
+            "get_selectedItem:function(){for(var i=0;i<all.length;i++)if(all[i]._s)return all[i];return null;}," +
+            "trackChanges:function(){log=log||[];}," +
+            "commitChanges:function(){if(log)done=done.concat(log);log=null;document.getElementById(id+'_ClientState').value=JSON.stringify({logEntries:done});}," +
+            "_select:function(it){for(var i=0;i<all.length;i++)all[i]._s=all[i]==it;draw();var s=box();if(s&&s.onchange)s.onchange();}};" +
+            "for(var i=0;i<items.length;i++){var it=new Telerik.Web.UI.RadComboBoxItem();it._t=items[i][0];it._v=items[i][1];it._s=items[i][2];it._h=items[i][3];it._o=c;all.push(it);}" +
+            "if(window.Sys&&Sys.Application){try{Sys.Application.addComponent(c);}catch(e){Sys.Application._components[id]=c;}}};})();";
+
+        /// <summary>Registers the client object of a list control with its items (text, value, selected, hidden).</summary>
+        internal static void Register<T>(Control owner, IList<T> items, Func<T, bool> selected) where T : ControlItem
+        {
+            owner.Page.ClientScript.RegisterClientScriptBlock(typeof(ListScript), "helpers", Helpers, true);
+            var data = items.Select(i => "[" + Js(i.Text) + "," + Js(i.Value) + "," + (selected(i) ? "1" : "0") + "," + (i.Visible ? "0" : "1") + "]");
+            owner.Page.ClientScript.RegisterStartupScript(typeof(ListScript), owner.ClientID,
+                "__radList(" + Js(owner.ClientID) + "," + Js(owner.UniqueID) + ",[" + string.Join(",", data) + "]);", true);
+        }
+
+        /// <summary>The hidden client state field commitChanges writes.</summary>
+        internal static void RenderState(Control owner, HtmlTextWriter w)
+        {
+            w.AddAttribute(HtmlTextWriterAttribute.Type, "hidden");
+            w.AddAttribute(HtmlTextWriterAttribute.Id, owner.ClientID + "_ClientState");
+            w.AddAttribute(HtmlTextWriterAttribute.Name, owner.UniqueID + "$ClientState");
+            w.RenderBeginTag(HtmlTextWriterTag.Input);
+            w.RenderEndTag();
+        }
+
+        /// <summary>Applies the posted log of client-side inserts and removals to the items, in order.</summary>
+        internal static void Apply<T>(ControlItemCollection<T> items, string state, Func<string, string, T> make) where T : ControlItem
+        {
+            if (string.IsNullOrEmpty(state)) return;
+            var log = new System.Web.Script.Serialization.JavaScriptSerializer().Deserialize<Dictionary<string, List<Dictionary<string, object>>>>(state);
+            List<Dictionary<string, object>> entries;
+            if (!log.TryGetValue("logEntries", out entries)) return;
+            foreach (var entry in entries)
+            {
+                int index = Convert.ToInt32(entry["Index"]);
+                if ((string)entry["Type"] == "Insert") items.Insert(Math.Min(index, items.Count), make((string)entry["Text"], (string)entry["Value"]));
+                else if ((string)entry["Type"] == "Remove" && index < items.Count) items.RemoveAt(index);
+            }
+        }
+
+        static string Js(string s) { return "'" + System.Web.HttpUtility.JavaScriptStringEncode(s ?? "") + "'"; }
+    }
+
     public class RadComboBoxItem : ControlItem
     {
         public RadComboBoxItem() { }
@@ -217,6 +283,7 @@ namespace Telerik.Web.UI
         {
             _oldText = Text;
             _oldValue = SelectedValue;
+            ListScript.Apply(_items, post[UniqueID + "$ClientState"], (t, v) => new RadComboBoxItem(t, v));
             if (CheckBoxes)
             {
                 for (int i = 0; i < _items.Count; i++)
@@ -227,7 +294,7 @@ namespace Telerik.Web.UI
                 return _checkChanged;
             }
             string posted = post[UniqueID];
-            if (posted == null) return false;
+            if (posted == null) return _oldText != Text;
             if (TextMode)
             {
                 if (posted == _oldText) return false;
@@ -238,7 +305,7 @@ namespace Telerik.Web.UI
                 return true;
             }
             int index;
-            if (int.TryParse(posted, out index) && index >= 0 && index < _items.Count && SelectedItem != _items[index])
+            if (int.TryParse(posted, out index) && index >= 0 && index < _items.Count && !_items[index].Selected)
             {
                 Select(_items[index]);
                 return _oldValue != SelectedValue || _oldText != Text;
@@ -265,10 +332,18 @@ namespace Telerik.Web.UI
                 SelectedIndexChanged(this, new RadComboBoxSelectedIndexChangedEventArgs(Text, _oldText, SelectedValue, _oldValue));
         }
 
+        protected override void OnPreRender(EventArgs e)
+        {
+            base.OnPreRender(e);
+            var selected = SelectedItem;
+            ListScript.Register(this, _items, i => i == selected);
+        }
+
         protected override void Render(HtmlTextWriter w)
         {
             AddAttributesToRender(w);
             w.RenderBeginTag(HtmlTextWriterTag.Span);
+            ListScript.RenderState(this, w);
             string submit = AutoPostBack ? PostBackScript("") : null;
             if (CheckBoxes)
             {
@@ -446,6 +521,7 @@ namespace Telerik.Web.UI
         protected override bool LoadPostData(string key, NameValueCollection post)
         {
             if (post[UniqueID + "$posted"] == null) return false;
+            ListScript.Apply(_items, post[UniqueID + "$ClientState"], (t, v) => new RadListBoxItem(t, v));
             _transfer = AllowTransfer ? post[UniqueID + "$transfer"] : null;
             if (_transfer != null) _changed = true;
             var chosen = new HashSet<string>((post.GetValues(UniqueID) ?? new string[0]));
@@ -472,10 +548,17 @@ namespace Telerik.Web.UI
             else if (SelectedIndexChanged != null) SelectedIndexChanged(this, EventArgs.Empty);
         }
 
+        protected override void OnPreRender(EventArgs e)
+        {
+            base.OnPreRender(e);
+            ListScript.Register(this, _items, i => i.Selected);
+        }
+
         protected override void Render(HtmlTextWriter w)
         {
             AddAttributesToRender(w);
             w.RenderBeginTag(HtmlTextWriterTag.Div);
+            ListScript.RenderState(this, w);
             w.AddAttribute(HtmlTextWriterAttribute.Type, "hidden");
             w.AddAttribute(HtmlTextWriterAttribute.Name, UniqueID + "$posted");
             w.AddAttribute(HtmlTextWriterAttribute.Value, "1");

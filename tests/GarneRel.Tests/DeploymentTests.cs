@@ -92,13 +92,72 @@ namespace GarneRel.Tests
             page = browser.Post(Wizard + "standard", page, WizardControl + "|next");
             page = browser.Post(Wizard + "standard", page, WizardControl + "|finish");
             Assert.Contains("You must specify an assignment schedule.", Browser.Text(page));
-            page = browser.Post(Wizard + "standard", page, WizardControl + "$RadToolBarAssignmentSchedule|click:0");
+            // A recurrence from the schedule dialog goes into the list on the client: the page's script posts it in the list's client state.
+            const string ScheduleDialog = "/pages/packages/schedule.aspx?caller=assignmentschedule";
+            var closed = browser.Post(ScheduleDialog, browser.Get(ScheduleDialog), "ctl00$Content$RadButtonOK", "ctl00$Content$RadioListReccurrence", "custom", "ctl00$Content$TbDailyRecurEvery", new Random().Next(2, 5000).ToString());
+            var schedule = Regex.Match(closed, @"RadClose\('""([^$]*)\$\$([^$]*)\$\$assignmentschedule""'\)");
+            Assert.True(schedule.Success, "no schedule returned");
+            page = browser.Post(Wizard + "standard", page, WizardControl + "$RadToolBarAssignmentSchedule|click:0", WizardControl + "$RadListBoxAssigmentSchedules$ClientState",
+                "{\"logEntries\":[{\"Type\":\"Insert\",\"Index\":0,\"Text\":\"" + schedule.Groups[1].Value + "\",\"Value\":\"" + schedule.Groups[2].Value + "\"}]}");
+            Assert.Contains(">" + schedule.Groups[1].Value + "</option>", page);
             page = browser.Post(Wizard + "standard", page, WizardControl + "|finish");
 
             Func<List<object[]>> deployed = () => Site("SELECT a.AdvertisementID FROM SMS_Advertisement a JOIN v_Collection c ON c.CollectionID = a.CollectionID WHERE c.Name = @p0 AND a.PackageID = 'PS100002' AND a.ProgramName = 'Install'", "Notepad++ Team Notepad++ 8.1 English Install");
             Assert.True(Eventually(() => deployed().Count > 0));
             var collectionId = (string)Site("SELECT CollectionID FROM v_Collection WHERE Name = @p0", "Notepad++ Team Notepad++ 8.1 English Install")[0][0];
             Assert.True(Eventually(() => IsMember(collectionId, "PC002")));
+
+            // The status page shows the deployment's summary: its collection's member has sent no status yet.
+            var deploymentId = (string)deployed()[0][0];
+            Assert.True(Eventually(() => Site("SELECT NumberTotal FROM v_DeploymentSummary WHERE DeploymentID = @p0 AND NumberTotal > 0", deploymentId).Count > 0));
+            var row = StatusRow(browser, deploymentId);
+            Assert.Contains("value=\"Notepad++\"", row);
+            Assert.Contains("value=\"Notepad++ Team Notepad++ 8.1 English Install\"", row);
+            Assert.Contains("value=\"Unknown\"", row);
+        }
+
+        /// <summary>The deployment's row on the status page, over all time.</summary>
+        private static string StatusRow(Browser browser, string deploymentId)
+        {
+            const string status = "/pages/distribution/deploy.aspx", interval = "ctl00$Content$RadToolBarDeployments$ctl00$RadComboBoxInterval";
+            var page = browser.Post(status, browser.Get(status), interval + "|", interval, "8");
+            var row = Regex.Match(page, "<tr[^>]*>((?!</tr>).)*>" + deploymentId + "<((?!</tr>).)*</tr>", RegexOptions.Singleline);
+            Assert.True(row.Success, deploymentId + " is not on the status page");
+            return row.Value;
+        }
+
+        [Fact]
+        public void QuickWizardDeploysSoftwareWithADeploymentTemplate()
+        {
+            // An "Available" package deployment template, made in the Settings template wizard (combos post their item's index).
+            var browser = Browser.Installed();
+            var template = "Quick deployment " + DateTime.Now.Ticks;
+            const string templateWizard = "/pages/settings/packagedeploymenttemplatewizard.aspx", templateControl = "ctl00$Content$RadWizardAppDeploymentWizard";
+            browser.Post(templateWizard, browser.Get(templateWizard), templateControl + "|finish", templateControl + "$RadTextBoxName", template, templateControl + "$RadComboBoxPurpose", "1");
+            Assert.Equal(2L, Convert.ToInt64(PortalDatabase.Sql(Browser.InstalledDb, "SELECT Purpose FROM PackageDeploymentTemplate WHERE TemplateName = @p0", template)[0][0]));
+
+            // 7-Zip's earlier deployment to the wizard's collection goes first, so that the wizard makes a new one.
+            const string collection = "Igor Pavlov 7-Zip 19.00 English Install";
+            const string deployments = "SELECT a.AdvertisementID, a.OfferType, c.CollectionID FROM SMS_Advertisement a JOIN v_Collection c ON c.CollectionID = a.CollectionID WHERE c.Name = @p0 AND a.PackageID = 'PS100001' AND a.ProgramName = 'Install'";
+            foreach (var old in Site(deployments, collection))
+                new Deployment().DeleteDeployment((string)old[0]);
+
+            var page = browser.Get(Wizard + "quick");
+            AddSoftware(browser, page, "Igor Pavlov 7-Zip 19.00 English");
+            page = browser.Post(Wizard + "quick", page, WizardControl + "|next");
+            AddComputer(browser, page, "PC001");
+            page = browser.Post(Wizard + "quick", page, WizardControl + "|next");
+            const string templates = WizardControl + "$RadComboBoxDeploymentTemplates";
+            var option = Regex.Match(page, @"<option value=""(\d+)""[^>]*>\s*" + template + @"\s*</option>");
+            Assert.True(option.Success, template + " is not offered");
+            page = browser.Post(Wizard + "quick", page, templates + "|", templates, option.Groups[1].Value);
+            browser.Post(Wizard + "quick", page, WizardControl + "|finish");
+
+            // The template's purpose makes the deployment available, not required.
+            Assert.True(Eventually(() => Site(deployments, collection).Count > 0));
+            var deployment = Site(deployments, collection)[0];
+            Assert.Equal(2L, Convert.ToInt64(deployment[1]));
+            Assert.True(Eventually(() => IsMember((string)deployment[2], "PC001")));
         }
 
         [Fact]

@@ -18,9 +18,7 @@ namespace GarneRel.Tests
 
         static OsdTests()
         {
-            Db("IF NOT EXISTS (SELECT 1 FROM Computer WHERE Name = 'PC003') INSERT INTO Computer (Name, ResourceID, MdtID, InConfigMgr, InMDT, SiteCode, SMBIOSGUID, Active, PrimaryUser) VALUES ('PC003', '16777224', 1, 1, 1, 'PS1', '5A1F0C3E-7D2B-4C8E-9A10-000000000005', 1, '')");
-            Db("IF NOT EXISTS (SELECT 1 FROM Software WHERE PackageID = 'PS100001') INSERT INTO Software (Name, PackageID, PackageTypeID, Owner) VALUES ('7-Zip', 'PS100001', 0, '')");
-            Db("IF NOT EXISTS (SELECT 1 FROM Software WHERE PackageID = 'PS100002') INSERT INTO Software (Name, PackageID, PackageTypeID, Owner) VALUES ('Notepad++', 'PS100002', 0, '')");
+            Browser.Sync("Computer", "Software");
         }
 
         static System.Collections.Generic.List<object[]> Db(string sql, params object[] args) { return PortalDatabase.Sql(Browser.InstalledDb, sql, args); }

@@ -24,14 +24,17 @@ namespace GarneRel.Tests
             string name = "Pkg " + DateTime.Now.Ticks, url = "/pages/packages/publishpackage.aspx";
             var browser = Browser.Installed();
             string page = Upload(url, SourcePage(browser, url), name + ".cmd");
+            // The page's script adds the add program dialog's "Repair" and removes "Uninstall" on the client, then picks Repair:
+            // the list's client state carries the changes.
             page = browser.Post(url, page, W + "RadComboBoxPrograms|", W + "RadComboBoxPrograms", "1", W + "RadTextBoxCommandLine", "setup.cmd /install",
+                W + "RadComboBoxPrograms$ClientState", "{\"logEntries\":[{\"Type\":\"Insert\",\"Index\":2,\"Text\":\"Repair\",\"Value\":\"repair\"},{\"Type\":\"Remove\",\"Index\":1}]}",
                 W + "RadTextBoxPackageName", name, W + "RadTextBoxManufacturer", "Acme", W + "RadTextBoxVersion", "1.0", W + "distributionPointOptions$RadComboBoxDP$0", "on");
-            page = browser.Post(url, page, W.TrimEnd('$') + "|finish", W + "RadTextBoxCommandLine", "setup.cmd /uninstall");
+            page = browser.Post(url, page, W.TrimEnd('$') + "|finish", W + "RadTextBoxCommandLine", "setup.cmd /repair");
 
             Assert.Contains("RadClose('true')", page);
             Assert.Equal(1, Wait(Browser.InstalledDb, "SELECT PackageTypeID FROM Software WHERE Name = @p0", name)[0]);
             string id = (string)PortalDatabase.Sql(Site, "SELECT PackageID FROM SMS_Package WHERE Name = @p0 AND Manufacturer = 'Acme'", name).Single()[0];
-            Assert.Equal(new[] { "Install|setup.cmd /install", "Uninstall|setup.cmd /uninstall" },
+            Assert.Equal(new[] { "Install|setup.cmd /install", "Repair|setup.cmd /repair" },
                 PortalDatabase.Sql(Site, "SELECT ProgramName, CommandLine FROM SMS_Program WHERE PackageID = @p0 ORDER BY ProgramName", id).Select(r => r[0] + "|" + r[1]));
             Assert.Contains("CM01.corp.local", (string)PortalDatabase.Sql(Site, "SELECT ServerNALPath FROM SMS_DistributionPoint WHERE PackageID = @p0", id).Single()[0]);
         }

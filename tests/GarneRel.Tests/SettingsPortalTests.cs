@@ -301,6 +301,17 @@ namespace GarneRel.Tests
             page = browser.Get(S + "SoftwareOrder_AddLanguage.aspx");
             Assert.DoesNotContain("English (United States)", page);
             Assert.Contains("RadClose('$$')", browser.Post(S + "SoftwareOrder_AddLanguage.aspx", page, C + "ButtonSubmit"));
+
+            // A language the popup hands back goes into the editor's list on the client and is picked (the script posts the list's
+            // client state): its mail strings start as copies of the English ones.
+            PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM MailTemplateString WHERE LCID = 1031");
+            page = browser.Get(form);
+            string list = Regex.Match(page, "<select name=\"([^\"]*RadComboBoxEditLanguage)\"").Groups[1].Value;
+            int count = Regex.Matches(Regex.Match(page, "<select name=\"" + Regex.Escape(list) + "\".*?</select>", RegexOptions.Singleline).Value, "<option").Count;
+            browser.Post(form, page, list + "|", list, count.ToString(), list + "$ClientState",
+                "{\"logEntries\":[{\"Type\":\"Insert\",\"Index\":" + count + ",\"Text\":\"German (Germany)\",\"Value\":\"1031\"}]}");
+            Assert.Equal(1, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM MailTemplateString WHERE LCID = 1031 AND Type = 'status' AND EnglishString = 'Rejected'")));
+            PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM MailTemplateString WHERE LCID = 1031");
         }
     }
 }

@@ -209,36 +209,55 @@ namespace GarneRel.Tests
         }
 
         /// <summary>
-        /// The AD browser finds the domain controller through NetGetDCName (Netapi32.dll, Win32), which cannot load
-        /// here; it then binds a path without a server, which only Windows resolves, and shows the error.
+        /// The LDAP path is picked in the AD browser: it finds the domain controller through NetGetDCName (the Netapi32
+        /// stand-in), lists the registered domain's containers from the directory and hands the clicked one back to the
+        /// form through the session.
         /// </summary>
         [Fact]
         public void S17_OrganizationalUnitsAreAddedEditedAndDeleted()
         {
             var browser = Browser.Installed();
-            string name = "OU " + DateTime.Now.Ticks, path = "OU=Lab" + DateTime.Now.Ticks + ",DC=garne,DC=test", form = S + "OU_AddEdit.aspx", list = S + "OU.aspx";
-            string page = browser.Get(form);
-            Assert.Equal("Name must be specified.\nLDAP Path must be specified.", Notice(browser.Post(form, page, C + "ButtonSubmit"), "Name must"));
-            Assert.Contains("RadClose()", browser.Post(form, page, C + "ButtonSubmit", C + "RadTextBoxName", name, C + "RadTextBoxLDAPPath", path));
-            int id = (int)Scalar("SELECT ID FROM OrganizationalUnit WHERE Name = @p0", name);
+            string name = "OU " + DateTime.Now.Ticks, path = "OU=Domain Controllers,DC=garne,DC=test", form = S + "OU_AddEdit.aspx", list = S + "OU.aspx", ad = S + "ADBrowser.aspx";
+            Assert.Equal("Name must be specified.\nLDAP Path must be specified.", Notice(browser.Post(form, browser.Get(form), C + "ButtonSubmit"), "Name must"));
+
+            object domainId = Scalar("SELECT ID FROM Domain WHERE NetBiosName = 'GARNE'");
+            string domainForm = S + "Domain_AddEdit.aspx" + (domainId == null ? "" : "?ID=" + domainId);
+            Assert.Contains("RadClose()", browser.Post(domainForm, browser.Get(domainForm), C + "ButtonSubmit", C + "RadTextBoxDomainName", "garne.test",
+                C + "RadTextBoxNetbiosDomainName", "GARNE", C + "RadTextBoxAdmin", "GARNE\\Administrator", C + "RadTextBoxPassword", "Passw0rd!"));
+            Assert.Contains("showRadwindowAdbrowser('garne.test')", browser.Post(form, browser.Get(form), C + "RadTextBoxBrowse"));
+            string page = browser.Get(ad + "?id=" + Scalar("SELECT ID FROM Domain WHERE NetBiosName = 'GARNE'"));
+            Assert.Contains("Browsing Active Directory for the domain 'garne.test'", page);
+            page = browser.Post(ad, page, C + "RadTreeViewAD|expand:" + Node(page, "CN=Computers"));
+            Assert.Contains("CN=WS01", Browser.Text(page));
+            Assert.Contains("LDAP path: " + path, Browser.Text(browser.Post(ad, page, C + "RadTreeViewAD|click:" + Node(page, "OU=Domain Controllers"))));
+            page = browser.Post(form, browser.Get(form), "|");
+            Assert.Contains("value=\"" + path + "\"", page);
+            Assert.Contains("RadClose()", browser.Post(form, page, C + "ButtonSubmit", C + "RadTextBoxName", name));
+            int id = (int)Scalar("SELECT ID FROM OrganizationalUnit WHERE Name = @p0 AND LDAPPath = @p1", name, path);
             Assert.Equal("GARNE\\alice", Scalar("SELECT Owner FROM OrganizationalUnit WHERE ID = @p0", id));
 
             browser.Post(form + "?ID=" + id, browser.Get(form + "?ID=" + id), C + "ButtonSubmit", C + "RadTextBoxName", name + " 2");
             Assert.Equal(name + " 2", Scalar("SELECT Name FROM OrganizationalUnit WHERE ID = @p0", id));
             page = browser.Get(list);
-            Assert.Contains(path, page);
+            Assert.Contains(name + " 2", page);
             Assert.Contains("Permissions.aspx?type=I", browser.Post(list, page, "$$RadMenuOU_permissions|true", C + "HiddenFieldSelectedID", id.ToString()));
             Assert.Contains("The Organizational Unit has been deleted.", browser.Post(list, page, "$$RadMenuOU_delete|true", C + "HiddenFieldSelectedID", id.ToString()));
             Assert.Null(Scalar("SELECT ID FROM OrganizationalUnit WHERE ID = @p0", id));
+        }
 
-            string domain = "garne.test";
-            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO Domain (Name, NetBiosName, UserName, UserPwd) VALUES (@p0, 'GARNE', '', '')", domain);
-            int domainId = Convert.ToInt32(Scalar("SELECT MAX(ID) FROM Domain WHERE Name = @p0", domain));
-            Assert.Contains("showRadwindowAdbrowser('garne.test')", browser.Post(form, browser.Get(form), C + "RadTextBoxBrowse"));
-            page = browser.Get(S + "ADBrowser.aspx?id=" + domainId);
-            Assert.Contains("Browsing Active Directory for the domain 'garne.test'", page);
+        /// <summary>The index path of the AD browser's tree node with this text, as its expand and click links post it.</summary>
+        static string Node(string page, string text) { return Regex.Match(page, "click:([0-9_]+)&#39;\\)\">(?:<img[^>]*>)?" + Regex.Escape(text) + "</a>").Groups[1].Value; }
+
+        /// <summary>For a domain whose name resolves nowhere NetGetDCName finds no controller, and the browser says so.</summary>
+        [Fact]
+        public void S17_AdBrowserReportsADomainWithoutController()
+        {
+            string domain = "d" + DateTime.Now.Ticks + ".invalid";
+            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO Domain (Name, NetBiosName, UserName, UserPwd) VALUES (@p0, 'NOWHERE', '', '')", domain);
+            string page = Browser.Installed().Get(S + "ADBrowser.aspx?id=" + Scalar("SELECT ID FROM Domain WHERE Name = @p0", domain));
+            PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM Domain WHERE Name = @p0", domain);
+            Assert.Contains("Browsing Active Directory for the domain '" + domain + "'", page);
             Assert.Contains("Error loading from Active Directory.", page);
-            PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM Domain WHERE ID = @p0", domainId);
         }
 
         [Fact]

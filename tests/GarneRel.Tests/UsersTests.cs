@@ -1,4 +1,5 @@
 using System;
+using System.DirectoryServices;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -15,7 +16,9 @@ namespace GarneRel.Tests
     /// </summary>
     public class UsersTests
     {
-        const string List = "Pages/Lists/Users.aspx", Groups = "Pages/Groups/DepartmentGroups.aspx";
+        const string List = "Pages/Lists/Users.aspx", Groups = "Pages/Groups/DepartmentGroups.aspx", C = "ctl00$Content$";
+        // The directory's own administrator, whom the domain is registered with (scripts/start-ad.sh).
+        const string Admin = @"GARNE\Administrator", AdminPassword = "Passw0rd!";
         static readonly string Site = SiteDatabase.ConnectionString;
 
         static object Scalar(string sql, params object[] args)
@@ -25,11 +28,77 @@ namespace GarneRel.Tests
         }
 
         /// <summary>A user as ConfigMgr's user discovery records it, for a test to change or delete.</summary>
-        static string DiscoverUser(string name, int resourceId)
+        static string DiscoverUser(string name, int resourceId, string domain = "CORP")
         {
             PortalDatabase.Sql(Site, "INSERT INTO SMS_R_User (ResourceID, ResourceType, Name, UserName, UniqueUserName, WindowsNTDomain, FullUserName, Mail, SID, CreationDate) " +
-                "VALUES (@p0, 4, @p1, @p2, @p1, 'CORP', @p3, @p4, @p5, GETDATE())", resourceId, @"CORP\" + name, name, "Test " + name, name + "@corp.local", "S-1-5-21-1-2-3-" + resourceId);
+                "VALUES (@p0, 4, @p1, @p2, @p1, @p6, @p3, @p4, @p5, GETDATE())", resourceId, domain + "\\" + name, name, "Test " + name, name + "@corp.local", "S-1-5-21-1-2-3-" + resourceId, domain);
             return name;
+        }
+
+        /// <summary>
+        /// Registers garne.test (NetBIOS GARNE) under Settings > Domains with an account that may reset passwords, or
+        /// gives that account to the domain when it is registered already.
+        /// </summary>
+        static void RegisterDomain(Browser browser)
+        {
+            var id = Scalar("SELECT ID FROM Domain WHERE NetBiosName = 'GARNE'");
+            var form = "Pages/Settings/Domain_AddEdit.aspx" + (id == null ? "" : "?ID=" + id);
+            Assert.Contains("RadClose()", browser.Post(form, browser.Get(form), C + "ButtonSubmit", C + "RadTextBoxDomainName", "garne.test",
+                C + "RadTextBoxNetbiosDomainName", "GARNE", C + "RadTextBoxAdmin", Admin, C + "RadTextBoxPassword", AdminPassword));
+        }
+
+        static DirectoryEntry Directory(string dn, string user = Admin, string password = AdminPassword)
+        {
+            return new DirectoryEntry("LDAP://garne.test/" + dn, user, password, AuthenticationTypes.None);
+        }
+
+        /// <summary>
+        /// A user of the test's own: in the directory (enabled, no password yet) and in ConfigMgr's user discovery as
+        /// GARNE\name, synced into the portal. Returns its ResourceID.
+        /// </summary>
+        static string DirectoryUser(string name)
+        {
+            using (var users = Directory("CN=Users,DC=garne,DC=test"))
+            {
+                var user = users.Children.Add("CN=" + name, "user");
+                user.Properties["objectClass"].Value = "user";
+                user.Properties["sAMAccountName"].Value = name;
+                user.Properties["userAccountControl"].Value = "544";
+                user.CommitChanges();
+            }
+            int resourceId = 2063800000 + (int)(DateTime.Now.Ticks % 90000);
+            DiscoverUser(name, resourceId, "GARNE");
+            Browser.Sync("User", "Computer", "Group");
+            return resourceId.ToString();
+        }
+
+        static void RemoveDirectoryUser(string name)
+        {
+            using (var users = Directory("CN=Users,DC=garne,DC=test"))
+                users.Children.Remove(Directory("CN=" + name + ",CN=Users,DC=garne,DC=test"));
+            PortalDatabase.Sql(Site, "DELETE FROM SMS_R_User WHERE Name = @p0", "GARNE\\" + name);
+            PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM [User] WHERE Name = @p0", name);
+        }
+
+        /// <summary>True when the directory accepts a sign-in (simple bind) with this password.</summary>
+        static bool Binds(string name, string password)
+        {
+            try
+            {
+                Directory("DC=garne,DC=test", name + "@garne.test", password).RefreshCache();
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>The Set User Password dialog the list's menu opens for its selected user.</summary>
+        static string PasswordDialog(Browser browser, string page)
+        {
+            page = browser.Post(List, page, "$$RadMenu1_password|true");
+            return Regex.Match(page, @"Pages/User/SetUserPassword\.aspx\?userid=\d+").Value;
         }
 
         /// <summary>The users list with a user selected, as a click on its row leaves it.</summary>
@@ -139,6 +208,40 @@ namespace GarneRel.Tests
             return browser.Post(dialog, page, "ctl00$Content$RadButtonSave", changes.ToArray());
         }
 
+        /// <summary>
+        /// Set password and unlock reach the directory with the account of the registered domain that the user's
+        /// NetBIOS domain names (the registered domain's name is the server asked).
+        /// </summary>
+        [Fact]
+        public void W6_WithItsDomainRegisteredAUserGetsANewPasswordAndIsUnlocked()
+        {
+            var browser = Browser.Installed();
+            RegisterDomain(browser);
+            var name = "w6pwd" + DateTime.Now.Ticks % 1000000;
+            var resourceId = DirectoryUser(name);
+            try
+            {
+                string page = Select(browser, browser.Get(List), resourceId), dialog = PasswordDialog(browser, page);
+                Assert.Contains("This will set a new password for the user " + name, browser.Get(dialog));
+                Assert.Contains("RadClose('PasswordChanged')", browser.Post(dialog, browser.Get(dialog), C + "RadButtonSave", C + "RadTextBoxPassword", "N3w-Passw0rd!"));
+                page = browser.Post(List, page, "$$OnClientCloseEvent|PasswordChanged");
+                Assert.Contains("The password for the user has been changed.", Browser.Text(page));
+                Assert.True(Binds(name, "N3w-Passw0rd!"));
+
+                // Three wrong passwords lock the account (the domain's lockout policy): the right one is then refused too.
+                for (int i = 0; i < 3; i++)
+                    Assert.False(Binds(name, "wrong" + i));
+                Assert.False(Binds(name, "N3w-Passw0rd!"));
+                page = browser.Post(List, page, "$$RadMenu1_unlock|true");
+                Assert.Contains("Account for '" + name + "' has been unlocked.", Browser.Text(page));
+                Assert.True(Binds(name, "N3w-Passw0rd!"));
+            }
+            finally
+            {
+                RemoveDirectoryUser(name);
+            }
+        }
+
         [Fact]
         public void W14_PortalGroupsAreAddedWithAFilterFilledBySyncRenamedAndDeleted()
         {
@@ -191,14 +294,27 @@ namespace GarneRel.Tests
         [Fact]
         public void SetPasswordShowsTheDirectorysAnswerAndAViewWithAFilterNarrowsTheList()
         {
-            Browser.Sync("User", "Computer", "Group");
             var browser = Browser.Installed();
-            var dialog = "Pages/User/SetUserPassword.aspx?userid=" + Scalar("SELECT ID FROM [User] WHERE Name = 'carol'");
-            string page = browser.Get(dialog);
-            Assert.Contains("This will set a new password for the user carol", page);
-            // Without a registered domain account the portal asks the directory anonymously, which may not set passwords.
-            page = browser.Post(dialog, page, "ctl00$Content$RadButtonSave", "ctl00$Content$RadTextBoxPassword", "N3w-Passw0rd!");
-            Assert.Contains("Password could not be changed for the user carol. Insufficient Access Rights", Browser.Text(page));
+            RegisterDomain(browser);
+            var name = "w6pwd" + DateTime.Now.Ticks % 1000000;
+            var resourceId = DirectoryUser(name);
+            string page;
+            try
+            {
+                // The directory's password policy refuses a short password, and the dialog shows its answer.
+                string dialog = PasswordDialog(browser, Select(browser, browser.Get(List), resourceId));
+                page = browser.Get(dialog);
+                page = browser.Post(dialog, page, C + "RadButtonSave", C + "RadTextBoxPassword", "abc");
+                Assert.Contains("Password could not be changed for the user " + name + ". Constraint Violation", Browser.Text(page));
+                // "Must change password at next logon" expires the new password (pwdLastSet 0).
+                Assert.Contains("RadClose('PasswordChanged')", browser.Post(dialog, page, C + "RadButtonSave", C + "RadTextBoxPassword", "N3w-Passw0rd!", C + "CheckBoxForceChange", "on"));
+                using (var user = Directory("CN=" + name + ",CN=Users,DC=garne,DC=test"))
+                    Assert.Equal("0", user.Properties["pwdLastSet"].Value.ToString());
+            }
+            finally
+            {
+                RemoveDirectoryUser(name);
+            }
 
             // A view whose filter keeps the names starting with "b" (the RadFilter settings a view keeps) lists bob only.
             var view = "Only b " + DateTime.Now.Ticks;

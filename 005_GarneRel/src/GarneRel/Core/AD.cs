@@ -443,7 +443,7 @@ namespace GarneRel.Core
                 {
                     // On success the buffer holds a UNC-style name with leading backslashes;
                     // callers trim them off.
-                    retVal = Marshal.PtrToStringAuto(pDCName);
+                    retVal = Marshal.PtrToStringUni(pDCName);
                 }
             }
             finally

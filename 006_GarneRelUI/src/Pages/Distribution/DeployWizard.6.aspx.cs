@@ -40,7 +40,7 @@ namespace GarneRel.UI.Pages.Distribution
                         {
                             //package
                             LoadTemplateDataSource(DeploymenTemplateType.PackageDeploymentTemplate);
-                            RadComboBoxDeploymentTemplates.DataTextField = PackageDeploymentTemplateItem.Field.Name.ToString();
+                            RadComboBoxDeploymentTemplates.DataTextField = PackageDeploymentTemplateItem.Field.TemplateName.ToString();
                             RadComboBoxDeploymentTemplates.DataValueField = PackageDeploymentTemplateItem.Field.ID.ToString();         
                             RadComboBoxDeploymentTemplates.DataBind();
 
@@ -80,7 +80,7 @@ namespace GarneRel.UI.Pages.Distribution
                     case "2":
                         { //task sequence
                             LoadTemplateDataSource(DeploymenTemplateType.TaskSequenceDeploymentTemplate);
-                            RadComboBoxDeploymentTemplates.DataTextField = TaskSequenceDeploymentTemplateItem.Field.Name.ToString();
+                            RadComboBoxDeploymentTemplates.DataTextField = TaskSequenceDeploymentTemplateItem.Field.TemplateName.ToString();
                             RadComboBoxDeploymentTemplates.DataValueField = TaskSequenceDeploymentTemplateItem.Field.ID.ToString();
                             RadComboBoxDeploymentTemplates.DataBind();
                             

@@ -27,8 +27,24 @@
                 document.getElementById("<%= labelSelectedResourceCount.ClientID %>").innerHTML = list.length + (list.length == 1 ? " resource" : " resources");
             });
         }
-        // Import and package variable dialogs: the resource list may have changed.
-        function OnClientClose() { ShowResources(); }
+        // Import and package variable dialogs: the resource list may have changed. The schedule dialog returns
+        // "display$$token$$assignmentschedule" (JSON-quoted): the display text goes into the schedule list.
+        function OnClientClose(sender, args) {
+            var arg = args ? args.get_argument() : null;
+            if (arg && arg.charAt(0) == '"') arg = JSON.parse(arg);
+            var parts = arg ? arg.split('$$') : [];
+            if (parts[parts.length - 1] == 'assignmentschedule') AddAssignmentSchedule(parts[0], parts[1]);
+            else ShowResources();
+        }
+        function AddAssignmentSchedule(display, token) {
+            var list = $find("<%= RadListBoxAssigmentSchedules.ClientID %>");
+            var item = new Telerik.Web.UI.RadListBoxItem();
+            item.set_text(display);
+            item.set_value(token);
+            list.trackChanges();
+            list.get_items().add(item);
+            list.commitChanges();
+        }
         function TriggerRecurrenceButton() { document.getElementById("<%= RecurrenceButton.ClientID %>").click(); }
         if (window.addEventListener) window.addEventListener("load", function () { if (document.getElementById("selectedResourceList")) ShowResources(); });
     </script>

@@ -4,7 +4,7 @@
     <telerik:RadScriptBlock ID="RadScriptBlock1" runat="server">
         <script type="text/javascript">
             // Results of the dialogs this wizard opens: "file$$folder$$sourceFile" from the file explorer,
-            // "display$$token$$dpschedule" (JSON-quoted) from the schedule dialog.
+            // "display$$token$$dpschedule" (JSON-quoted) from the schedule dialog, a new program's name from the add program dialog.
             function OnClientClose(sender, args) {
                 var arg = args ? args.get_argument() : null;
                 if (!arg || arg === 'false') return;
@@ -19,7 +19,31 @@
                     case 'dpschedule':
                         SetDPSchedule(parts[0]);
                         break;
+                    default:
+                        if (parts.length == 1) AddProgram(arg);
+                        break;
                 }
+            }
+            // The program list changes on the client; picking the new or the next program posts the change back.
+            function AddProgram(name) {
+                var combo = $find('<%= RadComboBoxPrograms.ClientID %>');
+                var item = new Telerik.Web.UI.RadComboBoxItem();
+                item.set_text(name);
+                item.set_value(name.toLowerCase());
+                combo.trackChanges();
+                combo.get_items().add(item);
+                combo.commitChanges();
+                item.select();
+            }
+            function RemoveProgram() {
+                var combo = $find('<%= RadComboBoxPrograms.ClientID %>');
+                var item = combo.get_selectedItem();
+                if (!item) return false;
+                combo.trackChanges();
+                combo.get_items().remove(item);
+                combo.commitChanges();
+                if (combo.get_items().get_count() > 0) combo.get_items().getItem(0).select();
+                return false;
             }
             function UploadSource() { __doPostBack('RadAsyncUploadSource', ''); }
         </script>
@@ -62,7 +86,7 @@
                 <asp:Label ID="LabelProgramNameDesc" runat="server" Text="Program" />
                 <telerik:RadComboBox ID="RadComboBoxPrograms" runat="server" AutoPostBack="true" OnSelectedIndexChanged="RadComboBoxPrograms_SelectedIndexChanged" />
                 <telerik:RadButton ID="RadButtonProgramAdd" runat="server" Text="Add" OnClick="RadButtonProgramAdd_Click" />
-                <telerik:RadButton ID="RadButtonProgramRemove" runat="server" Text="Remove" OnClientClick="return false;" />
+                <telerik:RadButton ID="RadButtonProgramRemove" runat="server" Text="Remove" OnClientClick="return RemoveProgram();" />
                 <telerik:RadTabStrip ID="RadTabStripPrograms" runat="server" MultiPageID="RadMultiPagePrograms" SelectedIndex="0">
                     <Tabs>
                         <telerik:RadTab Text="General" PageViewID="RadPageViewProgramGeneral" />

@@ -188,9 +188,7 @@ namespace GarneRel.UI.Pages.Settings
                 // if successful, convert the pointer to a string
                 if (result == NetApiStatus.Success)
                 {
-                    // PtrToStringAuto matches the Unicode import only because the platform's
-                    // default character set is Unicode.
-                    DCName = Marshal.PtrToStringAuto(pDCName);
+                    DCName = Marshal.PtrToStringUni(pDCName);
                 }
             }
             finally

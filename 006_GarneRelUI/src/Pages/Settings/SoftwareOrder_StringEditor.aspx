@@ -2,7 +2,22 @@
 <asp:Content ID="ContentMain" ContentPlaceHolderID="Content" runat="server">
     <telerik:RadCodeBlock ID="RadCodeBlockRootFolders" runat="server">
         <script type="text/javascript">
-            function OnClientClose(sender, args) { }
+            // The language dialog returns "display name$$LCID": the language is added to the list and picked, which
+            // posts back and copies the English strings to it.
+            function OnClientClose(sender, args) {
+                var arg = args ? args.get_argument() : null;
+                if (!arg) return;
+                var parts = arg.split('$$');
+                if (!parts[1]) return;
+                var combo = $find('<%= RadToolBarSWOrder.FindItemByText("RadComboBoxEditLanguageButton").FindControl("RadComboBoxEditLanguage").ClientID %>');
+                var item = new Telerik.Web.UI.RadComboBoxItem();
+                item.set_text(parts[0]);
+                item.set_value(parts[1]);
+                combo.trackChanges();
+                combo.get_items().add(item);
+                combo.commitChanges();
+                item.select();
+            }
         </script>
     </telerik:RadCodeBlock>
     <telerik:RadToolBar ID="RadToolBarSWOrder" runat="server" OnButtonClick="RadToolBarSWOrder_ButtonClick">

@@ -8,6 +8,7 @@ namespace GarneRel.Core.DAL
     /// One template row. Only Id is fixed at construction; every other property is a plain field
     /// that reaches the database only through Save.
     /// </summary>
+    [Serializable]
     public class ApplicationDeploymentTemplateItem
     {
         #region ApplicationDeploymentTemplate

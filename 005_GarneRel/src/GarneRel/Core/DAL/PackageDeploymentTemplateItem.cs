@@ -9,6 +9,7 @@ namespace GarneRel.Core.DAL
     /// <summary>
     /// Class to model individual 'PackageDeploymentTemplate' record
     /// </summary>
+    [Serializable]
     public class PackageDeploymentTemplateItem
     {
         #region Fields

@@ -203,7 +203,7 @@ namespace GarneRel.Core.DAL
             // what is stored.
             updateStatement.SetField(Field.Name.ToString(), Name);
             updateStatement.SetField(Field.Description.ToString(), Description);
-            updateStatement.SetField(Field.Default.ToString(), Default);
+            updateStatement.SetField("[" + Field.Default.ToString() + "]", Default);
             updateStatement.SetField(Field.Priority.ToString(), Priority);
             updateStatement.SetField(Field.ContentDownload.ToString(), ContentDownload);
             updateStatement.SetField(Field.MSILoggingOptions.ToString(), MSILoggingOptions);

@@ -11,6 +11,7 @@ namespace GarneRel.Core.DAL
     /// double as column names, because Save and Delete pass Field.X.ToString() to the query
     /// builders.
     /// </summary>
+    [Serializable]
     public class TaskSequenceDeploymentTemplateItem
     {
         /// <summary>
