@@ -4,7 +4,8 @@
  * library instead (built as libNetapi32.so beside the portal's assemblies).
  * NetGetDCName answers "\\name" in a UTF-16 buffer it allocates: the name is the domain asked for, or for a null or
  * empty domain the machine's logon domain from USERDNSDOMAIN, as long as that name resolves (a domain's name leads
- * to its controllers). Otherwise it returns NERR_DCNotFound, which the callers check. NetApiBufferFree frees it.
+ * to its controllers); the server asked is not consulted. Otherwise it returns NERR_DCNotFound, which the callers
+ * check. NetApiBufferFree frees the buffer.
  */
 #include <netdb.h>
 #include <stdint.h>
