@@ -8,8 +8,9 @@ namespace GarneRel.Tests
     /// <summary>
     /// Reinstalling a computer with its package variables (W4) and the MDT roles with their packages and the
     /// installed-program mapping (W5), through the installed portal. The pages read the portal's Computer and Software
-    /// tables, which the Caching Service fills from the site database; the tests put the rows its sync would write for
-    /// the site's PC003, 7-Zip (PS100001) and Notepad++ (PS100002) there when they are missing.
+    /// tables, which the tests fill by running the Caching Service's syncs from the site database (PC003, 7-Zip PS100001,
+    /// Notepad++ PS100002). Other tests add packages of their own, so the tests find theirs as a user would: by the
+    /// grid's filter on the package ID, or by paging the grid on.
     /// </summary>
     public class OsdTests
     {
@@ -93,6 +94,8 @@ namespace GarneRel.Tests
 
             string manage = "Pages/OSD/Role_Manage.aspx?ID=" + id;
             page = browser.Get(manage);
+            string filter = Regex.Match(page, "name=\"([^\"]*RadGridSourcePackages\\$[^\"]*\\$)Filter_packageID\"").Groups[1].Value;
+            page = browser.Post(manage, page, filter + "Filter_packageID", filter + "FilterTextBox_packageID", "PS100001");
             page = browser.Post(manage, page, Field(page, "PS100001", "RadButtonAdd"));
             page = browser.Post(manage, page, Regex.Match(page, "name=\"([^\"]*RadBtnSave)\"").Groups[1].Value);
             Assert.Equal("PS100001:Install", PortalDatabase.Sql(Mdt, "SELECT Packages FROM RolePackages WHERE ID = @p0", id).Single()[0]);
@@ -110,6 +113,9 @@ namespace GarneRel.Tests
             var browser = Browser.Installed();
             const string url = "Pages/Packages/PackageMapping.aspx";
             string page = browser.Get(url);
+            // The package list has no working search: page it on until Notepad++ shows.
+            for (int i = 0; i < 50 && Field(page, "PS100002", "RadComboboxInstalltype") == null; i++)
+                page = browser.Post(url, page, Regex.Match(page, "__doPostBack\\(&#39;([^&]*RadGridPackages\\$[^&]*\\$p\\$[^&]*)&#39;,&#39;&#39;\\)\">&rsaquo;<").Groups[1].Value + "|");
             Match arp = Regex.Match(page, "<tr[^>]*>((?:(?!</tr>).)*?\\{[0-9A-F-]+\\}(?:(?!</tr>).)*)</tr>", RegexOptions.Singleline);
             string prodId = Regex.Match(arp.Value, "\\{[0-9A-F-]+\\}").Value;
             Match select = Regex.Match(arp.Value, "type=\"checkbox\" name=\"([^\"]*)\" value=\"([^\"]*)\"");

@@ -179,7 +179,7 @@ namespace GarneRel.UI.Pages.Packages
 				var templatesId = SystemClass.GetItemID("packages");
 
 				filteredSoftwareItemList = new List<SoftwareItem>();
-				IList<SoftwareItem> itemList = Software.GetItemsByField(SoftwareItem.Field.PackageTypeID, Comparison.NotEquals,
+				IList<SoftwareItem> itemList = Software.GetItemsByField(SoftwareItem.Field.PackageTypeID, Comparison.Equals,
 					1);
 				foreach (SoftwareItem item in itemList)
 				{
