@@ -26,7 +26,7 @@ namespace Telerik.Web.UI
             "var bar=document.createElement('div');bar.style.cssText='background:#ddd;padding:4px;font-weight:bold';bar.textContent=title||'';" +
             "var x=document.createElement('a');x.href='#';x.textContent=' \\u2715';x.style.float='right';bar.appendChild(x);d.appendChild(bar);" +
             "var f=document.createElement('iframe');f.src=url;f.style.cssText='border:0;width:100%;height:'+h;d.appendChild(f);" +
-            "var win={BrowserWindow:window,argument:null,get_contentFrame:function(){return f;},get_navigateUrl:function(){return f.src;}," +
+            "var win={BrowserWindow:window,argument:null,get_contentFrame:function(){return f;},get_navigateUrl:function(){return f.src;},get_title:function(){return title;}," +
             "setUrl:function(u){f.src=u;},show:function(){d.style.display='';},center:function(){},setSize:function(){},autoSize:function(){},add_close:function(){}," +
             "close:function(a){d.style.display='none';var fn=onClose&&window[onClose];if(fn)fn(win,{get_argument:function(){return a;}});}};" +
             "f.radWindow=win;x.onclick=function(){win.close();return false;};document.body.appendChild(d);return win;};" +

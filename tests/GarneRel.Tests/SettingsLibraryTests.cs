@@ -262,6 +262,43 @@ namespace GarneRel.Tests
         }
 
         [Fact]
+        public void S32_ApplicationAndTaskSequenceTemplatesAreCreatedThroughTheirWizardsEditedAndDeleted()
+        {
+            var browser = Browser.Installed();
+            string app = "AppT " + DateTime.Now.Ticks, form = S + "ApplicationTemplateWizard.aspx", w = C + "RadWizardPubWizard";
+            string page = browser.Get(form);
+            Assert.Contains("A name for the Application Template is required.", browser.Post(form, page, w + "|finish"));
+            page = browser.Post(form, page, w + "$RadComboBoxDTs|", w + "$RadComboBoxDTs", Option(page, w + "$RadComboBoxDTs", "Windows Installer"));
+            Assert.True(Closed(browser.Post(form, page, w + "|finish", w + "$RadTextBoxName", app, w + "$RadTextBoxInstallProgram", "msiexec /i app.msi /q")));
+            Assert.Equal("msiexec /i app.msi /q", Scalar("SELECT DeploymentTypeInstallProgram FROM ApplicationDeploymentTypeTemplate WHERE DeploymentTypeTechnology = 'Windows Installer' AND ApplicationTemplateId = (SELECT ID FROM ApplicationTemplate WHERE TemplateName = @p0)", app));
+
+            string ts = "TST " + DateTime.Now.Ticks, t = C + "RadWizardTSWizard";
+            form = S + "TaskSequenceTemplateWizard.aspx";
+            page = browser.Get(form);
+            Assert.Contains("You need to give the Task Sequence Template a name.", browser.Post(form, page, t + "|finish"));
+            page = browser.Post(form, page, t + "$RadComboBoxImagePackages|", t + "$RadComboBoxImagePackages", Option(page, t + "$RadComboBoxImagePackages", "Windows 10 Enterprise x64 21H2 English"));
+            Assert.True(Closed(browser.Post(form, page, t + "|finish", t + "$RadTextBoxName", ts, t + "$RadTextBoxWorkgroup", "WORKGROUP",
+                t + "$RadComboBoxClientPackage", Option(page, t + "$RadComboBoxClientPackage", "Configuration Manager Client Package"))));
+            Assert.Equal(1, Scalar("SELECT OSImageIndex FROM TaskSequenceTemplate WHERE TemplateName = @p0", ts));
+
+            string list = S + "templates.aspx";
+            foreach (var k in new[] { new[] { app, "ApplicationTemplate", w, "Application Template" }, new[] { ts, "TaskSequenceTemplate", t, "OSD Task Sequence Template" } })
+            {
+                page = browser.Get(list);
+                string listId = Regex.Match(page, Regex.Escape(k[0]) + ".*?menuAction\\(\"(\\d+)\"", RegexOptions.Singleline).Groups[1].Value;
+                int id = (int)Scalar("SELECT ID FROM " + k[1] + " WHERE TemplateName = @p0", k[0]);
+                string edit = S + k[1] + "Wizard.aspx?ID=" + id;
+                Assert.Contains(edit.Substring(S.Length), browser.Post(list, page, "$$RadMenuTemplates_edit|true", C + "HiddenFieldSelectedID", listId));
+                string wizard = browser.Get(edit);
+                Assert.Equal(k[0], Value(wizard, k[2] + "$RadTextBoxName"));
+                Assert.True(Closed(browser.Post(edit, wizard, k[2] + "|finish", k[2] + "$RadTextBoxDesc", "Edited")));
+                Assert.Equal("Edited", Scalar("SELECT TemplateDescription FROM " + k[1] + " WHERE ID = @p0", id));
+                Assert.Contains("The " + k[3] + " has been deleted!", browser.Post(list, page, "$$RadMenuTemplates_delete|true", C + "HiddenFieldSelectedID", listId));
+                Assert.Null(Scalar("SELECT ID FROM " + k[1] + " WHERE ID = @p0", id));
+            }
+        }
+
+        [Fact]
         public void S33_DetectionScriptsAndReturnCodesAreAddedEditedAndDeleted()
         {
             var browser = Browser.Installed();

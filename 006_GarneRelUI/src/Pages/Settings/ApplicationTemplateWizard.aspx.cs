@@ -838,6 +838,7 @@ namespace GarneRel.UI.Pages.Settings
         /// One grid row. Value holds bytes as text, a list of OS IDs, or raw text, and DisplayValue
         /// holds the text shown to the user.
         /// </summary>
+        [Serializable]
         class ApplicationRequirement
         {
             public string UniqueID { get; set; }

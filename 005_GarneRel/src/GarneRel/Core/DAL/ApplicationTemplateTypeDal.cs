@@ -293,6 +293,7 @@ namespace GarneRel.Core.DAL
     /// One deployment-type template row. Id is set only by the constructor, so an item built with
     /// the parameterless constructor has Id 0 and Save or Delete on it targets no existing row.
     /// </summary>
+    [Serializable]
     public class ApplicationDeploymentTypeTemplateItem
     {
         private int _ApplicationTemplateId;

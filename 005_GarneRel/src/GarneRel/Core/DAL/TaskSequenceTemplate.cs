@@ -39,6 +39,9 @@ namespace GarneRel.Core.DAL
                 item.TaskSequenceDescription = dataRow[TaskSequenceTemplateItem.Field.TaskSequenceDescription.ToString()].ToString();
                 item.BootImageID = dataRow[TaskSequenceTemplateItem.Field.BootImageID.ToString()].ToString();
                 item.OSImageID = dataRow[TaskSequenceTemplateItem.Field.OSImageID.ToString()].ToString();
+                var osImageIndex = 0;
+                int.TryParse(dataRow[TaskSequenceTemplateItem.Field.OSImageIndex.ToString()].ToString(), out osImageIndex);
+                item.OSImageIndex = osImageIndex;
                 item.Organization = dataRow[TaskSequenceTemplateItem.Field.Organization.ToString()].ToString();
                 item.OrganizationUserName = dataRow[TaskSequenceTemplateItem.Field.OrganizationUserName.ToString()].ToString();
                 var formatTarget = false;
@@ -336,6 +339,7 @@ namespace GarneRel.Core.DAL
             updateStatement.SetField(Field.TaskSequenceDescription.ToString(), TaskSequenceDescription);
             updateStatement.SetField(Field.BootImageID.ToString(), BootImageID);
             updateStatement.SetField(Field.OSImageID.ToString(), OSImageID);
+            updateStatement.SetField(Field.OSImageIndex.ToString(), OSImageIndex);
             updateStatement.SetField(Field.Organization.ToString(), Organization);
             updateStatement.SetField(Field.OrganizationUserName.ToString(), OrganizationUserName);
             updateStatement.SetField(Field.FormatTarget.ToString(), FormatTarget);
