@@ -83,7 +83,16 @@ namespace Telerik.Web.UI
         public RadComboBoxItem() { }
         public RadComboBoxItem(string text) { Text = text; }
         public RadComboBoxItem(string text, string value) { Text = text; Value = value; }
-        public bool Selected { get { return (bool?)ViewState["Selected"] ?? false; } set { ViewState["Selected"] = value; } }
+        /// <summary>Selecting an item of a combo without check boxes unselects its other items, as the combo holds one selection.</summary>
+        public bool Selected
+        {
+            get { return (bool?)ViewState["Selected"] ?? false; }
+            set
+            {
+                if (value && ComboBoxParent != null && !ComboBoxParent.CheckBoxes) foreach (var i in ComboBoxParent.Items.Where(i => i != this)) i.Selected = false;
+                ViewState["Selected"] = value;
+            }
+        }
         public bool Checked { get { return (bool?)ViewState["Checked"] ?? false; } set { ViewState["Checked"] = value; } }
         public RadComboBox ComboBoxParent { get { return OwnerControl as RadComboBox; } }
     }
@@ -305,7 +314,7 @@ namespace Telerik.Web.UI
                 return true;
             }
             int index;
-            if (int.TryParse(posted, out index) && index >= 0 && index < _items.Count && !_items[index].Selected)
+            if (int.TryParse(posted, out index) && index >= 0 && index < _items.Count && (SelectedItem != _items[index] || _oldText != Text))
             {
                 Select(_items[index]);
                 return _oldValue != SelectedValue || _oldText != Text;

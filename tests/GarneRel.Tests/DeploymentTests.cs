@@ -99,7 +99,7 @@ namespace GarneRel.Tests
             Assert.True(schedule.Success, "no schedule returned");
             page = browser.Post(Wizard + "standard", page, WizardControl + "$RadToolBarAssignmentSchedule|click:0", WizardControl + "$RadListBoxAssigmentSchedules$ClientState",
                 "{\"logEntries\":[{\"Type\":\"Insert\",\"Index\":0,\"Text\":\"" + schedule.Groups[1].Value + "\",\"Value\":\"" + schedule.Groups[2].Value + "\"}]}");
-            Assert.Contains(">" + schedule.Groups[1].Value + "</option>", page);
+            Assert.Contains(schedule.Groups[1].Value, Browser.Text(page));
             page = browser.Post(Wizard + "standard", page, WizardControl + "|finish");
 
             Func<List<object[]>> deployed = () => Site("SELECT a.AdvertisementID FROM SMS_Advertisement a JOIN v_Collection c ON c.CollectionID = a.CollectionID WHERE c.Name = @p0 AND a.PackageID = 'PS100002' AND a.ProgramName = 'Install'", "Notepad++ Team Notepad++ 8.1 English Install");

@@ -58,19 +58,64 @@ namespace GarneRel.Tests
             Assert.Empty(PortalDatabase.Sql(Mdt, "SELECT Value FROM ComputerVariables WHERE FK_ComputerID = 1 AND Variable = @p0", variable));
         }
 
-        [Fact]
-        public void W4_ReinstallOfAComputerPicksItsRolesAndAsksForAnOU()
+        /// <summary>The value of the option with the given text in the named list.</summary>
+        static string Option(string page, string name, string text)
         {
+            string list = Regex.Match(page, "<select[^>]*name=\"" + Regex.Escape(name) + "\"[^>]*>(.*?)</select>", RegexOptions.Singleline).Groups[1].Value;
+            return Regex.Match(list, "<option[^>]*value=\"([^\"]*)\"[^>]*>\\s*" + Regex.Escape(text) + "\\s*</option>").Groups[1].Value;
+        }
+
+        /// <summary>The first row the query returns once a background thread of the portal has written it.</summary>
+        static object[] Await(string connection, string sql, params object[] args)
+        {
+            for (int i = 0; i < 240; i++, System.Threading.Thread.Sleep(500))
+                foreach (var row in PortalDatabase.Sql(connection, sql, args)) return row;
+            return null;
+        }
+
+        /// <summary>
+        /// A computer the test adds (with a primary user and an OU registered on the OU settings page) is reinstalled
+        /// with the Standard Workstation role, whose 7-Zip package has a variable: the dialog first asks for an OU, then
+        /// opens the package variable window; after its values are saved the background reinstall puts the computer in
+        /// the OSD collection, clears its PXE flag and sets its MDT OU, role and variable.
+        /// </summary>
+        [Fact]
+        public void W4_ReinstallAsksForAnOUSetsThePackageVariablesAndRedeploysTheComputer()
+        {
+            const string C = "ctl00$Content$", ouForm = "Pages/Settings/OU_AddEdit.aspx", add = "Pages/Lists/Computer_Add.aspx", reinstall = "Pages/OSD/Reinstall.aspx", window = "Pages/OSD/AssignMetaDataRole.aspx";
+            string tag = (DateTime.Now.Ticks % 100000000).ToString("D8"), name = "WSRE" + tag, ou = "OU Reinstall " + tag, variable = "OsdLang" + tag;
+            Browser.Sync("User");
             var browser = Browser.Installed();
-            string page = browser.Get("Pages/Lists/Computers.aspx");
-            browser.Post("Pages/Lists/Computers.aspx", page, "$$RadMenu1_reinstall|true", Field(page, "", "HiddenFieldSelectedResourceID") ?? "ctl00$Content$HiddenFieldSelectedResourceID", "16777224");
-            page = browser.Get("Pages/OSD/Reinstall.aspx");
-            Assert.DoesNotContain("Unable to load selected computer", page);
-            string text = Browser.Text(page);
-            Assert.Contains("OSD Deployment", text);
-            Assert.Contains("Standard Workstation", text);
-            page = browser.Post("Pages/OSD/Reinstall.aspx", page, Regex.Match(page, "name=\"([^\"]*ButtonReinstall)\"").Groups[1].Value);
-            Assert.Contains("Please select OU!", page);
+            foreach (string o in new[] { "Old", "New" })
+                browser.Post(ouForm, browser.Get(ouForm), C + "ButtonSubmit", C + "RadTextBoxName", ou + o, C + "RadTextBoxLDAPPath", "OU=" + o + tag + ",DC=garne,DC=test");
+            string url = "Pages/Packages/NewMetaData.aspx?mode=new&id=" + Db("SELECT MIN(ID) FROM Software WHERE PackageID = 'PS100001'").Single()[0];
+            browser.Post(url, browser.Get(url), C + "RadButtonCreate", C + "RadTextBoxVariable", variable, C + "RadTextBoxDefaultValue", "en");
+            string page = browser.Get(add);
+            browser.Post(add, page, C + "RadButtonOK", C + "RadTextBoxName", name, C + "RadTextBoxMAC", "02:" + string.Join(":", BitConverter.GetBytes(DateTime.Now.Ticks).Take(5).Select(b => b.ToString("X2"))),
+                C + "RadComboBoxOU", Option(page, C + "RadComboBoxOU", ou + "Old"), C + "RadSearchBoxPrimaryUser", "CORP\\carol");
+            object[] computer = Await(Browser.InstalledDb, "SELECT ResourceID, MdtID FROM Computer WHERE Name = @p0 AND PrimaryUser = 'CORP\\carol'", name);
+            // The computer has PXE-booted once: the site holds the PXE deployment it ran.
+            PortalDatabase.Sql(Site, "INSERT INTO SMS_SystemAuxInfo (NetbiosName, AdvertisementID, LastPXEAdvertisementTime) VALUES (@p0, 'PS120001', GETDATE())", name);
+
+            browser = Browser.Installed();
+            page = browser.Get("Pages/Lists/Computers.aspx");
+            browser.Post("Pages/Lists/Computers.aspx", page, "$$RadMenu1_reinstall|true", C + "HiddenFieldSelectedResourceID", computer[0].ToString(), C + "HiddenFieldSelectedResourceIDs", computer[0].ToString());
+            page = browser.Get(reinstall);
+            Assert.Contains("value=\"CORP\\carol\"", page);
+            Assert.Contains("Please select OU!", browser.Post(reinstall, page, C + "ButtonReinstall"));
+            page = browser.Post(reinstall, page, "", C + "RadListBoxRoles", Option(page, C + "RadListBoxRoles", "Standard Workstation"), C + "RadListBoxRoles$transfer", "Add");
+            page = browser.Post(reinstall, page, C + "ButtonReinstall", C + "DrpDwnLstCollection", "PS100010", C + "DrpDwnLstOU", Option(page, C + "DrpDwnLstOU", ou + "New"), C + "CheckBoxAllowInstall", "on");
+            Assert.Contains("showRadWindowAssignMetaDataRole", page);
+            string variables = browser.Get(window);
+            variables = browser.Post(window, variables, C + "RadToolBarResourcesFooter|click:1", Field(variables, variable, "RadTextStringValue00000000-0000-0000-0000-000000000000"), "sv", C + "RadToolBarResourcesFooter$ctl00$CheckBox1", "on");
+            Assert.Contains("CloseWindow();", browser.Post(window, variables, C + "RadToolBarResourcesFooter|click:2"));
+            browser.Post(reinstall, page, C + "RadBtnSaveWithMetadata");
+
+            Assert.NotNull(Await(Site, "SELECT 1 FROM SMS_CollectionRuleDirect WHERE CollectionID = 'PS100010' AND ResourceID = @p0", computer[0]));
+            Assert.NotNull(Await(Site, "SELECT 1 FROM SMS_SystemAuxInfo WHERE NetbiosName = @p0 AND AdvertisementID IS NULL", name));
+            Assert.Equal("sv", PortalDatabase.Sql(Site, "SELECT Value FROM SMS_MachineSettings_MachineVariables WHERE ResourceID = @p0 AND Name = @p1", computer[0], variable).Single()[0]);
+            Assert.Equal(new object[] { "OU=New" + tag + ",DC=garne,DC=test", "garne.test", "YES", "sv", "Standard Workstation" }, PortalDatabase.Sql(Mdt, "SELECT MachineObjectOU, JoinDomain, OSInstall, " +
+                "(SELECT Value FROM ComputerVariables WHERE FK_ComputerID = s.ID AND Variable = @p1), (SELECT Role FROM Settings_Roles WHERE Type = 'C' AND ID = s.ID) FROM Settings s WHERE Type = 'C' AND ID = @p0", computer[1], variable).Single());
         }
 
         [Fact]

@@ -205,7 +205,7 @@
                 <telerik:RadAjaxLoadingPanel ID="RadAjaxLoadingPanelDeployment" runat="server" />
                 <telerik:RadAjaxPanel ID="RadAjaxPanelDeployment" runat="server">
                     <p><asp:Label ID="LabelDeployments" runat="server" Text="Deployment template" />
-                        <telerik:RadComboBox ID="RadComboBoxDeploymentTemplates" runat="server" AutoPostBack="true" OnSelectedIndexChanged="RadComboBoxDeploymentTemplates_SelectedIndexChanged" />
+                        <telerik:RadComboBox ID="RadComboBoxDeploymentTemplates" runat="server" EmptyMessage="Select a deployment template" AutoPostBack="true" OnSelectedIndexChanged="RadComboBoxDeploymentTemplates_SelectedIndexChanged" />
                         <asp:CheckBox ID="RadCheckBoxRefreshPolicy" runat="server" Text="Refresh machine policy" /></p>
                     <telerik:RadTabStrip ID="RadTabStripDeployments" runat="server" MultiPageID="RadMultiPageDeployment" SelectedIndex="0">
                         <Tabs>

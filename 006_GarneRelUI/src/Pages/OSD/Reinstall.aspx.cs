@@ -762,10 +762,10 @@ namespace GarneRel.UI.Pages.OSD
         }
         private void SetSessionPackages()
         {
-            // Builds a comma-separated list of package IDs, each taken as the text before the
-            // first ':'. Example: "ABC00012:Setup" adds "ABC00012". Entries without ':' are
-            // skipped, and an ID can appear more than once.
-            Session["assignMetadataRole_PACKAGES"] = "";
+            // Builds a comma-separated list of the portal software IDs of the packages, each
+            // package taken as the text before the first ':', under the key the package variable
+            // window reads. Entries without ':' are skipped, and an ID can appear more than once.
+            Session["rolemanager_PACKAGES"] = "";
 
             foreach (RadListBoxItem role in RadListBoxSelectedRoles.Items)
             {
@@ -775,12 +775,12 @@ namespace GarneRel.UI.Pages.OSD
                     string package = dr["Packages"].ToString();
                     if (package.Contains(":"))
                     {
-                        string packageId = package.Substring(0, package.IndexOf(":"));
+                        string packageId = GarneRel.Core.DAL.Software.GetItemByPackageID(package.Substring(0, package.IndexOf(":"))).Id.ToString();
 
-                        if (Session["assignMetadataRole_PACKAGES"].ToString() == "")
-                            Session["assignMetadataRole_PACKAGES"] = packageId;
+                        if (Session["rolemanager_PACKAGES"].ToString() == "")
+                            Session["rolemanager_PACKAGES"] = packageId;
                         else
-                            Session["assignMetadataRole_PACKAGES"] = Session["assignMetadataRole_PACKAGES"] + "," + packageId;
+                            Session["rolemanager_PACKAGES"] = Session["rolemanager_PACKAGES"] + "," + packageId;
                     }
                 }
             }
@@ -789,17 +789,17 @@ namespace GarneRel.UI.Pages.OSD
         {
             // Builds a comma-separated list of ResourceIDs from the cached selection. This throws
             // if the cache entry is missing.
-            Session["assignMetadataRole_COMPUTERS"] = "";
+            Session["rolemanager_COMPUTERS"] = "";
 
             List<GarneRel.Core.DAL.ComputerItem> compList = Caching.GetCustom("SelectedComputers", Page.User.Identity.Name) as List<GarneRel.Core.DAL.ComputerItem>;
             foreach (GarneRel.Core.DAL.ComputerItem comp in compList)
             {
-                if (!Session["assignMetadataRole_COMPUTERS"].ToString().Contains(comp.ResourceID))
+                if (!Session["rolemanager_COMPUTERS"].ToString().Contains(comp.ResourceID))
                 {
-                    if (Session["assignMetadataRole_COMPUTERS"].ToString() == "")
-                        Session["assignMetadataRole_COMPUTERS"] = comp.ResourceID;
+                    if (Session["rolemanager_COMPUTERS"].ToString() == "")
+                        Session["rolemanager_COMPUTERS"] = comp.ResourceID;
                     else
-                        Session["assignMetadataRole_COMPUTERS"] = Session["assignMetadataRole_COMPUTERS"] + "," + comp.ResourceID;
+                        Session["rolemanager_COMPUTERS"] = Session["rolemanager_COMPUTERS"] + "," + comp.ResourceID;
                 }
             }
         }
