@@ -28,6 +28,8 @@
                     var row = computerRow(boxes[i]);
                     if (row && boxes[i].checked) ids.push(computerCell(row, 'Resource ID'));
                 }
+                // With no row ticked, the menu acts on the row it was opened on, as the grid selects that row.
+                if (ids.length === 0) ids.push(document.getElementById('<%= HiddenFieldSelectedResourceID.ClientID %>').value);
                 document.getElementById('<%= HiddenFieldSelectedResourceIDs.ClientID %>').value = ids.join(',');
             }
             function computerMenu(value) {
