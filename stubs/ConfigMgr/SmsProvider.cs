@@ -862,6 +862,8 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
         {
             package.Values["Sequence"] = WriteStep(sequence ?? new WqlResultObject(null, "SMS_TaskSequence", true), "sequence").ToString(SaveOptions.DisableFormatting);
             if (Value(package, "PackageType") == null) package.Values["PackageType"] = 4;
+            // The provider sets the sequence type: 2 when it deploys an operating system, otherwise 1 (generic).
+            package.Values["Type"] = Flatten(sequence).Any(o => o.ClassName.StartsWith("SMS_TaskSequence_ApplyOperatingSystem", StringComparison.OrdinalIgnoreCase)) ? 2 : 1;
             Put(package);
             string id = (string)package.Values["PackageID"];
             Exec("DELETE FROM SMS_TaskSequencePackageReference WHERE PackageID = @p0", id);

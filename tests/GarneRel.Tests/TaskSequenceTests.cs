@@ -107,7 +107,10 @@ namespace GarneRel.Tests
             Assert.Equal(new object[] { 4, "PS100004", "TS Packages", "Custom " + name }, package);
             Assert.Empty(Steps(Sequence(name)));
             Assert.Equal(new object[] { "Boot image (x64)", "Custom " + name }, Db("SELECT BootImage, Description FROM Software WHERE PackageID = @p0", id).Single());
-            Assert.Contains(name, Browser.Text(browser.Post(List, browser.Get(List), "ctl00$Content$RadToolBarTaskSequences|click:2")));
+            // Refreshed, then filtered to its package ID, as the list pages through many task sequences.
+            string list = browser.Post(List, browser.Get(List), "ctl00$Content$RadToolBarTaskSequences|click:2");
+            const string filter = "ctl00$Content$RadGridDefault$ctl00$ctl00$f$";
+            Assert.Contains(name, Browser.Text(browser.Post(List, list, filter + "Filter_PackageID", filter + "FilterTextBox_PackageID", id)));
         }
 
         [Fact]
