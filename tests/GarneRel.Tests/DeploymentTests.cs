@@ -151,10 +151,10 @@ namespace GarneRel.Tests
             var option = Regex.Match(page, @"<option value=""(\d+)""[^>]*>\s*" + template + @"\s*</option>");
             Assert.True(option.Success, template + " is not offered");
             page = browser.Post(Wizard + "quick", page, templates + "|", templates, option.Groups[1].Value);
-            browser.Post(Wizard + "quick", page, WizardControl + "|finish");
+            page = browser.Post(Wizard + "quick", page, WizardControl + "|finish");
 
             // The template's purpose makes the deployment available, not required.
-            Assert.True(Eventually(() => Site(deployments, collection).Count > 0));
+            Assert.True(Eventually(() => Site(deployments, collection).Count > 0), Browser.Text(page));
             var deployment = Site(deployments, collection)[0];
             Assert.Equal(2L, Convert.ToInt64(deployment[1]));
             Assert.True(Eventually(() => IsMember((string)deployment[2], "PC001")));
