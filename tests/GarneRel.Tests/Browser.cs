@@ -102,6 +102,13 @@ namespace GarneRel.Tests
             }
         }
 
+        /// <summary>The value of the option showing the text, in the select whose name is, or ends with "$" and, the name.</summary>
+        public static string Option(string page, string name, string text)
+        {
+            Match select = Regex.Match(page, "<select[^>]*name=\"(?:[^\"]*\\$)?" + Regex.Escape(name) + "\"[^>]*>(.*?)</select>", RegexOptions.Singleline);
+            return Regex.Match(select.Groups[1].Value, "<option[^>]*value=\"([^\"]*)\"[^>]*>\\s*" + Regex.Escape(WebUtility.HtmlEncode(text)) + "\\s*<").Groups[1].Value;
+        }
+
         /// <summary>The page's visible text, tags dropped and white space folded, for asserting what a user reads.</summary>
         public static string Text(string page)
         {

@@ -29,13 +29,6 @@ namespace GarneRel.Tests
             return "02:" + string.Join(":", b.Take(5).Select(x => x.ToString("X2")));
         }
 
-        /// <summary>The posted value of the option with the given text in a list or combo box.</summary>
-        static string Option(string page, string name, string text)
-        {
-            var select = Regex.Match(page, "<select[^>]*name=\"" + Regex.Escape(name) + "\"[^>]*>(.*?)</select>", RegexOptions.Singleline);
-            return Regex.Match(select.Groups[1].Value, "<option[^>]*value=\"([^\"]*)\"[^>]*>\\s*" + Regex.Escape(WebUtility.HtmlEncode(text)) + "\\s*</option>").Groups[1].Value;
-        }
-
         static object[] Row(string connection, string sql, params object[] args)
         {
             return PortalDatabase.Sql(connection, sql, args).FirstOrDefault();
@@ -64,7 +57,7 @@ namespace GarneRel.Tests
         {
             string page = browser.Get(Add);
             browser.Post(Add, page, "ctl00$Content$RadButtonOK", "ctl00$Content$RadTextBoxName", name, "ctl00$Content$RadTextBoxMAC", Mac(),
-                "ctl00$Content$RadComboBoxOU", Option(page, "ctl00$Content$RadComboBoxOU", ou));
+                "ctl00$Content$RadComboBoxOU", Browser.Option(page, "ctl00$Content$RadComboBoxOU", ou));
             return Await(Browser.InstalledDb, "SELECT ID, ResourceID, MdtID FROM Computer WHERE Name = @p0 AND CMPresent = 1", name);
         }
 
@@ -122,7 +115,7 @@ namespace GarneRel.Tests
             AddOU(ou);
             Assert.Contains("/Pages/Lists/Computer_Add.aspx", browser.Get("Pages/Dashboard/Index.aspx?action=add-computer"));
             string page = browser.Get(Add);
-            string ouValue = Option(page, "ctl00$Content$RadComboBoxOU", ou);
+            string ouValue = Browser.Option(page, "ctl00$Content$RadComboBoxOU", ou);
             string missing = browser.Post(Add, page, "ctl00$Content$RadButtonOK", "ctl00$Content$RadTextBoxMAC", mac, "ctl00$Content$RadComboBoxOU", ouValue);
             Assert.Contains("The Computer Name is missing", Browser.Text(missing));
 
@@ -177,7 +170,7 @@ namespace GarneRel.Tests
             string missing = browser.Post(edit, page, "ctl00$Content$ButtonSave", "ctl00$Content$DrpDwnLstOURad", "0");
             Assert.Contains("Select OU", Browser.Text(missing));
 
-            page = browser.Post(edit, page, "ctl00$Content$ButtonSave", "ctl00$Content$DrpDwnLstOURad", Option(page, "ctl00$Content$DrpDwnLstOURad", other),
+            page = browser.Post(edit, page, "ctl00$Content$ButtonSave", "ctl00$Content$DrpDwnLstOURad", Browser.Option(page, "ctl00$Content$DrpDwnLstOURad", other),
                 "ctl00$Content$RadSearchBoxPrimaryUser", "CORP\\carol");
             Assert.Contains("RadClose(", page);
             var settings = Row(Mdt, "SELECT MachineObjectOU, OSInstall, JoinDomain FROM Settings WHERE Type = 'C' AND ID = @p0", computer[2]);

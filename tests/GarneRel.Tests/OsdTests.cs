@@ -58,13 +58,6 @@ namespace GarneRel.Tests
             Assert.Empty(PortalDatabase.Sql(Mdt, "SELECT Value FROM ComputerVariables WHERE FK_ComputerID = 1 AND Variable = @p0", variable));
         }
 
-        /// <summary>The value of the option with the given text in the named list.</summary>
-        static string Option(string page, string name, string text)
-        {
-            string list = Regex.Match(page, "<select[^>]*name=\"" + Regex.Escape(name) + "\"[^>]*>(.*?)</select>", RegexOptions.Singleline).Groups[1].Value;
-            return Regex.Match(list, "<option[^>]*value=\"([^\"]*)\"[^>]*>\\s*" + Regex.Escape(text) + "\\s*</option>").Groups[1].Value;
-        }
-
         /// <summary>The first row the query returns once a background thread of the portal has written it.</summary>
         static object[] Await(string connection, string sql, params object[] args)
         {
@@ -92,7 +85,7 @@ namespace GarneRel.Tests
             browser.Post(url, browser.Get(url), C + "RadButtonCreate", C + "RadTextBoxVariable", variable, C + "RadTextBoxDefaultValue", "en");
             string page = browser.Get(add);
             browser.Post(add, page, C + "RadButtonOK", C + "RadTextBoxName", name, C + "RadTextBoxMAC", "02:" + string.Join(":", BitConverter.GetBytes(DateTime.Now.Ticks).Take(5).Select(b => b.ToString("X2"))),
-                C + "RadComboBoxOU", Option(page, C + "RadComboBoxOU", ou + "Old"), C + "RadSearchBoxPrimaryUser", "CORP\\carol");
+                C + "RadComboBoxOU", Browser.Option(page, C + "RadComboBoxOU", ou + "Old"), C + "RadSearchBoxPrimaryUser", "CORP\\carol");
             object[] computer = Await(Browser.InstalledDb, "SELECT ResourceID, MdtID FROM Computer WHERE Name = @p0 AND PrimaryUser = 'CORP\\carol'", name);
             // The computer has PXE-booted once: the site holds the PXE deployment it ran.
             PortalDatabase.Sql(Site, "INSERT INTO SMS_SystemAuxInfo (NetbiosName, AdvertisementID, LastPXEAdvertisementTime) VALUES (@p0, 'PS120001', GETDATE())", name);
@@ -103,8 +96,8 @@ namespace GarneRel.Tests
             page = browser.Get(reinstall);
             Assert.Contains("value=\"CORP\\carol\"", page);
             Assert.Contains("Please select OU!", browser.Post(reinstall, page, C + "ButtonReinstall"));
-            page = browser.Post(reinstall, page, "", C + "RadListBoxRoles", Option(page, C + "RadListBoxRoles", "Standard Workstation"), C + "RadListBoxRoles$transfer", "Add");
-            page = browser.Post(reinstall, page, C + "ButtonReinstall", C + "DrpDwnLstCollection", "PS100010", C + "DrpDwnLstOU", Option(page, C + "DrpDwnLstOU", ou + "New"), C + "CheckBoxAllowInstall", "on");
+            page = browser.Post(reinstall, page, "", C + "RadListBoxRoles", Browser.Option(page, C + "RadListBoxRoles", "Standard Workstation"), C + "RadListBoxRoles$transfer", "Add");
+            page = browser.Post(reinstall, page, C + "ButtonReinstall", C + "DrpDwnLstCollection", "PS100010", C + "DrpDwnLstOU", Browser.Option(page, C + "DrpDwnLstOU", ou + "New"), C + "CheckBoxAllowInstall", "on");
             Assert.Contains("showRadWindowAssignMetaDataRole", page);
             string variables = browser.Get(window);
             variables = browser.Post(window, variables, C + "RadToolBarResourcesFooter|click:1", Field(variables, variable, "RadTextStringValue00000000-0000-0000-0000-000000000000"), "sv", C + "RadToolBarResourcesFooter$ctl00$CheckBox1", "on");

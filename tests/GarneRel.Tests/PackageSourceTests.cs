@@ -27,13 +27,6 @@ namespace GarneRel.Tests
             return vendor;
         }
 
-        /// <summary>The value of the option showing text in the named select.</summary>
-        static string Option(string page, string select, string text)
-        {
-            string options = Regex.Match(page, "<select[^>]*name=\"" + Regex.Escape(Content + select) + "\"[^>]*>(.*?)</select>", RegexOptions.Singleline).Groups[1].Value;
-            return Regex.Match(options, "<option[^>]*value=\"([^\"]*)\"[^>]*>\\s*" + Regex.Escape(text) + "\\s*<").Groups[1].Value;
-        }
-
         /// <summary>The postback argument of the tree node link showing text.</summary>
         static string Node(string page, string action, string text)
         {
@@ -62,7 +55,7 @@ namespace GarneRel.Tests
         {
             var browser = Browser.Installed();
             string vendor = Vendor("Fabrikam"), url = "pages/packages/newrelease.aspx", page = browser.Get(url);
-            page = browser.Post(url, page, Content + "RadDropDownListVendors|", Content + "RadDropDownListVendors", Option(page, "RadDropDownListVendors", vendor));
+            page = browser.Post(url, page, Content + "RadDropDownListVendors|", Content + "RadDropDownListVendors", Browser.Option(page, "RadDropDownListVendors", vendor));
             Assert.Contains("X64", Browser.Text(page));
             page = browser.Post(url, page, Content + "RadButtonCreate", Content + "CheckBoxKeepOpen", "on", Content + "CheckBoxUseWrapper", "on");
 
@@ -77,7 +70,7 @@ namespace GarneRel.Tests
         {
             var browser = Browser.Installed();
             string vendor = Vendor("Northwind"), url = "pages/packages/newpatch.aspx", page = browser.Get(url);
-            page = browser.Post(url, page, Content + "RadDropDownListVendors|", Content + "RadDropDownListVendors", Option(page, "RadDropDownListVendors", vendor));
+            page = browser.Post(url, page, Content + "RadDropDownListVendors|", Content + "RadDropDownListVendors", Browser.Option(page, "RadDropDownListVendors", vendor));
             for (int patch = 1; patch <= 2; patch++)
             {
                 page = browser.Post(url, page, Content + "RadButtonCreate", Content + "CheckBoxKeepOpen", "on");
@@ -165,7 +158,7 @@ namespace GarneRel.Tests
             string vendor = Vendor("Fourth"), url = "pages/packages/newpatch.aspx";
             Directory.Delete(Path.Combine(Share, vendor, "Viewer", "1.0", "X64_EN-US_R1", "Windows"), true);
             string page = browser.Get(url);
-            page = browser.Post(url, page, Content + "RadDropDownListVendors|", Content + "RadDropDownListVendors", Option(page, "RadDropDownListVendors", vendor));
+            page = browser.Post(url, page, Content + "RadDropDownListVendors|", Content + "RadDropDownListVendors", Browser.Option(page, "RadDropDownListVendors", vendor));
             page = browser.Post(url, page, Content + "RadButtonCreate", Content + "CheckBoxKeepOpen", "on");
             Assert.Contains("Could not create patch folder!", Browser.Text(page));
         }

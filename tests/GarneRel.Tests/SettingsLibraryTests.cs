@@ -41,13 +41,6 @@ namespace GarneRel.Tests
         /// <summary>Whether the dialog closed itself (the startup script GUI.CloseRadWindow registers).</summary>
         static bool Closed(string page) { return Regex.IsMatch(page, "(?<!return )RadClose\\(\\);"); }
 
-        /// <summary>The index a select posts for the option with this text.</summary>
-        static string Option(string page, string name, string text)
-        {
-            Match select = Regex.Match(page, "<select name=\"" + Regex.Escape(name) + "\".*?</select>", RegexOptions.Singleline);
-            return Regex.Match(select.Value, "<option[^>]*value=\"([^\"]*)\"[^>]*>\\s*" + Regex.Escape(text) + "\\s*</option>").Groups[1].Value;
-        }
-
         /// <summary>Whether the grid row holding this text has its check box ticked.</summary>
         static bool Ticked(string page, string text)
         {
@@ -268,7 +261,7 @@ namespace GarneRel.Tests
             string app = "AppT " + DateTime.Now.Ticks, form = S + "ApplicationTemplateWizard.aspx", w = C + "RadWizardPubWizard";
             string page = browser.Get(form);
             Assert.Contains("A name for the Application Template is required.", browser.Post(form, page, w + "|finish"));
-            page = browser.Post(form, page, w + "$RadComboBoxDTs|", w + "$RadComboBoxDTs", Option(page, w + "$RadComboBoxDTs", "Windows Installer"));
+            page = browser.Post(form, page, w + "$RadComboBoxDTs|", w + "$RadComboBoxDTs", Browser.Option(page, w + "$RadComboBoxDTs", "Windows Installer"));
             Assert.True(Closed(browser.Post(form, page, w + "|finish", w + "$RadTextBoxName", app, w + "$RadTextBoxInstallProgram", "msiexec /i app.msi /q")));
             Assert.Equal("msiexec /i app.msi /q", Scalar("SELECT DeploymentTypeInstallProgram FROM ApplicationDeploymentTypeTemplate WHERE DeploymentTypeTechnology = 'Windows Installer' AND ApplicationTemplateId = (SELECT ID FROM ApplicationTemplate WHERE TemplateName = @p0)", app));
 
@@ -276,9 +269,9 @@ namespace GarneRel.Tests
             form = S + "TaskSequenceTemplateWizard.aspx";
             page = browser.Get(form);
             Assert.Contains("You need to give the Task Sequence Template a name.", browser.Post(form, page, t + "|finish"));
-            page = browser.Post(form, page, t + "$RadComboBoxImagePackages|", t + "$RadComboBoxImagePackages", Option(page, t + "$RadComboBoxImagePackages", "Windows 10 Enterprise x64 21H2 English"));
+            page = browser.Post(form, page, t + "$RadComboBoxImagePackages|", t + "$RadComboBoxImagePackages", Browser.Option(page, t + "$RadComboBoxImagePackages", "Windows 10 Enterprise x64 21H2 English"));
             Assert.True(Closed(browser.Post(form, page, t + "|finish", t + "$RadTextBoxName", ts, t + "$RadTextBoxWorkgroup", "WORKGROUP",
-                t + "$RadComboBoxClientPackage", Option(page, t + "$RadComboBoxClientPackage", "Configuration Manager Client Package"))));
+                t + "$RadComboBoxClientPackage", Browser.Option(page, t + "$RadComboBoxClientPackage", "Configuration Manager Client Package"))));
             Assert.Equal(1, Scalar("SELECT OSImageIndex FROM TaskSequenceTemplate WHERE TemplateName = @p0", ts));
 
             string list = S + "templates.aspx";
@@ -305,7 +298,7 @@ namespace GarneRel.Tests
             string name = "Detect " + DateTime.Now.Ticks, form = S + "DetectionScript_AddEdit.aspx", list = S + "DetectionScripts.aspx";
             string page = browser.Get(form);
             Assert.Contains("GARNE\\alice", Value(page, C + "RadTextBoxOwner"));
-            page = browser.Post(form, page, C + "RadButtonOK", C + "RadTextBoxName", name, C + "RadComboBoxScriptType", Option(page, C + "RadComboBoxScriptType", "Powershell Script"), C + "RadEditorScript", "if (Test-Path C:\\app) { 'found' }");
+            page = browser.Post(form, page, C + "RadButtonOK", C + "RadTextBoxName", name, C + "RadComboBoxScriptType", Browser.Option(page, C + "RadComboBoxScriptType", "Powershell Script"), C + "RadEditorScript", "if (Test-Path C:\\app) { 'found' }");
             Assert.True(Closed(page));
             int id = (int)Scalar("SELECT ID FROM DetectionScript WHERE Name = @p0", name);
             Assert.Equal("ps", Scalar("SELECT Type FROM DetectionScript WHERE ID = @p0", id));
@@ -339,7 +332,7 @@ namespace GarneRel.Tests
             Assert.True(Closed(browser.Post(form, browser.Get(form), C + "ButtonSubmit", C + "RadTextBoxName", parent)));
             int parentId = (int)Scalar("SELECT ID FROM Category WHERE Name = @p0", parent);
             string page = browser.Get(form);
-            Assert.True(Closed(browser.Post(form, page, C + "ButtonSubmit", C + "RadTextBoxName", child, C + "RadComboBoxParentCategories", Option(page, C + "RadComboBoxParentCategories", parent), C + "CheckBoxImportDefault", "on")));
+            Assert.True(Closed(browser.Post(form, page, C + "ButtonSubmit", C + "RadTextBoxName", child, C + "RadComboBoxParentCategories", Browser.Option(page, C + "RadComboBoxParentCategories", parent), C + "CheckBoxImportDefault", "on")));
             int childId = (int)Scalar("SELECT ID FROM Category WHERE Name = @p0", child);
             Assert.Equal(parentId, Scalar("SELECT ParentCategoryID FROM Category WHERE ID = @p0", childId));
             Assert.Contains(parent + "\\" + child, browser.Get(form));

@@ -32,13 +32,6 @@ namespace GarneRel.Tests
             return m.Groups[1].Value + "|";
         }
 
-        /// <summary>The index a select posts for the option with this text.</summary>
-        static string Option(string page, string name, string text)
-        {
-            Match select = Regex.Match(page, "<select name=\"" + Regex.Escape(name) + "\".*?</select>", RegexOptions.Singleline);
-            return Regex.Match(select.Value, "<option[^>]*value=\"([^\"]*)\"[^>]*>\\s*" + Regex.Escape(text) + "\\s*</option>").Groups[1].Value;
-        }
-
         [Fact]
         public void S1_SettingsAreasShowTheirTabsAndOpenTheRequestedOne()
         {
@@ -69,7 +62,7 @@ namespace GarneRel.Tests
             Assert.Contains("value=\"" + new System.Data.SqlClient.SqlConnectionStringBuilder(Browser.InstalledDb).InitialCatalog + "\"", page);
             Assert.Contains("UI Assembly (GarneRel.UI.dll)", page);
             string config = File.ReadAllText(Path.Combine(Browser.InstalledWeb, "web.config"));
-            page = browser.Post(S + "General.aspx", page, C + "ButtonSave", culture, Option(page, culture, "English (United States)"));
+            page = browser.Post(S + "General.aspx", page, C + "ButtonSave", culture, Browser.Option(page, culture, "English (United States)"));
             Assert.Contains("Error saving settings:\nThe password field is not set.", page);
             Assert.Equal(config, File.ReadAllText(Path.Combine(Browser.InstalledWeb, "web.config")));
         }
@@ -147,7 +140,7 @@ namespace GarneRel.Tests
             PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO SecurityGroup (Name, Roles) VALUES (@p0, 'GARNE\\carol')", name);
             int id = (int)Scalar("SELECT ID FROM SecurityGroup WHERE Name = @p0", name);
             string page = browser.Get(form);
-            page = browser.Post(form, page, combo + "|", combo, Option(page, combo, name));
+            page = browser.Post(form, page, combo + "|", combo, Browser.Option(page, combo, name));
             string services = Regex.Match(page, "expand:(\\d+)&#39;\\)\">\\[\\+\\]</a> <input type=\"checkbox\" name=\"ctl00\\$Content\\$RadTreeViewAreas\\$c\" value=\"\\d+\" /><a[^>]*>SettingsServices<").Groups[1].Value;
             page = browser.Post(form, page, C + "RadTreeViewAreas|expand:" + services);
             string tasks = Regex.Match(page, "value=\"([\\d_]+)\" /><a[^>]*>SettingsServicesTasks<").Groups[1].Value;
@@ -209,7 +202,7 @@ namespace GarneRel.Tests
             string page = browser.Get(form);
             Assert.Contains("- System File is missing!", browser.Post(form, page, C + "ButtonSubmit", C + "TextBoxAlias", alias, C + "TextBoxTitle", "Cache page"));
             page = browser.Post(form, page, C + "ButtonSubmit", C + "TextBoxAlias", alias, C + "TextBoxTitle", "Cache page", C + "TextBoxSortIndex", "3",
-                C + "DropDownListSysFile", "\\pages/settings/cache.aspx", C + "DropDownListParentPageId", Option(page, C + "DropDownListParentPageId", "root\\settings"));
+                C + "DropDownListSysFile", "\\pages/settings/cache.aspx", C + "DropDownListParentPageId", Browser.Option(page, C + "DropDownListParentPageId", "root\\settings"));
             Assert.Contains("RadClose()", page);
             Assert.Equal("\\pages/settings/cache.aspx", Scalar("SELECT SysFile FROM SystemPage WHERE Alias = @p0", alias));
 
@@ -217,7 +210,7 @@ namespace GarneRel.Tests
             PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO SecurityGroup (Name, Roles) VALUES (@p0, '')", group);
             int groupId = (int)Scalar("SELECT ID FROM SecurityGroup WHERE Name = @p0", group), pageId = (int)Scalar("SELECT ID FROM SystemPage WHERE Alias = @p0", alias);
             page = browser.Get(S + "SystemPage.aspx");
-            page = browser.Post(S + "SystemPage.aspx", page, combo + "|", combo, Option(page, combo, group));
+            page = browser.Post(S + "SystemPage.aspx", page, combo + "|", combo, Browser.Option(page, combo, group));
             string check = Regex.Match(page, alias + ".*?name=\"([^\"]*chkViewPermissions)\"", RegexOptions.Singleline).Groups[1].Value;
             string save = Regex.Match(page, "__doPostBack\\(&#39;(ctl00\\$Content\\$RadToolBarUpper)&#39;,&#39;(click:\\d+)&#39;\\)\">Save page permissions").Result("$1|$2");
             page = browser.Post(S + "SystemPage.aspx", page, save, check, "on");
@@ -248,9 +241,9 @@ namespace GarneRel.Tests
             Assert.Contains("http://127.0.0.1:8733/", page);
 
             page = browser.Get(S + "Tasks.2.aspx");
-            page = browser.Post(S + "Tasks.2.aspx", page, C + "ComboBox_TaskType|", C + "ComboBox_TaskType", Option(page, C + "ComboBox_TaskType", "Software"));
+            page = browser.Post(S + "Tasks.2.aspx", page, C + "ComboBox_TaskType|", C + "ComboBox_TaskType", Browser.Option(page, C + "ComboBox_TaskType", "Software"));
             Assert.Contains("Get Software every:", page);
-            browser.Post(S + "Tasks.2.aspx", page, C + "button_SaveChanges", C + "textBox_RadNumericPCs", "2", C + "ComboBox_TimeValuesPCs", Option(page, C + "ComboBox_TimeValuesPCs", "hours"));
+            browser.Post(S + "Tasks.2.aspx", page, C + "button_SaveChanges", C + "textBox_RadNumericPCs", "2", C + "ComboBox_TimeValuesPCs", Browser.Option(page, C + "ComboBox_TimeValuesPCs", "hours"));
             Assert.Equal("hours 2", PortalDatabase.Sql(Browser.InstalledDb, "SELECT IntervalType, Interval FROM CachingServiceSyncSchedule WHERE SyncType = 'Software'").ConvertAll(r => r[0] + " " + r[1])[0]);
             PortalDatabase.Sql(Browser.InstalledDb, "UPDATE CachingServiceSyncSchedule SET IntervalType = 'minutes', Interval = 60 WHERE SyncType = 'Software'");
         }

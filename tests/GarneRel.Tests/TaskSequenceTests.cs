@@ -34,13 +34,6 @@ namespace GarneRel.Tests
         /// <summary>The step names of a sequence, in order.</summary>
         static string[] Steps(string sequence) { return Regex.Matches(sequence, "<(?:step|group) [^>]*name=\"([^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToArray(); }
 
-        /// <summary>The value of the option that shows the text in the select whose name ends with the suffix.</summary>
-        static string Option(string page, string suffix, string text)
-        {
-            Match select = Regex.Match(page, "<select name=\"[^\"]*" + Regex.Escape(suffix) + "\"[^>]*>(.*?)</select>", RegexOptions.Singleline);
-            return Regex.Match(select.Groups[1].Value, "<option[^>]*value=\"([^\"]*)\"[^>]*>\\s*" + Regex.Escape(text) + "\\s*<").Groups[1].Value;
-        }
-
         /// <summary>The name of the form field ending with the suffix in the innermost table row that shows the text.</summary>
         static string Row(string page, string rowText, string suffix)
         {
@@ -70,7 +63,7 @@ namespace GarneRel.Tests
             const string url = "Pages/TaskSequence/TSWizard.aspx";
             string page = browser.Get(url);
             page = browser.Post(url, page, Wizard + "|finish", Field + "RadTextBoxTSName", name, Field + "RadTextBoxDescription", "Custom " + name,
-                Field + "RadComboBoxBootImage", Option(page, "RadComboBoxBootImage", "Boot image (x64)"));
+                Field + "RadComboBoxBootImage", Browser.Option(page, "RadComboBoxBootImage", "Boot image (x64)"));
             Assert.Contains("RadClose();", page);
             return (string)Registered(name)[1];
         }
@@ -130,11 +123,11 @@ namespace GarneRel.Tests
             const string url = "Pages/TaskSequence/TSOSDWizard.aspx";
             var browser = Browser.Installed();
             string page = browser.Get(url);
-            page = browser.Post(url, page, Field + "RadComboBoxImagePackages|", Field + "RadComboBoxImagePackages", Option(page, "RadComboBoxImagePackages", "Windows 10 Enterprise x64 21H2 English"));
+            page = browser.Post(url, page, Field + "RadComboBoxImagePackages|", Field + "RadComboBoxImagePackages", Browser.Option(page, "RadComboBoxImagePackages", "Windows 10 Enterprise x64 21H2 English"));
             Assert.Contains("1 - Windows 10 Enterprise", page);
             page = browser.Post(url, page, Row(page, Notepad, "RadButtonAdd"));
             page = browser.Post(url, page, Wizard + "|finish", Field + "RadTextBoxTSName", name, Field + "RadTextBoxOrganizationUserName", "IT",
-                Field + "RadTextBoxOrganization", "Garne", Field + "RadComboBoxClientPackage", Option(page, "RadComboBoxClientPackage", "Configuration Manager Client Package"));
+                Field + "RadTextBoxOrganization", "Garne", Field + "RadComboBoxClientPackage", Browser.Option(page, "RadComboBoxClientPackage", "Configuration Manager Client Package"));
             Assert.Contains("RadClose('true');", page);
 
             Registered(name);
@@ -233,7 +226,7 @@ namespace GarneRel.Tests
             string page = browser.Get(url);
             page = browser.Post(url, page, Wizard + "|finish", Field + "RadTextBoxTSName", name);
             Assert.Contains("Please select a Windows installation Image package.", page);
-            page = browser.Post(url, page, Field + "RadComboBoxImagePackages|", Field + "RadComboBoxImagePackages", Option(page, "RadComboBoxImagePackages", "Windows 10 Enterprise x64 21H2 English"));
+            page = browser.Post(url, page, Field + "RadComboBoxImagePackages|", Field + "RadComboBoxImagePackages", Browser.Option(page, "RadComboBoxImagePackages", "Windows 10 Enterprise x64 21H2 English"));
             page = browser.Post(url, page, Wizard + "|finish", Field + "RadTextBoxTSName", name);
             Assert.Contains("Please specify a Windows User Name.", page);
             page = browser.Post(url, page, Wizard + "|finish", Field + "RadTextBoxTSName", name, Field + "RadTextBoxOrganizationUserName", "IT", Field + "RadTextBoxOrganization", "Garne");
