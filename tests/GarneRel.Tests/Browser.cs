@@ -44,6 +44,31 @@ namespace GarneRel.Tests
         /// </summary>
         public string Post(string path, string page, string button, params string[] changed)
         {
+            return Read(client.PostAsync(path, new FormUrlEncodedContent(Fields(page, button, changed))).Result);
+        }
+
+        /// <summary>Posts the page's form as <see cref="Post"/> does, with a file in the named file input.</summary>
+        public string PostFile(string path, string page, string button, string fileField, string fileName, byte[] content, params string[] changed)
+        {
+            var form = new MultipartFormDataContent();
+            foreach (KeyValuePair<string, string> field in Fields(page, button, changed))
+                form.Add(new StringContent(field.Value), field.Key);
+            form.Add(new ByteArrayContent(content), fileField, fileName);
+            return Read(client.PostAsync(path, form).Result);
+        }
+
+        /// <summary>Posts JSON as a page's script calls a web service in this session, and returns the answer.</summary>
+        public string PostJson(string path, string json)
+        {
+            HttpResponseMessage response = client.PostAsync(path, new StringContent(json, System.Text.Encoding.UTF8, "application/json")).Result;
+            string answer = response.Content.ReadAsStringAsync().Result;
+            if (!response.IsSuccessStatusCode)
+                throw new InvalidOperationException(path + ": " + answer);
+            return answer;
+        }
+
+        static Dictionary<string, string> Fields(string page, string button, string[] changed)
+        {
             var fields = new Dictionary<string, string>();
             foreach (Match input in Regex.Matches(page, "<input([^>]*)>"))
             {
@@ -69,7 +94,7 @@ namespace GarneRel.Tests
             }
             else if (button != "")
                 fields[button] = "x";
-            return Read(client.PostAsync(path, new FormUrlEncodedContent(fields)).Result);
+            return fields;
         }
 
         string Read(HttpResponseMessage response)

@@ -61,22 +61,6 @@ namespace GarneRel.Tests
             return Await(Browser.InstalledDb, "SELECT ID, ResourceID, MdtID FROM Computer WHERE Name = @p0 AND CMPresent = 1", name);
         }
 
-        /// <summary>Posts a form with a file, as a browser does for a file input, in the given session.</summary>
-        static string PostFile(HttpClient client, string path, string page, string button, string fileField, string content)
-        {
-            var form = new MultipartFormDataContent();
-            foreach (Match input in Regex.Matches(page, "<input([^>]*)>"))
-            {
-                string a = input.Groups[1].Value;
-                string type = Regex.Match(a, "type=\"([^\"]*)\"").Groups[1].Value, name = Regex.Match(a, "name=\"([^\"]*)\"").Groups[1].Value;
-                if (name != "" && (type == "hidden" || type == "text"))
-                    form.Add(new StringContent(WebUtility.HtmlDecode(Regex.Match(a, "value=\"([^\"]*)\"").Groups[1].Value)), name);
-            }
-            form.Add(new StringContent("x"), button);
-            form.Add(new ByteArrayContent(System.Text.Encoding.UTF8.GetBytes(content)), fileField, "computers.csv");
-            return client.PostAsync(path, form).Result.Content.ReadAsStringAsync().Result;
-        }
-
         [Fact]
         public void ListShowsTheSiteComputersInTheDefaultViewAndFiltersThem()
         {
@@ -133,24 +117,24 @@ namespace GarneRel.Tests
         {
             string ou = Name("OU"), name = Name("WSIMP");
             AddOU(ou);
-            var client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(Browser.InstalledUrl) };
-            client.DefaultRequestHeaders.Add("User-Agent", "Mozilla/5.0");
+            var browser = Browser.Installed();
             const string Import = "Pages/OSD/Import.aspx", Validate = "Pages/OSD/ImportValidate.aspx", Upload = "ctl00$Content$RadAsyncUploadImport", Button = "ctl00$Content$ButtonImport";
-            Assert.Contains("/Pages/OSD/Import.aspx", client.GetStringAsync("Pages/Dashboard/Index.aspx?action=import-computer").Result);
-            string page = client.GetStringAsync(Import).Result;
-            Assert.Contains("The MAC Address has an invalid format!", Browser.Text(PostFile(client, Import, page, Button, Upload, name + ";00-11;" + ou + ";PS1;;;")));
+            Func<string, string, string> file = (form, content) => browser.PostFile(Import, form, Button, Upload, "computers.csv", System.Text.Encoding.UTF8.GetBytes(content));
+            Assert.Contains("/Pages/OSD/Import.aspx", browser.Get("Pages/Dashboard/Index.aspx?action=import-computer"));
+            string page = browser.Get(Import);
+            Assert.Contains("The MAC Address has an invalid format!", Browser.Text(file(page, name + ";00-11;" + ou + ";PS1;;;")));
 
-            page = PostFile(client, Import, page, Button, Upload, name + ";" + Mac() + ";" + ou + ";PS1;;;\n" + name + "B;" + Mac() + ";NoSuchOU;PS1;;;");
+            page = file(page, name + ";" + Mac() + ";" + ou + ";PS1;;;\n" + name + "B;" + Mac() + ";NoSuchOU;PS1;;;");
             Assert.Contains("showRadwindowImportValidate", page);
-            page = client.GetStringAsync(Validate).Result;
+            page = browser.Get(Validate);
             Assert.Contains(name + "B", page);
             Assert.Contains("OU Name entry does not exist", page);
             Assert.Contains("disabled", Regex.Match(page, "<input[^>]*ButtonImport[^>]*>").Value);
 
-            page = PostFile(client, Import, client.GetStringAsync(Import).Result, Button, Upload, name + ";" + Mac() + ";" + ou + ";PS1;;;");
-            page = client.GetStringAsync(Validate).Result;
+            page = file(browser.Get(Import), name + ";" + Mac() + ";" + ou + ";PS1;;;");
+            page = browser.Get(Validate);
             Assert.DoesNotContain("disabled", Regex.Match(page, "<input[^>]*ButtonImport[^>]*>").Value);
-            PostFile(client, Validate, page, Button, "none", "");
+            browser.Post(Validate, page, Button);
             Assert.NotNull(Await(Browser.InstalledDb, "SELECT ResourceID FROM Computer WHERE Name = @p0 AND CMPresent = 1", name));
             Assert.NotNull(Row(Mdt, "SELECT ID FROM ComputerIdentity WHERE Description = @p0", name));
             PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM OrganizationalUnit WHERE Name = @p0", ou);

@@ -32,9 +32,7 @@ namespace GarneRel.Tests
         /// <summary>What the wizard's script does when a row's Add button is clicked: a JSON call to the DistSelection web service in the session.</summary>
         private static void Select(Browser browser, string method, string json)
         {
-            var client = (HttpClient)typeof(Browser).GetField("client", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(browser);
-            var response = client.PostAsync("/Webservice/DistSelection.asmx/" + method, new StringContent(json, Encoding.UTF8, "application/json")).Result;
-            Assert.True(response.IsSuccessStatusCode, response.Content.ReadAsStringAsync().Result);
+            browser.PostJson("/Webservice/DistSelection.asmx/" + method, json);
         }
 
         /// <summary>The wizard's Software step: the named software's Add button, which adds it with its default action.</summary>
@@ -223,23 +221,12 @@ namespace GarneRel.Tests
             var page = browser.Get(import);
             Select(browser, "ClearResourceList", "{}");
             // The file step's Next posts the chosen file, as the browser sends a form with a file input.
-            var form = new MultipartFormDataContent();
-            Action<HttpContent, string, string> add = (content, name, file) =>
-            {
-                content.Headers.ContentDisposition = new System.Net.Http.Headers.ContentDispositionHeaderValue("form-data") { Name = "\"" + name + "\"", FileName = file == null ? null : "\"" + file + "\"" };
-                form.Add(content);
-            };
-            foreach (Match hidden in Regex.Matches(page, "<input type=\"hidden\" name=\"(__VIEW[^\"]*)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
-                add(new StringContent(WebUtility.HtmlDecode(hidden.Groups[2].Value)), hidden.Groups[1].Value, null);
-            add(new StringContent("ctl00$Content$RadWizardImport"), "__EVENTTARGET", null);
-            add(new StringContent("next"), "__EVENTARGUMENT", null);
-            add(new ByteArrayContent(Encoding.UTF8.GetBytes("Name,Owner\r\nPC001,alice\r\nNOSUCH" + DateTime.Now.Ticks + ",bob\r\n")), "ctl00$Content$RadWizardImport$RadUpload1", "computers.csv");
-            var client = (HttpClient)typeof(Browser).GetField("client", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(browser);
-            page = client.PostAsync(import, form).Result.Content.ReadAsStringAsync().Result;
+            page = browser.PostFile(import, page, "ctl00$Content$RadWizardImport|next", "ctl00$Content$RadWizardImport$RadUpload1", "computers.csv",
+                Encoding.UTF8.GetBytes("Name,Owner\r\nPC001,alice\r\nNOSUCH" + DateTime.Now.Ticks + ",bob\r\n"));
             Assert.Contains("computers_", Browser.Text(page));
             browser.Post(import, page, "ctl00$Content$RadWizardImport|finish");
 
-            var list = client.PostAsync("/Webservice/DistSelection.asmx/GetResourceList", new StringContent("{}", Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
+            var list = browser.PostJson("/Webservice/DistSelection.asmx/GetResourceList", "{}");
             Assert.Contains("\"Name\":\"PC001\"", list);
             Assert.DoesNotContain("NOSUCH", list);
         }

@@ -23,7 +23,7 @@ namespace GarneRel.Tests
         {
             string name = "Pkg " + DateTime.Now.Ticks, url = "/pages/packages/publishpackage.aspx";
             var browser = Browser.Installed();
-            string page = Upload(url, SourcePage(browser, url), name + ".cmd");
+            string page = Upload(browser, url, SourcePage(browser, url), name + ".cmd");
             // The page's script adds the add program dialog's "Repair" and removes "Uninstall" on the client, then picks Repair:
             // the list's client state carries the changes.
             page = browser.Post(url, page, W + "RadComboBoxPrograms|", W + "RadComboBoxPrograms", "1", W + "RadTextBoxCommandLine", "setup.cmd /install",
@@ -44,7 +44,7 @@ namespace GarneRel.Tests
         {
             string name = "App" + DateTime.Now.Ticks, url = "/pages/packages/publishapplication.aspx";
             var browser = Browser.Installed();
-            string page = Upload(url, SourcePage(browser, url), name + ".cmd");
+            string page = Upload(browser, url, SourcePage(browser, url), name + ".cmd");
             Assert.Contains("value=\"" + name + ".cmd\"", page);
             page = browser.Post(url, page, W.TrimEnd('$') + "|finish", W + "RadDropDownTreeDP$EmbeddedTree$c", "0", W + "RadComboBoxDetection", "2",
                 W + "RadTextBoxKey", "SOFTWARE\\Acme\\" + name, W + "RadTextBoxEquals", "1.0", W + "RadTextBoxInstallCommand", name + ".cmd", W + "RadTextBoxManufacturer", "Acme");
@@ -63,14 +63,14 @@ namespace GarneRel.Tests
         {
             string name = "Bad " + DateTime.Now.Ticks, url = "/pages/packages/publishpackage.aspx";
             var browser = Browser.Installed();
-            string page = Upload(url, SourcePage(browser, url), name + ".cmd");
+            string page = Upload(browser, url, SourcePage(browser, url), name + ".cmd");
             string refused = browser.Post(url, page, W.TrimEnd('$') + "|finish", W + "RadTextBoxPackageName", name, W + "RadTextBoxCommandLine", "setup.cmd");
             Assert.Contains("No Distribution Points or groups selected!", Browser.Text(refused));
             refused = browser.Post(url, page, W.TrimEnd('$') + "|finish", W + "RadTextBoxPackageName", name, W + "RadTextBoxCommandLine", "setup.cmd", W + "distributionPointOptions$RadComboBoxDP$0", "on");
             Assert.Contains("The program 'Uninstall' does not have a command line defined.", Browser.Text(refused));
 
             url = "/pages/packages/publishapplication.aspx";
-            page = Upload(url, SourcePage(browser, url), name + ".cmd");
+            page = Upload(browser, url, SourcePage(browser, url), name + ".cmd");
             refused = browser.Post(url, page, W.TrimEnd('$') + "|finish", W + "RadDropDownTreeDP$EmbeddedTree$c", "0", W + "RadComboBoxDetection", "2", W + "RadTextBoxInstallCommand", "setup.cmd");
             Assert.Contains("Registry \"Key\" field is required and cannot be empty", Browser.Text(refused));
             Assert.Empty(PortalDatabase.Sql(Site, "SELECT PackageID FROM v_Package WHERE Name LIKE @p0", name + "%"));
@@ -116,29 +116,9 @@ namespace GarneRel.Tests
         }
 
         /// <summary>Picks a source file as the upload box does: the form posted back with the file, its target "RadAsyncUploadSource".</summary>
-        static string Upload(string url, string page, string fileName)
+        static string Upload(Browser browser, string url, string page, string fileName)
         {
-            var form = new MultipartFormDataContent();
-            foreach (Match input in Regex.Matches(page, "<input([^>]*)>"))
-            {
-                string a = input.Groups[1].Value, type = Attr(a, "type") ?? "text", name = Attr(a, "name");
-                if (name != null && (type == "hidden" || type == "text" || (type == "checkbox" || type == "radio") && a.Contains("checked")))
-                    form.Add(new StringContent(name == "__EVENTTARGET" ? "RadAsyncUploadSource" : WebUtility.HtmlDecode(Attr(a, "value") ?? "")), name);
-            }
-            foreach (Match select in Regex.Matches(page, "<select[^>]*name=\"([^\"]*)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
-            {
-                string value = Attr(Regex.Match(select.Groups[2].Value, "<option[^>]*selected[^>]*>").Value, "value") ?? Attr(Regex.Match(select.Groups[2].Value, "<option[^>]*>").Value, "value");
-                if (value != null) form.Add(new StringContent(value), select.Groups[1].Value);
-            }
-            form.Add(new ByteArrayContent(Encoding.ASCII.GetBytes("@echo setup\r\n")), W + "RadAsyncUploadSource", fileName);
-            using (var client = new HttpClient { BaseAddress = new Uri(Browser.InstalledUrl) })
-                return client.PostAsync(url, form).Result.Content.ReadAsStringAsync().Result;
-        }
-
-        static string Attr(string attributes, string name)
-        {
-            Match m = Regex.Match(attributes, "\\b" + name + "=\"([^\"]*)\"");
-            return m.Success ? m.Groups[1].Value : null;
+            return browser.PostFile(url, page, "RadAsyncUploadSource|", W + "RadAsyncUploadSource", fileName, Encoding.ASCII.GetBytes("@echo setup\r\n"));
         }
 
         /// <summary>The first row of a query, once the wizard's background thread has written it (the portal's Software row comes last).</summary>
