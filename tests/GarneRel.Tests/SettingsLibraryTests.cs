@@ -50,6 +50,8 @@ namespace GarneRel.Tests
         [Fact]
         public void S7_ComputerViewsAreDefinedWithAFilterAndListedEditedAndDeleted()
         {
+            // The preview lists the portal's computers, which the Caching Service's computer sync fills.
+            Browser.Sync("Computer");
             var browser = Browser.Installed();
             string name = "Site CM " + DateTime.Now.Ticks, form = S + "ComputerView_AddEdit.aspx", cond = C + "RadFilterQueryBuilder$ctl01$ctl01$";
             string page = browser.Get(form);
