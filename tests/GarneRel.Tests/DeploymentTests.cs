@@ -139,6 +139,8 @@ namespace GarneRel.Tests
             const string deployments = "SELECT a.AdvertisementID, a.OfferType, c.CollectionID FROM SMS_Advertisement a JOIN v_Collection c ON c.CollectionID = a.CollectionID WHERE c.Name = @p0 AND a.PackageID = 'PS100001' AND a.ProgramName = 'Install'";
             foreach (var old in Site(deployments, collection))
                 new Deployment().DeleteDeployment((string)old[0]);
+            // Package variables that other tests (OsdTests) give 7-Zip go too: with them Finish opens the variables dialog instead of deploying.
+            PortalDatabase.Sql(Browser.InstalledDb, "DELETE m FROM SoftwareToMetaData m JOIN Software s ON s.ID = m.FK_SoftwareID WHERE s.PackageID = 'PS100001'");
 
             var page = browser.Get(Wizard + "quick");
             AddSoftware(browser, page, "Igor Pavlov 7-Zip 19.00 English");
