@@ -34,18 +34,6 @@ namespace GarneRel.Tests
             return PortalDatabase.Sql(connection, sql, args).FirstOrDefault();
         }
 
-        /// <summary>Waits for a background thread of the portal to have written a row.</summary>
-        static object[] Await(string connection, string sql, params object[] args)
-        {
-            for (int i = 0; i < 60; i++)
-            {
-                var row = Row(connection, sql, args);
-                if (row != null) return row;
-                Thread.Sleep(500);
-            }
-            return null;
-        }
-
         static int AddOU(string name)
         {
             PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO OrganizationalUnit (Name, LDAPPath, Owner) VALUES (@p0, @p1, 'test')", name, "OU=" + name + ",DC=garne,DC=test");
@@ -58,7 +46,7 @@ namespace GarneRel.Tests
             string page = browser.Get(Add);
             browser.Post(Add, page, "ctl00$Content$RadButtonOK", "ctl00$Content$RadTextBoxName", name, "ctl00$Content$RadTextBoxMAC", Mac(),
                 "ctl00$Content$RadComboBoxOU", Browser.Option(page, "ctl00$Content$RadComboBoxOU", ou));
-            return Await(Browser.InstalledDb, "SELECT ID, ResourceID, MdtID FROM Computer WHERE Name = @p0 AND CMPresent = 1", name);
+            return PortalDatabase.Await(30, Browser.InstalledDb, "SELECT ID, ResourceID, MdtID FROM Computer WHERE Name = @p0 AND CMPresent = 1", name);
         }
 
         [Fact]
@@ -105,7 +93,7 @@ namespace GarneRel.Tests
 
             page = browser.Post(Add, page, "ctl00$Content$RadButtonOK", "ctl00$Content$RadTextBoxName", name, "ctl00$Content$RadTextBoxMAC", mac, "ctl00$Content$RadComboBoxOU", ouValue);
             Assert.Contains("RadClose(", page);
-            var computer = Await(Browser.InstalledDb, "SELECT ResourceID, MdtID, MACAddress FROM Computer WHERE Name = @p0 AND CMPresent = 1", name);
+            var computer = PortalDatabase.Await(30, Browser.InstalledDb, "SELECT ResourceID, MdtID, MACAddress FROM Computer WHERE Name = @p0 AND CMPresent = 1", name);
             Assert.NotNull(computer);
             Assert.Equal(computer[0].ToString(), Row(Site, "SELECT ResourceID FROM v_R_System WHERE Name0 = @p0", name)[0].ToString());
             Assert.Equal("OU=" + ou + ",DC=garne,DC=test", Row(Mdt, "SELECT MachineObjectOU FROM Settings WHERE Type = 'C' AND ID = @p0", computer[1])[0]);
@@ -135,7 +123,7 @@ namespace GarneRel.Tests
             page = browser.Get(Validate);
             Assert.DoesNotContain("disabled", Regex.Match(page, "<input[^>]*ButtonImport[^>]*>").Value);
             browser.Post(Validate, page, Button);
-            Assert.NotNull(Await(Browser.InstalledDb, "SELECT ResourceID FROM Computer WHERE Name = @p0 AND CMPresent = 1", name));
+            Assert.NotNull(PortalDatabase.Await(30, Browser.InstalledDb, "SELECT ResourceID FROM Computer WHERE Name = @p0 AND CMPresent = 1", name));
             Assert.NotNull(Row(Mdt, "SELECT ID FROM ComputerIdentity WHERE Description = @p0", name));
             PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM OrganizationalUnit WHERE Name = @p0", ou);
         }
@@ -178,7 +166,7 @@ namespace GarneRel.Tests
             for (int i = 0; i < 60 && Row(Site, "SELECT ResourceID FROM v_R_System WHERE Name0 = @p0", name) != null; i++)
                 Thread.Sleep(500);
             Assert.Null(Row(Site, "SELECT ResourceID FROM v_R_System WHERE Name0 = @p0", name));
-            Assert.NotNull(Await(Browser.InstalledDb, "SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM Computer WHERE Name = @p0)", name));
+            Assert.NotNull(PortalDatabase.Await(30, Browser.InstalledDb, "SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM Computer WHERE Name = @p0)", name));
         }
 
         [Fact]

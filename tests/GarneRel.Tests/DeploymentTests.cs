@@ -53,14 +53,6 @@ namespace GarneRel.Tests
 
         private static List<object[]> Site(string sql, params object[] args) { return PortalDatabase.Sql(SiteDatabase.ConnectionString, sql, args); }
 
-        /// <summary>Waits for a background deployment thread's effect in the site database.</summary>
-        private static bool Eventually(Func<bool> done)
-        {
-            for (var i = 0; i < 60 && !done(); i++)
-                Thread.Sleep(500);
-            return done();
-        }
-
         /// <summary>A new collection with a direct rule for the computer and a deployment of Notepad++ on it, through the portal's own classes.</summary>
         private static string DeployedCollection(string computer)
         {
@@ -101,13 +93,13 @@ namespace GarneRel.Tests
             page = browser.Post(Wizard + "standard", page, WizardControl + "|finish");
 
             Func<List<object[]>> deployed = () => Site("SELECT a.AdvertisementID FROM SMS_Advertisement a JOIN v_Collection c ON c.CollectionID = a.CollectionID WHERE c.Name = @p0 AND a.PackageID = 'PS100002' AND a.ProgramName = 'Install'", "Notepad++ Team Notepad++ 8.1 English Install");
-            Assert.True(Eventually(() => deployed().Count > 0));
+            Assert.True(PortalDatabase.Eventually(() => deployed().Count > 0));
             var collectionId = (string)Site("SELECT CollectionID FROM v_Collection WHERE Name = @p0", "Notepad++ Team Notepad++ 8.1 English Install")[0][0];
-            Assert.True(Eventually(() => IsMember(collectionId, "PC002")));
+            Assert.True(PortalDatabase.Eventually(() => IsMember(collectionId, "PC002")));
 
             // The status page shows the deployment's summary: its collection's member has sent no status yet.
             var deploymentId = (string)deployed()[0][0];
-            Assert.True(Eventually(() => Site("SELECT NumberTotal FROM v_DeploymentSummary WHERE DeploymentID = @p0 AND NumberTotal > 0", deploymentId).Count > 0));
+            Assert.True(PortalDatabase.Eventually(() => Site("SELECT NumberTotal FROM v_DeploymentSummary WHERE DeploymentID = @p0 AND NumberTotal > 0", deploymentId).Count > 0));
             var row = StatusRow(browser, deploymentId);
             Assert.Contains("value=\"Notepad++\"", row);
             Assert.Contains("value=\"Notepad++ Team Notepad++ 8.1 English Install\"", row);
@@ -154,10 +146,10 @@ namespace GarneRel.Tests
             page = browser.Post(Wizard + "quick", page, WizardControl + "|finish");
 
             // The template's purpose makes the deployment available, not required.
-            Assert.True(Eventually(() => Site(deployments, collection).Count > 0), Browser.Text(page));
+            Assert.True(PortalDatabase.Eventually(() => Site(deployments, collection).Count > 0), Browser.Text(page));
             var deployment = Site(deployments, collection)[0];
             Assert.Equal(2L, Convert.ToInt64(deployment[1]));
-            Assert.True(Eventually(() => IsMember((string)deployment[2], "PC001")));
+            Assert.True(PortalDatabase.Eventually(() => IsMember((string)deployment[2], "PC001")));
         }
 
         [Fact]
@@ -198,7 +190,7 @@ namespace GarneRel.Tests
             var page = browser.Get("/pages/distribution/clean.aspx?name=CM01");
             Assert.Contains(collectionId, Browser.Text(page));
             browser.Post("/pages/distribution/clean.aspx?name=CM01", page, "ctl00$Content$RadButtonClean");
-            Assert.True(Eventually(() => !IsMember(collectionId, "CM01")));
+            Assert.True(PortalDatabase.Eventually(() => !IsMember(collectionId, "CM01")));
         }
 
         [Fact]
@@ -212,7 +204,7 @@ namespace GarneRel.Tests
             page = browser.Post(clone, page, "", destination, "CM01");
             Assert.Contains(collectionId, Browser.Text(page.Substring(page.IndexOf("RadGridNewPackages"))));
             browser.Post(clone, page, "ctl00$Content$RadButtonClone");
-            Assert.True(Eventually(() => IsMember(collectionId, "CM01")));
+            Assert.True(PortalDatabase.Eventually(() => IsMember(collectionId, "CM01")));
         }
 
         [Fact]

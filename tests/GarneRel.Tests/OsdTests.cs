@@ -58,14 +58,6 @@ namespace GarneRel.Tests
             Assert.Empty(PortalDatabase.Sql(Mdt, "SELECT Value FROM ComputerVariables WHERE FK_ComputerID = 1 AND Variable = @p0", variable));
         }
 
-        /// <summary>The first row the query returns once a background thread of the portal has written it.</summary>
-        static object[] Await(string connection, string sql, params object[] args)
-        {
-            for (int i = 0; i < 240; i++, System.Threading.Thread.Sleep(500))
-                foreach (var row in PortalDatabase.Sql(connection, sql, args)) return row;
-            return null;
-        }
-
         /// <summary>
         /// A computer the test adds (with a primary user and an OU registered on the OU settings page) is reinstalled
         /// with the Standard Workstation role, whose 7-Zip package has a variable: the dialog first asks for an OU, then
@@ -86,7 +78,7 @@ namespace GarneRel.Tests
             string page = browser.Get(add);
             browser.Post(add, page, C + "RadButtonOK", C + "RadTextBoxName", name, C + "RadTextBoxMAC", "02:" + string.Join(":", BitConverter.GetBytes(DateTime.Now.Ticks).Take(5).Select(b => b.ToString("X2"))),
                 C + "RadComboBoxOU", Browser.Option(page, C + "RadComboBoxOU", ou + "Old"), C + "RadSearchBoxPrimaryUser", "CORP\\carol");
-            object[] computer = Await(Browser.InstalledDb, "SELECT ResourceID, MdtID FROM Computer WHERE Name = @p0 AND PrimaryUser = 'CORP\\carol'", name);
+            object[] computer = PortalDatabase.Await(120, Browser.InstalledDb, "SELECT ResourceID, MdtID FROM Computer WHERE Name = @p0 AND PrimaryUser = 'CORP\\carol'", name);
             // The computer has PXE-booted once: the site holds the PXE deployment it ran.
             PortalDatabase.Sql(Site, "INSERT INTO SMS_SystemAuxInfo (NetbiosName, AdvertisementID, LastPXEAdvertisementTime) VALUES (@p0, 'PS120001', GETDATE())", name);
 
@@ -104,8 +96,8 @@ namespace GarneRel.Tests
             Assert.Contains("CloseWindow();", browser.Post(window, variables, C + "RadToolBarResourcesFooter|click:2"));
             browser.Post(reinstall, page, C + "RadBtnSaveWithMetadata");
 
-            Assert.NotNull(Await(Site, "SELECT 1 FROM SMS_CollectionRuleDirect WHERE CollectionID = 'PS100010' AND ResourceID = @p0", computer[0]));
-            Assert.NotNull(Await(Site, "SELECT 1 FROM SMS_SystemAuxInfo WHERE NetbiosName = @p0 AND AdvertisementID IS NULL", name));
+            Assert.NotNull(PortalDatabase.Await(120, Site, "SELECT 1 FROM SMS_CollectionRuleDirect WHERE CollectionID = 'PS100010' AND ResourceID = @p0", computer[0]));
+            Assert.NotNull(PortalDatabase.Await(120, Site, "SELECT 1 FROM SMS_SystemAuxInfo WHERE NetbiosName = @p0 AND AdvertisementID IS NULL", name));
             Assert.Equal("sv", PortalDatabase.Sql(Site, "SELECT Value FROM SMS_MachineSettings_MachineVariables WHERE ResourceID = @p0 AND Name = @p1", computer[0], variable).Single()[0]);
             Assert.Equal(new object[] { "OU=New" + tag + ",DC=garne,DC=test", "garne.test", "YES", "sv", "Standard Workstation" }, PortalDatabase.Sql(Mdt, "SELECT MachineObjectOU, JoinDomain, OSInstall, " +
                 "(SELECT Value FROM ComputerVariables WHERE FK_ComputerID = s.ID AND Variable = @p1), (SELECT Role FROM Settings_Roles WHERE Type = 'C' AND ID = s.ID) FROM Settings s WHERE Type = 'C' AND ID = @p0", computer[1], variable).Single());

@@ -4,6 +4,7 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
+using System.Threading;
 using GarneRel.Core;
 
 // The tests share one SQL Server stand-in and the product's static settings: they run one at a time.
@@ -52,6 +53,25 @@ namespace GarneRel.Tests
                     }
             }
             return rows;
+        }
+
+        /// <summary>
+        /// Waits up to the given seconds for a background thread of the portal to have written what the query finds;
+        /// returns its first row, or null.
+        /// </summary>
+        public static object[] Await(int seconds, string connectionString, string sql, params object[] args)
+        {
+            for (int i = 0; i < seconds * 2; i++, Thread.Sleep(500))
+                foreach (var row in Sql(connectionString, sql, args)) return row;
+            return null;
+        }
+
+        /// <summary>Waits up to 30 seconds for a background thread's effect; returns whether it shows.</summary>
+        public static bool Eventually(Func<bool> done)
+        {
+            for (var i = 0; i < 60 && !done(); i++)
+                Thread.Sleep(500);
+            return done();
         }
 
         public static string Root

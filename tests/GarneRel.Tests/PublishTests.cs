@@ -32,7 +32,7 @@ namespace GarneRel.Tests
             page = browser.Post(url, page, W.TrimEnd('$') + "|finish", W + "RadTextBoxCommandLine", "setup.cmd /repair");
 
             Assert.Contains("RadClose('true')", page);
-            Assert.Equal(1, Wait(Browser.InstalledDb, "SELECT PackageTypeID FROM Software WHERE Name = @p0", name)[0]);
+            Assert.Equal(1, PortalDatabase.Await(30, Browser.InstalledDb, "SELECT PackageTypeID FROM Software WHERE Name = @p0", name)[0]);
             string id = (string)PortalDatabase.Sql(Site, "SELECT PackageID FROM SMS_Package WHERE Name = @p0 AND Manufacturer = 'Acme'", name).Single()[0];
             Assert.Equal(new[] { "Install|setup.cmd /install", "Repair|setup.cmd /repair" },
                 PortalDatabase.Sql(Site, "SELECT ProgramName, CommandLine FROM SMS_Program WHERE PackageID = @p0 ORDER BY ProgramName", id).Select(r => r[0] + "|" + r[1]));
@@ -50,7 +50,7 @@ namespace GarneRel.Tests
                 W + "RadTextBoxKey", "SOFTWARE\\Acme\\" + name, W + "RadTextBoxEquals", "1.0", W + "RadTextBoxInstallCommand", name + ".cmd", W + "RadTextBoxManufacturer", "Acme");
 
             Assert.Contains("RadClose('true')", page);
-            Assert.Equal(6000, Wait(Browser.InstalledDb, "SELECT PackageTypeID FROM Software WHERE Name = @p0", name)[0]);
+            Assert.Equal(6000, PortalDatabase.Await(30, Browser.InstalledDb, "SELECT PackageTypeID FROM Software WHERE Name = @p0", name)[0]);
             object[] app = PortalDatabase.Sql(Site, "SELECT ModelName, PackageID, NumberOfDeploymentTypes, SDMPackageXML FROM SMS_Application WHERE LocalizedDisplayName = @p0 AND IsLatest = 1", name).Single();
             Assert.Equal(1, app[2]);
             Assert.Contains("Acme", (string)app[3]);
@@ -121,16 +121,5 @@ namespace GarneRel.Tests
             return browser.PostFile(url, page, "RadAsyncUploadSource|", W + "RadAsyncUploadSource", fileName, Encoding.ASCII.GetBytes("@echo setup\r\n"));
         }
 
-        /// <summary>The first row of a query, once the wizard's background thread has written it (the portal's Software row comes last).</summary>
-        static object[] Wait(string connectionString, string sql, params object[] args)
-        {
-            for (int i = 0; i < 60; i++)
-            {
-                var rows = PortalDatabase.Sql(connectionString, sql, args);
-                if (rows.Count > 0) return rows[0];
-                Thread.Sleep(500);
-            }
-            throw new TimeoutException("No row for: " + sql);
-        }
     }
 }

@@ -56,13 +56,6 @@ namespace GarneRel.Tests
             return Regex.Match(row.Value, "<input[^>]*type=\"checkbox\"[^>]*name=\"([^\"]*)\"").Groups[1].Value;
         }
 
-        private static bool Eventually(Func<bool> condition)
-        {
-            for (var i = 0; i < 60 && !condition(); i++)
-                Thread.Sleep(500);
-            return condition();
-        }
-
         private static bool OnDistributionPoint(string packageId, string server)
         {
             return PortalDatabase.Sql(SiteDatabase.ConnectionString, "SELECT PackageID FROM SMS_DistributionPoint WHERE PackageID = @p0 AND ServerNALPath LIKE @p1", packageId, "%" + server + "%").Count > 0;
@@ -162,12 +155,12 @@ namespace GarneRel.Tests
             var page = browser.Get(url);
             Assert.Contains("DP02.corp.local Distribution Point PS1 Not targeted", Browser.Text(page));
             browser.Post(url, page, Content + "RadButtonLink", CheckBoxInRow(page, "DP02.corp.local"), "on");
-            Assert.True(Eventually(() => OnDistributionPoint(package.Item2, "DP02")));
+            Assert.True(PortalDatabase.Eventually(() => OnDistributionPoint(package.Item2, "DP02")));
 
             page = browser.Get(url);
             Assert.DoesNotContain("DP02.corp.local Distribution Point PS1 Not targeted", Browser.Text(page));
             browser.Post(url, page, Content + "RadButtonLink", CheckBoxInRow(page, "DP02.corp.local"), null);
-            Assert.True(Eventually(() => !OnDistributionPoint(package.Item2, "DP02")));
+            Assert.True(PortalDatabase.Eventually(() => !OnDistributionPoint(package.Item2, "DP02")));
         }
 
         [Fact]
@@ -179,7 +172,7 @@ namespace GarneRel.Tests
             var box = Regex.Match(page, "data-packageid=\"" + package.Item2 + "\"><input[^>]*name=\"([^\"]*)\"").Groups[1].Value;
             page = browser.Post("Pages/Packages/Replicate.aspx", page, Content + "RadButtonReplicate", box, "on", CheckBoxInRow(page, @"\\DP02.corp.local\"), "on");
             Assert.Contains("Content distribution is now running in the background.", Browser.Text(page));
-            Assert.True(Eventually(() => OnDistributionPoint(package.Item2, "DP02")));
+            Assert.True(PortalDatabase.Eventually(() => OnDistributionPoint(package.Item2, "DP02")));
             Assert.False(OnDistributionPoint(package.Item2, "CM01"));
         }
 
@@ -192,7 +185,7 @@ namespace GarneRel.Tests
             // The context menu posts its item's value; without a licence key the menu's items are shown disabled.
             page = browser.Post("Pages/Lists/Software.aspx", page, "$$RadMenu1_delete|true", Content + "HiddenFieldSelectedPackageIDs", package.Item2, Content + "HiddenFieldPackageID", package.Item2);
             Assert.Contains("The software is now being deleted", page);
-            Assert.True(Eventually(() => PortalDatabase.Sql(SiteDatabase.ConnectionString, "SELECT PackageID FROM SMS_Package WHERE PackageID = @p0", package.Item2).Count == 0));
+            Assert.True(PortalDatabase.Eventually(() => PortalDatabase.Sql(SiteDatabase.ConnectionString, "SELECT PackageID FROM SMS_Package WHERE PackageID = @p0", package.Item2).Count == 0));
             Browser.Sync("Software");
             Assert.Null(Scalar("SELECT ID FROM Software WHERE PackageID = @p0", package.Item2));
         }
