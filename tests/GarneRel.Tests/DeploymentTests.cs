@@ -74,6 +74,9 @@ namespace GarneRel.Tests
         {
             var browser = Browser.Installed();
             var page = browser.Get(Wizard + "standard");
+            // The software grid's Type filter keeps only the packages.
+            page = browser.Post(Wizard + "standard", page, WizardControl + "$RadComboBoxPackageType|", WizardControl + "$RadComboBoxPackageType", "1");
+            Assert.DoesNotContain("data-name=\"Deploy Windows 10\"", page);
             AddSoftware(browser, page, "Notepad++ Team Notepad++ 8.1 English");
             page = browser.Post(Wizard + "standard", page, WizardControl + "|next");
             Assert.Contains("Deploy to an existing collection", Browser.Text(page));

@@ -71,7 +71,6 @@ namespace GarneRel.UI.Pages.Distribution
                         RadGridPackages.DataSource = RestrictSoftwareItemTypes();
                     break;
             }
-            RadGridPackages.DataSource = null;
             RadGridPackages.DataBind();
         }
 
