@@ -93,12 +93,23 @@ namespace GarneRel.Tests
             page = browser.Post(Wizard + "standard", page, WizardControl + "$RadToolBarAssignmentSchedule|click:0", WizardControl + "$RadListBoxAssigmentSchedules$ClientState",
                 "{\"logEntries\":[{\"Type\":\"Insert\",\"Index\":0,\"Text\":\"" + schedule.Groups[1].Value + "\",\"Value\":\"" + schedule.Groups[2].Value + "\"}]}");
             Assert.Contains(schedule.Groups[1].Value, Browser.Text(page));
+            // With a package variable on Notepad++, Finish first asks for its value on the computer.
+            string variable = "DeployVar" + DateTime.Now.Ticks;
+            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO MetaData (Variable, ValueType, DefaultValue, Required, Description) VALUES (@p0, 'String', '', 1, '')", variable);
+            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO SoftwareToMetaData (FK_SoftwareID, FK_MetaDataID) SELECT (SELECT MIN(ID) FROM Software WHERE PackageID = 'PS100002'), ID FROM MetaData WHERE Variable = @p0", variable);
             page = browser.Post(Wizard + "standard", page, WizardControl + "|finish");
+            const string Variables = "/pages/distribution/assignmetadata.aspx";
+            var dialog = browser.Get(Variables);
+            var field = Regex.Match(dialog, @"name=""([^""]*RadTextStringValue[^""]*)""").Groups[1].Value;
+            Assert.Contains("CloseWindow();", browser.Post(Variables, dialog, "ctl00$Content$RadButtonOK", field, "C:\\Notes"));
+            page = browser.Post(Wizard + "standard", page, WizardControl + "|finish");
+            PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM SoftwareToMetaData WHERE FK_MetaDataID IN (SELECT ID FROM MetaData WHERE Variable = @p0)", variable);
 
             Func<List<object[]>> deployed = () => Site("SELECT a.AdvertisementID FROM SMS_Advertisement a JOIN v_Collection c ON c.CollectionID = a.CollectionID WHERE c.Name = @p0 AND a.PackageID = 'PS100002' AND a.ProgramName = 'Install'", "Notepad++ Team Notepad++ 8.1 English Install");
             Assert.True(PortalDatabase.Eventually(() => deployed().Count > 0));
             var collectionId = (string)Site("SELECT CollectionID FROM v_Collection WHERE Name = @p0", "Notepad++ Team Notepad++ 8.1 English Install")[0][0];
             Assert.True(PortalDatabase.Eventually(() => IsMember(collectionId, "PC002")));
+            Assert.Equal("C:\\Notes", Site("SELECT v.Value FROM SMS_MachineSettings_MachineVariables v JOIN v_R_System s ON s.ResourceID = v.ResourceID WHERE s.Name0 = 'PC002' AND v.Name = @p0", variable)[0][0]);
 
             // The status page shows the deployment's summary: its collection's member has sent no status yet.
             var deploymentId = (string)deployed()[0][0];

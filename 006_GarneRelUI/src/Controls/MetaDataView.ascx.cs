@@ -682,6 +682,10 @@ namespace GarneRel.UI.Controls
 
                     } //end items
 
+                    //Set for computer Model
+                    foreach (var md in ComputerPackageMetadata.GetMedatadaList((List<ComputerPackageMetadata>)HttpContext.Current.Session[Page.User.Identity.Name + "_computerPackagesMetadata"], (int)(this.ViewState["computerId"] ?? 0), packageId()))
+                        md.Value = ListEntry.GetFromItem(packageMetadata(), md).Value;
+
                     if (validationError == "")
                     {
                         this.gui.ShowNotification("Package Value has been registered.", GUI.RadAlertIconType.Information, Page, null, null);   
