@@ -49,6 +49,7 @@ namespace GarneRel.UI.Pages.Settings
             CheckBox wolCheck = ((CheckBox)this.RadPanelBarTemplate.FindItemByValue("General").FindControl("CheckBoxWOL"));
 
             RadComboBox msiLoggingOptionsBox = ((RadComboBox)this.RadPanelBarTemplate.FindItemByValue("MSI").FindControl("RadComboBoxMSILoggingOptions"));
+            CheckBox msiForce32bitCheck = ((CheckBox)this.RadPanelBarTemplate.FindItemByValue("MSI").FindControl("CheckBoxForce32bit"));
 
             RadComboBox installBehaviourBox = ((RadComboBox)this.RadPanelBarTemplate.FindItemByValue("UX").FindControl("RadComboBoxInstallBehaviour"));
             RadComboBox logonBehaviourBox = ((RadComboBox)this.RadPanelBarTemplate.FindItemByValue("UX").FindControl("RadComboBoxLogonBehaviour"));
@@ -160,13 +161,14 @@ namespace GarneRel.UI.Pages.Settings
                         tempItem.Selected = true;
 
                     //msi
-                    foreach (char option in profile.MSILoggingOptions)
+                    foreach (char option in profile.MSILoggingOptions.Substring(3))
                     {
                         RadComboBoxItem item = msiLoggingOptionsBox.FindItemByValue(option.ToString());
                         if (item != null)
                             item.Checked = true;
                     }
 
+                    msiForce32bitCheck.Checked = profile.Forcex86;
                     allowMeteredClientCheck.Checked = profile.AllowMeteredClientDownload;
                     allowRestartCheck.Checked = profile.AllowRestartAfterDeadline;
                     allowUninstallCheck.Checked = profile.AllowUninstallAfterDeadline;
@@ -201,13 +203,12 @@ namespace GarneRel.UI.Pages.Settings
 
             Core.DAL.PublishingProfileItem profile = null;
 
-            // For a new profile, AddNew takes the name here, and the name is never assigned
-            // afterwards, so renaming an existing profile has no effect.
             if (profileID > 0)
                 profile = Core.DAL.PublishingProfile.GetItem(profileID);
             else
                 profile = Core.DAL.PublishingProfile.AddNew(nameBox.Text);
 
+            profile.Name = nameBox.Text;
 
             profile.Priority = int.Parse(priorityBox.SelectedItem.Value);
             // Only 4 or 6 can come from the list, so a profile stored as 21 or 23 is saved back as
