@@ -79,9 +79,8 @@ namespace GarneRel.UI.Pages.Settings
                 item = DetectionScript.GetItem(scriptID);
                 if (item != null)
                 {
-                    // In edit mode the script type is not written back, so a change made in the
-                    // combo is not saved.
                     item.Name = RadTextBoxName.Text;
+                    item.Type = RadComboBoxScriptType.SelectedItem.Value;
                     item.Content = RadEditorScript.Content;
                     item.Owner = RadTextBoxOwner.Text;
                 }
