@@ -545,10 +545,8 @@ namespace GarneRel.UI.Pages.Settings
             {
                 var template = (ApplicationTemplateItem)ViewState["CurrentTemplate"];
 
-                if (template.Id == 0)
+                if (template.Id == 0 && RadTextBoxDTTechnology.Text.Trim() != string.Empty)
                 {
-                    // For a new template a record is created here, before the technology check, so
-                    // a later return leaves the created record in place.
                     template = ApplicationTemplate.AddNew(RadTextBoxName.Text);
                 }
                 else
