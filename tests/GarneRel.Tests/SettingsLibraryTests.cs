@@ -92,6 +92,11 @@ namespace GarneRel.Tests
             page = browser.Get(form + "?ID=" + id);
             Assert.Equal(name, Value(page, g + "RadTextBoxName"));
             Assert.Matches("name=\"" + Regex.Escape(g + "CheckBoxWOL") + "\"[^>]*checked", page);
+            // Saved again under a new name, the profile keeps its 32-bit choice and logging options.
+            Assert.True(Closed(browser.Post(form + "?ID=" + id, page, C + "ButtonSave", g + "RadTextBoxName", name + " renamed")));
+            Assert.Equal(name + " renamed", Scalar("SELECT Name FROM PublishingProfile WHERE ID = @p0", id));
+            Assert.True(Convert.ToBoolean(Scalar("SELECT Forcex86 FROM PublishingProfile WHERE ID = @p0", id)));
+            Assert.Equal("l*vv", Scalar("SELECT MSILoggingOptions FROM PublishingProfile WHERE ID = @p0", id));
         }
 
         [Fact]
@@ -263,6 +268,9 @@ namespace GarneRel.Tests
             string app = "AppT " + DateTime.Now.Ticks, form = S + "ApplicationTemplateWizard.aspx", w = C + "RadWizardPubWizard";
             string page = browser.Get(form);
             Assert.Contains("A name for the Application Template is required.", browser.Post(form, page, w + "|finish"));
+            page = browser.Post(form, page, w + "|finish", w + "$RadTextBoxName", app);
+            Assert.Contains("Deployment Type is required.", page);
+            Assert.Null(Scalar("SELECT ID FROM ApplicationTemplate WHERE TemplateName = @p0", app));
             page = browser.Post(form, page, w + "$RadComboBoxDTs|", w + "$RadComboBoxDTs", Browser.Option(page, w + "$RadComboBoxDTs", "Windows Installer"));
             Assert.True(Closed(browser.Post(form, page, w + "|finish", w + "$RadTextBoxName", app, w + "$RadTextBoxInstallProgram", "msiexec /i app.msi /q")));
             Assert.Equal("msiexec /i app.msi /q", Scalar("SELECT DeploymentTypeInstallProgram FROM ApplicationDeploymentTypeTemplate WHERE DeploymentTypeTechnology = 'Windows Installer' AND ApplicationTemplateId = (SELECT ID FROM ApplicationTemplate WHERE TemplateName = @p0)", app));
@@ -307,6 +315,9 @@ namespace GarneRel.Tests
             page = browser.Get(list);
             Assert.Matches(Regex.Escape(name) + "</td><td>PowerShell", page);
             Assert.Contains("DetectionScript_AddEdit.aspx?ID=" + id, browser.Post(list, page, Link(page, name, "Edit")));
+            page = browser.Get(form + "?ID=" + id);
+            Assert.True(Closed(browser.Post(form + "?ID=" + id, page, C + "RadButtonOK", C + "RadComboBoxScriptType", Browser.Option(page, C + "RadComboBoxScriptType", "JScript"))));
+            Assert.Equal("js", Scalar("SELECT Type FROM DetectionScript WHERE ID = @p0", id));
             page = browser.Post(list, browser.Get(list), Link(browser.Get(list), name, "Delete"));
             Assert.Contains("The Detection Script has been deleted!", page);
             Assert.Null(Scalar("SELECT ID FROM DetectionScript WHERE ID = @p0", id));
