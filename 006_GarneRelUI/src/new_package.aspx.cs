@@ -144,7 +144,7 @@ namespace
                 int packageType = 0;
 
                 //Initiate variables from user input
-                string rpID = DropDownListPackageShares.SelectedValue.ToString().Trim().ToUpper();
+                string rpID = DropDownListPackageShares.SelectedValue.ToString().Trim();
                 string lang = RadDropDownListLanguageAndCountry.Text;
                 string vendor = RadComboBoxVendors.Text.ToString().Trim();
                 string appName = TextBoxApplicationName.Text.ToString().Trim();

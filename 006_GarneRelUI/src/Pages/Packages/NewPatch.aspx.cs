@@ -177,9 +177,9 @@ namespace GarneRel.UI.Pages.Packages
                 string release;
                 string patch;
 
-                // Share, platform and language are upper-cased, while vendor, package and version
+                // Platform and language are upper-cased, while vendor, package and version
                 // keep their case.
-                repositoryShare = RadDropDownListPackageShares.SelectedValue.ToString().Trim().ToUpper();
+                repositoryShare = RadDropDownListPackageShares.SelectedValue.ToString().Trim();
                 platform = RadDropDownListPlatform.SelectedValue.ToString().Trim().ToUpper();
                 languageAndCountry = RadDropDownListLanguageAndCountry.SelectedValue.ToString().Trim().ToUpper();
                 vendor = RadDropDownListVendors.SelectedValue.ToString().Trim();

@@ -179,7 +179,7 @@ namespace GarneRel.UI.Pages.Packages
                 string release;
                 string packageName;
 
-                repositoryShare = RadDropDownListPackageShares.SelectedValue.ToString().Trim().ToUpper();
+                repositoryShare = RadDropDownListPackageShares.SelectedValue.ToString().Trim();
                 platform = RadDropDownListPlatform.SelectedValue.ToString().Trim().ToUpper();
                 languageAndCountry = RadDropDownListLanguageAndCountry.SelectedValue.ToString().Trim().ToUpper();
                 vendor = RadDropDownListVendors.SelectedValue.ToString().Trim();

@@ -21,7 +21,7 @@ IF NOT EXISTS (SELECT 1 FROM SystemPage WHERE Alias = 'fileexplorer')
 INSERT INTO SystemPage (ParentPageID, FK_SystemClassID, Alias, SysFile, Title, Description, Icon, SortIndex, Hidden) VALUES
 (@root, 0, 'fileexplorer', '/dialogs/fileexplorer.aspx', 'Browse Files', 'Choose a file in a package source folder', '', 100, 1)
 IF NOT EXISTS (SELECT 1 FROM Repository WHERE DefaultCreate = 1)
-INSERT INTO Repository (Name, RepPath, DefaultCreate, DefaultImport) VALUES ('Packages', '/PACKAGES', 1, 1)
+INSERT INTO Repository (Name, RepPath, DefaultCreate, DefaultImport) VALUES ('Packages', '/Packages', 1, 1)
 IF NOT EXISTS (SELECT 1 FROM LanguageAndCountry WHERE DefaultLAC = 1)
 INSERT INTO LanguageAndCountry (Value, DefaultLAC) VALUES ('EN-US', 1)
 END
