@@ -88,6 +88,8 @@ namespace GarneRel.Tests
             page = browser.Post("Pages/Lists/Software.aspx", page, Link(page, "RadToolBarSoftware", "Refresh"));
             Assert.Contains("Igor Pavlov 7-Zip 19.00 English", Browser.Text(page));
             Assert.Contains("Notepad++ Team Notepad++ 8.1 English", Browser.Text(page));
+            // 7-Zip's Distribution Points column counts the two distribution points that hold it.
+            Assert.Matches("<td>PS100001</td><td>Igor Pavlov</td><td>19.00</td><td>[^<]*</td><td>2</td>", page);
 
             page = browser.Post("Pages/Lists/Software.aspx", page, Link(page, "RadTabStripProperties", "Distribution Points"), Content + "HiddenFieldPackageID", "PS100001");
             var tab = Browser.Text(page).Substring(Browser.Text(page).IndexOf("Package ID N/A"));

@@ -156,7 +156,7 @@ namespace GarneRel.Core.DAL
                     // return null for such items.
                     if (packages.Any())
                     {
-                        var distPointCount = packages.First().Field<int>("DPCount");
+                        softwareItem.DPCount = packages.First().Field<int>("DPCount");
 
                         // Database values win. The deployment system fills in only the fields that
                         // are empty in the catalogue row.
