@@ -203,6 +203,8 @@ namespace GarneRel.Tests
             Assert.Contains("Deleted 2 Task Sequence Packages.", page);
             Assert.Empty(PortalDatabase.Sql(Site, "SELECT 1 FROM SMS_TaskSequencePackage WHERE PackageID IN (@p0, @p1)", a, b));
             Assert.Empty(Db("SELECT 1 FROM Software WHERE PackageID IN (@p0, @p1)", a, b));
+            // Each is deleted once: a second delete would log that it found the task sequence no more.
+            Assert.Empty(Db("SELECT Message FROM EventLog WHERE Message LIKE 'Failed to delete TaskSequence!%' AND (Message LIKE @p0 OR Message LIKE @p1)", "%" + a + "%", "%" + b + "%"));
         }
 
         [Fact]

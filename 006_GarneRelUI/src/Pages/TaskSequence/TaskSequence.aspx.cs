@@ -387,7 +387,7 @@ namespace GarneRel.UI.Pages.TaskSequence
             {
                 if (tp != null)
                 {
-                    Core.Threads.UnpublishPackageThread thread = new Core.Threads.UnpublishPackageThread(tsPackages);
+                    Core.Threads.UnpublishPackageThread thread = new Core.Threads.UnpublishPackageThread(new List<SoftwareItem> { tp });
                     thread.logUserName = this.Page.User.Identity.Name;
 
                     thread.Unpublish();
