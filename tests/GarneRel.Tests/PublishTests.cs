@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -23,20 +24,31 @@ namespace GarneRel.Tests
         {
             string name = "Pkg " + DateTime.Now.Ticks, url = "/pages/packages/publishpackage.aspx";
             var browser = Browser.Installed();
+            // The distribution points' update schedule, as the Schedule... button's dialog returns it to the page.
+            string dialog = "/pages/packages/schedule.aspx?caller=dpschedule", schedule = Regex.Match(browser.Post(dialog, browser.Get(dialog), "ctl00$Content$RadButtonOK",
+                "ctl00$Content$RadioListReccurrence", "custom", "ctl00$Content$TbDailyRecurEvery", "3"), "RadClose\\('\"([^$]*)\\$\\$").Groups[1].Value;
             string page = Upload(browser, url, SourcePage(browser, url), name + ".cmd");
             // The page's script adds the add program dialog's "Repair" and removes "Uninstall" on the client, then picks Repair:
             // the list's client state carries the changes.
             page = browser.Post(url, page, W + "RadComboBoxPrograms|", W + "RadComboBoxPrograms", "1", W + "RadTextBoxCommandLine", "setup.cmd /install",
                 W + "RadComboBoxPrograms$ClientState", "{\"logEntries\":[{\"Type\":\"Insert\",\"Index\":2,\"Text\":\"Repair\",\"Value\":\"repair\"},{\"Type\":\"Remove\",\"Index\":1}]}",
-                W + "RadTextBoxPackageName", name, W + "RadTextBoxManufacturer", "Acme", W + "RadTextBoxVersion", "1.0", W + "distributionPointOptions$RadComboBoxDP$0", "on");
+                W + "RadTextBoxPackageName", name, W + "RadTextBoxManufacturer", "Acme", W + "RadTextBoxVersion", "1.0", W + "distributionPointOptions$RadComboBoxDP$0", "on",
+                W + "distributionPointOptions$CheckBoxPackageUpdateDPOnSchedule", "on", W + "distributionPointOptions$HiddenDPScheduleUpdateValue", schedule);
             page = browser.Post(url, page, W.TrimEnd('$') + "|finish", W + "RadTextBoxCommandLine", "setup.cmd /repair");
 
             Assert.Contains("RadClose('true')", page);
             Assert.Equal(1, PortalDatabase.Await(30, Browser.InstalledDb, "SELECT PackageTypeID FROM Software WHERE Name = @p0", name)[0]);
-            string id = (string)PortalDatabase.Sql(Site, "SELECT PackageID FROM SMS_Package WHERE Name = @p0 AND Manufacturer = 'Acme'", name).Single()[0];
+            object[] package = PortalDatabase.Sql(Site, "SELECT PackageID, RefreshPkgSourceFlag, RefreshSchedule FROM SMS_Package WHERE Name = @p0 AND Manufacturer = 'Acme'", name).Single();
+            string id = (string)package[0];
+            Assert.Equal(true, package[1]);
+            Assert.NotEmpty((string)package[2]);
             Assert.Equal(new[] { "Install|setup.cmd /install", "Repair|setup.cmd /repair" },
                 PortalDatabase.Sql(Site, "SELECT ProgramName, CommandLine FROM SMS_Program WHERE PackageID = @p0 ORDER BY ProgramName", id).Select(r => r[0] + "|" + r[1]));
             Assert.Contains("CM01.corp.local", (string)PortalDatabase.Sql(Site, "SELECT ServerNALPath FROM SMS_DistributionPoint WHERE PackageID = @p0", id).Single()[0]);
+
+            // A zipped source whose Package.xml names each program's file: picking Uninstall shows its own file.
+            page = Upload(browser, url, SourcePage(browser, url), name + ".zip", Wrapped("install.cmd", "remove.cmd"));
+            Assert.Contains("value=\"remove.cmd\"", browser.Post(url, page, W + "RadComboBoxPrograms|", W + "RadComboBoxPrograms", "1"));
         }
 
         [Fact]
@@ -56,6 +68,15 @@ namespace GarneRel.Tests
             Assert.Contains("Acme", (string)app[3]);
             Assert.Equal("Script", PortalDatabase.Sql(Site, "SELECT Technology FROM SMS_DeploymentType WHERE AppModelName = @p0 AND IsLatest = 1", app[0]).Single()[0]);
             Assert.Equal(2, PortalDatabase.Sql(Site, "SELECT ServerNALPath FROM SMS_DistributionPoint WHERE PackageID = @p0", app[1]).Count);
+
+            // Detected by a folder instead: the rule names the folder the user gives.
+            page = Upload(browser, url, SourcePage(browser, url), name + "F.cmd");
+            page = browser.Post(url, page, W.TrimEnd('$') + "|finish", W + "RadDropDownTreeDP$EmbeddedTree$c", "0", W + "RadComboBoxDetection", "1",
+                W + "RadioButtonListFileSystem", "folder", W + "RadTextBoxFileOrFolder", @"C:\Program Files\Acme\" + name, W + "RadTextBoxInstallCommand", name + "F.cmd");
+            Assert.Contains("RadClose('true')", page);
+            string rule = (string)PortalDatabase.Await(30, Site, "SELECT SDMPackageXML FROM SMS_Application WHERE LocalizedDisplayName = @p0 AND IsLatest = 1", name + "F")?[0];
+            Assert.Contains(">Folder</Field>", rule);
+            Assert.Contains(">" + name + "</Field><Field Name=\"&lt;Path&gt;k__BackingField\" Type=\"System.String\">C:\\Program Files\\Acme</Field>", rule);
         }
 
         [Fact]
@@ -84,14 +105,18 @@ namespace GarneRel.Tests
             Assert.Contains("A program with the name 'Install' already exists", Browser.Text(browser.Post(url, page, "ctl00$Content$RadButtonOK", "ctl00$Content$RadTextBoxName", "Install")));
             Assert.Contains("RadClose('Repair')", browser.Post(url, page, "ctl00$Content$RadButtonOK", "ctl00$Content$RadTextBoxName", "Repair"));
 
-            // The dialog starts every schedule now; a day count of its own keeps this one's display text (its cache key) unique.
+            // The dialog starts every schedule now; its display text is the schedule's cache key, which saving the same schedule again replaces.
             url = "/pages/packages/schedule.aspx?caller=dpschedule";
             int days = new Random().Next(2, 5000);
             string closed = browser.Post(url, browser.Get(url), "ctl00$Content$RadButtonOK", "ctl00$Content$RadioListReccurrence", "custom", "ctl00$Content$TbDailyRecurEvery", days.ToString());
             Assert.Matches("RadClose\\('\"Occurs every " + days + " Days effective [^$]*\\$\\$instance of SMS_ST_RecurInterval [^$]*DaySpan = " + days + "; }\\$\\$dpschedule\"'\\)", closed);
+            closed = browser.Post(url, browser.Get(url), "ctl00$Content$RadButtonOK", "ctl00$Content$RadioListReccurrence", "custom", "ctl00$Content$TbDailyRecurEvery", days.ToString());
+            Assert.Contains("RadClose('\"Occurs every " + days + " Days effective ", closed);
 
             url = "/dialogs/programflag.aspx?value=16";
-            Assert.Contains("value=\"65552\"", browser.Post(url, browser.Get(url), "EVERYUSER|", "DEFAULT_PROGRAM", "on", "EVERYUSER", "on"));
+            page = browser.Post(url, browser.Get(url), "EVERYUSER|", "DEFAULT_PROGRAM", "on", "EVERYUSER", "on");
+            Assert.Contains("value=\"65552\"", page);
+            Assert.Contains("window.returnValue='65552'", browser.Post(url, page, "ButtonSubmit"));
         }
 
         [Fact]
@@ -116,9 +141,19 @@ namespace GarneRel.Tests
         }
 
         /// <summary>Picks a source file as the upload box does: the form posted back with the file, its target "RadAsyncUploadSource".</summary>
-        static string Upload(Browser browser, string url, string page, string fileName)
+        static string Upload(Browser browser, string url, string page, string fileName, byte[] content = null)
         {
-            return browser.PostFile(url, page, "RadAsyncUploadSource|", W + "RadAsyncUploadSource", fileName, Encoding.ASCII.GetBytes("@echo setup\r\n"));
+            return browser.PostFile(url, page, "RadAsyncUploadSource|", W + "RadAsyncUploadSource", fileName, content ?? Encoding.ASCII.GetBytes("@echo setup\r\n"));
+        }
+
+        /// <summary>A zipped source folder with the wrapper's Windows\Package.xml naming the file of each program.</summary>
+        static byte[] Wrapped(string install, string uninstall)
+        {
+            var zip = new MemoryStream();
+            using (var archive = new ZipArchive(zip, ZipArchiveMode.Create))
+            using (var writer = new StreamWriter(archive.CreateEntry("Windows/Package.xml").Open()))
+                writer.Write("<Package><Install><File>" + install + "</File></Install><Uninstall><File>" + uninstall + "</File></Uninstall></Package>");
+            return zip.ToArray();
         }
 
     }

@@ -24,7 +24,7 @@ namespace GarneRel.UI.Dialogs
                 label = "Program Flag";
 
             LabelProgramFlag.Text = label;
-            TextBoxProgramFlag.Text = selectedFlags;
+            if (!this.Page.IsPostBack) TextBoxProgramFlag.Text = selectedFlags;
 
             if (!this.Page.IsPostBack)
             {

@@ -1186,13 +1186,14 @@ namespace GarneRel.ConfigMgr
             {
                 string path = string.Empty;
                 string fileName = string.Empty;
+                string required = fum.DetectionType == AppDetection.FileOrFolder.eDetectionType.File ? fum.RequiredFile : fum.RequiredFolder;
 
-                // The required file is split at its last backslash into a folder and a name.
+                // The required file or folder is split at its last backslash into a folder and a name.
                 // Example: "C:\App\bin\app.exe" gives path "C:\App\bin" and name "app.exe". A
                 // value with no backslash makes LastIndexOf return -1, and Substring(0, -1)
                 // throws.
-                path = fum.RequiredFile.Substring(0, fum.RequiredFile.LastIndexOf(@"\"));
-                fileName = fum.RequiredFile.Substring(fum.RequiredFile.LastIndexOf(@"\") + 1);
+                path = required.Substring(0, required.LastIndexOf(@"\"));
+                fileName = required.Substring(required.LastIndexOf(@"\") + 1);
 
                 // detectionClause is always null here, so each setting is created without a
                 // parent.

@@ -720,7 +720,7 @@ namespace GarneRel.UI.Pages.Packages
                         }
                         else
                         {
-                            filename = SMSWrapper.ReadWrapperXMLElement(xmlPath, "Install", "File");
+                            filename = SMSWrapper.ReadWrapperXMLElement(xmlPath, e.Text, "File");
                         }
                         if (filename != string.Empty)
                         {

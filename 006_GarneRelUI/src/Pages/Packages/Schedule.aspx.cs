@@ -326,7 +326,7 @@ namespace GarneRel.UI.Pages.Packages
                 var tokens = Core.Caching.GetCustom("ScheduleTokens", Page.User.Identity.Name) as Dictionary<string, Microsoft.ConfigurationManagement.ManagementProvider.IResultObject>;
                 if (tokens == null) tokens = new Dictionary<string, Microsoft.ConfigurationManagement.ManagementProvider.IResultObject>();
 
-                tokens.Add(displayString, schOnce.GetScheduleToken());
+                tokens[displayString] = schOnce.GetScheduleToken();
 
                 Core.Caching.AddCustom("ScheduleTokens", Page.User.Identity.Name, tokens);
                 GUI.CloseRadWindow(Page, displayString + "$$" + str + "$$" +caller, true);
@@ -352,7 +352,7 @@ namespace GarneRel.UI.Pages.Packages
                 var tokens = Core.Caching.GetCustom("ScheduleTokens", Page.User.Identity.Name) as Dictionary<string, Microsoft.ConfigurationManagement.ManagementProvider.IResultObject>;
                 if (tokens == null) tokens = new Dictionary<string, Microsoft.ConfigurationManagement.ManagementProvider.IResultObject>();
 
-                tokens.Add(displayString, schWeekly.GetScheduleToken());
+                tokens[displayString] = schWeekly.GetScheduleToken();
 
                 Core.Caching.AddCustom("ScheduleTokens", Page.User.Identity.Name, tokens);
 
@@ -382,7 +382,7 @@ namespace GarneRel.UI.Pages.Packages
                     var tokens = Core.Caching.GetCustom("ScheduleTokens", Page.User.Identity.Name) as Dictionary<string, Microsoft.ConfigurationManagement.ManagementProvider.IResultObject>;
                     if (tokens == null) tokens = new Dictionary<string, Microsoft.ConfigurationManagement.ManagementProvider.IResultObject>();
 
-                    tokens.Add(displayString, schMonthlyByDate.GetScheduleToken());
+                    tokens[displayString] = schMonthlyByDate.GetScheduleToken();
 
                     Core.Caching.AddCustom("ScheduleTokens", Page.User.Identity.Name, tokens);
 
@@ -400,7 +400,7 @@ namespace GarneRel.UI.Pages.Packages
                     var tokens = Core.Caching.GetCustom("ScheduleTokens", Page.User.Identity.Name) as Dictionary<string, Microsoft.ConfigurationManagement.ManagementProvider.IResultObject>;
                     if (tokens == null) tokens = new Dictionary<string, Microsoft.ConfigurationManagement.ManagementProvider.IResultObject>();
 
-                    tokens.Add(displayString, schMonthlyLastDay.GetScheduleToken());
+                    tokens[displayString] = schMonthlyLastDay.GetScheduleToken();
 
                     Core.Caching.AddCustom("ScheduleTokens", Page.User.Identity.Name, tokens);
 
@@ -420,7 +420,7 @@ namespace GarneRel.UI.Pages.Packages
                     var tokens = Core.Caching.GetCustom("ScheduleTokens", Page.User.Identity.Name) as Dictionary<string, Microsoft.ConfigurationManagement.ManagementProvider.IResultObject>;
                     if (tokens == null) tokens = new Dictionary<string, Microsoft.ConfigurationManagement.ManagementProvider.IResultObject>();
 
-                    tokens.Add(displayString, schMonthlyByWeedday.GetScheduleToken());
+                    tokens[displayString] = schMonthlyByWeedday.GetScheduleToken();
 
                     Core.Caching.AddCustom("ScheduleTokens", Page.User.Identity.Name, tokens);
 
@@ -459,7 +459,7 @@ namespace GarneRel.UI.Pages.Packages
                 var tokens = Core.Caching.GetCustom("ScheduleTokens", Page.User.Identity.Name) as Dictionary<string, Microsoft.ConfigurationManagement.ManagementProvider.IResultObject>;
                 if (tokens == null) tokens = new Dictionary<string, Microsoft.ConfigurationManagement.ManagementProvider.IResultObject>();
 
-                tokens.Add(displayString, schdailyCustom.GetScheduleToken());
+                tokens[displayString] = schdailyCustom.GetScheduleToken();
 
                 Core.Caching.AddCustom("ScheduleTokens", Page.User.Identity.Name, tokens);
 

@@ -201,7 +201,7 @@ namespace GarneRel.UI.Controls.Wizards.Views
         #endregion
         public bool IsPackageTemplateView { get; set; }
 
-        public bool IsSwPackageView { get; set; }
+        public bool IsSwPackageView { get { return ViewState["IsSwPackageView"] as bool? ?? false; } set { ViewState["IsSwPackageView"] = value; } }
 
         public bool IsLoadTemplate { get; set; }
 
