@@ -152,6 +152,10 @@ namespace GarneRel.Tests
             Assert.Equal(1, Convert.ToInt32(Scalar("SELECT Value FROM SecurityGroupPermissions WHERE FK_SecurityGroupID = @p0 AND Name = 'AllowADDeployment'", id)));
             Assert.Equal(-1, Convert.ToInt32(Scalar("SELECT Value FROM SecurityGroupPermissions WHERE FK_SecurityGroupID = @p0 AND Name = 'PackageDeploymentLimitAmount'", id)));
             Assert.Equal(1, Convert.ToInt32(Scalar("SELECT Permissions FROM SecurityClassPermission s JOIN SystemClass c ON c.ID = s.FK_SystemClassID WHERE s.FK_SecurityGroupID = @p0 AND c.Alias = 'computer'", id)));
+            // A top-level area, such as a Browse area, is saved as a nested one is.
+            string browse = Regex.Match(page, "value=\"(\\d+)\" /><a[^>]*>BrowseComputers<").Groups[1].Value;
+            browser.Post(form, page, C + "RadToolBarUpper$ctl00$RadComboBoxSecurityGroupsButtonSaveButton", C + "RadTreeViewAreas$c", browse);
+            Assert.Equal(1, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM PageAreaToSecurityGroup p JOIN PageArea a ON a.ID = p.FK_PageAreaID WHERE p.FK_SecurityGroupID = @p0 AND a.Area = 'BrowseComputers'", id)));
             foreach (string table in new[] { "PageAreaToSecurityGroup", "SecurityGroupPermissions", "SecurityClassPermission" })
                 PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM " + table + " WHERE FK_SecurityGroupID = @p0", id);
             PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM SecurityGroup WHERE ID = @p0", id);

@@ -526,8 +526,7 @@ namespace GarneRel.UI.Pages.Settings
         }
 
         /// <summary>
-        /// Only tree levels 1 and 2 are synchronised with the mapping table. Root nodes are never
-        /// added or removed here.
+        /// The root nodes and tree levels 1 and 2 are synchronised with the mapping table.
         /// </summary>
         private void SavePageAreaSecurity()
         {
@@ -537,6 +536,17 @@ namespace GarneRel.UI.Pages.Settings
             // Loop all rootnodes
             foreach (Telerik.Web.UI.RadTreeNode rootPageAreaNode in RadTreeViewAreas.Nodes)
             {
+                // Root nodes, such as every Browse area, are saved as their children are
+                var rootNodeInDb = allowedAreas.Where(x => x.FK_PageAreaID == int.Parse(rootPageAreaNode.Value)).FirstOrDefault();
+                if (rootPageAreaNode.CheckState == Telerik.Web.UI.TreeNodeCheckState.Checked)
+                {
+                    if (rootNodeInDb == null) PageAreaToSecurityGroup.AddNew(int.Parse(rootPageAreaNode.Value), currentGroupID);
+                }
+                else if (rootNodeInDb != null)
+                {
+                    var removeItem = PageAreaToSecurityGroup.GetItem(int.Parse(rootPageAreaNode.Value), currentGroupID);
+                    if (removeItem != null) removeItem.Delete();
+                }
                 // Loop all level1 childnodes in rootnode
                 foreach (Telerik.Web.UI.RadTreeNode level1PageAreaNode in rootPageAreaNode.Nodes)
                 {
