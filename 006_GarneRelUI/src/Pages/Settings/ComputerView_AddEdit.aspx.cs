@@ -126,6 +126,8 @@ namespace GarneRel.UI.Pages.Settings
             if (allowedComputers == null)
             {
                 allowedComputers = GarneRel.Core.GlobalSettings.PortalComputerList();                
+                // The computer view web service lists these names for the same user.
+                Caching.AddCustom("ComputerViewComputers", Page.User.Identity.Name, allowedComputers);
             }
             try
             {
