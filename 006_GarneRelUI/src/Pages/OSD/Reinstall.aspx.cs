@@ -465,9 +465,10 @@ namespace GarneRel.UI.Pages.OSD
         {
             primaryUser = RadSearchBoxPrimaryUser.Text;
 
-            // The typed text must equal a portal user's UniqueName exactly. If it does not,
-            // including when it is empty, nothing is reinstalled and no message is shown.
-            if (GarneRel.Core.GlobalSettings.PortalUserList().Any(x => x.UniqueName == primaryUser))
+            // An empty box, such as the one hidden when several computers are chosen, sets no
+            // primary user. Typed text must equal a portal user's UniqueName exactly; if it does
+            // not, nothing is reinstalled and no message is shown.
+            if (string.IsNullOrEmpty(primaryUser) || GarneRel.Core.GlobalSettings.PortalUserList().Any(x => x.UniqueName == primaryUser))
             {
                 string siteServer = Settings.ConfigMgr_Server;
                 string colID = DrpDwnLstCollection.SelectedValue;
