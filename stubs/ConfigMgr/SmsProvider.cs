@@ -314,6 +314,8 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                     if (e == null) row[prop] = item;
                     else foreach (string c in columns[arrayTable].Keys.Where(c => !row.ContainsKey(c)))
                             row[c] = e.Values.ContainsKey(c) || !c.EndsWith("ID", StringComparison.OrdinalIgnoreCase) ? Value(e, c) : e.Values[c] = "{" + Guid.NewGuid().ToString().ToUpperInvariant() + "}";
+                    // SMS_MachineVariable has Name for its key: a later item of the same name replaces the earlier one.
+                    if (Is(arrayTable, "SMS_MachineSettings_MachineVariables")) Exec("DELETE FROM [" + arrayTable + "] WHERE " + KeyWhere(keys, 1) + " AND [Name] = @p0", new[] { row["Name"] }.Concat(keyValues.Select((x, i) => ToColumn(arrayTable, keys[i], x))).ToArray());
                     Insert(arrayTable, row);
                 }
             }
