@@ -97,6 +97,25 @@ namespace GarneRel.Tests
             Assert.NotNull(computer);
             Assert.Equal(computer[0].ToString(), Row(Site, "SELECT ResourceID FROM v_R_System WHERE Name0 = @p0", name)[0].ToString());
             Assert.Equal("OU=" + ou + ",DC=garne,DC=test", Row(Mdt, "SELECT MachineObjectOU FROM Settings WHERE Type = 'C' AND ID = @p0", computer[1])[0]);
+
+            // With a role whose package (7-Zip) has a variable, OK first asks for its value; the next OK adds the computer with it.
+            Browser.Sync("Software");
+            string variable = "AddVar" + DateTime.Now.Ticks, other = Name("WSVAR"), window = "Pages/OSD/AssignMetaDataComputer.aspx", toolbar = "ctl00$Content$RadToolBarResourcesFooter";
+            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO MetaData (Variable, ValueType, DefaultValue, Required, Description) VALUES (@p0, 'String', 'en', 1, '')", variable);
+            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO SoftwareToMetaData (FK_SoftwareID, FK_MetaDataID) SELECT (SELECT MIN(ID) FROM Software WHERE PackageID = 'PS100001'), ID FROM MetaData WHERE Variable = @p0", variable);
+            page = browser.Get(Add);
+            page = browser.Post(Add, page, "", "ctl00$Content$RadListBoxRoles", Browser.Option(page, "ctl00$Content$RadListBoxRoles", "Standard Workstation"), "ctl00$Content$RadListBoxRoles$transfer", "Add");
+            string[] form = { "ctl00$Content$RadTextBoxName", other, "ctl00$Content$RadTextBoxMAC", Mac(), "ctl00$Content$RadComboBoxOU", ouValue };
+            page = browser.Post(Add, page, "ctl00$Content$RadButtonOK", form);
+            Assert.Contains("add_load(ShowAssignPackageVariableForm)", page);
+            string variables = browser.Get(window);
+            string box = Regex.Match(variables, Regex.Escape(variable) + ".*?name=\"([^\"]*RadTextStringValue[^\"]*)\"", RegexOptions.Singleline).Groups[1].Value;
+            variables = browser.Post(window, variables, toolbar + "|click:0", box, "fi");
+            Assert.Contains("CloseWindow();", browser.Post(window, variables, toolbar + "|click:1"));
+            Assert.Contains("RadClose(", browser.Post(Add, page, "ctl00$Content$RadButtonOK", form));
+            object resource = PortalDatabase.Await(30, Browser.InstalledDb, "SELECT ResourceID FROM Computer WHERE Name = @p0 AND CMPresent = 1", other)[0];
+            Assert.NotNull(PortalDatabase.Await(30, Site, "SELECT 1 FROM SMS_MachineSettings_MachineVariables WHERE ResourceID = @p0 AND Name = @p1 AND Value = 'fi'", resource, variable));
+            PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM SoftwareToMetaData WHERE FK_MetaDataID IN (SELECT ID FROM MetaData WHERE Variable = @p0)", variable);
             PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM OrganizationalUnit WHERE Name = @p0", ou);
         }
 

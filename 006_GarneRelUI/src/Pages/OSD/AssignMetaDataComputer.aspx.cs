@@ -163,12 +163,18 @@ namespace GarneRel.UI.Pages.OSD
 				// the computer here.
 				if (btnSender.CommandArgument == "saveall") {
 					MetaDataView1.SaveAllMetadataToLocalCollection();                    
+					// The view holds its own copy of the values; they go back to the session list
+					// the computer dialog creates the computer from.
+					foreach (var entry in MetaDataView1.packageMetadata())
+						GarneRel.Core.DAL.MetaData.ListEntry.GetFromItem(GarneRel.Core.DAL.MetaData.ComputerPackageMetadata.GetMedatadaList((List<GarneRel.Core.DAL.MetaData.ComputerPackageMetadata>)Session[Page.User.Identity.Name + "_computerPackagesMetadata"], 0, entry.PackageId), entry).Value = entry.Value;
 				} else if (btnSender.CommandArgument == "addcomputer") {
 					// The window closes only once every variable has a value, otherwise the user
 					// is told what is missing.
-					if ( MetaDataView1.AllMetadataLocalCollectionIsSet())
+					if ( MetaDataView1.AllMetadataLocalCollectionIsSet()) {
+						// The computer dialog reads this flag on its next OK and then creates the computer.
+						Session[Session["SelectedComputerName"] + "_PackageVariablesSet"] = "true";
 						Page.ClientScript.RegisterStartupScript(GetType(), "key", "<script type='text/javascript'>CloseWindow();</script>", false);
-					else
+					} else
 						gui.ShowNotification("set all Set Package variables before creating the computer!", RadAlertIconType.Error, Page);
 
 				} 
