@@ -865,7 +865,7 @@ namespace GarneRel.MDT
         }
 
         /// <summary>
-        /// Gets computer ids linked to the specified role ID.
+        /// Gets the ConfigMgr resource ids of the computers linked to the specified role ID.
         /// </summary>
         /// <param name="roleId">Role Id</param>
         /// <returns>A datatable.</returns>
@@ -874,7 +874,18 @@ namespace GarneRel.MDT
             // The ID is compared as a quoted string, so the server converts it implicitly to the
             // column type. A non-numeric roleId raises a conversion error.
             string SQLQuery = " select ComputerIdentity.ID from ComputerIdentity join Settings_Roles on ComputerIdentity.ID= Settings_Roles.ID join RoleIdentity on RoleIdentity.Role=Settings_Roles.Role where RoleIdentity.ID='" + EscapeSqlValue(roleId) + "'";
-            return SqlHelper.ExecuteDataTable(SQLQuery);
+            DataTable computers = SqlHelper.ExecuteDataTable(SQLQuery);
+            // The query gives MDT's own computer IDs; each becomes the ResourceID of the portal
+            // computer with that MDT ID, or 0 when no computer in ConfigMgr has it.
+            IList<ComputerItem> portalComputers = GarneRel.Core.DAL.Computer.GetAll();
+            foreach (DataRow computer in computers.Rows)
+            {
+                string resourceId = "0";
+                foreach (ComputerItem item in portalComputers)
+                    if (item.MdtID == (int)computer["ID"] && item.ResourceID != string.Empty) resourceId = item.ResourceID;
+                computer["ID"] = resourceId;
+            }
+            return computers;
         }
 
         /// <summary>
