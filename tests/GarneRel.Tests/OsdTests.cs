@@ -51,6 +51,9 @@ namespace GarneRel.Tests
             Assert.Contains("Value was saved.", page);
             Assert.Equal("de", Db("SELECT Value FROM [CM_PS1].dbo.SMS_MachineSettings_MachineVariables WHERE ResourceID = 16777224 AND Name = @p0", variable).Single()[0]);
             Assert.Equal("de", PortalDatabase.Sql(Mdt, "SELECT Value FROM ComputerVariables WHERE FK_ComputerID = 1 AND Variable = @p0", variable).Single()[0]);
+            page = browser.Post(url, page, Field(page, variable, "$ctl01") + "|", Field(page, variable, "RadTextStringValue00000000-0000-0000-0000-000000000000"), "fr");
+            Assert.Equal("fr", Db("SELECT Value FROM [CM_PS1].dbo.SMS_MachineSettings_MachineVariables WHERE ResourceID = 16777224 AND Name = @p0", variable).Single()[0]);
+            Assert.Equal("fr", PortalDatabase.Sql(Mdt, "SELECT Value FROM ComputerVariables WHERE FK_ComputerID = 1 AND Variable = @p0", variable).Single()[0]);
 
             page = browser.Post(url, page, Field(page, variable, "$ctl02") + "|");
             Assert.Contains("Variable was deleted from Configuration Manager.", page);
@@ -101,6 +104,19 @@ namespace GarneRel.Tests
             Assert.Equal("sv", PortalDatabase.Sql(Site, "SELECT Value FROM SMS_MachineSettings_MachineVariables WHERE ResourceID = @p0 AND Name = @p1", computer[0], variable).Single()[0]);
             Assert.Equal(new object[] { "OU=New" + tag + ",DC=garne,DC=test", "garne.test", "YES", "sv", "Standard Workstation" }, PortalDatabase.Sql(Mdt, "SELECT MachineObjectOU, JoinDomain, OSInstall, " +
                 "(SELECT Value FROM ComputerVariables WHERE FK_ComputerID = s.ID AND Variable = @p1), (SELECT Role FROM Settings_Roles WHERE Type = 'C' AND ID = s.ID) FROM Settings s WHERE Type = 'C' AND ID = @p0", computer[1], variable).Single());
+
+            // Chosen together with a second computer, it is reinstalled without a primary user (the box is hidden).
+            page = browser.Get(add);
+            browser.Post(add, page, C + "RadButtonOK", C + "RadTextBoxName", name + "B", C + "RadTextBoxMAC", "02:" + string.Join(":", BitConverter.GetBytes(DateTime.Now.Ticks).Take(5).Select(b => b.ToString("X2"))),
+                C + "RadComboBoxOU", Browser.Option(page, C + "RadComboBoxOU", ou + "Old"));
+            object second = PortalDatabase.Await(120, Browser.InstalledDb, "SELECT ResourceID FROM Computer WHERE Name = @p0 AND CMPresent = 1", name + "B")[0];
+            browser = Browser.Installed();
+            page = browser.Get("Pages/Lists/Computers.aspx");
+            browser.Post("Pages/Lists/Computers.aspx", page, "$$RadMenu1_reinstall|true", C + "HiddenFieldSelectedResourceID", second.ToString(), C + "HiddenFieldSelectedResourceIDs", computer[0] + "," + second);
+            page = browser.Get(reinstall);
+            Assert.DoesNotContain("RadSearchBoxPrimaryUser", page);
+            browser.Post(reinstall, page, C + "ButtonReinstall", C + "DrpDwnLstCollection", "PS100010", C + "DrpDwnLstOU", Browser.Option(page, C + "DrpDwnLstOU", ou + "Old"), C + "CheckBoxAllowInstall", "on");
+            Assert.NotNull(PortalDatabase.Await(60, Site, "SELECT 1 FROM SMS_CollectionRuleDirect WHERE CollectionID = 'PS100010' AND ResourceID = @p0", second));
         }
 
         [Fact]
@@ -122,13 +138,26 @@ namespace GarneRel.Tests
             browser.Post(edit, page, Regex.Match(page, "name=\"([^\"]*RadButton1)\"").Groups[1].Value, Regex.Match(page, "name=\"([^\"]*TextBoxName)\"").Groups[1].Value, name + " renamed");
             Assert.Equal(name + " renamed", PortalDatabase.Sql(Mdt, "SELECT Role FROM RoleIdentity WHERE ID = @p0", id).Single()[0]);
 
+            // The role's computer (MDT computer 1, ResourceID 16777224) gets the variables of the package added to it.
+            string variable = "RoleVar" + DateTime.Now.Ticks, window = "Pages/OSD/AssignMetaDataRole.aspx", toolbar = "ctl00$Content$RadToolBarResourcesFooter";
+            Db("INSERT INTO MetaData (Variable, ValueType, DefaultValue, Required, Description) VALUES (@p0, 'String', 'en', 1, '')", variable);
+            Db("INSERT INTO SoftwareToMetaData (FK_SoftwareID, FK_MetaDataID) SELECT (SELECT MIN(ID) FROM Software WHERE PackageID = 'PS100001'), ID FROM MetaData WHERE Variable = @p0", variable);
+            PortalDatabase.Sql(Mdt, "INSERT INTO Settings_Roles (Type, ID, Sequence, Role) VALUES ('C', 1, @p0, @p1)", 1000 + id, name + " renamed");
             string manage = "Pages/OSD/Role_Manage.aspx?ID=" + id;
             page = browser.Get(manage);
             string filter = Regex.Match(page, "name=\"([^\"]*RadGridSourcePackages\\$[^\"]*\\$)Filter_packageID\"").Groups[1].Value;
             page = browser.Post(manage, page, filter + "Filter_packageID", filter + "FilterTextBox_packageID", "PS100001");
             page = browser.Post(manage, page, Field(page, "PS100001", "RadButtonAdd"));
-            page = browser.Post(manage, page, Regex.Match(page, "name=\"([^\"]*RadBtnSave)\"").Groups[1].Value);
+            string saved = browser.Post(manage, page, Regex.Match(page, "name=\"([^\"]*RadBtnSave)\"").Groups[1].Value);
+            Assert.Contains("add_load(showRadWindowAssignMetaDataRole)", saved);
+            string variables = browser.Get(window);
+            variables = browser.Post(window, variables, toolbar + "|click:1", Field(variables, variable, "RadTextStringValue00000000-0000-0000-0000-000000000000"), "nb", toolbar + "$ctl00$CheckBox1", "on");
+            Assert.Contains("CloseWindow();", browser.Post(window, variables, toolbar + "|click:2"));
+            browser.Post(manage, saved, Regex.Match(saved, "name=\"([^\"]*RadBtnSaveWithMetadata)\"").Groups[1].Value);
             Assert.Equal("PS100001:Install", PortalDatabase.Sql(Mdt, "SELECT Packages FROM RolePackages WHERE ID = @p0", id).Single()[0]);
+            Assert.Equal("nb", PortalDatabase.Sql(Site, "SELECT Value FROM SMS_MachineSettings_MachineVariables WHERE ResourceID = 16777224 AND Name = @p0", variable).Single()[0]);
+            PortalDatabase.Sql(Mdt, "DELETE FROM Settings_Roles WHERE Type = 'C' AND ID = 1 AND Sequence = @p0", 1000 + id);
+            Db("DELETE FROM SoftwareToMetaData WHERE FK_MetaDataID IN (SELECT ID FROM MetaData WHERE Variable = @p0)", variable);
 
             page = browser.Get("Pages/OSD/Role.aspx");
             Assert.Contains(name + " renamed", Browser.Text(page));
