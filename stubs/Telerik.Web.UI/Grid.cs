@@ -114,6 +114,8 @@ namespace Telerik.Web.UI
         public ITemplate NestedViewTemplate { get; set; }
         public GridDataItem ParentItem { get; internal set; }
         public GridCommandItemSettings CommandItemSettings { get; } = new GridCommandItemSettings();
+        [PersistenceMode(PersistenceMode.InnerProperty), TemplateContainer(typeof(GridCommandItem))]
+        public ITemplate CommandItemTemplate { get; set; }
         public GridSortExpressionCollection SortExpressions { get { return _sort; } }
 
         public string Name { get; set; }
@@ -473,9 +475,10 @@ namespace Telerik.Web.UI
             var item = new GridCommandItem(this) { ID = id };
             var cell = new TableCell { ColumnSpan = span };
             item.Cells.Add(cell);
-            if (CommandItemSettings.ShowAddNewRecordButton)
+            CommandItemTemplate?.InstantiateIn(cell);
+            if (CommandItemTemplate == null && CommandItemSettings.ShowAddNewRecordButton)
                 cell.Controls.Add(new LinkButton { Text = CommandItemSettings.AddNewRecordText, CommandName = RadGrid.InitInsertCommandName, CausesValidation = false });
-            if (CommandItemSettings.ShowRefreshButton)
+            if (CommandItemTemplate == null && CommandItemSettings.ShowRefreshButton)
             {
                 cell.Controls.Add(new LiteralControl(" "));
                 cell.Controls.Add(new LinkButton { Text = CommandItemSettings.RefreshText, CommandName = RadGrid.RebindGridCommandName, CausesValidation = false });

@@ -132,8 +132,9 @@ namespace GarneRel.Tests
             const string add = "Pages/Reports/Report_Add.aspx";
             const string tree = "ctl00$Content$RadTreeViewSSRSReports";
             string page = browser.Get(add);
-            foreach (string folder in new[] { "ConfigMgr_PS1", "Hardware - General" })
-                page = browser.Post(add, page, Node(page, tree, folder).Replace("|click:", "|expand:"));
+            // The tree offers the catalog's reports under its root, and no folder.
+            Assert.Contains(">All Configuration Manager Reports<", page);
+            Assert.DoesNotContain("Hardware - General", page);
             page = browser.Post(add, page, Node(page, tree, "Computers with a specific operating system"));
             browser.Post(add, page, "ctl00$Content$RadButtonOK");
             int id = Convert.ToInt32(Db("SELECT ID FROM Report WHERE ItemID = @p0 AND Path = '/ConfigMgr_PS1/Hardware - General/Computers with a specific operating system'", itemId).Single()[0]);
@@ -162,8 +163,6 @@ namespace GarneRel.Tests
             const string add = "Pages/Reports/Report_Add.aspx";
             const string tree = "ctl00$Content$RadTreeViewSSRSReports";
             string page = browser.Get(add);
-            foreach (string folder in new[] { "ConfigMgr_PS1", "Software Distribution - Collections" })
-                page = browser.Post(add, page, Node(page, tree, folder).Replace("|click:", "|expand:"));
             page = browser.Post(add, page, Node(page, tree, "Maintenance windows available to a specified client"));
             page = browser.Post(add, page, "ctl00$Content$RadButtonOK");
             Assert.Contains("Selected Report is already registered in database", page);
@@ -281,6 +280,8 @@ namespace GarneRel.Tests
                 browser.Get(url);
                 Assert.EndsWith(url, browser.Landed, StringComparison.OrdinalIgnoreCase);
             }
+            // The dashboard's header and title come from its site map node.
+            Assert.Matches("<title>\\s*Dashboard\\s*</title>", browser.Get("Pages/Dashboard/Index.aspx"));
             var client = new HttpClient { BaseAddress = new Uri(Browser.InstalledUrl) };
             string answer = client.PostAsync("Webservice/Notification.asmx/HasActiveNotifications", new StringContent("{\"userName\":\"nobody\"}", Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
             Assert.Equal("{\"d\":false}", answer);

@@ -253,9 +253,11 @@ namespace GarneRel.Tests
         {
             var browser = Browser.Installed();
             string before = browser.Get(S + "SoftwareOrder.aspx");
-            string page = browser.Post(S + "SoftwareOrder.aspx", before, C + "ButtonSave", C + "TextBoxCurrency", "EUR", C + "TextBoxAdministratorEmail", "alice@garne.test");
+            string page = browser.Post(S + "SoftwareOrder.aspx", before, C + "ButtonSave", C + "TextBoxCurrency", "EUR", C + "TextBoxAdministratorEmail", "alice@garne.test",
+                C + "TextBoxStatusMailSubject", "Order approved");
             Assert.Contains("Settings saved!", page);
             Assert.Contains("<Currency>EUR</Currency>", File.ReadAllText(Path.Combine(Browser.InstalledWeb, "Configuration.xml")));
+            Assert.Equal("Order approved", Scalar("SELECT LocalizedString FROM MailTemplateString WHERE Type = 'approve' AND LCID = 1033 AND EnglishString = '%MailSubject%'"));
             browser.Post(S + "SoftwareOrder.aspx", before, C + "ButtonSave");
 
             string subject = "Test " + DateTime.Now.Ticks;

@@ -186,7 +186,9 @@ namespace GarneRel.Tests
             Assert.Contains("Settings saved!", page);
             Assert.Contains("<DisabledSiteServers>CM01.corp.local</DisabledSiteServers>", Config());
             Assert.DoesNotContain("PS1", Browser.Text(browser.Get(S + "OSDTemplate_AddEdit.aspx")));
-            page = browser.Post(form, browser.Get(form), C + "ButtonSave", box, "on");
+            page = browser.Get(form);
+            page = browser.Post(form, page, Regex.Match(page, "__doPostBack\\(&#39;([^&]*)&#39;,&#39;&#39;\\)\">Save changes<").Groups[1].Value + "|", box, "on");
+            Assert.Contains("Settings saved!", page);
             Assert.DoesNotContain("<DisabledSiteServers>CM01.corp.local</DisabledSiteServers>", Config());
         }
 
@@ -220,12 +222,11 @@ namespace GarneRel.Tests
             string name = "OU " + DateTime.Now.Ticks, path = "OU=Domain Controllers,DC=garne,DC=test", form = S + "OU_AddEdit.aspx", list = S + "OU.aspx", ad = S + "ADBrowser.aspx";
             Assert.Equal("Name must be specified.\nLDAP Path must be specified.", Notice(browser.Post(form, browser.Get(form), C + "ButtonSubmit"), "Name must"));
 
-            object domainId = Scalar("SELECT ID FROM Domain WHERE NetBiosName = 'GARNE'");
-            string domainForm = S + "Domain_AddEdit.aspx" + (domainId == null ? "" : "?ID=" + domainId);
-            Assert.Contains("RadClose()", browser.Post(domainForm, browser.Get(domainForm), C + "ButtonSubmit", C + "RadTextBoxDomainName", "garne.test",
-                C + "RadTextBoxNetbiosDomainName", "GARNE", C + "RadTextBoxAdmin", "GARNE\\Administrator", C + "RadTextBoxPassword", "Passw0rd!"));
-            Assert.Contains("showRadwindowAdbrowser('garne.test')", browser.Post(form, browser.Get(form), C + "RadTextBoxBrowse"));
-            string page = browser.Get(ad + "?id=" + Scalar("SELECT ID FROM Domain WHERE NetBiosName = 'GARNE'"));
+            RegisterDomain(browser);
+            string page = browser.Post(form, browser.Get(form), C + "RadTextBoxBrowse");
+            Assert.Contains("showRadwindowAdbrowser('garne.test')", page);
+            // The form's script opens the AD browser at the address it builds for that domain.
+            page = browser.Get(Regex.Match(page, "radopen\\(\"/([^\"]*)\" \\+ ids\\[domain\\]").Groups[1].Value + Regex.Match(page, "\"garne\\.test\": (\\d+)").Groups[1].Value);
             Assert.Contains("Browsing Active Directory for the domain 'garne.test'", page);
             page = browser.Post(ad, page, C + "RadTreeViewAD|expand:" + Node(page, "CN=Computers"));
             Assert.Contains("CN=WS01", Browser.Text(page));
@@ -243,6 +244,15 @@ namespace GarneRel.Tests
             Assert.Contains("Permissions.aspx?type=I", browser.Post(list, page, "$$RadMenuOU_permissions|true", C + "HiddenFieldSelectedID", id.ToString()));
             Assert.Contains("The Organizational Unit has been deleted.", browser.Post(list, page, "$$RadMenuOU_delete|true", C + "HiddenFieldSelectedID", id.ToString()));
             Assert.Null(Scalar("SELECT ID FROM OrganizationalUnit WHERE ID = @p0", id));
+        }
+
+        /// <summary>Registers the directory's domain garne.test (GARNE) with its administrator's credentials through the domain form.</summary>
+        internal static void RegisterDomain(Browser browser)
+        {
+            object domainId = Scalar("SELECT ID FROM Domain WHERE NetBiosName = 'GARNE'");
+            string domainForm = S + "Domain_AddEdit.aspx" + (domainId == null ? "" : "?ID=" + domainId);
+            Assert.Contains("RadClose()", browser.Post(domainForm, browser.Get(domainForm), C + "ButtonSubmit", C + "RadTextBoxDomainName", "garne.test",
+                C + "RadTextBoxNetbiosDomainName", "GARNE", C + "RadTextBoxAdmin", "GARNE\\Administrator", C + "RadTextBoxPassword", "Passw0rd!"));
         }
 
         /// <summary>The index path of the AD browser's tree node with this text, as its expand and click links post it.</summary>

@@ -121,6 +121,14 @@ namespace GarneRel.Tests
                 PortalDatabase.Sql(Browser.InstalledDb, "SELECT Owner, Description, Price, SoftwareOrder, ApprovalMethod FROM Software WHERE ID = @p0", package.Item1).Single());
             Assert.NotNull(Scalar("SELECT ID FROM SoftwareToCategory WHERE FK_SoftwareID = @p0 AND FK_CategoryID = @p1", package.Item1, categoryId));
             Assert.Contains("Software Order is enabled for this package", Browser.Text(browser.Get(url)));
+
+            // An approver typed as DOMAIN\user is looked up in the directory at the controller of the registered domain.
+            SettingsSiteTests.RegisterDomain(browser);
+            var so = Content + "SoftwareOrder_userControl$";
+            page = browser.Post(url, browser.Get(url), so + "CheckBoxEnableApprovers|", so + "CheckBoxEnableApprovers", "on");
+            page = browser.Post(url, page, so + "ButtonAddUser", so + "RadSearchBoxPrimaryUser", @"GARNE\carol");
+            Assert.DoesNotContain("could not be located in AD", page);
+            Assert.Contains(@"GARNE\carol", Browser.Text(page));
         }
 
         [Fact]

@@ -10,11 +10,11 @@ namespace GarneRel.Reporting
     public static class Query
     {
         /// <summary>
-        /// Folders and reports of the catalog (ItemID, Name, ParentID); the root item has no ParentID.
+        /// The reports of the catalog (type 2) as children of its root item, which has no ParentID (ItemID, Name, ParentID).
         /// </summary>
         public static DataTable GetReports()
         {
-            return Fill("SELECT ItemID, Name, ParentID FROM dbo.Catalog WHERE Type IN (1, 2) ORDER BY Name", null);
+            return Fill("SELECT c.ItemID, c.Name, r.ItemID AS ParentID FROM dbo.Catalog c LEFT JOIN dbo.Catalog r ON r.ParentID IS NULL AND c.ParentID IS NOT NULL WHERE c.Type = 2 OR c.ParentID IS NULL ORDER BY c.Name", null);
         }
 
         /// <summary>

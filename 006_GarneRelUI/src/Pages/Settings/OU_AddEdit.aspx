@@ -2,9 +2,10 @@
 <asp:Content ID="ContentMain" ContentPlaceHolderID="Content" runat="server">
     <telerik:RadCodeBlock ID="RadCodeBlock1" runat="server">
         <script type="text/javascript">
-            // Opens the AD browser for the chosen domain; the path clicked there comes back through the session.
+            // Opens the AD browser for the chosen domain, by its ID; the path clicked there comes back through the session.
             function showRadwindowAdbrowser(domain) {
-                radopen("/Pages/Settings/ADBrowser.aspx?domain=" + encodeURIComponent(domain), "RadwindowAdbrowser");
+                var ids = {<% foreach (GarneRel.Core.DAL.DomainItem d in GarneRel.Core.DAL.Domain.GetAll()) { %>"<%= HttpUtility.JavaScriptStringEncode(d.Name) %>": <%= d.Id %>, <% } %>};
+                radopen("/Pages/Settings/ADBrowser.aspx?id=" + ids[domain], "RadwindowAdbrowser");
             }
             function OnAdBrowserClose(sender, args) { __doPostBack("", ""); }
         </script>

@@ -15,6 +15,7 @@ INSERT INTO SystemClass (Name, Alias, ClassPermissions, InstancePermissions, Pag
 ('Task Sequence Deployment Templates', 'tasksequencedeploymenttemplate', 31, 31, 31), ('Task Sequence Templates', 'tasksequencetemplate', 31, 31, 31),
 ('Users', 'users', 31, 31, 31), ('User Views', 'userview', 31, 31, 31)
 INSERT INTO SystemPage (ParentPageID, FK_SystemClassID, Alias, SysFile, Title, Description, Icon, SortIndex, Hidden) VALUES (0, 0, 'root', '/default.aspx', 'Home', '', '', 0, 0)
+INSERT INTO SystemPage (ParentPageID, FK_SystemClassID, Alias, SysFile, Title, Description, Icon, SortIndex, Hidden) SELECT ID, 0, 'dashboard', '/pages/dashboard/index.aspx', 'Dashboard', 'Overview of the portal', '', 1, 0 FROM SystemPage WHERE Alias = 'root'
 INSERT INTO PageArea (AreaType, Area, Description, ParentArea, Position) VALUES
 ('Browse', 'BrowseDashboard', 'Dashboard', 0, 1), ('Browse', 'BrowseComputers', 'Computers', 0, 2), ('Browse', 'BrowseUsers', 'Users', 0, 3),
 ('Browse', 'BrowseSoftware', 'Software', 0, 4), ('Browse', 'BrowseTS', 'Task Sequences', 0, 5), ('Browse', 'BrowseDeployments', 'Deployments', 0, 6),
@@ -48,6 +49,7 @@ SELECT @p = ID FROM PageArea WHERE Area = 'NewTS'
 INSERT INTO PageArea (AreaType, Area, Description, ParentArea, Position) VALUES ('New', 'NewSoftwareTaskSequence', 'Software Task Sequence', @p, 1), ('New', 'NewOSDTaskSequence', 'OSD Task Sequence', @p, 2)
 INSERT INTO MailTemplateString (Type, LCID, EnglishString, LocalizedString) VALUES
 ('request', 1033, '%MailSubject%', 'Software order request'), ('request', 1033, 'Hello', 'Hello'),
+('approve', 1033, '%MailSubject%', 'Software order approved'),
 ('request', 1033, 'The following software has been ordered by', 'The following software has been ordered by'), ('request', 1033, 'Software description', 'Software description'),
 ('request', 1033, 'Approve/Decline Orders', 'Approve/Decline Orders'), ('status', 1033, '%MailSubject%', 'Software order status'), ('status', 1033, 'Hello', 'Hello'),
 ('status', 1033, 'Your software order has been handled', 'Your software order has been handled'),
