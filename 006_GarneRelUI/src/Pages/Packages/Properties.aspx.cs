@@ -480,7 +480,7 @@ namespace GarneRel.UI.Pages.Packages
                 
                 if (checkBoxApprovalMethod.Checked)
                 {
-                    // Allowing reorder selects UniqueApprover; otherwise Standard is used.
+                    // Allowing reorder selects ApproverRequiredButReorderWithNoApprove; otherwise ApproverRequired is used.
                     if (enableReorder.Checked) { item.ApprovalMethod = (byte)ApprovalMethod.ApproverRequiredButReorderWithNoApprove; }
                     else { item.ApprovalMethod = (byte)ApprovalMethod.ApproverRequired; }
 
@@ -500,7 +500,7 @@ namespace GarneRel.UI.Pages.Packages
                             string suffix = item_test.Text.Substring(item_test.Text.IndexOf("@") + 1);
 
                             // The code and the suffix are checked in separate queries. The
-                            // approver used is then found by the item's Value as email, and
+                            // approver used is then found by the item's Value as full name, and
                             // indexing [0] needs at least one match.
                             if ((Approver.GetItemsByField(ApproverItem.Field.Username, CodeEngine.Framework.QueryBuilder.Enums.Comparison.Equals, processCode).Count > 0) &&
                                 (Approver.GetItemsByField(ApproverItem.Field.Domain, CodeEngine.Framework.QueryBuilder.Enums.Comparison.Equals, suffix).Count > 0))
