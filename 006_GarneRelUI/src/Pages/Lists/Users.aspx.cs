@@ -1039,7 +1039,7 @@ namespace GarneRel.UI.Pages.Lists
                         Caching.FlushUserCache(Page.User.Identity.Name);
                         break;
                     case "uda":
-                        gui.OpenRadWindow("/pages/uda/uda_edit.aspx?resourceid=" + userItem.ResourceID + "&name=" + userItem.Name + "&resourcetype=" + "4", 650, 540, "Edit User Device Affinity", true, WindowBehaviors.Resize | WindowBehaviors.Close | WindowBehaviors.Move, false, Page);
+                        gui.OpenRadWindow("/pages/uda/uda_edit.aspx?resourceid=" + userItem.ResourceID + "&name=" + userItem.Name + "&resourcetype=" + ((int)PortalResourceType.TargetUsers).ToString(), 650, 540, "Edit User Device Affinity", true, WindowBehaviors.Resize | WindowBehaviors.Close | WindowBehaviors.Move, false, Page);
                         break;
                 }
             }
