@@ -2129,7 +2129,8 @@ namespace GarneRel.Core
         }
 
         /// <summary>
-        /// Lists the names of the .sql files in the setup folder under the web root. This needs
+        /// Lists the names of the .sql files in the setup folder under the web root, in name order (dbSeed.sql,
+        /// whose root page the other seeds' pages hang under, first) whatever order the file system keeps. This needs
         /// ASP.NET hosting, because otherwise MapPath gives null and DirectoryInfo throws.
         /// </summary>
         public static List<string> GetDatabaseScripts()
@@ -2140,6 +2141,7 @@ namespace GarneRel.Core
             {
                 getDatabaseScripts.Add(file.Name);
             }
+            getDatabaseScripts.Sort(StringComparer.Ordinal);
             return getDatabaseScripts;
         }
         /// <summary>
