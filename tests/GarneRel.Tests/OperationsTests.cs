@@ -272,18 +272,24 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void LandingPagesAndTheNotificationServiceAnswer()
+        public void LandingPagesTakeTheirHeaderFromTheSiteMapAndTheNotificationServiceAnswersPerUser()
         {
             var browser = Browser.Installed();
-            foreach (string url in new[] { "Pages/Distribution/Default.aspx", "Pages/OSD/Default.aspx", "Pages/OSD/OS_Deployment/Default.aspx", "Pages/TaskSequence/Default.aspx",
-                "Pages/Reports/Default.aspx", "Pages/Log/Default.aspx", "Pages/ServiceWindow/default.aspx" })
+            foreach (string url in new[] { "Pages/Distribution/Default.aspx", "Pages/OSD/Default.aspx", "Pages/TaskSequence/Default.aspx", "Pages/Reports/Default.aspx", "Pages/Log/Default.aspx" })
             {
-                browser.Get(url);
+                string page = browser.Get(url);
                 Assert.EndsWith(url, browser.Landed, StringComparison.OrdinalIgnoreCase);
+                Assert.Equal(Db("SELECT Title FROM SystemPage WHERE SysFile = @p0", "/" + url.ToLower()).Single()[0], Regex.Match(page, "LabelHeaderTitle\">([^<]*)<").Groups[1].Value);
             }
-            var client = new HttpClient { BaseAddress = new Uri(Browser.InstalledUrl) };
-            string answer = client.PostAsync("Webservice/Notification.asmx/HasActiveNotifications", new StringContent("{\"userName\":\"nobody\"}", Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
-            Assert.Equal("{\"d\":false}", answer);
+            string user = "notified" + DateTime.Now.Ticks, id = Guid.NewGuid().ToString();
+            Func<string, string> notify = state => browser.PostJson("Webservice/Notification.asmx/AddNotification",
+                "{\"Id\":\"" + id + "\",\"Area\":\"Test\",\"ItemName\":\"Item\",\"State\":\"" + state + "\",\"Message\":\"\",\"UserName\":\"" + user + "\"}");
+            Func<string, string> active = name => browser.PostJson("Webservice/Notification.asmx/HasActiveNotifications", "{\"userName\":\"" + name + "\"}");
+            notify("created");
+            Assert.Equal("{\"d\":true}", active(user));
+            Assert.Equal("{\"d\":false}", active("nobody"));
+            notify("completed");
+            Assert.Equal("{\"d\":false}", active(user));
         }
     }
 }

@@ -129,12 +129,21 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W7_PackageDefinitionReportsItsFixedDefinitionFileMissing()
+        public void W7_PackageDefinitionListsTheElementsOfItsDefinitionFile()
         {
-            // The page reads one fixed developer file (C:\Development\Wrapper.xml), which no install has.
-            string page = Browser.Text(Browser.Installed().Get("pages/packages/packagedefinition.aspx"));
-            Assert.Contains("Error loading page.", page);
-            Assert.Contains("Development/Wrapper.xml", page);
+            // The page reads one fixed developer file, C:\Development\Wrapper.xml, which no install has; Mono reads that
+            // name as a path under the web server's working folder, the repository root (scripts/start-portal.sh).
+            string drive = Path.Combine(PortalDatabase.Root, "C:"), file = Path.Combine(drive, "Development", "Wrapper.xml"), element = "Detect" + DateTime.Now.Ticks;
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, "<Package><" + element + " /><Install>setup.exe</Install></Package>");
+            try
+            {
+                Assert.Contains(element + " Install", Browser.Text(Browser.Installed().Get("pages/packages/packagedefinition.aspx")));
+            }
+            finally
+            {
+                Directory.Delete(drive, true);
+            }
         }
 
         [Fact]

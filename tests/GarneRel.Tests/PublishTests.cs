@@ -98,8 +98,14 @@ namespace GarneRel.Tests
         public void NewMenuOpensThePublishWizards()
         {
             var browser = Browser.Installed();
-            Assert.Contains("'/pages/packages/publishpackage.aspx','Create New Software Package'", browser.Get("/pages/dashboard/index.aspx?action=create-software-package"));
-            Assert.Contains("'/pages/packages/publishapplication.aspx','Create New Software Application'", browser.Get("/pages/dashboard/index.aspx?action=create-software-application"));
+            // Each action opens its wizard, and the page then posts back to its bare path, so that a postback opens none.
+            foreach (var wizard in new[] { new[] { "create-software-package", "'/pages/packages/publishpackage.aspx','Create New Software Package','950px','630px'" },
+                new[] { "create-software-application", "'/pages/packages/publishapplication.aspx','Create New Software Application','950px','540px'" } })
+            {
+                string page = browser.Get("Pages/Dashboard/Index.aspx?action=" + wizard[0]);
+                Assert.Contains(wizard[1], page);
+                Assert.Contains("action=\"/Pages/Dashboard/Index.aspx\"", page);
+            }
         }
 
         /// <summary>The wizard's first page with a new software source of its own chosen.</summary>

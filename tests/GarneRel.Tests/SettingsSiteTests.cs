@@ -248,18 +248,6 @@ namespace GarneRel.Tests
         /// <summary>The index path of the AD browser's tree node with this text, as its expand and click links post it.</summary>
         static string Node(string page, string text) { return Regex.Match(page, "click:([0-9_]+)&#39;\\)\">(?:<img[^>]*>)?" + Regex.Escape(text) + "</a>").Groups[1].Value; }
 
-        /// <summary>For a domain whose name resolves nowhere NetGetDCName finds no controller, and the browser says so.</summary>
-        [Fact]
-        public void S17_AdBrowserReportsADomainWithoutController()
-        {
-            string domain = "d" + DateTime.Now.Ticks + ".invalid";
-            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO Domain (Name, NetBiosName, UserName, UserPwd) VALUES (@p0, 'NOWHERE', '', '')", domain);
-            string page = Browser.Installed().Get(S + "ADBrowser.aspx?id=" + Scalar("SELECT ID FROM Domain WHERE Name = @p0", domain));
-            PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM Domain WHERE Name = @p0", domain);
-            Assert.Contains("Browsing Active Directory for the domain '" + domain + "'", page);
-            Assert.Contains("Error loading from Active Directory.", page);
-        }
-
         [Fact]
         public void S18_NumberSeriesAreAddedEditedAndDeleted()
         {

@@ -214,12 +214,18 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void PackagesLandingPageAndTabPageRender()
+        public void PackagesLandingPageTakesItsHeaderFromTheSiteMapAndTheTabPageOpensTheTabItNames()
         {
             var browser = Browser.Installed();
-            Assert.Contains("License key is missing", Browser.Text(browser.Get("Pages/Packages/Default.aspx")));
+            string page = browser.Get("Pages/Packages/Default.aspx");
             Assert.Equal("/Pages/Packages/Default.aspx", browser.Landed);
-            Assert.Contains("Package Program", Browser.Text(browser.Get("Pages/Packages/Packages.aspx?tabid=program")));
+            Assert.Equal(PortalDatabase.Sql(Browser.InstalledDb, "SELECT Title FROM SystemPage WHERE SysFile = '/pages/packages/default.aspx'").Single()[0], Regex.Match(page, "LabelHeaderTitle\">([^<]*)<").Groups[1].Value);
+            foreach (var tab in new[] { new[] { "package", "Package", "RagPageViewPackage" }, new[] { "program", "Program", "RadPageViewProgram" } })
+            {
+                page = browser.Get("Pages/Packages/Packages.aspx?tabid=" + tab[0]);
+                Assert.Equal(tab[1], Regex.Match(page, "font-weight:bold;\"><a[^>]*>([^<]*)<").Groups[1].Value);
+                Assert.Equal(tab[2], Regex.Match(page, "id=\"ctl00_Content_(\\w+PageView\\w+)\">").Groups[1].Value);
+            }
         }
     }
 }

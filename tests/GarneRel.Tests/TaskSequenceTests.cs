@@ -238,15 +238,28 @@ namespace GarneRel.Tests
         public void NewMenuOpensTheSoftwareAndOsdWizards()
         {
             var browser = Browser.Installed();
-            Assert.Contains("'/Pages/TaskSequence/TSSoftwareWizard.aspx','New Software Task Sequence'", browser.Get("Pages/Dashboard/Index.aspx?action=create-software-task-sequence"));
-            Assert.Contains("'/Pages/TaskSequence/TSOSDWizard.aspx','New OSD Task Sequence'", browser.Get("Pages/Dashboard/Index.aspx?action=create-osd-task-sequence"));
+            // Each action opens its wizard, and the page then posts back to its bare path, so that a postback opens none.
+            foreach (var wizard in new[] { new[] { "create-software-task-sequence", "'/Pages/TaskSequence/TSSoftwareWizard.aspx','New Software Task Sequence','1200px','650px'" },
+                new[] { "create-osd-task-sequence", "'/Pages/TaskSequence/TSOSDWizard.aspx','New OSD Task Sequence','1200px','650px'" } })
+            {
+                string page = browser.Get("Pages/Dashboard/Index.aspx?action=" + wizard[0]);
+                Assert.Contains(wizard[1], page);
+                Assert.Contains("action=\"/Pages/Dashboard/Index.aspx\"", page);
+            }
         }
 
         [Fact]
         public void ViewTellsWhenTheSoftwareIsNoTaskSequence()
         {
-            int id = (int)Db("SELECT MIN(ID) FROM Software WHERE PackageID = 'PS100001'").Single()[0];
-            Assert.Contains("The software package '" + SevenZip + "' is not a Task Sequence.", Browser.Installed().Get("Pages/TaskSequence/TaskSequence_AddEdit.aspx?ID=" + id));
+            var browser = Browser.Installed();
+            foreach (string package in new[] { "PS100001", "PS100006" })
+            {
+                object[] item = Db("SELECT ID, Name, PackageTypeID FROM Software WHERE ID = (SELECT MIN(ID) FROM Software WHERE PackageID = @p0)", package).Single();
+                string page = Browser.Text(browser.Get("Pages/TaskSequence/TaskSequence_AddEdit.aspx?ID=" + item[0]));
+                bool sequence = Convert.ToInt32(item[2]) == 2;
+                Assert.Equal(!sequence, page.Contains("The software package '" + item[1] + "' is not a Task Sequence."));
+                Assert.Equal(sequence, page.Contains("View Task Sequence steps - " + item[1]));
+            }
         }
     }
 }
