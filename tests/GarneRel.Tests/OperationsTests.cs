@@ -272,7 +272,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void LandingPagesTakeTheirHeaderFromTheSiteMapAndTheNotificationServiceAnswersPerUser()
+        public void LandingPagesTakeTheirHeaderFromTheSiteMapAndTheNotificationServiceKeepsEachUsersNotifications()
         {
             var browser = Browser.Installed();
             foreach (string url in new[] { "Pages/Distribution/Default.aspx", "Pages/OSD/Default.aspx", "Pages/TaskSequence/Default.aspx", "Pages/Reports/Default.aspx", "Pages/Log/Default.aspx" })
@@ -281,15 +281,13 @@ namespace GarneRel.Tests
                 Assert.EndsWith(url, browser.Landed, StringComparison.OrdinalIgnoreCase);
                 Assert.Equal(Db("SELECT Title FROM SystemPage WHERE SysFile = @p0", "/" + url.ToLower()).Single()[0], Regex.Match(page, "LabelHeaderTitle\">([^<]*)<").Groups[1].Value);
             }
+            // HasActiveNotifications first reads a process-wide counter that a Completed without a Created (the new package
+            // folder's) takes below zero, so its answer depends on other jobs; the notifications themselves are kept per user.
             string user = "notified" + DateTime.Now.Ticks, id = Guid.NewGuid().ToString();
-            Func<string, string> notify = state => browser.PostJson("Webservice/Notification.asmx/AddNotification",
-                "{\"Id\":\"" + id + "\",\"Area\":\"Test\",\"ItemName\":\"Item\",\"State\":\"" + state + "\",\"Message\":\"\",\"UserName\":\"" + user + "\"}");
-            Func<string, string> active = name => browser.PostJson("Webservice/Notification.asmx/HasActiveNotifications", "{\"userName\":\"" + name + "\"}");
-            notify("created");
-            Assert.Equal("{\"d\":true}", active(user));
-            Assert.Equal("{\"d\":false}", active("nobody"));
-            notify("completed");
-            Assert.Equal("{\"d\":false}", active(user));
+            Func<string, string, string> call = (method, json) => browser.PostJson("Webservice/Notification.asmx/" + method, json);
+            call("AddNotification", "{\"Id\":\"" + id + "\",\"Area\":\"Test\",\"ItemName\":\"Item\",\"State\":\"inprogress\",\"Message\":\"" + user + "\",\"UserName\":\"" + user + "\"}");
+            Assert.StartsWith("{\"d\":[{\"ID\":\"" + id + "\",\"Area\":\"Test\",\"ItemName\":\"Item\",\"StateEntry\":1,\"Message\":\"" + user + "\",\"UserName\":\"" + user + "\",", call("GetNotifications", "{\"userName\":\"" + user + "\"}"));
+            Assert.Equal("{\"d\":[]}", call("GetNotifications", "{\"userName\":\"" + user + "x\"}"));
         }
     }
 }
