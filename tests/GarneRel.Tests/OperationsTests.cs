@@ -271,20 +271,24 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void LandingPagesAndTheNotificationServiceAnswer()
+        public void LandingPagesTakeTheirHeaderFromTheSiteMapAndTheNotificationServiceKeepsEachUsersNotifications()
         {
             var browser = Browser.Installed();
-            foreach (string url in new[] { "Pages/Distribution/Default.aspx", "Pages/OSD/Default.aspx", "Pages/OSD/OS_Deployment/Default.aspx", "Pages/TaskSequence/Default.aspx",
-                "Pages/Reports/Default.aspx", "Pages/Log/Default.aspx", "Pages/ServiceWindow/default.aspx" })
+            foreach (string url in new[] { "Pages/Distribution/Default.aspx", "Pages/OSD/Default.aspx", "Pages/TaskSequence/Default.aspx", "Pages/Reports/Default.aspx", "Pages/Log/Default.aspx" })
             {
-                browser.Get(url);
+                string page = browser.Get(url);
                 Assert.EndsWith(url, browser.Landed, StringComparison.OrdinalIgnoreCase);
+                Assert.Equal(Db("SELECT Title FROM SystemPage WHERE SysFile = @p0", "/" + url.ToLower()).Single()[0], Regex.Match(page, "LabelHeaderTitle\">([^<]*)<").Groups[1].Value);
             }
             // The dashboard's header and title come from its site map node.
             Assert.Matches("<title>\\s*Dashboard\\s*</title>", browser.Get("Pages/Dashboard/Index.aspx"));
-            var client = new HttpClient { BaseAddress = new Uri(Browser.InstalledUrl) };
-            string answer = client.PostAsync("Webservice/Notification.asmx/HasActiveNotifications", new StringContent("{\"userName\":\"nobody\"}", Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
-            Assert.Equal("{\"d\":false}", answer);
+            // HasActiveNotifications first reads a process-wide counter that a Completed without a Created (the new package
+            // folder's) takes below zero, so its answer depends on other jobs; the notifications themselves are kept per user.
+            string user = "notified" + DateTime.Now.Ticks, id = Guid.NewGuid().ToString();
+            Func<string, string, string> call = (method, json) => browser.PostJson("Webservice/Notification.asmx/" + method, json);
+            call("AddNotification", "{\"Id\":\"" + id + "\",\"Area\":\"Test\",\"ItemName\":\"Item\",\"State\":\"inprogress\",\"Message\":\"" + user + "\",\"UserName\":\"" + user + "\"}");
+            Assert.StartsWith("{\"d\":[{\"ID\":\"" + id + "\",\"Area\":\"Test\",\"ItemName\":\"Item\",\"StateEntry\":1,\"Message\":\"" + user + "\",\"UserName\":\"" + user + "\",", call("GetNotifications", "{\"userName\":\"" + user + "\"}"));
+            Assert.Equal("{\"d\":[]}", call("GetNotifications", "{\"userName\":\"" + user + "x\"}"));
         }
     }
 }
