@@ -82,7 +82,7 @@ namespace GarneRel.Tests
         }
 
         /// <summary>Calls a web method of the software order service as the client's SOAP proxy does; returns the response.</summary>
-        static string Soap(string method, params object[] parameters)
+        internal static string Soap(string method, params object[] parameters)
         {
             var body = new StringBuilder();
             for (int i = 0; i < parameters.Length; i += 2)
@@ -149,8 +149,12 @@ namespace GarneRel.Tests
             int orderId = Convert.ToInt32(Db("SELECT Id FROM [Order] WHERE SoftwareId = @p0", o.Id)[0][0]);
             Assert.Equal("Pending", OrderStatus(orderId));
 
-            // The approver's list shows the order; its View opens the order dialog.
-            string list = browser.Get("Pages/Software_Order/Order.aspx");
+            // The approver's list, chosen in the toolbar by the approver's full name, shows the order; its View opens the order dialog.
+            Db("IF NOT EXISTS (SELECT 1 FROM Approver WHERE Username = 'carol') INSERT INTO Approver (Username, FullName, Domain) VALUES ('carol', 'Carol White', 'garne.test')");
+            string list = browser.Get("Pages/Software_Order/Order.aspx"), approvers = C + "RadToolBar1$ctl01$RadComboBoxApprovers";
+            list = browser.Post("Pages/Software_Order/Order.aspx", list, approvers + "|", approvers, Browser.Option(list, approvers, "Carol White"));
+            Assert.DoesNotContain(o.Package, Browser.Text(list));
+            list = browser.Post("Pages/Software_Order/Order.aspx", list, approvers + "|", approvers, Browser.Option(list, approvers, "Alice Smith"));
             Assert.Contains(o.Package, Browser.Text(list));
             string view = Regex.Match(list, "<td>" + orderId + "</td>.*?" + Link + "View", RegexOptions.Singleline).Groups[1].Value;
             Assert.Contains("'Order_Edit.aspx?ID=" + orderId + "'", browser.Post("Pages/Software_Order/Order.aspx", list, view + "|"));

@@ -164,7 +164,7 @@ namespace GarneRel.UI.Pages.Software_Order
         protected void RadComboBoxApprovers_SelectedIndexChanged(object sender, RadComboBoxSelectedIndexChangedEventArgs e)
         {
             RadComboBox dropdownUser = (RadComboBox)RadToolBar1.FindItemByText("RadComboBoxApproversButton").FindControl("RadComboBoxApprovers");
-            searchUser = dropdownUser.SelectedItem.Text;
+            searchUser = dropdownUser.SelectedItem.Value;
             RadGridDefault.Rebind();
         }
         //----------------------------------------------------------------------------------------
