@@ -193,10 +193,10 @@ namespace GarneRel.Tests
             return m.Groups[1].Value;
         }
 
-        /// <summary>A new portal group under the top group, with a one-condition filter on the given field, through its dialog.</summary>
-        static string AddGroup(Browser browser, string name, string field, string function, string value)
+        /// <summary>A new portal group under the top group or the given one, with a one-condition filter on the given field, through its dialog.</summary>
+        static string AddGroup(Browser browser, string name, string field, string function, string value, string parent = "Portal Groups")
         {
-            var dialog = "Pages/Groups/Default.aspx?action=add&name=Portal%20Groups";
+            var dialog = "Pages/Groups/Default.aspx?action=add&name=" + Uri.EscapeDataString(parent);
             string page = browser.Get(dialog);
             page = browser.Post(dialog, page, Link(page, "+ condition"));
             page = browser.Post(dialog, page, FieldName(page, @"ctl00\$Content\$RadFilter1[^""]*\$field") + "|",
@@ -250,6 +250,15 @@ namespace GarneRel.Tests
             AddGroup(browser, name, "Name", "StartsWith", "PC");
             var group = PortalDatabase.Sql(Browser.InstalledDb, "SELECT d.ID, d.Type, d.Parent, f.Name FROM Department d JOIN Filter f ON f.ID = d.FK_FilterID WHERE d.Name = @p0", name).Single();
             Assert.Equal(new object[] { 0, 1, "DepartmentFilter_" + name }, group.Skip(1).ToArray());
+
+            // Its filter is edited in the same dialog, and a group added under it is saved there.
+            string edit = "Pages/Groups/Default.aspx?action=edit&name=" + Uri.EscapeDataString(name), form = browser.Get(edit);
+            Assert.Contains("RadClose()", browser.Post(edit, form, "ctl00$Content$RadButtonSave", FieldName(form, @"ctl00\$Content\$RadFilter1[^""]*\$v1"), "PC00"));
+            Assert.Contains("\"v\":\"PC00\"", Encoding.UTF8.GetString(Convert.FromBase64String((string)PortalDatabase.Sql(Browser.InstalledDb, "SELECT Expression FROM Filter WHERE Name = @p0", "DepartmentFilter_" + name).Single()[0])));
+            string sub = name.Replace("Workstations", "Laptops");
+            AddGroup(browser, sub, "Name", "StartsWith", "PC", name);
+            Assert.Equal(group[0], PortalDatabase.Sql(Browser.InstalledDb, "SELECT Parent FROM Department WHERE Name = @p0", sub).Single()[0]);
+            PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM Department WHERE Name = @p0", sub);
 
             // The Caching Service's group sync links the portal computers that match the filter.
             Browser.Sync("User", "Computer", "Group");

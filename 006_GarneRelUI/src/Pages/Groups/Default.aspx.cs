@@ -59,13 +59,13 @@ namespace GarneRel.UI.Pages.Groups
 
                 collectionsLoaded = false;
                 RadButtonClose.Attributes["onclick"] = "return RadClose(true);";
-                LoadData();
 
                 Session[User.Identity.Name + "_Computers"] = null;
                 Session[User.Identity.Name + "_collectionsLoaded"] = null;
                 Session[User.Identity.Name + "_Progress"] = null;
                 Session[User.Identity.Name + "_ParentItem"] = null;
                 Session[User.Identity.Name + "_Item"] = null;
+                LoadData();
 
             }
 
