@@ -176,6 +176,7 @@ namespace GarneRel.Tests
             string tag = "Oplog" + DateTime.Now.Ticks;
             Db("INSERT INTO EventLog (LogType, ThreadFunction, ThreadID, Origin, IsService, Username, Message, Level) VALUES ('Distribution', 'DistributePackage', @p0, 'Portal', 0, 'GARNE\\alice', @p1, 'Information'), ('Distribution', 'DistributePackage', @p0, 'Portal', 0, 'GARNE\\alice', @p2, 'Information')",
                 tag, tag + " started", tag + " succeeded");
+            SoftwareOrderTests.Soap("ResourceExists", "ComputerName", tag + "'s PC");
             var browser = Browser.Installed();
             const string url = "Pages/Log/View.aspx";
             string page = browser.Get(url);
@@ -184,6 +185,7 @@ namespace GarneRel.Tests
             string text = Browser.Text(page);
             Assert.Contains(tag + " started", text);
             Assert.Contains(tag + " succeeded", text);
+            Assert.Contains("Checking if computer resource with name '" + tag + "'s PC' exists.", text);
             Assert.Contains("Deployment", text);
             Assert.DoesNotContain("logged on", text);
 

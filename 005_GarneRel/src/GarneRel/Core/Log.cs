@@ -157,8 +157,6 @@ namespace GarneRel.Core {
                 }
             }
 
-            message = message.Replace("'", "''");
-
             if (user == string.Empty)
                 user = GetUser();
 
