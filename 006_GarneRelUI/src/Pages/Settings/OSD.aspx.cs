@@ -170,7 +170,7 @@ namespace GarneRel.UI.Pages.Settings
         {
             // The dialog returns the chosen folder through the OnClientClose client function,
             // which is expected to fill the hidden ID field.
-            gui.OpenRadWindow("/dialogs/browsefolder.aspx?collections=true&folders=true&callid=osdrootfolder", 470, 630, "Browse OS Deployment Collection root folder", true, "OnClientClose", this.Page);
+            gui.OpenRadWindow("/dialogs/browsefolder.aspx?collections=true&devicecollections=true&folders=true&callerid=osdrootfolder", 470, 630, "Browse OS Deployment Collection root folder", true, "OnClientClose", this.Page);
         }
     }
 }
