@@ -224,7 +224,7 @@ namespace GarneRel.UI.Pages.Settings
                 error += "Number Sequencing must be selected.";
             }
                        
-            if (site == "-select-")
+            if (site == "")
             {
                 error += "Site must be selected.";
             }
