@@ -114,6 +114,7 @@ namespace GarneRel.UI.Pages.Settings
                     if (item.Type == "Collection" )
                     {
                         LabelCollectionID.Text = item.CollectionID;
+                        HiddenFieldCollectionID.Value = item.CollectionID;
                         LabelCollectionName.Text = GarneRel.ConfigMgr.Query.GetCollectionName(item.CollectionID);
                         collectionsLoaded = true;
                         ViewState[User.Identity.Name + "_collectionsLoaded"] = collectionsLoaded;

@@ -196,6 +196,7 @@ namespace GarneRel.UI.Pages.Settings
                     if (item.Type == "Collection")
                     {
                         LabelCollectionID.Text = item.CollectionID;
+                        HiddenFieldCollectionID.Value = item.CollectionID;
                         LabelCollectionName.Text = Query.GetCollectionName(item.CollectionID);
                         this.collectionsLoaded = true;
                         Page.Session[Page.User.Identity.Name + "_collectionsLoaded"] = this.collectionsLoaded;
@@ -247,7 +248,7 @@ namespace GarneRel.UI.Pages.Settings
             if (RadComboBoxType.SelectedValue == "collection")
             {
                 // The label shows whether a collection was chosen, but the ID that is saved comes
-                // from the hidden field that the browse window fills.
+                // from the hidden field that loading the scope or the browse window fills.
                 if (LabelCollectionID.Text != string.Empty)
                 {
                     collectionID = HiddenFieldCollectionID.Value;
