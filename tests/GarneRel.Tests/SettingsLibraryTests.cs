@@ -58,7 +58,7 @@ namespace GarneRel.Tests
             page = browser.Post(form, page, Regex.Match(page, "__doPostBack\\(&#39;([^&]*AddExpression)&#39;").Groups[1].Value + "|");
             page = browser.Post(form, page, C + "RadToolBarComputers|click:0", cond + "field", "Name", cond + "fn", "StartsWith", cond + "v1", "CM0");
             Assert.Contains("CM01", Browser.Text(page));
-            page = browser.Post(form, page, C + "RadButtonSave", C + "RadTextBoxName", name);
+            page = browser.Post(form, page, C + "RadButtonSave", C + "RadTextBoxName", name, C + "RadToolBarComputers$ctl00$RadComboboxColumns$10", "on");
             Assert.True(Closed(page));
             int id = (int)Scalar("SELECT ID FROM ComputerView WHERE Name = @p0", name);
             Assert.NotNull(Scalar("SELECT ColumnData FROM GridColumnData WHERE [Key] = (SELECT ColumnDataKey FROM ComputerView WHERE ID = @p0)", id));
@@ -66,6 +66,7 @@ namespace GarneRel.Tests
             page = browser.Get(form + "?ID=" + id);
             Assert.Equal(name, Value(page, C + "RadTextBoxName"));
             Assert.Matches("<option selected=\"selected\" value=\"StartsWith\">", page);
+            Assert.Contains("RadComboboxColumns$10\" checked=\"checked\" />ID<", page);
 
             string list = S + "ComputerView.aspx";
             page = browser.Get(list);

@@ -168,6 +168,7 @@ namespace GarneRel.UI.Pages.Settings
 
         protected void RadButtonSave_Click(object sender, EventArgs e)
         {
+            foreach (RadComboBoxItem item in RadComboboxColumns.Items) RadGridComputers.MasterTableView.GetColumn(item.Value).Display = item.Checked;
             // The length check runs before any write, so an expression that is too long changes
             // nothing.
             var dbExpression = RadFilterQueryBuilder.SaveSettings();

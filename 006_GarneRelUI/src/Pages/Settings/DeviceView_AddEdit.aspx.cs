@@ -175,6 +175,7 @@ namespace GarneRel.UI.Pages.Settings
         /// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
         protected void RadButtonSave_Click(object sender, EventArgs e)
         {
+            foreach (RadComboBoxItem item in RadComboboxColumns.Items) RadGridDevices.MasterTableView.GetColumn(item.Value).Display = item.Checked;
             string filterExpression = RadFilterQueryBuilder.SaveSettings();
             if (filterExpression.Length > 7168)
             {

@@ -191,6 +191,7 @@ namespace GarneRel.UI.Pages.Settings
 
         protected void RadButtonSave_Click(object sender, EventArgs e)
         {
+            foreach (RadComboBoxItem item in RadComboboxColumns.Items) RadGridSoftware.MasterTableView.GetColumn(item.Value).Display = item.Checked;
             // The length check comes before any database write, so an oversized filter leaves the
             // existing view unchanged.
             var dbExpression = RadFilterQueryBuilder.SaveSettings();

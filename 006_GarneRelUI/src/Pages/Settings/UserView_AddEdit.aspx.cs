@@ -194,6 +194,7 @@ namespace GarneRel.UI.Pages.Settings
 
         protected void RadButtonSave_Click(object sender, EventArgs e)
         {
+            foreach (RadComboBoxItem item in RadComboboxColumns.Items) RadGridUsers.MasterTableView.GetColumn(item.Value).Display = item.Checked;
             //Save the filter
             string filter =  RadFilterQueryBuilder.SaveSettings();
  
