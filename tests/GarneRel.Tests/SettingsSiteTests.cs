@@ -200,7 +200,12 @@ namespace GarneRel.Tests
             Assert.Contains("Settings saved!", page);
             Assert.Contains("<ComputerBackupLocation>\\\\127.0.0.1\\backup</ComputerBackupLocation>", Config());
             Assert.Contains("<EnableUSMT>True</EnableUSMT>", Config());
-            Assert.Contains("browsefolder.aspx?collections=true", browser.Post(form, page, Field(page, "RadButtonOSImageRootFolder")));
+            // The folder browser lists the device collection folders and hands the chosen one back to the page.
+            string dialog = Regex.Match(browser.Post(form, page, Field(page, "RadButtonOSImageRootFolder")), "/dialogs/browsefolder\\.aspx[^'\"]*").Value, tree = C + "RadTreeViewCollection|";
+            string browse = browser.Post(dialog, browser.Get(dialog), tree + "expand:0");
+            browse = browser.Post(dialog, browse, tree + "expand:" + Node(browse, "Device Collections"));
+            browse = browser.Post(dialog, browse, tree + "click:" + Node(browse, "OSD"));
+            Assert.Matches("RadClose\\('OSD\\$\\$[^']*\\$\\$16777217\\$\\$osdrootfolder'\\)", browser.Post(dialog, browse, C + "RadButtonSave"));
 
             browser.Post(form, page, C + "ButtonSave", password, "stand-in", Field(page, "TextBoxDatabase"), "");
             Assert.Contains("<Enabled>False</Enabled>", Config());
@@ -290,7 +295,7 @@ namespace GarneRel.Tests
             int series = (int)Scalar("SELECT ID FROM OSDNumberSerie WHERE Name = @p0", name);
             string page = browser.Get(form), seriesField = C + "ComboBoxNumberSerieID";
             string seriesOption = Regex.Match(page, "<option value=\"(\\d+)\"[^>]*>\\s*" + Regex.Escape(name)).Groups[1].Value;
-            Assert.Contains("Number Sequencing must be selected.", browser.Post(form, page, C + "ButtonSave", C + "RadTextBoxName", name, seriesField, "0"));
+            Assert.Contains("Number Sequencing must be selected.Site must be selected.", browser.Post(form, page, C + "ButtonSave", C + "RadTextBoxName", name, seriesField, "0"));
 
             page = browser.Post(form, page, "", C + "RadListBoxRoles", "0", C + "RadListBoxRoles$transfer", "Add");
             page = browser.Post(form, page, C + "RadSearchBoxCollection$search", C + "RadSearchBoxCollection", "All Systems");
@@ -356,6 +361,9 @@ namespace GarneRel.Tests
             Assert.Contains("SMS00002", Browser.Text(page));
             Assert.Contains("RadClose()", browser.Post(form, page, C + "RadButtonSave", C + "RadTextBoxName", name));
             Assert.Equal("SMS00002", Scalar("SELECT CollectionID FROM DistributionScope WHERE Name = @p0 AND ResourceType = 4 AND Type = 'Collection'", name));
+            string edit = S + "DistributionScopeUser_AddEdit.aspx?ID=" + Scalar("SELECT ID FROM DistributionScope WHERE Name = @p0", name) + "&action=edit";
+            Assert.Contains("RadClose()", browser.Post(edit, browser.Get(edit), C + "RadButtonSave"));
+            Assert.Equal("SMS00002", Scalar("SELECT CollectionID FROM DistributionScope WHERE Name = @p0", name));
             Assert.Equal("Deployment Scope with same name already exists!", Notice(browser.Post(form, browser.Get(form), C + "RadButtonSave", C + "RadTextBoxName", name), "Deployment Scope with"));
             PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM DistributionScope WHERE Name = @p0", name);
         }
