@@ -78,7 +78,7 @@ namespace GarneRel.UI.Pages.Software_Order
                     string selectedUser = this.Page.User.Identity.Name;
                     if (selectedUser.Contains("\\")) selectedUser = selectedUser.Substring(selectedUser.LastIndexOf("\\") + 1);
 
-                    RadComboBoxItem userItem = dropdownUser.Items.FindItemByText(selectedUser);
+                    RadComboBoxItem userItem = dropdownUser.Items.FindItemByValue(selectedUser);
                     if (userItem != null) userItem.Selected = true;
                 }
                 else
