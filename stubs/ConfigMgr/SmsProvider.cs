@@ -40,6 +40,8 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
         // Table (or view) -> column -> SQL data type, as the site database lists them.
         private readonly Dictionary<string, Dictionary<string, string>> columns = new Dictionary<string, Dictionary<string, string>>(StringComparer.OrdinalIgnoreCase);
         private readonly HashSet<string> views = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        // The open transaction that Exec writes in, while a collection's membership is replaced.
+        private SqlTransaction transaction;
 
         internal string SiteCode { get; private set; }
 
@@ -121,6 +123,8 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
 
         private int Exec(string sql, params object[] args)
         {
+            SqlCommand pending = transaction == null ? null : Command(transaction.Connection, sql, args);
+            if (pending != null) { pending.Transaction = transaction; return pending.ExecuteNonQuery(); }
             using (SqlConnection c = new SqlConnection(connectionString))
             {
                 c.Open();
@@ -342,15 +346,20 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                     if (k.EndsWith("#")) o.Values[name] = (int)NextNumber(table, name, 16777216);
                     else
                     {
-                        IEnumerable<string> used = (PackageTables.Contains(table, StringComparer.OrdinalIgnoreCase) ? Read("SELECT PackageID FROM v_Package") : Read("SELECT [" + name + "] FROM [" + table + "]"))
+                        // Packages of every kind and collections take their IDs from one site series.
+                        IEnumerable<string> used = (PackageTables.Contains(table, StringComparer.OrdinalIgnoreCase) || Is(table, "SMS_Collection") ? Read("SELECT PackageID FROM v_Package UNION ALL SELECT CollectionID FROM SMS_Collection") : Read("SELECT [" + name + "] FROM [" + table + "]"))
                             .Select(r => r.Values.First() as string).Where(s => s != null && s.StartsWith(SiteCode, StringComparison.OrdinalIgnoreCase));
                         int next = used.Select(s => { int n; return int.TryParse(s.Substring(SiteCode.Length), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out n) ? n : 0; }).DefaultIfEmpty(0).Max() + 1;
                         o.Values[name] = SiteCode + next.ToString("X5", CultureInfo.InvariantCulture);
                     }
                 }
             if (columns[table].ContainsKey("SourceSite") && Value(o, "SourceSite") == null) o.Values["SourceSite"] = SiteCode;
+            // A package's manufacturer, version and language are empty strings until they are set.
+            foreach (string c in new[] { "Manufacturer", "Version", "Language" }.Where(c => PackageTables.Contains(table, StringComparer.OrdinalIgnoreCase) && Value(o, c) == null)) o.Values[c] = string.Empty;
             if (Is(table, "SMS_Advertisement") && Value(o, "CreationTime") == null) o.Values["CreationTime"] = DateTime.Now;
             if (Is(table, "SMS_ApplicationAssignment") && IsEmpty(Value(o, "AssignmentUniqueID"))) o.Values["AssignmentUniqueID"] = "{" + Guid.NewGuid().ToString().ToUpperInvariant() + "}";
+            // The site database numbers each new program (vSMS_Program.ProgramID).
+            if (Is(table, "SMS_Program")) o.Values["ProgramID"] = (int)NextNumber(table, "ProgramID", 0);
             if (!Is(table, "SMS_Collection")) return;
             string id = (string)o.Values["CollectionID"];
             string limit = Value(o, "LimitToCollectionID") as string;
@@ -461,6 +470,8 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                 foreach (string t in new[] { table }.Concat(ArrayTables(table)))
                     Exec("DELETE FROM [" + t + "] WHERE " + KeyWhere(keys, 0), keys.Select(k => ToColumn(t, k, Value(o, k))).ToArray());
                 object id = Value(o, keys[0]);
+                // A deleted package leaves the console folder it was in (folder object types of the package classes).
+                if (PackageTables.Contains(table, StringComparer.OrdinalIgnoreCase)) Exec("DELETE FROM SMS_ObjectContainerItem WHERE InstanceKey = @p0 AND ObjectType IN (2, 14, 18, 19, 20, 23)", id);
                 if (Is(table, "SMS_Advertisement") || Is(table, "SMS_ApplicationAssignment"))
                     Exec("DELETE FROM SMS_DeploymentSummary WHERE " + (Is(table, "SMS_Advertisement") ? "DeploymentID" : "AssignmentID") + " = @p0", ToColumn(table, keys[0], id));
                 else if (Is(table, "SMS_Collection"))
@@ -529,6 +540,10 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
             int revision = stored == null ? 1 : Convert.ToInt32(Value(stored, "CIVersion") ?? 0, CultureInfo.InvariantCulture) + 1;
             o.Values["ModelName"] = app.Scope + "/" + app.Name;
             o.Values["CIVersion"] = revision;
+            // The stored definition carries the revision as the version of the application and of its deployment types.
+            app.Version = revision;
+            foreach (DeploymentType dt in app.DeploymentTypes) dt.Version = revision;
+            o.Values["SDMPackageXML"] = SccmSerializer.SerializeToString(app);
             o.Values["CI_UniqueID"] = app.Scope + "/" + app.Name + "/" + revision;
             o.Values["LocalizedDisplayName"] = app.Title;
             o.Values["LocalizedDescription"] = app.Description;
@@ -646,13 +661,13 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                 foreach (long id in members.Keys.Where(k => !allowed.Contains(k)).ToList()) members.Remove(id);
             }
             HashSet<long> before = new HashSet<long>(Read("SELECT ResourceID FROM SMS_FullCollectionMembership WHERE CollectionID = @p0", collectionId).Select(r => Convert.ToInt64(r["ResourceID"], CultureInfo.InvariantCulture)));
-            Exec("DELETE FROM SMS_FullCollectionMembership WHERE CollectionID = @p0", collectionId);
+            List<Dictionary<string, object>> memberRows = new List<Dictionary<string, object>>();
             foreach (KeyValuePair<long, KeyValuePair<WqlResultObject, bool>> m in members)
             {
                 WqlResultObject r = m.Value.Key;
                 bool system = Is(r.ClassName, "SMS_R_System");
                 Func<string, object> v = n => Value(r, n);
-                Insert("SMS_FullCollectionMembership", new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase)
+                memberRows.Add(new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase)
                 {
                     { "CollectionID", collectionId }, { "ResourceID", m.Key }, { "ResourceType", v("ResourceType") ?? (system ? 5 : Is(r.ClassName, "SMS_R_User") ? 4 : 3) },
                     { "Name", v("Name") }, { "Domain", system ? v("ResourceDomainORWorkgroup") : v("WindowsNTDomain") },
@@ -662,6 +677,7 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                     { "IsActive", system ? ResultObjectBase.ToBool(v("Active")) : true }, { "IsDirect", m.Value.Value }, { "IsAssigned", true }, { "ClientType", v("ClientType") }
                 });
             }
+            ReplaceMembers(collectionId, memberRows);
             DateTime now = DateTime.Now;
             bool changed = !before.SetEquals(members.Keys);
             Exec("UPDATE SMS_Collection SET MemberCount = @p0, LastRefreshTime = @p1" + (changed ? ", LastMemberChangeTime = @p1" : string.Empty) + " WHERE CollectionID = @p2", members.Count, now, collectionId);
@@ -669,6 +685,26 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                 foreach (Dictionary<string, object> deployment in Read("SELECT [" + t[1] + "] FROM [" + t[0] + "] WHERE [" + t[2] + "] = @p0", collectionId)) Summarize(t[0], deployment[t[1]], false);
             if (includeSubCollections)
                 foreach (Dictionary<string, object> sub in Read("SELECT CollectionID FROM SMS_Collection WHERE LimitToCollectionID = @p0", collectionId)) Refresh((string)sub["CollectionID"], true);
+        }
+
+        // The members are replaced in one transaction, so that a refresh of the same collection elsewhere waits for it.
+        private void ReplaceMembers(string collectionId, List<Dictionary<string, object>> rows)
+        {
+            using (SqlConnection c = new SqlConnection(connectionString))
+            {
+                c.Open();
+                transaction = c.BeginTransaction();
+                try
+                {
+                    Exec("DELETE FROM SMS_FullCollectionMembership WHERE CollectionID = @p0", collectionId);
+                    foreach (Dictionary<string, object> row in rows) Insert("SMS_FullCollectionMembership", row);
+                    transaction.Commit();
+                }
+                finally
+                {
+                    transaction = null;
+                }
+            }
         }
 
         #endregion

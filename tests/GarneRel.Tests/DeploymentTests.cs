@@ -79,6 +79,7 @@ namespace GarneRel.Tests
             Assert.Contains("Deploy to an existing collection", Browser.Text(page));
             page = browser.Post(Wizard + "standard", page, WizardControl + "|next");
             AddComputer(browser, page, "PC002");
+            Select(browser, "AddResource", string.Format("{{\"id\":{0},\"name\":\"carol\",\"type\":\"User\"}}", PortalDatabase.Sql(Browser.InstalledDb, "SELECT ID FROM [User] WHERE Name = 'carol'")[0][0]));
             page = browser.Post(Wizard + "standard", page, WizardControl + "|next");
             page = browser.Post(Wizard + "standard", page, WizardControl + "|finish");
             Assert.Contains("You must specify an assignment schedule.", Browser.Text(page));
@@ -104,6 +105,12 @@ namespace GarneRel.Tests
             Assert.Contains("value=\"Notepad++\"", row);
             Assert.Contains("value=\"Notepad++ Team Notepad++ 8.1 English Install\"", row);
             Assert.Contains("value=\"Unknown\"", row);
+            // Its drill-down lists the member that has sent no status as unknown.
+            const string status = "/pages/distribution/deploy.aspx", interval = "ctl00$Content$RadToolBarDeployments$ctl00$RadComboBoxInterval";
+            var unknown = browser.Post(status, browser.Post(status, browser.Get(status), interval + "|", interval, "8"), Regex.Match(row, "name=\"([^\"]*NumberUnknown)\"").Groups[1].Value);
+            Assert.Contains("PC002", Browser.Text(unknown));
+            // The user gets a user collection of its own, limited to All Users and User Groups, and a deployment to it.
+            Assert.True(PortalDatabase.Eventually(() => Site("SELECT m.ResourceID FROM SMS_FullCollectionMembership m JOIN SMS_Advertisement a ON a.CollectionID = m.CollectionID WHERE m.ResourceID = 2063597572 AND a.PackageID = 'PS100002'").Count > 0));
         }
 
         /// <summary>The deployment's row on the status page, over all time.</summary>

@@ -18,6 +18,12 @@ namespace GarneRel.Tests
         const string W = "ctl00$Content$RadWizardPubWizard$";
         static readonly string Site = new SqlConnectionStringBuilder(Browser.InstalledDb) { InitialCatalog = "CM_PS1" }.ConnectionString;
 
+        /// <summary>The wizards offer the site's software that the sync has put in the portal.</summary>
+        static PublishTests()
+        {
+            Browser.Sync("Software");
+        }
+
         [Fact]
         public void PublishPackageCreatesPackageProgramsAndDistribution()
         {
@@ -37,6 +43,17 @@ namespace GarneRel.Tests
             Assert.Equal(new[] { "Install|setup.cmd /install", "Repair|setup.cmd /repair" },
                 PortalDatabase.Sql(Site, "SELECT ProgramName, CommandLine FROM SMS_Program WHERE PackageID = @p0 ORDER BY ProgramName", id).Select(r => r[0] + "|" + r[1]));
             Assert.Contains("CM01.corp.local", (string)PortalDatabase.Sql(Site, "SELECT ServerNALPath FROM SMS_DistributionPoint WHERE PackageID = @p0", id).Single()[0]);
+
+            // "Run another program first" offers the programs of the package searched for.
+            page = browser.Post(url, browser.Get(url), "", W + "RadSearchBoxRunFirstPackage", "Igor Pavlov 7-Zip 19.00 English", W + "RadSearchBoxRunFirstPackage$search", "x");
+            Assert.NotEqual("", Browser.Option(page, "RadComboBoxRunFirstProgram", "Uninstall"));
+            // The program dialog adds a program to the new package, which has no language.
+            const string dialog = "/pages/packages/program.aspx";
+            page = browser.Get(dialog);
+            foreach (string text in new[] { name.Substring(0, 4), name })
+                page = browser.Post(dialog, page, "ctl00$Content$RadComboBox1|", "ctl00$Content$RadComboBox1", text);
+            browser.Post(dialog, page, "ctl00$Content$RadButtonCreate", "ctl00$Content$TextBoxProgramName", "Custom");
+            Assert.Single(PortalDatabase.Sql(Site, "SELECT 1 FROM SMS_Program WHERE PackageID = @p0 AND ProgramName = 'Custom'", id));
         }
 
         [Fact]
@@ -46,6 +63,13 @@ namespace GarneRel.Tests
             var browser = Browser.Installed();
             string page = Upload(browser, url, SourcePage(browser, url), name + ".cmd");
             Assert.Contains("value=\"" + name + ".cmd\"", page);
+            // The seeded application Contoso Timesheet is superseded and required first; a CPU speed requirement is added.
+            foreach (string box in new[] { "RadComboBoxSupersedence", "RadComboBoxDependencies" })
+                foreach (string text in new[] { "Contoso", "Contoso Timesheet" })
+                    page = browser.Post(url, page, W + box + "|", W + box, text);
+            page = browser.Post(url, page, W + "RadButtonAdd");
+            page = browser.Post(url, page, W + "RadComboBoxReqCategories|", W + "RadComboBoxReqCategories", Browser.Option(page, "RadComboBoxReqCategories", "Device"));
+            page = browser.Post(url, page, W + "RadButtonReqAdd", W + "RadComboBoxReqConditions", Browser.Option(page, "RadComboBoxReqConditions", "CPU speed"), W + "RadTextBoxReqSingleValue", "2000");
             page = browser.Post(url, page, W.TrimEnd('$') + "|finish", W + "RadDropDownTreeDP$EmbeddedTree$c", "0", W + "RadComboBoxDetection", "2",
                 W + "RadTextBoxKey", "SOFTWARE\\Acme\\" + name, W + "RadTextBoxEquals", "1.0", W + "RadTextBoxInstallCommand", name + ".cmd", W + "RadTextBoxManufacturer", "Acme");
 
@@ -54,6 +78,9 @@ namespace GarneRel.Tests
             object[] app = PortalDatabase.Sql(Site, "SELECT ModelName, PackageID, NumberOfDeploymentTypes, SDMPackageXML FROM SMS_Application WHERE LocalizedDisplayName = @p0 AND IsLatest = 1", name).Single();
             Assert.Equal(1, app[2]);
             Assert.Contains("Acme", (string)app[3]);
+            // The supersedence, dependency and requirement rules are saved in revisions after the first.
+            Func<string> latest = () => (string)PortalDatabase.Sql(Site, "SELECT SDMPackageXML FROM SMS_Application WHERE LocalizedDisplayName = @p0 AND IsLatest = 1", name).Single()[0];
+            Assert.True(PortalDatabase.Eventually(() => new[] { ">NotPresent<", "Web Portal Dependency Group", "WebConsole_RequirementRule_" }.All(latest().Contains)));
             Assert.Equal("Script", PortalDatabase.Sql(Site, "SELECT Technology FROM SMS_DeploymentType WHERE AppModelName = @p0 AND IsLatest = 1", app[0]).Single()[0]);
             Assert.Equal(2, PortalDatabase.Sql(Site, "SELECT ServerNALPath FROM SMS_DistributionPoint WHERE PackageID = @p0", app[1]).Count);
         }

@@ -180,12 +180,17 @@ namespace GarneRel.Tests
         public void DeletingSoftwareUnpublishesItFromConfigMgrAndTheNextSyncDropsIt()
         {
             var package = NewPackage(Unique("W9Del"));
+            // The package sits in the seeded console folder "Applications", which it leaves when it is deleted.
+            new GarneRel.Core.Folder(GarneRel.Core.Settings.ConfigMgr_Server).MoveConsoleFolderItem(package.Item2, 2, 0, 16777218);
+            Func<int> inFolder = () => PortalDatabase.Sql(SiteDatabase.ConnectionString, "SELECT 1 FROM SMS_ObjectContainerItem WHERE InstanceKey = @p0", package.Item2).Count;
+            Assert.Equal(1, inFolder());
             var browser = Browser.Installed();
             var page = Refreshed(browser);
             // The context menu posts its item's value; without a licence key the menu's items are shown disabled.
             page = browser.Post("Pages/Lists/Software.aspx", page, "$$RadMenu1_delete|true", Content + "HiddenFieldSelectedPackageIDs", package.Item2, Content + "HiddenFieldPackageID", package.Item2);
             Assert.Contains("The software is now being deleted", page);
             Assert.True(PortalDatabase.Eventually(() => PortalDatabase.Sql(SiteDatabase.ConnectionString, "SELECT PackageID FROM SMS_Package WHERE PackageID = @p0", package.Item2).Count == 0));
+            Assert.Equal(0, inFolder());
             Browser.Sync("Software");
             Assert.Null(Scalar("SELECT ID FROM Software WHERE PackageID = @p0", package.Item2));
         }
