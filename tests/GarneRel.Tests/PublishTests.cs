@@ -70,8 +70,7 @@ namespace GarneRel.Tests
             page = browser.Post(url, page, W + "RadButtonAdd");
             page = browser.Post(url, page, W + "RadComboBoxReqCategories|", W + "RadComboBoxReqCategories", Browser.Option(page, "RadComboBoxReqCategories", "Device"));
             page = browser.Post(url, page, W + "RadButtonReqAdd", W + "RadComboBoxReqConditions", Browser.Option(page, "RadComboBoxReqConditions", "CPU speed"), W + "RadTextBoxReqSingleValue", "2000");
-            page = browser.Post(url, page, W.TrimEnd('$') + "|finish", W + "RadDropDownTreeDP$EmbeddedTree$c", "0", W + "RadComboBoxDetection", "2",
-                W + "RadTextBoxKey", "SOFTWARE\\Acme\\" + name, W + "RadTextBoxEquals", "1.0", W + "RadTextBoxInstallCommand", name + ".cmd", W + "RadTextBoxManufacturer", "Acme");
+            page = FinishApplication(browser, page, name);
 
             Assert.Contains("RadClose('true')", page);
             Assert.Equal(6000, PortalDatabase.Await(30, Browser.InstalledDb, "SELECT PackageTypeID FROM Software WHERE Name = @p0", name)[0]);
@@ -79,10 +78,21 @@ namespace GarneRel.Tests
             Assert.Equal(1, app[2]);
             Assert.Contains("Acme", (string)app[3]);
             // The supersedence, dependency and requirement rules are saved in revisions after the first.
-            Func<string> latest = () => (string)PortalDatabase.Sql(Site, "SELECT SDMPackageXML FROM SMS_Application WHERE LocalizedDisplayName = @p0 AND IsLatest = 1", name).Single()[0];
-            Assert.True(PortalDatabase.Eventually(() => new[] { ">NotPresent<", "Web Portal Dependency Group", "WebConsole_RequirementRule_" }.All(latest().Contains)));
+            Func<string, string> latest = n => (string)PortalDatabase.Sql(Site, "SELECT SDMPackageXML FROM SMS_Application WHERE LocalizedDisplayName = @p0 AND IsLatest = 1", n).Single()[0];
+            Assert.True(PortalDatabase.Eventually(() => new[] { ">NotPresent<", "Web Portal Dependency Group", "WebConsole_RequirementRule_" }.All(latest(name).Contains)));
             Assert.Equal("Script", PortalDatabase.Sql(Site, "SELECT Technology FROM SMS_DeploymentType WHERE AppModelName = @p0 AND IsLatest = 1", app[0]).Single()[0]);
             Assert.Equal(2, PortalDatabase.Sql(Site, "SELECT ServerNALPath FROM SMS_DistributionPoint WHERE PackageID = @p0", app[1]).Count);
+
+            // A second application supersedes and requires the first, whose stored definition the wizard reads back.
+            string second = name + "b";
+            browser = Browser.Installed();
+            page = Upload(browser, url, SourcePage(browser, url), second + ".cmd");
+            foreach (string box in new[] { "RadComboBoxSupersedence", "RadComboBoxDependencies" })
+                foreach (string text in new[] { name.Substring(0, name.Length - 1), name })
+                    page = browser.Post(url, page, W + box + "|", W + box, text);
+            FinishApplication(browser, browser.Post(url, page, W + "RadButtonAdd"), second);
+            Assert.True(PortalDatabase.Eventually(() => PortalDatabase.Sql(Site, "SELECT 1 FROM SMS_Application WHERE LocalizedDisplayName = @p0", second).Count > 0
+                && new[] { ">NotPresent<", "Web Portal Dependency Group" }.All(latest(second).Contains)));
         }
 
         [Fact]
@@ -140,6 +150,13 @@ namespace GarneRel.Tests
             string index = options.Cast<Match>().Single(m => m.Groups[2].Value == name).Groups[1].Value;
             return Regex.Replace(page, "(<select[^>]*RadComboBoxPackageSource[^>]*>)(.*?)(</select>)", m => m.Groups[1].Value + m.Groups[2].Value.Replace(" selected=\"selected\"", "")
                 .Replace("<option value=\"" + index + "\"", "<option selected=\"selected\" value=\"" + index + "\"") + m.Groups[3].Value, RegexOptions.Singleline);
+        }
+
+        /// <summary>Finishes the application wizard with a registry detection rule and a script installer named after the application.</summary>
+        static string FinishApplication(Browser browser, string page, string name)
+        {
+            return browser.Post("/pages/packages/publishapplication.aspx", page, W.TrimEnd('$') + "|finish", W + "RadDropDownTreeDP$EmbeddedTree$c", "0", W + "RadComboBoxDetection", "2",
+                W + "RadTextBoxKey", "SOFTWARE\\Acme\\" + name, W + "RadTextBoxEquals", "1.0", W + "RadTextBoxInstallCommand", name + ".cmd", W + "RadTextBoxManufacturer", "Acme");
         }
 
         /// <summary>Picks a source file as the upload box does: the form posted back with the file, its target "RadAsyncUploadSource".</summary>

@@ -182,7 +182,7 @@ namespace GarneRel.Tests
             var package = NewPackage(Unique("W9Del"));
             // The package sits in the seeded console folder "Applications", which it leaves when it is deleted.
             new GarneRel.Core.Folder(GarneRel.Core.Settings.ConfigMgr_Server).MoveConsoleFolderItem(package.Item2, 2, 0, 16777218);
-            Func<int> inFolder = () => PortalDatabase.Sql(SiteDatabase.ConnectionString, "SELECT 1 FROM SMS_ObjectContainerItem WHERE InstanceKey = @p0", package.Item2).Count;
+            Func<int> inFolder = () => PortalDatabase.Sql(SiteDatabase.ConnectionString, "SELECT 1 FROM SMS_ObjectContainerItem WHERE InstanceKey = @p0 AND ObjectType = 2", package.Item2).Count;
             Assert.Equal(1, inFolder());
             var browser = Browser.Installed();
             var page = Refreshed(browser);

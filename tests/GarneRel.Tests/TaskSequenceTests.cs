@@ -98,8 +98,8 @@ namespace GarneRel.Tests
             string id = CreateCustom(browser, name);
             var package = PortalDatabase.Sql(Site, "SELECT PackageType, BootImageID, Category, Description FROM SMS_TaskSequencePackage WHERE PackageID = @p0", id).Single();
             Assert.Equal(new object[] { 4, "PS100004", "TS Packages", "Custom " + name }, package);
-            // Packages and collections take their IDs from one series.
-            Assert.Empty(PortalDatabase.Sql(Site, "SELECT 1 FROM SMS_Collection WHERE CollectionID = @p0", id));
+            // Packages and collections take their IDs from one series: the new one follows every collection's.
+            Assert.True(string.CompareOrdinal(id, (string)PortalDatabase.Sql(Site, "SELECT MAX(CollectionID) FROM SMS_Collection WHERE CollectionID LIKE 'PS1%'").Single()[0]) > 0);
             Assert.Empty(Steps(Sequence(name)));
             Assert.Equal(new object[] { "Boot image (x64)", "Custom " + name }, Db("SELECT BootImage, Description FROM Software WHERE PackageID = @p0", id).Single());
             // Refreshed, then filtered to its package ID, as the list pages through many task sequences.
