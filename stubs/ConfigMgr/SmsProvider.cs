@@ -34,6 +34,7 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
         private static readonly string[] PackageTables = { "SMS_Package", "SMS_TaskSequencePackage", "SMS_ImagePackage", "SMS_BootImagePackage", "SMS_ContentPackage" };
         private static readonly string[] RuleTables = { "SMS_CollectionRuleDirect", "SMS_CollectionRuleQuery" };
         private static readonly string[] TokenClasses = { null, "SMS_ST_NonRecurring", "SMS_ST_RecurInterval", "SMS_ST_RecurWeekly", "SMS_ST_RecurMonthlyByWeekday", "SMS_ST_RecurMonthlyByDate" };
+        // The providers opened per user; locking it also makes their calls take turns, as on the one provider of a site.
         private static readonly Dictionary<string, SmsProvider> Sites = new Dictionary<string, SmsProvider>(StringComparer.OrdinalIgnoreCase);
 
         private readonly string connectionString;
@@ -267,7 +268,7 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
 
         internal void Put(WqlResultObject o)
         {
-            lock (this)
+            lock (Sites)
             {
                 string table = TableOf(o.ClassName);
                 if (views.Contains(table)) throw new SmsException("Instances of " + table + " cannot be saved.");
@@ -452,7 +453,7 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
 
         internal void Get(WqlResultObject o)
         {
-            lock (this)
+            lock (Sites)
             {
                 WqlResultObject row = Find(o);
                 if (row == null) throw new SmsQueryException("Not found: " + o.ClassName);
@@ -462,7 +463,7 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
 
         internal void Delete(WqlResultObject o)
         {
-            lock (this)
+            lock (Sites)
             {
                 string table = TableOf(o.ClassName);
                 string[] keys = Keys(table);
@@ -502,7 +503,7 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
             string table = TableOf(path.Substring(0, dot));
             List<KeyValuePair<string, object>> keys = Wql.ParseKeys(path.Substring(dot + 1)).ToList();
             if (keys.Any(k => !columns[table].ContainsKey(k.Key))) throw new SmsQueryException("Invalid object path: " + objectPath);
-            lock (this)
+            lock (Sites)
             {
                 WqlResultObject row = Load(connection, table, KeyWhere(keys.Select(k => k.Key).ToArray(), 0), keys.Select(k => ToColumn(table, k.Key, k.Value)).ToArray()).FirstOrDefault();
                 if (row == null) throw new SmsQueryException("Not found: " + objectPath);
@@ -513,7 +514,7 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
         internal List<IResultObject> Query(WqlConnectionManager connection, string wql)
         {
             Wql.Select q = Wql.Parse(wql);
-            lock (this)
+            lock (Sites)
             {
                 return q.Run(Loader(connection), connection);
             }
@@ -722,7 +723,7 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
             Func<string, string> text = n => ResultObjectBase.ToText(arg(n));
             string id = target == null ? null : ResultObjectBase.ToText(Value(target, Keys(target.ClassName).FirstOrDefault() ?? string.Empty));
             DateTime now = DateTime.Now;
-            lock (this)
+            lock (Sites)
             {
                 switch (method.ToLowerInvariant())
                 {
