@@ -66,7 +66,7 @@ namespace GarneRel.Tests
             NamedObject.DefaultScope = "Portal";
             var title = "App " + Guid.NewGuid().ToString("N");
             var application = new Application { Title = title, Publisher = "Contoso", SoftwareVersion = "2.0", Version = 1 };
-            application.DeploymentTypes.Add(new DeploymentType(new ScriptInstaller { InstallCommandLine = "setup.exe /q" }, "Script", "Native") { Title = title + " - Script" });
+            application.DeploymentTypes.Add(new DeploymentType(new ScriptInstaller { InstallCommandLine = "setup.exe /q" }, "Script", "Native") { Title = title + " - Script", Version = 1 });
             var factory = new ApplicationFactory();
             var wrapper = AppManWrapper.Create(connection, factory);
             wrapper.InnerAppManObject = application;
