@@ -432,8 +432,7 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                 reported += (int)(row[count] = Convert.ToInt32(Value(before, count) ?? 0, CultureInfo.InvariantCulture));
             row["NumberTargeted"] = targeted;
             row["NumberUnknown"] = Math.Max(targeted - reported, 0);
-            Exec("DELETE FROM SMS_DeploymentSummary WHERE DeploymentID = @p0", row["DeploymentID"]);
-            Insert("SMS_DeploymentSummary", row);
+            Replace("SMS_DeploymentSummary", "DeploymentID", row["DeploymentID"], new List<Dictionary<string, object>> { row });
         }
 
         private static object Value(Dictionary<string, object> row, string name)
@@ -678,7 +677,7 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                     { "IsActive", system ? ResultObjectBase.ToBool(v("Active")) : true }, { "IsDirect", m.Value.Value }, { "IsAssigned", true }, { "ClientType", v("ClientType") }
                 });
             }
-            ReplaceMembers(collectionId, memberRows);
+            Replace("SMS_FullCollectionMembership", "CollectionID", collectionId, memberRows);
             DateTime now = DateTime.Now;
             bool changed = !before.SetEquals(members.Keys);
             Exec("UPDATE SMS_Collection SET MemberCount = @p0, LastRefreshTime = @p1" + (changed ? ", LastMemberChangeTime = @p1" : string.Empty) + " WHERE CollectionID = @p2", members.Count, now, collectionId);
@@ -688,8 +687,9 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                 foreach (Dictionary<string, object> sub in Read("SELECT CollectionID FROM SMS_Collection WHERE LimitToCollectionID = @p0", collectionId)) Refresh((string)sub["CollectionID"], true);
         }
 
-        // The members are replaced in one transaction, so that a refresh of the same collection elsewhere waits for it.
-        private void ReplaceMembers(string collectionId, List<Dictionary<string, object>> rows)
+        // The rows of a collection's members or of a deployment's summary are replaced in one transaction: a refresh
+        // elsewhere waits for it, and readers see the rows before or after it.
+        private void Replace(string table, string keyColumn, object key, List<Dictionary<string, object>> rows)
         {
             using (SqlConnection c = new SqlConnection(connectionString))
             {
@@ -697,8 +697,8 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                 transaction = c.BeginTransaction();
                 try
                 {
-                    Exec("DELETE FROM SMS_FullCollectionMembership WHERE CollectionID = @p0", collectionId);
-                    foreach (Dictionary<string, object> row in rows) Insert("SMS_FullCollectionMembership", row);
+                    Exec("DELETE FROM [" + table + "] WHERE [" + keyColumn + "] = @p0", key);
+                    foreach (Dictionary<string, object> row in rows) Insert(table, row);
                     transaction.Commit();
                 }
                 finally
