@@ -34,12 +34,15 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
         private static readonly string[] PackageTables = { "SMS_Package", "SMS_TaskSequencePackage", "SMS_ImagePackage", "SMS_BootImagePackage", "SMS_ContentPackage" };
         private static readonly string[] RuleTables = { "SMS_CollectionRuleDirect", "SMS_CollectionRuleQuery" };
         private static readonly string[] TokenClasses = { null, "SMS_ST_NonRecurring", "SMS_ST_RecurInterval", "SMS_ST_RecurWeekly", "SMS_ST_RecurMonthlyByWeekday", "SMS_ST_RecurMonthlyByDate" };
+        // The providers opened per user; locking it also makes their calls take turns, as on the one provider of a site.
         private static readonly Dictionary<string, SmsProvider> Sites = new Dictionary<string, SmsProvider>(StringComparer.OrdinalIgnoreCase);
 
         private readonly string connectionString;
         // Table (or view) -> column -> SQL data type, as the site database lists them.
         private readonly Dictionary<string, Dictionary<string, string>> columns = new Dictionary<string, Dictionary<string, string>>(StringComparer.OrdinalIgnoreCase);
         private readonly HashSet<string> views = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        // The open transaction that Exec writes in, while a collection's membership is replaced.
+        private SqlTransaction transaction;
 
         internal string SiteCode { get; private set; }
 
@@ -121,6 +124,8 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
 
         private int Exec(string sql, params object[] args)
         {
+            SqlCommand pending = transaction == null ? null : Command(transaction.Connection, sql, args);
+            if (pending != null) { pending.Transaction = transaction; return pending.ExecuteNonQuery(); }
             using (SqlConnection c = new SqlConnection(connectionString))
             {
                 c.Open();
@@ -263,7 +268,7 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
 
         internal void Put(WqlResultObject o)
         {
-            lock (this)
+            lock (Sites)
             {
                 string table = TableOf(o.ClassName);
                 if (views.Contains(table)) throw new SmsException("Instances of " + table + " cannot be saved.");
@@ -344,15 +349,20 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                     if (k.EndsWith("#")) o.Values[name] = (int)NextNumber(table, name, 16777216);
                     else
                     {
-                        IEnumerable<string> used = (PackageTables.Contains(table, StringComparer.OrdinalIgnoreCase) ? Read("SELECT PackageID FROM v_Package") : Read("SELECT [" + name + "] FROM [" + table + "]"))
+                        // Packages of every kind and collections take their IDs from one site series.
+                        IEnumerable<string> used = (PackageTables.Contains(table, StringComparer.OrdinalIgnoreCase) || Is(table, "SMS_Collection") ? Read("SELECT PackageID FROM v_Package UNION ALL SELECT CollectionID FROM SMS_Collection") : Read("SELECT [" + name + "] FROM [" + table + "]"))
                             .Select(r => r.Values.First() as string).Where(s => s != null && s.StartsWith(SiteCode, StringComparison.OrdinalIgnoreCase));
                         int next = used.Select(s => { int n; return int.TryParse(s.Substring(SiteCode.Length), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out n) ? n : 0; }).DefaultIfEmpty(0).Max() + 1;
                         o.Values[name] = SiteCode + next.ToString("X5", CultureInfo.InvariantCulture);
                     }
                 }
             if (columns[table].ContainsKey("SourceSite") && Value(o, "SourceSite") == null) o.Values["SourceSite"] = SiteCode;
+            // A package's manufacturer, version and language are empty strings until they are set.
+            foreach (string c in new[] { "Manufacturer", "Version", "Language" }.Where(c => PackageTables.Contains(table, StringComparer.OrdinalIgnoreCase) && Value(o, c) == null)) o.Values[c] = string.Empty;
             if (Is(table, "SMS_Advertisement") && Value(o, "CreationTime") == null) o.Values["CreationTime"] = DateTime.Now;
             if (Is(table, "SMS_ApplicationAssignment") && IsEmpty(Value(o, "AssignmentUniqueID"))) o.Values["AssignmentUniqueID"] = "{" + Guid.NewGuid().ToString().ToUpperInvariant() + "}";
+            // The site database numbers each new program (vSMS_Program.ProgramID).
+            if (Is(table, "SMS_Program")) o.Values["ProgramID"] = (int)NextNumber(table, "ProgramID", 0);
             if (!Is(table, "SMS_Collection")) return;
             string id = (string)o.Values["CollectionID"];
             string limit = Value(o, "LimitToCollectionID") as string;
@@ -424,8 +434,7 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                 reported += (int)(row[count] = Convert.ToInt32(Value(before, count) ?? 0, CultureInfo.InvariantCulture));
             row["NumberTargeted"] = targeted;
             row["NumberUnknown"] = Math.Max(targeted - reported, 0);
-            Exec("DELETE FROM SMS_DeploymentSummary WHERE DeploymentID = @p0", row["DeploymentID"]);
-            Insert("SMS_DeploymentSummary", row);
+            Replace("SMS_DeploymentSummary", "DeploymentID", row["DeploymentID"], new List<Dictionary<string, object>> { row });
         }
 
         private static object Value(Dictionary<string, object> row, string name)
@@ -445,7 +454,7 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
 
         internal void Get(WqlResultObject o)
         {
-            lock (this)
+            lock (Sites)
             {
                 WqlResultObject row = Find(o);
                 if (row == null) throw new SmsQueryException("Not found: " + o.ClassName);
@@ -455,7 +464,7 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
 
         internal void Delete(WqlResultObject o)
         {
-            lock (this)
+            lock (Sites)
             {
                 string table = TableOf(o.ClassName);
                 string[] keys = Keys(table);
@@ -463,6 +472,8 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                 foreach (string t in new[] { table }.Concat(ArrayTables(table)))
                     Exec("DELETE FROM [" + t + "] WHERE " + KeyWhere(keys, 0), keys.Select(k => ToColumn(t, k, Value(o, k))).ToArray());
                 object id = Value(o, keys[0]);
+                // A deleted package leaves the console folder it was in (folder object types of the package classes).
+                if (PackageTables.Contains(table, StringComparer.OrdinalIgnoreCase)) Exec("DELETE FROM SMS_ObjectContainerItem WHERE InstanceKey = @p0 AND ObjectType IN (2, 14, 18, 19, 20, 23)", id);
                 if (Is(table, "SMS_Advertisement") || Is(table, "SMS_ApplicationAssignment"))
                     Exec("DELETE FROM SMS_DeploymentSummary WHERE " + (Is(table, "SMS_Advertisement") ? "DeploymentID" : "AssignmentID") + " = @p0", ToColumn(table, keys[0], id));
                 else if (Is(table, "SMS_Collection"))
@@ -493,7 +504,7 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
             string table = TableOf(path.Substring(0, dot));
             List<KeyValuePair<string, object>> keys = Wql.ParseKeys(path.Substring(dot + 1)).ToList();
             if (keys.Any(k => !columns[table].ContainsKey(k.Key))) throw new SmsQueryException("Invalid object path: " + objectPath);
-            lock (this)
+            lock (Sites)
             {
                 WqlResultObject row = Load(connection, table, KeyWhere(keys.Select(k => k.Key).ToArray(), 0), keys.Select(k => ToColumn(table, k.Key, k.Value)).ToArray()).FirstOrDefault();
                 if (row == null) throw new SmsQueryException("Not found: " + objectPath);
@@ -504,7 +515,7 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
         internal List<IResultObject> Query(WqlConnectionManager connection, string wql)
         {
             Wql.Select q = Wql.Parse(wql);
-            lock (this)
+            lock (Sites)
             {
                 return q.Run(Loader(connection), connection);
             }
@@ -531,6 +542,10 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
             int revision = stored == null ? 1 : Convert.ToInt32(Value(stored, "CIVersion") ?? 0, CultureInfo.InvariantCulture) + 1;
             o.Values["ModelName"] = app.Scope + "/" + app.Name;
             o.Values["CIVersion"] = revision;
+            // The stored definition carries the revision as the version of the application and of its deployment types.
+            app.Version = revision;
+            foreach (DeploymentType dt in app.DeploymentTypes) dt.Version = revision;
+            o.Values["SDMPackageXML"] = SccmSerializer.SerializeToString(app);
             o.Values["CI_UniqueID"] = app.Scope + "/" + app.Name + "/" + revision;
             o.Values["LocalizedDisplayName"] = app.Title;
             o.Values["LocalizedDescription"] = app.Description;
@@ -648,13 +663,13 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                 foreach (long id in members.Keys.Where(k => !allowed.Contains(k)).ToList()) members.Remove(id);
             }
             HashSet<long> before = new HashSet<long>(Read("SELECT ResourceID FROM SMS_FullCollectionMembership WHERE CollectionID = @p0", collectionId).Select(r => Convert.ToInt64(r["ResourceID"], CultureInfo.InvariantCulture)));
-            Exec("DELETE FROM SMS_FullCollectionMembership WHERE CollectionID = @p0", collectionId);
+            List<Dictionary<string, object>> memberRows = new List<Dictionary<string, object>>();
             foreach (KeyValuePair<long, KeyValuePair<WqlResultObject, bool>> m in members)
             {
                 WqlResultObject r = m.Value.Key;
                 bool system = Is(r.ClassName, "SMS_R_System");
                 Func<string, object> v = n => Value(r, n);
-                Insert("SMS_FullCollectionMembership", new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase)
+                memberRows.Add(new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase)
                 {
                     { "CollectionID", collectionId }, { "ResourceID", m.Key }, { "ResourceType", v("ResourceType") ?? (system ? 5 : Is(r.ClassName, "SMS_R_User") ? 4 : 3) },
                     { "Name", v("Name") }, { "Domain", system ? v("ResourceDomainORWorkgroup") : v("WindowsNTDomain") },
@@ -664,6 +679,7 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                     { "IsActive", system ? ResultObjectBase.ToBool(v("Active")) : true }, { "IsDirect", m.Value.Value }, { "IsAssigned", true }, { "ClientType", v("ClientType") }
                 });
             }
+            Replace("SMS_FullCollectionMembership", "CollectionID", collectionId, memberRows);
             DateTime now = DateTime.Now;
             bool changed = !before.SetEquals(members.Keys);
             Exec("UPDATE SMS_Collection SET MemberCount = @p0, LastRefreshTime = @p1" + (changed ? ", LastMemberChangeTime = @p1" : string.Empty) + " WHERE CollectionID = @p2", members.Count, now, collectionId);
@@ -671,6 +687,27 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                 foreach (Dictionary<string, object> deployment in Read("SELECT [" + t[1] + "] FROM [" + t[0] + "] WHERE [" + t[2] + "] = @p0", collectionId)) Summarize(t[0], deployment[t[1]], false);
             if (includeSubCollections)
                 foreach (Dictionary<string, object> sub in Read("SELECT CollectionID FROM SMS_Collection WHERE LimitToCollectionID = @p0", collectionId)) Refresh((string)sub["CollectionID"], true);
+        }
+
+        // The rows of a collection's members or of a deployment's summary are replaced in one transaction: a refresh
+        // elsewhere waits for it, and readers see the rows before or after it.
+        private void Replace(string table, string keyColumn, object key, List<Dictionary<string, object>> rows)
+        {
+            using (SqlConnection c = new SqlConnection(connectionString))
+            {
+                c.Open();
+                transaction = c.BeginTransaction();
+                try
+                {
+                    Exec("DELETE FROM [" + table + "] WHERE [" + keyColumn + "] = @p0", key);
+                    foreach (Dictionary<string, object> row in rows) Insert(table, row);
+                    transaction.Commit();
+                }
+                finally
+                {
+                    transaction = null;
+                }
+            }
         }
 
         #endregion
@@ -688,7 +725,7 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
             Func<string, string> text = n => ResultObjectBase.ToText(arg(n));
             string id = target == null ? null : ResultObjectBase.ToText(Value(target, Keys(target.ClassName).FirstOrDefault() ?? string.Empty));
             DateTime now = DateTime.Now;
-            lock (this)
+            lock (Sites)
             {
                 switch (method.ToLowerInvariant())
                 {

@@ -19,6 +19,12 @@ namespace GarneRel.Tests
         const string W = "ctl00$Content$RadWizardPubWizard$";
         static readonly string Site = new SqlConnectionStringBuilder(Browser.InstalledDb) { InitialCatalog = "CM_PS1" }.ConnectionString;
 
+        /// <summary>The wizards offer the site's software that the sync has put in the portal.</summary>
+        static PublishTests()
+        {
+            Browser.Sync("Software");
+        }
+
         [Fact]
         public void PublishPackageCreatesPackageProgramsAndDistribution()
         {
@@ -46,6 +52,16 @@ namespace GarneRel.Tests
                 PortalDatabase.Sql(Site, "SELECT ProgramName, CommandLine FROM SMS_Program WHERE PackageID = @p0 ORDER BY ProgramName", id).Select(r => r[0] + "|" + r[1]));
             Assert.Contains("CM01.corp.local", (string)PortalDatabase.Sql(Site, "SELECT ServerNALPath FROM SMS_DistributionPoint WHERE PackageID = @p0", id).Single()[0]);
 
+            // "Run another program first" offers the programs of the package searched for.
+            page = browser.Post(url, browser.Get(url), "", W + "RadSearchBoxRunFirstPackage", "Igor Pavlov 7-Zip 19.00 English", W + "RadSearchBoxRunFirstPackage$search", "x");
+            Assert.NotEqual("", Browser.Option(page, "RadComboBoxRunFirstProgram", "Uninstall"));
+            // The program dialog adds a program to the new package, which has no language.
+            const string dialog = "/pages/packages/program.aspx";
+            page = browser.Get(dialog);
+            foreach (string text in new[] { name.Substring(0, 4), name })
+                page = browser.Post(dialog, page, "ctl00$Content$RadComboBox1|", "ctl00$Content$RadComboBox1", text);
+            browser.Post(dialog, page, "ctl00$Content$RadButtonCreate", "ctl00$Content$TextBoxProgramName", "Custom");
+            Assert.Single(PortalDatabase.Sql(Site, "SELECT 1 FROM SMS_Program WHERE PackageID = @p0 AND ProgramName = 'Custom'", id));
             // A zipped source whose Package.xml names each program's file: picking Uninstall shows its own file.
             page = Upload(browser, url, SourcePage(browser, url), name + ".zip", Wrapped("install.cmd", "remove.cmd"));
             Assert.Contains("value=\"remove.cmd\"", browser.Post(url, page, W + "RadComboBoxPrograms|", W + "RadComboBoxPrograms", "1"));
@@ -58,14 +74,23 @@ namespace GarneRel.Tests
             var browser = Browser.Installed();
             string page = Upload(browser, url, SourcePage(browser, url), name + ".cmd");
             Assert.Contains("value=\"" + name + ".cmd\"", page);
-            page = browser.Post(url, page, W.TrimEnd('$') + "|finish", W + "RadDropDownTreeDP$EmbeddedTree$c", "0", W + "RadComboBoxDetection", "2",
-                W + "RadTextBoxKey", "SOFTWARE\\Acme\\" + name, W + "RadTextBoxEquals", "1.0", W + "RadTextBoxInstallCommand", name + ".cmd", W + "RadTextBoxManufacturer", "Acme");
+            // The seeded application Contoso Timesheet is superseded and required first; a CPU speed requirement is added.
+            foreach (string box in new[] { "RadComboBoxSupersedence", "RadComboBoxDependencies" })
+                foreach (string text in new[] { "Contoso", "Contoso Timesheet" })
+                    page = browser.Post(url, page, W + box + "|", W + box, text);
+            page = browser.Post(url, page, W + "RadButtonAdd");
+            page = browser.Post(url, page, W + "RadComboBoxReqCategories|", W + "RadComboBoxReqCategories", Browser.Option(page, "RadComboBoxReqCategories", "Device"));
+            page = browser.Post(url, page, W + "RadButtonReqAdd", W + "RadComboBoxReqConditions", Browser.Option(page, "RadComboBoxReqConditions", "CPU speed"), W + "RadTextBoxReqSingleValue", "2000");
+            page = FinishApplication(browser, page, name);
 
             Assert.Contains("RadClose('true')", page);
             Assert.Equal(6000, PortalDatabase.Await(30, Browser.InstalledDb, "SELECT PackageTypeID FROM Software WHERE Name = @p0", name)[0]);
             object[] app = PortalDatabase.Sql(Site, "SELECT ModelName, PackageID, NumberOfDeploymentTypes, SDMPackageXML FROM SMS_Application WHERE LocalizedDisplayName = @p0 AND IsLatest = 1", name).Single();
             Assert.Equal(1, app[2]);
             Assert.Contains("Acme", (string)app[3]);
+            // The supersedence, dependency and requirement rules are saved in revisions after the first.
+            Func<string, string> latest = n => (string)PortalDatabase.Sql(Site, "SELECT SDMPackageXML FROM SMS_Application WHERE LocalizedDisplayName = @p0 AND IsLatest = 1", n).Single()[0];
+            Assert.True(PortalDatabase.Eventually(() => new[] { ">NotPresent<", "Web Portal Dependency Group", "WebConsole_RequirementRule_" }.All(latest(name).Contains)));
             Assert.Equal("Script", PortalDatabase.Sql(Site, "SELECT Technology FROM SMS_DeploymentType WHERE AppModelName = @p0 AND IsLatest = 1", app[0]).Single()[0]);
             Assert.Equal(2, PortalDatabase.Sql(Site, "SELECT ServerNALPath FROM SMS_DistributionPoint WHERE PackageID = @p0", app[1]).Count);
 
@@ -77,6 +102,16 @@ namespace GarneRel.Tests
             string rule = (string)PortalDatabase.Await(30, Site, "SELECT SDMPackageXML FROM SMS_Application WHERE LocalizedDisplayName = @p0 AND IsLatest = 1", name + "F")?[0];
             Assert.Contains(">Folder</Field>", rule);
             Assert.Contains(">" + name + "</Field><Field Name=\"&lt;Path&gt;k__BackingField\" Type=\"System.String\">C:\\Program Files\\Acme</Field>", rule);
+            // A second application supersedes and requires the first, whose stored definition the wizard reads back.
+            string second = name + "b";
+            browser = Browser.Installed();
+            page = Upload(browser, url, SourcePage(browser, url), second + ".cmd");
+            foreach (string box in new[] { "RadComboBoxSupersedence", "RadComboBoxDependencies" })
+                foreach (string text in new[] { name.Substring(0, name.Length - 1), name })
+                    page = browser.Post(url, page, W + box + "|", W + box, text);
+            FinishApplication(browser, browser.Post(url, page, W + "RadButtonAdd"), second);
+            Assert.True(PortalDatabase.Eventually(() => PortalDatabase.Sql(Site, "SELECT 1 FROM SMS_Application WHERE LocalizedDisplayName = @p0", second).Count > 0
+                && new[] { ">NotPresent<", "Web Portal Dependency Group" }.All(latest(second).Contains)));
         }
 
         [Fact]
@@ -144,6 +179,13 @@ namespace GarneRel.Tests
             string index = options.Cast<Match>().Single(m => m.Groups[2].Value == name).Groups[1].Value;
             return Regex.Replace(page, "(<select[^>]*RadComboBoxPackageSource[^>]*>)(.*?)(</select>)", m => m.Groups[1].Value + m.Groups[2].Value.Replace(" selected=\"selected\"", "")
                 .Replace("<option value=\"" + index + "\"", "<option selected=\"selected\" value=\"" + index + "\"") + m.Groups[3].Value, RegexOptions.Singleline);
+        }
+
+        /// <summary>Finishes the application wizard with a registry detection rule and a script installer named after the application.</summary>
+        static string FinishApplication(Browser browser, string page, string name)
+        {
+            return browser.Post("/pages/packages/publishapplication.aspx", page, W.TrimEnd('$') + "|finish", W + "RadDropDownTreeDP$EmbeddedTree$c", "0", W + "RadComboBoxDetection", "2",
+                W + "RadTextBoxKey", "SOFTWARE\\Acme\\" + name, W + "RadTextBoxEquals", "1.0", W + "RadTextBoxInstallCommand", name + ".cmd", W + "RadTextBoxManufacturer", "Acme");
         }
 
         /// <summary>Picks a source file as the upload box does: the form posted back with the file, its target "RadAsyncUploadSource".</summary>
