@@ -56,7 +56,7 @@ namespace GarneRel.Tests
             page = browser.Post(url, browser.Get(url), "", W + "RadSearchBoxRunFirstPackage", "Igor Pavlov 7-Zip 19.00 English", W + "RadSearchBoxRunFirstPackage$search", "x");
             Assert.NotEqual("", Browser.Option(page, "RadComboBoxRunFirstProgram", "Uninstall"));
             // The program dialog adds a program to the new package, which has no language.
-            const string dialog = "/pages/packages/program.aspx";
+            dialog = "/pages/packages/program.aspx";
             page = browser.Get(dialog);
             foreach (string text in new[] { name.Substring(0, 4), name })
                 page = browser.Post(dialog, page, "ctl00$Content$RadComboBox1|", "ctl00$Content$RadComboBox1", text);
