@@ -57,7 +57,6 @@ namespace Telerik.Web.UI
         public bool VisibleOnPageLoad { get; set; }
         public bool VisibleStatusbar { get; set; } = true;
         public string OnClientClose { get; set; }
-        public string Skin { get; set; }
         public Unit MinWidth { get; set; }
         public Unit MinHeight { get; set; }
 
@@ -91,22 +90,11 @@ namespace Telerik.Web.UI
         readonly List<string> _scripts = new List<string>();
         [PersistenceMode(PersistenceMode.InnerProperty)]
         public List<RadWindow> Windows { get; } = new List<RadWindow>();
-        public string Skin { get; set; }
         public bool VisibleStatusbar { get; set; }
         public WindowBehaviors Behaviors { get; set; }
         public bool Modal { get; set; }
         /// <summary>The close handler of the windows that name none themselves.</summary>
         public string OnClientClose { get; set; }
-
-        public void RadAlert(string text, int? width, int? height, string title, string clientCallBackFunction)
-        {
-            _scripts.Add("radalert(" + WindowScript.Js(text) + "," + (width ?? 0) + "," + (height ?? 0) + "," + WindowScript.Js(title) + ",window[" + WindowScript.Js(clientCallBackFunction) + "]);");
-        }
-
-        public void RadAlert(string text, int? width, int? height, string title, string clientCallBackFunction, string imgUrl)
-        {
-            RadAlert(text, width, height, title, clientCallBackFunction);
-        }
 
         public void RadConfirm(string text, string clientCallBackFunction, int? width, int? height, object callerObj, string title)
         {
@@ -146,7 +134,6 @@ namespace Telerik.Web.UI
         public string TitleIcon { get; set; }
         public string ContentIcon { get; set; }
         public string Value { get; set; }
-        public string Skin { get; set; }
         public bool ShowCloseButton { get; set; } = true;
         public bool EnableRoundedCorners { get; set; }
         public bool VisibleOnPageLoad { get; set; }
@@ -222,51 +209,15 @@ namespace Telerik.Web.UI
     }
     public delegate void RadAjaxControlAjaxRequestEventHandler(object sender, AjaxRequestEventArgs e);
 
-    [ParseChildren(true)]
-    public class AjaxSetting
-    {
-        public string AjaxControlID { get; set; }
-        [PersistenceMode(PersistenceMode.InnerProperty)]
-        public List<AjaxUpdatedControl> UpdatedControls { get; } = new List<AjaxUpdatedControl>();
-    }
-
-    public class AjaxUpdatedControl
-    {
-        public AjaxUpdatedControl() { }
-        public AjaxUpdatedControl(string controlID, string loadingPanelID) { ControlID = controlID; LoadingPanelID = loadingPanelID; }
-        public string ControlID { get; set; }
-        public string LoadingPanelID { get; set; }
-    }
-
     /// <summary>
     /// Ajax manager: requests are full postbacks here. The client call ajaxRequest(arg) (on the
-    /// object window.__radAjax[clientId]) posts back and raises AjaxRequest; ResponseScripts run on load.
+    /// object window.__radAjax[clientId]) posts back and raises AjaxRequest.
     /// </summary>
     [ParseChildren(true)]
     [PersistChildren(false)]
     public class RadAjaxManager : Control, IPostBackEventHandler
     {
-        [PersistenceMode(PersistenceMode.InnerProperty)]
-        public List<AjaxSetting> AjaxSettings { get; } = new List<AjaxSetting>();
-        public List<string> ResponseScripts { get; } = new List<string>();
-        public bool EnableAJAX { get; set; } = true;
-        public string DefaultLoadingPanelID { get; set; }
         public event RadAjaxControlAjaxRequestEventHandler AjaxRequest;
-
-        public static RadAjaxManager GetCurrent(Page page)
-        {
-            return page == null ? null : Find(page);
-        }
-
-        static RadAjaxManager Find(Control c)
-        {
-            foreach (Control child in c.Controls)
-            {
-                var m = child as RadAjaxManager ?? Find(child);
-                if (m != null) return m;
-            }
-            return null;
-        }
 
         public void RaisePostBackEvent(string eventArgument)
         {
@@ -278,37 +229,23 @@ namespace Telerik.Web.UI
             base.OnPreRender(e);
             string call = Page.ClientScript.GetPostBackEventReference(this, "__ARG__").Replace("'__ARG__'", "a");
             Page.ClientScript.RegisterStartupScript(typeof(RadAjaxManager), ClientID,
-                "window.__radAjax=window.__radAjax||{};window.__radAjax['" + ClientID + "']={ajaxRequest:function(a){" + call + ";}};" +
-                string.Concat(ResponseScripts.Select(s => "try{" + s + "}catch(e){}")), true);
+                "window.__radAjax=window.__radAjax||{};window.__radAjax['" + ClientID + "']={ajaxRequest:function(a){" + call + ";}};", true);
         }
     }
 
     public class RadAjaxManagerProxy : Control
     {
-        [PersistenceMode(PersistenceMode.InnerProperty)]
-        public List<AjaxSetting> AjaxSettings { get; } = new List<AjaxSetting>();
     }
 
     /// <summary>A plain panel; its requests are full postbacks.</summary>
     public class RadAjaxPanel : Panel
     {
-        public List<string> ResponseScripts { get; } = new List<string>();
         public string LoadingPanelID { get; set; }
-        public bool EnableAJAX { get; set; } = true;
-        public event RadAjaxControlAjaxRequestEventHandler AjaxRequest;
-
-        protected override void OnPreRender(EventArgs e)
-        {
-            base.OnPreRender(e);
-            if (ResponseScripts.Count > 0)
-                Page.ClientScript.RegisterStartupScript(typeof(RadAjaxPanel), ClientID, string.Concat(ResponseScripts.Select(s => "try{" + s + "}catch(e){}")), true);
-        }
     }
 
     /// <summary>Shown only during AJAX requests, so never shown here.</summary>
     public class RadAjaxLoadingPanel : Panel
     {
-        public string Skin { get; set; }
         protected override void Render(HtmlTextWriter writer) { }
     }
 
@@ -318,20 +255,16 @@ namespace Telerik.Web.UI
 
     public class RadScriptManager : ScriptManager
     {
-        public bool EnableTheming { get; set; }
     }
 
     /// <summary>Style shells that add nothing to the page.</summary>
     public class RadFormDecorator : WebControl
     {
-        public string DecoratedControls { get; set; }
-        public string Skin { get; set; }
         protected override void Render(HtmlTextWriter writer) { }
     }
 
     public class RadSkinManager : WebControl
     {
-        public string Skin { get; set; }
         protected override void Render(HtmlTextWriter writer) { }
     }
 
@@ -347,17 +280,15 @@ namespace Telerik.Web.UI
         public string Text { get; set; }
         public string Title { get; set; }
         public string TargetControlID { get; set; }
-        public bool IsClientID { get; set; }
         public bool VisibleOnPageLoad { get; set; }
         public int AutoCloseDelay { get; set; }
-        public string Skin { get; set; }
         public void Show() { _show = true; }
 
         protected override void Render(HtmlTextWriter w)
         {
             if (!_show && !VisibleOnPageLoad)
             {
-                Control target = string.IsNullOrEmpty(TargetControlID) || IsClientID ? null : DataHelper.Find(this, TargetControlID);
+                Control target = string.IsNullOrEmpty(TargetControlID) ? null : DataHelper.Find(this, TargetControlID);
                 string id = target != null ? target.ClientID : TargetControlID;
                 if (!string.IsNullOrEmpty(id) && !string.IsNullOrEmpty(Text))
                     w.Write("<script type=\"text/javascript\">(function(){var t=document.getElementById('" + HttpUtility.JavaScriptStringEncode(id) +
@@ -375,17 +306,8 @@ namespace Telerik.Web.UI
         }
     }
 
-    public class ToolTipTargetControl
-    {
-        public ToolTipTargetControl() { }
-        public ToolTipTargetControl(string targetControlID) { TargetControlID = targetControlID; }
-        public string TargetControlID { get; set; }
-        public bool IsClientID { get; set; }
-    }
-
     public class RadToolTipManager : WebControl
     {
-        public List<ToolTipTargetControl> TargetControls { get; } = new List<ToolTipTargetControl>();
         protected override void Render(HtmlTextWriter writer) { }
     }
 
@@ -397,7 +319,6 @@ namespace Telerik.Web.UI
         public RadSplitter() : base(HtmlTextWriterTag.Div) { }
         public bool VisibleDuringInit { get; set; } = true;
         public Orientation Orientation { get; set; }
-        public string Skin { get; set; }
     }
 
     public class RadPane : Panel

@@ -148,11 +148,6 @@ namespace Telerik.Web.UI
         {
             return this.FirstOrDefault(i => string.Equals(i.Value, value, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal));
         }
-        public int FindItemIndexByValue(string value)
-        {
-            var i = FindItemByValue(value);
-            return i == null ? -1 : IndexOf(i);
-        }
     }
 
     internal static class Items
@@ -255,7 +250,6 @@ namespace Telerik.Web.UI
     /// <summary>Base of the data-bound list controls: binds DataSource or DataSourceID.</summary>
     public abstract class RadDataBoundControl : DataBoundControl, IPostBackDataHandler
     {
-        public string Skin { get; set; }
         public string DataTextField { get { return (string)ViewState["DataTextField"] ?? ""; } set { ViewState["DataTextField"] = value; } }
         public string DataValueField { get { return (string)ViewState["DataValueField"] ?? ""; } set { ViewState["DataValueField"] = value; } }
 

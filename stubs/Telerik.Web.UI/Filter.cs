@@ -178,7 +178,6 @@ namespace Telerik.Web.UI
         internal DropDownList Operation;
         public RadFilterGroupExpression Expression { get; internal set; }
         public List<RadFilterExpressionItem> ChildItems { get; } = new List<RadFilterExpressionItem>();
-        public bool IsRootGroup { get { return OwnerGroup == null; } }
 
         internal override void Read()
         {
@@ -195,7 +194,6 @@ namespace Telerik.Web.UI
         public RadFilterNonGroupExpression Expression { get; internal set; }
         public string FieldName { get { return Expression.FieldName; } }
         public RadFilterFunction FilterFunction { get { return Expression.FilterFunction; } }
-        public RadFilterDataFieldEditor FieldEditor { get { return Editor; } }
 
         internal override void Read()
         {
@@ -267,11 +265,9 @@ namespace Telerik.Web.UI
         [PersistenceMode(PersistenceMode.InnerProperty)]
         public List<RadFilterDataFieldEditor> FieldEditors { get; } = new List<RadFilterDataFieldEditor>();
         public RadFilterGroupExpression RootGroup { get { return _root; } }
-        public RadFilterGroupExpressionItem RootGroupItem { get { EnsureChildControls(); return _rootItem; } }
         public string FilterContainerID { get; set; }
         public bool ShowApplyButton { get; set; } = true;
         public string ApplyButtonText { get; set; } = "Apply";
-        public string Skin { get; set; }
 
         public event EventHandler<RadFilterApplyExpressionsEventArgs> ApplyExpressions;
         public event EventHandler<RadFilterCommandEventArgs> ItemCommand;

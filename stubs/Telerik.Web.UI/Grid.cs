@@ -71,7 +71,6 @@ namespace Telerik.Web.UI
     {
         public string KeyName { get; set; }
         public string ParentKeyName { get; set; }
-        public int MaximumDepth { get; set; }
     }
 
     [ParseChildren(true)]
@@ -97,16 +96,13 @@ namespace Telerik.Web.UI
             _expandColumn.Owner = this;
             _indicatorColumn.Owner = this;
             Controls.Add(_table);
-            DetailTables = new List<GridTableView>();
         }
 
         internal bool Tracking { get { return IsTrackingViewState; } }
 
         [PersistenceMode(PersistenceMode.InnerProperty)]
         public GridColumnCollection Columns { get { return _columns; } }
-        [PersistenceMode(PersistenceMode.InnerProperty)]
-        public List<GridTableView> DetailTables { get; private set; }
-        public bool HasDetailTables { get { return DetailTables.Count > 0 || SelfHierarchical; } }
+        public bool HasDetailTables { get { return SelfHierarchical; } }
         public GridSelfHierarchySettings SelfHierarchySettings { get; } = new GridSelfHierarchySettings();
         bool SelfHierarchical { get { return !string.IsNullOrEmpty(SelfHierarchySettings.KeyName) && !string.IsNullOrEmpty(SelfHierarchySettings.ParentKeyName); } }
         List<object> _all;
@@ -117,25 +113,18 @@ namespace Telerik.Web.UI
         public GridSortExpressionCollection SortExpressions { get { return _sort; } }
 
         public string Name { get; set; }
-        public string DataMember { get; set; }
         public string[] DataKeyNames { get; set; } = new string[0];
         public string[] ClientDataKeyNames { get; set; }
         public string NoMasterRecordsText { get; set; } = "No records to display.";
-        public string NoDetailRecordsText { get; set; }
         public GridCommandItemDisplay CommandItemDisplay { get; set; }
         public GridEditMode EditMode { get; set; }
         public GridChildLoadMode HierarchyLoadMode { get; set; }
         public bool ShowHeader { get; set; } = true;
-        public bool ShowFooter { get; set; }
-        public bool ShowHeadersWhenNoRecords { get; set; } = true;
         public bool AllowCustomPaging { get; set; }
         public bool AllowMultiColumnSorting { get; set; }
         public bool AllowNaturalSort { get; set; } = true;
-        public bool RetainExpandStateOnRebind { get; set; }
         public bool IsItemInserted { get; set; }
         public int CellPadding { get { return _table.CellPadding; } set { _table.CellPadding = value; } }
-        public int CellSpacing { get { return _table.CellSpacing; } set { _table.CellSpacing = value; } }
-        public GridLines GridLines { get { return _table.GridLines; } set { _table.GridLines = value; } }
 
         public bool AllowPaging { get { return _allowPaging ?? (OwnerGrid != null && OwnerGrid.AllowPaging); } set { _allowPaging = value; } }
         public bool AllowSorting { get { return _allowSorting ?? (OwnerGrid == null || OwnerGrid.AllowSorting); } set { _allowSorting = value; } }
@@ -170,13 +159,6 @@ namespace Telerik.Web.UI
             return _rows.Where(r => types.Contains(r.ItemType) || types.Contains(GridItemType.Item) && r.ItemType == GridItemType.EditItem).ToArray();
         }
 
-        public GridColumn GetColumn(string uniqueName)
-        {
-            var c = GetColumnSafe(uniqueName);
-            if (c == null) throw new GridException("Cannot find a column with UniqueName '" + uniqueName + "'");
-            return c;
-        }
-
         public GridColumn GetColumnSafe(string uniqueName) { return RenderColumns.FirstOrDefault(c => c.UniqueName == uniqueName); }
 
         public GridDataItem FindItemByKeyValue(string keyName, object keyValue)
@@ -188,8 +170,6 @@ namespace Telerik.Web.UI
         public override void DataBind() { if (OwnerGrid != null) OwnerGrid.DataBind(); }
         public void ClearEditItems() { foreach (var i in _rows) i.IsInEditMode = false; }
         public void ClearSelectedItems() { foreach (var i in _rows) i.Selected = false; }
-        public void ClearChildEditItems() { }
-        public void InsertItem() { IsItemInserted = true; }
 
         /// <summary>Reads the edit controls of a row in edit mode: a text box, check box or list per bound column.</summary>
         public void ExtractValuesFromItem(IDictionary newValues, GridEditableItem editedItem)
@@ -209,7 +189,6 @@ namespace Telerik.Web.UI
 
         public void ExportToCSV() { OwnerGrid.Export("csv"); }
         public void ExportToExcel() { OwnerGrid.Export("xls"); }
-        public void ExportToWord() { OwnerGrid.Export("doc"); }
         public void ExportToPdf() { OwnerGrid.Export("pdf"); }
 
         internal IEnumerable<GridItem> AllRows { get { return _rows; } }
@@ -673,7 +652,6 @@ namespace Telerik.Web.UI
         public GridDataItemCollection Items { get { return _master.Items; } }
         public GridItemCollection SelectedItems { get { return new GridItemCollection(_master.DataRows.Where(i => i.Selected).ToList()); } }
         public GridIndexCollection SelectedIndexes { get { return new GridIndexCollection(this); } }
-        public GridItemCollection EditItems { get { return new GridItemCollection(_master.DataRows.Where(i => i.IsInEditMode).ToList()); } }
 
         /// <summary>Data key values of the first selected row.</summary>
         public IDictionary SelectedValues
@@ -696,8 +674,6 @@ namespace Telerik.Web.UI
 
         public object DataSource { get; set; }
         public string DataSourceID { get; set; }
-        public string DataMember { get; set; }
-        public string Skin { get; set; }
         public bool AllowPaging { get; set; }
         public int PageSize { get; set; } = 10;
         public int CurrentPageIndex { get { return _master.CurrentPageIndex; } set { _master.CurrentPageIndex = value; } }
@@ -707,8 +683,6 @@ namespace Telerik.Web.UI
         public bool AllowMultiRowEdit { get; set; }
         public bool AutoGenerateColumns { get; set; } = true;
         public bool EnableLinqExpressions { get; set; }
-        public GridLines GridLines { get { return _master.GridLines; } set { _master.GridLines = value; } }
-        public int CellSpacing { get { return _master.CellSpacing; } set { _master.CellSpacing = value; } }
         public GridClientSettings ClientSettings { get; } = new GridClientSettings();
         public GridExportSettings ExportSettings { get; } = new GridExportSettings();
         public GridSortingSettings SortingSettings { get; } = new GridSortingSettings();
@@ -979,7 +953,7 @@ namespace Telerik.Web.UI
             base.RenderContents(w);
         }
 
-        /// <summary>Writes the grid's rows (all pages when IgnorePaging) to the response as CSV, an Excel/Word HTML table or PDF.</summary>
+        /// <summary>Writes the grid's rows (all pages when IgnorePaging) to the response as CSV, an Excel HTML table or PDF.</summary>
         internal void Export(string format)
         {
             if (ExportSettings.IgnorePaging) Rebind(GridRebindReason.PostBackEvent, true);
@@ -1018,7 +992,7 @@ namespace Telerik.Web.UI
                 }
                 sb.Append("</table></body></html>");
                 body = Encoding.UTF8.GetBytes(sb.ToString());
-                type = format == "doc" ? "application/msword" : "application/vnd.ms-excel";
+                type = "application/vnd.ms-excel";
             }
             HttpResponse response = HttpContext.Current.Response;
             response.Clear();

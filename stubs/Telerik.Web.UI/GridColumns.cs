@@ -21,7 +21,7 @@ namespace Telerik.Web.UI
     public abstract class GridColumn
     {
         StateBag _viewState = new StateBag();
-        TableItemStyle _headerStyle, _itemStyle, _footerStyle;
+        TableItemStyle _headerStyle, _itemStyle;
 
         protected StateBag ViewState { get { return _viewState; } }
         internal StateBag State { get { return _viewState; } }
@@ -37,14 +37,12 @@ namespace Telerik.Web.UI
         }
         public virtual string HeaderText { get { return (string)ViewState["HeaderText"] ?? ""; } set { ViewState["HeaderText"] = value; } }
         public virtual string HeaderTooltip { get { return (string)ViewState["HeaderTooltip"] ?? ""; } set { ViewState["HeaderTooltip"] = value; } }
-        public string FooterText { get { return (string)ViewState["FooterText"] ?? ""; } set { ViewState["FooterText"] = value; } }
         public bool Display { get { return (bool?)ViewState["Display"] ?? true; } set { ViewState["Display"] = value; } }
         public bool Visible { get { return (bool?)ViewState["Visible"] ?? true; } set { ViewState["Visible"] = value; } }
         public int OrderIndex { get { return (int?)ViewState["OrderIndex"] ?? -1; } set { ViewState["OrderIndex"] = value; } }
         public bool AllowFiltering { get { return (bool?)ViewState["AllowFiltering"] ?? true; } set { ViewState["AllowFiltering"] = value; } }
         public bool AllowSorting { get { return (bool?)ViewState["AllowSorting"] ?? true; } set { ViewState["AllowSorting"] = value; } }
         public bool ShowFilterIcon { get { return (bool?)ViewState["ShowFilterIcon"] ?? true; } set { ViewState["ShowFilterIcon"] = value; } }
-        public bool AutoPostBackOnFilter { get { return (bool?)ViewState["AutoPostBackOnFilter"] ?? false; } set { ViewState["AutoPostBackOnFilter"] = value; } }
         public bool Exportable { get { return (bool?)ViewState["Exportable"] ?? true; } set { ViewState["Exportable"] = value; } }
         public virtual Unit FilterControlWidth { get { return (Unit?)ViewState["FilterControlWidth"] ?? Unit.Empty; } set { ViewState["FilterControlWidth"] = value; } }
         public GridKnownFunction CurrentFilterFunction
@@ -58,11 +56,9 @@ namespace Telerik.Web.UI
         public Type DataType { get { return (Type)ViewState["DataType"] ?? typeof(string); } set { ViewState["DataType"] = value; } }
         public string DataTypeName { get { return DataType.ToString(); } set { DataType = Type.GetType(value) ?? typeof(string); } }
         public string ColumnType { get { return GetType().Name; } }
-        public bool IsBoundToFieldName(string name) { return string.Equals(GetFilterDataField(), name, StringComparison.OrdinalIgnoreCase); }
 
         public TableItemStyle HeaderStyle { get { return _headerStyle ?? (_headerStyle = new TableItemStyle()); } }
         public TableItemStyle ItemStyle { get { return _itemStyle ?? (_itemStyle = new TableItemStyle()); } }
-        public TableItemStyle FooterStyle { get { return _footerStyle ?? (_footerStyle = new TableItemStyle()); } }
 
         public virtual void Initialize() { }
 
@@ -156,7 +152,6 @@ namespace Telerik.Web.UI
         public bool HtmlEncode { get { return (bool?)ViewState["HtmlEncode"] ?? false; } set { ViewState["HtmlEncode"] = value; } }
         public bool ReadOnly { get { return (bool?)ViewState["ReadOnly"] ?? false; } set { ViewState["ReadOnly"] = value; } }
         public string EmptyDataText { get { return (string)ViewState["EmptyDataText"] ?? ""; } set { ViewState["EmptyDataText"] = value; } }
-        public bool ConvertEmptyStringToNull { get; set; }
         protected override string GetFilterDataField() { return DataField; }
 
         public override void InitializeCell(TableCell cell, int columnIndex, GridItem inItem)
@@ -178,12 +173,6 @@ namespace Telerik.Web.UI
             if (text == "") text = EmptyDataText;
             cell.Text = text == "" ? "&nbsp;" : HtmlEncode ? HttpUtility.HtmlEncode(text) : text;
         }
-    }
-
-    public class GridNumericColumn : GridBoundColumn { }
-    public class GridDateTimeColumn : GridBoundColumn
-    {
-        public string PickerType { get; set; }
     }
 
     public class GridCheckBoxColumn : GridBoundColumn
@@ -216,8 +205,6 @@ namespace Telerik.Web.UI
         public ITemplate EditItemTemplate { get; set; }
         [PersistenceMode(PersistenceMode.InnerProperty), TemplateContainer(typeof(GridItem))]
         public ITemplate HeaderTemplate { get; set; }
-        [PersistenceMode(PersistenceMode.InnerProperty), TemplateContainer(typeof(GridItem))]
-        public ITemplate FooterTemplate { get; set; }
         [PersistenceMode(PersistenceMode.InnerProperty), TemplateContainer(typeof(GridItem))]
         public ITemplate FilterTemplate { get; set; }
         public string DataField { get { return (string)ViewState["DataField"] ?? ""; } set { ViewState["DataField"] = value; } }
@@ -318,33 +305,6 @@ namespace Telerik.Web.UI
                 cell.Controls.Add(new LinkButton { Text = CancelText, CommandName = RadGrid.CancelCommandName, CausesValidation = false });
             }
             else cell.Controls.Add(new LinkButton { Text = EditText, CommandName = RadGrid.EditCommandName, CausesValidation = false });
-        }
-    }
-
-    public class GridHyperLinkColumn : GridColumn
-    {
-        public string Text { get; set; }
-        public string NavigateUrl { get; set; }
-        public string Target { get; set; }
-        public string DataTextField { get { return (string)ViewState["DataTextField"] ?? ""; } set { ViewState["DataTextField"] = value; } }
-        public string DataTextFormatString { get; set; }
-        public string[] DataNavigateUrlFields { get; set; }
-        public string DataNavigateUrlFormatString { get; set; }
-        protected override string GetFilterDataField() { return DataTextField; }
-
-        internal override void BindCell(TableCell cell, GridItem item)
-        {
-            var link = new HyperLink { Target = Target, Text = HttpUtility.HtmlEncode(DataTextField == "" ? Text : Format(DataHelper.Raw(item.DataItem, DataTextField), DataTextFormatString)) };
-            link.NavigateUrl = DataNavigateUrlFields == null || DataNavigateUrlFields.Length == 0 ? NavigateUrl
-                : string.Format(string.IsNullOrEmpty(DataNavigateUrlFormatString) ? "{0}" : DataNavigateUrlFormatString,
-                    DataNavigateUrlFields.Select(f => DataHelper.Raw(item.DataItem, f)).ToArray());
-            cell.Controls.Add(link);
-        }
-
-        internal override string CellText(TableCell cell)
-        {
-            var l = cell.Controls.OfType<HyperLink>().FirstOrDefault();
-            return l == null ? base.CellText(cell) : HttpUtility.HtmlDecode(l.Text);
         }
     }
 

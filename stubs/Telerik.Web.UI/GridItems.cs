@@ -49,7 +49,6 @@ namespace Telerik.Web.UI
         public virtual bool IsInEditMode { get; internal set; }
         public bool Edit { get { return IsInEditMode; } set { IsInEditMode = value; } }
         public bool Expanded { get; set; }
-        public bool IsDataBound { get { return DataItem != null; } }
         public string OwnerGridID { get { return OwnerTableView.OwnerGrid.ClientID; } }
         /// <summary>The row's place in its table; -1 for the rows that carry no data (command bar, header, pager).</summary>
         public int RowIndex { get { return Parent == null || !(this is GridDataItem) ? -1 : Parent.Controls.IndexOf(this); } }
@@ -102,7 +101,6 @@ namespace Telerik.Web.UI
             : base(ownerTableView, itemIndex, dataSetIndex, itemType) { }
 
         public IDictionary SavedOldValues { get; internal set; } = new Hashtable();
-        public bool CanExtractValues { get { return IsInEditMode; } }
 
         public object GetDataKeyValue(string keyName)
         {
@@ -170,7 +168,6 @@ namespace Telerik.Web.UI
             get { return base.Selected; }
             set { base.Selected = value; }
         }
-        public bool AcceptChanges() { return true; }
     }
 
     public class GridHeaderItem : GridItem
@@ -329,7 +326,6 @@ namespace Telerik.Web.UI
     {
         public GridNeedDataSourceEventArgs(GridRebindReason reason) { RebindReason = reason; }
         public GridRebindReason RebindReason { get; private set; }
-        public bool IsFromDetailTable { get { return false; } }
     }
     public delegate void GridNeedDataSourceEventHandler(object sender, GridNeedDataSourceEventArgs e);
 
@@ -359,7 +355,6 @@ namespace Telerik.Web.UI
         public IList<GridDataItem> DraggedItems { get; private set; }
         public GridDataItem DestDataItem { get; private set; }
         public RadGrid DestinationGrid { get; private set; }
-        public GridTableView DestinationTableView { get { return DestDataItem == null ? null : DestDataItem.OwnerTableView; } }
         public GridItemDropPosition DropPosition { get; private set; }
         public string HtmlElement { get; private set; }
     }
@@ -393,13 +388,11 @@ namespace Telerik.Web.UI
     {
         public bool EncloseDataWithQuotes { get; set; } = true;
         public string ColumnDelimiter { get; set; } = ",";
-        public string FileExtension { get; set; } = "csv";
     }
 
     public class GridExcelSettings
     {
         public GridExcelExportFormat Format { get; set; }
-        public string FileExtension { get; set; }
     }
 
     public class GridExportSettings

@@ -16,7 +16,6 @@ namespace Telerik.Web.UI
     public class RadTextBox : TextBox
     {
         public string EmptyMessage { get; set; }
-        public string Skin { get; set; }
 
         protected override void AddAttributesToRender(HtmlTextWriter w)
         {
@@ -37,7 +36,6 @@ namespace Telerik.Web.UI
         public double MaxValue { get; set; } = 70368744177664;
         public CultureInfo Culture { get; set; } = CultureInfo.CurrentCulture;
         public NumberFormat NumberFormat { get; } = new NumberFormat();
-        public object DbValue { get { return Value; } set { Value = value == null || value == DBNull.Value ? (double?)null : Convert.ToDouble(value, CultureInfo.InvariantCulture); } }
 
         public double? Value
         {
@@ -140,7 +138,6 @@ namespace Telerik.Web.UI
     public class RadButton : Button
     {
         public string Value { get { return (string)ViewState["Value"] ?? ""; } set { ViewState["Value"] = value; } }
-        public string Skin { get; set; }
     }
 
     public class RadLabel : Label { }
@@ -192,13 +189,6 @@ namespace Telerik.Web.UI
         }
     }
 
-    public class DateInputSettings
-    {
-        public string DateFormat { get; set; }
-        public string DisplayDateFormat { get; set; }
-        public string EmptyMessage { get; set; }
-    }
-
     /// <summary>Date picker posting an ISO date from a native date input.</summary>
     public class RadDatePicker : WebControl, IPostBackDataHandler
     {
@@ -220,9 +210,7 @@ namespace Telerik.Web.UI
         public DateTime MaxDate { get; set; } = new DateTime(2099, 12, 31);
         public CultureInfo Culture { get; set; } = CultureInfo.CurrentCulture;
         public RadCalendar Calendar { get; } = new RadCalendar();
-        public DateInputSettings DateInput { get; } = new DateInputSettings();
         public bool AutoPostBack { get; set; }
-        public string Skin { get; set; }
         public event SelectedDateChangedEventHandler SelectedDateChanged;
 
         protected override void OnPreRender(EventArgs e)
@@ -298,7 +286,6 @@ namespace Telerik.Web.UI
     {
         public string Content { get { return (string)ViewState["Content"] ?? ""; } set { ViewState["Content"] = value; } }
         public string Text { get { return System.Text.RegularExpressions.Regex.Replace(Content, "<[^>]*>", ""); } }
-        public string Skin { get; set; }
         public event EventHandler TextChanged;
 
         protected override void OnPreRender(EventArgs e) { base.OnPreRender(e); Page.RegisterRequiresPostBack(this); }
@@ -346,9 +333,6 @@ namespace Telerik.Web.UI
         readonly HttpPostedFile _file;
         internal UploadedFile(HttpPostedFile file) { _file = file; }
         public string FileName { get { return _file.FileName; } }
-        public string ContentType { get { return _file.ContentType; } }
-        public long ContentLength { get { return _file.ContentLength; } }
-        public Stream InputStream { get { return _file.InputStream; } }
         public string GetName() { return Path.GetFileName(FileName.Replace('\\', '/')); }
         public string GetNameWithoutExtension() { return Path.GetFileNameWithoutExtension(GetName()); }
         public string GetExtension() { return Path.GetExtension(GetName()); }
@@ -371,34 +355,18 @@ namespace Telerik.Web.UI
         public ValidateFileEventArgs(UploadedFile file) { UploadedFile = file; IsValid = true; }
         public UploadedFile UploadedFile { get; private set; }
         public bool IsValid { get; set; }
-        public bool SkipInternalValidation { get; set; }
     }
     public delegate void ValidateFileEventHandler(object sender, ValidateFileEventArgs e);
 
-    public class FileUploadedEventArgs : EventArgs
-    {
-        public FileUploadedEventArgs(UploadedFile file) { File = file; IsValid = true; }
-        public UploadedFile File { get; private set; }
-        public bool IsValid { get; set; }
-    }
-    public delegate void FileUploadedEventHandler(object sender, FileUploadedEventArgs e);
-
     /// <summary>
-    /// File input(s) of the form. UploadedFiles holds the posted files that pass the extension and
-    /// size checks and ValidatingFile; with TargetFolder set, they are saved there.
+    /// File input(s) of the form. UploadedFiles holds the posted files that pass ValidatingFile.
     /// </summary>
     public class RadUpload : WebControl
     {
         UploadedFileCollection _files;
-        public string[] AllowedFileExtensions { get; set; } = new string[0];
-        public long MaxFileSize { get; set; }
         public int MaxFileInputsCount { get; set; }
         public int InitialFileInputsCount { get; set; } = 1;
-        public string TargetFolder { get; set; }
-        public bool OverwriteExistingFiles { get; set; }
-        public string Skin { get; set; }
         public event ValidateFileEventHandler ValidatingFile;
-        public event FileUploadedEventHandler FileUploaded;
 
         public UploadedFileCollection UploadedFiles
         {
@@ -424,21 +392,7 @@ namespace Telerik.Web.UI
         {
             var e = new ValidateFileEventArgs(f);
             if (ValidatingFile != null) ValidatingFile(this, e);
-            if (e.SkipInternalValidation) return e.IsValid;
-            bool ext = AllowedFileExtensions.Length == 0 || AllowedFileExtensions.Any(x => string.Equals(x.StartsWith(".") ? x : "." + x, f.GetExtension(), StringComparison.OrdinalIgnoreCase));
-            return e.IsValid && ext && (MaxFileSize <= 0 || f.ContentLength <= MaxFileSize);
-        }
-
-        protected override void OnLoad(EventArgs e)
-        {
-            base.OnLoad(e);
-            if (Page.IsPostBack && !string.IsNullOrEmpty(TargetFolder))
-                foreach (var f in UploadedFiles)
-                {
-                    var args = new FileUploadedEventArgs(f);
-                    if (FileUploaded != null) FileUploaded(this, args);
-                    if (args.IsValid) f.SaveAs(Path.Combine(Page.MapPath(TargetFolder), f.GetName()), OverwriteExistingFiles);
-                }
+            return e.IsValid;
         }
 
         protected override void OnPreRender(EventArgs e)
@@ -454,8 +408,6 @@ namespace Telerik.Web.UI
             {
                 w.AddAttribute(HtmlTextWriterAttribute.Type, "file");
                 w.AddAttribute(HtmlTextWriterAttribute.Name, UniqueID);
-                if (MaxFileInputsCount != 1 && this is RadAsyncUpload && ((RadAsyncUpload)this).MultipleFileSelection != "Disabled") w.AddAttribute("multiple", "multiple");
-                if (AllowedFileExtensions.Length > 0) w.AddAttribute("accept", string.Join(",", AllowedFileExtensions.Select(x => x.StartsWith(".") ? x : "." + x)));
                 if (!Enabled) w.AddAttribute(HtmlTextWriterAttribute.Disabled, "disabled");
                 w.RenderBeginTag(HtmlTextWriterTag.Input);
                 w.RenderEndTag();
@@ -468,7 +420,6 @@ namespace Telerik.Web.UI
     public class RadAsyncUpload : RadUpload
     {
         public bool ManualUpload { get; set; }
-        public string MultipleFileSelection { get; set; } = "Disabled";
     }
 
     /// <summary>Progress reporting of long operations; the current one lives with the request.</summary>
@@ -487,12 +438,9 @@ namespace Telerik.Web.UI
             }
         }
 
-        public object PrimaryTotal { get; set; }
-        public object PrimaryValue { get; set; }
         public object SecondaryTotal { get; set; }
         public object SecondaryValue { get; set; }
         public string CurrentOperationText { get; set; }
-        public bool IsClientConnected { get { return HttpContext.Current == null || HttpContext.Current.Response.IsClientConnected; } }
     }
 
     /// <summary>Progress display shells: progress is reported through RadProgressContext only.</summary>
@@ -503,8 +451,6 @@ namespace Telerik.Web.UI
 
     public class RadProgressArea : WebControl
     {
-        public string Skin { get; set; }
-        public string ProgressIndicators { get; set; }
         protected override void Render(HtmlTextWriter writer) { }
     }
 }

@@ -245,17 +245,11 @@ namespace Telerik.Web.UI
         public RadComboBoxItem FindItemByText(string text, bool ignoreCase) { return _items.FindItemByText(text, ignoreCase); }
         public RadComboBoxItem FindItemByValue(string value) { return _items.FindItemByValue(value); }
         public RadComboBoxItem FindItemByValue(string value, bool ignoreCase) { return _items.FindItemByValue(value, ignoreCase); }
-        public int FindItemIndexByValue(string value) { return _items.FindItemIndexByValue(value); }
 
         public void ClearSelection()
         {
             foreach (var i in _items) i.Selected = false;
             ViewState["Text"] = null;
-        }
-
-        public void ClearCheckedItems()
-        {
-            foreach (var i in _items) i.Checked = false;
         }
 
         void Select(RadComboBoxItem item)
@@ -492,7 +486,6 @@ namespace Telerik.Web.UI
         public RadListBoxItem FindItemByText(string text) { return _items.FindItemByText(text); }
         public RadListBoxItem FindItemByValue(string value) { return _items.FindItemByValue(value); }
         public void ClearSelection() { foreach (var i in _items) i.Selected = false; }
-        public void ClearChecked() { foreach (var i in _items) i.Checked = false; }
 
         public void SortItems()
         {
@@ -664,7 +657,6 @@ namespace Telerik.Web.UI
         public string DataFieldParentID { get { return _tree.DataFieldParentID; } set { _tree.DataFieldParentID = value; } }
         public bool CheckBoxes { get { return _tree.CheckBoxes; } set { _tree.CheckBoxes = value; } }
         public string DefaultMessage { get; set; }
-        public string Skin { get; set; }
         public bool AutoPostBack { get; set; }
 
         IEnumerable<RadTreeNode> Chosen { get { return CheckBoxes ? (IEnumerable<RadTreeNode>)_tree.CheckedNodes : _tree.GetAllNodes().Where(n => n.Selected); } }

@@ -21,7 +21,6 @@ namespace Telerik.Web.UI
         public RadTab(string text, string value) { Text = text; Value = value; }
         public bool Selected { get { return (bool?)ViewState["Selected"] ?? false; } set { ViewState["Selected"] = value; } }
         public string PageViewID { get { return (string)ViewState["PageViewID"] ?? ""; } set { ViewState["PageViewID"] = value; } }
-        public RadTabStrip TabStrip { get { return OwnerControl as RadTabStrip; } }
     }
 
     public class RadTabCollection : ControlItemCollection<RadTab>
@@ -29,7 +28,6 @@ namespace Telerik.Web.UI
         public RadTabCollection(Control owner) : base(owner) { }
         public RadTab FindTabByValue(string value) { return FindItemByValue(value); }
         public RadTab FindTabByValue(string value, bool ignoreCase) { return FindItemByValue(value, ignoreCase); }
-        public RadTab FindTabByText(string text) { return FindItemByText(text); }
     }
 
     public class RadTabStripEventArgs : EventArgs
@@ -75,9 +73,7 @@ namespace Telerik.Web.UI
                 return t;
             }
         }
-        public IList<RadTab> GetAllTabs() { return _tabs.ToList(); }
         public RadTab FindTabByValue(string value) { return _tabs.FindTabByValue(value); }
-        public RadTab FindTabByText(string text) { return _tabs.FindTabByText(text); }
 
         RadMultiPage MultiPage { get { return string.IsNullOrEmpty(MultiPageID) ? null : DataHelper.Find(this, MultiPageID) as RadMultiPage; } }
 
@@ -166,8 +162,6 @@ namespace Telerik.Web.UI
 
         public RadPageViewCollection PageViews { get { return new RadPageViewCollection(this); } }
         public int SelectedIndex { get { return (int?)ViewState["SelectedIndex"] ?? -1; } set { ViewState["SelectedIndex"] = value; } }
-        public RadPageView SelectedPageView { get { int i = SelectedIndex; return i >= 0 && i < PageViews.Count ? PageViews[i] : null; } }
-        public bool RenderSelectedPageOnly { get; set; }
         public event RadMultiPageEventHandler PageViewCreated;
 
         public RadPageView FindPageViewByID(string id) { return PageViews.FirstOrDefault(p => p.ID == id); }
@@ -198,22 +192,16 @@ namespace Telerik.Web.UI
             for (int i = 0; i < views.Count; i++)
             {
                 if (i != SelectedIndex)
-                {
-                    if (RenderSelectedPageOnly) continue;
                     views[i].Style["display"] = "none";
-                }
                 else views[i].Style.Remove("display");
                 views[i].RenderControl(w);
             }
         }
     }
 
-    public enum RadWizardStepType { Auto, Start, Step, Finish, Complete }
-
     public class RadWizardStep : Panel
     {
         public string Title { get; set; }
-        public string StepType { get; set; }
         public bool CausesValidation { get; set; } = true;
         public string ValidationGroup { get; set; }
         public RadWizard Wizard { get { return Parent as RadWizard; } }
@@ -253,15 +241,12 @@ namespace Telerik.Web.UI
         public RadWizardStepCollection WizardSteps { get { return _steps; } }
         public int ActiveStepIndex { get { return (int?)ViewState["ActiveStepIndex"] ?? 0; } set { ViewState["ActiveStepIndex"] = value; } }
         public RadWizardStep ActiveStep { get { int i = ActiveStepIndex; return i >= 0 && i < _steps.Count ? _steps[i] : null; } }
-        public bool DisplayNavigationButtons { get; set; } = true;
         public bool DisplayCancelButton { get; set; }
-        public string Skin { get; set; }
 
         public event WizardEventHandler NextButtonClick;
         public event WizardEventHandler PreviousButtonClick;
         public event WizardEventHandler FinishButtonClick;
         public event WizardEventHandler CancelButtonClick;
-        public event WizardEventHandler NavigationBarButtonClick;
         public event EventHandler ActiveStepChanged;
 
         int? _leaving;
@@ -296,7 +281,6 @@ namespace Telerik.Web.UI
                     int n;
                     if (!int.TryParse(argument, out n)) return;
                     next = n;
-                    handler = NavigationBarButtonClick;
                     break;
             }
             var leaving = current < _steps.Count ? _steps[current] : null;
@@ -335,7 +319,6 @@ namespace Telerik.Web.UI
                 if (s == ActiveStep) s.Style.Remove("display"); else s.Style["display"] = "none";
                 s.RenderControl(w);
             }
-            if (!DisplayNavigationButtons) return;
             w.RenderBeginTag(HtmlTextWriterTag.Div);
             Action<string, string, bool> button = (text, arg, on) =>
             {
@@ -519,7 +502,6 @@ namespace Telerik.Web.UI
         DirectoryItem _folders, _files;
         public FileManagerDialogConfiguration Configuration { get; } = new FileManagerDialogConfiguration();
         public string OnClientItemSelected { get; set; }
-        public string Skin { get; set; }
         string Relative { get { return (string)ViewState["Relative"] ?? ""; } set { ViewState["Relative"] = value; } }
         string Root { get { return Configuration.ViewPaths.FirstOrDefault() ?? ""; } }
         string Folder { get { return Path.Combine(Root, Relative.Replace('/', Path.DirectorySeparatorChar)); } }
@@ -624,7 +606,6 @@ namespace Telerik.Web.UI
     {
         public string Name { get; set; }
         public decimal? YValue { get; set; }
-        public System.Drawing.Color BackgroundColor { get; set; }
     }
 
     public class SeriesAppearance
@@ -752,7 +733,6 @@ namespace Telerik.Windows.Zip
         readonly System.IO.Compression.ZipArchive _zip;
         public ZipArchive(Stream stream) { _zip = new System.IO.Compression.ZipArchive(stream, System.IO.Compression.ZipArchiveMode.Read, true); }
         public IEnumerable<ZipArchiveEntry> Entries { get { return _zip.Entries.Select(e => new ZipArchiveEntry(e)); } }
-        public ZipArchiveEntry GetEntry(string name) { var e = _zip.GetEntry(name); return e == null ? null : new ZipArchiveEntry(e); }
         public void Dispose() { _zip.Dispose(); }
     }
 
@@ -763,8 +743,6 @@ namespace Telerik.Windows.Zip
         public string FullName { get { return _entry.FullName; } }
         public string Name { get { return _entry.Name; } }
         public long Length { get { return _entry.Length; } }
-        public long CompressedLength { get { return _entry.CompressedLength; } }
-        public DateTimeOffset LastWriteTime { get { return _entry.LastWriteTime; } }
         public Stream Open() { return _entry.Open(); }
     }
 }

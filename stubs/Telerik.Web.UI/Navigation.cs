@@ -104,7 +104,6 @@ namespace Telerik.Web.UI
         internal abstract ControlItem NewItem();
         internal abstract void OnItemEvent(string action, ControlItem item, string extra);
 
-        public string Skin { get; set; }
         public object DataSource { get; set; }
         public string DataSourceID { get; set; }
         public string DataTextField { get; set; }
@@ -221,7 +220,6 @@ namespace Telerik.Web.UI
         public RadTreeNode ParentNode { get { return ParentItem as RadTreeNode; } }
         /// <summary>The node holding this one; null at the top level.</summary>
         public new RadTreeNode Parent { get { return ParentNode; } }
-        public RadTreeView TreeView { get { return OwnerControl as RadTreeView; } }
         public int Level { get { int l = 0; for (var p = ParentNode; p != null; p = p.ParentNode) l++; return l; } }
         public string FullPath { get { return GetFullPath("/"); } }
 
@@ -233,12 +231,6 @@ namespace Telerik.Web.UI
         public void ExpandParentNodes()
         {
             for (var p = ParentNode; p != null; p = p.ParentNode) p.Expanded = true;
-        }
-
-        public void ExpandChildNodes()
-        {
-            foreach (RadTreeNode n in Items.Flatten(Nodes)) n.Expanded = true;
-            Expanded = true;
         }
 
         public IList<RadTreeNode> GetAllNodes() { return Items.Flatten(Nodes).ToList(); }
@@ -313,15 +305,12 @@ namespace Telerik.Web.UI
 
         public IList<RadTreeNode> GetAllNodes() { return Items.Flatten(_nodes).ToList(); }
         public IList<RadTreeNode> CheckedNodes { get { return GetAllNodes().Where(n => n.Checked).ToList(); } }
-        public IList<RadTreeNode> SelectedNodes { get { return GetAllNodes().Where(n => n.Selected).ToList(); } }
         public RadTreeNode SelectedNode { get { return GetAllNodes().FirstOrDefault(n => n.Selected); } }
         public string SelectedValue { get { var n = SelectedNode; return n == null ? "" : n.Value; } }
         public RadTreeNode FindNodeByText(string text) { return _nodes.FindNodeByText(text); }
         public RadTreeNode FindNodeByValue(string value) { return _nodes.FindNodeByValue(value); }
         public void ExpandAllNodes() { foreach (var n in GetAllNodes()) n.Expanded = true; }
-        public void CollapseAllNodes() { foreach (var n in GetAllNodes()) n.Expanded = false; }
         public void UncheckAllNodes() { foreach (var n in GetAllNodes()) n.Checked = false; }
-        public void CheckAllNodes() { foreach (var n in GetAllNodes()) n.Checked = true; }
         public void UnselectAllNodes() { foreach (var n in GetAllNodes()) n.Selected = false; }
 
         internal override void ItemBound(ControlItem item)
@@ -574,18 +563,11 @@ namespace Telerik.Web.UI
     /// <summary>A menu the page opens on demand: rendered hidden, its items still post ItemClick.</summary>
     public class RadContextMenu : RadMenu
     {
-        public List<ContextMenuTarget> Targets { get; } = new List<ContextMenuTarget>();
-
         protected override void AddAttributesToRender(HtmlTextWriter w)
         {
             w.AddStyleAttribute(HtmlTextWriterStyle.Display, "none");
             base.AddAttributesToRender(w);
         }
-    }
-
-    public class ContextMenuTarget
-    {
-        public string TargetID { get; set; }
     }
 
     public class RadTreeViewContextMenu : RadContextMenu { }
@@ -596,7 +578,6 @@ namespace Telerik.Web.UI
         public bool PostBack { get { return (bool?)ViewState["PostBack"] ?? true; } set { ViewState["PostBack"] = value; } }
         [PersistenceMode(PersistenceMode.InnerProperty), TemplateContainer(typeof(RadToolBarItem))]
         public ITemplate ItemTemplate { get; set; }
-        public RadToolBar ToolBar { get { return OwnerControl as RadToolBar; } }
     }
 
     public class RadToolBarButton : RadToolBarItem
@@ -657,7 +638,6 @@ namespace Telerik.Web.UI
         public IList<RadToolBarItem> GetAllItems() { return Telerik.Web.UI.Items.Flatten(_items).ToList(); }
         public RadToolBarItem FindItemByText(string text) { return GetAllItems().FirstOrDefault(i => i.Text == text); }
         public RadToolBarItem FindItemByValue(string value) { return GetAllItems().FirstOrDefault(i => i.Value == value); }
-        public RadToolBarButton FindButtonByCommandName(string name) { return GetAllItems().OfType<RadToolBarButton>().FirstOrDefault(b => b.CommandName == name); }
 
         internal override void OnItemEvent(string action, ControlItem item, string extra)
         {
