@@ -47,7 +47,6 @@ namespace Telerik.Web.UI
             get { return OwnerTableView.ParentItem == null ? ItemIndex.ToString() : OwnerTableView.ParentItem.ItemIndexHierarchical + ":" + ItemIndex; }
         }
         public virtual bool IsInEditMode { get; internal set; }
-        public bool Edit { get { return IsInEditMode; } set { IsInEditMode = value; } }
         public bool Expanded { get; set; }
         public string OwnerGridID { get { return OwnerTableView.OwnerGrid.ClientID; } }
         /// <summary>The row's place in its table; -1 for the rows that carry no data (command bar, header, pager).</summary>

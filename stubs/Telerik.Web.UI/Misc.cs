@@ -1,4 +1,4 @@
-// Stands in for Telerik UI for ASP.NET AJAX (Telerik.Web.UI, Telerik.Windows.Zip): tab strip, multi-page, wizard, persistence, file explorer and its content provider base, chart series and zip archives.
+// Stands in for Telerik UI for ASP.NET AJAX (Telerik.Web.UI): tab strip, multi-page, wizard, persistence, file explorer and its content provider base and chart series.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -206,7 +206,6 @@ namespace Telerik.Web.UI
         public string ValidationGroup { get; set; }
         public RadWizard Wizard { get { return Parent as RadWizard; } }
         public int Index { get { return Wizard == null ? -1 : Wizard.WizardSteps.IndexOf(this); } }
-        public bool Active { get { return Wizard != null && Wizard.ActiveStep == this; } }
     }
 
     public class RadWizardStepCollection : Collection<RadWizardStep>
@@ -641,7 +640,6 @@ namespace Telerik.Web.UI
     {
         public string BehaviorID { get; set; }
         public string ValidationExpression { get; set; }
-        public string ErrorMessage { get; set; }
         public InputSettingValidation Validation { get; } = new InputSettingValidation();
         public List<TargetInput> TargetControls { get; } = new List<TargetInput>();
     }
@@ -723,26 +721,4 @@ namespace Telerik.Web.UI.Upload
 {
     [Flags]
     public enum ProgressIndicators { None = 0, TotalProgressBar = 1, TotalProgress = 2, TotalProgressPercent = 4, RequestSize = 8, FilesCountBar = 16, FilesCount = 32, FilesCountPercent = 64, SelectedFilesCount = 128, CurrentFileName = 256, TimeElapsed = 512, TimeEstimated = 1024, TransferSpeed = 2048, All = 4095 }
-}
-
-namespace Telerik.Windows.Zip
-{
-    /// <summary>Zip archive read over System.IO.Compression.</summary>
-    public class ZipArchive : IDisposable
-    {
-        readonly System.IO.Compression.ZipArchive _zip;
-        public ZipArchive(Stream stream) { _zip = new System.IO.Compression.ZipArchive(stream, System.IO.Compression.ZipArchiveMode.Read, true); }
-        public IEnumerable<ZipArchiveEntry> Entries { get { return _zip.Entries.Select(e => new ZipArchiveEntry(e)); } }
-        public void Dispose() { _zip.Dispose(); }
-    }
-
-    public class ZipArchiveEntry
-    {
-        readonly System.IO.Compression.ZipArchiveEntry _entry;
-        internal ZipArchiveEntry(System.IO.Compression.ZipArchiveEntry entry) { _entry = entry; }
-        public string FullName { get { return _entry.FullName; } }
-        public string Name { get { return _entry.Name; } }
-        public long Length { get { return _entry.Length; } }
-        public Stream Open() { return _entry.Open(); }
-    }
 }

@@ -220,7 +220,6 @@ namespace Telerik.Web.UI
         public RadTreeNode ParentNode { get { return ParentItem as RadTreeNode; } }
         /// <summary>The node holding this one; null at the top level.</summary>
         public new RadTreeNode Parent { get { return ParentNode; } }
-        public int Level { get { int l = 0; for (var p = ParentNode; p != null; p = p.ParentNode) l++; return l; } }
         public string FullPath { get { return GetFullPath("/"); } }
 
         public string GetFullPath(string separator)
@@ -484,7 +483,6 @@ namespace Telerik.Web.UI
         public string SpriteCssClass { get { return (string)ViewState["SpriteCssClass"] ?? ""; } set { ViewState["SpriteCssClass"] = value; } }
         public bool Selected { get { return (bool?)ViewState["Selected"] ?? false; } set { ViewState["Selected"] = value; } }
         public RadMenuItem Owner { get { return ParentItem as RadMenuItem; } }
-        public RadMenu Menu { get { return OwnerControl as RadMenu; } }
         public IList<RadMenuItem> GetAllItems() { return Telerik.Web.UI.Items.Flatten(Items).ToList(); }
     }
 
@@ -504,7 +502,6 @@ namespace Telerik.Web.UI
     public class MenuItemGroupSettings
     {
         public Unit Height { get; set; }
-        public Unit Width { get; set; }
     }
 
     /// <summary>Menu of nested lists; clicking a posting item raises ItemClick.</summary>
@@ -588,7 +585,6 @@ namespace Telerik.Web.UI
         public string CommandArgument { get { return (string)ViewState["CommandArgument"] ?? ""; } set { ViewState["CommandArgument"] = value; } }
         public bool CheckOnClick { get { return (bool?)ViewState["CheckOnClick"] ?? false; } set { ViewState["CheckOnClick"] = value; } }
         public bool Checked { get { return (bool?)ViewState["Checked"] ?? false; } set { ViewState["Checked"] = value; } }
-        public string Group { get { return (string)ViewState["Group"] ?? ""; } set { ViewState["Group"] = value; } }
     }
 
     public class RadToolBarDropDown : RadToolBarItem
