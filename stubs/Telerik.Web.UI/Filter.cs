@@ -267,7 +267,6 @@ namespace Telerik.Web.UI
         public RadFilterGroupExpression RootGroup { get { return _root; } }
         public string FilterContainerID { get; set; }
         public bool ShowApplyButton { get; set; } = true;
-        public string ApplyButtonText { get; set; } = "Apply";
 
         public event EventHandler<RadFilterApplyExpressionsEventArgs> ApplyExpressions;
         public event EventHandler<RadFilterCommandEventArgs> ItemCommand;
@@ -379,7 +378,7 @@ namespace Telerik.Web.UI
             Controls.Add(list);
             _rootItem = (RadFilterGroupExpressionItem)Build(_root, null, list);
             if (ShowApplyButton)
-                Controls.Add(new Button { ID = "apply", Text = ApplyButtonText, CommandName = ApplyCommandName, CausesValidation = false });
+                Controls.Add(new Button { ID = "apply", Text = "Apply", CommandName = ApplyCommandName, CausesValidation = false });
         }
 
         RadFilterExpressionItem Build(RadFilterExpression e, RadFilterGroupExpressionItem owner, Control container)

@@ -121,9 +121,6 @@ namespace Telerik.Web.UI
         public GridChildLoadMode HierarchyLoadMode { get; set; }
         public bool ShowHeader { get; set; } = true;
         public bool AllowCustomPaging { get; set; }
-        public bool AllowMultiColumnSorting { get; set; }
-        public bool AllowNaturalSort { get; set; } = true;
-        public bool IsItemInserted { get; set; }
         public int CellPadding { get { return _table.CellPadding; } set { _table.CellPadding = value; } }
 
         public bool AllowPaging { get { return _allowPaging ?? (OwnerGrid != null && OwnerGrid.AllowPaging); } set { _allowPaging = value; } }
@@ -457,7 +454,7 @@ namespace Telerik.Web.UI
             if (CommandItemSettings.ShowRefreshButton)
             {
                 cell.Controls.Add(new LiteralControl(" "));
-                cell.Controls.Add(new LinkButton { Text = CommandItemSettings.RefreshText, CommandName = RadGrid.RebindGridCommandName, CausesValidation = false });
+                cell.Controls.Add(new LinkButton { Text = "Refresh", CommandName = RadGrid.RebindGridCommandName, CausesValidation = false });
             }
             AddRow(item);
         }
@@ -680,7 +677,6 @@ namespace Telerik.Web.UI
         public bool AllowSorting { get; set; }
         public bool AllowFilteringByColumn { get; set; }
         public bool AllowMultiRowSelection { get; set; }
-        public bool AllowMultiRowEdit { get; set; }
         public bool AutoGenerateColumns { get; set; } = true;
         public bool EnableLinqExpressions { get; set; }
         public GridClientSettings ClientSettings { get; } = new GridClientSettings();
@@ -689,8 +685,6 @@ namespace Telerik.Web.UI
         public GridHeaderContextMenu HeaderContextMenu { get; } = new GridHeaderContextMenu();
         public TableItemStyle HeaderStyle { get; } = new TableItemStyle();
         public TableItemStyle ItemStyle { get; } = new TableItemStyle();
-        public TableItemStyle AlternatingItemStyle { get; } = new TableItemStyle();
-        public TableItemStyle SelectedItemStyle { get; } = new TableItemStyle();
 
         public event GridNeedDataSourceEventHandler NeedDataSource;
         public event GridCommandEventHandler ItemCommand;
@@ -787,7 +781,7 @@ namespace Telerik.Web.UI
                 case EditCommandName:
                     if (EditCommand != null) EditCommand(this, e);
                     if (e.Canceled || data == null) return;
-                    if (!AllowMultiRowEdit) _master.ClearEditItems();
+                    _master.ClearEditItems();
                     data.IsInEditMode = true;
                     Rebind(GridRebindReason.PostBackEvent, false);
                     break;
@@ -809,7 +803,6 @@ namespace Telerik.Web.UI
                     break;
                 case PerformInsertCommandName:
                     if (InsertCommand != null) InsertCommand(this, e);
-                    _master.IsItemInserted = false;
                     if (!e.Canceled) Rebind(GridRebindReason.PostBackEvent, false);
                     break;
                 case ExpandCollapseCommandName:
@@ -840,13 +833,11 @@ namespace Telerik.Web.UI
             var current = _master.SortExpressions.FirstOrDefault(s => s.FieldName == field);
             GridSortOrder old = current == null ? GridSortOrder.None : current.SortOrder;
             GridSortOrder next = old == GridSortOrder.None ? GridSortOrder.Ascending
-                : old == GridSortOrder.Ascending ? GridSortOrder.Descending
-                : _master.AllowNaturalSort ? GridSortOrder.None : GridSortOrder.Ascending;
-            var se = new GridSortCommandEventArgs(e.Item, e.CommandSource, e, old, next);
+                : old == GridSortOrder.Ascending ? GridSortOrder.Descending : GridSortOrder.None;
+            var se = new GridSortCommandEventArgs(e.Item, e.CommandSource, e);
             if (SortCommand != null) SortCommand(this, se);
             if (se.Canceled) return;
-            if (!_master.AllowMultiColumnSorting) _master.SortExpressions.Clear();
-            else if (current != null) _master.SortExpressions.Remove(current);
+            _master.SortExpressions.Clear();
             if (next != GridSortOrder.None) _master.SortExpressions.Add(new GridSortExpression { FieldName = field, SortOrder = next });
             Rebind(GridRebindReason.PostBackEvent, false);
         }
@@ -946,8 +937,6 @@ namespace Telerik.Web.UI
             {
                 if (row is GridHeaderItem) row.ApplyStyle(HeaderStyle);
                 else if (row.ItemType == GridItemType.Item) row.ApplyStyle(ItemStyle);
-                else if (row.ItemType == GridItemType.AlternatingItem) row.ApplyStyle(AlternatingItemStyle);
-                if (row is GridDataItem && row.Selected) row.ApplyStyle(SelectedItemStyle);
             }
             _master.ApplyColumnDisplay();
             base.RenderContents(w);
@@ -966,7 +955,7 @@ namespace Telerik.Web.UI
             if (format == "csv")
             {
                 var sb = new StringBuilder();
-                string d = ExportSettings.Csv.ColumnDelimiter;
+                string d = ",";
                 Func<string, string> q = s => ExportSettings.Csv.EncloseDataWithQuotes ? "\"" + s.Replace("\"", "\"\"") + "\"" : s;
                 sb.AppendLine(string.Join(d, headers.Select(q)));
                 foreach (var r in rows) sb.AppendLine(string.Join(d, r.Select(q)));

@@ -290,9 +290,6 @@ namespace Telerik.Web.UI
 
     public class GridEditCommandColumn : GridColumn
     {
-        public string EditText { get; set; } = "Edit";
-        public string UpdateText { get; set; } = "Update";
-        public string CancelText { get; set; } = "Cancel";
         public override bool SupportsFiltering() { return false; }
 
         public override void InitializeCell(TableCell cell, int columnIndex, GridItem inItem)
@@ -300,11 +297,11 @@ namespace Telerik.Web.UI
             if (!(inItem is GridDataItem)) { base.InitializeCell(cell, columnIndex, inItem); return; }
             if (inItem.IsInEditMode)
             {
-                cell.Controls.Add(new LinkButton { Text = UpdateText, CommandName = RadGrid.UpdateCommandName });
+                cell.Controls.Add(new LinkButton { Text = "Update", CommandName = RadGrid.UpdateCommandName });
                 cell.Controls.Add(new LiteralControl(" "));
-                cell.Controls.Add(new LinkButton { Text = CancelText, CommandName = RadGrid.CancelCommandName, CausesValidation = false });
+                cell.Controls.Add(new LinkButton { Text = "Cancel", CommandName = RadGrid.CancelCommandName, CausesValidation = false });
             }
-            else cell.Controls.Add(new LinkButton { Text = EditText, CommandName = RadGrid.EditCommandName, CausesValidation = false });
+            else cell.Controls.Add(new LinkButton { Text = "Edit", CommandName = RadGrid.EditCommandName, CausesValidation = false });
         }
     }
 

@@ -290,11 +290,9 @@ namespace Telerik.Web.UI
 
     public class GridSortCommandEventArgs : GridCommandEventArgs
     {
-        public GridSortCommandEventArgs(GridItem item, object source, CommandEventArgs args, GridSortOrder oldOrder, GridSortOrder newOrder)
-            : base(item, source, args) { OldSortOrder = oldOrder; NewSortOrder = newOrder; }
+        public GridSortCommandEventArgs(GridItem item, object source, CommandEventArgs args)
+            : base(item, source, args) { }
         public string SortExpression { get { return Convert.ToString(CommandArgument); } }
-        public GridSortOrder OldSortOrder { get; private set; }
-        public GridSortOrder NewSortOrder { get; private set; }
     }
     public delegate void GridSortCommandEventHandler(object sender, GridSortCommandEventArgs e);
 
@@ -364,7 +362,6 @@ namespace Telerik.Web.UI
         public bool ShowAddNewRecordButton { get; set; } = true;
         public bool ShowRefreshButton { get; set; } = true;
         public string AddNewRecordText { get; set; } = "Add new record";
-        public string RefreshText { get; set; } = "Refresh";
     }
 
     public class GridPdfSettings
@@ -386,7 +383,6 @@ namespace Telerik.Web.UI
     public class GridCsvSettings
     {
         public bool EncloseDataWithQuotes { get; set; } = true;
-        public string ColumnDelimiter { get; set; } = ",";
     }
 
     public class GridExcelSettings

@@ -59,7 +59,6 @@ namespace Telerik.Web.UI
     public class RadMaskedTextBox : RadTextBox
     {
         public string Mask { get { return (string)ViewState["Mask"] ?? ""; } set { ViewState["Mask"] = value; } }
-        public string PromptChar { get; set; } = "_";
 
         static bool Slot(char m) { return m == '#' || m == 'L' || m == 'l' || m == 'a' || m == 'A' || m == '&' || m == '9'; }
 
@@ -107,7 +106,7 @@ namespace Telerik.Web.UI
         {
             string posted = postCollection[postDataKey];
             if (posted == null || string.IsNullOrEmpty(Mask)) return base.LoadPostData(postDataKey, postCollection);
-            posted = posted.Replace(PromptChar, "");
+            posted = posted.Replace("_", "");
             var raw = new StringBuilder();
             int at = 0;
             foreach (var part in Parts())
@@ -144,8 +143,7 @@ namespace Telerik.Web.UI
 
     public class SelectedDateChangedEventArgs : EventArgs
     {
-        public SelectedDateChangedEventArgs(DateTime? oldDate, DateTime? newDate) { OldDate = oldDate; NewDate = newDate; }
-        public DateTime? OldDate { get; private set; }
+        public SelectedDateChangedEventArgs(DateTime? newDate) { NewDate = newDate; }
         public DateTime? NewDate { get; private set; }
     }
     public delegate void SelectedDateChangedEventHandler(object sender, SelectedDateChangedEventArgs e);
@@ -235,7 +233,7 @@ namespace Telerik.Web.UI
 
         public void RaisePostDataChangedEvent()
         {
-            if (SelectedDateChanged != null) SelectedDateChanged(this, new SelectedDateChangedEventArgs(_old, SelectedDate));
+            if (SelectedDateChanged != null) SelectedDateChanged(this, new SelectedDateChangedEventArgs(SelectedDate));
         }
 
         protected override void Render(HtmlTextWriter w)
@@ -318,12 +316,11 @@ namespace Telerik.Web.UI
     public class RadBinaryImage : Image
     {
         public byte[] DataValue { get; set; }
-        public string MimeType { get; set; } = "image/png";
 
         protected override void OnPreRender(EventArgs e)
         {
             base.OnPreRender(e);
-            if (DataValue != null && DataValue.Length > 0) ImageUrl = "data:" + MimeType + ";base64," + Convert.ToBase64String(DataValue);
+            if (DataValue != null && DataValue.Length > 0) ImageUrl = "data:image/png;base64," + Convert.ToBase64String(DataValue);
         }
     }
 

@@ -222,8 +222,6 @@ namespace Telerik.Web.UI
         public WizardEventArgs(int currentStepIndex, int nextStepIndex) { CurrentStepIndex = currentStepIndex; NextStepIndex = nextStepIndex; }
         public int CurrentStepIndex { get; private set; }
         public int NextStepIndex { get; set; }
-        public RadWizardStep CurrentStep { get; internal set; }
-        public RadWizardStep NextStep { get; internal set; }
         public bool Cancel { get; set; }
     }
     public delegate void WizardEventHandler(object sender, WizardEventArgs e);
@@ -289,7 +287,7 @@ namespace Telerik.Web.UI
                 if (!Page.IsValid) { ActiveStepIndex = current; return; }
             }
             next = Math.Max(0, Math.Min(next, _steps.Count - 1));
-            var e = new WizardEventArgs(current, next) { CurrentStep = leaving, NextStep = next < _steps.Count ? _steps[next] : null };
+            var e = new WizardEventArgs(current, next);
             if (handler != null) handler(this, e);
             if (argument == "finish" || argument == "cancel") return;
             // A handler may cancel, name another step, or set ActiveStepIndex itself; the last wins.

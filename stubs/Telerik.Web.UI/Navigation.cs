@@ -16,7 +16,7 @@ namespace Telerik.Web.UI
     internal static class NavBinder
     {
         internal static void Bind(Control owner, object source, string sourceId, string idField, string parentField,
-            string textField, string valueField, string urlField, IList roots, Func<ControlItem> factory, Action<ControlItem> bound)
+            string textField, string valueField, IList roots, Func<ControlItem> factory, Action<ControlItem> bound)
         {
             roots.Clear();
             IHierarchicalEnumerable tree = source as IHierarchicalEnumerable;
@@ -35,7 +35,6 @@ namespace Telerik.Web.UI
                 ControlItem item = factory();
                 item.Text = DataHelper.Field(row, textField);
                 item.Value = DataHelper.Field(row, string.IsNullOrEmpty(valueField) ? textField : valueField);
-                if (!string.IsNullOrEmpty(urlField)) item.NavigateUrl = DataHelper.Field(row, urlField);
                 item.DataItem = row;
                 string id = string.IsNullOrEmpty(idField) ? null : DataHelper.Field(row, idField);
                 if (id != null) byId[id] = item;
@@ -108,7 +107,6 @@ namespace Telerik.Web.UI
         public string DataSourceID { get; set; }
         public string DataTextField { get; set; }
         public string DataValueField { get; set; }
-        public string DataNavigateUrlField { get; set; }
         public string DataFieldID { get; set; }
         public string DataFieldParentID { get; set; }
         public event EventHandler DataBound;
@@ -117,7 +115,7 @@ namespace Telerik.Web.UI
         {
             OnDataBinding(EventArgs.Empty);
             NavBinder.Bind(this, DataSource, DataSourceID, DataFieldID, DataFieldParentID, DataTextField, DataValueField,
-                DataNavigateUrlField, RootItems, NewItem, ItemBound);
+                RootItems, NewItem, ItemBound);
             CreateChildControls();
             ChildControlsCreated = true;
             if (DataBound != null) DataBound(this, EventArgs.Empty);
@@ -289,7 +287,6 @@ namespace Telerik.Web.UI
         internal override ControlItem NewItem() { return new RadTreeNode(); }
 
         public bool CheckBoxes { get; set; }
-        public bool MultipleSelect { get; set; }
         public string LoadingMessage { get; set; }
         /// <summary>The selected node shows a box for its new text and a link that raises NodeEdit.</summary>
         public bool AllowNodeEditing { get; set; }
@@ -335,7 +332,7 @@ namespace Telerik.Web.UI
                     if (NodeCollapse != null) NodeCollapse(this, new RadTreeNodeEventArgs(node));
                     break;
                 case "click":
-                    if (!MultipleSelect) UnselectAllNodes();
+                    UnselectAllNodes();
                     node.Selected = true;
                     if (NodeClick != null) NodeClick(this, new RadTreeNodeEventArgs(node));
                     break;
