@@ -90,9 +90,6 @@ namespace Telerik.Web.UI
         readonly List<string> _scripts = new List<string>();
         [PersistenceMode(PersistenceMode.InnerProperty)]
         public List<RadWindow> Windows { get; } = new List<RadWindow>();
-        public bool VisibleStatusbar { get; set; }
-        public WindowBehaviors Behaviors { get; set; }
-        public bool Modal { get; set; }
         /// <summary>The close handler of the windows that name none themselves.</summary>
         public string OnClientClose { get; set; }
 
@@ -119,7 +116,6 @@ namespace Telerik.Web.UI
 
     public class RadNotificationEventArgs : EventArgs
     {
-        public string Value { get; set; }
     }
     public delegate void RadNotificationEventHandler(object sender, RadNotificationEventArgs e);
 
@@ -281,7 +277,6 @@ namespace Telerik.Web.UI
         public string Title { get; set; }
         public string TargetControlID { get; set; }
         public bool VisibleOnPageLoad { get; set; }
-        public int AutoCloseDelay { get; set; }
         public void Show() { _show = true; }
 
         protected override void Render(HtmlTextWriter w)

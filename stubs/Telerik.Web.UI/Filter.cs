@@ -193,7 +193,6 @@ namespace Telerik.Web.UI
         internal RadFilterDataFieldEditor Editor;
         public RadFilterNonGroupExpression Expression { get; internal set; }
         public string FieldName { get { return Expression.FieldName; } }
-        public RadFilterFunction FilterFunction { get { return Expression.FilterFunction; } }
 
         internal override void Read()
         {

@@ -112,7 +112,6 @@ namespace Telerik.Web.UI
         public GridCommandItemSettings CommandItemSettings { get; } = new GridCommandItemSettings();
         public GridSortExpressionCollection SortExpressions { get { return _sort; } }
 
-        public string Name { get; set; }
         public string[] DataKeyNames { get; set; } = new string[0];
         public string[] ClientDataKeyNames { get; set; }
         public string NoMasterRecordsText { get; set; } = "No records to display.";
@@ -133,8 +132,6 @@ namespace Telerik.Web.UI
         public string FilterExpression { get { return (string)ViewState["FilterExpression"] ?? ""; } set { ViewState["FilterExpression"] = value; } }
         int TotalCount { get { return (int?)ViewState["TotalCount"] ?? 0; } set { ViewState["TotalCount"] = value; } }
         public int PageCount { get { return AllowPaging && PageSize > 0 ? Math.Max(1, (TotalCount + PageSize - 1) / PageSize) : 1; } }
-
-        public object DataSource { get { return OwnerGrid == null ? null : OwnerGrid.DataSource; } set { if (OwnerGrid != null) OwnerGrid.DataSource = value; } }
 
         public GridColumn[] RenderColumns
         {
@@ -660,20 +657,11 @@ namespace Telerik.Web.UI
                 return item == null || item.ItemIndex >= keys.Count ? new Hashtable() : new Hashtable(keys[item.ItemIndex]);
             }
         }
-        public object SelectedValue
-        {
-            get
-            {
-                var v = SelectedValues;
-                return _master.DataKeyNames.Length > 0 ? v[_master.DataKeyNames[0]] : null;
-            }
-        }
 
         public object DataSource { get; set; }
         public string DataSourceID { get; set; }
         public bool AllowPaging { get; set; }
         public int PageSize { get; set; } = 10;
-        public int CurrentPageIndex { get { return _master.CurrentPageIndex; } set { _master.CurrentPageIndex = value; } }
         public bool AllowSorting { get; set; }
         public bool AllowFilteringByColumn { get; set; }
         public bool AllowMultiRowSelection { get; set; }

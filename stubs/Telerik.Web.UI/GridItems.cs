@@ -244,11 +244,6 @@ namespace Telerik.Web.UI
         public int Count { get { return Rows.Count(); } }
         public string this[int index] { get { return Rows.ElementAt(index).ItemIndexHierarchical; } }
         public void Clear() { foreach (var i in _grid.MasterTableView.DataRows) i.Selected = false; }
-        public void Add(string index)
-        {
-            var item = _grid.MasterTableView.DataRows.FirstOrDefault(i => i.ItemIndexHierarchical == index);
-            if (item != null) item.Selected = true;
-        }
         public IEnumerator<string> GetEnumerator() { return Rows.Select(i => i.ItemIndexHierarchical).GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
@@ -292,7 +287,6 @@ namespace Telerik.Web.UI
     {
         public GridSortCommandEventArgs(GridItem item, object source, CommandEventArgs args)
             : base(item, source, args) { }
-        public string SortExpression { get { return Convert.ToString(CommandArgument); } }
     }
     public delegate void GridSortCommandEventHandler(object sender, GridSortCommandEventArgs e);
 
@@ -315,7 +309,6 @@ namespace Telerik.Web.UI
         public GridItemEventArgs(GridItem item, GridItemEventInfo info) { Item = item; EventInfo = info; }
         public GridItem Item { get; private set; }
         public GridItemEventInfo EventInfo { get; private set; }
-        public bool Canceled { get; set; }
     }
     public delegate void GridItemEventHandler(object sender, GridItemEventArgs e);
 
@@ -426,7 +419,6 @@ namespace Telerik.Web.UI
         public string SelectCountMethod { get; set; } = "";
         public string StartRowIndexParameterName { get; set; } = "startRowIndex";
         public string MaximumRowsParameterName { get; set; } = "maximumRows";
-        public string Location { get; set; } = "";
     }
 
     public class GridSortingSettings

@@ -283,7 +283,6 @@ namespace Telerik.Web.UI
     public class RadEditor : WebControl, IPostBackDataHandler
     {
         public string Content { get { return (string)ViewState["Content"] ?? ""; } set { ViewState["Content"] = value; } }
-        public string Text { get { return System.Text.RegularExpressions.Regex.Replace(Content, "<[^>]*>", ""); } }
         public event EventHandler TextChanged;
 
         protected override void OnPreRender(EventArgs e) { base.OnPreRender(e); Page.RegisterRequiresPostBack(this); }

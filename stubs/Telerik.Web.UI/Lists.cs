@@ -184,8 +184,6 @@ namespace Telerik.Web.UI
         public Unit MaxHeight { get; set; }
         public RadComboBoxDropDownAutoWidth DropDownAutoWidth { get; set; }
         public string EmptyMessage { get; set; }
-        [PersistenceMode(PersistenceMode.InnerProperty), TemplateContainer(typeof(RadComboBoxItem))]
-        public ITemplate ItemTemplate { get; set; }
 
         public event RadComboBoxSelectedIndexChangedEventHandler SelectedIndexChanged;
         public event RadComboBoxItemsRequestedEventHandler ItemsRequested;
@@ -465,9 +463,6 @@ namespace Telerik.Web.UI
         public RadListBoxItemCollection Items { get { return _items; } }
         public IList<RadListBoxItem> CheckedItems { get { return _items.Where(i => i.Checked).ToList(); } }
         public IList<RadListBoxItem> SelectedItems { get { return _items.Where(i => i.Selected).ToList(); } }
-        public RadListBoxItem SelectedItem { get { return _items.FirstOrDefault(i => i.Selected); } }
-        public int SelectedIndex { get { var i = SelectedItem; return i == null ? -1 : _items.IndexOf(i); } }
-        public string SelectedValue { get { var i = SelectedItem; return i == null ? "" : i.Value; } }
         public bool CheckBoxes { get; set; }
         public bool AutoPostBack { get; set; }
         public bool AppendDataBoundItems { get; set; }
@@ -485,7 +480,6 @@ namespace Telerik.Web.UI
 
         public RadListBoxItem FindItemByText(string text) { return _items.FindItemByText(text); }
         public RadListBoxItem FindItemByValue(string value) { return _items.FindItemByValue(value); }
-        public void ClearSelection() { foreach (var i in _items) i.Selected = false; }
 
         public void SortItems()
         {
@@ -650,14 +644,12 @@ namespace Telerik.Web.UI
 
         public RadTreeView EmbeddedTree { get { EnsureChildControls(); return _tree; } }
         public object DataSource { get { return _tree.DataSource; } set { _tree.DataSource = value; } }
-        public string DataSourceID { get { return _tree.DataSourceID; } set { _tree.DataSourceID = value; } }
         public string DataTextField { get { return _tree.DataTextField; } set { _tree.DataTextField = value; } }
         public string DataValueField { get { return _tree.DataValueField; } set { _tree.DataValueField = value; } }
         public string DataFieldID { get { return _tree.DataFieldID; } set { _tree.DataFieldID = value; } }
         public string DataFieldParentID { get { return _tree.DataFieldParentID; } set { _tree.DataFieldParentID = value; } }
         public bool CheckBoxes { get { return _tree.CheckBoxes; } set { _tree.CheckBoxes = value; } }
         public string DefaultMessage { get; set; }
-        public bool AutoPostBack { get; set; }
 
         IEnumerable<RadTreeNode> Chosen { get { return CheckBoxes ? (IEnumerable<RadTreeNode>)_tree.CheckedNodes : _tree.GetAllNodes().Where(n => n.Selected); } }
         public IList<DropDownTreeEntry> Entries { get { return new EntryList(this); } }

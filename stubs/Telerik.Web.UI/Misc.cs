@@ -49,7 +49,6 @@ namespace Telerik.Web.UI
         internal override IList RootItems { get { return _tabs; } }
         internal override ControlItem NewItem() { return new RadTab(); }
         public string MultiPageID { get; set; }
-        public bool AutoPostBack { get; set; }
         public event RadTabStripEventHandler TabClick;
 
         /// <summary>An index set before the tabs exist (markup) applies once they do.</summary>
@@ -123,9 +122,7 @@ namespace Telerik.Web.UI
             get { var mp = Parent as RadMultiPage; return mp != null && mp.SelectedIndex == mp.PageViews.IndexOf(this); }
             set { var mp = Parent as RadMultiPage; if (mp != null && value) mp.SelectedIndex = mp.PageViews.IndexOf(this); }
         }
-        public RadMultiPage MultiPage { get { return Parent as RadMultiPage; } }
         public string ContentUrl { get; set; }
-        public int Index { get { return MultiPage == null ? -1 : MultiPage.PageViews.IndexOf(this); } }
     }
 
     public class RadPageViewCollection : IEnumerable<RadPageView>
@@ -137,7 +134,6 @@ namespace Telerik.Web.UI
         public RadPageView this[int index] { get { return Views[index]; } }
         public int IndexOf(RadPageView view) { return Views.IndexOf(view); }
         public void Add(RadPageView view) { _owner.Controls.Add(view); }
-        public void Remove(RadPageView view) { _owner.Controls.Remove(view); }
         public IEnumerator<RadPageView> GetEnumerator() { return Views.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
@@ -613,7 +609,6 @@ namespace Telerik.Web.UI
     /// <summary>Pie chart series data: named slices with values.</summary>
     public class PieSeries
     {
-        public string Name { get; set; }
         public List<SeriesItem> Items { get; } = new List<SeriesItem>();
         public SeriesAppearance LabelsAppearance { get; } = new SeriesAppearance();
         public SeriesAppearance TooltipsAppearance { get; } = new SeriesAppearance();
@@ -630,7 +625,6 @@ namespace Telerik.Web.UI
     public class InputSettingValidation
     {
         public bool IsRequired { get; set; }
-        public string ValidationGroup { get; set; }
     }
 
     /// <summary>Validation setting for text boxes of an input manager (settings only; no manager here applies it).</summary>

@@ -229,8 +229,6 @@ namespace Telerik.Web.UI
         {
             for (var p = ParentNode; p != null; p = p.ParentNode) p.Expanded = true;
         }
-
-        public IList<RadTreeNode> GetAllNodes() { return Items.Flatten(Nodes).ToList(); }
     }
 
     public class RadTreeNodeCollection : ControlItemCollection<RadTreeNode>
@@ -303,7 +301,6 @@ namespace Telerik.Web.UI
         public IList<RadTreeNode> CheckedNodes { get { return GetAllNodes().Where(n => n.Checked).ToList(); } }
         public RadTreeNode SelectedNode { get { return GetAllNodes().FirstOrDefault(n => n.Selected); } }
         public string SelectedValue { get { var n = SelectedNode; return n == null ? "" : n.Value; } }
-        public RadTreeNode FindNodeByText(string text) { return _nodes.FindNodeByText(text); }
         public RadTreeNode FindNodeByValue(string value) { return _nodes.FindNodeByValue(value); }
         public void ExpandAllNodes() { foreach (var n in GetAllNodes()) n.Expanded = true; }
         public void UncheckAllNodes() { foreach (var n in GetAllNodes()) n.Checked = false; }
@@ -479,8 +476,6 @@ namespace Telerik.Web.UI
         public bool PostBack { get { return (bool?)ViewState["PostBack"] ?? true; } set { ViewState["PostBack"] = value; } }
         public string SpriteCssClass { get { return (string)ViewState["SpriteCssClass"] ?? ""; } set { ViewState["SpriteCssClass"] = value; } }
         public bool Selected { get { return (bool?)ViewState["Selected"] ?? false; } set { ViewState["Selected"] = value; } }
-        public RadMenuItem Owner { get { return ParentItem as RadMenuItem; } }
-        public IList<RadMenuItem> GetAllItems() { return Telerik.Web.UI.Items.Flatten(Items).ToList(); }
     }
 
     public class RadMenuItemCollection : ControlItemCollection<RadMenuItem>
@@ -514,8 +509,6 @@ namespace Telerik.Web.UI
         internal override ControlItem NewItem() { return new RadMenuItem(); }
         public MenuItemGroupSettings DefaultGroupSettings { get; } = new MenuItemGroupSettings();
         public bool EnableAutoScroll { get; set; }
-        public RadMenuItem SelectedItem { get { return GetAllItems().FirstOrDefault(i => i.Selected); } }
-        public string SelectedValue { get { var i = SelectedItem; return i == null ? "" : i.Value; } }
 
         public event RadMenuEventHandler ItemClick;
         public event RadMenuEventHandler ItemCreated;
@@ -523,7 +516,6 @@ namespace Telerik.Web.UI
 
         public IList<RadMenuItem> GetAllItems() { return Telerik.Web.UI.Items.Flatten(_items).ToList(); }
         public RadMenuItem FindItemByValue(string value) { return GetAllItems().FirstOrDefault(i => i.Value == value); }
-        public RadMenuItem FindItemByText(string text) { return GetAllItems().FirstOrDefault(i => i.Text == text); }
 
         protected override void OnInit(EventArgs e)
         {
@@ -713,12 +705,10 @@ namespace Telerik.Web.UI
         internal override IList RootItems { get { return _items; } }
         internal override ControlItem NewItem() { return new RadPanelItem(); }
         internal override ITemplate TemplateOf(ControlItem item) { var p = (RadPanelItem)item; return p.ContentTemplate ?? p.ItemTemplate; }
-        public RadPanelItem SelectedItem { get { return GetAllItems().FirstOrDefault(i => i.Selected); } }
 
         public event RadPanelBarEventHandler ItemClick;
 
         public IList<RadPanelItem> GetAllItems() { return Telerik.Web.UI.Items.Flatten(_items).ToList(); }
-        public RadPanelItem FindItemByText(string text) { return GetAllItems().FirstOrDefault(i => i.Text == text); }
         public RadPanelItem FindItemByValue(string value) { return GetAllItems().FirstOrDefault(i => i.Value == value); }
 
         internal override void OnItemEvent(string action, ControlItem item, string extra)
