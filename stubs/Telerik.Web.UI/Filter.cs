@@ -178,7 +178,6 @@ namespace Telerik.Web.UI
         internal DropDownList Operation;
         public RadFilterGroupExpression Expression { get; internal set; }
         public List<RadFilterExpressionItem> ChildItems { get; } = new List<RadFilterExpressionItem>();
-        public bool IsRootGroup { get { return OwnerGroup == null; } }
 
         internal override void Read()
         {
@@ -194,8 +193,6 @@ namespace Telerik.Web.UI
         internal RadFilterDataFieldEditor Editor;
         public RadFilterNonGroupExpression Expression { get; internal set; }
         public string FieldName { get { return Expression.FieldName; } }
-        public RadFilterFunction FilterFunction { get { return Expression.FilterFunction; } }
-        public RadFilterDataFieldEditor FieldEditor { get { return Editor; } }
 
         internal override void Read()
         {
@@ -267,11 +264,8 @@ namespace Telerik.Web.UI
         [PersistenceMode(PersistenceMode.InnerProperty)]
         public List<RadFilterDataFieldEditor> FieldEditors { get; } = new List<RadFilterDataFieldEditor>();
         public RadFilterGroupExpression RootGroup { get { return _root; } }
-        public RadFilterGroupExpressionItem RootGroupItem { get { EnsureChildControls(); return _rootItem; } }
         public string FilterContainerID { get; set; }
         public bool ShowApplyButton { get; set; } = true;
-        public string ApplyButtonText { get; set; } = "Apply";
-        public string Skin { get; set; }
 
         public event EventHandler<RadFilterApplyExpressionsEventArgs> ApplyExpressions;
         public event EventHandler<RadFilterCommandEventArgs> ItemCommand;
@@ -383,7 +377,7 @@ namespace Telerik.Web.UI
             Controls.Add(list);
             _rootItem = (RadFilterGroupExpressionItem)Build(_root, null, list);
             if (ShowApplyButton)
-                Controls.Add(new Button { ID = "apply", Text = ApplyButtonText, CommandName = ApplyCommandName, CausesValidation = false });
+                Controls.Add(new Button { ID = "apply", Text = "Apply", CommandName = ApplyCommandName, CausesValidation = false });
         }
 
         RadFilterExpressionItem Build(RadFilterExpression e, RadFilterGroupExpressionItem owner, Control container)

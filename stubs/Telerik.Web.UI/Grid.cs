@@ -71,7 +71,6 @@ namespace Telerik.Web.UI
     {
         public string KeyName { get; set; }
         public string ParentKeyName { get; set; }
-        public int MaximumDepth { get; set; }
     }
 
     [ParseChildren(true)]
@@ -97,16 +96,13 @@ namespace Telerik.Web.UI
             _expandColumn.Owner = this;
             _indicatorColumn.Owner = this;
             Controls.Add(_table);
-            DetailTables = new List<GridTableView>();
         }
 
         internal bool Tracking { get { return IsTrackingViewState; } }
 
         [PersistenceMode(PersistenceMode.InnerProperty)]
         public GridColumnCollection Columns { get { return _columns; } }
-        [PersistenceMode(PersistenceMode.InnerProperty)]
-        public List<GridTableView> DetailTables { get; private set; }
-        public bool HasDetailTables { get { return DetailTables.Count > 0 || SelfHierarchical; } }
+        public bool HasDetailTables { get { return SelfHierarchical; } }
         public GridSelfHierarchySettings SelfHierarchySettings { get; } = new GridSelfHierarchySettings();
         bool SelfHierarchical { get { return !string.IsNullOrEmpty(SelfHierarchySettings.KeyName) && !string.IsNullOrEmpty(SelfHierarchySettings.ParentKeyName); } }
         List<object> _all;
@@ -118,26 +114,15 @@ namespace Telerik.Web.UI
         public ITemplate CommandItemTemplate { get; set; }
         public GridSortExpressionCollection SortExpressions { get { return _sort; } }
 
-        public string Name { get; set; }
-        public string DataMember { get; set; }
         public string[] DataKeyNames { get; set; } = new string[0];
         public string[] ClientDataKeyNames { get; set; }
         public string NoMasterRecordsText { get; set; } = "No records to display.";
-        public string NoDetailRecordsText { get; set; }
         public GridCommandItemDisplay CommandItemDisplay { get; set; }
         public GridEditMode EditMode { get; set; }
         public GridChildLoadMode HierarchyLoadMode { get; set; }
         public bool ShowHeader { get; set; } = true;
-        public bool ShowFooter { get; set; }
-        public bool ShowHeadersWhenNoRecords { get; set; } = true;
         public bool AllowCustomPaging { get; set; }
-        public bool AllowMultiColumnSorting { get; set; }
-        public bool AllowNaturalSort { get; set; } = true;
-        public bool RetainExpandStateOnRebind { get; set; }
-        public bool IsItemInserted { get; set; }
         public int CellPadding { get { return _table.CellPadding; } set { _table.CellPadding = value; } }
-        public int CellSpacing { get { return _table.CellSpacing; } set { _table.CellSpacing = value; } }
-        public GridLines GridLines { get { return _table.GridLines; } set { _table.GridLines = value; } }
 
         public bool AllowPaging { get { return _allowPaging ?? (OwnerGrid != null && OwnerGrid.AllowPaging); } set { _allowPaging = value; } }
         public bool AllowSorting { get { return _allowSorting ?? (OwnerGrid == null || OwnerGrid.AllowSorting); } set { _allowSorting = value; } }
@@ -149,8 +134,6 @@ namespace Telerik.Web.UI
         public string FilterExpression { get { return (string)ViewState["FilterExpression"] ?? ""; } set { ViewState["FilterExpression"] = value; } }
         int TotalCount { get { return (int?)ViewState["TotalCount"] ?? 0; } set { ViewState["TotalCount"] = value; } }
         public int PageCount { get { return AllowPaging && PageSize > 0 ? Math.Max(1, (TotalCount + PageSize - 1) / PageSize) : 1; } }
-
-        public object DataSource { get { return OwnerGrid == null ? null : OwnerGrid.DataSource; } set { if (OwnerGrid != null) OwnerGrid.DataSource = value; } }
 
         public GridColumn[] RenderColumns
         {
@@ -172,13 +155,6 @@ namespace Telerik.Web.UI
             return _rows.Where(r => types.Contains(r.ItemType) || types.Contains(GridItemType.Item) && r.ItemType == GridItemType.EditItem).ToArray();
         }
 
-        public GridColumn GetColumn(string uniqueName)
-        {
-            var c = GetColumnSafe(uniqueName);
-            if (c == null) throw new GridException("Cannot find a column with UniqueName '" + uniqueName + "'");
-            return c;
-        }
-
         public GridColumn GetColumnSafe(string uniqueName) { return RenderColumns.FirstOrDefault(c => c.UniqueName == uniqueName); }
 
         public GridDataItem FindItemByKeyValue(string keyName, object keyValue)
@@ -190,8 +166,6 @@ namespace Telerik.Web.UI
         public override void DataBind() { if (OwnerGrid != null) OwnerGrid.DataBind(); }
         public void ClearEditItems() { foreach (var i in _rows) i.IsInEditMode = false; }
         public void ClearSelectedItems() { foreach (var i in _rows) i.Selected = false; }
-        public void ClearChildEditItems() { }
-        public void InsertItem() { IsItemInserted = true; }
 
         /// <summary>Reads the edit controls of a row in edit mode: a text box, check box or list per bound column.</summary>
         public void ExtractValuesFromItem(IDictionary newValues, GridEditableItem editedItem)
@@ -211,7 +185,6 @@ namespace Telerik.Web.UI
 
         public void ExportToCSV() { OwnerGrid.Export("csv"); }
         public void ExportToExcel() { OwnerGrid.Export("xls"); }
-        public void ExportToWord() { OwnerGrid.Export("doc"); }
         public void ExportToPdf() { OwnerGrid.Export("pdf"); }
 
         internal IEnumerable<GridItem> AllRows { get { return _rows; } }
@@ -481,7 +454,7 @@ namespace Telerik.Web.UI
             if (CommandItemTemplate == null && CommandItemSettings.ShowRefreshButton)
             {
                 cell.Controls.Add(new LiteralControl(" "));
-                cell.Controls.Add(new LinkButton { Text = CommandItemSettings.RefreshText, CommandName = RadGrid.RebindGridCommandName, CausesValidation = false });
+                cell.Controls.Add(new LinkButton { Text = "Refresh", CommandName = RadGrid.RebindGridCommandName, CausesValidation = false });
             }
             AddRow(item);
         }
@@ -676,7 +649,6 @@ namespace Telerik.Web.UI
         public GridDataItemCollection Items { get { return _master.Items; } }
         public GridItemCollection SelectedItems { get { return new GridItemCollection(_master.DataRows.Where(i => i.Selected).ToList()); } }
         public GridIndexCollection SelectedIndexes { get { return new GridIndexCollection(this); } }
-        public GridItemCollection EditItems { get { return new GridItemCollection(_master.DataRows.Where(i => i.IsInEditMode).ToList()); } }
 
         /// <summary>Data key values of the first selected row.</summary>
         public IDictionary SelectedValues
@@ -688,38 +660,22 @@ namespace Telerik.Web.UI
                 return item == null || item.ItemIndex >= keys.Count ? new Hashtable() : new Hashtable(keys[item.ItemIndex]);
             }
         }
-        public object SelectedValue
-        {
-            get
-            {
-                var v = SelectedValues;
-                return _master.DataKeyNames.Length > 0 ? v[_master.DataKeyNames[0]] : null;
-            }
-        }
 
         public object DataSource { get; set; }
         public string DataSourceID { get; set; }
-        public string DataMember { get; set; }
-        public string Skin { get; set; }
         public bool AllowPaging { get; set; }
         public int PageSize { get; set; } = 10;
-        public int CurrentPageIndex { get { return _master.CurrentPageIndex; } set { _master.CurrentPageIndex = value; } }
         public bool AllowSorting { get; set; }
         public bool AllowFilteringByColumn { get; set; }
         public bool AllowMultiRowSelection { get; set; }
-        public bool AllowMultiRowEdit { get; set; }
         public bool AutoGenerateColumns { get; set; } = true;
         public bool EnableLinqExpressions { get; set; }
-        public GridLines GridLines { get { return _master.GridLines; } set { _master.GridLines = value; } }
-        public int CellSpacing { get { return _master.CellSpacing; } set { _master.CellSpacing = value; } }
         public GridClientSettings ClientSettings { get; } = new GridClientSettings();
         public GridExportSettings ExportSettings { get; } = new GridExportSettings();
         public GridSortingSettings SortingSettings { get; } = new GridSortingSettings();
         public GridHeaderContextMenu HeaderContextMenu { get; } = new GridHeaderContextMenu();
         public TableItemStyle HeaderStyle { get; } = new TableItemStyle();
         public TableItemStyle ItemStyle { get; } = new TableItemStyle();
-        public TableItemStyle AlternatingItemStyle { get; } = new TableItemStyle();
-        public TableItemStyle SelectedItemStyle { get; } = new TableItemStyle();
 
         public event GridNeedDataSourceEventHandler NeedDataSource;
         public event GridCommandEventHandler ItemCommand;
@@ -816,7 +772,7 @@ namespace Telerik.Web.UI
                 case EditCommandName:
                     if (EditCommand != null) EditCommand(this, e);
                     if (e.Canceled || data == null) return;
-                    if (!AllowMultiRowEdit) _master.ClearEditItems();
+                    _master.ClearEditItems();
                     data.IsInEditMode = true;
                     Rebind(GridRebindReason.PostBackEvent, false);
                     break;
@@ -838,7 +794,6 @@ namespace Telerik.Web.UI
                     break;
                 case PerformInsertCommandName:
                     if (InsertCommand != null) InsertCommand(this, e);
-                    _master.IsItemInserted = false;
                     if (!e.Canceled) Rebind(GridRebindReason.PostBackEvent, false);
                     break;
                 case ExpandCollapseCommandName:
@@ -869,13 +824,11 @@ namespace Telerik.Web.UI
             var current = _master.SortExpressions.FirstOrDefault(s => s.FieldName == field);
             GridSortOrder old = current == null ? GridSortOrder.None : current.SortOrder;
             GridSortOrder next = old == GridSortOrder.None ? GridSortOrder.Ascending
-                : old == GridSortOrder.Ascending ? GridSortOrder.Descending
-                : _master.AllowNaturalSort ? GridSortOrder.None : GridSortOrder.Ascending;
-            var se = new GridSortCommandEventArgs(e.Item, e.CommandSource, e, old, next);
+                : old == GridSortOrder.Ascending ? GridSortOrder.Descending : GridSortOrder.None;
+            var se = new GridSortCommandEventArgs(e.Item, e.CommandSource, e);
             if (SortCommand != null) SortCommand(this, se);
             if (se.Canceled) return;
-            if (!_master.AllowMultiColumnSorting) _master.SortExpressions.Clear();
-            else if (current != null) _master.SortExpressions.Remove(current);
+            _master.SortExpressions.Clear();
             if (next != GridSortOrder.None) _master.SortExpressions.Add(new GridSortExpression { FieldName = field, SortOrder = next });
             Rebind(GridRebindReason.PostBackEvent, false);
         }
@@ -975,14 +928,12 @@ namespace Telerik.Web.UI
             {
                 if (row is GridHeaderItem) row.ApplyStyle(HeaderStyle);
                 else if (row.ItemType == GridItemType.Item) row.ApplyStyle(ItemStyle);
-                else if (row.ItemType == GridItemType.AlternatingItem) row.ApplyStyle(AlternatingItemStyle);
-                if (row is GridDataItem && row.Selected) row.ApplyStyle(SelectedItemStyle);
             }
             _master.ApplyColumnDisplay();
             base.RenderContents(w);
         }
 
-        /// <summary>Writes the grid's rows (all pages when IgnorePaging) to the response as CSV, an Excel/Word HTML table or PDF.</summary>
+        /// <summary>Writes the grid's rows (all pages when IgnorePaging) to the response as CSV, an Excel HTML table or PDF.</summary>
         internal void Export(string format)
         {
             if (ExportSettings.IgnorePaging) Rebind(GridRebindReason.PostBackEvent, true);
@@ -995,7 +946,7 @@ namespace Telerik.Web.UI
             if (format == "csv")
             {
                 var sb = new StringBuilder();
-                string d = ExportSettings.Csv.ColumnDelimiter;
+                string d = ",";
                 Func<string, string> q = s => ExportSettings.Csv.EncloseDataWithQuotes ? "\"" + s.Replace("\"", "\"\"") + "\"" : s;
                 sb.AppendLine(string.Join(d, headers.Select(q)));
                 foreach (var r in rows) sb.AppendLine(string.Join(d, r.Select(q)));
@@ -1021,7 +972,7 @@ namespace Telerik.Web.UI
                 }
                 sb.Append("</table></body></html>");
                 body = Encoding.UTF8.GetBytes(sb.ToString());
-                type = format == "doc" ? "application/msword" : "application/vnd.ms-excel";
+                type = "application/vnd.ms-excel";
             }
             HttpResponse response = HttpContext.Current.Response;
             response.Clear();

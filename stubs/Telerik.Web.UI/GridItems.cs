@@ -47,9 +47,7 @@ namespace Telerik.Web.UI
             get { return OwnerTableView.ParentItem == null ? ItemIndex.ToString() : OwnerTableView.ParentItem.ItemIndexHierarchical + ":" + ItemIndex; }
         }
         public virtual bool IsInEditMode { get; internal set; }
-        public bool Edit { get { return IsInEditMode; } set { IsInEditMode = value; } }
         public bool Expanded { get; set; }
-        public bool IsDataBound { get { return DataItem != null; } }
         public string OwnerGridID { get { return OwnerTableView.OwnerGrid.ClientID; } }
         /// <summary>The row's place in its table; -1 for the rows that carry no data (command bar, header, pager).</summary>
         public int RowIndex { get { return Parent == null || !(this is GridDataItem) ? -1 : Parent.Controls.IndexOf(this); } }
@@ -102,7 +100,6 @@ namespace Telerik.Web.UI
             : base(ownerTableView, itemIndex, dataSetIndex, itemType) { }
 
         public IDictionary SavedOldValues { get; internal set; } = new Hashtable();
-        public bool CanExtractValues { get { return IsInEditMode; } }
 
         public object GetDataKeyValue(string keyName)
         {
@@ -170,7 +167,6 @@ namespace Telerik.Web.UI
             get { return base.Selected; }
             set { base.Selected = value; }
         }
-        public bool AcceptChanges() { return true; }
     }
 
     public class GridHeaderItem : GridItem
@@ -248,11 +244,6 @@ namespace Telerik.Web.UI
         public int Count { get { return Rows.Count(); } }
         public string this[int index] { get { return Rows.ElementAt(index).ItemIndexHierarchical; } }
         public void Clear() { foreach (var i in _grid.MasterTableView.DataRows) i.Selected = false; }
-        public void Add(string index)
-        {
-            var item = _grid.MasterTableView.DataRows.FirstOrDefault(i => i.ItemIndexHierarchical == index);
-            if (item != null) item.Selected = true;
-        }
         public IEnumerator<string> GetEnumerator() { return Rows.Select(i => i.ItemIndexHierarchical).GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
@@ -294,11 +285,8 @@ namespace Telerik.Web.UI
 
     public class GridSortCommandEventArgs : GridCommandEventArgs
     {
-        public GridSortCommandEventArgs(GridItem item, object source, CommandEventArgs args, GridSortOrder oldOrder, GridSortOrder newOrder)
-            : base(item, source, args) { OldSortOrder = oldOrder; NewSortOrder = newOrder; }
-        public string SortExpression { get { return Convert.ToString(CommandArgument); } }
-        public GridSortOrder OldSortOrder { get; private set; }
-        public GridSortOrder NewSortOrder { get; private set; }
+        public GridSortCommandEventArgs(GridItem item, object source, CommandEventArgs args)
+            : base(item, source, args) { }
     }
     public delegate void GridSortCommandEventHandler(object sender, GridSortCommandEventArgs e);
 
@@ -321,7 +309,6 @@ namespace Telerik.Web.UI
         public GridItemEventArgs(GridItem item, GridItemEventInfo info) { Item = item; EventInfo = info; }
         public GridItem Item { get; private set; }
         public GridItemEventInfo EventInfo { get; private set; }
-        public bool Canceled { get; set; }
     }
     public delegate void GridItemEventHandler(object sender, GridItemEventArgs e);
 
@@ -329,7 +316,6 @@ namespace Telerik.Web.UI
     {
         public GridNeedDataSourceEventArgs(GridRebindReason reason) { RebindReason = reason; }
         public GridRebindReason RebindReason { get; private set; }
-        public bool IsFromDetailTable { get { return false; } }
     }
     public delegate void GridNeedDataSourceEventHandler(object sender, GridNeedDataSourceEventArgs e);
 
@@ -359,7 +345,6 @@ namespace Telerik.Web.UI
         public IList<GridDataItem> DraggedItems { get; private set; }
         public GridDataItem DestDataItem { get; private set; }
         public RadGrid DestinationGrid { get; private set; }
-        public GridTableView DestinationTableView { get { return DestDataItem == null ? null : DestDataItem.OwnerTableView; } }
         public GridItemDropPosition DropPosition { get; private set; }
         public string HtmlElement { get; private set; }
     }
@@ -370,7 +355,6 @@ namespace Telerik.Web.UI
         public bool ShowAddNewRecordButton { get; set; } = true;
         public bool ShowRefreshButton { get; set; } = true;
         public string AddNewRecordText { get; set; } = "Add new record";
-        public string RefreshText { get; set; } = "Refresh";
     }
 
     public class GridPdfSettings
@@ -392,14 +376,11 @@ namespace Telerik.Web.UI
     public class GridCsvSettings
     {
         public bool EncloseDataWithQuotes { get; set; } = true;
-        public string ColumnDelimiter { get; set; } = ",";
-        public string FileExtension { get; set; } = "csv";
     }
 
     public class GridExcelSettings
     {
         public GridExcelExportFormat Format { get; set; }
-        public string FileExtension { get; set; }
     }
 
     public class GridExportSettings
@@ -438,7 +419,6 @@ namespace Telerik.Web.UI
         public string SelectCountMethod { get; set; } = "";
         public string StartRowIndexParameterName { get; set; } = "startRowIndex";
         public string MaximumRowsParameterName { get; set; } = "maximumRows";
-        public string Location { get; set; } = "";
     }
 
     public class GridSortingSettings

@@ -16,7 +16,6 @@ namespace Telerik.Web.UI
     public class RadTextBox : TextBox
     {
         public string EmptyMessage { get; set; }
-        public string Skin { get; set; }
 
         protected override void AddAttributesToRender(HtmlTextWriter w)
         {
@@ -37,7 +36,6 @@ namespace Telerik.Web.UI
         public double MaxValue { get; set; } = 70368744177664;
         public CultureInfo Culture { get; set; } = CultureInfo.CurrentCulture;
         public NumberFormat NumberFormat { get; } = new NumberFormat();
-        public object DbValue { get { return Value; } set { Value = value == null || value == DBNull.Value ? (double?)null : Convert.ToDouble(value, CultureInfo.InvariantCulture); } }
 
         public double? Value
         {
@@ -61,7 +59,6 @@ namespace Telerik.Web.UI
     public class RadMaskedTextBox : RadTextBox
     {
         public string Mask { get { return (string)ViewState["Mask"] ?? ""; } set { ViewState["Mask"] = value; } }
-        public string PromptChar { get; set; } = "_";
 
         static bool Slot(char m) { return m == '#' || m == 'L' || m == 'l' || m == 'a' || m == 'A' || m == '&' || m == '9'; }
 
@@ -109,7 +106,7 @@ namespace Telerik.Web.UI
         {
             string posted = postCollection[postDataKey];
             if (posted == null || string.IsNullOrEmpty(Mask)) return base.LoadPostData(postDataKey, postCollection);
-            posted = posted.Replace(PromptChar, "");
+            posted = posted.Replace("_", "");
             var raw = new StringBuilder();
             int at = 0;
             foreach (var part in Parts())
@@ -140,15 +137,13 @@ namespace Telerik.Web.UI
     public class RadButton : Button
     {
         public string Value { get { return (string)ViewState["Value"] ?? ""; } set { ViewState["Value"] = value; } }
-        public string Skin { get; set; }
     }
 
     public class RadLabel : Label { }
 
     public class SelectedDateChangedEventArgs : EventArgs
     {
-        public SelectedDateChangedEventArgs(DateTime? oldDate, DateTime? newDate) { OldDate = oldDate; NewDate = newDate; }
-        public DateTime? OldDate { get; private set; }
+        public SelectedDateChangedEventArgs(DateTime? newDate) { NewDate = newDate; }
         public DateTime? NewDate { get; private set; }
     }
     public delegate void SelectedDateChangedEventHandler(object sender, SelectedDateChangedEventArgs e);
@@ -192,13 +187,6 @@ namespace Telerik.Web.UI
         }
     }
 
-    public class DateInputSettings
-    {
-        public string DateFormat { get; set; }
-        public string DisplayDateFormat { get; set; }
-        public string EmptyMessage { get; set; }
-    }
-
     /// <summary>Date picker posting an ISO date from a native date input.</summary>
     public class RadDatePicker : WebControl, IPostBackDataHandler
     {
@@ -220,9 +208,7 @@ namespace Telerik.Web.UI
         public DateTime MaxDate { get; set; } = new DateTime(2099, 12, 31);
         public CultureInfo Culture { get; set; } = CultureInfo.CurrentCulture;
         public RadCalendar Calendar { get; } = new RadCalendar();
-        public DateInputSettings DateInput { get; } = new DateInputSettings();
         public bool AutoPostBack { get; set; }
-        public string Skin { get; set; }
         public event SelectedDateChangedEventHandler SelectedDateChanged;
 
         protected override void OnPreRender(EventArgs e)
@@ -247,7 +233,7 @@ namespace Telerik.Web.UI
 
         public void RaisePostDataChangedEvent()
         {
-            if (SelectedDateChanged != null) SelectedDateChanged(this, new SelectedDateChangedEventArgs(_old, SelectedDate));
+            if (SelectedDateChanged != null) SelectedDateChanged(this, new SelectedDateChangedEventArgs(SelectedDate));
         }
 
         protected override void Render(HtmlTextWriter w)
@@ -297,8 +283,6 @@ namespace Telerik.Web.UI
     public class RadEditor : WebControl, IPostBackDataHandler
     {
         public string Content { get { return (string)ViewState["Content"] ?? ""; } set { ViewState["Content"] = value; } }
-        public string Text { get { return System.Text.RegularExpressions.Regex.Replace(Content, "<[^>]*>", ""); } }
-        public string Skin { get; set; }
         public event EventHandler TextChanged;
 
         protected override void OnPreRender(EventArgs e) { base.OnPreRender(e); Page.RegisterRequiresPostBack(this); }
@@ -331,12 +315,11 @@ namespace Telerik.Web.UI
     public class RadBinaryImage : Image
     {
         public byte[] DataValue { get; set; }
-        public string MimeType { get; set; } = "image/png";
 
         protected override void OnPreRender(EventArgs e)
         {
             base.OnPreRender(e);
-            if (DataValue != null && DataValue.Length > 0) ImageUrl = "data:" + MimeType + ";base64," + Convert.ToBase64String(DataValue);
+            if (DataValue != null && DataValue.Length > 0) ImageUrl = "data:image/png;base64," + Convert.ToBase64String(DataValue);
         }
     }
 
@@ -346,9 +329,6 @@ namespace Telerik.Web.UI
         readonly HttpPostedFile _file;
         internal UploadedFile(HttpPostedFile file) { _file = file; }
         public string FileName { get { return _file.FileName; } }
-        public string ContentType { get { return _file.ContentType; } }
-        public long ContentLength { get { return _file.ContentLength; } }
-        public Stream InputStream { get { return _file.InputStream; } }
         public string GetName() { return Path.GetFileName(FileName.Replace('\\', '/')); }
         public string GetNameWithoutExtension() { return Path.GetFileNameWithoutExtension(GetName()); }
         public string GetExtension() { return Path.GetExtension(GetName()); }
@@ -371,34 +351,18 @@ namespace Telerik.Web.UI
         public ValidateFileEventArgs(UploadedFile file) { UploadedFile = file; IsValid = true; }
         public UploadedFile UploadedFile { get; private set; }
         public bool IsValid { get; set; }
-        public bool SkipInternalValidation { get; set; }
     }
     public delegate void ValidateFileEventHandler(object sender, ValidateFileEventArgs e);
 
-    public class FileUploadedEventArgs : EventArgs
-    {
-        public FileUploadedEventArgs(UploadedFile file) { File = file; IsValid = true; }
-        public UploadedFile File { get; private set; }
-        public bool IsValid { get; set; }
-    }
-    public delegate void FileUploadedEventHandler(object sender, FileUploadedEventArgs e);
-
     /// <summary>
-    /// File input(s) of the form. UploadedFiles holds the posted files that pass the extension and
-    /// size checks and ValidatingFile; with TargetFolder set, they are saved there.
+    /// File input(s) of the form. UploadedFiles holds the posted files that pass ValidatingFile.
     /// </summary>
     public class RadUpload : WebControl
     {
         UploadedFileCollection _files;
-        public string[] AllowedFileExtensions { get; set; } = new string[0];
-        public long MaxFileSize { get; set; }
         public int MaxFileInputsCount { get; set; }
         public int InitialFileInputsCount { get; set; } = 1;
-        public string TargetFolder { get; set; }
-        public bool OverwriteExistingFiles { get; set; }
-        public string Skin { get; set; }
         public event ValidateFileEventHandler ValidatingFile;
-        public event FileUploadedEventHandler FileUploaded;
 
         public UploadedFileCollection UploadedFiles
         {
@@ -424,21 +388,7 @@ namespace Telerik.Web.UI
         {
             var e = new ValidateFileEventArgs(f);
             if (ValidatingFile != null) ValidatingFile(this, e);
-            if (e.SkipInternalValidation) return e.IsValid;
-            bool ext = AllowedFileExtensions.Length == 0 || AllowedFileExtensions.Any(x => string.Equals(x.StartsWith(".") ? x : "." + x, f.GetExtension(), StringComparison.OrdinalIgnoreCase));
-            return e.IsValid && ext && (MaxFileSize <= 0 || f.ContentLength <= MaxFileSize);
-        }
-
-        protected override void OnLoad(EventArgs e)
-        {
-            base.OnLoad(e);
-            if (Page.IsPostBack && !string.IsNullOrEmpty(TargetFolder))
-                foreach (var f in UploadedFiles)
-                {
-                    var args = new FileUploadedEventArgs(f);
-                    if (FileUploaded != null) FileUploaded(this, args);
-                    if (args.IsValid) f.SaveAs(Path.Combine(Page.MapPath(TargetFolder), f.GetName()), OverwriteExistingFiles);
-                }
+            return e.IsValid;
         }
 
         protected override void OnPreRender(EventArgs e)
@@ -454,8 +404,6 @@ namespace Telerik.Web.UI
             {
                 w.AddAttribute(HtmlTextWriterAttribute.Type, "file");
                 w.AddAttribute(HtmlTextWriterAttribute.Name, UniqueID);
-                if (MaxFileInputsCount != 1 && this is RadAsyncUpload && ((RadAsyncUpload)this).MultipleFileSelection != "Disabled") w.AddAttribute("multiple", "multiple");
-                if (AllowedFileExtensions.Length > 0) w.AddAttribute("accept", string.Join(",", AllowedFileExtensions.Select(x => x.StartsWith(".") ? x : "." + x)));
                 if (!Enabled) w.AddAttribute(HtmlTextWriterAttribute.Disabled, "disabled");
                 w.RenderBeginTag(HtmlTextWriterTag.Input);
                 w.RenderEndTag();
@@ -468,7 +416,6 @@ namespace Telerik.Web.UI
     public class RadAsyncUpload : RadUpload
     {
         public bool ManualUpload { get; set; }
-        public string MultipleFileSelection { get; set; } = "Disabled";
     }
 
     /// <summary>Progress reporting of long operations; the current one lives with the request.</summary>
@@ -487,12 +434,9 @@ namespace Telerik.Web.UI
             }
         }
 
-        public object PrimaryTotal { get; set; }
-        public object PrimaryValue { get; set; }
         public object SecondaryTotal { get; set; }
         public object SecondaryValue { get; set; }
         public string CurrentOperationText { get; set; }
-        public bool IsClientConnected { get { return HttpContext.Current == null || HttpContext.Current.Response.IsClientConnected; } }
     }
 
     /// <summary>Progress display shells: progress is reported through RadProgressContext only.</summary>
@@ -503,8 +447,6 @@ namespace Telerik.Web.UI
 
     public class RadProgressArea : WebControl
     {
-        public string Skin { get; set; }
-        public string ProgressIndicators { get; set; }
         protected override void Render(HtmlTextWriter writer) { }
     }
 }

@@ -1,4 +1,4 @@
-// Stands in for Telerik UI for ASP.NET AJAX (Telerik.Web.UI, Telerik.Windows.Zip): tab strip, multi-page, wizard, persistence, file explorer and its content provider base, chart series and zip archives.
+// Stands in for Telerik UI for ASP.NET AJAX (Telerik.Web.UI): tab strip, multi-page, wizard, persistence, file explorer and its content provider base and chart series.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -21,7 +21,6 @@ namespace Telerik.Web.UI
         public RadTab(string text, string value) { Text = text; Value = value; }
         public bool Selected { get { return (bool?)ViewState["Selected"] ?? false; } set { ViewState["Selected"] = value; } }
         public string PageViewID { get { return (string)ViewState["PageViewID"] ?? ""; } set { ViewState["PageViewID"] = value; } }
-        public RadTabStrip TabStrip { get { return OwnerControl as RadTabStrip; } }
     }
 
     public class RadTabCollection : ControlItemCollection<RadTab>
@@ -29,7 +28,6 @@ namespace Telerik.Web.UI
         public RadTabCollection(Control owner) : base(owner) { }
         public RadTab FindTabByValue(string value) { return FindItemByValue(value); }
         public RadTab FindTabByValue(string value, bool ignoreCase) { return FindItemByValue(value, ignoreCase); }
-        public RadTab FindTabByText(string text) { return FindItemByText(text); }
     }
 
     public class RadTabStripEventArgs : EventArgs
@@ -51,7 +49,6 @@ namespace Telerik.Web.UI
         internal override IList RootItems { get { return _tabs; } }
         internal override ControlItem NewItem() { return new RadTab(); }
         public string MultiPageID { get; set; }
-        public bool AutoPostBack { get; set; }
         public event RadTabStripEventHandler TabClick;
 
         /// <summary>An index set before the tabs exist (markup) applies once they do.</summary>
@@ -75,9 +72,7 @@ namespace Telerik.Web.UI
                 return t;
             }
         }
-        public IList<RadTab> GetAllTabs() { return _tabs.ToList(); }
         public RadTab FindTabByValue(string value) { return _tabs.FindTabByValue(value); }
-        public RadTab FindTabByText(string text) { return _tabs.FindTabByText(text); }
 
         RadMultiPage MultiPage { get { return string.IsNullOrEmpty(MultiPageID) ? null : DataHelper.Find(this, MultiPageID) as RadMultiPage; } }
 
@@ -127,9 +122,7 @@ namespace Telerik.Web.UI
             get { var mp = Parent as RadMultiPage; return mp != null && mp.SelectedIndex == mp.PageViews.IndexOf(this); }
             set { var mp = Parent as RadMultiPage; if (mp != null && value) mp.SelectedIndex = mp.PageViews.IndexOf(this); }
         }
-        public RadMultiPage MultiPage { get { return Parent as RadMultiPage; } }
         public string ContentUrl { get; set; }
-        public int Index { get { return MultiPage == null ? -1 : MultiPage.PageViews.IndexOf(this); } }
     }
 
     public class RadPageViewCollection : IEnumerable<RadPageView>
@@ -141,7 +134,6 @@ namespace Telerik.Web.UI
         public RadPageView this[int index] { get { return Views[index]; } }
         public int IndexOf(RadPageView view) { return Views.IndexOf(view); }
         public void Add(RadPageView view) { _owner.Controls.Add(view); }
-        public void Remove(RadPageView view) { _owner.Controls.Remove(view); }
         public IEnumerator<RadPageView> GetEnumerator() { return Views.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
@@ -166,8 +158,6 @@ namespace Telerik.Web.UI
 
         public RadPageViewCollection PageViews { get { return new RadPageViewCollection(this); } }
         public int SelectedIndex { get { return (int?)ViewState["SelectedIndex"] ?? -1; } set { ViewState["SelectedIndex"] = value; } }
-        public RadPageView SelectedPageView { get { int i = SelectedIndex; return i >= 0 && i < PageViews.Count ? PageViews[i] : null; } }
-        public bool RenderSelectedPageOnly { get; set; }
         public event RadMultiPageEventHandler PageViewCreated;
 
         public RadPageView FindPageViewByID(string id) { return PageViews.FirstOrDefault(p => p.ID == id); }
@@ -198,27 +188,20 @@ namespace Telerik.Web.UI
             for (int i = 0; i < views.Count; i++)
             {
                 if (i != SelectedIndex)
-                {
-                    if (RenderSelectedPageOnly) continue;
                     views[i].Style["display"] = "none";
-                }
                 else views[i].Style.Remove("display");
                 views[i].RenderControl(w);
             }
         }
     }
 
-    public enum RadWizardStepType { Auto, Start, Step, Finish, Complete }
-
     public class RadWizardStep : Panel
     {
         public string Title { get; set; }
-        public string StepType { get; set; }
         public bool CausesValidation { get; set; } = true;
         public string ValidationGroup { get; set; }
         public RadWizard Wizard { get { return Parent as RadWizard; } }
         public int Index { get { return Wizard == null ? -1 : Wizard.WizardSteps.IndexOf(this); } }
-        public bool Active { get { return Wizard != null && Wizard.ActiveStep == this; } }
     }
 
     public class RadWizardStepCollection : Collection<RadWizardStep>
@@ -235,8 +218,6 @@ namespace Telerik.Web.UI
         public WizardEventArgs(int currentStepIndex, int nextStepIndex) { CurrentStepIndex = currentStepIndex; NextStepIndex = nextStepIndex; }
         public int CurrentStepIndex { get; private set; }
         public int NextStepIndex { get; set; }
-        public RadWizardStep CurrentStep { get; internal set; }
-        public RadWizardStep NextStep { get; internal set; }
         public bool Cancel { get; set; }
     }
     public delegate void WizardEventHandler(object sender, WizardEventArgs e);
@@ -253,15 +234,12 @@ namespace Telerik.Web.UI
         public RadWizardStepCollection WizardSteps { get { return _steps; } }
         public int ActiveStepIndex { get { return (int?)ViewState["ActiveStepIndex"] ?? 0; } set { ViewState["ActiveStepIndex"] = value; } }
         public RadWizardStep ActiveStep { get { int i = ActiveStepIndex; return i >= 0 && i < _steps.Count ? _steps[i] : null; } }
-        public bool DisplayNavigationButtons { get; set; } = true;
         public bool DisplayCancelButton { get; set; }
-        public string Skin { get; set; }
 
         public event WizardEventHandler NextButtonClick;
         public event WizardEventHandler PreviousButtonClick;
         public event WizardEventHandler FinishButtonClick;
         public event WizardEventHandler CancelButtonClick;
-        public event WizardEventHandler NavigationBarButtonClick;
         public event EventHandler ActiveStepChanged;
 
         int? _leaving;
@@ -296,7 +274,6 @@ namespace Telerik.Web.UI
                     int n;
                     if (!int.TryParse(argument, out n)) return;
                     next = n;
-                    handler = NavigationBarButtonClick;
                     break;
             }
             var leaving = current < _steps.Count ? _steps[current] : null;
@@ -306,7 +283,7 @@ namespace Telerik.Web.UI
                 if (!Page.IsValid) { ActiveStepIndex = current; return; }
             }
             next = Math.Max(0, Math.Min(next, _steps.Count - 1));
-            var e = new WizardEventArgs(current, next) { CurrentStep = leaving, NextStep = next < _steps.Count ? _steps[next] : null };
+            var e = new WizardEventArgs(current, next);
             if (handler != null) handler(this, e);
             if (argument == "finish" || argument == "cancel") return;
             // A handler may cancel, name another step, or set ActiveStepIndex itself; the last wins.
@@ -335,7 +312,6 @@ namespace Telerik.Web.UI
                 if (s == ActiveStep) s.Style.Remove("display"); else s.Style["display"] = "none";
                 s.RenderControl(w);
             }
-            if (!DisplayNavigationButtons) return;
             w.RenderBeginTag(HtmlTextWriterTag.Div);
             Action<string, string, bool> button = (text, arg, on) =>
             {
@@ -519,7 +495,6 @@ namespace Telerik.Web.UI
         DirectoryItem _folders, _files;
         public FileManagerDialogConfiguration Configuration { get; } = new FileManagerDialogConfiguration();
         public string OnClientItemSelected { get; set; }
-        public string Skin { get; set; }
         string Relative { get { return (string)ViewState["Relative"] ?? ""; } set { ViewState["Relative"] = value; } }
         string Root { get { return Configuration.ViewPaths.FirstOrDefault() ?? ""; } }
         string Folder { get { return Path.Combine(Root, Relative.Replace('/', Path.DirectorySeparatorChar)); } }
@@ -624,7 +599,6 @@ namespace Telerik.Web.UI
     {
         public string Name { get; set; }
         public decimal? YValue { get; set; }
-        public System.Drawing.Color BackgroundColor { get; set; }
     }
 
     public class SeriesAppearance
@@ -635,7 +609,6 @@ namespace Telerik.Web.UI
     /// <summary>Pie chart series data: named slices with values.</summary>
     public class PieSeries
     {
-        public string Name { get; set; }
         public List<SeriesItem> Items { get; } = new List<SeriesItem>();
         public SeriesAppearance LabelsAppearance { get; } = new SeriesAppearance();
         public SeriesAppearance TooltipsAppearance { get; } = new SeriesAppearance();
@@ -652,7 +625,6 @@ namespace Telerik.Web.UI
     public class InputSettingValidation
     {
         public bool IsRequired { get; set; }
-        public string ValidationGroup { get; set; }
     }
 
     /// <summary>Validation setting for text boxes of an input manager (settings only; no manager here applies it).</summary>
@@ -660,7 +632,6 @@ namespace Telerik.Web.UI
     {
         public string BehaviorID { get; set; }
         public string ValidationExpression { get; set; }
-        public string ErrorMessage { get; set; }
         public InputSettingValidation Validation { get; } = new InputSettingValidation();
         public List<TargetInput> TargetControls { get; } = new List<TargetInput>();
     }
@@ -742,29 +713,4 @@ namespace Telerik.Web.UI.Upload
 {
     [Flags]
     public enum ProgressIndicators { None = 0, TotalProgressBar = 1, TotalProgress = 2, TotalProgressPercent = 4, RequestSize = 8, FilesCountBar = 16, FilesCount = 32, FilesCountPercent = 64, SelectedFilesCount = 128, CurrentFileName = 256, TimeElapsed = 512, TimeEstimated = 1024, TransferSpeed = 2048, All = 4095 }
-}
-
-namespace Telerik.Windows.Zip
-{
-    /// <summary>Zip archive read over System.IO.Compression.</summary>
-    public class ZipArchive : IDisposable
-    {
-        readonly System.IO.Compression.ZipArchive _zip;
-        public ZipArchive(Stream stream) { _zip = new System.IO.Compression.ZipArchive(stream, System.IO.Compression.ZipArchiveMode.Read, true); }
-        public IEnumerable<ZipArchiveEntry> Entries { get { return _zip.Entries.Select(e => new ZipArchiveEntry(e)); } }
-        public ZipArchiveEntry GetEntry(string name) { var e = _zip.GetEntry(name); return e == null ? null : new ZipArchiveEntry(e); }
-        public void Dispose() { _zip.Dispose(); }
-    }
-
-    public class ZipArchiveEntry
-    {
-        readonly System.IO.Compression.ZipArchiveEntry _entry;
-        internal ZipArchiveEntry(System.IO.Compression.ZipArchiveEntry entry) { _entry = entry; }
-        public string FullName { get { return _entry.FullName; } }
-        public string Name { get { return _entry.Name; } }
-        public long Length { get { return _entry.Length; } }
-        public long CompressedLength { get { return _entry.CompressedLength; } }
-        public DateTimeOffset LastWriteTime { get { return _entry.LastWriteTime; } }
-        public Stream Open() { return _entry.Open(); }
-    }
 }

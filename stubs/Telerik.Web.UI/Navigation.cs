@@ -16,7 +16,7 @@ namespace Telerik.Web.UI
     internal static class NavBinder
     {
         internal static void Bind(Control owner, object source, string sourceId, string idField, string parentField,
-            string textField, string valueField, string urlField, IList roots, Func<ControlItem> factory, Action<ControlItem> bound)
+            string textField, string valueField, IList roots, Func<ControlItem> factory, Action<ControlItem> bound)
         {
             roots.Clear();
             IHierarchicalEnumerable tree = source as IHierarchicalEnumerable;
@@ -35,7 +35,6 @@ namespace Telerik.Web.UI
                 ControlItem item = factory();
                 item.Text = DataHelper.Field(row, textField);
                 item.Value = DataHelper.Field(row, string.IsNullOrEmpty(valueField) ? textField : valueField);
-                if (!string.IsNullOrEmpty(urlField)) item.NavigateUrl = DataHelper.Field(row, urlField);
                 item.DataItem = row;
                 string id = string.IsNullOrEmpty(idField) ? null : DataHelper.Field(row, idField);
                 if (id != null) byId[id] = item;
@@ -104,12 +103,10 @@ namespace Telerik.Web.UI
         internal abstract ControlItem NewItem();
         internal abstract void OnItemEvent(string action, ControlItem item, string extra);
 
-        public string Skin { get; set; }
         public object DataSource { get; set; }
         public string DataSourceID { get; set; }
         public string DataTextField { get; set; }
         public string DataValueField { get; set; }
-        public string DataNavigateUrlField { get; set; }
         public string DataFieldID { get; set; }
         public string DataFieldParentID { get; set; }
         public event EventHandler DataBound;
@@ -118,7 +115,7 @@ namespace Telerik.Web.UI
         {
             OnDataBinding(EventArgs.Empty);
             NavBinder.Bind(this, DataSource, DataSourceID, DataFieldID, DataFieldParentID, DataTextField, DataValueField,
-                DataNavigateUrlField, RootItems, NewItem, ItemBound);
+                RootItems, NewItem, ItemBound);
             CreateChildControls();
             ChildControlsCreated = true;
             if (DataBound != null) DataBound(this, EventArgs.Empty);
@@ -221,8 +218,6 @@ namespace Telerik.Web.UI
         public RadTreeNode ParentNode { get { return ParentItem as RadTreeNode; } }
         /// <summary>The node holding this one; null at the top level.</summary>
         public new RadTreeNode Parent { get { return ParentNode; } }
-        public RadTreeView TreeView { get { return OwnerControl as RadTreeView; } }
-        public int Level { get { int l = 0; for (var p = ParentNode; p != null; p = p.ParentNode) l++; return l; } }
         public string FullPath { get { return GetFullPath("/"); } }
 
         public string GetFullPath(string separator)
@@ -234,14 +229,6 @@ namespace Telerik.Web.UI
         {
             for (var p = ParentNode; p != null; p = p.ParentNode) p.Expanded = true;
         }
-
-        public void ExpandChildNodes()
-        {
-            foreach (RadTreeNode n in Items.Flatten(Nodes)) n.Expanded = true;
-            Expanded = true;
-        }
-
-        public IList<RadTreeNode> GetAllNodes() { return Items.Flatten(Nodes).ToList(); }
     }
 
     public class RadTreeNodeCollection : ControlItemCollection<RadTreeNode>
@@ -298,7 +285,6 @@ namespace Telerik.Web.UI
         internal override ControlItem NewItem() { return new RadTreeNode(); }
 
         public bool CheckBoxes { get; set; }
-        public bool MultipleSelect { get; set; }
         public string LoadingMessage { get; set; }
         /// <summary>The selected node shows a box for its new text and a link that raises NodeEdit.</summary>
         public bool AllowNodeEditing { get; set; }
@@ -313,15 +299,11 @@ namespace Telerik.Web.UI
 
         public IList<RadTreeNode> GetAllNodes() { return Items.Flatten(_nodes).ToList(); }
         public IList<RadTreeNode> CheckedNodes { get { return GetAllNodes().Where(n => n.Checked).ToList(); } }
-        public IList<RadTreeNode> SelectedNodes { get { return GetAllNodes().Where(n => n.Selected).ToList(); } }
         public RadTreeNode SelectedNode { get { return GetAllNodes().FirstOrDefault(n => n.Selected); } }
         public string SelectedValue { get { var n = SelectedNode; return n == null ? "" : n.Value; } }
-        public RadTreeNode FindNodeByText(string text) { return _nodes.FindNodeByText(text); }
         public RadTreeNode FindNodeByValue(string value) { return _nodes.FindNodeByValue(value); }
         public void ExpandAllNodes() { foreach (var n in GetAllNodes()) n.Expanded = true; }
-        public void CollapseAllNodes() { foreach (var n in GetAllNodes()) n.Expanded = false; }
         public void UncheckAllNodes() { foreach (var n in GetAllNodes()) n.Checked = false; }
-        public void CheckAllNodes() { foreach (var n in GetAllNodes()) n.Checked = true; }
         public void UnselectAllNodes() { foreach (var n in GetAllNodes()) n.Selected = false; }
 
         internal override void ItemBound(ControlItem item)
@@ -347,7 +329,7 @@ namespace Telerik.Web.UI
                     if (NodeCollapse != null) NodeCollapse(this, new RadTreeNodeEventArgs(node));
                     break;
                 case "click":
-                    if (!MultipleSelect) UnselectAllNodes();
+                    UnselectAllNodes();
                     node.Selected = true;
                     if (NodeClick != null) NodeClick(this, new RadTreeNodeEventArgs(node));
                     break;
@@ -494,9 +476,6 @@ namespace Telerik.Web.UI
         public bool PostBack { get { return (bool?)ViewState["PostBack"] ?? true; } set { ViewState["PostBack"] = value; } }
         public string SpriteCssClass { get { return (string)ViewState["SpriteCssClass"] ?? ""; } set { ViewState["SpriteCssClass"] = value; } }
         public bool Selected { get { return (bool?)ViewState["Selected"] ?? false; } set { ViewState["Selected"] = value; } }
-        public RadMenuItem Owner { get { return ParentItem as RadMenuItem; } }
-        public RadMenu Menu { get { return OwnerControl as RadMenu; } }
-        public IList<RadMenuItem> GetAllItems() { return Telerik.Web.UI.Items.Flatten(Items).ToList(); }
     }
 
     public class RadMenuItemCollection : ControlItemCollection<RadMenuItem>
@@ -515,7 +494,6 @@ namespace Telerik.Web.UI
     public class MenuItemGroupSettings
     {
         public Unit Height { get; set; }
-        public Unit Width { get; set; }
     }
 
     /// <summary>Menu of nested lists; clicking a posting item raises ItemClick.</summary>
@@ -531,8 +509,6 @@ namespace Telerik.Web.UI
         internal override ControlItem NewItem() { return new RadMenuItem(); }
         public MenuItemGroupSettings DefaultGroupSettings { get; } = new MenuItemGroupSettings();
         public bool EnableAutoScroll { get; set; }
-        public RadMenuItem SelectedItem { get { return GetAllItems().FirstOrDefault(i => i.Selected); } }
-        public string SelectedValue { get { var i = SelectedItem; return i == null ? "" : i.Value; } }
 
         public event RadMenuEventHandler ItemClick;
         public event RadMenuEventHandler ItemCreated;
@@ -540,7 +516,6 @@ namespace Telerik.Web.UI
 
         public IList<RadMenuItem> GetAllItems() { return Telerik.Web.UI.Items.Flatten(_items).ToList(); }
         public RadMenuItem FindItemByValue(string value) { return GetAllItems().FirstOrDefault(i => i.Value == value); }
-        public RadMenuItem FindItemByText(string text) { return GetAllItems().FirstOrDefault(i => i.Text == text); }
 
         protected override void OnInit(EventArgs e)
         {
@@ -574,18 +549,11 @@ namespace Telerik.Web.UI
     /// <summary>A menu the page opens on demand: rendered hidden, its items still post ItemClick.</summary>
     public class RadContextMenu : RadMenu
     {
-        public List<ContextMenuTarget> Targets { get; } = new List<ContextMenuTarget>();
-
         protected override void AddAttributesToRender(HtmlTextWriter w)
         {
             w.AddStyleAttribute(HtmlTextWriterStyle.Display, "none");
             base.AddAttributesToRender(w);
         }
-    }
-
-    public class ContextMenuTarget
-    {
-        public string TargetID { get; set; }
     }
 
     public class RadTreeViewContextMenu : RadContextMenu { }
@@ -596,7 +564,6 @@ namespace Telerik.Web.UI
         public bool PostBack { get { return (bool?)ViewState["PostBack"] ?? true; } set { ViewState["PostBack"] = value; } }
         [PersistenceMode(PersistenceMode.InnerProperty), TemplateContainer(typeof(RadToolBarItem))]
         public ITemplate ItemTemplate { get; set; }
-        public RadToolBar ToolBar { get { return OwnerControl as RadToolBar; } }
     }
 
     public class RadToolBarButton : RadToolBarItem
@@ -607,7 +574,6 @@ namespace Telerik.Web.UI
         public string CommandArgument { get { return (string)ViewState["CommandArgument"] ?? ""; } set { ViewState["CommandArgument"] = value; } }
         public bool CheckOnClick { get { return (bool?)ViewState["CheckOnClick"] ?? false; } set { ViewState["CheckOnClick"] = value; } }
         public bool Checked { get { return (bool?)ViewState["Checked"] ?? false; } set { ViewState["Checked"] = value; } }
-        public string Group { get { return (string)ViewState["Group"] ?? ""; } set { ViewState["Group"] = value; } }
     }
 
     public class RadToolBarDropDown : RadToolBarItem
@@ -657,7 +623,6 @@ namespace Telerik.Web.UI
         public IList<RadToolBarItem> GetAllItems() { return Telerik.Web.UI.Items.Flatten(_items).ToList(); }
         public RadToolBarItem FindItemByText(string text) { return GetAllItems().FirstOrDefault(i => i.Text == text); }
         public RadToolBarItem FindItemByValue(string value) { return GetAllItems().FirstOrDefault(i => i.Value == value); }
-        public RadToolBarButton FindButtonByCommandName(string name) { return GetAllItems().OfType<RadToolBarButton>().FirstOrDefault(b => b.CommandName == name); }
 
         internal override void OnItemEvent(string action, ControlItem item, string extra)
         {
@@ -740,12 +705,10 @@ namespace Telerik.Web.UI
         internal override IList RootItems { get { return _items; } }
         internal override ControlItem NewItem() { return new RadPanelItem(); }
         internal override ITemplate TemplateOf(ControlItem item) { var p = (RadPanelItem)item; return p.ContentTemplate ?? p.ItemTemplate; }
-        public RadPanelItem SelectedItem { get { return GetAllItems().FirstOrDefault(i => i.Selected); } }
 
         public event RadPanelBarEventHandler ItemClick;
 
         public IList<RadPanelItem> GetAllItems() { return Telerik.Web.UI.Items.Flatten(_items).ToList(); }
-        public RadPanelItem FindItemByText(string text) { return GetAllItems().FirstOrDefault(i => i.Text == text); }
         public RadPanelItem FindItemByValue(string value) { return GetAllItems().FirstOrDefault(i => i.Value == value); }
 
         internal override void OnItemEvent(string action, ControlItem item, string extra)
