@@ -67,12 +67,6 @@ namespace Telerik.Web.UI
         public RadGrid OwnerGrid { get; internal set; }
     }
 
-    public class GridSelfHierarchySettings
-    {
-        public string KeyName { get; set; }
-        public string ParentKeyName { get; set; }
-    }
-
     [ParseChildren(true)]
     [PersistChildren(false)]
     public class GridTableView : GridTableViewBase
@@ -102,10 +96,7 @@ namespace Telerik.Web.UI
 
         [PersistenceMode(PersistenceMode.InnerProperty)]
         public GridColumnCollection Columns { get { return _columns; } }
-        public bool HasDetailTables { get { return SelfHierarchical; } }
-        public GridSelfHierarchySettings SelfHierarchySettings { get; } = new GridSelfHierarchySettings();
-        bool SelfHierarchical { get { return !string.IsNullOrEmpty(SelfHierarchySettings.KeyName) && !string.IsNullOrEmpty(SelfHierarchySettings.ParentKeyName); } }
-        List<object> _all;
+        public bool HasDetailTables { get { return false; } }
         [PersistenceMode(PersistenceMode.InnerProperty), TemplateContainer(typeof(GridNestedViewItem))]
         public ITemplate NestedViewTemplate { get; set; }
         public GridDataItem ParentItem { get; internal set; }
@@ -156,6 +147,13 @@ namespace Telerik.Web.UI
         }
 
         public GridColumn GetColumnSafe(string uniqueName) { return RenderColumns.FirstOrDefault(c => c.UniqueName == uniqueName); }
+
+        public GridColumn GetColumn(string uniqueName)
+        {
+            var c = GetColumnSafe(uniqueName);
+            if (c == null) throw new GridException("Cannot find a column with UniqueName '" + uniqueName + "'");
+            return c;
+        }
 
         public GridDataItem FindItemByKeyValue(string keyName, object keyValue)
         {
@@ -236,13 +234,6 @@ namespace Telerik.Web.UI
                 catch (Exception) { view.Sort = ""; }
             }
             var rows = view.Cast<DataRowView>().Select(r => source[(int)r["__i"]]).ToList();
-            if (SelfHierarchical)
-            {
-                view.RowFilter = "";
-                _all = view.Cast<DataRowView>().Select(r => source[(int)r["__i"]]).ToList();
-                var keys = new HashSet<string>(_all.Select(r => DataHelper.Field(r, SelfHierarchySettings.KeyName)));
-                if (FilterExpression == "") rows = rows.Where(r => !keys.Contains(DataHelper.Field(r, SelfHierarchySettings.ParentKeyName))).ToList();
-            }
             TotalCount = AllowCustomPaging ? VirtualItemCount : rows.Count;
             if (CurrentPageIndex >= PageCount) CurrentPageIndex = PageCount - 1;
             if (CurrentPageIndex < 0) CurrentPageIndex = 0;
@@ -363,29 +354,6 @@ namespace Telerik.Web.UI
                     item.DataBind();
                     if (item.IsInEditMode) ExtractValuesFromItem(item.SavedOldValues, item);
                     if (grid != null) grid.OnItemDataBound(new GridItemEventArgs(item, new GridItemEventInfo("ItemDataBound")));
-                }
-                if (SelfHierarchical)
-                {
-                    var nested = new GridNestedViewItem(this, item) { ID = "n" + i };
-                    var cell = new TableCell { ColumnSpan = cols.Length };
-                    nested.Cells.Add(cell);
-                    nested.NestedViewCell = cell;
-                    var child = new GridTableView(OwnerGrid) { ID = "d", ParentItem = item, DataKeyNames = DataKeyNames, ShowHeader = ShowHeader, AutoGenerateColumns = false, AllowFilteringByColumn = false };
-                    child.SelfHierarchySettings.KeyName = SelfHierarchySettings.KeyName;
-                    child.SelfHierarchySettings.ParentKeyName = SelfHierarchySettings.ParentKeyName;
-                    foreach (var c in _columns) child._columns.Add(c.CloneFor(child));
-                    cell.Controls.Add(child);
-                    nested.Views = new[] { child };
-                    nested.Visible = item.Expanded;
-                    item.ChildItem = nested;
-                    AddRow(nested);
-                    if (binding)
-                    {
-                        string key = DataHelper.Field(data[i], SelfHierarchySettings.KeyName);
-                        child._all = _all;
-                        child.TotalCount = 0;
-                        child.CreateRows(_all.Where(r => DataHelper.Field(r, SelfHierarchySettings.ParentKeyName) == key).ToList(), null, 0, new Dictionary<int, bool[]>());
-                    }
                 }
                 if (NestedViewTemplate != null)
                 {
