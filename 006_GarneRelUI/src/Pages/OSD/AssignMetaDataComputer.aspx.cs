@@ -163,10 +163,6 @@ namespace GarneRel.UI.Pages.OSD
 				// the computer here.
 				if (btnSender.CommandArgument == "saveall") {
 					MetaDataView1.SaveAllMetadataToLocalCollection();                    
-					// The view holds its own copy of the values; they go back to the session list
-					// the computer dialog creates the computer from.
-					foreach (var entry in MetaDataView1.packageMetadata())
-						GarneRel.Core.DAL.MetaData.ListEntry.GetFromItem(GarneRel.Core.DAL.MetaData.ComputerPackageMetadata.GetMedatadaList((List<GarneRel.Core.DAL.MetaData.ComputerPackageMetadata>)Session[Page.User.Identity.Name + "_computerPackagesMetadata"], 0, entry.PackageId), entry).Value = entry.Value;
 				} else if (btnSender.CommandArgument == "addcomputer") {
 					// The window closes only once every variable has a value, otherwise the user
 					// is told what is missing.
