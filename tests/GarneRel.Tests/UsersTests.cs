@@ -47,9 +47,16 @@ namespace GarneRel.Tests
                 C + "RadTextBoxNetbiosDomainName", "GARNE", C + "RadTextBoxAdmin", Admin, C + "RadTextBoxPassword", AdminPassword));
         }
 
+        // Mono's LDAP client may crash the process when a connection closes while its reader thread runs (on Dispose or
+        // in a finalizer), so the entries, and with them their connections, are kept open until the tests end.
+        static readonly System.Collections.Generic.List<DirectoryEntry> Entries = new System.Collections.Generic.List<DirectoryEntry>();
+
         static DirectoryEntry Directory(string dn, string user = Admin, string password = AdminPassword)
         {
-            return new DirectoryEntry("LDAP://garne.test/" + dn, user, password, AuthenticationTypes.None);
+            var entry = new DirectoryEntry("LDAP://garne.test/" + dn, user, password, AuthenticationTypes.None);
+            lock (Entries)
+                Entries.Add(entry);
+            return entry;
         }
 
         /// <summary>
@@ -58,14 +65,11 @@ namespace GarneRel.Tests
         /// </summary>
         static string DirectoryUser(string name)
         {
-            using (var users = Directory("CN=Users,DC=garne,DC=test"))
-            {
-                var user = users.Children.Add("CN=" + name, "user");
-                user.Properties["objectClass"].Value = "user";
-                user.Properties["sAMAccountName"].Value = name;
-                user.Properties["userAccountControl"].Value = "544";
-                user.CommitChanges();
-            }
+            var user = Directory("CN=Users,DC=garne,DC=test").Children.Add("CN=" + name, "user");
+            user.Properties["objectClass"].Value = "user";
+            user.Properties["sAMAccountName"].Value = name;
+            user.Properties["userAccountControl"].Value = "544";
+            user.CommitChanges();
             int resourceId = 2063800000 + (int)(DateTime.Now.Ticks % 90000);
             DiscoverUser(name, resourceId, "GARNE");
             Browser.Sync("User", "Computer", "Group");
@@ -74,8 +78,7 @@ namespace GarneRel.Tests
 
         static void RemoveDirectoryUser(string name)
         {
-            using (var users = Directory("CN=Users,DC=garne,DC=test"))
-                users.Children.Remove(Directory("CN=" + name + ",CN=Users,DC=garne,DC=test"));
+            Directory("CN=Users,DC=garne,DC=test").Children.Remove(Directory("CN=" + name + ",CN=Users,DC=garne,DC=test"));
             PortalDatabase.Sql(Site, "DELETE FROM SMS_R_User WHERE Name = @p0", "GARNE\\" + name);
             PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM [User] WHERE Name = @p0", name);
         }
@@ -317,8 +320,7 @@ namespace GarneRel.Tests
                 Assert.Contains("Password could not be changed for the user " + name + ". Constraint Violation", Browser.Text(page));
                 // "Must change password at next logon" expires the new password (pwdLastSet 0).
                 Assert.Contains("RadClose('PasswordChanged')", browser.Post(dialog, page, C + "RadButtonSave", C + "RadTextBoxPassword", "N3w-Passw0rd!", C + "CheckBoxForceChange", "on"));
-                using (var user = Directory("CN=" + name + ",CN=Users,DC=garne,DC=test"))
-                    Assert.Equal("0", user.Properties["pwdLastSet"].Value.ToString());
+                Assert.Equal("0", Directory("CN=" + name + ",CN=Users,DC=garne,DC=test").Properties["pwdLastSet"].Value.ToString());
             }
             finally
             {
