@@ -41,7 +41,7 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
         // Table (or view) -> column -> SQL data type, as the site database lists them.
         private readonly Dictionary<string, Dictionary<string, string>> columns = new Dictionary<string, Dictionary<string, string>>(StringComparer.OrdinalIgnoreCase);
         private readonly HashSet<string> views = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-        // The open transaction that Exec writes in, while a collection's membership is replaced.
+        // The open transaction that Exec writes in, while rows are replaced in one transaction (InTransaction).
         private SqlTransaction transaction;
 
         internal string SiteCode { get; private set; }
@@ -577,20 +577,26 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
             Application app = xml == null ? null : SccmSerializer.DeserializeFromString(xml) as Application;
             if (app == null) return;
             string model = (string)o.Values["ModelName"];
-            Exec("UPDATE SMS_DeploymentType SET IsLatest = 0 WHERE AppModelName = @p0", model);
+            long id = NextNumber("SMS_DeploymentType", "CI_ID", 16777216);
+            List<Dictionary<string, object>> rows = new List<Dictionary<string, object>>();
             int priority = 0;
             foreach (DeploymentType dt in app.DeploymentTypes)
             {
-                Dictionary<string, object> row = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase)
+                rows.Add(new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase)
                 {
-                    { "CI_ID", NextNumber("SMS_DeploymentType", "CI_ID", 16777216) }, { "CI_UniqueID", dt.Scope + "/" + dt.Name + "/" + o.Values["CIVersion"] },
+                    { "CI_ID", id++ }, { "CI_UniqueID", dt.Scope + "/" + dt.Name + "/" + o.Values["CIVersion"] },
                     { "CIType_ID", 21 }, { "ModelName", dt.Scope + "/" + dt.Name }, { "AppModelName", model }, { "LocalizedDisplayName", dt.Title },
                     { "LocalizedDescription", dt.Description }, { "Technology", dt.Technology }, { "CIVersion", o.Values["CIVersion"] }, { "IsLatest", true },
                     { "IsExpired", false }, { "IsSuperseded", false }, { "PriorityInLatestApp", ++priority }, { "DateCreated", DateTime.Now },
                     { "ContentId", dt.Installer.Contents.Select(c => c.Id).FirstOrDefault() }, { "SDMPackageXML", SccmSerializer.SerializeToString(dt) }
-                };
-                Insert("SMS_DeploymentType", row);
+                });
             }
+            // The earlier revision stops being the latest in the transaction that adds this one, so a reader always finds one.
+            InTransaction(() =>
+            {
+                Exec("UPDATE SMS_DeploymentType SET IsLatest = 0 WHERE AppModelName = @p0", model);
+                foreach (Dictionary<string, object> row in rows) Insert("SMS_DeploymentType", row);
+            });
         }
 
         #endregion
@@ -693,14 +699,22 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
         // elsewhere waits for it, and readers see the rows before or after it.
         private void Replace(string table, string keyColumn, object key, List<Dictionary<string, object>> rows)
         {
+            InTransaction(() =>
+            {
+                Exec("DELETE FROM [" + table + "] WHERE [" + keyColumn + "] = @p0", key);
+                foreach (Dictionary<string, object> row in rows) Insert(table, row);
+            });
+        }
+
+        private void InTransaction(Action work)
+        {
             using (SqlConnection c = new SqlConnection(connectionString))
             {
                 c.Open();
                 transaction = c.BeginTransaction();
                 try
                 {
-                    Exec("DELETE FROM [" + table + "] WHERE [" + keyColumn + "] = @p0", key);
-                    foreach (Dictionary<string, object> row in rows) Insert(table, row);
+                    work();
                     transaction.Commit();
                 }
                 finally
