@@ -227,7 +227,7 @@ namespace GarneRel.Tests
             string name = "OU " + DateTime.Now.Ticks, path = "OU=Domain Controllers,DC=garne,DC=test", form = S + "OU_AddEdit.aspx", list = S + "OU.aspx", ad = S + "ADBrowser.aspx";
             Assert.Equal("Name must be specified.\nLDAP Path must be specified.", Notice(browser.Post(form, browser.Get(form), C + "ButtonSubmit"), "Name must"));
 
-            RegisterDomain(browser);
+            UsersTests.RegisterDomain(browser);
             string page = browser.Post(form, browser.Get(form), C + "RadTextBoxBrowse");
             Assert.Contains("showRadwindowAdbrowser('garne.test')", page);
             // The form's script opens the AD browser at the address it builds for that domain.
@@ -249,15 +249,6 @@ namespace GarneRel.Tests
             Assert.Contains("Permissions.aspx?type=I", browser.Post(list, page, "$$RadMenuOU_permissions|true", C + "HiddenFieldSelectedID", id.ToString()));
             Assert.Contains("The Organizational Unit has been deleted.", browser.Post(list, page, "$$RadMenuOU_delete|true", C + "HiddenFieldSelectedID", id.ToString()));
             Assert.Null(Scalar("SELECT ID FROM OrganizationalUnit WHERE ID = @p0", id));
-        }
-
-        /// <summary>Registers the directory's domain garne.test (GARNE) with its administrator's credentials through the domain form.</summary>
-        internal static void RegisterDomain(Browser browser)
-        {
-            object domainId = Scalar("SELECT ID FROM Domain WHERE NetBiosName = 'GARNE'");
-            string domainForm = S + "Domain_AddEdit.aspx" + (domainId == null ? "" : "?ID=" + domainId);
-            Assert.Contains("RadClose()", browser.Post(domainForm, browser.Get(domainForm), C + "ButtonSubmit", C + "RadTextBoxDomainName", "garne.test",
-                C + "RadTextBoxNetbiosDomainName", "GARNE", C + "RadTextBoxAdmin", "GARNE\\Administrator", C + "RadTextBoxPassword", "Passw0rd!"));
         }
 
         /// <summary>The index path of the AD browser's tree node with this text, as its expand and click links post it.</summary>

@@ -125,7 +125,7 @@ namespace GarneRel.Tests
             Assert.Contains("Software Order is enabled for this package", Browser.Text(browser.Get(url)));
 
             // An approver typed as DOMAIN\user is looked up in the directory at the controller of the registered domain.
-            SettingsSiteTests.RegisterDomain(browser);
+            UsersTests.RegisterDomain(browser);
             var so = Content + "SoftwareOrder_userControl$";
             page = browser.Post(url, browser.Get(url), so + "CheckBoxEnableApprovers|", so + "CheckBoxEnableApprovers", "on");
             page = browser.Post(url, page, so + "ButtonAddUser", so + "RadSearchBoxPrimaryUser", @"GARNE\carol");

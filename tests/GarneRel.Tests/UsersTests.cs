@@ -39,7 +39,7 @@ namespace GarneRel.Tests
         /// Registers garne.test (NetBIOS GARNE) under Settings > Domains with an account that may reset passwords, or
         /// gives that account to the domain when it is registered already.
         /// </summary>
-        static void RegisterDomain(Browser browser)
+        internal static void RegisterDomain(Browser browser)
         {
             var id = Scalar("SELECT ID FROM Domain WHERE NetBiosName = 'GARNE'");
             var form = "Pages/Settings/Domain_AddEdit.aspx" + (id == null ? "" : "?ID=" + id);
