@@ -105,6 +105,20 @@ namespace GarneRel.Tests
             Assert.Equal(new object[] { "OU=New" + tag + ",DC=garne,DC=test", "garne.test", "YES", "sv", "Standard Workstation" }, PortalDatabase.Sql(Mdt, "SELECT MachineObjectOU, JoinDomain, OSInstall, " +
                 "(SELECT Value FROM ComputerVariables WHERE FK_ComputerID = s.ID AND Variable = @p1), (SELECT Role FROM Settings_Roles WHERE Type = 'C' AND ID = s.ID) FROM Settings s WHERE Type = 'C' AND ID = @p0", computer[1], variable).Single());
 
+            // Reinstalled alone again, the role it now has asks for its package's variables again, and not for those of
+            // Notepad++, which only the other seeded role has.
+            string other = "OsdEdition" + tag;
+            Db("INSERT INTO MetaData (Variable, ValueType, DefaultValue, Required, Description) VALUES (@p0, 'String', 'x', 1, '')", other);
+            Db("INSERT INTO SoftwareToMetaData (FK_SoftwareID, FK_MetaDataID) SELECT (SELECT MIN(ID) FROM Software WHERE PackageID = 'PS100002'), ID FROM MetaData WHERE Variable = @p0", other);
+            browser = Browser.Installed();
+            browser.Post("Pages/Lists/Computers.aspx", browser.Get("Pages/Lists/Computers.aspx"), "$$RadMenu1_reinstall|true", C + "HiddenFieldSelectedResourceID", computer[0].ToString(), C + "HiddenFieldSelectedResourceIDs", computer[0].ToString());
+            page = browser.Get(reinstall);
+            string asking = browser.Post(reinstall, page, C + "ButtonReinstall", C + "DrpDwnLstCollection", "PS100010", C + "DrpDwnLstOU", Browser.Option(page, C + "DrpDwnLstOU", ou + "New"), C + "CheckBoxAllowInstall", "on"), asked = browser.Get(window);
+            Db("DELETE FROM SoftwareToMetaData WHERE FK_MetaDataID = (SELECT ID FROM MetaData WHERE Variable = @p0)", other);
+            Db("DELETE FROM MetaData WHERE Variable = @p0", other);
+            Assert.Contains("add_load(showRadWindowAssignMetaDataRole)", asking);
+            Assert.True(asked.Contains(variable) && !asked.Contains(other));
+
             // Chosen together with a second computer, it is reinstalled without a primary user (the box is hidden).
             page = browser.Get(add);
             browser.Post(add, page, C + "RadButtonOK", C + "RadTextBoxName", name + "B", C + "RadTextBoxMAC", "02:" + string.Join(":", BitConverter.GetBytes(DateTime.Now.Ticks).Take(5).Select(b => b.ToString("X2"))),

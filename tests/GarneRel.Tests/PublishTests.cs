@@ -80,7 +80,7 @@ namespace GarneRel.Tests
                     page = browser.Post(url, page, W + box + "|", W + box, text);
             page = browser.Post(url, page, W + "RadButtonAdd");
             page = browser.Post(url, page, W + "RadComboBoxReqCategories|", W + "RadComboBoxReqCategories", Browser.Option(page, "RadComboBoxReqCategories", "Device"));
-            page = browser.Post(url, page, W + "RadButtonReqAdd", W + "RadComboBoxReqConditions", Browser.Option(page, "RadComboBoxReqConditions", "CPU speed"), W + "RadTextBoxReqSingleValue", "2000");
+            page = browser.Post(url, page, W + "RadButtonReqAdd", W + "RadComboBoxReqConditions", Browser.Option(page, "RadComboBoxReqConditions", "CPU speed"), W + "RadTextBoxReqSingleValue", "2048");
             page = FinishApplication(browser, page, name);
 
             Assert.Contains("RadClose('true')", page);
@@ -91,6 +91,8 @@ namespace GarneRel.Tests
             // The supersedence, dependency and requirement rules are saved in revisions after the first.
             Func<string, string> latest = n => (string)PortalDatabase.Sql(Site, "SELECT SDMPackageXML FROM SMS_Application WHERE LocalizedDisplayName = @p0 AND IsLatest = 1", n).Single()[0];
             Assert.True(PortalDatabase.Eventually(() => new[] { ">NotPresent<", "Web Portal Dependency Group", "WebConsole_RequirementRule_" }.All(latest(name).Contains)));
+            // The 2048 typed is stored times 1024 * 1024, past the range of an int.
+            Assert.Contains(">2147483648</Field>", latest(name));
             Assert.Equal("Script", PortalDatabase.Sql(Site, "SELECT Technology FROM SMS_DeploymentType WHERE AppModelName = @p0 AND IsLatest = 1", app[0]).Single()[0]);
             Assert.Equal(2, PortalDatabase.Sql(Site, "SELECT ServerNALPath FROM SMS_DistributionPoint WHERE PackageID = @p0", app[1]).Count);
 

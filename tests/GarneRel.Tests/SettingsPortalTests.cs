@@ -258,10 +258,12 @@ namespace GarneRel.Tests
             var browser = Browser.Installed();
             string before = browser.Get(S + "SoftwareOrder.aspx");
             string page = browser.Post(S + "SoftwareOrder.aspx", before, C + "ButtonSave", C + "TextBoxCurrency", "EUR", C + "TextBoxAdministratorEmail", "alice@garne.test",
-                C + "TextBoxStatusMailSubject", "Order approved");
+                C + "TextBoxRequestMailSubject", "New order", C + "TextBoxStatusMailSubject", "Order handled");
             Assert.Contains("Settings saved!", page);
             Assert.Contains("<Currency>EUR</Currency>", File.ReadAllText(Path.Combine(Browser.InstalledWeb, "Configuration.xml")));
-            Assert.Equal("Order approved", Scalar("SELECT LocalizedString FROM MailTemplateString WHERE Type = 'approve' AND LCID = 1033 AND EnglishString = '%MailSubject%'"));
+            // Each subject goes to the template its mail reads, and is shown in its box again.
+            Assert.Equal(new object[] { "New order", "Order handled" }, PortalDatabase.Sql(Browser.InstalledDb, "SELECT LocalizedString FROM MailTemplateString WHERE Type IN ('request', 'status') AND LCID = 1033 AND EnglishString = '%MailSubject%' ORDER BY Type").ConvertAll(r => r[0]));
+            Assert.Contains("value=\"New order\"", Regex.Match(browser.Get(S + "SoftwareOrder.aspx"), "<input[^>]*TextBoxRequestMailSubject[^>]*>").Value);
             browser.Post(S + "SoftwareOrder.aspx", before, C + "ButtonSave");
 
             string subject = "Test " + DateTime.Now.Ticks;

@@ -131,6 +131,19 @@ namespace GarneRel.Tests
             page = browser.Post(url, page, so + "ButtonAddUser", so + "RadSearchBoxPrimaryUser", @"GARNE\carol");
             Assert.DoesNotContain("could not be located in AD", page);
             Assert.Contains(@"GARNE\carol", Browser.Text(page));
+
+            // Approvers typed as user@domain are saved; opened again and saved unchanged twice (the first links of a new
+            // database have their approvers' IDs), they stay, listed by name.
+            page = browser.Post(url, browser.Get(url), so + "CheckBoxEnableApprovers|", so + "CheckBoxEnableApprovers", "on");
+            foreach (var user in new[] { "carol", "alice", "bob" })
+                page = browser.Post(url, page, so + "ButtonAddUser", so + "RadSearchBoxPrimaryUser", user + "@garne.test");
+            browser.Post(url, page, Content + "RadButtonSave");
+            Func<string> approvers = () => string.Join(" ", PortalDatabase.Sql(Browser.InstalledDb, "SELECT ApproverId FROM SoftwareApprover WHERE SoftwareId = @p0 ORDER BY Rank", package.Item1).Select(r => r[0]));
+            var saved = approvers();
+            for (int i = 0; i < 2; i++)
+                browser.Post(url, browser.Get(url), Content + "RadButtonSave");
+            Assert.Contains("carol@garne.test alice@garne.test bob@garne.test", Browser.Text(browser.Get(url)));
+            Assert.Equal(saved, approvers());
         }
 
         [Fact]

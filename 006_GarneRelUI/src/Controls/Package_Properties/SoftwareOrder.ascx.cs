@@ -104,9 +104,9 @@ namespace GarneRel.UI.Controls.Package_Properties
                 // Approvers are listed in ascending Rank order.
                 var itms2 = itms.OrderBy(swApp => swApp.Rank);
                 RadListBoxApprovers.DataSource = itms2;
-                // Each item's value starts out as the ApproverId. ItemDataBound then rewrites the
+                // Each item's value starts out as the SoftwareApprover Id. ItemDataBound then rewrites the
                 // text and the value.
-                RadListBoxApprovers.DataValueField = SoftwareApproverItem.Field.ApproverId.ToString();
+                RadListBoxApprovers.DataValueField = SoftwareApproverItem.Field.Id.ToString();
                 RadListBoxApprovers.DataBind();
             }
         }

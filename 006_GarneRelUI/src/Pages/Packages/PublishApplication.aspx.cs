@@ -1083,15 +1083,15 @@ namespace GarneRel.UI.Pages.Packages
             switch (RadComboBoxReqConditions.Text)
             {
                 case "Total physical memory":
-                    newEntry.Value = (int.Parse(RadTextBoxReqSingleValue.Text) * 1024 * 1024).ToString();
+                    newEntry.Value = (long.Parse(RadTextBoxReqSingleValue.Text) * 1024 * 1024).ToString();
                     newEntry.DisplayValue = RadTextBoxReqSingleValue.Text + " MB";
                     break;
                 case "CPU speed":
-                    newEntry.Value = (int.Parse(RadTextBoxReqSingleValue.Text) * 1024 * 1024).ToString();
+                    newEntry.Value = (long.Parse(RadTextBoxReqSingleValue.Text) * 1024 * 1024).ToString();
                     newEntry.DisplayValue = RadTextBoxReqSingleValue.Text + " MHz";
                     break;
                 case "Disk space":
-                    newEntry.Value = (int.Parse(RadTextBoxReqSingleValue.Text) * 1024 * 1024).ToString();
+                    newEntry.Value = (long.Parse(RadTextBoxReqSingleValue.Text) * 1024 * 1024).ToString();
                     newEntry.DisplayValue = RadTextBoxReqSingleValue.Text + " MB";
                     break;
                 case "Operating system":

@@ -84,10 +84,10 @@ namespace GarneRel.UI.Pages.Settings
                 CheckBoxUseMail.Checked = GarneRel.Core.Settings.SoftwareOrderUseMail;
 
                 // Both subjects are read for locale 1033 under the "%MailSubject%" key. The
-                // request-subject box is filled from the StatusMail template, and the
-                // status-subject box from the RequestAcceptedMail template.
-                TextBoxRequestMailSubject.Text = GarneRel.Core.SoftwareOrder.MailTemplateString.GetItemString(Core.SoftwareOrder.MailTemplateStringItem.MailType.status.ToString(), 1033, "%MailSubject%");
-                TextBoxStatusMailSubject.Text = GarneRel.Core.SoftwareOrder.MailTemplateString.GetItemString(Core.SoftwareOrder.MailTemplateStringItem.MailType.approve.ToString(), 1033, "%MailSubject%");
+                // request-subject box is filled from the request template, and the
+                // status-subject box from the status template.
+                TextBoxRequestMailSubject.Text = GarneRel.Core.SoftwareOrder.MailTemplateString.GetItemString(Core.SoftwareOrder.MailTemplateStringItem.MailType.request.ToString(), 1033, "%MailSubject%");
+                TextBoxStatusMailSubject.Text = GarneRel.Core.SoftwareOrder.MailTemplateString.GetItemString(Core.SoftwareOrder.MailTemplateStringItem.MailType.status.ToString(), 1033, "%MailSubject%");
             }
             catch (System.Exception ex)
             {
@@ -111,7 +111,7 @@ namespace GarneRel.UI.Pages.Settings
                 GarneRel.Core.Settings.SoftwareOrderSystemEmail = TextBoxSystemEmail.Text;
                 GarneRel.Core.Settings.SoftwareOrderUseMail = CheckBoxUseMail.Checked;
 
-                // The request subject is stored both as a plain setting and in the StatusMail
+                // The request subject is stored both as a plain setting and in the request
                 // template item below.
                 GarneRel.Core.Settings.SoftwareOrderRequestMailSubject = TextBoxRequestMailSubject.Text;
 
@@ -120,16 +120,16 @@ namespace GarneRel.UI.Pages.Settings
                 // key. The subject is then left unsaved, with no message.
                 if (statusMailSubjectItem != null)
                 {
-                    statusMailSubjectItem.LocalizedString = TextBoxRequestMailSubject.Text;
+                    statusMailSubjectItem.LocalizedString = TextBoxStatusMailSubject.Text;
                     statusMailSubjectItem.Save();
                 }
 
-                Core.SoftwareOrder.MailTemplateStringItem RequestAcceptedMailSubjectItem = GarneRel.Core.SoftwareOrder.MailTemplateString.GetItem(Core.SoftwareOrder.MailTemplateStringItem.MailType.approve.ToString(), 1033, "%MailSubject%");
+                Core.SoftwareOrder.MailTemplateStringItem RequestAcceptedMailSubjectItem = GarneRel.Core.SoftwareOrder.MailTemplateString.GetItem(Core.SoftwareOrder.MailTemplateStringItem.MailType.request.ToString(), 1033, "%MailSubject%");
                 if (RequestAcceptedMailSubjectItem != null)
                 {
-                    // The RequestAcceptedMail item takes the status-subject box, which matches the
+                    // The request item takes the request-subject box, which matches the
                     // pairing used when loading.
-                    RequestAcceptedMailSubjectItem.LocalizedString = TextBoxStatusMailSubject.Text;
+                    RequestAcceptedMailSubjectItem.LocalizedString = TextBoxRequestMailSubject.Text;
                     RequestAcceptedMailSubjectItem.Save();
                 }
 

@@ -49,7 +49,6 @@ SELECT @p = ID FROM PageArea WHERE Area = 'NewTS'
 INSERT INTO PageArea (AreaType, Area, Description, ParentArea, Position) VALUES ('New', 'NewSoftwareTaskSequence', 'Software Task Sequence', @p, 1), ('New', 'NewOSDTaskSequence', 'OSD Task Sequence', @p, 2)
 INSERT INTO MailTemplateString (Type, LCID, EnglishString, LocalizedString) VALUES
 ('request', 1033, '%MailSubject%', 'Software order request'), ('request', 1033, 'Hello', 'Hello'),
-('approve', 1033, '%MailSubject%', 'Software order approved'),
 ('request', 1033, 'The following software has been ordered by', 'The following software has been ordered by'), ('request', 1033, 'Software description', 'Software description'),
 ('request', 1033, 'Approve/Decline Orders', 'Approve/Decline Orders'), ('status', 1033, '%MailSubject%', 'Software order status'), ('status', 1033, 'Hello', 'Hello'),
 ('status', 1033, 'Your software order has been handled', 'Your software order has been handled'),
