@@ -352,7 +352,7 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                         // Packages of every kind and collections take their IDs from one site series.
                         IEnumerable<string> used = (PackageTables.Contains(table, StringComparer.OrdinalIgnoreCase) || Is(table, "SMS_Collection") ? Read("SELECT PackageID FROM v_Package UNION ALL SELECT CollectionID FROM SMS_Collection") : Read("SELECT [" + name + "] FROM [" + table + "]"))
                             .Select(r => r.Values.First() as string).Where(s => s != null && s.StartsWith(SiteCode, StringComparison.OrdinalIgnoreCase));
-                        int next = used.Select(s => { int n; return int.TryParse(s.Substring(SiteCode.Length), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out n) ? n : 0; }).DefaultIfEmpty(0).Max() + 1;
+                        long next = Issue(PackageTables.Contains(table, StringComparer.OrdinalIgnoreCase) || Is(table, "SMS_Collection") ? "SMS_Package.PackageID" : table + "." + name, used.Select(s => { int n; return int.TryParse(s.Substring(SiteCode.Length), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out n) ? n : 0; }).DefaultIfEmpty(0).Max());
                         o.Values[name] = SiteCode + next.ToString("X5", CultureInfo.InvariantCulture);
                     }
                 }
@@ -361,6 +361,8 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
             foreach (string c in new[] { "Manufacturer", "Version", "Language" }.Where(c => PackageTables.Contains(table, StringComparer.OrdinalIgnoreCase) && Value(o, c) == null)) o.Values[c] = string.Empty;
             if (Is(table, "SMS_Advertisement") && Value(o, "CreationTime") == null) o.Values["CreationTime"] = DateTime.Now;
             if (Is(table, "SMS_ApplicationAssignment") && IsEmpty(Value(o, "AssignmentUniqueID"))) o.Values["AssignmentUniqueID"] = "{" + Guid.NewGuid().ToString().ToUpperInvariant() + "}";
+            // A package put on a distribution point gets the status the site gives one distributed by AddDistributionPoints: installed.
+            if (Is(table, "SMS_DistributionPoint")) { o.Values["Status"] = 0; o.Values["LastRefreshTime"] = DateTime.Now; }
             // The site database numbers each new program (vSMS_Program.ProgramID).
             if (Is(table, "SMS_Program")) o.Values["ProgramID"] = (int)NextNumber(table, "ProgramID", 0);
             if (!Is(table, "SMS_Collection")) return;
@@ -378,8 +380,19 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
         {
             // Configuration items of every kind share one CI_ID sequence.
             string[] tables = column.Equals("CI_ID", StringComparison.OrdinalIgnoreCase) ? new[] { "SMS_Application", "SMS_DeploymentType", "SMS_GlobalCondition" } : new[] { table };
-            return tables.Select(t => Read("SELECT MAX([" + column + "]) AS m FROM [" + t + "]")[0]["m"]).Where(m => m != null)
-                .Select(m => Convert.ToInt64(m, CultureInfo.InvariantCulture)).Concat(new[] { floor }).Max() + 1;
+            return Issue(tables[0] + "." + column, tables.Select(t => Read("SELECT MAX([" + column + "]) AS m FROM [" + t + "]")[0]["m"]).Where(m => m != null)
+                .Select(m => Convert.ToInt64(m, CultureInfo.InvariantCulture)).Concat(new[] { floor }).Max());
+        }
+
+        /// <summary>
+        /// The next number of an ID series, past the highest one in use and past the last one the series gave, which the
+        /// site database keeps (IDSeries), so that the ID of a deleted object is not given again.
+        /// </summary>
+        private long Issue(string series, long highest)
+        {
+            long next = Read("SELECT LastNumber FROM IDSeries WHERE Name = @p0", series).Select(r => Convert.ToInt64(r["LastNumber"], CultureInfo.InvariantCulture)).Concat(new[] { highest }).Max() + 1;
+            if (Exec("UPDATE IDSeries SET LastNumber = @p1 WHERE Name = @p0", series, next) == 0) Exec("INSERT INTO IDSeries (Name, LastNumber) VALUES (@p0, @p1)", series, next);
+            return next;
         }
 
         // The site server's summarizer: one SMS_DeploymentSummary row per deployment, named from the deployed software and
@@ -577,14 +590,13 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
             Application app = xml == null ? null : SccmSerializer.DeserializeFromString(xml) as Application;
             if (app == null) return;
             string model = (string)o.Values["ModelName"];
-            long id = NextNumber("SMS_DeploymentType", "CI_ID", 16777216);
             List<Dictionary<string, object>> rows = new List<Dictionary<string, object>>();
             int priority = 0;
             foreach (DeploymentType dt in app.DeploymentTypes)
             {
                 rows.Add(new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase)
                 {
-                    { "CI_ID", id++ }, { "CI_UniqueID", dt.Scope + "/" + dt.Name + "/" + o.Values["CIVersion"] },
+                    { "CI_ID", NextNumber("SMS_DeploymentType", "CI_ID", 16777216) }, { "CI_UniqueID", dt.Scope + "/" + dt.Name + "/" + o.Values["CIVersion"] },
                     { "CIType_ID", 21 }, { "ModelName", dt.Scope + "/" + dt.Name }, { "AppModelName", model }, { "LocalizedDisplayName", dt.Title },
                     { "LocalizedDescription", dt.Description }, { "Technology", dt.Technology }, { "CIVersion", o.Values["CIVersion"] }, { "IsLatest", true },
                     { "IsExpired", false }, { "IsSuperseded", false }, { "PriorityInLatestApp", ++priority }, { "DateCreated", DateTime.Now },

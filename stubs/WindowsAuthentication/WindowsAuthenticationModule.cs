@@ -1,6 +1,6 @@
 // Stand-in for IIS Windows authentication (Mono has no Windows sign-in): an HttpModule that signs every request in
 // as the domain account named by the appSettings key StandInWindowsUser (DOMAIN\user, e.g. GARNE\alice), with that
-// account's Active Directory groups, nested ones included, read over LDAP, as its roles.
+// account itself and its Active Directory groups, nested ones included, read over LDAP, as its roles.
 // Mono's WindowsIdentity cannot stand for such an account: it is built only for local Unix users, its IsInRole checks
 // Unix groups, and its Groups getter (not virtual, so a subclass cannot mend it) throws NotImplementedException, which
 // the portal's Session_Start (ResolveRoles) would meet. The principal is therefore a GenericPrincipal: the portal's
@@ -38,8 +38,9 @@ namespace GarneRel.Stubs.WindowsAuthentication
         }
 
         /// <summary>
-        /// The account's groups, each as DOMAIN\name and as name, which are the two forms WindowsPrincipal.IsInRole
-        /// accepts. The account's domain part is the LDAP server, so it must resolve to a domain controller.
+        /// The account and its groups, each as DOMAIN\name and as name, which are the two forms WindowsPrincipal.IsInRole
+        /// accepts (a Windows token holds the account's own SID beside its groups' SIDs, so IsInRole answers for the
+        /// account as for a group). The account's domain part is the LDAP server, so it must resolve to a domain controller.
         /// </summary>
         static string[] Groups(string account)
         {
@@ -55,7 +56,7 @@ namespace GarneRel.Stubs.WindowsAuthentication
             SearchResult result = searcher.FindOne();
             if (result == null)
                 throw new HttpException(401, "No account " + account + " in the directory");
-            List<string> roles = new List<string>();
+            List<string> roles = new List<string> { account, user };
             HashSet<string> seen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             Queue<string> pending = new Queue<string>();
             foreach (object dn in result.Properties["memberOf"])

@@ -51,6 +51,12 @@ namespace GarneRel.Tests
             Assert.Equal(new[] { "Install|setup.cmd /install", "Repair|setup.cmd /repair" },
                 PortalDatabase.Sql(Site, "SELECT ProgramName, CommandLine FROM SMS_Program WHERE PackageID = @p0 ORDER BY ProgramName", id).Select(r => r[0] + "|" + r[1]));
             Assert.Contains("CM01.corp.local", (string)PortalDatabase.Sql(Site, "SELECT ServerNALPath FROM SMS_DistributionPoint WHERE PackageID = @p0", id).Single()[0]);
+            // The software list, refreshed and filtered to the package, counts that distribution point in its Distribution Points column.
+            string list = "Pages/Lists/Software.aspx", filter = "ctl00$Content$RadGridSoftware$ctl00$ctl00$f$";
+            page = browser.Get(list);
+            page = browser.Post(list, page, Regex.Match(page, "__doPostBack\\(&#39;([^&]*RadToolBarSoftware[^&]*)&#39;,&#39;([^&]*)&#39;\\)\"[^>]*>Refresh</a>").Result("$1|$2"));
+            page = browser.Post(list, page, filter + "Filter_PackageID", filter + "FilterTextBox_PackageID", id);
+            Assert.Matches("<td>" + id + "</td><td>Acme</td><td>1.0</td><td>[^<]*</td><td>1</td>", page);
 
             // "Run another program first" offers the programs of the package searched for.
             page = browser.Post(url, browser.Get(url), "", W + "RadSearchBoxRunFirstPackage", "Igor Pavlov 7-Zip 19.00 English", W + "RadSearchBoxRunFirstPackage$search", "x");

@@ -216,6 +216,8 @@ namespace GarneRel.Tests
             Assert.Equal(0, inFolder());
             Browser.Sync("Software");
             Assert.Null(Scalar("SELECT ID FROM Software WHERE PackageID = @p0", package.Item2));
+            // The site does not give the deleted package's ID to the next package.
+            Assert.NotEqual(package.Item2, new GarneRel.Core.Package().CreatePackage(Unique("W9Del"), "Test package", 2, @"\\CM01.corp.local\Sources$\Packages\W9Del"));
         }
 
         [Fact]

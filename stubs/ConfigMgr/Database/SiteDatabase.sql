@@ -10,6 +10,9 @@ CREATE TABLE SMS_SystemResourceList (RoleName nvarchar(64) NOT NULL, SiteCode nv
 GO
 CREATE TABLE SMSData (SiteCode nvarchar(3) NOT NULL PRIMARY KEY, SiteNumber int, SiteName nvarchar(256), SiteServer nvarchar(256), SMSVersion nvarchar(32), FullVersion nvarchar(32))
 GO
+-- The last number each ID series of the site has given, so that the ID of a deleted object is not given again
+CREATE TABLE IDSeries (Name nvarchar(128) NOT NULL PRIMARY KEY, LastNumber bigint)
+GO
 CREATE VIEW v_Site AS SELECT SiteCode, SiteName, ServerName, Type, ReportingSiteCode, Version, BuildNumber, InstallDir FROM SMS_Site
 GO
 CREATE VIEW v_SystemResourceList AS SELECT RoleName, SiteCode, ServerName, ServerRemoteName, NALPath, NetworkOSPath, ResourceType FROM SMS_SystemResourceList
