@@ -85,6 +85,8 @@ namespace GarneRel.Tests
             var browser = Browser.Installed();
             string ou = Name("OU"), name = Name("WSADD"), mac = Mac();
             AddOU(ou);
+            // A call of the computer view service leaves no transaction behind that would hold the saves that follow.
+            Assert.Equal("{\"d\":null}", browser.PostJson("Webservice/ComputerView.svc/LoadComputerNames", "{\"d\":{}}"));
             Assert.Contains("/Pages/Lists/Computer_Add.aspx", browser.Get("Pages/Dashboard/Index.aspx?action=add-computer"));
             string page = browser.Get(Add);
             string ouValue = Browser.Option(page, "ctl00$Content$RadComboBoxOU", ou);
