@@ -169,6 +169,15 @@ namespace GarneRel.Tests
             var settings = Row(Mdt, "SELECT MachineObjectOU, OSInstall, JoinDomain FROM Settings WHERE Type = 'C' AND ID = @p0", computer[2]);
             Assert.Equal(new object[] { "OU=" + other + ",DC=garne,DC=test", "YES", "garne.test" }, settings);
             Assert.NotNull(Row(Site, "SELECT RelationshipResourceID FROM SMS_UserMachineRelationship WHERE ResourceID = @p0 AND UniqueUserName = @p1", Convert.ToInt64(computer[1]), "CORP\\carol"));
+
+            // A role the computer already has, whose package (7-Zip) has a variable, asks for its value on save.
+            Browser.Sync("Software");
+            string variable = "EditVar" + DateTime.Now.Ticks;
+            PortalDatabase.Sql(Mdt, "INSERT INTO Settings_Roles (Type, ID, Sequence, Role) VALUES ('C', @p0, 1, 'Standard Workstation')", computer[2]);
+            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO MetaData (Variable, ValueType, DefaultValue, Required, Description) VALUES (@p0, 'String', 'en', 1, '')", variable);
+            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO SoftwareToMetaData (FK_SoftwareID, FK_MetaDataID) SELECT (SELECT MIN(ID) FROM Software WHERE PackageID = 'PS100001'), ID FROM MetaData WHERE Variable = @p0", variable);
+            Assert.Contains("add_load(ShowAssignPackageVariableForm)", browser.Post(edit, browser.Get(edit), "ctl00$Content$ButtonSave"));
+            PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM SoftwareToMetaData WHERE FK_MetaDataID IN (SELECT ID FROM MetaData WHERE Variable = @p0)", variable);
             PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM OrganizationalUnit WHERE Name IN (@p0, @p1)", ou, other);
         }
 

@@ -137,6 +137,9 @@ namespace GarneRel.UI.Pages.OSD
             RadListBoxSelectedRoles.DataValueField = "ID";
             RadListBoxSelectedRoles.DataTextField = "Role";
             RadListBoxSelectedRoles.DataBind();
+            // Its ID column is the computer's MDT id: each value becomes the role's id, as in the roles list.
+            foreach (RadListBoxItem role in RadListBoxSelectedRoles.Items)
+                role.Value = MDT.Query.GetRoleID(role.Text).ToString();
 
             DataTable dtCachedData = null;
             object cachedData = Core.Caching.GetCustom("MDTRoles", Page.User.Identity.Name);
