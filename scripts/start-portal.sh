@@ -28,20 +28,12 @@ DATA="$DATA" bash scripts/start-sql.sh
 # when its web.config changes (the setup wizard writes it); Mono's host does not, so this loop restarts it.
 # Mono runs the assemblies from shadow copies, so it finds the native stand-in in bin (libNetapi32.so)
 # on LD_LIBRARY_PATH.
-# Mono's LDAP client (System.DirectoryServices) can throw on its reader or finalizer thread when a connection closes;
-# a copy of the server with legacyUnhandledExceptionPolicy in its own .config keeps the site up through that.
+# An unhandled exception on any thread ends the server, as it ends an IIS worker process; the loop then starts it again.
 stop "$DATA/fastcgi.pid"
-cp /usr/lib/mono/4.5/fastcgi-mono-server4.exe "$DATA/"
-cat > "$DATA/fastcgi-mono-server4.exe.config" <<CONF
-<configuration>
-	<dllmap dll="fpm_helper" target="libfpm_helper.so"/>
-	<runtime><legacyUnhandledExceptionPolicy enabled="1"/></runtime>
-</configuration>
-CONF
 setsid nohup bash -c '
 	trap "kill \$p 2>/dev/null; exit" TERM
 	while :; do
-		LD_LIBRARY_PATH="$0/bin" mono "$2/fastcgi-mono-server4.exe" "/applications=/:$0" /socket=tcp:127.0.0.1:$1 >> "$2/fastcgi.log" 2>&1 < /dev/null & p=$!
+		LD_LIBRARY_PATH="$0/bin" fastcgi-mono-server4 "/applications=/:$0" /socket=tcp:127.0.0.1:$1 >> "$2/fastcgi.log" 2>&1 < /dev/null & p=$!
 		m=$(stat -c %Y "$0/web.config")
 		while kill -0 $p 2>/dev/null && [ "$(stat -c %Y "$0/web.config")" = "$m" ]; do sleep 1; done
 		sleep 2; kill $p 2>/dev/null; wait $p
