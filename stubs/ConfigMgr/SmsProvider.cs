@@ -350,9 +350,10 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                     else
                     {
                         // Packages of every kind and collections take their IDs from one site series.
-                        IEnumerable<string> used = (PackageTables.Contains(table, StringComparer.OrdinalIgnoreCase) || Is(table, "SMS_Collection") ? Read("SELECT PackageID FROM v_Package UNION ALL SELECT CollectionID FROM SMS_Collection") : Read("SELECT [" + name + "] FROM [" + table + "]"))
+                        bool siteSeries = PackageTables.Contains(table, StringComparer.OrdinalIgnoreCase) || Is(table, "SMS_Collection");
+                        IEnumerable<string> used = (siteSeries ? Read("SELECT PackageID FROM v_Package UNION ALL SELECT CollectionID FROM SMS_Collection") : Read("SELECT [" + name + "] FROM [" + table + "]"))
                             .Select(r => r.Values.First() as string).Where(s => s != null && s.StartsWith(SiteCode, StringComparison.OrdinalIgnoreCase));
-                        long next = Issue(PackageTables.Contains(table, StringComparer.OrdinalIgnoreCase) || Is(table, "SMS_Collection") ? "SMS_Package.PackageID" : table + "." + name, used.Select(s => { int n; return int.TryParse(s.Substring(SiteCode.Length), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out n) ? n : 0; }).DefaultIfEmpty(0).Max());
+                        long next = Issue(siteSeries ? "SMS_Package.PackageID" : table + "." + name, used.Select(s => { int n; return int.TryParse(s.Substring(SiteCode.Length), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out n) ? n : 0; }).DefaultIfEmpty(0).Max());
                         o.Values[name] = SiteCode + next.ToString("X5", CultureInfo.InvariantCulture);
                     }
                 }
