@@ -103,8 +103,7 @@ namespace GarneRel.Tests
             // With a role whose package (7-Zip) has a variable, OK first asks for its value; the next OK adds the computer with it.
             Browser.Sync("Software");
             string variable = "AddVar" + DateTime.Now.Ticks, other = Name("WSVAR"), window = "Pages/OSD/AssignMetaDataComputer.aspx", toolbar = "ctl00$Content$RadToolBarResourcesFooter";
-            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO MetaData (Variable, ValueType, DefaultValue, Required, Description) VALUES (@p0, 'String', 'en', 1, '')", variable);
-            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO SoftwareToMetaData (FK_SoftwareID, FK_MetaDataID) SELECT (SELECT MIN(ID) FROM Software WHERE PackageID = 'PS100001'), ID FROM MetaData WHERE Variable = @p0", variable);
+            PortalDatabase.AddPackageVariable(variable, "PS100001", "en");
             page = browser.Get(Add);
             page = browser.Post(Add, page, "", "ctl00$Content$RadListBoxRoles", Browser.Option(page, "ctl00$Content$RadListBoxRoles", "Standard Workstation"), "ctl00$Content$RadListBoxRoles$transfer", "Add");
             string[] form = { "ctl00$Content$RadTextBoxName", other, "ctl00$Content$RadTextBoxMAC", Mac(), "ctl00$Content$RadComboBoxOU", ouValue };
@@ -174,8 +173,7 @@ namespace GarneRel.Tests
             Browser.Sync("Software");
             string variable = "EditVar" + DateTime.Now.Ticks;
             PortalDatabase.Sql(Mdt, "INSERT INTO Settings_Roles (Type, ID, Sequence, Role) VALUES ('C', @p0, 1, 'Standard Workstation')", computer[2]);
-            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO MetaData (Variable, ValueType, DefaultValue, Required, Description) VALUES (@p0, 'String', 'en', 1, '')", variable);
-            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO SoftwareToMetaData (FK_SoftwareID, FK_MetaDataID) SELECT (SELECT MIN(ID) FROM Software WHERE PackageID = 'PS100001'), ID FROM MetaData WHERE Variable = @p0", variable);
+            PortalDatabase.AddPackageVariable(variable, "PS100001", "en");
             Assert.Contains("add_load(ShowAssignPackageVariableForm)", browser.Post(edit, browser.Get(edit), "ctl00$Content$ButtonSave"));
             PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM SoftwareToMetaData WHERE FK_MetaDataID IN (SELECT ID FROM MetaData WHERE Variable = @p0)", variable);
             PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM OrganizationalUnit WHERE Name IN (@p0, @p1)", ou, other);

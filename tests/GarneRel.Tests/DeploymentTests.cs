@@ -96,8 +96,7 @@ namespace GarneRel.Tests
             Assert.Contains(schedule.Groups[1].Value, Browser.Text(page));
             // With a package variable on Notepad++, Finish first asks for its value on the computer.
             string variable = "DeployVar" + DateTime.Now.Ticks;
-            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO MetaData (Variable, ValueType, DefaultValue, Required, Description) VALUES (@p0, 'String', '', 1, '')", variable);
-            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO SoftwareToMetaData (FK_SoftwareID, FK_MetaDataID) SELECT (SELECT MIN(ID) FROM Software WHERE PackageID = 'PS100002'), ID FROM MetaData WHERE Variable = @p0", variable);
+            PortalDatabase.AddPackageVariable(variable, "PS100002", "");
             page = browser.Post(Wizard + "standard", page, WizardControl + "|finish");
             const string Variables = "/pages/distribution/assignmetadata.aspx";
             var dialog = browser.Get(Variables);

@@ -40,8 +40,7 @@ namespace GarneRel.Tests
         public void W4_PackageVariableOfAComputerIsSavedToConfigMgrAndMdtAndDeleted()
         {
             string variable = "OsdVar" + DateTime.Now.Ticks;
-            Db("INSERT INTO MetaData (Variable, ValueType, DefaultValue, Required, Description) VALUES (@p0, 'String', 'en', 1, '')", variable);
-            Db("INSERT INTO SoftwareToMetaData (FK_SoftwareID, FK_MetaDataID) SELECT (SELECT MIN(ID) FROM Software WHERE PackageID = 'PS100001'), ID FROM MetaData WHERE Variable = @p0", variable);
+            PortalDatabase.AddPackageVariable(variable, "PS100001", "en");
             var browser = Browser.Installed();
             const string url = "Pages/OSD/MetaData.aspx?ID=16777224";
             string page = browser.Get(url);
@@ -108,8 +107,7 @@ namespace GarneRel.Tests
             // Reinstalled alone again, the role it now has asks for its package's variables again, and not for those of
             // Notepad++, which only the other seeded role has.
             string other = "OsdEdition" + tag;
-            Db("INSERT INTO MetaData (Variable, ValueType, DefaultValue, Required, Description) VALUES (@p0, 'String', 'x', 1, '')", other);
-            Db("INSERT INTO SoftwareToMetaData (FK_SoftwareID, FK_MetaDataID) SELECT (SELECT MIN(ID) FROM Software WHERE PackageID = 'PS100002'), ID FROM MetaData WHERE Variable = @p0", other);
+            PortalDatabase.AddPackageVariable(other, "PS100002", "x");
             browser = Browser.Installed();
             browser.Post("Pages/Lists/Computers.aspx", browser.Get("Pages/Lists/Computers.aspx"), "$$RadMenu1_reinstall|true", C + "HiddenFieldSelectedResourceID", computer[0].ToString(), C + "HiddenFieldSelectedResourceIDs", computer[0].ToString());
             page = browser.Get(reinstall);
@@ -154,8 +152,7 @@ namespace GarneRel.Tests
 
             // The role's computer (MDT computer 1, ResourceID 16777224) gets the variables of the package added to it.
             string variable = "RoleVar" + DateTime.Now.Ticks, window = "Pages/OSD/AssignMetaDataRole.aspx", toolbar = "ctl00$Content$RadToolBarResourcesFooter";
-            Db("INSERT INTO MetaData (Variable, ValueType, DefaultValue, Required, Description) VALUES (@p0, 'String', 'en', 1, '')", variable);
-            Db("INSERT INTO SoftwareToMetaData (FK_SoftwareID, FK_MetaDataID) SELECT (SELECT MIN(ID) FROM Software WHERE PackageID = 'PS100001'), ID FROM MetaData WHERE Variable = @p0", variable);
+            PortalDatabase.AddPackageVariable(variable, "PS100001", "en");
             PortalDatabase.Sql(Mdt, "INSERT INTO Settings_Roles (Type, ID, Sequence, Role) VALUES ('C', 1, @p0, @p1)", 1000 + id, name + " renamed");
             string manage = "Pages/OSD/Role_Manage.aspx?ID=" + id;
             page = browser.Get(manage);

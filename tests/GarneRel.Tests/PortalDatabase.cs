@@ -55,6 +55,13 @@ namespace GarneRel.Tests
             return rows;
         }
 
+        /// <summary>A required package variable with the default value, linked to the installed portal's software of the package.</summary>
+        public static void AddPackageVariable(string variable, string packageId, string defaultValue)
+        {
+            Sql(Browser.InstalledDb, "INSERT INTO MetaData (Variable, ValueType, DefaultValue, Required, Description) VALUES (@p0, 'String', @p1, 1, '')", variable, defaultValue);
+            Sql(Browser.InstalledDb, "INSERT INTO SoftwareToMetaData (FK_SoftwareID, FK_MetaDataID) SELECT (SELECT MIN(ID) FROM Software WHERE PackageID = @p1), ID FROM MetaData WHERE Variable = @p0", variable, packageId);
+        }
+
         /// <summary>
         /// Waits up to the given seconds for a background thread of the portal to have written what the query finds;
         /// returns its first row, or null.
