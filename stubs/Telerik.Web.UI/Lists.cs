@@ -169,6 +169,8 @@ namespace Telerik.Web.UI
 
         [PersistenceMode(PersistenceMode.InnerProperty)]
         public RadComboBoxItemCollection Items { get { return _items; } }
+        [PersistenceMode(PersistenceMode.InnerProperty), TemplateContainer(typeof(RadComboBoxItem))]
+        public ITemplate ItemTemplate { get; set; }
         public IList<RadComboBoxItem> CheckedItems { get { return _items.Where(i => i.Checked).ToList(); } }
         public List<object> ClientChanges { get; } = new List<object>();
 
@@ -278,6 +280,25 @@ namespace Telerik.Web.UI
             var p = (Pair)state;
             base.LoadViewState(p.First);
             Telerik.Web.UI.Items.Load(_items, p.Second, () => new RadComboBoxItem());
+        }
+
+        protected override void OnInit(EventArgs e)
+        {
+            base.OnInit(e);
+            EnsureChildControls();
+        }
+
+        /// <summary>Each item holds its own copy of the item template, as a child control so that its content posts back.</summary>
+        protected override void CreateChildControls()
+        {
+            Controls.Clear();
+            if (ItemTemplate == null) return;
+            foreach (var item in _items)
+            {
+                item.Controls.Clear();
+                ItemTemplate.InstantiateIn(item);
+                Controls.Add(item);
+            }
         }
 
         protected override bool LoadPostData(string key, NameValueCollection post)

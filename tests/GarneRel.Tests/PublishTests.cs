@@ -78,7 +78,16 @@ namespace GarneRel.Tests
         {
             string name = "App" + DateTime.Now.Ticks, url = "/pages/packages/publishapplication.aspx";
             var browser = Browser.Installed();
+            // An application template with a requirement of 4096 MB, made just before, is loaded into the wizard.
+            string form = "/pages/settings/applicationtemplatewizard.aspx", template = browser.Get(form);
+            template = browser.Post(form, template, W + "RadComboBoxDTs|", W + "RadComboBoxDTs", Browser.Option(template, "RadComboBoxDTs", "Script Installer"), W + "RadComboBoxReqCategories", Browser.Option(template, "RadComboBoxReqCategories", "Device"));
+            template = browser.Post(form, template, W + "RadComboBoxReqConditions|", W + "RadComboBoxReqConditions", Browser.Option(template, "RadComboBoxReqConditions", "Total physical memory"));
+            template = browser.Post(form, template, W + "RadButtonReqAdd", W + "RadComboBoxReqOperators", Browser.Option(template, "RadComboBoxReqOperators", "Greater than"), W + "RadTextBoxReqSingleValue", "4096");
+            browser.Post(form, template, W.TrimEnd('$') + "|finish", W + "RadTextBoxName", name, W + "RadTextBoxUninstallProgram", name + ".cmd /u");
             string page = Upload(browser, url, SourcePage(browser, url), name + ".cmd");
+            page = browser.Post(url, page, W + "RadButtonLoadTemplate", W + "RadComboBoxPubProfile", Browser.Option(page, "RadComboBoxPubProfile", name));
+            Assert.Contains("Greater than 4096 MB", Browser.Text(page));
+            Assert.Contains("value=\"" + name + ".cmd /u\"", page);
             Assert.Contains("value=\"" + name + ".cmd\"", page);
             // The seeded application Contoso Timesheet is superseded and required first; a CPU speed requirement is added.
             foreach (string box in new[] { "RadComboBoxSupersedence", "RadComboBoxDependencies" })
@@ -97,6 +106,8 @@ namespace GarneRel.Tests
             // The supersedence, dependency and requirement rules are saved in revisions after the first.
             Func<string, string> latest = n => (string)PortalDatabase.Sql(Site, "SELECT SDMPackageXML FROM SMS_Application WHERE LocalizedDisplayName = @p0 AND IsLatest = 1", n).Single()[0];
             Assert.True(PortalDatabase.Eventually(() => new[] { ">NotPresent<", "Web Portal Dependency Group", "WebConsole_RequirementRule_" }.All(latest(name).Contains)));
+            // The template's uninstall command and its 4096 MB (times 1024 * 1024) are saved beside the 2048 added.
+            Assert.True(PortalDatabase.Eventually(() => new[] { ">" + name + ".cmd /u<", ">4294967296<", ">2147483648<" }.All(latest(name).Contains)));
             // The 2048 typed is stored times 1024 * 1024, past the range of an int.
             Assert.Contains(">2147483648</Field>", latest(name));
             Assert.Equal("Script", PortalDatabase.Sql(Site, "SELECT Technology FROM SMS_DeploymentType WHERE AppModelName = @p0 AND IsLatest = 1", app[0]).Single()[0]);

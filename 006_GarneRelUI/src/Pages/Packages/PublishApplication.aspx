@@ -61,7 +61,10 @@
                         <tr><td><asp:Label ID="LabelLanguage" runat="server" Text="Language" /></td><td><telerik:RadTextBox ID="RadTextBoxLanguage" runat="server" /></td></tr>
                         <tr><td><asp:Label ID="LabelDPs" runat="server" Text="Distribution points and groups" /></td><td>
                             <telerik:RadDropDownTree ID="RadDropDownTreeDP" runat="server" CheckBoxes="true" />
-                            <telerik:RadComboBox ID="RadComboBoxDP" runat="server" Visible="false" /></td></tr>
+                            <telerik:RadComboBox ID="RadComboBoxDP" runat="server" Visible="false">
+                                <ItemTemplate><telerik:RadTreeView ID="RadTreeviewDP" runat="server" /></ItemTemplate>
+                                <Items><telerik:RadComboBoxItem /></Items>
+                            </telerik:RadComboBox></td></tr>
                     </table>
                     <p><asp:Label ID="LabelCommandLines" runat="server" Text="Command lines" /></p>
                     <table>

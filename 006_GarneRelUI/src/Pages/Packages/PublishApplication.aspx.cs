@@ -1130,11 +1130,11 @@ namespace GarneRel.UI.Pages.Packages
                         case "Total physical memory":
                         case "Disk space":
                             _ait.Value = ReqPairItem.RequirementItem.Value.ToString();
-                            _ait.DisplayValue = (int.Parse(ReqPairItem.RequirementItem.Value.ToString())/ 1024 / 1024) + " MB";
+                            _ait.DisplayValue = (long.Parse(ReqPairItem.RequirementItem.Value.ToString())/ 1024 / 1024) + " MB";
                             break;
                         case "CPU speed":
                             _ait.Value = ReqPairItem.RequirementItem.Value.ToString();
-                            _ait.DisplayValue = (int.Parse(ReqPairItem.RequirementItem.Value.ToString())/ 1024 / 1024) + " MHz";
+                            _ait.DisplayValue = (long.Parse(ReqPairItem.RequirementItem.Value.ToString())/ 1024 / 1024) + " MHz";
                             break;
                         default:
                             if (_ait.RequirementType == "Operating system") {

@@ -290,20 +290,19 @@ namespace GarneRel.UI.Pages.Settings
             {
                 case "Total physical memory":
                     // The entry is in MB and the stored value is in bytes, for example 512 →
-                    // 536,870,912. The result must fit in an int, so inputs up to 2047 are
-                    // covered: 2048 × 1,048,576 = 2^31. Text that is not an integer throws
-                    // FormatException.
-                    request.Value = (int.Parse(RadTextBoxReqSingleValue.Text) * 1024 * 1024).ToString();
+                    // 536,870,912. It is multiplied as a long, so 4096 and more are stored whole.
+                    // Text that is not an integer throws FormatException.
+                    request.Value = (long.Parse(RadTextBoxReqSingleValue.Text) * 1024 * 1024).ToString();
                     request.DisplayValue = RadTextBoxReqSingleValue.Text + " MB";
                     break;
                 case "CPU speed":
                     // The same ×1,048,576 scaling is applied here and reversed in
                     // LoadRequirements, so a value entered as 2000 shows again as 2000 MHz.
-                    request.Value = (int.Parse(RadTextBoxReqSingleValue.Text) * 1024 * 1024).ToString();
+                    request.Value = (long.Parse(RadTextBoxReqSingleValue.Text) * 1024 * 1024).ToString();
                     request.DisplayValue = RadTextBoxReqSingleValue.Text + " MHz";
                     break;
                 case "Disk space":
-                    request.Value = (int.Parse(RadTextBoxReqSingleValue.Text) * 1024 * 1024).ToString();
+                    request.Value = (long.Parse(RadTextBoxReqSingleValue.Text) * 1024 * 1024).ToString();
                     request.DisplayValue = RadTextBoxReqSingleValue.Text + " MB";
                     break;
                 default:
@@ -329,9 +328,9 @@ namespace GarneRel.UI.Pages.Settings
 
             ViewState["Requirements"] = appReqList;
             // Kept in both places: the grid and Save read ViewState, while the remove command
-            // reads this cache. The cache key is the user name, so every dialog the same user has
-            // open shares one entry.
-            GarneRel.Core.Caching.AddCustom("Requirements", Page.User.Identity.Name, appReqList);
+            // reads this cache. The cache key is the user name, so every template dialog the same
+            // user has open shares one entry (the application publish wizard keeps its own).
+            GarneRel.Core.Caching.AddCustom("ApplicationTemplateRequirements", Page.User.Identity.Name, appReqList);
 
             RadGridReq.Rebind();
         }
@@ -362,12 +361,12 @@ namespace GarneRel.UI.Pages.Settings
                             request.Value = ((object)ReqPairItem.RequirementItem.Value).ToString();
                             // Reverses the byte scaling with integer division, which truncates.
                             // For example, 536,870,912 / 1024 / 1024 = 512. The stored value must
-                            // parse as an int.
-                            request.DisplayValue = (int.Parse(((object)ReqPairItem.RequirementItem.Value).ToString()) / 1024 / 1024).ToString() + " MB";
+                            // parse as a long.
+                            request.DisplayValue = (long.Parse(((object)ReqPairItem.RequirementItem.Value).ToString()) / 1024 / 1024).ToString() + " MB";
                             break;
                         case "CPU speed":
                             request.Value = ((object)ReqPairItem.RequirementItem.Value).ToString();
-                            request.DisplayValue = (int.Parse(((object)ReqPairItem.RequirementItem.Value).ToString()) / 1024 / 1024).ToString() + " MHz";
+                            request.DisplayValue = (long.Parse(((object)ReqPairItem.RequirementItem.Value).ToString()) / 1024 / 1024).ToString() + " MHz";
                             break;
                         default:
                             if (request.RequirementType == "Operating system")
@@ -411,7 +410,7 @@ namespace GarneRel.UI.Pages.Settings
                 RadGridReq.DataSource = null;
 
                 ViewState["Requirements"] = appReqList;
-                GarneRel.Core.Caching.AddCustom("Requirements", Page.User.Identity.Name, appReqList);
+                GarneRel.Core.Caching.AddCustom("ApplicationTemplateRequirements", Page.User.Identity.Name, appReqList);
 
                 RadGridReq.Rebind();
             }
@@ -503,7 +502,7 @@ namespace GarneRel.UI.Pages.Settings
                 case "remove":
                     // This reads from the per-user cache, not from ViewState, so it relies on Add
                     // or Load having written the cache during this dialog session.
-                    appReqList = (List<ApplicationRequirement>)Caching.GetCustom("Requirements", Page.User.Identity.Name);
+                    appReqList = (List<ApplicationRequirement>)Caching.GetCustom("ApplicationTemplateRequirements", Page.User.Identity.Name);
 
                     var uniqueID = ((GridDataItem)e.Item)["UniqueID"].Text;
                     ApplicationRequirement itemToRemove = null;
@@ -521,7 +520,7 @@ namespace GarneRel.UI.Pages.Settings
                     {
                         appReqList.Remove(itemToRemove);
                         ViewState["Requirements"] = appReqList;
-                        Caching.AddCustom("Requirements", Page.User.Identity.Name, appReqList);
+                        Caching.AddCustom("ApplicationTemplateRequirements", Page.User.Identity.Name, appReqList);
 
                         RadGridReq.DataSource = null;
                         RadGridReq.Rebind();
@@ -682,7 +681,7 @@ namespace GarneRel.UI.Pages.Settings
                 appReqList.Add(request);
             });
 
-            GarneRel.Core.Caching.AddCustom("Requirements", Page.User.Identity.Name, appReqList);
+            GarneRel.Core.Caching.AddCustom("ApplicationTemplateRequirements", Page.User.Identity.Name, appReqList);
 
             RadGridReq.DataSource = null;
             RadGridReq.Rebind();
