@@ -22,6 +22,15 @@ namespace Telerik.Web.UI
             base.AddAttributesToRender(w);
             if (!string.IsNullOrEmpty(EmptyMessage)) w.AddAttribute("placeholder", EmptyMessage);
         }
+
+        /// <summary>Multi-line, the textarea holds the text alone (Mono's TextBox starts it with a new line and the writer's pending indentation).</summary>
+        protected override void Render(HtmlTextWriter w)
+        {
+            if (TextMode != TextBoxMode.MultiLine) { base.Render(w); return; }
+            RenderBeginTag(w);
+            HttpUtility.HtmlEncode(Text, w);
+            RenderEndTag(w);
+        }
     }
 
     public class NumberFormat

@@ -44,12 +44,14 @@ namespace GarneRel.Tests
 
             Assert.Contains("RadClose('true')", page);
             Assert.Equal(1, PortalDatabase.Await(30, Browser.InstalledDb, "SELECT PackageTypeID FROM Software WHERE Name = @p0", name)[0]);
-            object[] package = PortalDatabase.Sql(Site, "SELECT PackageID, RefreshPkgSourceFlag, RefreshSchedule FROM SMS_Package WHERE Name = @p0 AND Manufacturer = 'Acme'", name).Single();
+            object[] package = PortalDatabase.Sql(Site, "SELECT PackageID, RefreshPkgSourceFlag, RefreshSchedule, Description FROM SMS_Package WHERE Name = @p0 AND Manufacturer = 'Acme'", name).Single();
             string id = (string)package[0];
             Assert.Equal(true, package[1]);
             Assert.NotEmpty((string)package[2]);
-            Assert.Equal(new[] { "Install|setup.cmd /install", "Repair|setup.cmd /repair" },
-                PortalDatabase.Sql(Site, "SELECT ProgramName, CommandLine FROM SMS_Program WHERE PackageID = @p0 ORDER BY ProgramName", id).Select(r => r[0] + "|" + r[1]));
+            // The user descriptions, left empty through the wizard's postbacks, stay empty.
+            Assert.Equal("", package[3] + "");
+            Assert.Equal(new[] { "Install|setup.cmd /install|", "Repair|setup.cmd /repair|" },
+                PortalDatabase.Sql(Site, "SELECT ProgramName, CommandLine, Description FROM SMS_Program WHERE PackageID = @p0 ORDER BY ProgramName", id).Select(r => r[0] + "|" + r[1] + "|" + r[2]));
             Assert.Contains("CM01.corp.local", (string)PortalDatabase.Sql(Site, "SELECT ServerNALPath FROM SMS_DistributionPoint WHERE PackageID = @p0", id).Single()[0]);
             // The software list, refreshed and filtered to the package, counts that distribution point in its Distribution Points column.
             string list = "Pages/Lists/Software.aspx", filter = "ctl00$Content$RadGridSoftware$ctl00$ctl00$f$";
