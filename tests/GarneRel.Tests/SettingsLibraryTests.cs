@@ -241,8 +241,14 @@ namespace GarneRel.Tests
 
             string package = "Package " + DateTime.Now.Ticks;
             form = S + "PackageTemplateWizard.aspx";
-            Assert.True(Closed(browser.Post(form, browser.Get(form), C + "RadWizardPubWizard|finish", C + "RadWizardPubWizard$RadTextBoxName", package)));
-            Assert.NotNull(Scalar("SELECT ID FROM PackageTemplate WHERE TemplateName = @p0", package));
+            Assert.True(Closed(browser.Post(form, browser.Get(form), C + "RadWizardPubWizard|finish", C + "RadWizardPubWizard$RadTextBoxName", package,
+                C + "RadWizardPubWizard$RadioButtonListRunMode", "1", C + "RadWizardPubWizard$RadTextBoxUserDescription", "Installs quietly")));
+            Assert.Equal("Installs quietly", Scalar("SELECT ProgramDescription FROM PackageTemplate WHERE TemplateName = @p0", package));
+            // The package publish wizard loads the template's run mode in place of its default one.
+            string publish = "Pages/Packages/PublishPackage.aspx", p = C + "RadWizardPubWizard$";
+            page = browser.Post(publish, browser.Get(publish), p + "RadButtonLoadTemplate", p + "RadComboBoxPubProfile", Scalar("SELECT ID FROM PackageTemplate WHERE TemplateName = @p0", package).ToString());
+            Assert.Matches("RadioButtonListRunMode\" value=\"1\" checked", page);
+            Assert.DoesNotMatch("RadioButtonListRunMode\" value=\"2\" checked", page);
 
             string list = S + "templates.aspx";
             page = browser.Get(list);

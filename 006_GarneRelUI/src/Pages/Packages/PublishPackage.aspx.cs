@@ -424,9 +424,11 @@ namespace GarneRel.UI.Pages.Packages
                 radItem = RadComboBoxRunMode.Items.FindItemByValue(currentTemplateItem.ProgramLogonRequirement.ToString());
                 if (radItem != null) radItem.Selected = true;
 
+                RadioButtonListRunMode.ClearSelection();
                 radioItem = RadioButtonListRunMode.Items.FindByValue(currentTemplateItem.ProgramRunMode.ToString());
                 if (radioItem != null) radioItem.Selected = true;
 
+                RadioButtonListDriveMode.ClearSelection();
                 radioItem = RadioButtonListDriveMode.Items.FindByValue(currentTemplateItem.ProgramDriveMode.ToString());
                 if (radioItem != null) radioItem.Selected = true;
 
@@ -537,7 +539,9 @@ namespace GarneRel.UI.Pages.Packages
             RadNumericTextBoxMaxRuntime.Value = 0;
             RadComboBoxSpaceType.Items[1].Selected = true;
             RadComboBoxRunMode.Items.FindItemByValue("2").Selected = true;
+            RadioButtonListRunMode.ClearSelection();
             RadioButtonListRunMode.Items.FindByValue("2").Selected = true;
+            RadioButtonListDriveMode.ClearSelection();
             RadioButtonListDriveMode.Items[0].Selected = true;
             RadComboBoxDriveLetter.Text = "Z";
             CheckBoxRunAnotherProgram.Checked = false;
@@ -780,9 +784,11 @@ namespace GarneRel.UI.Pages.Packages
                     radItem = RadComboBoxRunMode.Items.FindItemByValue(programPackageItem.ProgramLogonRequirement.ToString());
                     if (radItem != null) radItem.Selected = true;
 
+                    RadioButtonListRunMode.ClearSelection();
                     WebControls.ListItem radioItem = RadioButtonListRunMode.Items.FindByValue(programPackageItem.ProgramRunMode.ToString());
                     if (radioItem != null) radioItem.Selected = true;
 
+                    RadioButtonListDriveMode.ClearSelection();
                     radioItem = RadioButtonListDriveMode.Items.FindByValue(programPackageItem.ProgramDriveMode.ToString());
                     if (radioItem != null) radioItem.Selected = true;
 

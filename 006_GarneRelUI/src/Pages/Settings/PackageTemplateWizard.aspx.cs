@@ -128,11 +128,11 @@ namespace GarneRel.UI.Pages.Settings
 				ListItem lItem = null;
 				lItem = RadioButtonListRunMode.Items.FindByValue(currentTemplate.ProgramRunMode.ToString());
 				if (lItem!= null)
-					lItem.Selected = true;
+					RadioButtonListRunMode.SelectedValue = lItem.Value;
 
 				lItem = RadioButtonListDriveMode.Items.FindByValue(currentTemplate.ProgramDriveMode.ToString());
 				if (lItem != null)
-					lItem.Selected = true;
+					RadioButtonListDriveMode.SelectedValue = lItem.Value;
 
 				RadComboBoxDriveLetter.Text = currentTemplate.ProgramDriveLetter;
 				
@@ -246,6 +246,7 @@ namespace GarneRel.UI.Pages.Settings
                 distributionPointOptions.UpdateModel(currentTemplate);
 
                 currentTemplate.TemplateDescription = RadTextBoxDesc.Text;
+                currentTemplate.ProgramDescription = RadTextBoxUserDescription.Text;
 
                 /********************************
                  * programs
