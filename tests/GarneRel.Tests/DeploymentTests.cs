@@ -139,16 +139,17 @@ namespace GarneRel.Tests
         [Fact]
         public void QuickWizardDeploysSoftwareWithADeploymentTemplate()
         {
-            // An "Available" package deployment template, made in the Settings template wizard (combos post their item's index).
+            // An "Available" package deployment template with an "After log on" schedule, made in the Settings template wizard (combos post their item's index).
             var browser = Browser.Installed();
             var template = "Quick deployment " + DateTime.Now.Ticks;
             const string templateWizard = "/pages/settings/packagedeploymenttemplatewizard.aspx", templateControl = "ctl00$Content$RadWizardAppDeploymentWizard";
-            browser.Post(templateWizard, browser.Get(templateWizard), templateControl + "|finish", templateControl + "$RadTextBoxName", template, templateControl + "$RadComboBoxPurpose", "1");
+            var templatePage = browser.Post(templateWizard, browser.Get(templateWizard), templateControl + "$RadButtonAddAssignmentSchedule", templateControl + "$RadComboBoxAssignmentSchedule", "1");
+            browser.Post(templateWizard, templatePage, templateControl + "|finish", templateControl + "$RadTextBoxName", template, templateControl + "$RadComboBoxPurpose", "1");
             Assert.Equal(2L, Convert.ToInt64(PortalDatabase.Sql(Browser.InstalledDb, "SELECT Purpose FROM PackageDeploymentTemplate WHERE TemplateName = @p0", template)[0][0]));
 
             // 7-Zip's earlier deployment to the wizard's collection goes first, so that the wizard makes a new one.
             const string collection = "Igor Pavlov 7-Zip 19.00 English Install";
-            const string deployments = "SELECT a.AdvertisementID, a.OfferType, c.CollectionID FROM SMS_Advertisement a JOIN v_Collection c ON c.CollectionID = a.CollectionID WHERE c.Name = @p0 AND a.PackageID = 'PS100001' AND a.ProgramName = 'Install'";
+            const string deployments = "SELECT a.AdvertisementID, a.OfferType, c.CollectionID, a.AdvertFlags FROM SMS_Advertisement a JOIN v_Collection c ON c.CollectionID = a.CollectionID WHERE c.Name = @p0 AND a.PackageID = 'PS100001' AND a.ProgramName = 'Install'";
             foreach (var old in Site(deployments, collection))
                 new Deployment().DeleteDeployment((string)old[0]);
             // Package variables that other tests (OsdTests) give 7-Zip go too: with them Finish opens the variables dialog instead of deploying.
@@ -165,10 +166,11 @@ namespace GarneRel.Tests
             page = browser.Post(Wizard + "quick", page, templates + "|", templates, option.Groups[1].Value);
             page = browser.Post(Wizard + "quick", page, WizardControl + "|finish");
 
-            // The template's purpose makes the deployment available, not required.
+            // The template's purpose makes the deployment available, not required, and its schedule runs it after log on (0x200).
             Assert.True(PortalDatabase.Eventually(() => Site(deployments, collection).Count > 0), Browser.Text(page));
             var deployment = Site(deployments, collection)[0];
             Assert.Equal(2L, Convert.ToInt64(deployment[1]));
+            Assert.Equal(0x200L, Convert.ToInt64(deployment[3]) & 0x200);
             Assert.True(PortalDatabase.Eventually(() => IsMember((string)deployment[2], "PC001")));
         }
 

@@ -192,16 +192,16 @@ namespace GarneRel.UI.Pages.Distribution {
                     switch (scheduleType)
                     {
                         case 1:
-                            this.RadListBoxAssigmentSchedules.Items.Add(new RadListBoxItem("As soon as possible", deploymentSchedules.ToString()));
+                            this.RadListBoxAssigmentSchedules.Items.Add(new RadListBoxItem("As soon as possible", scheduleType.ToString()));
                             break;
                         case 2:
-                            this.RadListBoxAssigmentSchedules.Items.Add(new RadListBoxItem("After log on", deploymentSchedules.ToString()));
+                            this.RadListBoxAssigmentSchedules.Items.Add(new RadListBoxItem("After log on", scheduleType.ToString()));
                             break;
                         case 3:
-                            this.RadListBoxAssigmentSchedules.Items.Add(new RadListBoxItem("After log off", deploymentSchedules.ToString()));
+                            this.RadListBoxAssigmentSchedules.Items.Add(new RadListBoxItem("After log off", scheduleType.ToString()));
                             break;
                         case 4:
-                            this.RadListBoxAssigmentSchedules.Items.Add(new RadListBoxItem("On system startup", deploymentSchedules.ToString()));
+                            this.RadListBoxAssigmentSchedules.Items.Add(new RadListBoxItem("On system startup", scheduleType.ToString()));
                             break;
                         default:
                             break;
