@@ -113,9 +113,12 @@ namespace GarneRel.Tests
             string box = Regex.Match(variables, Regex.Escape(variable) + ".*?name=\"([^\"]*RadTextStringValue[^\"]*)\"", RegexOptions.Singleline).Groups[1].Value;
             variables = browser.Post(window, variables, toolbar + "|click:0", box, "fi");
             Assert.Contains("CloseWindow();", browser.Post(window, variables, toolbar + "|click:1"));
-            Assert.Contains("RadClose(", browser.Post(Add, page, "ctl00$Content$RadButtonOK", form));
-            object resource = PortalDatabase.Await(30, Browser.InstalledDb, "SELECT ResourceID FROM Computer WHERE Name = @p0 AND CMPresent = 1", other)[0];
-            Assert.NotNull(PortalDatabase.Await(30, Site, "SELECT 1 FROM SMS_MachineSettings_MachineVariables WHERE ResourceID = @p0 AND Name = @p1 AND Value = 'fi'", resource, variable));
+            // Kept open for the next computer, the dialog leaves the added computer's variables to be asked again when it is edited.
+            Assert.Contains("has started in the background", Browser.Text(browser.Post(Add, page, "ctl00$Content$RadButtonOK", form.Concat(new[] { "ctl00$Content$CheckBoxKeepOpen", "on" }).ToArray())));
+            object[] added = PortalDatabase.Await(30, Browser.InstalledDb, "SELECT ResourceID, ID FROM Computer WHERE Name = @p0 AND CMPresent = 1", other);
+            Assert.NotNull(PortalDatabase.Await(30, Site, "SELECT 1 FROM SMS_MachineSettings_MachineVariables WHERE ResourceID = @p0 AND Name = @p1 AND Value = 'fi'", added[0], variable));
+            string edit = "Pages/OSD/Computer_Edit.aspx?ID=" + added[1] + "&cmpPresent=True&isClient=False";
+            Assert.Contains("add_load(ShowAssignPackageVariableForm)", browser.Post(edit, browser.Get(edit), "ctl00$Content$ButtonSave"));
             PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM SoftwareToMetaData WHERE FK_MetaDataID IN (SELECT ID FROM MetaData WHERE Variable = @p0)", variable);
             PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM OrganizationalUnit WHERE Name = @p0", ou);
         }

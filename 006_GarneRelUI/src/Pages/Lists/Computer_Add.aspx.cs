@@ -992,7 +992,7 @@ namespace GarneRel.UI.Pages.Lists
 
                             //Reset Template settings
                             LoadTemplateData();
-                            this.Session[RadTextBoxName.Text + "_PackageVariablesSet"] = "false";
+                            this.Session[name + "_PackageVariablesSet"] = "false";
 
                             //Show message
                             gui.ShowNotification("Installation of the computer '" + name + "' has started in the background.", Core.GUI.RadAlertIconType.OK, this.Page);
