@@ -38,9 +38,9 @@ namespace GarneRel.Tests
         /// <summary>The wizard's Software step: the named software's Add button, which adds it with its default action.</summary>
         private static void AddSoftware(Browser browser, string page, string name)
         {
-            var add = Regex.Match(page, @"value=""(\w+)"" onclick=""return AddSoftware\((\d+), [^>]*data-name=""" + Regex.Escape(name) + @"""");
+            var add = Regex.Match(page, @"value=""(\w+)"" onclick=""return AddSoftware\((\d+), [^,]*, &quot;(\d+)&quot;[^>]*data-name=""" + Regex.Escape(name) + @"""");
             Assert.True(add.Success, name + " is not offered");
-            Select(browser, "AddSoftware", string.Format("{{\"id\":{0},\"name\":\"{1}\",\"type\":\"1\",\"action\":\"{2}\"}}", add.Groups[2].Value, name, add.Groups[1].Value));
+            Select(browser, "AddSoftware", string.Format("{{\"id\":{0},\"name\":\"{1}\",\"type\":\"{3}\",\"action\":\"{2}\"}}", add.Groups[2].Value, name, add.Groups[1].Value, add.Groups[3].Value));
         }
 
         /// <summary>The wizard's Resources step: the named computer's Add link.</summary>
@@ -124,6 +124,22 @@ namespace GarneRel.Tests
             Assert.Contains("PC002", Browser.Text(unknown));
             // The user gets a user collection of its own, limited to All Users and User Groups, and a deployment to it.
             Assert.True(PortalDatabase.Eventually(() => Site("SELECT m.ResourceID FROM SMS_FullCollectionMembership m JOIN SMS_Advertisement a ON a.CollectionID = m.CollectionID WHERE m.ResourceID = 2063597572 AND a.PackageID = 'PS100002'").Count > 0));
+
+            // With the cache cleared, a task sequence deployed to a computer picked from the Resources grid gets its new
+            // collection and its deployment at the first deployment.
+            const string TaskSequence = "Deploy Windows 10 Install", Cache = "/pages/settings/cache.aspx";
+            foreach (var old in Site("SELECT AdvertisementID FROM SMS_Advertisement WHERE CollectionID IN (SELECT CollectionID FROM v_Collection WHERE Name = @p0)", TaskSequence)) new Deployment().DeleteDeployment((string)old[0]);
+            foreach (var old in Site("SELECT CollectionID FROM v_Collection WHERE Name = @p0", TaskSequence)) new Collection(Settings.ConfigMgr_Server).DeleteCollection((string)old[0]);
+            browser.Post(Cache, browser.Get(Cache), "ctl00$Content$ButtonClear");
+            page = browser.Post(Wizard + "standard", browser.Get(Wizard + "standard"), WizardControl + "$RadComboBoxPackageType|", WizardControl + "$RadComboBoxPackageType", "2");
+            AddSoftware(browser, page, "Deploy Windows 10");
+            page = browser.Post(Wizard + "standard", browser.Post(Wizard + "standard", page, WizardControl + "|next"), WizardControl + "|next");
+            AddComputer(browser, page, "PC001");
+            page = browser.Post(Wizard + "standard", page, WizardControl + "|next");
+            page = browser.Post(Wizard + "standard", page, WizardControl + "$RadComboBoxPurpose|", WizardControl + "$RadComboBoxPurpose", "1");
+            browser.Post(Wizard + "standard", page, WizardControl + "|finish");
+            Assert.True(PortalDatabase.Eventually(() => Site("SELECT r.ResourceID FROM SMS_CollectionRuleDirect r JOIN v_Collection c ON c.CollectionID = r.CollectionID WHERE c.Name = @p0", TaskSequence).Count > 0));
+            Assert.NotEmpty(Site("SELECT a.AdvertisementID FROM SMS_Advertisement a JOIN v_Collection c ON c.CollectionID = a.CollectionID WHERE c.Name = @p0 AND a.PackageID = 'PS100006'", TaskSequence));
         }
 
         /// <summary>The deployment's row on the status page, over all time.</summary>

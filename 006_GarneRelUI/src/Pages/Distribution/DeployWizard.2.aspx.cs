@@ -120,14 +120,12 @@ namespace GarneRel.UI.Pages.Distribution
 
                 allResources = (IList<DistributionResourceItem>) Caching.GetCustom("allDistributionResources", Page.User.Identity.Name);
                 // A cached list is typed by its first entry; when that type differs from the
-                // current query type, the list is dropped and rebuilt further down.
+                // current query type, or the list is empty and so has no type, the list is
+                // dropped and rebuilt further down.
                 if (allResources != null && currentQueryType != "AllResources")
                 {
-                    if (allResources.Count > 0)
-                    {
-                        if (allResources[0].Type != currentQueryType)
-                            allResources = null;
-                    }
+                    if (allResources.Count == 0 || allResources[0].Type != currentQueryType)
+                        allResources = null;
                 }
 
                 // When a type filter is set outside demand deployment and does not match the query

@@ -1388,6 +1388,10 @@ namespace GarneRel.Core.Threads
                 {
                     _createdDeploymentId = advertisement.CreateDeployment(collectionID, packageID, programName, packageDeploymentProperties, logUserName);
                 }
+                else if (tasksequenceDeploymentProperties != null)
+                {
+                    _createdDeploymentId = advertisement.CreateDeployment(collectionID, packageID, programName, tasksequenceDeploymentProperties, logUserName);
+                }
                 else if (applicationDeploymentProperties != null)
                 {
                     _createdDeploymentId = ConfigMgr.ApplicationManagement.ApplicationAssignment(packageID, applicationDeploymentProperties, collectionID).ToString();
