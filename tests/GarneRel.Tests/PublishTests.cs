@@ -80,12 +80,14 @@ namespace GarneRel.Tests
         {
             string name = "App" + DateTime.Now.Ticks, url = "/pages/packages/publishapplication.aspx";
             var browser = Browser.Installed();
-            // An application template with a requirement of 4096 MB, made just before, is loaded into the wizard.
+            // An application template with a requirement of 4096 MB and "Install for user", made just before, is loaded into the wizard.
             string form = "/pages/settings/applicationtemplatewizard.aspx", template = browser.Get(form);
             template = browser.Post(form, template, W + "RadComboBoxDTs|", W + "RadComboBoxDTs", Browser.Option(template, "RadComboBoxDTs", "Script Installer"), W + "RadComboBoxReqCategories", Browser.Option(template, "RadComboBoxReqCategories", "Device"));
             template = browser.Post(form, template, W + "RadComboBoxReqConditions|", W + "RadComboBoxReqConditions", Browser.Option(template, "RadComboBoxReqConditions", "Total physical memory"));
             template = browser.Post(form, template, W + "RadButtonReqAdd", W + "RadComboBoxReqOperators", Browser.Option(template, "RadComboBoxReqOperators", "Greater than"), W + "RadTextBoxReqSingleValue", "4096");
-            browser.Post(form, template, W.TrimEnd('$') + "|finish", W + "RadTextBoxName", name, W + "RadTextBoxUninstallProgram", name + ".cmd /u");
+            browser.Post(form, template, W.TrimEnd('$') + "|finish", W + "RadTextBoxName", name, W + "RadTextBoxUninstallProgram", name + ".cmd /u",
+                W + "RadComboBoxInstallBehaviour", Browser.Option(template, "RadComboBoxInstallBehaviour", "Install for user"),
+                W + "RadComboBoxDTEnforceBehavior", Browser.Option(template, "RadComboBoxDTEnforceBehavior", "The software install program might force a device restart"));
             string page = Upload(browser, url, SourcePage(browser, url), name + ".cmd");
             page = browser.Post(url, page, W + "RadButtonLoadTemplate", W + "RadComboBoxPubProfile", Browser.Option(page, "RadComboBoxPubProfile", name));
             Assert.Contains("Greater than 4096 MB", Browser.Text(page));
@@ -112,6 +114,8 @@ namespace GarneRel.Tests
             Assert.True(PortalDatabase.Eventually(() => new[] { ">" + name + ".cmd /u<", ">4294967296<", ">2147483648<" }.All(latest(name).Contains)));
             // The 2048 typed is stored times 1024 * 1024, past the range of an int.
             Assert.Contains(">2147483648</Field>", latest(name));
+            // The template's "Install for user" runs the installer in the user's context.
+            Assert.Contains("ApplicationManagement.ExecutionContext\">User</Field>", latest(name));
             Assert.Equal("Script", PortalDatabase.Sql(Site, "SELECT Technology FROM SMS_DeploymentType WHERE AppModelName = @p0 AND IsLatest = 1", app[0]).Single()[0]);
             Assert.Equal(2, PortalDatabase.Sql(Site, "SELECT ServerNALPath FROM SMS_DistributionPoint WHERE PackageID = @p0", app[1]).Count);
 

@@ -103,7 +103,7 @@ namespace GarneRel.UI.Pages.Settings
                             RadTextBoxUninstallProgram.Text = deploymentType.DeploymentTypeUninstallProgram;
                             RadTextBoxUninstallStartIn.Text = deploymentType.DeploymentTypeUninstallStartIn;
                             CheckBoxDTRunAs32Bit.Checked = deploymentType.DeploymentTypeAlwaysRun32bit;
-                            item = RadComboBoxInstallBehaviour.FindItemByValue(deploymentType.DeploymentTypeEnforcementBehavior.ToString());
+                            item = RadComboBoxInstallBehaviour.FindItemByValue(deploymentType.DeploymentTypeInstallationBehavior.ToString());
                             if (item != null) item.Selected = true;
                             item = RadComboBoxLogonRequirement.FindItemByValue(deploymentType.DeploymentTypeLogonRequirement.ToString());
                             if (item != null) item.Selected = true;
@@ -114,7 +114,7 @@ namespace GarneRel.UI.Pages.Settings
                             // as "0" rather than an empty box.
                             RadNumericTextBoxDTMaxRuntime.Text = deploymentType.DeploymentTypeMaxRunTimeMinutes.ToString();
                             RadNumericTextBoxDTEstimatedInstallationTime.Text = deploymentType.DeploymentTypeEstimatedRunTimeMinutes.ToString();
-                            item = RadComboBoxDTEnforceBehavior.FindItemByValue(deploymentType.DeploymentTypeInstallationBehavior.ToString());
+                            item = RadComboBoxDTEnforceBehavior.FindItemByValue(deploymentType.DeploymentTypeEnforcementBehavior.ToString());
                             if (item != null) item.Selected = true;
 
                             if (deploymentType.DeploymentTypeRequirements != null) LoadRequirements(deploymentType.DeploymentTypeRequirements);
@@ -130,7 +130,7 @@ namespace GarneRel.UI.Pages.Settings
                             RadTextBoxUninstallProgram.Text = deploymentType.DeploymentTypeUninstallProgram;
                             RadTextBoxUninstallStartIn.Text = deploymentType.DeploymentTypeUninstallStartIn;
                             CheckBoxDTRunAs32Bit.Checked = deploymentType.DeploymentTypeAlwaysRun32bit;
-                            item = RadComboBoxInstallBehaviour.FindItemByValue(deploymentType.DeploymentTypeEnforcementBehavior.ToString());
+                            item = RadComboBoxInstallBehaviour.FindItemByValue(deploymentType.DeploymentTypeInstallationBehavior.ToString());
                             if (item != null) item.Selected = true;
                             item = RadComboBoxLogonRequirement.FindItemByValue(deploymentType.DeploymentTypeLogonRequirement.ToString());
                             if (item != null) item.Selected = true;
@@ -139,7 +139,7 @@ namespace GarneRel.UI.Pages.Settings
                             CheckBoxDTAllowInteract.Checked = deploymentType.DeploymentTypeAllowUserInteract;
                             RadNumericTextBoxDTMaxRuntime.Text = deploymentType.DeploymentTypeMaxRunTimeMinutes.ToString();
                             RadNumericTextBoxDTEstimatedInstallationTime.Text = deploymentType.DeploymentTypeEstimatedRunTimeMinutes.ToString();
-                            item = RadComboBoxDTEnforceBehavior.FindItemByValue(deploymentType.DeploymentTypeInstallationBehavior.ToString());
+                            item = RadComboBoxDTEnforceBehavior.FindItemByValue(deploymentType.DeploymentTypeEnforcementBehavior.ToString());
                             if (item != null) item.Selected = true;
 
                             if (deploymentType.DeploymentTypeRequirements != null) LoadRequirements(deploymentType.DeploymentTypeRequirements);
@@ -606,14 +606,14 @@ namespace GarneRel.UI.Pages.Settings
                                 deploymentType.DeploymentTypeUninstallProgram = RadTextBoxUninstallProgram.Text;
                                 deploymentType.DeploymentTypeUninstallStartIn = RadTextBoxUninstallStartIn.Text;
                                 deploymentType.DeploymentTypeAlwaysRun32bit = CheckBoxDTRunAs32Bit.Checked;
-                                deploymentType.DeploymentTypeEnforcementBehavior = int.Parse(RadComboBoxInstallBehaviour.SelectedValue);
+                                deploymentType.DeploymentTypeInstallationBehavior = int.Parse(RadComboBoxInstallBehaviour.SelectedValue);
                                 deploymentType.DeploymentTypeLogonRequirement = int.Parse(RadComboBoxLogonRequirement.SelectedValue);
                                 deploymentType.DeploymentTypeProgramVisibility = int.Parse(RadComboBoxInstallationProgramVisibility.SelectedValue);
                                 deploymentType.DeploymentTypeAllowUserInteract = CheckBoxDTAllowInteract.Checked;
                                 // An empty run-time box saves as 0 for Windows Installer.
                                 deploymentType.DeploymentTypeMaxRunTimeMinutes = !string.IsNullOrEmpty(RadNumericTextBoxDTMaxRuntime.Text) ? int.Parse(RadNumericTextBoxDTMaxRuntime.Text) : 0;
                                 deploymentType.DeploymentTypeEstimatedRunTimeMinutes = string.IsNullOrEmpty(RadNumericTextBoxDTEstimatedInstallationTime.Text) ? 0 : int.Parse(RadNumericTextBoxDTEstimatedInstallationTime.Text);
-                                deploymentType.DeploymentTypeInstallationBehavior = int.Parse(RadComboBoxDTEnforceBehavior.SelectedValue);
+                                deploymentType.DeploymentTypeEnforcementBehavior = int.Parse(RadComboBoxDTEnforceBehavior.SelectedValue);
                                 deploymentType.DeploymentTypeRequirements = BuildApplicationRequirements();
                                 break;
                             case "Script Installer":
@@ -626,7 +626,7 @@ namespace GarneRel.UI.Pages.Settings
                                 deploymentType.DeploymentTypeUninstallProgram = RadTextBoxUninstallProgram.Text;
                                 deploymentType.DeploymentTypeUninstallStartIn = RadTextBoxUninstallStartIn.Text;
                                 deploymentType.DeploymentTypeAlwaysRun32bit = CheckBoxDTRunAs32Bit.Checked;
-                                deploymentType.DeploymentTypeEnforcementBehavior = int.Parse(RadComboBoxInstallBehaviour.SelectedValue);
+                                deploymentType.DeploymentTypeInstallationBehavior = int.Parse(RadComboBoxInstallBehaviour.SelectedValue);
                                 deploymentType.DeploymentTypeLogonRequirement = int.Parse(RadComboBoxLogonRequirement.SelectedValue);
                                 deploymentType.DeploymentTypeProgramVisibility = int.Parse(RadComboBoxInstallationProgramVisibility.SelectedValue);
                                 deploymentType.DeploymentTypeAllowUserInteract = CheckBoxDTAllowInteract.Checked;
@@ -634,7 +634,7 @@ namespace GarneRel.UI.Pages.Settings
                                 // text makes int.Parse throw FormatException.
                                 deploymentType.DeploymentTypeMaxRunTimeMinutes = int.Parse(RadNumericTextBoxDTMaxRuntime.Text);
                                 deploymentType.DeploymentTypeEstimatedRunTimeMinutes = int.Parse(RadNumericTextBoxDTEstimatedInstallationTime.Text);
-                                deploymentType.DeploymentTypeInstallationBehavior = int.Parse(RadComboBoxDTEnforceBehavior.SelectedValue);
+                                deploymentType.DeploymentTypeEnforcementBehavior = int.Parse(RadComboBoxDTEnforceBehavior.SelectedValue);
                                 deploymentType.DeploymentTypeRequirements = BuildApplicationRequirements();
                                 break;
                             case "Microsoft Application Virtualization 5":
