@@ -241,14 +241,20 @@ namespace GarneRel.Tests
 
             string package = "Package " + DateTime.Now.Ticks;
             form = S + "PackageTemplateWizard.aspx";
-            Assert.True(Closed(browser.Post(form, browser.Get(form), C + "RadWizardPubWizard|finish", C + "RadWizardPubWizard$RadTextBoxName", package,
-                C + "RadWizardPubWizard$RadioButtonListRunMode", "1", C + "RadWizardPubWizard$RadTextBoxUserDescription", "Installs quietly")));
+            page = browser.Get(form);
+            Assert.True(Closed(browser.Post(form, page, C + "RadWizardPubWizard|finish", C + "RadWizardPubWizard$RadTextBoxName", package,
+                C + "RadWizardPubWizard$RadioButtonListRunMode", "1", C + "RadWizardPubWizard$RadTextBoxUserDescription", "Installs quietly",
+                C + "RadWizardPubWizard$RadioButtonListDriveMode", "3", C + "RadWizardPubWizard$RadComboBoxDriveLetter", Browser.Option(page, "RadComboBoxDriveLetter", "S"))));
             Assert.Equal("Installs quietly", Scalar("SELECT ProgramDescription FROM PackageTemplate WHERE TemplateName = @p0", package));
-            // The package publish wizard loads the template's run mode in place of its default one.
+            Assert.Equal("S", Scalar("SELECT ProgramDriveLetter FROM PackageTemplate WHERE TemplateName = @p0", package));
+            string templateId = Scalar("SELECT ID FROM PackageTemplate WHERE TemplateName = @p0", package).ToString();
+            Assert.Matches("selected=\"selected\">\\s*S\\s*</option>", browser.Get(form + "?ID=" + templateId));
+            // The package publish wizard loads the template's run mode and drive letter in place of its default ones.
             string publish = "Pages/Packages/PublishPackage.aspx", p = C + "RadWizardPubWizard$";
-            page = browser.Post(publish, browser.Get(publish), p + "RadButtonLoadTemplate", p + "RadComboBoxPubProfile", Scalar("SELECT ID FROM PackageTemplate WHERE TemplateName = @p0", package).ToString());
+            page = browser.Post(publish, browser.Get(publish), p + "RadButtonLoadTemplate", p + "RadComboBoxPubProfile", templateId);
             Assert.Matches("RadioButtonListRunMode\" value=\"1\" checked", page);
             Assert.DoesNotMatch("RadioButtonListRunMode\" value=\"2\" checked", page);
+            Assert.Matches("selected=\"selected\">\\s*S\\s*</option>", page);
 
             string list = S + "templates.aspx";
             page = browser.Get(list);

@@ -94,7 +94,33 @@
                             <asp:ListItem Text="Requires drive letter" Value="2" />
                             <asp:ListItem Text="Requires specific drive letter" Value="3" />
                         </asp:RadioButtonList>
-                        <telerik:RadComboBox ID="RadComboBoxDriveLetter" runat="server" Width="60px" />
+                        <telerik:RadComboBox ID="RadComboBoxDriveLetter" runat="server" Width="60px">
+                            <Items>
+                                <telerik:RadComboBoxItem Text="D" Value="D" />
+                                <telerik:RadComboBoxItem Text="E" Value="E" />
+                                <telerik:RadComboBoxItem Text="F" Value="F" />
+                                <telerik:RadComboBoxItem Text="G" Value="G" />
+                                <telerik:RadComboBoxItem Text="H" Value="H" />
+                                <telerik:RadComboBoxItem Text="I" Value="I" />
+                                <telerik:RadComboBoxItem Text="J" Value="J" />
+                                <telerik:RadComboBoxItem Text="K" Value="K" />
+                                <telerik:RadComboBoxItem Text="L" Value="L" />
+                                <telerik:RadComboBoxItem Text="M" Value="M" />
+                                <telerik:RadComboBoxItem Text="N" Value="N" />
+                                <telerik:RadComboBoxItem Text="O" Value="O" />
+                                <telerik:RadComboBoxItem Text="P" Value="P" />
+                                <telerik:RadComboBoxItem Text="Q" Value="Q" />
+                                <telerik:RadComboBoxItem Text="R" Value="R" />
+                                <telerik:RadComboBoxItem Text="S" Value="S" />
+                                <telerik:RadComboBoxItem Text="T" Value="T" />
+                                <telerik:RadComboBoxItem Text="U" Value="U" />
+                                <telerik:RadComboBoxItem Text="V" Value="V" />
+                                <telerik:RadComboBoxItem Text="W" Value="W" />
+                                <telerik:RadComboBoxItem Text="X" Value="X" />
+                                <telerik:RadComboBoxItem Text="Y" Value="Y" />
+                                <telerik:RadComboBoxItem Text="Z" Value="Z" />
+                            </Items>
+                        </telerik:RadComboBox>
                     </telerik:RadPageView>
                     <telerik:RadPageView ID="RadPageViewProgramAdvanced" runat="server">
                         <p><asp:Label ID="LabelProgramAdvDesc" runat="server" Text="Advanced settings" /></p>
