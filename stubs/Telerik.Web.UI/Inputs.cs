@@ -23,12 +23,12 @@ namespace Telerik.Web.UI
             if (!string.IsNullOrEmpty(EmptyMessage)) w.AddAttribute("placeholder", EmptyMessage);
         }
 
-        /// <summary>Multi-line, the textarea holds the text alone (Mono's TextBox starts it with a new line and the writer's pending indentation).</summary>
+        /// <summary>Multi-line, the textarea holds a line break (which a browser drops) and the text, without the indentation Mono's TextBox writes after that line break.</summary>
         protected override void Render(HtmlTextWriter w)
         {
             if (TextMode != TextBoxMode.MultiLine) { base.Render(w); return; }
             RenderBeginTag(w);
-            HttpUtility.HtmlEncode(Text, w);
+            HttpUtility.HtmlEncode(Environment.NewLine + Text, w);
             RenderEndTag(w);
         }
     }

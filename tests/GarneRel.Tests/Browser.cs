@@ -76,7 +76,7 @@ namespace GarneRel.Tests
                 if (name != null && type != "submit" && type != "image" && type != "button" && ((type != "checkbox" && type != "radio") || a.Contains("checked")))
                     fields[name] = WebUtility.HtmlDecode(Attr(a, "value") ?? (type == "checkbox" || type == "radio" ? "on" : ""));
             }
-            foreach (Match area in Regex.Matches(page, "<textarea[^>]*name=\"([^\"]*)\"[^>]*>(.*?)</textarea>", RegexOptions.Singleline))
+            foreach (Match area in Regex.Matches(page, "<textarea[^>]*name=\"([^\"]*)\"[^>]*>(?:\r?\n)?(.*?)</textarea>", RegexOptions.Singleline))
                 fields[area.Groups[1].Value] = WebUtility.HtmlDecode(area.Groups[2].Value);
             foreach (Match select in Regex.Matches(page, "<select[^>]*name=\"([^\"]*)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
             {

@@ -124,6 +124,11 @@ namespace GarneRel.Tests
             Assert.NotNull(Scalar("SELECT ID FROM SoftwareToCategory WHERE FK_SoftwareID = @p0 AND FK_CategoryID = @p1", package.Item1, categoryId));
             Assert.Contains("Software Order is enabled for this package", Browser.Text(browser.Get(url)));
 
+            // A description starting with a line break keeps it through an unchanged save.
+            browser.Post(url, browser.Get(url), Content + "RadButtonSave", Content + "General_userControl$RadTextBoxPackageDescription", "\r\nArchiver");
+            browser.Post(url, browser.Get(url), Content + "RadButtonSave");
+            Assert.Equal("\r\nArchiver", Scalar("SELECT Description FROM Software WHERE ID = @p0", package.Item1));
+
             // An approver typed as DOMAIN\user is looked up in the directory at the controller of the registered domain.
             UsersTests.RegisterDomain(browser);
             var so = Content + "SoftwareOrder_userControl$";
