@@ -138,8 +138,9 @@ namespace GarneRel.Tests
             page = browser.Post(Wizard + "standard", page, WizardControl + "|next");
             page = browser.Post(Wizard + "standard", page, WizardControl + "$RadComboBoxPurpose|", WizardControl + "$RadComboBoxPurpose", "1");
             browser.Post(Wizard + "standard", page, WizardControl + "|finish");
-            Assert.True(PortalDatabase.Eventually(() => Site("SELECT r.ResourceID FROM SMS_CollectionRuleDirect r JOIN v_Collection c ON c.CollectionID = r.CollectionID WHERE c.Name = @p0", TaskSequence).Count > 0));
-            Assert.NotEmpty(Site("SELECT a.AdvertisementID FROM SMS_Advertisement a JOIN v_Collection c ON c.CollectionID = a.CollectionID WHERE c.Name = @p0 AND a.PackageID = 'PS100006'", TaskSequence));
+            Func<List<object[]>> sequenceDeployed = () => Site("SELECT a.CollectionID FROM SMS_Advertisement a JOIN v_Collection c ON c.CollectionID = a.CollectionID WHERE c.Name = @p0 AND a.PackageID = 'PS100006'", TaskSequence);
+            Assert.True(PortalDatabase.Eventually(() => sequenceDeployed().Count > 0));
+            Assert.True(PortalDatabase.Eventually(() => IsMember((string)sequenceDeployed()[0][0], "PC001")));
         }
 
         /// <summary>The deployment's row on the status page, over all time.</summary>
