@@ -183,9 +183,18 @@ namespace GarneRel.Tests
             var browser = Browser.Installed();
             const string url = "Pages/Packages/PackageMapping.aspx";
             string page = browser.Get(url);
-            // The package list has no working search: page it on until Notepad++ shows.
-            for (int i = 0; i < 50 && Field(page, "PS100002", "RadComboboxInstalltype") == null; i++)
-                page = browser.Post(url, page, Regex.Match(page, "__doPostBack\\(&#39;([^&]*RadGridPackages\\$[^&]*\\$p\\$[^&]*)&#39;,&#39;&#39;\\)\">&rsaquo;<").Groups[1].Value + "|");
+            // A package search lists the packages whose name or package ID holds the text in any case; an empty one all again.
+            string search = Regex.Match(page, "name=\"([^\"]*RadSearchBoxPackages)\"").Groups[1].Value;
+            var packages = PortalDatabase.Sql(Browser.InstalledDb, "SELECT PackageID, Name FROM Software WHERE PackageTypeID = 1");
+            foreach (string text in new[] { "ps100002", "", "NOTEPAD" })
+            {
+                page = browser.Post(url, page, search + "$search", search, text);
+                string[] expected = packages.Where(p => p.Any(v => v.ToString().ToLower().Contains(text.ToLower()))).Select(p => p[0].ToString()).ToArray();
+                string[] listed = Regex.Matches(page, "<td>([^<]*)</td><td>[^<]*</td><td><span id=\"[^\"]*RadComboboxInstalltype").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+                Assert.Equal(Math.Min(15, expected.Length), listed.Length);
+                Assert.Subset(new System.Collections.Generic.HashSet<string>(expected), new System.Collections.Generic.HashSet<string>(listed));
+                Assert.True(expected.Length <= 15 || page.Contains(", " + expected.Length + " items"));
+            }
             Match arp = Regex.Match(page, "<tr[^>]*>((?:(?!</tr>).)*?\\{[0-9A-F-]+\\}(?:(?!</tr>).)*)</tr>", RegexOptions.Singleline);
             string prodId = Regex.Match(arp.Value, "\\{[0-9A-F-]+\\}").Value;
             Match select = Regex.Match(arp.Value, "type=\"checkbox\" name=\"([^\"]*)\" value=\"([^\"]*)\"");

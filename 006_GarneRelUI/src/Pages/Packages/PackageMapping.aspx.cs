@@ -183,8 +183,10 @@ namespace GarneRel.UI.Pages.Packages
 					1);
 				foreach (SoftwareItem item in itemList)
 				{
-					if (IsSystemAdmin || HasClassPermission(templatesId, PermissionType.view) ||
+					if ((IsSystemAdmin || HasClassPermission(templatesId, PermissionType.view) ||
 						GlobalSettings.UserPackages().ContainsValue(item.PackageId))
+						&& (item.Name.ToLower().Contains(RadSearchBoxPackages.Text.ToLower())
+						| item.PackageId.ToLower().Contains(RadSearchBoxPackages.Text.ToLower())))
 					{
 						filteredSoftwareItemList.Add(item);
 					}
@@ -337,7 +339,9 @@ namespace GarneRel.UI.Pages.Packages
 
 		protected void RadSearchBoxPackages_Search(object sender, SearchBoxEventArgs e)
 		{
-
+			filteredSoftwareItemList = null;
+			RadGridPackages.MasterTableView.CurrentPageIndex = 0;
+			RadGridPackages.Rebind();
 		}
 
         
