@@ -339,7 +339,6 @@ namespace GarneRel.UI.Pages.Packages
 
 		protected void RadSearchBoxPackages_Search(object sender, SearchBoxEventArgs e)
 		{
-			filteredSoftwareItemList = null;
 			RadGridPackages.MasterTableView.CurrentPageIndex = 0;
 			RadGridPackages.Rebind();
 		}
