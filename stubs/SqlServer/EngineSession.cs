@@ -387,7 +387,8 @@ namespace SqlServer
                     }
                     return Flow.Next;
                 case BeginTransactionStatement _:
-                    if (tranCount++ == 0) Exec("BEGIN");
+                    // The write lock is taken at BEGIN: a transaction that read first could not write after another session's write.
+                    if (tranCount++ == 0) Exec("BEGIN IMMEDIATE");
                     return Flow.Next;
                 case CommitTransactionStatement _:
                     if (tranCount == 0) throw new SqlError(3902, "The COMMIT TRANSACTION request has no corresponding BEGIN TRANSACTION.");
