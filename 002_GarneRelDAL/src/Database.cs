@@ -327,8 +327,8 @@ namespace GarneRel.DAL
     }
 
     /// <summary>
-    /// Stages only the update columns, and passes an empty insert set so the merge never inserts;
-    /// rows without a match in the target are ignored. The join columns must be among the update
+    /// Stages every mapped column, and passes an empty insert set so the merge never inserts;
+    /// rows without a match in the target are ignored. The join columns must be among the mapped
     /// columns, because they have to exist in the staging table for the ON clause.
     /// </summary>
     public async Task<bool> UpdateAsync<T>(IEnumerable<T> collection, int batchSize = 5000)
@@ -339,7 +339,7 @@ namespace GarneRel.DAL
       string tempTableName = this.GetTempTableName(tableName);
       using (ISqlConnectionWrapper connection = this.OpenConnection())
       {
-        await this.CreateTempTableAsync(connection, tempTableName, tableName, updateColumns);
+        await this.CreateTempTableAsync(connection, tempTableName, tableName, this.GetColumnNames<T>());
         await this.BulkCopyAsync<T>(connection, tempTableName, batchSize, collection);
         if (joinColumns.Any<string>())
         {
@@ -438,11 +438,17 @@ namespace GarneRel.DAL
     {
       using (SqlCommandWrapper command = await this.OpenStoredProcedureCommandAsync(procedureName))
       {
-        object obj = await command.ExecuteScalarAsync();
-        // The connection opened by OpenStoredProcedureCommandAsync is not under a using in this
-        // method, so it is disposed explicitly once the result is read.
-        command.Connection.Dispose();
-        return obj;
+        try
+        {
+          object obj = await command.ExecuteScalarAsync();
+          return obj;
+        }
+        finally
+        {
+          // The connection opened by OpenStoredProcedureCommandAsync is not under a using in this
+          // method, so it is disposed explicitly, whether or not the call succeeds.
+          command.Connection.Dispose();
+        }
       }
     }
 
@@ -455,6 +461,7 @@ namespace GarneRel.DAL
       if (parameters.Count == 0)
         return await this.ExecuteStoredProcedureScalarAsync(procedureName);
       using (SqlCommandWrapper command = await this.OpenStoredProcedureCommandAsync(procedureName))
+      using (command.Connection)
       {
         foreach (KeyValuePair<string, object> parameter in parameters)
         {
@@ -466,7 +473,6 @@ namespace GarneRel.DAL
             command.Parameters.Add(new SqlParameter(parameter.Key, parameter.Value.GetSQLParameterValue() ?? (object) DBNull.Value));
         }
         object obj = await command.ExecuteScalarAsync();
-        command.Connection.Dispose();
         return obj;
       }
     }
@@ -474,9 +480,9 @@ namespace GarneRel.DAL
     public async Task<int> ExecuteStoredProcedureNonQueryAsync(string procedureName)
     {
       using (SqlCommandWrapper command = await this.OpenStoredProcedureCommandAsync(procedureName))
+      using (command.Connection)
       {
         int num = await command.ExecuteNonQueryAsync();
-        command.Connection.Dispose();
         return num;
       }
     }
@@ -488,6 +494,7 @@ namespace GarneRel.DAL
       if (parameters.Count == 0)
         return await this.ExecuteStoredProcedureNonQueryAsync(procedureName);
       using (SqlCommandWrapper command = await this.OpenStoredProcedureCommandAsync(procedureName))
+      using (command.Connection)
       {
         foreach (KeyValuePair<string, object> parameter in parameters)
         {
@@ -497,7 +504,6 @@ namespace GarneRel.DAL
             command.Parameters.Add(new SqlParameter(parameter.Key, parameter.Value.GetSQLParameterValue() ?? (object) DBNull.Value));
         }
         int num = await command.ExecuteNonQueryAsync();
-        command.Connection.Dispose();
         return num;
       }
     }
@@ -509,10 +515,10 @@ namespace GarneRel.DAL
       if (parameters.Count == 0)
         return await this.ExecuteStoredProcedureNonQueryAsync(procedureName);
       using (SqlCommandWrapper command = await this.OpenStoredProcedureCommandAsync(procedureName))
+      using (command.Connection)
       {
         command.Parameters.AddRange((Array) parameters.ToArray<SqlParameter>());
         int num = await command.ExecuteNonQueryAsync();
-        command.Connection.Dispose();
         return num;
       }
     }
@@ -520,9 +526,9 @@ namespace GarneRel.DAL
     private int ExecuteStoredProcedureNonQuery(string procedureName)
     {
       using (SqlCommandWrapper wrapper = this.OpenStoredProcedureCommand(procedureName))
+      using (wrapper.Connection)
       {
         int num = wrapper.ExecuteNonQuery();
-        wrapper.Connection.Dispose();
         return num;
       }
     }
@@ -534,6 +540,7 @@ namespace GarneRel.DAL
       if (parameters.Count == 0)
         return this.ExecuteStoredProcedureNonQuery(procedureName);
       using (SqlCommandWrapper wrapper = this.OpenStoredProcedureCommand(procedureName))
+      using (wrapper.Connection)
       {
         foreach (KeyValuePair<string, object> parameter in parameters)
         {
@@ -543,7 +550,6 @@ namespace GarneRel.DAL
             wrapper.Parameters.Add(new SqlParameter(parameter.Key, parameter.Value.GetSQLParameterValue() ?? (object) DBNull.Value));
         }
         int num = wrapper.ExecuteNonQuery();
-        wrapper.Connection.Dispose();
         return num;
       }
     }
@@ -736,11 +742,11 @@ namespace GarneRel.DAL
       Action<ISqlDataReaderWrapper> action)
     {
       using (SqlCommandWrapper command = await this.OpenStoredProcedureCommandAsync(procedureName))
+      using (command.Connection)
       {
         ISqlDataReaderWrapper reader = command.ExecuteReader();
         while (reader.Read())
           action(reader);
-        command.Connection.Dispose();
       }
       return true;
     }
@@ -753,6 +759,7 @@ namespace GarneRel.DAL
       if (parameters.Count == 0)
         return await this.ExecuteStoredProcedureAsync(procedureName, action);
       using (SqlCommandWrapper command = await this.OpenStoredProcedureCommandAsync(procedureName))
+      using (command.Connection)
       {
         SqlParameter[] array = parameters.Select<KeyValuePair<string, object>, SqlParameter>((Func<KeyValuePair<string, object>, SqlParameter>) (p => new SqlParameter(p.Key, p.Value.GetSQLParameterValue()))).ToArray<SqlParameter>();
         command.Parameters.AddRange((Array) array);
@@ -761,7 +768,6 @@ namespace GarneRel.DAL
           while (reader.Read())
             action(reader);
         }
-        command.Connection.Dispose();
       }
       return true;
     }
@@ -770,10 +776,16 @@ namespace GarneRel.DAL
     {
       using (SqlCommandWrapper command = this.OpenStoredProcedureCommand(procedureName))
       {
-        ISqlDataReaderWrapper reader = command.ExecuteReader();
-        while (reader.Read())
-          action(reader);
-        command.Connection.Dispose();
+        try
+        {
+          ISqlDataReaderWrapper reader = command.ExecuteReader();
+          while (reader.Read())
+            action(reader);
+        }
+        finally
+        {
+          command.Connection.Dispose();
+        }
       }
 
       return true;
@@ -787,6 +799,7 @@ namespace GarneRel.DAL
       if (parameters.Count == 0)
         return this.ExecuteStoredProcedure(procedureName, action);
       using (SqlCommandWrapper command = this.OpenStoredProcedureCommand(procedureName))
+      using (command.Connection)
       {
         SqlParameter[] array = parameters.Select<KeyValuePair<string, object>, SqlParameter>((Func<KeyValuePair<string, object>, SqlParameter>) (p => new SqlParameter(p.Key, p.Value.GetSQLParameterValue()))).ToArray<SqlParameter>();
         command.Parameters.AddRange((Array) array);
@@ -795,7 +808,6 @@ namespace GarneRel.DAL
           while (reader.Read())
             action(reader);
         }
-        command.Connection.Dispose();
       }
 
       return true;
