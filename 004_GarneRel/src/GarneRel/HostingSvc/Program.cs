@@ -395,8 +395,8 @@ namespace GarneRel.HostingSvc
                 if (string.IsNullOrEmpty(_productVersion))
                     _productVersion = _version;
 
-                //Return true if the DataBase HostedServices table already contains an entry.
-                if (!GarneRel.Core.DAL.HostedServices.Exist(name))
+                //Look for an entry of this service for this host in the DataBase HostedServices table.
+                if (GarneRel.Core.DAL.HostedServices.GetFromNameHostingServiceId(name, host.Id) == null)
                 {
                     //Create the entry if it does not exist
                     GarneRel.Core.DAL.HostedServices.Create(name, version, _productVersion, _cacheService._endpoint, host.Id);
@@ -433,8 +433,8 @@ namespace GarneRel.HostingSvc
             try
             {
 
-                //Return true if the DataBase HostedServices table already contains an entry.
-                if (!GarneRel.Core.DAL.HostedServices.Exist(name))
+                //Look for an entry of this service for this host in the DataBase HostedServices table.
+                if (GarneRel.Core.DAL.HostedServices.GetFromNameHostingServiceId(name, host.Id) == null)
                 {
                     //Create the entry if it does not exist
                     GarneRel.Core.DAL.HostedServices.Create(name, version, prodversion, _deploymentService._endpoint, host.Id);
