@@ -259,16 +259,19 @@ namespace GarneRel.ConfigMgr
         /// </summary>
         public static string callerUserName = string.Empty;
         /// <summary>
-        /// These fields are static and shared by all instances and threads. CreateApplication and
-        /// SaveApplication replace the wrapper and factory used by every caller.
+        /// These fields are static and kept per thread. CreateApplication and SaveApplication
+        /// replace the wrapper and factory used by later calls on the same thread.
         /// </summary>
+        [ThreadStatic]
         private static AppManWrapper wrapper = null;
+        [ThreadStatic]
         private static IAppManFactory appFactory = null;
+        [ThreadStatic]
         private static GarneRel.Core.Folder folder = null;
         /// <summary>
-        /// The event text is static, and each publish resets it at the start. Overlapping publishes
-        /// write into the same text.
+        /// The event text is static and kept per thread, and each publish resets it at the start.
         /// </summary>
+        [ThreadStatic]
         private static string _eventMsg = "";
 
         /// <summary>
@@ -340,8 +343,9 @@ namespace GarneRel.ConfigMgr
         public void Publish()
         {
             // callerUserName is static, so concurrent publishes in one process overwrite each
-            // other's value.
-            callerUserName = System.Threading.Thread.CurrentPrincipal.Identity.Name;
+            // other's value. The owner saved below comes from the local copy.
+            string publishUserName = System.Threading.Thread.CurrentPrincipal.Identity.Name;
+            callerUserName = publishUserName;
 
             GarneRel.Core.Connection cn = new GarneRel.Core.Connection();
             Guid timestamp = Guid.NewGuid();
@@ -399,10 +403,10 @@ namespace GarneRel.ConfigMgr
                 bool fallbackToUnprotectedDP = false;
 
                 // ContentDownload is compared by number against DP_DOWNLOAD_FROM_REMOTE (6).
-                // Values 4 and 6 leave the fallback off, and 17 (DP_NO_FALLBACK_UNPROTECTED) or
+                // Values 4, 6 and 17 (DP_NO_FALLBACK_UNPROTECTED) leave the fallback off, and
                 // any other value above 6 turns it on. Reordering or renumbering DPLocality
                 // changes this result.
-                if (publishingSettingsItem.ContentDownload > (int)DPLocality.DP_DOWNLOAD_FROM_REMOTE) fallbackToUnprotectedDP = true;
+                if (publishingSettingsItem.ContentDownload > (int)DPLocality.DP_DOWNLOAD_FROM_REMOTE && publishingSettingsItem.ContentDownload != (int)DPLocality.DP_NO_FALLBACK_UNPROTECTED) fallbackToUnprotectedDP = true;
 
                 // Instantiate the main components for creating an application: App Content, Installer Method and Deployment Type.
                 Content pkgContent = null;
@@ -784,7 +788,7 @@ namespace GarneRel.ConfigMgr
                 }
                 // The owner is set on both the add and update paths, so a republish transfers
                 // ownership to the current caller.
-                software.Owner = callerUserName;
+                software.Owner = publishUserName;
                 software.Save();
 
                 if (add)
@@ -1068,8 +1072,8 @@ namespace GarneRel.ConfigMgr
         public bool Store(Application application)
         {
             Validator.CheckForNull(application, "application");
-            // A wrapper exists only after CreateApplication or SaveApplication has run in this
-            // process.
+            // A wrapper exists only after CreateApplication or SaveApplication has run on this
+            // thread.
             Validator.CheckForNull(wrapper, "wrapper");
 
             bool storeResult = false;
@@ -1179,6 +1183,7 @@ namespace GarneRel.ConfigMgr
         private EnhancedDetectionMethod CreateFileOrFolderDetectionMethod(Application currentApplication, IList<AppDetection.FileOrFolder> fileOrFolderDetections)
         {
             EnhancedDetectionMethod enhancedDetectionMethod = new EnhancedDetectionMethod();
+            CustomCollection<ExpressionBase> ruleExpressions = new CustomCollection<ExpressionBase>();
 
             ConfigurationItem detectionClause = null;
 
@@ -1245,10 +1250,13 @@ namespace GarneRel.ConfigMgr
 
                 // The GUID suffix keeps every rule's logical name unique.
                 Rule rule = new Rule("WebConsole_Controlled_Rule_" + Guid.NewGuid().ToString(), NoncomplianceSeverity.Informational, annotation, expression);
-                // Each pass assigns a new Rule, so after the loop only the last entry's rule is
-                // attached. Every entry's setting is still added to Settings.
+                // Each pass assigns a new Rule. With several entries, the rule is replaced after
+                // the loop by one that joins every entry's expression with And.
                 enhancedDetectionMethod.Rule = rule;
+                ruleExpressions.Add(expression);
             }
+
+            if (ruleExpressions.Count > 1) enhancedDetectionMethod.Rule = new Rule("WebConsole_Controlled_Rule_" + Guid.NewGuid().ToString(), NoncomplianceSeverity.Informational, enhancedDetectionMethod.Rule.Annotation, new Expression(ExpressionOperator.And, ruleExpressions));
 
             // Validate runs only for file or folder detection, not for the registry method.
             enhancedDetectionMethod.Validate();
@@ -1258,6 +1266,7 @@ namespace GarneRel.ConfigMgr
         private EnhancedDetectionMethod CreateRegistryDetectionMethod(Application currentApplication, IList<AppDetection.Registry> registryDetections)
         {
             EnhancedDetectionMethod enhancedDetectionMethod = new EnhancedDetectionMethod();
+            CustomCollection<ExpressionBase> ruleExpressions = new CustomCollection<ExpressionBase>();
             foreach (AppDetection.Registry item in registryDetections)
             {
                 RegistrySetting registrySetting = new RegistrySetting(null);
@@ -1334,10 +1343,13 @@ namespace GarneRel.ConfigMgr
                 annotation.Description = new LocalizableString("Description") { Text = "" };
 
                 Rule rule = new Rule("WebConsole_Controlled_Rule_" + Guid.NewGuid().ToString(), NoncomplianceSeverity.Informational, annotation, expression);
-                // As with file detection, each pass replaces the Rule, so only the last registry
-                // entry's rule is kept. All settings remain in the Settings collection.
+                // As with file detection, each pass replaces the Rule, and with several entries
+                // the rule after the loop joins every entry's expression with And.
                 enhancedDetectionMethod.Rule = rule;
+                ruleExpressions.Add(expression);
             }
+
+            if (ruleExpressions.Count > 1) enhancedDetectionMethod.Rule = new Rule("WebConsole_Controlled_Rule_" + Guid.NewGuid().ToString(), NoncomplianceSeverity.Informational, enhancedDetectionMethod.Rule.Annotation, new Expression(ExpressionOperator.And, ruleExpressions));
 
             return enhancedDetectionMethod;
         }
@@ -2885,7 +2897,7 @@ namespace GarneRel.ConfigMgr
             try
             {
                 cn.Connect();
-                string query = String.Format(CultureInfo.InvariantCulture, "SELECT * FROM SMS_ApplicationAssignment WHERE AssignedCI_UniqueID='{0}'", EscapeWqlValue(objectID));
+                string query = String.Format(CultureInfo.InvariantCulture, "SELECT * FROM SMS_ApplicationAssignment WHERE AssignedCI_UniqueID='{0}' OR AssignedCI_UniqueID LIKE '{0}/%'", EscapeWqlValue(objectID));
                 IResultObject apps = cn.WqlConnection.QueryProcessor.ExecuteQuery(query);
 
                 foreach (IResultObject app in apps)
