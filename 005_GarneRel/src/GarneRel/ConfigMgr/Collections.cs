@@ -418,9 +418,9 @@ namespace GarneRel.ConfigMgr
                                     //MaintainceWindowsMonthlyByWeedorder
                                     Int32 forNumberOfMonths = scheduleToken["ForNumberOfMonths"].IntegerValue;
                                     MaintainceWindowsMonthlyByWeedorder.EnumWeekDays weekDays = (MaintainceWindowsMonthlyByWeedorder.EnumWeekDays)scheduleToken["Day"].IntegerValue;
-                                    // WeekOrder is cast directly, so it relies on WeekIndex
-                                    // starting at First = 0.
-                                    MaintainceWindowsMonthlyByWeedorder.WeekIndex weekOrder = (MaintainceWindowsMonthlyByWeedorder.WeekIndex)scheduleToken["WeekOrder"].IntegerValue;
+                                    // The site numbers WeekOrder with Last = 0 and First = 1, so
+                                    // it is shifted by one onto WeekIndex.
+                                    MaintainceWindowsMonthlyByWeedorder.WeekIndex weekOrder = (MaintainceWindowsMonthlyByWeedorder.WeekIndex)((scheduleToken["WeekOrder"].IntegerValue + 4) % 5);
                                     MaintainceWindowsMonthlyByWeedorder calledWindow = new MaintainceWindowsMonthlyByWeedorder(newWindowName, newDescription, GetTimespan(scheduleToken), startTime, isGMT, serviceWindowType, collectionId, weekOrder, weekDays, forNumberOfMonths);
                                     calledWindow.ServiceWindowID = newServiceWindowID;
                                     calledWindow.ServiceWindowSchedules = newServiceWindowSchedules;
@@ -920,8 +920,8 @@ namespace GarneRel.ConfigMgr
         public class MaintainceWindowsMonthlyByWeedorder : MaintainceWindows
         {
             /// <summary>
-            /// Starts at First = 0 and is cast straight into WeekOrder. Readback casts the same
-            /// way.
+            /// Starts at First = 0. The site numbers WeekOrder with Last = 0 and First = 1, so the
+            /// value is shifted by one when written and when read back.
             /// </summary>
             public enum WeekIndex : int
             {
@@ -1021,7 +1021,7 @@ namespace GarneRel.ConfigMgr
                 scheduleTokenMonthlyDateBased["MinuteDuration"].IntegerValue = Duration.Minutes;
                 scheduleTokenMonthlyDateBased["ForNumberOfMonths"].IntegerValue = ForNumberOfMonths;
                 scheduleTokenMonthlyDateBased["Day"].IntegerValue = (Int32)EnumEnumWeekDays;
-                scheduleTokenMonthlyDateBased["WeekOrder"].IntegerValue = (Int32)EnumWeekIndex;
+                scheduleTokenMonthlyDateBased["WeekOrder"].IntegerValue = ((Int32)EnumWeekIndex + 1) % 5;
                 scheduleTokenMonthlyDateBased["StartTime"].DateTimeValue = StartTime;
                 scheduleTokenMonthlyDateBased["IsGMT"].BooleanValue = isGMT;
                 List<IResultObject> scheduleTokens = new List<IResultObject>();
