@@ -441,7 +441,7 @@ namespace GarneRel.ConfigMgr
                                 (GarneRel.ConfigMgr.DeploymentSchedule.ScheduleMonthlyByWeedorder.EnumWeekDay)(Int32.Parse(io.PropertyList["Day"]));
                             int token_ForNumberOfMonths = Int32.Parse(io.PropertyList["ForNumberOfMonths"]);
                             GarneRel.ConfigMgr.DeploymentSchedule.ScheduleMonthlyByWeedorder.WeekOrder token_WeekOrder =
-                                (GarneRel.ConfigMgr.DeploymentSchedule.ScheduleMonthlyByWeedorder.WeekOrder)(Int32.Parse(io.PropertyList["WeekOrder"]));
+                                (GarneRel.ConfigMgr.DeploymentSchedule.ScheduleMonthlyByWeedorder.WeekOrder)((Int32.Parse(io.PropertyList["WeekOrder"]) + 4) % 5);
 
                             ds = new GarneRel.ConfigMgr.DeploymentSchedule.ScheduleMonthlyByWeedorder(token_StartTime, token_IsGMT, deploymentId, token_WeekOrder, token_EnumWeekDay, token_ForNumberOfMonths);
                         }
@@ -1053,7 +1053,7 @@ namespace GarneRel.ConfigMgr
         ///    Day - day of week (1 - Sunday, ... 7 - Saturday)
         ///    ForNumberOfMonths - recurrence range in months (1, 2, 3)
         ///    IsGMT - specifies if time should be interpreted as GMT;
-        ///    WeekOrder - (0 - First, 1 - Second, 2 - Third, 3 - Fourth, 4 - Last)
+        ///    WeekOrder - (0 - Last, 1 - First, 2 - Second, 3 - Third, 4 - Fourth)
         public class ScheduleMonthlyByWeedorder : DeploymentSchedule.Schedule
         {
             public ScheduleMonthlyByWeedorder(DateTime newStarTime, bool newIsGMT, string newDeploymentId, WeekOrder newEnumWeekOrder, EnumWeekDay newEnumWeekDays,  int newForNumberOfMonths)
@@ -1073,8 +1073,8 @@ namespace GarneRel.ConfigMgr
             public int ForNumberOfMonths { get; set; }
 
             /// <summary>
-            /// The values 0 to 4 are written directly into the WeekOrder field, so the numbers must
-            /// stay as they are.
+            /// The site numbers WeekOrder with Last = 0 and First = 1, so these values are shifted
+            /// by one when written into the WeekOrder field and when read back.
             /// </summary>
             public enum WeekOrder
             {
@@ -1190,11 +1190,11 @@ namespace GarneRel.ConfigMgr
             private IResultObject GetScheduleToken(WqlConnectionManager connection)
             {
                 IResultObject newInstance = connection.CreateEmbeddedObjectInstance("SMS_ST_RecurMonthlyByWeekday");
-                // Day and WeekOrder both take the enum integers unchanged.
+                // Day takes the enum integer unchanged; WeekOrder is shifted to the site's numbering.
                 newInstance["Day"].IntegerValue = (int)this.EnumEnumWeekDays;
                 newInstance["ForNumberOfMonths"].IntegerValue = this.ForNumberOfMonths;
                 newInstance["StartTime"].DateTimeValue = this.StartTime;
-                newInstance["WeekOrder"].IntegerValue = (int)this.EnumWeekOrder;
+                newInstance["WeekOrder"].IntegerValue = ((int)this.EnumWeekOrder + 1) % 5;
                 newInstance["IsGMT"].BooleanValue = this.isGMT;
 
                 return newInstance;
@@ -1403,7 +1403,7 @@ namespace GarneRel.ConfigMgr
             donot_fallback = 0x00020000,
             enable_ts_from_cd_and_pxe = 0x00040000,
             override_service_windows = 0x00100000,
-            reboot_outside_of_service_windows0x00200000 = 0x00100001,
+            reboot_outside_of_service_windows0x00200000 = 0x00200000,
             wake_on_lan_enabled = 0x00400000,
             show_progress = 0x00800000,
             no_display = 0x02000000,
