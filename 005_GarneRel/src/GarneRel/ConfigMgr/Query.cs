@@ -709,7 +709,7 @@ namespace GarneRel.ConfigMgr
             string sql = "SELECT col.CollectionID, col.Name FROM v_Collection col WITH (NOLOCK) ";
             sql += "INNER JOIN v_CollectToSubCollect sub WITH (NOLOCK) ON sub.subCollectionID = col.CollectionID ";
             sql += "WHERE sub.ParentCollectionID =  ";
-            sql += "(SELECT TOP 1 CollectionID FROM v_Collection WITH (NOLOCK) WHERE CollectionID = {0}) ";
+            sql += "(SELECT TOP 1 CollectionID FROM v_Collection WITH (NOLOCK) WHERE CollID = {0}) ";
             sql += "ORDER BY col.Name";
 
             // collectionID is an int, so the format can only insert digits.
@@ -1430,7 +1430,7 @@ namespace GarneRel.ConfigMgr
             string sql = "SELECT ResourceID FROM v_R_System WITH (NOLOCK) WHERE Name0 = @ComputerName";
             DataTable dt = SqlHelper.ExecuteDataTable(sql, CreateParameter("@ComputerName", computerName));
             List<int> resourceIDs = new List<int>();
-            if (dt.Rows.Count > 0)
+            if (dt.Rows.Count == 1)
             {
                 int resourceid = int.Parse(dt.Rows[0]["ResourceID"].ToString());
                 resourceIDs.Add(resourceid);

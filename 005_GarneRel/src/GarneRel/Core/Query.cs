@@ -89,7 +89,7 @@ namespace GarneRel.Core
                 // Use a temporary connection, do not use the one from AppDataContext
                 // because it is created and insured to be valid
 
-                SqlConnection sqlConnection = new SqlConnection("Server=" + sqlServer + ";Database=" + database + ";Trusted_Connection=True;Application Name=GarneRel;");
+                SqlConnection sqlConnection = new SqlConnection(new SqlConnectionStringBuilder { DataSource = sqlServer, InitialCatalog = database, IntegratedSecurity = true, ApplicationName = "GarneRel" }.ConnectionString);
 
                 // Create a simple query (SCOPE_IDENTITY() == no table needed)
                 string query = string.Format("SELECT SCOPE_IDENTITY()");
@@ -215,7 +215,7 @@ namespace GarneRel.Core
                 {
                     // Use a temporary connection, do not use the one from AppDataContext
                     // because it is created and insured to be valid
-                    sqlConnection = new SqlConnection("Server=" + server + ";Database=" + database + ";Trusted_Connection=True;Application Name=GarneRel;");
+                    sqlConnection = new SqlConnection(new SqlConnectionStringBuilder { DataSource = server, InitialCatalog = database, IntegratedSecurity = true, ApplicationName = "GarneRel" }.ConnectionString);
                 }
 
 
