@@ -158,9 +158,11 @@ namespace GarneRel.Core
         public bool CreateGroup(DAL.DomainItem domain, string LDAPRoot, string groupName, string packageID, string description)
         {
             bool retVal = false;
+            string cnName = groupName != null && groupName.StartsWith("CN=", StringComparison.OrdinalIgnoreCase) ? groupName : "CN=" + groupName;
+            string plainName = cnName.Substring(3);
             if (this.ExistsOU(domain, LDAPRoot))
             {
-                if (!this.ExistsGroup(domain, LDAPRoot, groupName))
+                if (!this.ExistsGroup(domain, LDAPRoot, cnName))
                 {
                     try
                     {
@@ -169,8 +171,8 @@ namespace GarneRel.Core
                         {
                             // The group name is used as both the CN and the sAMAccountName, so it
                             // must satisfy the rules of both attributes.
-                            var newGroup = de.Children.Add("CN=" + groupName, "group");
-                            newGroup.Properties["sAmAccountName"].Value = groupName;
+                            var newGroup = de.Children.Add(cnName, "group");
+                            newGroup.Properties["sAmAccountName"].Value = plainName;
                             // The first commit creates the object and RefreshCache reloads it from
                             // the server. Description and info are then written in a second commit
                             // against the stored object.
