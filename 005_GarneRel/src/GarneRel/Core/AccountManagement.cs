@@ -26,9 +26,8 @@ namespace GarneRel.Core
             {
                 string group = string.Empty;
                 string domain = string.Empty;
-                // The part before the backslash only decides between a domain and a machine
-                // context. The domain name itself is not passed, so the default domain is
-                // searched.
+                // The part before the backslash names the domain to search; without it the
+                // machine context is used.
                 if (ADGroup.Contains(@"\"))
                 {
                     domain = ADGroup.Substring(0, ADGroup.IndexOf(@"\"));
@@ -39,7 +38,7 @@ namespace GarneRel.Core
 
                 PrincipalContext pcGrp;
                 if (domain != string.Empty)
-                    pcGrp = new PrincipalContext(ContextType.Domain);
+                    pcGrp = new PrincipalContext(ContextType.Domain, domain);
                 else
                     pcGrp = new PrincipalContext(ContextType.Machine);
 
@@ -67,8 +66,8 @@ namespace GarneRel.Core
             {
                 string user = string.Empty;
                 string domain = string.Empty;
-                // The domain part only picks the context type; the lookup always uses the default
-                // domain, not the named one.
+                // The domain part names the domain to search; without it the machine context is
+                // used.
                 if (ADUser.Contains(@"\"))
                 {
                     domain = ADUser.Substring(0, ADUser.IndexOf(@"\"));
@@ -79,7 +78,7 @@ namespace GarneRel.Core
 
                 PrincipalContext pcUser;
                 if (domain != string.Empty)
-                    pcUser = new PrincipalContext(ContextType.Domain);
+                    pcUser = new PrincipalContext(ContextType.Domain, domain);
                 else
                     pcUser = new PrincipalContext(ContextType.Machine);
 
@@ -437,9 +436,8 @@ namespace GarneRel.Core
                         properties.Add("Password Last Set", user.LastPasswordSet.HasValue ? user.LastPasswordSet.ToString() : "N/A");
                         properties.Add("Account Expire", user.AccountExpirationDate.HasValue ? user.AccountExpirationDate.ToString() : "N/A");
                         properties.Add("Password Never Expires", user.PasswordNeverExpires.ToString());
-                        // This holds UserCannotChangePassword, which is the inverse of what the
-                        // label says.
-                        properties.Add("Can User Change Password", user.UserCannotChangePassword.ToString());
+                        // This holds the inverse of UserCannotChangePassword, matching the label.
+                        properties.Add("Can User Change Password", (!user.UserCannotChangePassword).ToString());
                     }
                 }
                 else
