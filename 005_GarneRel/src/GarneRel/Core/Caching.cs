@@ -7,13 +7,13 @@ using System.Runtime.Caching;
 namespace GarneRel.Core
 {
 	/// <summary>
-	/// Keys are "user:type", always lower-cased. Both fields point to the same MemoryCache.Default,
-	/// so notifications share one key space and one enumeration with ordinary items.
+	/// Keys are "user:type", always lower-cased. Notifications are kept in their own MemoryCache
+	/// instance, apart from ordinary and custom items.
 	/// </summary>
 	public class Caching
 	{
         private static readonly MemoryCache MemCache = MemoryCache.Default;
-        private static readonly MemoryCache MemCacheNotification = MemoryCache.Default;
+        private static readonly MemoryCache MemCacheNotification = new MemoryCache("Notifications");
         /// <summary>
         /// Ordinary items slide for 5 seconds after their last access; custom items slide for 1
         /// hour.
@@ -277,7 +277,7 @@ namespace GarneRel.Core
 				{
 					//check if it's a 'custom' cache item
 					string key = enumerator.Key.ToString();
-					// Because the two caches are one instance, notification entries are also
+					// Notification entries are kept in a separate cache and are not
 					// listed here.
 					if (key.Contains(":"))
 					{
@@ -326,7 +326,7 @@ namespace GarneRel.Core
                     //check if it's a 'custom' cache item
                     string key = enumerator.Key.ToString();
                     // Every key the class writes contains a colon, so this removes all users'
-                    // entries, notifications included, not only the current user's.
+                    // ordinary and custom entries, not only the current user's.
                     if (key.Contains(":"))
                     {
                         MemCache.Remove(key);
