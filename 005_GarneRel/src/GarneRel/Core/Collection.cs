@@ -777,12 +777,12 @@ namespace GarneRel.Core
                 {
                     // A user rule selects users whose UserGroupName equals the group; a device
                     // rule selects systems by SystemGroupName through a subselect.
-                    queryExpression = @"SMS_R_USER.ResourceID,SMS_R_USER.ResourceType,SMS_R_USER.Name,SMS_R_USER.UniqueUserName,SMS_R_USER.WindowsNTDomain from SMS_R_User where SMS_R_User.UserGroupName = '" + EscapeWql(adGroupName) + "'";
+                    queryExpression = @"select SMS_R_USER.ResourceID,SMS_R_USER.ResourceType,SMS_R_USER.Name,SMS_R_USER.UniqueUserName,SMS_R_USER.WindowsNTDomain from SMS_R_User where SMS_R_User.UserGroupName = '" + EscapeWql(adGroupName) + "'";
                 }
                 else
                 {
 
-                    queryExpression = @"SMS_R_SYSTEM.ResourceID,SMS_R_SYSTEM.ResourceType,SMS_R_SYSTEM.Name,SMS_R_SYSTEM.SMSUniqueIdentifier, SMS_R_SYSTEM.ResourceDomainORWorkgroup,SMS_R_SYSTEM.Client from SMS_R_System where SMS_R_System.ResourceId IN (Select ResourceID from SMS_R_System where SMS_R_System.SystemGroupName = '" + EscapeWql(adGroupName) + "')";
+                    queryExpression = @"select SMS_R_SYSTEM.ResourceID,SMS_R_SYSTEM.ResourceType,SMS_R_SYSTEM.Name,SMS_R_SYSTEM.SMSUniqueIdentifier, SMS_R_SYSTEM.ResourceDomainORWorkgroup,SMS_R_SYSTEM.Client from SMS_R_System where SMS_R_System.ResourceId IN (Select ResourceID from SMS_R_System where SMS_R_System.SystemGroupName = '" + EscapeWql(adGroupName) + "')";
                     
                 }
 
@@ -889,9 +889,9 @@ namespace GarneRel.Core
                 IResultObject objectColl = c.WqlConnection.GetInstance("SMS_Collection.CollectionID='" + EscapeWql(collectionID) + "'");
                 // Create new query rule
                 IResultObject queryRuleObject = c.WqlConnection.CreateInstance("SMS_CollectionRuleQuery");
-                // This name lacks the "User"/"Computer" word that AddADGroupWQLQuery puts in, so
-                // it differs from the names that method creates.
-                queryRuleObject["RuleName"].StringValue = "Query members for AD group " + adGroupName;
+                // This name carries the "User"/"Computer" word from the collection type, as
+                // AddADGroupWQLQuery builds it.
+                queryRuleObject["RuleName"].StringValue = "Query " + (GetCollectionType(collectionID) == (int)CollectionType.User ? "User" : "Computer") + " members for AD group " + adGroupName;
 
                 // Delete query rule
                 Dictionary<string, object> queryRuleParameters = new Dictionary<string, object>();
@@ -1251,10 +1251,9 @@ namespace GarneRel.Core
                     // their surrounding quotes. For example, '... in ("PC1","PC2")' gives the
                     // entries "PC1" and "PC2", quotes included.
                     tStr = tStr.Substring(1, tStr.LastIndexOf(")") - 1);
-                    // This set uses the default case-sensitive comparer, and it replaces the
-                    // case-insensitive set the caller built, so matching against existing members
-                    // is case-sensitive.
-                    list = new HashSet<string>(tStr.Split(','));
+                    // This set uses a case-insensitive comparer, like the set the caller built,
+                    // so matching against existing members is case-insensitive.
+                    list = new HashSet<string>(tStr.Split(','), StringComparer.OrdinalIgnoreCase);
                 }
             }
             catch (Exception ex)
