@@ -183,9 +183,10 @@ namespace GarneRel.Core
                     Logging.AddNew(LogType.Computer, "AddVariable. Creating/updating variable '" + variable + "' with value '" + value + "'.", LogLevel.Debug);
                     List<IResultObject> VarItems = null;
 
-                    // The new entry is appended to the existing list without looking for one of
-                    // the same name, so this is how both add and update reach ConfigMgr.
+                    // Any entry of the same name is replaced by the new one, so this is how both
+                    // add and update reach ConfigMgr.
                     VarItems = objMachineSettings.GetArrayItems("MachineVariables");
+                    VarItems.RemoveAll(item => string.Equals(item["Name"].StringValue, variable, StringComparison.OrdinalIgnoreCase));
                     IResultObject newVariable = this.connectionManager.CreateEmbeddedObjectInstance("SMS_MachineVariable");
                     newVariable["Name"].StringValue = variable;
                     newVariable["Value"].StringValue = value;
