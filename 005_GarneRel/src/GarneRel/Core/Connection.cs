@@ -285,13 +285,14 @@ namespace GarneRel.Core
 
                     try
                     {
-                        // A failure here is logged and leaves connectionResult false, so the
-                        // method still returns the unconnected manager and does not throw.
+                        // A failure here is logged and rethrown, so the caller can fall back
+                        // to another server name.
                         connectionResult = WqlConnection.Connect(tmpServer);
                     }
                     catch (Exception ex)
                     {
                         Logging.AddNew(LogType.System, "WQL connection to '" + tmpServer + "' could not be established using Application Pool identity account. " + ex.Message, LogLevel.Debug);
+                        throw;
                     }
                 }
                 else if (!string.IsNullOrEmpty(_username) & !string.IsNullOrEmpty(_password))
@@ -302,13 +303,13 @@ namespace GarneRel.Core
                     try
                     {
                         // An exception from Connect is kept as text so the finally block can log
-                        // the outcome either way. The call then continues with connectionResult
-                        // false.
+                        // the outcome either way. The exception is then rethrown.
                         connectionResult = WqlConnection.Connect(tmpServer, _username, _password);
                     }
                     catch (Exception ex)
                     {
                         error = ex.Message;
+                        throw;
                     }
                     finally
                     { if (connectionResult) Logging.AddNew(LogType.System, "WQL connection to '" + tmpServer + "' established using the credentials for user '" + _username + "'.", LogLevel.Debug); else Logging.AddNew(LogType.System, "WQL connection to '" + tmpServer + "' could not be established using the credentials for user '" + _username + "'. " + error, LogLevel.Debug); }
