@@ -6,6 +6,7 @@ using System.DirectoryServices;
 using System.Diagnostics;
 using System.Net.NetworkInformation;
 using System.DirectoryServices.ActiveDirectory;
+using System.Security.Principal;
 
 
 using CodeEngine.Framework.QueryBuilder;
@@ -74,7 +75,8 @@ namespace GarneRel.Core.DAL
             if (string.IsNullOrEmpty(distinguishedName))
             {
                 //default to the computer's domain
-                distinguishedName = IPGlobalProperties.GetIPGlobalProperties().DomainName;
+                string domainName = IPGlobalProperties.GetIPGlobalProperties().DomainName;
+                distinguishedName = domainName == "" ? "" : "LDAP://" + domainName;
             }
 
             if (distinguishedName == "")
@@ -152,9 +154,8 @@ namespace GarneRel.Core.DAL
                     // multivalued attribute is read.
                     string name = member.Properties.Contains(ADUserItem.Field.Name.ToString()) ? member.Properties[ADUserItem.Field.Name.ToString()].Value.ToString() : "";
                     string distinguishedName = member.Properties.Contains(ADUserItem.Field.DistinguishedName.ToString()) ? member.Properties[ADUserItem.Field.DistinguishedName.ToString()].Value.ToString() : "";
-                    // objectSid is a byte array, so ToString here gives the type name and not the
-                    // SID text.
-                    string sid = member.Properties.Contains(ADUserItem.Field.ObjectSid.ToString()) ? member.Properties[ADUserItem.Field.ObjectSid.ToString()].Value.ToString() : "";
+                    // objectSid is a byte array, so it is converted to the SID text.
+                    string sid = member.Properties.Contains(ADUserItem.Field.ObjectSid.ToString()) ? new SecurityIdentifier((byte[])member.Properties[ADUserItem.Field.ObjectSid.ToString()].Value, 0).Value : "";
                     string sAMAccountName = member.Properties.Contains(ADUserItem.Field.SAMAccountName.ToString()) ? member.Properties[ADUserItem.Field.SAMAccountName.ToString()].Value.ToString() : "";
                     string firstName = member.Properties.Contains(ADUserItem.Field.GivenName.ToString()) ? member.Properties[ADUserItem.Field.GivenName.ToString()].Value.ToString() : "";
                     string lastName = member.Properties.Contains(ADUserItem.Field.SN.ToString()) ? member.Properties[ADUserItem.Field.SN.ToString()].Value.ToString() : "";
@@ -213,12 +214,11 @@ namespace GarneRel.Core.DAL
 
         public static ADUserItem GetItem(Guid objectGUID)
         {
-            // This filter string is never used. The search goes through GetByField.
-            string filter = string.Format("({0}={1})", ADUserItem.Field.ObjectGuid.ToString(), objectGUID);
+            // A search on objectGUID needs the binary form, so each byte is written as an escaped
+            // hex pair.
+            string filter = string.Format("({0}={1})", ADUserItem.Field.ObjectGuid.ToString(), string.Concat(Array.ConvertAll(objectGUID.ToByteArray(), b => "\\" + b.ToString("x2"))));
 
-            // GetByField escapes and formats the Guid as text, and a search on objectGUID needs
-            // the binary form, so this usually finds nothing and returns null.
-            IList<ADUserItem> col = GetByField(ADUserItem.Field.ObjectGuid, Comparison.Equals, objectGUID);
+            IList<ADUserItem> col = GetAll(null, filter, null);
 
             if (col.Count == 1)
             {
@@ -313,21 +313,19 @@ namespace GarneRel.Core.DAL
                     break;
 
                 case Comparison.NotEqualTo:
-                    filter = string.Format("(!{0}={1})", field.ToString(), value);
+                    filter = string.Format("(!({0}={1}))", field.ToString(), value);
                     break;
 
                 case Comparison.GreaterThanOrEqualTo:
-                    // The single quotes become part of the compared value in LDAP, so these range
-                    // filters compare against a quoted string.
-                    filter = string.Format("({0}>='{1}')", field.ToString(), value);
+                    filter = string.Format("({0}>={1})", field.ToString(), value);
                     break;
 
                 case Comparison.LessThanOrEqualTo:
-                    filter = string.Format("({0}<='{1}')", field.ToString(), value);
+                    filter = string.Format("({0}<={1})", field.ToString(), value);
                     break;
 
                 case Comparison.DoesNotContain:
-                    filter = string.Format("(!{0}=*{1}*)", field.ToString(), value);
+                    filter = string.Format("(!({0}=*{1}*))", field.ToString(), value);
                     break;
 
                 // Contains and every other operator with no case of its own fall back to a
