@@ -393,7 +393,14 @@ namespace GarneRel.Core.DAL
             sqlQ.SetField(ApplicationDeploymentTemplateItem.Field.AlertFailedThresholdPercent.ToString(), AlertFailedThresholdPercent);
             sqlQ.SetField(ApplicationDeploymentTemplateItem.Field.EnableOpsMgrMaintMode.ToString(), EnableOpsMgrMaintMode);
             sqlQ.SetField(ApplicationDeploymentTemplateItem.Field.OpsMgrAlertOnFailure.ToString(), OpsMgrAlertOnFailure);
-            // The schedule fields are never written here, so changes to them are not persisted.
+            sqlQ.SetField(ApplicationDeploymentTemplateItem.Field.PresentAfterScheduleEnabled.ToString(), PresentAfterScheduleEnabled);
+            if (PresentAfterSchedule > new DateTime(1980, 1, 1))
+                sqlQ.SetField(ApplicationDeploymentTemplateItem.Field.PresentAfterSchedule.ToString(), PresentAfterSchedule);
+            sqlQ.SetField(ApplicationDeploymentTemplateItem.Field.PresentAfterScheduleIsUTC.ToString(), PresentAfterScheduleIsUTC);
+            sqlQ.SetField(ApplicationDeploymentTemplateItem.Field.ExpirationScheduleEnabled.ToString(), ExpirationScheduleEnabled);
+            if (ExpirationSchedule > new DateTime(1980, 1, 1))
+                sqlQ.SetField(ApplicationDeploymentTemplateItem.Field.ExpirationSchedule.ToString(), ExpirationSchedule);
+            sqlQ.SetField(ApplicationDeploymentTemplateItem.Field.ExpirationScheduleIsUTC.ToString(), ExpirationScheduleIsUTC);
             sqlQ.SetField(ApplicationDeploymentTemplateItem.Field.AllowRestartOutsideMW.ToString(), AllowRestartOutsideMW);
             sqlQ.SetField(ApplicationDeploymentTemplateItem.Field.AsapDeployment.ToString(), AsapDeployment);
 
