@@ -346,6 +346,9 @@ namespace GarneRel.Core.DAL
                 item.ApplicationAdministrativeCategories = dr[ApplicationTemplateItem.Field.ApplicationAdministrativeCategories.ToString()].ToString().Split(',').ToList();
                 item.ApplicationOwners = dr[ApplicationTemplateItem.Field.ApplicationOwners.ToString()].ToString().Split(',').ToList();
                 item.ApplicationSupportContact = dr[ApplicationTemplateItem.Field.ApplicationSupportContact.ToString()].ToString();
+                item.ApplicationSourceFolder = dr[ApplicationTemplateItem.Field.ApplicationSourceFolder.ToString()].ToString();
+                item.ApplicationDPSchedule = dr[ApplicationTemplateItem.Field.ApplicationDPSchedule.ToString()].ToString();
+                item.LimitingCollection = dr[ApplicationTemplateItem.Field.LimitingCollection.ToString()].ToString();
                 item.DistributionPoints = dr[ApplicationTemplateItem.Field.DistributionPoints.ToString()].ToString().Split(',').ToList();
                 item.DistributionGroups = dr[ApplicationTemplateItem.Field.DistributionGroups.ToString()].ToString().Split(',').ToList();
 
