@@ -37,6 +37,10 @@ namespace GarneRel.Core.DAL
 
                 objItem.DeploymentTypeAdminComments = dr[ApplicationDeploymentTypeTemplateItem.Field.DeploymentTypeAdminComments.ToString()].ToString();
 
+                int applicationTemplateId = 0;
+                int.TryParse(dr[ApplicationDeploymentTypeTemplateItem.Field.ApplicationTemplateId.ToString()].ToString(), out applicationTemplateId);
+                objItem.ApplicationTemplateId = applicationTemplateId;
+
                 // Unparseable or empty booleans and integers below load as false or 0, because
                 // TryParse leaves the default when it fails, so a bad column never stops the load.
                 bool allowBranchCache = false;
@@ -595,6 +599,7 @@ namespace GarneRel.Core.DAL
                 dtReqString.Add(dtReqCat + "$$$" + dtReqName + "$$$" + dtReqCI + "$$$" + dtReqOp + "$$$" + dtReqVal);
             }
             updateQry.SetField(ApplicationDeploymentTypeTemplateItem.Field.DeploymentTypeRequirements.ToString(), String.Join("|", dtReqString));
+            updateQry.SetField(ApplicationDeploymentTypeTemplateItem.Field.DeploymentTypeReturnCodes.ToString(), String.Join(",", DeploymentTypeReturnCodes));
 
             updateQry.SetField(ApplicationDeploymentTypeTemplateItem.Field.DeploymentTypeMSIProductGUID.ToString(), this.DeploymentTypeMSIProductGUID);
 
