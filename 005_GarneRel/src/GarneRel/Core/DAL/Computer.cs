@@ -21,14 +21,16 @@ namespace GarneRel.Core.DAL
         private static SQLHelper SqlHelper = new SQLHelper(GlobalSettings.DBConnString);
         private static string TableName = GarneRel.Core.DAL.ComputerItem.TableName;
         /// <summary>
-        /// Output of testFilter_ApplyExpressions2. It is static, so it is shared by every caller,
-        /// and it is only meaningful right after FireApplyCommand returns in the same call.
+        /// Output of testFilter_ApplyExpressions2. It is kept per thread, so callers on other threads
+        /// do not see it, and it is only meaningful right after FireApplyCommand returns in the same call.
         /// </summary>
+        [ThreadStatic]
         private static IList<ComputerItem> portalComputersFiltered = null;
         /// <summary>
         /// Input list for testFilter_ApplyExpressions2. The filter methods set it before firing the
         /// filter, because the event handler has no other way to reach the list.
         /// </summary>
+        [ThreadStatic]
         private static IList<ComputerItem> portalComputers = null;
 
         private static Telerik.Web.UI.RadGrid testGrid;
