@@ -122,6 +122,8 @@ namespace GarneRel.Core.DAL
             // the stored value.
             sql.SetField(Field.Name.ToString(), Name);
             sql.SetField(Field.Domain.ToString(), this.Domain);
+            sql.SetField(Field.InConfigMgr.ToString(), this.InConfigMgr);
+            sql.SetField(Field.InMDT.ToString(), this.InMDT);
             sql.SetField(Field.MdtID.ToString(), this.MdtID);
             sql.SetField(Field.Number.ToString(), this.Number);
             sql.SetField(Field.Obsolete.ToString(), this.Obsolete);
