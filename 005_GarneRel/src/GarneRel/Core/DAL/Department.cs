@@ -95,9 +95,8 @@ namespace GarneRel.Core.DAL
         public static IList<DepartmentItem> GetAllNonRoot()
         {
             SelectQueryBuilder stmt = new SelectQueryBuilder();
-            // The condition compares Parent against null. How that comparison is rendered in SQL
-            // is left to the query builder.
-            stmt.AddWhere(DepartmentItem.Field.Parent.ToString(), Comparison.DoesNotEqual, null);
+            // The condition compares Parent against 0, the value stored for root groups.
+            stmt.AddWhere(DepartmentItem.Field.Parent.ToString(), Comparison.DoesNotEqual, 0);
             return GetAll(stmt);
         }
 
