@@ -236,8 +236,8 @@ namespace GarneRel.Core.DAL
 
             SqlHelper.ExecuteNonQuery(qry.BuildQuery());
 
-            // The insert does not clear the domain cache, so the cached list can miss the new row
-            // until a Save or Delete clears it.
+            //Clear cache
+            Caching.Remove(Caching.OBJECT_TYPE.CMPDomains, "SYSTEM");
             Logging.AddNew(LogType.System, String.Format("{0} created! (Name: {1} / NetBiosName: {2})", TableName, name, netBiosName));
 
 
