@@ -165,6 +165,7 @@ namespace GarneRel.Core.DAL
 
             //Clear cache
             Caching.Remove(Caching.OBJECT_TYPE.CMPDomains, "SYSTEM");
+            Caching.RemoveCustom("Domains", "SYSTEM");
         }
     }
 }
