@@ -124,8 +124,7 @@ namespace GarneRel.Core.DAL
         }
 
         /// <summary>
-        /// Builds a COUNT query but returns what ExecuteNonQuery returns, which for a SELECT is not
-        /// the row count.
+        /// Builds a COUNT query and returns the row count it reads back.
         /// </summary>
         public static int Count()
         {
@@ -133,7 +132,7 @@ namespace GarneRel.Core.DAL
             qry.SelectFromTable(TableName);
             qry.SelectCount();
 
-            return SqlHelper.ExecuteNonQuery(qry.BuildQuery());
+            return SqlHelper.ExecuteScalar<int>(qry.BuildQuery());
 
         }
 
