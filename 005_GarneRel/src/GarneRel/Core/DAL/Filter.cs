@@ -62,9 +62,9 @@ namespace GarneRel.Core.DAL
         /// </summary>
         public static IList<FilterItem> GetFromDepartmentId(int newDepartmentId)
         {
-            string sql = " select * " +
-                    " from Department join FilterToDepartment on Department.ID=FilterToDepartment.FK_DepartmentID " +
-                    " where Department.ID=" + newDepartmentId;
+            string sql = " select [" + TableName + "].* " +
+                    " from [" + TableName + "] join FilterToDepartment on [" + TableName + "].ID=FilterToDepartment.FK_FilterID " +
+                    " where FilterToDepartment.FK_DepartmentID=" + newDepartmentId;
             return GetAllSQL(sql);
 
         }
