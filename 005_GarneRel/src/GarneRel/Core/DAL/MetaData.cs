@@ -264,14 +264,14 @@ namespace GarneRel.Core.DAL
         #region "delete metadata for software"
 
         /// <summary>
-        /// The first statement removes every link for the software, not only the link to
-        /// metadataId. Other variables linked to that package are unlinked but not deleted.
+        /// The first statement removes every link to metadataId. Other variables linked to that
+        /// package keep their links.
         /// </summary>
         public static void DeleteMetadata(int softwareId,int metadataId)
         {
             // The links are removed before the MetaData row, so no link row is left pointing at a
             // deleted variable.
-            string sqlcmd = "delete from SoftwareToMetaData where FK_SoftwareID=" + softwareId;
+            string sqlcmd = "delete from SoftwareToMetaData where FK_MetaDataID=" + metadataId;
             SqlHelper.ExecuteNonQuery(sqlcmd);
 
             sqlcmd = "delete from MetaData where ID=" + metadataId;
