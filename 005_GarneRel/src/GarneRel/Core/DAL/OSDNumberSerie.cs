@@ -230,6 +230,8 @@ namespace GarneRel.Core.DAL
 
                 strQuery = String.Format(strQuery, Id, Name.Replace("'", "''"), (Description ?? "").Replace("'", "''"), StartNumber, EndNumber, (Owner ?? "").Replace("'", "''"));
                 SqlHelper.ExecuteNonQuery(strQuery);
+                if (_Id == 0)
+                    _Id = OSDNumberSeries.GetItemID(Name);
             }
             catch (System.Data.SqlClient.SqlException objSqlEx)
             {
