@@ -314,6 +314,8 @@ namespace GarneRel.Core.DAL
                 }
                 strQuery = String.Format(strQuery, Id, NumberSerieID, Name.Replace("'", "''"), (SiteServerName ?? "").Replace("'", "''"), (OUPath ?? "").Replace("'", "''"), (CollectionID ?? "").Replace("'", "''"), rolesString, (NamingTemplate ?? "").Replace("'", "''"), (SecurityGroupLocked ?? "").Replace("'", "''"), (SecurityGroupVisible ?? "").Replace("'", "''"), (Owner ?? "").Replace("'", "''"));
                 SqlHelper.ExecuteNonQuery(strQuery);
+                if (_Id == 0)
+                    _Id = OSDTemplate.GetItemID(Name);
             }
             catch (System.Data.SqlClient.SqlException objSqlEx)
             {
