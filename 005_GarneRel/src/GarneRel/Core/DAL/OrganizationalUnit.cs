@@ -214,6 +214,8 @@ namespace GarneRel.Core.DAL
 
                 strQuery = String.Format(strQuery, Id, Name.Replace("'", "''"), (LDAPPath ?? "").Replace("'", "''"), (Owner ?? "").Replace("'", "''"));
                 SqlHelper.ExecuteNonQuery(strQuery);
+                if (_Id == 0)
+                    _Id = OrganizationalUnits.GetItemID(Name);
             }
             catch (System.Data.SqlClient.SqlException objSqlEx)
             {
