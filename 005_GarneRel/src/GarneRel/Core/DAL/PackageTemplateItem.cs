@@ -208,10 +208,13 @@ namespace GarneRel.Core.DAL
             // ConfigMgr
             uqb.SetField(Field.TemplateName.ToString(), TemplateName);
             uqb.SetField(Field.TemplateDescription.ToString(), TemplateDescription);
-            // Only the fields set below are written; PackageName, PackageVersion,
-            // PackageManufacturer, PackageLanguage, PackageSourceFolder, PackageDPSchedule,
-            // ProgramEstimatedDiskSpaceType, the MSI fields, the deploy names and the three IDs
-            // are left as stored.
+            // Only the fields set below are written; PackageManufacturer, PackageLanguage,
+            // PackageDPSchedule, the MSI fields, the deploy names and the three IDs are left as
+            // stored.
+            uqb.SetField(Field.PackageName.ToString(), PackageName);
+            uqb.SetField(Field.PackageVersion.ToString(), PackageVersion);
+            uqb.SetField(Field.PackageSourceFolder.ToString(), PackageSourceFolder);
+            uqb.SetField(Field.ProgramEstimatedDiskSpaceType.ToString(), ProgramEstimatedDiskSpaceType);
             uqb.SetField(Field.PackageUpdateDPOnSchedule.ToString(), PackageUpdateDPOnSchedule);
             uqb.SetField(Field.PackagePersistContent.ToString(), PackagePersistContent);
             uqb.SetField(Field.PackageDescription.ToString(), PackageDescription);
