@@ -92,9 +92,10 @@ namespace GarneRel.Core.DAL
             UpdateQueryBuilder query = new UpdateQueryBuilder();
             query.Table = String.Format("[{0}]", TableName);
 
-            // ParentItemID is not written here, so changing it on the object is never saved by
+            // ParentItemID is written here, so changing it on the object is saved by
             // Save.
             query.SetField(ReportItem.Field.ItemID.ToString(), ItemID);
+            query.SetField(ReportItem.Field.ParentItemID.ToString(), ParentItemID);
             query.SetField(ReportItem.Field.Path.ToString(), Path);
             query.SetField(ReportItem.Field.Name.ToString(), Name);
             query.SetField(ReportItem.Field.Description.ToString(), Description);
