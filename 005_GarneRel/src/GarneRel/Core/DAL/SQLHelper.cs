@@ -47,9 +47,14 @@ namespace GarneRel.Core.DAL
 
             string wcField = "YEAR(" + columnName + ")";
             string wcValue = dateValue.Year.ToString();
+            if (datepart.ToLower() == "wk")
+            {
+                wcField = "YEAR(DATEADD(day, 26 - DATEPART(isowk, " + columnName + "), " + columnName + "))";
+                wcValue = dateValue.AddDays(3 - ((int)dateValue.DayOfWeek + 6) % 7).Year.ToString();
+            }
             query.AddWhere(wcField, Comparison.Equals, wcValue);
-            // The year is also fixed, so for "wk" a date in ISO week 1 that falls in late December
-            // is compared with the calendar year of dateValue.
+            // The year is also fixed; for "wk" it is the ISO week-numbering year on both sides, so
+            // a late-December date in ISO week 1 is compared with the following year.
             if (datepart.ToLower() == "wk")
             {
                 wcField = "DATEPART(isowk, " + columnName + ")";
@@ -370,8 +375,11 @@ namespace GarneRel.Core.DAL
              {
                if (line.ToUpperInvariant().Trim() == "GO")
                {
-                 cmd.CommandText = statement;
-                 result += cmd.ExecuteNonQuery();
+                 if (statement.Trim().Length > 0)
+                 {
+                   cmd.CommandText = statement;
+                   result += cmd.ExecuteNonQuery();
+                 }
                  statement = string.Empty;
                }
                else
