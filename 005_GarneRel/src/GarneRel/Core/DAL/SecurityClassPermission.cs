@@ -42,19 +42,19 @@ namespace GarneRel.Core.DAL
             {
                 // Caching is enabled. Get all security roles from database and store them in cache
 
-                if (Caching.GetCustom("SecurityClassPermissions", HttpContext.Current.User.Identity.Name) == null)
+                if (Caching.GetCustom("SecurityClassPermissions", SecurityClassPermissionItem.TableName) == null)
                 {
                     // Rebuild cache
                     SelectQueryBuilder selectAllSecurityClassesStatement = new SelectQueryBuilder();
                     selectAllSecurityClassesStatement.SelectFromTable("[" + SecurityClassPermission.TableName + "]");
-                    Caching.AddCustom("SecurityClassPermissions", HttpContext.Current.User.Identity.Name, SecurityClassPermission.SqlHelper.ExecuteDataTable(selectAllSecurityClassesStatement.BuildQuery()));
+                    Caching.AddCustom("SecurityClassPermissions", SecurityClassPermissionItem.TableName, SecurityClassPermission.SqlHelper.ExecuteDataTable(selectAllSecurityClassesStatement.BuildQuery()));
                     allSecurityClasses = null;
                 }
 
                 if (allSecurityClasses != null)
                     return allSecurityClasses;
 
-                System.Data.DataTable cachedDataTable = (System.Data.DataTable)Caching.GetCustom("SecurityClassPermissions", HttpContext.Current.User.Identity.Name);
+                System.Data.DataTable cachedDataTable = (System.Data.DataTable)Caching.GetCustom("SecurityClassPermissions", SecurityClassPermissionItem.TableName);
 
                 foreach (System.Data.DataRow dtr in cachedDataTable.Rows)
                 {
@@ -222,7 +222,7 @@ namespace GarneRel.Core.DAL
             }
             Logging.AddNew(LogType.System, String.Format("{0} created! (System Class ID: {1} / Group: {2})", TableName, systemClassId.ToString(), groupName));
 
-            Caching.RemoveCustom("SecurityClassPermissions", HttpContext.Current.User.Identity.Name);
+            Caching.RemoveCustom("SecurityClassPermissions", SecurityClassPermissionItem.TableName);
 
             return GetItem(systemClassId, securityGroupId);
         }
@@ -366,7 +366,7 @@ namespace GarneRel.Core.DAL
             Logging.AddNew(LogType.System, String.Format("{0} {1} updated! (Group: {2} / Permissions: {3})",
                 TableName, this._Id.ToString(), groupName, this.Permissions.ToString()));
 
-            Caching.RemoveCustom("SecurityClassPermissions", HttpContext.Current.User.Identity.Name);
+            Caching.RemoveCustom("SecurityClassPermissions", SecurityClassPermissionItem.TableName);
         }
 
         /// <summary>
@@ -388,7 +388,7 @@ namespace GarneRel.Core.DAL
             }
             Logging.AddNew(LogType.System, String.Format("{0} {1} deleted! (Group: {2})", TableName, this.Id.ToString(), groupName));
 
-            Caching.RemoveCustom("SecurityClassPermissions", HttpContext.Current.User.Identity.Name);
+            Caching.RemoveCustom("SecurityClassPermissions", SecurityClassPermissionItem.TableName);
         }
 
     }
