@@ -12,13 +12,13 @@ namespace GarneRel.Core.DAL
 {
     /// <summary>
     /// Static data access for per-group permissions on object instances. When security caching is
-    /// on, the whole table is cached per user name and also parsed into a static list.
+    /// on, the whole table is cached once for all users and also parsed into a static list.
     /// </summary>
     public class SecurityInstancePermission
     {
         /// <summary>
-        /// This static list is shared by all users and requests, not kept per user. It is cleared
-        /// only when this user's cache entry is reloaded.
+        /// This static list is shared by all users and requests, like the cache entry it is parsed
+        /// from. It is cleared whenever that entry is reloaded.
         /// </summary>
         static IList<SecurityInstancePermissionItem> allSecurityInstances = null;
         #region Private Members
@@ -39,6 +39,7 @@ namespace GarneRel.Core.DAL
         /// <returns>IList</returns>
         public static IList<SecurityInstancePermissionItem> GetAll(SelectQueryBuilder selectStatement)
         {
+            bool useCache = Settings.AllowSecurityCaching && selectStatement == null;
             if (selectStatement == null)
             {
                 selectStatement = new SelectQueryBuilder();                
@@ -48,32 +49,31 @@ namespace GarneRel.Core.DAL
 
             List<SecurityInstancePermissionItem> data = new List<SecurityInstancePermissionItem>();
             DataTable dt = null;
-            if (Settings.AllowSecurityCaching)
+            if (useCache)
             {
-                // The cache entry is keyed by the current user's name, so HttpContext.Current must
-                // exist; outside a request this throws.
-                if (Caching.GetCustom("SecurityInstancePermissions", HttpContext.Current.User.Identity.Name) == null)
+                // The cache entry is keyed by the table name, so all users share it.
+                if (Caching.GetCustom("SecurityInstancePermissions", SecurityInstancePermissionItem.TableName) == null)
                 {
                     SelectQueryBuilder qb = new SelectQueryBuilder();
                     qb.SelectFromTable("[" + TableName + "]");
                     // Caches the whole table without the caller's filter. Filters are then applied
                     // in memory by the other methods.
-                    Caching.AddCustom("SecurityInstancePermissions", HttpContext.Current.User.Identity.Name, SqlHelper.ExecuteDataTable(qb.BuildQuery()));
+                    Caching.AddCustom("SecurityInstancePermissions", SecurityInstancePermissionItem.TableName, SqlHelper.ExecuteDataTable(qb.BuildQuery()));
                     // Clears the parsed list so the next step rebuilds it from the new table.
                     allSecurityInstances = null;
                 }
             }
 
-            if (Settings.AllowSecurityCaching)
+            if (useCache)
             {
-                // The static list is returned whatever the caller's selectStatement is, so with
-                // caching on the argument is ignored.
+                // The static list is returned only when the caller gave no selectStatement; a
+                // filtered call goes to the database.
                 if (allSecurityInstances != null)
                     return allSecurityInstances;
 
                 // If the cache entry was evicted between the add above and this read, dt is null
                 // and the loop throws.
-                dt = (DataTable)Caching.GetCustom("SecurityInstancePermissions", HttpContext.Current.User.Identity.Name);
+                dt = (DataTable)Caching.GetCustom("SecurityInstancePermissions", SecurityInstancePermissionItem.TableName);
                 
                 foreach (DataRow dr in dt.Rows)
                 {
@@ -299,9 +299,8 @@ namespace GarneRel.Core.DAL
             }
             Logging.AddNew(LogType.System, string.Format("{0} created! (System Class ID: {1} / Group: {2})", TableName, systemClassId.ToString(), groupName));
 
-            // Clears only the current user's cache entry; other users keep their cached copy until
-            // it expires.
-            Caching.RemoveCustom("SecurityInstancePermissions", HttpContext.Current.User.Identity.Name);
+            // Clears the shared cache entry, so every user reloads it.
+            Caching.RemoveCustom("SecurityInstancePermissions", SecurityInstancePermissionItem.TableName);
 
             // The cache was just cleared, so this lookup reloads and includes the new row.
             return GetItem(systemClassId, instanceKey, securityGroupId);
