@@ -13,8 +13,8 @@ namespace GarneRel.Core.DAL
     public class SecurityPagePermission
     {
         /// <summary>
-        /// The static list below is shared by all requests and users in the process, although the
-        /// cache it is filled from is kept per user.
+        /// The static list below is shared by all requests and users in the process, like the
+        /// cache it is filled from.
         /// </summary>
         private static SQLHelper SqlHelper = new SQLHelper(GlobalSettings.DBConnString);
         private static string TableName = SecurityPagePermissionItem.TableName;
@@ -25,6 +25,7 @@ namespace GarneRel.Core.DAL
         /// </summary>
         public static IList<SecurityPagePermissionItem> GetAll(SelectQueryBuilder selectStatement)
         {
+            bool useCache = Settings.AllowSecurityCaching && selectStatement == null;
             if (selectStatement == null)
                 selectStatement = new SelectQueryBuilder();
 
@@ -35,27 +36,26 @@ namespace GarneRel.Core.DAL
             System.Data.DataTable dt = null;
 
             // Add cache
-            if (Settings.AllowSecurityCaching)
+            if (useCache)
             {
-                // With caching on, the whole table is loaded once per user name, whatever filter
-                // the caller passed.
-                if (Caching.GetCustom("SecurityPagePermissions", HttpContext.Current.User.Identity.Name) == null)
+                // With caching on, the whole table is loaded once, shared by all users.
+                if (Caching.GetCustom("SecurityPagePermissions", SecurityPagePermissionItem.TableName) == null)
                 {
                     SelectQueryBuilder sb = new SelectQueryBuilder();
                     sb.SelectFromTable("[" + TableName + "]");
 
                     // After a fresh load the shared list is cleared so the next step rebuilds it
                     // from the new table.
-                    Caching.AddCustom("SecurityPagePermissions", HttpContext.Current.User.Identity.Name, SqlHelper.ExecuteDataTable(sb.BuildQuery()));
+                    Caching.AddCustom("SecurityPagePermissions", SecurityPagePermissionItem.TableName, SqlHelper.ExecuteDataTable(sb.BuildQuery()));
 
                     // Clear the static/global list
                     allSecurityPages = null;
                 }
             }
 
-            // While caching is on, the filter in selectStatement is ignored and every row is
-            // returned; callers filter in memory.
-            if (Settings.AllowSecurityCaching)
+            // The cached list is used only when the caller gave no selectStatement; a filtered
+            // call goes to the database.
+            if (useCache)
             {
                 // Check the global/static list, before it is populated then don't populate on every request
                 if (allSecurityPages != null)
@@ -63,7 +63,7 @@ namespace GarneRel.Core.DAL
 
                 // The cast assumes the cache entry is the DataTable added above; it is not
                 // disposed because the cache still holds it.
-                dt = (System.Data.DataTable)Caching.GetCustom("SecurityPagePermissions", HttpContext.Current.User.Identity.Name);
+                dt = (System.Data.DataTable)Caching.GetCustom("SecurityPagePermissions", SecurityPagePermissionItem.TableName);
                 foreach (System.Data.DataRow row in dt.Rows)
                 {
                     int id = int.Parse(row[SecurityPagePermissionItem.Field.ID.ToString()].ToString());
@@ -234,10 +234,8 @@ namespace GarneRel.Core.DAL
 
             Logging.AddNew(LogType.System, string.Format("{0} created! (System Page ID: {1} / Group: {2})", TableName, systemPageId.ToString(), groupName));
 
-            // Only the current user's cache entry is removed; other users keep their cached
-            // tables, and the shared static list is rebuilt only when some user's cache is
-            // reloaded.
-            Caching.RemoveCustom("SecurityPagePermissions", HttpContext.Current.User.Identity.Name);
+            // The shared cache entry is removed, so the static list is rebuilt for every user.
+            Caching.RemoveCustom("SecurityPagePermissions", SecurityPagePermissionItem.TableName);
 
             // Reading back after clearing the cache makes the lookup reload the table and include
             // the new row.
