@@ -23,7 +23,9 @@ namespace GarneRel.Core.DAL
         private static SQLHelper SqlHelper = new SQLHelper(GlobalSettings.DBConnString);
         private static String TableName = SoftwareItem.TableName;
         //Added for Telerik Filter
+        [ThreadStatic]
         private static IList<SoftwareItem> portalSoftwareFiltered = null;
+        [ThreadStatic]
         private static IList<SoftwareItem> portalSoftware = null;
         public enum SoftwareType
         {
@@ -468,7 +470,7 @@ namespace GarneRel.Core.DAL
             try
             {
 
-                // Both lists are static and shared by every caller. They are reset here and filled
+                // Both lists are static and kept per thread. They are reset here and filled
                 // in again below: portalSoftware before the filter fires, portalSoftwareFiltered
                 // by testFilter_ApplyExpressions during FireApplyCommand.
                 portalSoftwareFiltered = null;
