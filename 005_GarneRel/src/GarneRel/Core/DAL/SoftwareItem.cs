@@ -606,9 +606,10 @@ namespace GarneRel.Core.DAL
 
             try
             {
-                // This overload catches its own exceptions, logs them and returns -1, so the catch
-                // below only sees failures raised before the command runs.
-                SqlHelper.ExecuteNonQuery(cmdText, parameters.ToArray());
+                // This overload catches its own exceptions, logs them and returns -1, so a -1 result
+                // is turned into an exception here.
+                if (SqlHelper.ExecuteNonQuery(cmdText, parameters.ToArray()) == -1)
+                    throw new DataException(string.Format("Unable to update {0} {1}.", TableName, _Id));
             }
             catch (Exception e)
             {
