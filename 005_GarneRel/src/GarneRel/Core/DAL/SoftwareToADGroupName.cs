@@ -99,7 +99,7 @@ namespace GarneRel.Core.DAL
                 insertADGroup.SetField("ADGroupName", adGroupName.ToLower());
                 SoftwareToADGroupName.SqlHelper.ExecuteNonQuery(insertADGroup.BuildQuery());
                 //wait for the new insert to have happened
-                for (int i = 0; dgResults.Count < 1 && i < 25; dgResults = ADGroupName.GetByField(ADGroupNameItem.Field.ADGroupName, Comparison.Equals, adGroupName)) { ++i; System.Threading.Thread.Sleep(100); }
+                for (int i = 0; dgResults.Count < 1 && i < 25; dgResults = ADGroupName.GetByField(ADGroupNameItem.Field.ADGroupName, Comparison.Equals, adGroupName.ToLower())) { ++i; System.Threading.Thread.Sleep(100); }
 
                 dgItemID = dgResults[0].ID;
                 AddNewRelation(dgItemID, collID);
