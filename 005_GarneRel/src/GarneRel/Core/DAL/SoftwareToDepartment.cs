@@ -159,15 +159,14 @@ namespace GarneRel.Core.DAL
         #region general functions
 
         /// <summary>
-        /// Throws if the pair exists. The UPDATE has no WHERE clause, so when it runs it sets these
-        /// two values on every row of the table.
+        /// Throws if the pair exists. Otherwise inserts this pair as a new row.
         /// </summary>
         public void Save()
         {
             bool itemExists = SoftwareToDepartment.ExistsItem(this.SoftwareId, this.DepartmentId);
             if (itemExists) throw new DuplicateNameException(String.Format("{0} already exists! (SoftwareID: {1} / DepartmentID: {2})", TableName, SoftwareId.ToString(), DepartmentId.ToString()));
 
-            UpdateQueryBuilder updateStatement = new UpdateQueryBuilder();
+            InsertQueryBuilder updateStatement = new InsertQueryBuilder();
             updateStatement.Table = String.Format("[{0}]", SoftwareToDepartmentItem.TableName);
             updateStatement.SetField(SoftwareToDepartmentItem.Field.SoftwareID.ToString(), this.SoftwareId);
             updateStatement.SetField(SoftwareToDepartmentItem.Field.DepartmentID.ToString(), this.DepartmentId);
