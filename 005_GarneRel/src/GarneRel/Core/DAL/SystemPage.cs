@@ -18,8 +18,7 @@ namespace GarneRel.Core.DAL
         private static SQLHelper SqlHelper = new SQLHelper(GlobalSettings.DBConnString);
         private static string TableName = SystemPageItem.TableName;
         /// <summary>
-        /// Once set, this static list is returned on every cached call, and the edit methods never
-        /// reset it.
+        /// Once set, this static list is returned on every cached call until AddNew resets it.
         /// </summary>
         private static IList<SystemPageItem> allSystemPages = null;
         #endregion
@@ -33,9 +32,9 @@ namespace GarneRel.Core.DAL
             List<SystemPageItem> _tempList = new List<SystemPageItem>();
             DataTable oDataTable = null;
 
-            // Non-short-circuit &: the cache lookup, and so HttpContext.Current, is evaluated even
-            // when caching is off, so calls outside a request throw.
-            if (Settings.AllowCachedPages & Caching.GetCustom("SystemPages", HttpContext.Current.User.Identity.Name) == null)
+            // Short-circuit &&: the cache lookup, and so HttpContext.Current, is evaluated only
+            // when caching is on.
+            if (Settings.AllowCachedPages && Caching.GetCustom("SystemPages", HttpContext.Current.User.Identity.Name) == null)
             {
                 SelectQueryBuilder selectStatement2 = new SelectQueryBuilder();
                 selectStatement2.SelectFromTable("[" + TableName + "]");
@@ -149,11 +148,9 @@ namespace GarneRel.Core.DAL
 
                     if (maxLevels > 0)
                     {
-                        // maxLevels is decremented per child, not per level, so later siblings get
-                        // fewer levels. For example, with maxLevels 2 and three children, the
-                        // first gets depth 1, the second depth 0, and the third is not expanded.
-                        maxLevels--;
-                        IList<SystemPageItem> bItems = GetAll(item.Id, maxLevels);
+                        // Each child is expanded with one level fewer than its parent, so all
+                        // siblings get the same depth.
+                        IList<SystemPageItem> bItems = GetAll(item.Id, maxLevels - 1);
 
                         if (bItems != null && bItems.Count > 0)
                         {
@@ -181,8 +178,7 @@ namespace GarneRel.Core.DAL
 
                     if (maxLevels > 0)
                     {
-                        maxLevels--;
-                        IList<SystemPageItem> bItems = GetAll(item.Id, maxLevels);
+                        IList<SystemPageItem> bItems = GetAll(item.Id, maxLevels - 1);
 
                         if (bItems != null)
                             _tempList.AddRange(bItems);
@@ -307,6 +303,8 @@ namespace GarneRel.Core.DAL
 
             // Besides the alias, the system file must also be unique across pages.
             IList<SystemPageItem> oSystemName = GetByField(SystemPageItem.Field.SysFile, Comparison.Equals, sysFile);
+            if (Settings.AllowCachedPages)
+                oSystemName = oSystemName.Where(p => string.Equals(p.SysFile, sysFile, StringComparison.OrdinalIgnoreCase)).ToList();
             if (oSystemName.Count > 0)
                 throw new System.Data.DuplicateNameException(string.Format("{0} already exists! (System File: {1})", TableName, sysFile));
 
@@ -336,11 +334,12 @@ namespace GarneRel.Core.DAL
 
             //clear cache
             Caching.RemoveCustom("SystemPages", HttpContext.Current.User.Identity.Name);
+            allSystemPages = null;
 
             #endregion
 
-            // Under caching, the static list is not rebuilt, so this lookup can return null for
-            // the page just created.
+            // Under caching, the static list is rebuilt, so this lookup finds the page just
+            // created.
             return GetItem(alias);
         }
     }
