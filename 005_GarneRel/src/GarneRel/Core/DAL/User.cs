@@ -16,7 +16,9 @@ namespace GarneRel.Core.DAL
 		private static Telerik.Web.UI.RadGrid testGrid;
 		private static SQLHelper SqlHelper = new SQLHelper(GlobalSettings.DBConnString);
 		private static string TableName = UserItem.TableName;
+		[ThreadStatic]
 		private static IList<UserItem> portalUsersFiltered = null;
+		[ThreadStatic]
 		private static IList<UserItem> portalUsers = null;
 
 		#region Methods
@@ -242,12 +244,25 @@ namespace GarneRel.Core.DAL
 		}
 
 
+		private static UserItem GetFromUPN(string upn)
+		{
+			SelectQueryBuilder Query = new SelectQueryBuilder();
+
+			Query.AddWhere(UserItem.Field.UPN.ToString(), Comparison.Equals, upn);
+
+			IList<UserItem> Array = GetAll(Query);
+			if (Array.Count == 1)
+				return Array[0];
+			return null;
+		}
+
+
 		public static UserItem AddNew(string userPrincipalName)
 		{
 			if (userPrincipalName == "")
 				throw new ArgumentException("Missing value for parameter!", "userPrincipalName");
 
-			if (GetItemID(userPrincipalName) > 0)
+			if (GetFromUPN(userPrincipalName) != null)
 				throw new DuplicateNameException(string.Format("{0} already exists! (UPN: {1})", TableName, userPrincipalName));
 
 			InsertQueryBuilder Query = new InsertQueryBuilder();
@@ -258,7 +273,7 @@ namespace GarneRel.Core.DAL
 			SqlHelper.ExecuteNonQuery(Query.BuildQuery());
 			Logging.AddNew(LogType.System, string.Format("{0} created! (UPN: {1})", TableName, userPrincipalName));
 
-			return GetItem(userPrincipalName);
+			return GetFromUPN(userPrincipalName);
 		}
 
 		
