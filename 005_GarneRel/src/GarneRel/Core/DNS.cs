@@ -30,9 +30,8 @@ namespace GarneRel.Core
             {
                 Logging.Trace(LogLevel.Debug, "DNS", "Attempting to remove the record '" + record + "' from DNS.");
 
-                // This single options object is reused for every server. Credentials set for one
-                // server are not cleared, so a later server that has no username, or is the local
-                // machine, still connects with the earlier server's credentials.
+                // This single options object is reused for every server. Credentials are set or
+                // cleared for each server before it is contacted.
                 ConnectionOptions options = new ConnectionOptions();
                 options.EnablePrivileges = true;
                 options.Impersonation = ImpersonationLevel.Impersonate;
@@ -61,6 +60,8 @@ namespace GarneRel.Core
                             else
                             {
                                 Logging.Trace(LogLevel.Debug, "WMI", "Connecting to DNS Server '" + svr.ServerName + "' using App Pool credentials");
+                                options.Username = null;
+                                options.Password = null;
                             }
 
                             // The root\microsoftdns namespace is the DNS server's WMI provider;
