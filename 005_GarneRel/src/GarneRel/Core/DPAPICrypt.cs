@@ -34,10 +34,11 @@ namespace GarneRel.Core
 
         #region Private fields
         /// <summary>
-        /// Static, so it is shared by every caller and thread; each Encrypt/Decrypt overwrites it
-        /// just before Protect or Unprotect reads it, so calls running at the same time can pick up
-        /// each other's entropy.
+        /// Thread-static, so each thread has its own copy; each Encrypt/Decrypt overwrites it
+        /// just before Protect or Unprotect reads it on the same thread, so calls running at the
+        /// same time on other threads cannot pick up each other's entropy.
         /// </summary>
+        [ThreadStatic]
         private static byte[] s_aditionalEntropy = null;
         #endregion
 
