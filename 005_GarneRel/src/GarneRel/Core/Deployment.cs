@@ -994,10 +994,9 @@ namespace GarneRel.Core
                 {
                     foreach (IResultObject advertisement in advertisements)
                     {
-                        // The break ends the loop after the first row, so this returns at most one
-                        // deployment per collection. packageType is not used.
+                        // Every row is added, so all deployments of the collection are returned.
+                        // packageType is not used.
                         returnDictionary.Add(advertisement["AdvertisementID"].StringValue, advertisement["AdvertisementName"].StringValue);
-                        break;
                     }
                 }
 
@@ -1035,13 +1034,12 @@ namespace GarneRel.Core
                 IResultObject advertisements = connection.WqlConnection.QueryProcessor.ExecuteQuery(query);
                 if (advertisements != null)
                 {
-                    // The break keeps only the first deployment of the collection, so this
-                    // overload can match at most one deployment ID for the resource.
+                    // Every deployment of the collection is kept, so this overload can match any
+                    // of its deployment IDs for the resource.
                     foreach (IResultObject advertisement in advertisements)
                     {
                         managerDeployments.Add(advertisement["AdvertisementID"].StringValue);
                         collectionDeploymentAndName.Add(advertisement["AdvertisementID"].StringValue, advertisement["AdvertisementName"].StringValue);
-                        break;
                     }
                 }
 
