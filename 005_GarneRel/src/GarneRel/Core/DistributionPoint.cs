@@ -127,7 +127,7 @@ namespace GarneRel.Core
             {
                 connection.Connect();
                 // Package type 0 maps to SMS_Package, 4 to SMS_TaskSequencePackage and 8 to
-                // SMS_ContentPackage; any other value leaves package null.
+                // SMS_ContentPackage; any other value is logged and reported as an error.
                 var packageType = ConfigMgr.Query.GetPackageType(packageId);
                 IResultObject package = null;
                 switch (packageType)
@@ -141,6 +141,9 @@ namespace GarneRel.Core
                     case 8:
                         package = connection.WqlConnection.GetInstance("SMS_ContentPackage.PackageID='" + EscapeWql(packageId) + "'");
                         break;
+                    default:
+                        Logging.AddNew(LogType.Distribution, "Error in DistributionPoint.UpdateDistributionPoint. Error: Unsupported package type " + packageType, LogLevel.Error, LogUser);
+                        throw new Exception("Failed to update distribution point. Error: Unsupported package type " + packageType);
                 }
                 package.ExecuteMethod("RefreshPkgSource", null);
             }
@@ -185,7 +188,7 @@ namespace GarneRel.Core
                     // This method takes a single PackageID string, unlike AddPackages and
                     // RemoveTargetedPackages, which take an array named PackageIDs.
                     paramaters["PackageID"] = packageId;
-                    iresultObject.ExecuteMethod("ReDistributePackage ", paramaters);
+                    iresultObject.ExecuteMethod("ReDistributePackage", paramaters);
                 }
             }
             catch (SmsException ex)
