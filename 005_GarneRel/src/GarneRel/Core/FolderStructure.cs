@@ -251,9 +251,9 @@ namespace GarneRel.Core
                 {
                     val = Path.GetFileName(folder);
                     // Takes the text between the first and last underscore, e.g. "Win7_EN_R2"
-                    // gives "EN" and "A_B_C_R1" gives "B_C". A name with one underscore gives an
-                    // empty string. A name with no underscore makes Substring throw, and nothing
-                    // here catches it.
+                    // gives "EN" and "A_B_C_R1" gives "B_C". Names with fewer than two
+                    // underscores are skipped.
+                    if (val.IndexOf("_") == val.LastIndexOf("_")) continue;
                     val = val.Substring(val.IndexOf("_")+1, val.LastIndexOf("_") - val.IndexOf("_") - 1);
                     if (!this.ExistsInList(dtbl, "FolderName", val))
                     {
