@@ -185,6 +185,7 @@ namespace GarneRel.Core
 
             if (string.IsNullOrEmpty(_ScriptName)) _ScriptName = "ShowSystemMessage";
             _page.ClientScript.RegisterStartupScript(typeof(string), _ScriptName, script);
+            _ScriptName = "";
         }
 
         public void ShowRadAlert(string message)
@@ -198,11 +199,12 @@ namespace GarneRel.Core
         public void ShowRadAlert(string title, string message, RadAlertIconType iconType)
         {
             title = title.Replace("\\", "\\\\");
+            title = title.Replace("'", "\\'");
             message = message.Replace("\\", "\\\\");
             message = message.Replace("'", "\\'");
 
+            message = message.Replace("\r\n", "<br />");
             message = message.Replace("\n", "<br />");
-            message = message.Replace(Environment.NewLine, "<br />");
 
             int rowCount = message.Length / 75;
             int foundAt = 0;
