@@ -933,11 +933,11 @@ namespace GarneRel.Core
                     restultList = SWList;
                 }
 
-                // Super admins get the RBAC-narrowed list, so even they are limited by scope when
-                // RBAC is on.
+                // Super admins get the full list, so they are not limited by scope when RBAC is
+                // on.
                 if (Security.IsPortalSuperAdmin())
                 {
-                    list = restultList;
+                    list = SWList;
                 }
                 else
                 {
