@@ -187,16 +187,21 @@ namespace GarneRel.Core
                 WebRequest objRequest = System.Net.WebRequest.Create(url);
                 WebResponse objResponse = objRequest.GetResponse();
                 Stream sResponse = objResponse.GetResponseStream();
-                // The response is decoded as UTF-7 whatever the server declares. Changing this
-                // changes how non-ASCII bytes in the fetched page come out.
-                Encoding encode = System.Text.Encoding.GetEncoding("utf-7");
-                StreamReader strmResponse = new StreamReader(sResponse, encode);
+                // The response is decoded with the charset the server declares, else as UTF-8
+                // unless a byte order mark says otherwise. Changing this changes how non-ASCII
+                // bytes in the fetched page come out.
+                Encoding encode = System.Text.Encoding.UTF8;
+                HttpWebResponse httpResponse = objResponse as HttpWebResponse;
+                if (httpResponse != null && httpResponse.ContentType != null && httpResponse.ContentType.IndexOf("charset=", StringComparison.OrdinalIgnoreCase) >= 0)
+                    encode = System.Text.Encoding.GetEncoding(httpResponse.CharacterSet.Trim('"'));
+                StreamReader strmResponse = new StreamReader(sResponse, encode, true);
 
                 string htmlbody;
                 htmlbody = "";
-                while (strmResponse.Peek() > -1)
+                string line;
+                while ((line = strmResponse.ReadLine()) != null)
                 {
-                    htmlbody = htmlbody + strmResponse.ReadLine() + "\n";
+                    htmlbody = htmlbody + line + "\n";
                 }
                 return htmlbody;
             }
