@@ -14,7 +14,7 @@ namespace GarneRel.Core.Platform.Extensions
             string endpoint = Settings.PlatformEndPoint;
 
             if (string.IsNullOrEmpty(endpoint))
-                endpoint = page.Request.Url.Scheme + "://" + page.Request.Url.Authority +
+                endpoint = page.Request.Url.Scheme + "://localhost:" + page.Request.ServerVariables["SERVER_PORT"] +
                     page.Request.ApplicationPath?.TrimEnd('/') + "/platform/api";
 
             var context = new global::ConfigMgr.TickerClient.ServiceClients.Action.Container(new Uri(endpoint));
