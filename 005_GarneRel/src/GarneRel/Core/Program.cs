@@ -186,6 +186,7 @@ namespace GarneRel.Core
                 wmiProgram["Comment"].StringValue = comment;
                 wmiProgram["CommandLine"].StringValue = "PkgGUID=" + virtualPackageGUID + ":VersionGUID=" + virtualVersionGUID;
                 wmiProgram["ProgramFlags"].LongValue = Core.Settings.VirtualProgramFlags;
+                wmiProgram.Put();
 
                 Logging.AddNew(LogType.Distribution, "The virtual program ('" + packageID + "'/'" + programName + "') has been created.", LogLevel.Information);
             }
