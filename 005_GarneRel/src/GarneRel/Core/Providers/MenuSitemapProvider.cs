@@ -18,9 +18,9 @@ namespace GarneRel.Core.Providers
         private const string _cacheDependencyKey = "PortalMenuSiteMapProviderCacheDependency";
         private SiteMapNode _rootNode = null;
         /// <summary>
-        /// Shared by all instances and assigned only in Initialize, so groups created later are not
-        /// seen until re-initialization. GetSiteMapNode iterates it for every allowed page, so it
-        /// must be non-null by then.
+        /// Shared by all instances and assigned in Initialize, or at build time if that load failed,
+        /// so groups created later are not seen until re-initialization. GetSiteMapNode iterates it
+        /// for every allowed page, so it must be non-null by then.
         /// </summary>
         private static IList<DAL.SecurityGroupItem> allSecurityGroups = null;
 
@@ -59,16 +59,16 @@ namespace GarneRel.Core.Providers
 
         public override SiteMapNode BuildSiteMap()
         {
-            // Checked before taking the lock, so any caller on any thread arriving mid-build gets
-            // null instead of waiting.
-            if (_building)
-                return null;
-
-            if (_rootNode != null)
-                return _rootNode;
-
             lock (this)
             {
+                // Checked inside the lock, so other threads wait for a build in progress; only a
+                // re-entrant call on the building thread gets null.
+                if (_building)
+                    return null;
+
+                if (_rootNode != null)
+                    return _rootNode;
+
                 Stopwatch stopwatch = new Stopwatch();
                 stopwatch.Start();
 
@@ -78,6 +78,9 @@ namespace GarneRel.Core.Providers
 
                     // Remove any existing nodes from a previous BuildSiteMap...
                     base.Clear();
+
+                    if (allSecurityGroups == null)
+                        allSecurityGroups = DAL.SecurityGroup.GetAll();
 
                     DAL.SystemPageItem rootPageItem = null;
                     try
