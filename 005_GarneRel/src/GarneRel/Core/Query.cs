@@ -111,14 +111,20 @@ namespace GarneRel.Core
         }
 
         /// <summary>
-        /// Builds SQL authentication by string concatenation, so a ';' in any argument changes the
-        /// connection string.
+        /// Builds SQL authentication with SqlConnectionStringBuilder, so each argument stays a
+        /// single value in the connection string.
         /// </summary>
         public static bool TestDatabaseConnection(string sqlServer, string database, string username, string password)
         {
             try
             {
-                string cs = "Server=" + sqlServer + ";Database=" + database + ";uid=" + username + ";pwd=" + password + ";Application Name=WebConsole;";
+                SqlConnectionStringBuilder csb = new SqlConnectionStringBuilder();
+                csb.DataSource = sqlServer ?? "";
+                csb.InitialCatalog = database ?? "";
+                csb.UserID = username ?? "";
+                csb.Password = password ?? "";
+                csb.ApplicationName = "WebConsole";
+                string cs = csb.ConnectionString;
                 
                 // Use a temporary connection, do not use the one from AppDataContext
                 // because it is created and insured to be valid
