@@ -208,7 +208,7 @@ namespace GarneRel.Core
                         int result = 0;
                         int.TryParse(item.InstanceKey, out result);
                         RemoteToolItem item2 = RemoteTool.GetItem(result);
-                        if (!list.Contains(item2.Id))
+                        if (item2 != null && !list.Contains(item2.Id))
                         {
                             list.Add(item2.Id);
                         }
@@ -941,7 +941,7 @@ namespace GarneRel.Core
                             bool state = false;
                             // A cached false goes on to the next role instead of returning, so
                             // every role in the list is still tried before the answer is false.
-                            if (_roleState.TryGetValue(System.Web.HttpContext.Current.User.Identity.Name + "|" + str, out state))
+                            if (TryGetRoleState(System.Web.HttpContext.Current.User.Identity.Name + "|" + str, out state))
                             {
                                 Logging.Trace(LogLevel.Debug, "IsInRole for " + System.Web.HttpContext.Current.User.Identity.Name + " (" + str + "): Cached entry returned " + state.ToString());
                                 if (state)
@@ -952,10 +952,9 @@ namespace GarneRel.Core
                             Logging.Trace(LogLevel.Debug, "IsInRole for " + System.Web.HttpContext.Current.User.Identity.Name + " (" + str + "): httpcontext IsInRole returned " + isInRole.ToString());
                             // The cache key is the identity name, a "|" and the role string as
                             // given, untrimmed, while the check itself uses the trimmed role; so
-                            // "A; B" and "A;B" produce separate entries for B. Add throws if the
-                            // key already exists, and the catch below then turns that into a false
-                            // result.
-                            _roleState.Add(System.Web.HttpContext.Current.User.Identity.Name + "|" + str, isInRole);
+                            // "A; B" and "A;B" produce separate entries for B. An existing entry
+                            // for the key is overwritten.
+                            SetRoleState(System.Web.HttpContext.Current.User.Identity.Name + "|" + str, isInRole);
                             if (isInRole)
                             {
                                 Logging.Trace(LogLevel.Information, System.Web.HttpContext.Current.User.Identity.Name + " is member of " + str);
@@ -971,7 +970,7 @@ namespace GarneRel.Core
                             bool state = false;
 
                             System.Security.Principal.WindowsPrincipal userData = new System.Security.Principal.WindowsPrincipal( System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity );
-                            if (_roleState.TryGetValue(userData.Identity.Name + "|" + str, out state))
+                            if (TryGetRoleState(userData.Identity.Name + "|" + str, out state))
                             {
                                 Logging.Trace(LogLevel.Debug, "IsInRole for " + userData.Identity.Name + " (" + str + "): Cached entry returned " + state.ToString());
                                 if (state)
@@ -982,7 +981,7 @@ namespace GarneRel.Core
                             Logging.Trace(LogLevel.Debug, "IsInRole for " + userData.Identity.Name + " (" + str + "): ServiceSecurityContext IsInRole returned " + isInRole.ToString());
                             // Keyed on the WCF caller's Windows identity name, in the same cache
                             // used for web users.
-                            _roleState.Add(userData.Identity.Name + "|" + str, isInRole);
+                            SetRoleState(userData.Identity.Name + "|" + str, isInRole);
                             if (isInRole)
                             {
                                 Logging.Trace(LogLevel.Information, userData.Identity.Name + " is member of " + str);
@@ -996,11 +995,23 @@ namespace GarneRel.Core
             }
             catch (Exception ex)
             {
-                // Any failure, including a failed role lookup or a duplicate cache key, is logged
+                // Any failure, including a failed role lookup, is logged
                 // and read as "not a member", so permission checks fall back to denial.
                 Logging.Trace(LogLevel.Debug, "IsInRoles failed. " + ex.Message);
                 return false;
             }
+        }
+
+        private static bool TryGetRoleState(string key, out bool state)
+        {
+            lock (_roleState)
+                return _roleState.TryGetValue(key, out state);
+        }
+
+        private static void SetRoleState(string key, bool state)
+        {
+            lock (_roleState)
+                _roleState[key] = state;
         }
 
         private static bool IsInRolesNew(string[] Roles)
@@ -1167,9 +1178,11 @@ namespace GarneRel.Core
         {
             if (!IsPortalSuperAdmin())
             {
-                // GetPageAreas is not null-checked here, unlike in HasAccessToLandingPage.
-                bool showArea = GlobalSettings.GetPageAreas().Any(x => x.Area == context);
-                if (!showArea) HttpContext.Current.Response.Redirect("/pages/dashboard/index.aspx");
+                // With no page areas at all, the user is sent to the default page marked as
+                // denied, as HasAccessToLandingPage does.
+                var pageareas = GlobalSettings.GetPageAreas();
+                bool showArea = pageareas != null && pageareas.Any(x => x.Area == context);
+                if (!showArea) HttpContext.Current.Response.Redirect(pageareas == null ? "/default.aspx?action=denied" : "/pages/dashboard/index.aspx");
             }
         }
 
@@ -1177,7 +1190,8 @@ namespace GarneRel.Core
         {
             if (!IsPortalSuperAdmin())
             {
-                bool showArea = GlobalSettings.GetPageAreas().Any(x => x.Area == feature);
+                var pageareas = GlobalSettings.GetPageAreas();
+                bool showArea = pageareas != null && pageareas.Any(x => x.Area == feature);
                 return showArea;
             }
             else
