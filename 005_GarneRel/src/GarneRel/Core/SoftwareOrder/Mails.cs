@@ -67,13 +67,15 @@ namespace GarneRel.Core.SoftwareOrder
 
             // Setup AD connection
             PrincipalContext pc = null;
-            // This branch only writes a log line. The code below reads domainItem.UserName whether
-            // or not the domain was found, so an unregistered domain throws there.
+            // This branch only writes a log line. When the domain was not found, no directory
+            // lookup is made and the portal database is used instead.
             if (domainItem != null)
                 Logging.AddNew(LogType.SoftwareOrder, "Domain is registered in database.", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
             else Logging.AddNew(LogType.SoftwareOrder, "Domain is not registered in database.", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
             // Does the domain have setup credentials for use with AD principal?
-            if (domainItem.UserName != string.Empty)
+            if (domainItem == null)
+                pc = null;
+            else if (domainItem.UserName != string.Empty)
             {
                 Logging.AddNew(LogType.SoftwareOrder, "Using registered domain credentials. Username: " + domainItem.UserName, LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                 try
@@ -109,7 +111,7 @@ namespace GarneRel.Core.SoftwareOrder
                 Logging.AddNew(LogType.SoftwareOrder, "Retrieving identity for the user '" + username + "' in AD using passed PrincipalContext object.", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                 // The lookup uses only the part after the backslash, against the context of the
                 // user's own domain.
-                user = UserPrincipal.FindByIdentity(pc, username);
+                user = pc != null ? UserPrincipal.FindByIdentity(pc, username) : null;
             }
             catch (Exception ex)
             {
@@ -162,7 +164,9 @@ namespace GarneRel.Core.SoftwareOrder
             pc = null;
             // This is the same domain setup as for the ordering user, but the credentials are not
             // validated and there is no try/catch around it.
-            if (domainItem.UserName != string.Empty)
+            if (domainItem == null)
+                pc = null;
+            else if (domainItem.UserName != string.Empty)
             {
                 Logging.AddNew(LogType.SoftwareOrder, "Using registered domain credentials (Approver). Username: " + domainItem.UserName, LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                 pc = new PrincipalContext(ContextType.Domain, domainItem.Name, domainItem.UserName, DPAPICrypt.Decrypt(domainItem.UserPwd));
@@ -174,7 +178,7 @@ namespace GarneRel.Core.SoftwareOrder
             }
 
             // Find details on approver
-            UserPrincipal approver = UserPrincipal.FindByIdentity(pc, username);
+            UserPrincipal approver = pc != null ? UserPrincipal.FindByIdentity(pc, username) : null;
             if (approver != null)
             {
                 Logging.AddNew(LogType.SoftwareOrder, "AD principal for approver username: " + username + " found, getting AD properties.", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
@@ -198,12 +202,13 @@ namespace GarneRel.Core.SoftwareOrder
             {
                 // Get ADUser object from Portal DB instead
                 ADUserItem adUser = ADUser.GetItem(orderUserName); // Here we use username in DOMAIN\USERNAME format
-                // When neither the directory nor the database knows the user, userMail stays
-                // empty. The Email assigned here goes to an object that is never read again.
+                // When neither the directory nor the database knows the user, the system address
+                // is used as the sender.
                 if (adUser == null) // Could not be found in Portal DB either
                 {
                     adUser = new ADUserItem(Guid.Empty, "", "", orderUserName, "", "");
                     adUser.Email = Settings.SoftwareOrderSystemEmail;
+                    userMail = adUser.Email;
                     userFullName = "";
                 }
                 else
@@ -212,6 +217,7 @@ namespace GarneRel.Core.SoftwareOrder
                     // example, "" + " " + "Smith" gives "Smith".
                     userFullName = (adUser.FirstName + " " + adUser.LastName).Trim();
                     userPhone = adUser.Phone;
+                    userMail = adUser.Email;
                 }
             }
             if (approver == null)
@@ -222,13 +228,15 @@ namespace GarneRel.Core.SoftwareOrder
                 {
                     adUser = new ADUserItem(Guid.Empty, "", "", approverUserName, "", "");
                     adUser.Email = Settings.SoftwareOrderAdminEmail;
+                    approverMail = adUser.Email;
                     // This fallback name appears in the greeting of the request mail. approverMail
-                    // is still the empty string here.
+                    // is the admin address here.
                     approverFullName = "Software Order Administrator";
                 }
                 else
                 {
                     approverFullName = (adUser.FirstName + " " + adUser.LastName).Trim();
+                    approverMail = adUser.Email;
                 }
             }
 
@@ -379,16 +387,18 @@ namespace GarneRel.Core.SoftwareOrder
 
             // Setup AD connection
             PrincipalContext pc = null;
-            // An unregistered domain makes domainItem null, and this line then throws a
-            // NullReferenceException.
-            if (domainItem.UserName != string.Empty) // Use pass credentials
+            // An unregistered domain makes domainItem null, and the directory lookup is then
+            // skipped.
+            if (domainItem == null)
+                pc = null;
+            else if (domainItem.UserName != string.Empty) // Use pass credentials
             {
                 pc = new PrincipalContext(ContextType.Domain, domainItem.Name, domainItem.UserName, DPAPICrypt.Decrypt(domainItem.UserPwd));
             } 
             else pc = new PrincipalContext(ContextType.Domain, domainItem.Name); // Use the app pool identity
 
             // Find details on ordering user
-            UserPrincipal user = UserPrincipal.FindByIdentity(pc, username);
+            UserPrincipal user = pc != null ? UserPrincipal.FindByIdentity(pc, username) : null;
             if (user != null)
             {
                 userFullName = user.DisplayName;
@@ -421,14 +431,16 @@ namespace GarneRel.Core.SoftwareOrder
 
             // Setup AD connection
             pc = null;
-            if (domainItem.UserName != string.Empty) // Use pass credentials
+            if (domainItem == null)
+                pc = null;
+            else if (domainItem.UserName != string.Empty) // Use pass credentials
             {
                 pc = new PrincipalContext(ContextType.Domain, domainItem.Name, domainItem.UserName, DPAPICrypt.Decrypt(domainItem.UserPwd));
             }
             else pc = new PrincipalContext(ContextType.Domain, domainItem.Name); // Use the app pool identity
 
             // Find details on approver
-            UserPrincipal approver = UserPrincipal.FindByIdentity(pc, username);
+            UserPrincipal approver = pc != null ? UserPrincipal.FindByIdentity(pc, username) : null;
             if (approver != null)
             {
                 approverFullName = approver.DisplayName;
@@ -461,6 +473,7 @@ namespace GarneRel.Core.SoftwareOrder
                 else
                 {
                     userFullName = (adUser.FirstName + " " + adUser.LastName).Trim();
+                    userMail = adUser.Email;
                 }
             }
             if (approver == null)
@@ -470,14 +483,16 @@ namespace GarneRel.Core.SoftwareOrder
                 if (adUser == null) // Could not be found in Portal DB either
                 {
                     adUser = new ADUserItem(Guid.Empty, "", "", approverUserName, "", "");
-                    // The Email set here is never read, so the sender stays empty when the
-                    // approver is unknown.
+                    // With no record in either place, the system address is used as the
+                    // sender.
                     adUser.Email = Settings.SoftwareOrderSystemEmail;
+                    approverMail = adUser.Email;
                     approverFullName = "Software Order System";
                 }
                 else
                 {
                     approverFullName = (adUser.FirstName + " " + adUser.LastName).Trim();
+                    approverMail = adUser.Email;
                 }
             }
 
