@@ -285,12 +285,14 @@ namespace GarneRel.Core
 
                 // Returns empty when creation failed, because errors are logged there and not
                 // rethrown.
+                string existingID = string.Empty;
+                try { existingID = GetTaskSequenceID(myTS.TaskSequenceName); } catch (Exception) { }
                 TaskSequenceID = CreateTaskSequencePackage(myTS, "OSD Task Sequences");
 
                 ///
                 /// Only add steps if the TaskSequencePackage is created
                 /// 
-                if (TaskSequenceID != string.Empty)
+                if (TaskSequenceID != string.Empty && String.IsNullOrEmpty(existingID))
                 {
                     Logging.AddNew(LogType.TaskSequence, "Base Task Sequence Package '" + myTS.TaskSequenceName + "' with PackageID " + TaskSequenceID + " was created, now adding steps.", LogLevel.Information, logUser);
 
@@ -547,7 +549,7 @@ namespace GarneRel.Core
 
                         //4.b - Partition Disk 0 - Step B
                         ts = new TaskSequence();
-                        Logging.AddNew(LogType.TaskSequence, "Adding 'Partition Disk 0 - UEFI' step. DiskIndex = 0, DiskType = Dynamic, GPTBootDisk = true, PartitionStyle = GPT.", LogLevel.Debug, logUser);
+                        Logging.AddNew(LogType.TaskSequence, "Adding 'Partition Disk 0 - UEFI' step. DiskIndex = 0, DiskType = Basic, GPTBootDisk = true, PartitionStyle = GPT.", LogLevel.Debug, logUser);
                         // The same variable is reused for the UEFI step; the BIOS settings were
                         // already sent to the server.
                         partition_Disk0StepA = new PartitionDiskSettings();
@@ -557,7 +559,7 @@ namespace GarneRel.Core
                                                                            "Unified Extensible Firmware Interface (UEFI)-based computers. This step will not run for BIOS-based computers.";
                         partition_Disk0StepA.Enabled = true;
                         partition_Disk0StepA.DiskIndex = 0;
-                        partition_Disk0StepA.DiskType = PartitionDiskType.DYNAMIC;
+                        partition_Disk0StepA.DiskType = PartitionDiskType.BASIC;
                         partition_Disk0StepA.GPTBootDisk = true;
                         partition_Disk0StepA.PartitionStyle = PartitionDiskStyle.GPT;
                         partition_Disk0StepA.Partitions = new List<PartitionSettings>();
@@ -668,9 +670,9 @@ namespace GarneRel.Core
                         group_ApplyWindowsSettings.ContinueOnError = false;
                         group_ApplyWindowsSettings.Description = "Actions to apply Windows settings";
                         group_ApplyWindowsSettings.Enabled = true;
-                        // The computer name and time zone come from the server running this
-                        // portal, not from the target device.
-                        group_ApplyWindowsSettings.ComputerName = System.Environment.MachineName;
+                        // The computer name is left empty so the device supplies its own; the
+                        // time zone comes from the server running this portal.
+                        group_ApplyWindowsSettings.ComputerName = string.Empty;
                         group_ApplyWindowsSettings.RegisteredUserName = myTS.OrganizationUserName;
                         group_ApplyWindowsSettings.RegisteredOrgName = myTS.Organization;
                         group_ApplyWindowsSettings.ProductKey = myTS.WindowsProductKey;
