@@ -429,6 +429,7 @@ namespace GarneRel.Core.Threads
                                         // When the site server is itself the central site, the
                                         // site server delete is skipped and only the central site
                                         // delete below runs.
+                                        bool _nameMatched = true;
                                         if (_centralSiteServer.ToLower() != _siteServer.ToLower())
                                         {
                                             // get WMI ResourceID
@@ -448,23 +449,27 @@ namespace GarneRel.Core.Threads
                                             else
                                             {
                                                 Logging.AddNew(LogType.Computer, "Got resource ID " + _cTDeleteItem.ResourceID.ToString() + " with the name '" + _wmiComputerName + "', but it does not match the requested computer name '" + computerName + "'. Will not delete.", LogLevel.Warning, logUser);
+                                                _nameMatched = false;
                                             }
                                         }
 
-                                        // This step runs for every item, including those whose
-                                        // name check failed above. It deletes by the stored
-                                        // ResourceID on the ConfigMgr_Server setting, not on the
-                                        // server found in the query.
-                                        Logging.AddNew(LogType.Computer, "Deleting '" + _cTDeleteItem.Name + "' (ID " + _cTDeleteItem.ResourceID + ") from Central Site (" + _centralSiteServer + ").", LogLevel.Information, logUser);
-                                        try
+                                        // This step runs only for items whose name check did not
+                                        // fail above, and only when a single central site is known.
+                                        // It deletes by the stored ResourceID on the ConfigMgr_Server
+                                        // setting, not on the server found in the query.
+                                        if (_nameMatched && _centralSiteServer != string.Empty)
                                         {
-                                            _computerSys = new Computer(Settings.ConfigMgr_Server);
-                                            _computerSys.logUser = logUser;
-                                            _computerSys.DeleteComputer((uint)int.Parse(_cTDeleteItem.ResourceID));
-                                        }
-                                        catch (Exception ex)
-                                        {
-                                            Logging.AddNew(LogType.Computer, "Error deleting computer '" + computerName + "' on Central Site " + _centralSiteServer + ". " + ex.Message, LogLevel.Error, logUser);
+                                            Logging.AddNew(LogType.Computer, "Deleting '" + _cTDeleteItem.Name + "' (ID " + _cTDeleteItem.ResourceID + ") from Central Site (" + _centralSiteServer + ").", LogLevel.Information, logUser);
+                                            try
+                                            {
+                                                _computerSys = new Computer(Settings.ConfigMgr_Server);
+                                                _computerSys.logUser = logUser;
+                                                _computerSys.DeleteComputer((uint)int.Parse(_cTDeleteItem.ResourceID));
+                                            }
+                                            catch (Exception ex)
+                                            {
+                                                Logging.AddNew(LogType.Computer, "Error deleting computer '" + computerName + "' on Central Site " + _centralSiteServer + ". " + ex.Message, LogLevel.Error, logUser);
+                                            }
                                         }
                                     }
                                     catch (Exception ex)
