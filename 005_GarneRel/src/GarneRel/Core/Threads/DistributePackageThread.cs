@@ -535,8 +535,8 @@ namespace GarneRel.Core.Threads
 					    }
 				    }
 
-				    // A WMI rerun runs once for each targeted device, but every call passes
-				    // this.clientName, not the device in the loop.
+				    // A WMI rerun runs once for each targeted device, and each call passes
+				    // the device in the loop.
 				    if (rerunAdvertisement && Settings.ConfigMgr_RerunMethod == "WMI")
 				    {
 					    string packageType = "Package";
@@ -551,7 +551,7 @@ namespace GarneRel.Core.Threads
 						    _eventMsg += "Rerunning deployment on local computer" + Environment.NewLine;
 						    try
 						    {
-							    distribution.RerunAdvertisement(this.clientName, packageName, programName, packageType);
+							    distribution.RerunAdvertisement(assignmentDevice, packageName, programName, packageType);
 						    }
 						    catch (Exception ex)
 						    {
@@ -633,9 +633,8 @@ namespace GarneRel.Core.Threads
                 try
                 {
                     resourceType = dataRow["ResourceType"].ToString();
-                    // Only "system" counts as a device here, and "computer" falls to users, unlike
-                    // Distribute.
-                    if (resourceType.ToLower() == "system")
+                    // "computer" and "system" both count as devices here, as in Distribute.
+                    if (resourceType.ToLower() == "computer" | resourceType.ToLower() == "system")
                     {
                         containsSystem = true;
                         onlyClientNames.Add(dataRow["Name"].ToString());
@@ -777,9 +776,8 @@ namespace GarneRel.Core.Threads
                 {
                     if (Settings.UseWQLQueries)
                     {
-                        // packageName and programName are not set by the constructor used for
-                        // cloning. The Trim call here throws if they are null.
-                        _eventMsg += "Updating ListOf WQL rule for collection: " + packageName.Trim() + " " + programName + Environment.NewLine;
+                        // The collection name is read from the collection row.
+                        _eventMsg += "Updating ListOf WQL rule for collection: " + collRow["CollectionName"].ToString() + Environment.NewLine;
                         collection.AddComputerToListOfWQL(collRow["CollectionID"].ToString(), clientName);
                     }
                     else
@@ -1010,9 +1008,8 @@ namespace GarneRel.Core.Threads
 				string packageDisplayName = string.Empty;
 				string parentCollectionID = string.Empty;
 
-				// This prefix test is case-sensitive, and an empty prefix matches every name,
-				// because StartsWith("") is true. It is unlike the test in Distribute.
-				if (package.StartsWith(Settings.TaskSequencePrefix))
+				// This prefix test is case-sensitive, and an empty prefix matches no name.
+				if (Settings.TaskSequencePrefix != "" && package.StartsWith(Settings.TaskSequencePrefix))
 				{
 					packageDisplayName = package;
 					parentCollectionID = collection.GetCollectionID(packageDisplayName + " " + program);
@@ -1060,7 +1057,7 @@ namespace GarneRel.Core.Threads
                 uint deploymentType = Settings.AdvertisementFlags;
                 uint userRemoteClientType = Settings.AdvertisementRemoteClientFlags;
 
-				if (package.StartsWith(Settings.TaskSequencePrefix))
+				if (Settings.TaskSequencePrefix != "" && package.StartsWith(Settings.TaskSequencePrefix))
 				{
 					deploymentType = Settings.TSAdvertisementFlags;
 					userRemoteClientType = Settings.TSAdvertisementRemoteClientFlags;
@@ -1080,7 +1077,7 @@ namespace GarneRel.Core.Threads
 				if (!advertisement.ExistsDeployment(packageDisplayName + " " + program + "_Scheduled_" + scheduleTime))
 				{
 					string strAdvID = string.Empty;
-					if (packageName.StartsWith(Settings.TaskSequencePrefix))
+					if (Settings.TaskSequencePrefix != "" && packageName.StartsWith(Settings.TaskSequencePrefix))
 					{
 						_eventMsg = _eventMsg + "Creating Task Sequence deployment." + Environment.NewLine;
 						// Task sequence deployments pass "*" as the program name instead of
