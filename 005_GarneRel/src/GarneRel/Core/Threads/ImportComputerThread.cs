@@ -96,6 +96,7 @@ namespace GarneRel.Core.Threads
         {
             try
             {
+                string ruleName = WMIComputerName(ResourceID);
                 Connect();
                 IResultObject mycollection = WQLConn.GetInstance("SMS_Collection.CollectionID='" + EscapeWql(CollectionID) + "'");
 
@@ -105,7 +106,7 @@ namespace GarneRel.Core.Threads
                 directRule["ResourceID"].LongValue = ResourceID;
                 // The rule name is the machine name looked up by resource ID. It is an empty
                 // string if that lookup fails or finds nothing.
-                directRule["RuleName"].StringValue = WMIComputerName(ResourceID);
+                directRule["RuleName"].StringValue = ruleName;
 
                 Dictionary<string, object> inArgsAddCR = new Dictionary<string, object>();
                 inArgsAddCR.Add("collectionRule", directRule);
@@ -369,7 +370,7 @@ namespace GarneRel.Core.Threads
                                 {
                                     // The lookup is re-run on every pass because a newly imported
                                     // machine may not be visible by MAC yet.
-                                    resourceID = WMIComputerIDByMACAddress(aComputer.MacAddress);
+                                    resourceID = WMIComputerIDByMACAddress(aComputer.MacAddress == null ? null : aComputer.MacAddress.Replace("-", ":"));
                                     if (resourceID != 0)
                                     {
                                         if (Settings.UseWQLQueries)
