@@ -113,11 +113,9 @@ namespace GarneRel.Core.Threads
                     int rootNodeID = 0;
                     if (Settings.PackageRootFolderID > 0)
                     {
-                        // Only the last segment of the configured path is used, so
-                        // "Software/Packages" gives a folder named "Packages" created directly
-                        // under the top level (parent 0).
-                        string rootFolderName = Settings.PackageRootFolder.Split('/').Last();
-                        rootNodeID = CreatePackageFolder(rootFolderName, 2, 0);
+                        // The configured root folder ID is used directly, so nested root
+                        // folder paths such as "Software/Packages" are honoured.
+                        rootNodeID = Settings.PackageRootFolderID;
                     }
 
 
@@ -334,7 +332,7 @@ namespace GarneRel.Core.Threads
                     // duplicating it.
                     SoftwareItem swPackage = Software.GetItemByPackageID(packageID);
 
-                    if (swPackage == null && cmPackage != null && ExistingPackage)
+                    if (swPackage == null)
                     {
                         swPackage = Software.GetItem(generalTemplateItem.PackageName);
                     }
