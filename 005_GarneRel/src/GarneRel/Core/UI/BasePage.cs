@@ -559,7 +559,7 @@ namespace GarneRel.Core.UI
 
     public class CollectionFiltering : GridTemplateColumn
     {
-        private static DataTable _dtCollections = new DataTable();
+        private DataTable _dtCollections = new DataTable();
 
         public DataTable GetAllCollections()
         {
@@ -621,17 +621,20 @@ namespace GarneRel.Core.UI
 
     public class SubCollectionFiltering : GridTemplateColumn
     {
-        private static DataTable _dtSubCollections = new DataTable();
+        private DataTable _dtSubCollections = new DataTable();
+        private string _subCollectionsFor;
 
         public DataTable GetSubCollections()
         {
-            if (_dtSubCollections.Columns.Count == 0)
-            {
-                string collectionName;
+            string collectionName;
 
-                // determine ID of the collection
-                GridColumn collCol = Owner.Columns.FindByDataField("CollectionName");
-                collectionName = collCol.CurrentFilterValue;
+            // determine ID of the collection
+            GridColumn collCol = Owner.Columns.FindByDataField("CollectionName");
+            collectionName = collCol.CurrentFilterValue;
+
+            if (_dtSubCollections.Columns.Count == 0 || collectionName != _subCollectionsFor)
+            {
+                _subCollectionsFor = collectionName;
                 
                 if (GlobalSettings.IsConfigMgr2012Plus())
                 {
