@@ -265,6 +265,7 @@ namespace GarneRel.Core
             catch (Exception crm)
             {
                 Logging.AddNew(LogType.Distribution, "Error in VirtualApp.CopyFiles. Error: " + crm.Message, LogLevel.Error);
+                throw;
             }
         }
 
