@@ -137,7 +137,7 @@ namespace GarneRel.Core
                     Logging.Trace(LogLevel.Debug, "WMI", "No domain passed along the username, using App Pool account for the WMI connection.");
 
                 // Setup the ManagementScope
-                ManagementScope scope = new ManagementScope("\\\\" + ipAddress + "\\root", options);
+                ManagementScope scope = new ManagementScope("\\\\" + ipAddress + "\\root\\cimv2", options);
 
                 // The inner catch wraps the connect error with the IP address; the outer catch
                 // then logs it and turns it into an empty result.
