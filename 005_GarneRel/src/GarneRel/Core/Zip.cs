@@ -39,7 +39,7 @@ namespace GarneRel.Core
         /// </summary>
         public static void UnZip(string zipFile, string destination)
         {
-            using (Stream fs = File.Open(zipFile, FileMode.Open))
+            using (Stream fs = File.Open(zipFile, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 using (ZipArchive archive = new ZipArchive(fs))
                 {
@@ -120,12 +120,17 @@ namespace GarneRel.Core
                 var writefilestream = new FileStream(filePath, FileMode.Create, FileAccess.Write);
 
                 var buffer = new Byte[entry.Length];
-                // A single Read is not guaranteed to fill the buffer, so any unread tail stays
-                // zero yet is still written, because the write uses buffer.Length. The (int) cast
+                // A single Read is not guaranteed to fill the buffer, so reads repeat until it is
+                // full or the stream ends, and only the bytes read are written. The (int) cast
                 // also limits an entry to 2 GB.
-                int length = readstream.Read(buffer, 0, (int)entry.Length);
+                int length = 0;
+                int read;
+                while (length < buffer.Length && (read = readstream.Read(buffer, length, (int)entry.Length - length)) > 0)
+                {
+                    length += read;
+                }
 
-                writefilestream.Write(buffer, 0, buffer.Length);
+                writefilestream.Write(buffer, 0, length);
 
                 readstream.Close();
                 writefilestream.Close();
