@@ -96,8 +96,8 @@ namespace CALLEMEX.Controls
             // Must run after autoinsert is built, because the script embeds it as it stands at
             // this point.
             this.RegisterScript();
-            this.TextBoxMaskedInput.Attributes.Add("onfocus", "Validate();");
-            this.TextBoxMaskedInput.Attributes.Add("onkeypress", "Validate();");
+            this.TextBoxMaskedInput.Attributes.Add("onfocus", "Validate" + this.TextBoxMaskedInput.ClientID + "();");
+            this.TextBoxMaskedInput.Attributes.Add("onkeypress", "Validate" + this.TextBoxMaskedInput.ClientID + "();");
         }
         public string Text
         {
@@ -113,30 +113,31 @@ namespace CALLEMEX.Controls
         private void RegisterScript()
         {
             ClientScriptManager clientScript = this.Page.ClientScript;
-            // The script blocks are keyed per page, so with several instances on one page only the
-            // first control's ClientID and mask are emitted.
-            if (!clientScript.IsClientScriptBlockRegistered("clientScriptValidate"))
+            // The script blocks are keyed per control, so each instance on a page emits its own
+            // ClientID and mask.
+            string id = this.TextBoxMaskedInput.ClientID;
+            if (!clientScript.IsClientScriptBlockRegistered(this.GetType(), "clientScriptValidate" + id))
             {
                 string text = "<script type=\"Text/JavaScript\">";
-                text += " function Validate()";
+                text += " function Validate" + id + "()";
                 text += " {";
                 // The one-millisecond delay lets the keypress land in the field before the value
                 // length is checked.
-                text += "  setTimeout(\"reallyValidate('" + this.TextBoxMaskedInput.ClientID + "');\", 1);";
+                text += "  setTimeout(\"reallyValidate" + id + "('" + id + "');\", 1);";
                 text += " }";
                 text += "</script>";
-                clientScript.RegisterClientScriptBlock(this.GetType(), "clientScriptValidate", text);
+                clientScript.RegisterClientScriptBlock(this.GetType(), "clientScriptValidate" + id, text);
             }
-            if (!clientScript.IsClientScriptBlockRegistered("clientScriptReallyValidate"))
+            if (!clientScript.IsClientScriptBlockRegistered(this.GetType(), "clientScriptReallyValidate" + id))
             {
                 string text = "<script type=\"Text/JavaScript\">";
-                text += " function reallyValidate(id)";
+                text += " function reallyValidate" + id + "(id)";
                 text += " {";
                 text += "  var control = document.getElementById(id);";
                 text += this.autoinsert;
                 text += " }";
                 text += "</script>";
-                clientScript.RegisterClientScriptBlock(this.GetType(), "clientScriptReallyValidate", text);
+                clientScript.RegisterClientScriptBlock(this.GetType(), "clientScriptReallyValidate" + id, text);
             }
         }
 
