@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Web;
 
 namespace GarneRel.UI.Controls
@@ -21,16 +22,31 @@ namespace GarneRel.UI.Controls
             if (!File.Exists(serverPath)) return;
 
             //  Open the requested PNG file
-            Bitmap png = new Bitmap(serverPath, true);
-
-            //  Convert to icon bitmap
-            Icon me = Icon.FromHandle(png.GetHicon());
-
-            //  Write the values to the output stream
-            MemoryStream memory = new MemoryStream();
-            me.Save(memory);
-            memory.WriteTo(context.Response.OutputStream);
+            using (Bitmap png = new Bitmap(serverPath, true))
+            {
+                //  Convert to icon bitmap
+                IntPtr hIcon = png.GetHicon();
+                try
+                {
+                    using (Icon me = Icon.FromHandle(hIcon))
+                    //  Write the values to the output stream
+                    using (MemoryStream memory = new MemoryStream())
+                    {
+                        me.Save(memory);
+                        memory.WriteTo(context.Response.OutputStream);
+                    }
+                }
+                finally
+                {
+                    // user32 exists only on Windows; elsewhere the handle is not a Win32 icon.
+                    if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                        DestroyIcon(hIcon);
+                }
+            }
         }
+
+        [DllImport("user32.dll", SetLastError = true)]
+        private static extern bool DestroyIcon(IntPtr hIcon);
 
 
         public bool IsReusable
