@@ -73,7 +73,7 @@ namespace GarneRel.UI.Controls
 
         public override bool SupportsFiltering()
         {
-            return false;
+            return true;
         }
     }
 }
