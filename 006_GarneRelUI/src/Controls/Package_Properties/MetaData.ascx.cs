@@ -11,9 +11,9 @@ namespace GarneRel.UI.Controls.Package_Properties
 
         private int packageId = 0;
         /// <summary>
-        /// Static, so it is shared by every request and user of the application.
+        /// Held per control instance, so each request keeps its own list.
         /// </summary>
-        private static IList<MetaDataItem> linkedMeta = null;
+        private IList<MetaDataItem> linkedMeta = null;
 
         #endregion Variables
 
