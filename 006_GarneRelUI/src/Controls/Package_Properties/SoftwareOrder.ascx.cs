@@ -304,6 +304,12 @@ namespace GarneRel.UI.Controls.Package_Properties
                             domaincontroller = domaincontroller + "." + domain.Name;
                         ctx = new PrincipalContext(ContextType.Domain, domaincontroller, domain.UserName, pwd);
                     }
+                    else
+                    {
+                        if (!domaincontroller.Contains("."))
+                            domaincontroller = domaincontroller + "." + domain.Name;
+                        ctx = new PrincipalContext(ContextType.Domain, domaincontroller);
+                    }
 
 
 
@@ -312,7 +318,7 @@ namespace GarneRel.UI.Controls.Package_Properties
                 {
                     // An unconfigured domain falls back to a context built from the signed-in
                     // identity, with no explicit credentials.
-                    string tmpDomain = this.Page.User.Identity.Name.Substring(this.Page.User.Identity.Name.LastIndexOf(@"\") + 1);
+                    string tmpDomain = this.Page.User.Identity.Name.Substring(0, this.Page.User.Identity.Name.IndexOf(@"\"));
                     domaincontroller = Core.AD.GetDomainControllerFromDomain(tmpDomain,tmpDomain,string.Empty,string.Empty);
                     if (!domaincontroller.Contains("."))
                         domaincontroller = domaincontroller + "." + tmpDomain;
