@@ -2,6 +2,7 @@ using System;
 using System.Web.UI;
 using System.Web.SessionState;
 using System.Configuration;
+using System.Web.Configuration;
 using Telerik.Web.UI;
 using GarneRel.Core;
 using System.Web.UI.WebControls;
@@ -321,20 +322,23 @@ namespace GarneRel.UI.Controls
             {
                 if(GlobalSettings.UseDatabaseConfiguration)
                 {
-                    ConfigurationManager.AppSettings["SQLServerName"] = this.TextBoxServer.Text;
-                    ConfigurationManager.AppSettings["SQLDatabaseName"] = this.TextBoxDatabase.Text;
-                    ConfigurationManager.AppSettings["SQLAuthenticationMode"] = this.RadComboAuthMode.SelectedItem.Value;
-                    ConfigurationManager.AppSettings["SQLUserName"] = this.TextBoxUsername.Text;
+                    System.Configuration.Configuration config = WebConfigurationManager.OpenWebConfiguration("~");
+                    SetAppSetting(config, "SQLServerName", this.TextBoxServer.Text);
+                    SetAppSetting(config, "SQLDatabaseName", this.TextBoxDatabase.Text);
+                    SetAppSetting(config, "SQLAuthenticationMode", this.RadComboAuthMode.SelectedItem.Value);
+                    SetAppSetting(config, "SQLUserName", this.TextBoxUsername.Text);
                     // Precedence: a newly typed password, then the one confirmed by the connection
                     // test, then empty. Without a username the password is always cleared.
                     if (this.TextBoxPassword.Text != "")
-                        ConfigurationManager.AppSettings["SQLPassword"] = DPAPICrypt.Encrypt(this.TextBoxPassword.Text);
+                        SetAppSetting(config, "SQLPassword", DPAPICrypt.Encrypt(this.TextBoxPassword.Text));
                     else if (!string.IsNullOrEmpty(this.HiddenFieldPwd.Value))
-                        ConfigurationManager.AppSettings["SQLPassword"] = this.HiddenFieldPwd.Value;
+                        SetAppSetting(config, "SQLPassword", this.HiddenFieldPwd.Value);
                     else
-                        ConfigurationManager.AppSettings["SQLPassword"] = string.Empty;
+                        SetAppSetting(config, "SQLPassword", string.Empty);
                     if (this.TextBoxUsername.Text == string.Empty)
-                        ConfigurationManager.AppSettings["SQLPassword"] = string.Empty;
+                        SetAppSetting(config, "SQLPassword", string.Empty);
+                    config.Save(ConfigurationSaveMode.Modified);
+                    ConfigurationManager.RefreshSection("appSettings");
                 }
                 else
                 {
@@ -464,6 +468,14 @@ namespace GarneRel.UI.Controls
             {
                 return "";
             }
+        }
+
+        private static void SetAppSetting(System.Configuration.Configuration config, string key, string value)
+        {
+            if (config.AppSettings.Settings[key] == null)
+                config.AppSettings.Settings.Add(key, value);
+            else
+                config.AppSettings.Settings[key].Value = value;
         }
 
         public void SetBtnTextConnection(bool visible)
