@@ -72,7 +72,7 @@ namespace GarneRel.UI.Controls.Wizards.Views
                 // A value with no matching radio item is ignored and the current selection stays
                 // as it is.
                 var item = RadioButtonListPackagePrestagedContent.Items.FindByValue(value.ToString());
-                if (item != null) item.Selected = true;
+                if (item != null) { RadioButtonListPackagePrestagedContent.ClearSelection(); item.Selected = true; }
             }
         }
 
@@ -93,10 +93,10 @@ namespace GarneRel.UI.Controls.Wizards.Views
             set
             {
                 // Run this only after DataBind; FindItemByValue returns null for a name that is
-                // not in the bound list, and the call then throws.
+                // not in the bound list, and that name is then skipped.
                 value.ForEach(delegate(string s)
                 {
-                    if (!string.IsNullOrEmpty(s))
+                    if (!string.IsNullOrEmpty(s) && RadComboBoxDP.FindItemByValue(s) != null)
                         RadComboBoxDP.FindItemByValue(s).Checked = true;
                 });
             }
@@ -109,7 +109,7 @@ namespace GarneRel.UI.Controls.Wizards.Views
             {
                 value.ForEach(delegate(string s)
                 {
-                    if (!string.IsNullOrEmpty(s))
+                    if (!string.IsNullOrEmpty(s) && RadComboBoxDPGroups.FindItemByValue(s) != null)
                         RadComboBoxDPGroups.FindItemByValue(s).Checked = true;
                 });
             }
