@@ -116,7 +116,7 @@ namespace GarneRel.UI.Dialogs
             if (includeTaskSequence) RadTreeViewCollection.Nodes.Add(rtOperatingSystemRoot);
         }
 
-        private static Int32 currentObjectType = 0;
+        private Int32 currentObjectType = 0;
 
         private void AddRootCollections(RadTreeNode currentNode, Int32 objectType)
         {
@@ -181,6 +181,7 @@ namespace GarneRel.UI.Dialogs
                 case "RootOverview":
                     break;
                 default:
+                    Int32.TryParse(e.Node.Category, out currentObjectType);
                     if (!e.Node.ImageUrl.EndsWith("diversity_16.png") & !e.Node.ImageUrl.EndsWith("directive_board2_16.png"))
                     {
                         GetCollectionsOrFolders(e.Node, currentObjectType);
