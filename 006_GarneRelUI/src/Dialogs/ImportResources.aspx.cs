@@ -116,7 +116,14 @@ namespace GarneRel.UI.Dialogs
 
         protected void RadButtonSubmit_Click(object sender, EventArgs e)
         {
-            LoadComputerNames();
+            try
+            {
+                LoadComputerNames();
+            }
+            catch (Exception)
+            {
+                return;
+            }
             GUI.CloseRadWindow(Page);
         }
     
@@ -154,6 +161,7 @@ namespace GarneRel.UI.Dialogs
             catch (Exception ex)
             {
                 gui.ShowNotification(ex.Message, GUI.RadAlertIconType.Error, Page);
+                throw;
             }
             finally
             {
