@@ -25,7 +25,7 @@ namespace GarneRel.UI.Dialogs
             if (string.IsNullOrEmpty(label))
                 label = "Permission Flag";
 
-            this.LabelPermissionFlag.Text = label;
+            this.LabelPermissionFlag.Text = HttpUtility.HtmlEncode(label);
 
             if (!this.Page.IsPostBack)
             {
