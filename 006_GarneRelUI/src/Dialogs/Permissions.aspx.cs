@@ -88,6 +88,8 @@ namespace GarneRel.UI.Dialogs
                         SystemClassItem i = SystemClass.GetItem(securityTypeId);
                         if (i != null)
                         {
+                            CheckAccess(i.Id);
+
                             //  Set the name of the instance
                             name = i.Name;
 
