@@ -62,9 +62,9 @@ namespace GarneRel.UI
             {
                 if (path.ToLower().StartsWith(item.Key.ToLower()))
                 {
-                    // Replace is case-sensitive, so a prefix that matched only case-insensitively
+                    // Mapping is case-sensitive, so a prefix that matched only case-insensitively
                     // is left unmapped, and that request is then rejected by IsInsideFolder.
-                    itemPath = path.Replace(item.Key, item.Value).Replace("/", @"\");
+                    itemPath = (path.StartsWith(item.Key, StringComparison.Ordinal) ? item.Value + path.Substring(item.Key.Length) : path).Replace("/", @"\");
                     basePath = item.Value;
                     break;
                 }
@@ -97,7 +97,7 @@ namespace GarneRel.UI
             }
 
             // write the binary data
-            Context.Response.WriteFile(itemPath);
+            WriteFile(itemPath, MimeMapping.GetMimeMapping(itemPath), Context.Response);
 
         }
 
