@@ -98,7 +98,8 @@ namespace GarneRel.UI.Pages.Distribution
                                             computerpackagesMetadata.AddPackages(softwareItem, GarneRel.Core.DAL.MetaData.ListEntry.GetListEntries(packageMeta, softwareItem.Id, softwareItem.PackageId));
 
                                             // Add software
-                                            computerList.Add(computerpackagesMetadata);
+                                            if (!computerList.Contains(computerpackagesMetadata))
+                                                computerList.Add(computerpackagesMetadata);
                                             
                                             string packageName = ConfigMgr.Query.GetPackageFullName(softwareItem.PackageId);
 
