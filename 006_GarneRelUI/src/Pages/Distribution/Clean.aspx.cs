@@ -32,6 +32,7 @@ namespace GarneRel.UI.Pages.Distribution
             // Read on every request, after LoadData, because NeedDataSource uses it on postbacks
             // too.
             if (!string.IsNullOrEmpty(Request.QueryString["name"])) name = Request.QueryString["name"].ToString();
+            if (IsPostBack && !string.IsNullOrEmpty(RadComboBoxComputers.Text)) name = RadComboBoxComputers.Text;
         }
 
         private void LoadData()
@@ -101,6 +102,7 @@ namespace GarneRel.UI.Pages.Distribution
 
         protected void RadComboBoxComputers_SelectedIndexChanged(object sender, RadComboBoxSelectedIndexChangedEventArgs e)
         {
+            if (!string.IsNullOrEmpty(e.Text)) name = e.Text;
             RadGridPackages.Rebind();
         }
 
