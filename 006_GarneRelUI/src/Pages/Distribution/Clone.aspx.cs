@@ -146,7 +146,7 @@ namespace GarneRel.UI.Pages.Distribution
                 foreach (GridDataItem item in RadGridDestinationPackages.Items)
                 {
                     var chkRow = item.FindControl("CheckBoxPackage") as CheckBox;
-                    chkRow.Checked = (!chkRow.Checked && ((CheckBox)sender).Checked);
+                    chkRow.Checked = ((CheckBox)sender).Checked;
                 }
             }
 
