@@ -92,6 +92,12 @@ namespace GarneRel.UI.Pages.Distribution {
             RadGridDeploymentStatus.DataSource = summary;
         }
 
+        // A grid cell's text as a query string value. An empty cell holds "&nbsp;", which gives
+        // an empty value.
+        private static string QueryValue(string cellText) {
+            return HttpUtility.UrlEncode(cellText == "&nbsp;" ? string.Empty : cellText);
+        }
+
         protected void RadGridDeploymentStatus_OnItemCommand(object sender, GridCommandEventArgs e) {
             GridDataItem dataItem = e.Item as GridDataItem;
 
@@ -118,12 +124,12 @@ namespace GarneRel.UI.Pages.Distribution {
                         case 1: // User
                             if (GarneRel.Core.Security.IsPortalSuperAdmin() || GarneRel.Core.GlobalSettings.GetPageAreas().Any(x => x.Area == "BrowseUsers")) {
                                 Response.Redirect(string.Format("/pages/lists/users.aspx?collectionName={0}&collectionId={1}&policyModelID={2}&deploymentID={3}&deploymentSoftware={4}&deploymentDate={5}&deploymentStatus={6}&deploymentIntent={7}",
-                                    dataItem["CollectionName"].Text,
-                                    dataItem["collectionId"].Text,
-                                    dataItem["PolicyModelID"].Text,
-                                    dataItem["DeploymentID"].Text,
-                                    dataItem["SoftwareName"].Text,
-                                    dataItem["SummarizationTime"].Text,
+                                    QueryValue(dataItem["CollectionName"].Text),
+                                    QueryValue(dataItem["collectionId"].Text),
+                                    QueryValue(dataItem["PolicyModelID"].Text),
+                                    QueryValue(dataItem["DeploymentID"].Text),
+                                    QueryValue(dataItem["SoftwareName"].Text),
+                                    QueryValue(dataItem["SummarizationTime"].Text),
                                     status,
                                     dataItem["FeatureTypeString"].Text
                                     ));
@@ -134,12 +140,12 @@ namespace GarneRel.UI.Pages.Distribution {
                         default:    // Device
                             if (GarneRel.Core.Security.IsPortalSuperAdmin() || GarneRel.Core.GlobalSettings.GetPageAreas().Any(x => x.Area == "BrowseComputers")) {
                                 Response.Redirect(string.Format("/pages/lists/computers.aspx?collectionName={0}&collectionId={1}&policyModelID={2}&deploymentID={3}&deploymentSoftware={4}&deploymentDate={5}&deploymentStatus={6}&deploymentIntent={7}",
-                                    dataItem["CollectionName"].Text,
-                                    dataItem["collectionId"].Text,
-                                    dataItem["PolicyModelID"].Text,
-                                    dataItem["DeploymentID"].Text,
-                                    dataItem["SoftwareName"].Text,
-                                    dataItem["SummarizationTime"].Text,
+                                    QueryValue(dataItem["CollectionName"].Text),
+                                    QueryValue(dataItem["collectionId"].Text),
+                                    QueryValue(dataItem["PolicyModelID"].Text),
+                                    QueryValue(dataItem["DeploymentID"].Text),
+                                    QueryValue(dataItem["SoftwareName"].Text),
+                                    QueryValue(dataItem["SummarizationTime"].Text),
                                     status,
                                     dataItem["FeatureTypeString"].Text
                                     ));
@@ -152,10 +158,10 @@ namespace GarneRel.UI.Pages.Distribution {
                 else if (e.CommandName.ToLower().StartsWith("software", StringComparison.InvariantCultureIgnoreCase)) {
                     if (GarneRel.Core.Security.IsPortalSuperAdmin() || GarneRel.Core.GlobalSettings.GetPageAreas().Any(x => x.Area == "BrowseSoftware")) {
                         Response.Redirect(string.Format("/pages/lists/software.aspx?ci_id={0}&packageId={1}&deploymentSoftware={2}&deploymentDate={3}",
-                        dataItem["CI_ID"].Text,
-                        dataItem["packageID"].Text,
-                        dataItem["SoftwareName"].Text,
-                        dataItem["SummarizationTime"].Text
+                        QueryValue(dataItem["CI_ID"].Text),
+                        QueryValue(dataItem["packageID"].Text),
+                        QueryValue(dataItem["SoftwareName"].Text),
+                        QueryValue(dataItem["SummarizationTime"].Text)
                         ));
                     }
                     else
