@@ -130,7 +130,7 @@ namespace GarneRel.UI.Pages.Distribution
 
                 // When a type filter is set outside demand deployment and does not match the query
                 // type, the grid is emptied and the method returns before any caching.
-                if ((filterType != null || !string.IsNullOrEmpty(filterType)) && RadioButtonListDeploymentMethod.SelectedValue !="demand") 
+                if ((filterType != null && !string.IsNullOrEmpty(filterType)) && RadioButtonListDeploymentMethod.SelectedValue !="demand") 
                 {
                     if (currentQueryType != filterType)
                     {
@@ -355,6 +355,10 @@ namespace GarneRel.UI.Pages.Distribution
             if (hasLimitingCollection)
             {
                 allResources = limitingCollectionResources;
+                if (RadComboBoxDeploymentScopes.SelectedIndex > 0)
+                {
+                    Caching.AddCustom("DSResources", Page.User.Identity.Name, allResources);
+                }
                 Caching.AddCustom("allDistributionResources", Page.User.Identity.Name, allResources);
             }
         }
