@@ -314,8 +314,8 @@ namespace GarneRel.UI.Pages.Distribution
         /// <summary>
         /// Validates the request, builds the package and resource tables, applies the per-group
         /// limits for users who are not super admins, then starts the deployment on a background
-        /// thread. It returns true even when no thread is started because the run condition further
-        /// down is not met.
+        /// thread. It returns true even when no thread is started because no deployment type is
+        /// stored.
         /// </summary>
         public bool DistributeSoftware()
         {
@@ -445,10 +445,9 @@ namespace GarneRel.UI.Pages.Distribution
                     }
                 }
 
-                // A collection with packages, or any computer or user, starts the deployment. A
-                // deployment made only of groups, or only of a policy refresh against a
-                // collection, passes validation but starts nothing.
-                if ((dtSW.Rows.Count > 0 && !string.IsNullOrEmpty(collectionId)) | (dtClientsToUpdate.Rows.Count > 0))
+                // A collection with packages or a policy refresh, or any computer, user or group,
+                // starts the deployment.
+                if (((dtSW.Rows.Count > 0 | RadCheckBoxRefreshPolicy.Checked) && !string.IsNullOrEmpty(collectionId)) | (dtClientsToUpdate.Rows.Count > 0) | (adGroupList.Count > 0))
                 {
                     DistributePackageThread dpt = null;
 
