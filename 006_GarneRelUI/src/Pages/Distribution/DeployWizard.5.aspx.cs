@@ -569,9 +569,9 @@ namespace GarneRel.UI.Pages.Distribution
         {
             RadTreeViewCollections.Nodes.Clear();
 
-            // The tree always starts from the device root node, even when the collection type is
-            // "user". Only the object type and the hidden field follow the selection.
-            GetRootCollections(true);
+            // The tree starts from the device root node for "device" and from the user root node
+            // otherwise. The object type and the hidden field follow the same selection.
+            GetRootCollections(RadComboBoxCollectionType.SelectedValue == "device");
 
             // Only the root node, add folders
             if (RadTreeViewCollections.Nodes.Count == 1)
