@@ -166,8 +166,8 @@ namespace GarneRel.UI.Pages.Distribution
 
         protected void Page_Init(object sender, EventArgs e)
         {
-            // Default of -1 is kept only for portal super admins, whose limits are never looked
-            // up.
+            // Default of -1 is kept for portal super admins, whose limits are never looked
+            // up, and for users none of whose groups sets the limit.
             Session["ResourceDeploymentLimitAmount"] = "-1";
             Session["SoftwareDeploymentLimitAmount"] = "-1";
 
@@ -188,14 +188,16 @@ namespace GarneRel.UI.Pages.Distribution
                                             select groupPermissionItem.Value).ToList();
 
                 // With several security groups, the smallest value wins, so the strictest group
-                // sets the limit. Min() throws InvalidOperationException if none of the user's
-                // groups has this permission. For example, groups granting 50 and 10 give a limit
+                // sets the limit. If none of the user's groups has this permission, the default
+                // is kept. For example, groups granting 50 and 10 give a limit
                 // of 10.
-                Session["ResourceDeploymentLimitAmount"] = resourceLimits.Min();
+                if (resourceLimits.Count > 0)
+                    Session["ResourceDeploymentLimitAmount"] = resourceLimits.Min();
                 // The value comes from the "PackageDeploymentLimitAmount" permission but is stored
                 // under the "SoftwareDeploymentLimitAmount" session key. Code reading the session
-                // must use this key. Min() throws here too when the list is empty.
-                Session["SoftwareDeploymentLimitAmount"] = softwareLimits.Min();
+                // must use this key. The default is kept here too when the list is empty.
+                if (softwareLimits.Count > 0)
+                    Session["SoftwareDeploymentLimitAmount"] = softwareLimits.Min();
             }
 
 
