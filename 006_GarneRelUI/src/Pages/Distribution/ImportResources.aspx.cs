@@ -42,8 +42,7 @@ namespace GarneRel.UI.Pages.Distribution
                     if (lineOfText != "")
                     {
                         // Quotes are stripped before splitting. The columns are split with the
-                        // separator selected before this line's own separator is detected below.
-                        LoadColumns(lineOfText.Replace("\"", ""));
+                        // separator detected from this line below.
                         if (lineOfText.Contains(";"))
                         {
                             RadComboBoxItem item = RadComboBoxFieldSep.FindItemByValue(";");
@@ -54,6 +53,7 @@ namespace GarneRel.UI.Pages.Distribution
                             RadComboBoxItem item = RadComboBoxFieldSep.FindItemByValue(",");
                             if (item != null) item.Selected = true;
                         }
+                        LoadColumns(lineOfText.Replace("\"", ""));
                         break;
                     }
                     i++;
@@ -137,10 +137,10 @@ namespace GarneRel.UI.Pages.Distribution
                     {
                         if (lineOfText != "")
                         {
-                            // Throws when a row has fewer fields than the chosen column index. The
-                            // catch below then keeps the names read so far.
+                            // A row with fewer fields than the chosen column index gives no name
+                            // and is skipped.
                             string computerName = GetComputerName(lineOfText.Replace("\"", ""));
-                            if (!list.Contains(computerName.ToLower()))
+                            if (computerName != null && !list.Contains(computerName.ToLower()))
                             {
                                 list.Add(computerName.ToLower());
                             }
@@ -187,7 +187,7 @@ namespace GarneRel.UI.Pages.Distribution
             char delimiter = char.Parse(RadComboBoxFieldSep.SelectedValue); 
             string[] substrings = line.Split(delimiter);
             int nameID = int.Parse(RadComboBoxNameColumn.SelectedValue);
-            return substrings[nameID];
+            return nameID < substrings.Length ? substrings[nameID] : null;
         }
 
         protected void RadWizardImport_NextButtonClick(object sender, WizardEventArgs e)
