@@ -100,6 +100,11 @@ namespace GarneRel.UI.Pages
             return Request.Cookies[name] != null;
         }
 
+        private string ErrorDetail(string value)
+        {
+            return Context.IsDebuggingEnabled ? HttpUtility.HtmlEncode(value) : string.Empty;
+        }
+
         protected void Application_BeginRequest(object sender, EventArgs e)
         {
             var url = HttpContext.Current.Request.Url.PathAndQuery;
@@ -157,21 +162,22 @@ namespace GarneRel.UI.Pages
             Response.Write("<p style='font-size:9pt;font-family: verdana, arial, helvetica, sans-serif'>");
             Response.Write("<h3>Technical information</h3>\n");
             Response.Write("<table style='border:1px solid green;border-collapse:collapse;'><tr>\n");
+            Trace.TraceError(exc.ToString());
             if (exc.InnerException != null)
             {
-                Response.Write("<td style='border:1px solid grey;'>Message</p></td><td style='border:1px solid grey;'>" + exc.InnerException.Message + "</td></tr>");
-                Response.Write("<td style='border:1px solid grey;'><p>Source</p></td><td style='border:1px solid grey;'>" + exc.InnerException.Source + "</td></tr>");
-                Response.Write("<td style='border:1px solid grey;'><p>StackTrace</p></td><td style='width:700px;border:1px solid grey;'>" + exc.InnerException.StackTrace + "</td></tr>");
+                Response.Write("<td style='border:1px solid grey;'>Message</p></td><td style='border:1px solid grey;'>" + ErrorDetail(exc.InnerException.Message) + "</td></tr>");
+                Response.Write("<td style='border:1px solid grey;'><p>Source</p></td><td style='border:1px solid grey;'>" + ErrorDetail(exc.InnerException.Source) + "</td></tr>");
+                Response.Write("<td style='border:1px solid grey;'><p>StackTrace</p></td><td style='width:700px;border:1px solid grey;'>" + ErrorDetail(exc.InnerException.StackTrace) + "</td></tr>");
                 if (exc.InnerException.InnerException != null)
                 {
-                    Response.Write("<td style='border:1px solid grey;'><p>InnerException</p></td><td style='border:1px solid grey;'>" + exc.InnerException.InnerException.Message + "</td></tr>");
+                    Response.Write("<td style='border:1px solid grey;'><p>InnerException</p></td><td style='border:1px solid grey;'>" + ErrorDetail(exc.InnerException.InnerException.Message) + "</td></tr>");
                 }
             }
             else
             {
-                Response.Write("<td style='border:1px solid grey;'>Message</p></td><td style='border:1px solid grey;'>" + exc.Message + "</td></tr>");
-                Response.Write("<td style='border:1px solid grey;'><p>Source</p></td><td style='border:1px solid grey;'>" + exc.Source + "</td></tr>");
-                Response.Write("<td style='border:1px solid grey;'><p>StackTrace</p></td><td style='width:700px;border:1px solid grey;'>" + exc.StackTrace + "</td></tr>");
+                Response.Write("<td style='border:1px solid grey;'>Message</p></td><td style='border:1px solid grey;'>" + ErrorDetail(exc.Message) + "</td></tr>");
+                Response.Write("<td style='border:1px solid grey;'><p>Source</p></td><td style='border:1px solid grey;'>" + ErrorDetail(exc.Source) + "</td></tr>");
+                Response.Write("<td style='border:1px solid grey;'><p>StackTrace</p></td><td style='width:700px;border:1px solid grey;'>" + ErrorDetail(exc.StackTrace) + "</td></tr>");
             }
             Response.Write("</table>\n");
             Response.Write("</p>\n");
