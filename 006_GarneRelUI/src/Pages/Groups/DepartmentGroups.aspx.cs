@@ -60,7 +60,7 @@ namespace GarneRel.UI.Pages.Groups
         {
             if (RadTreeView1.SelectedNode != null)
             {
-                var department = Core.DAL.Department.GetItem(RadTreeView1.SelectedNode.Text);
+                var department = Core.DAL.Department.GetItem(DepartmentName(RadTreeView1.SelectedNode));
                 if (department != null)
                 {
                     var computers = Core.DAL.Computer.GetFromDepartmentId(department.Id);
@@ -94,6 +94,8 @@ namespace GarneRel.UI.Pages.Groups
                     clickedNode.Nodes.Add(newNode);
                     clickedNode.Expanded = true;
                     
+                    // Keep the department name before the count suffix changes the display text.
+                    if (clickedNode.Attributes["Name"] == null) clickedNode.Attributes["Name"] = clickedNode.Text;
                     // update 'unread-count' if the pattern is present
                     if (Regex.IsMatch(clickedNode.Text, unreadPattern))
                     {
@@ -111,10 +113,9 @@ namespace GarneRel.UI.Pages.Groups
                     startNodeInEditMode(newNode.Value);
                     break;
                 case "Delete":
-                    // The department is looked up by the node's display text, so a count suffix
-                    // appended during "NewFolder" in this request would make the lookup miss. When
-                    // it misses, nothing is deleted and the node stays.
-                    var deptMember = Core.DAL.Department.GetItem(clickedNode.Text);
+                    // The department is looked up by the node's stored name, or its display text
+                    // when none is stored. When it misses, nothing is deleted and the node stays.
+                    var deptMember = Core.DAL.Department.GetItem(DepartmentName(clickedNode));
                     if (deptMember != null)
                     {
                         deptMember.Delete();
@@ -122,6 +123,11 @@ namespace GarneRel.UI.Pages.Groups
                     }
                     break;
             }
+        }
+
+        private string DepartmentName(RadTreeNode node)
+        {
+            return node.Attributes["Name"] ?? node.Text;
         }
 
         private void startNodeInEditMode(string nodeValue)
@@ -142,7 +148,7 @@ namespace GarneRel.UI.Pages.Groups
             {
                 // Looked up by the old text, before the node is renamed. If no department matches,
                 // the null dereference is caught and reported like any other save failure.
-                var dept = Core.DAL.Department.GetItem(e.Node.Text);
+                var dept = Core.DAL.Department.GetItem(DepartmentName(e.Node));
                 dept.Name = e.Text;
                 dept.Save();
             }
@@ -153,6 +159,7 @@ namespace GarneRel.UI.Pages.Groups
             }
             // Runs only after a successful save. On failure the node keeps its previous text.
             e.Node.Text = e.Text;
+            if (e.Node.Attributes["Name"] != null) e.Node.Attributes["Name"] = e.Text;
         }
 
         private void LoadRadWindowControl()
