@@ -692,7 +692,12 @@ namespace GarneRel.UI.Pages.Lists
                 NameGenerator ng = new NameGenerator();
                 string generatedName = ng.GetComputerName(templateId, true);
 
-                if (generatedName != "")
+                if (generatedName == null)
+                {
+                    gui.ShowNotification("Last number in series has been used.", Core.GUI.RadAlertIconType.Warning, this.Page);
+                    return false;
+                }
+                else if (generatedName != "")
                 {
                     name = generatedName;
                 }
