@@ -221,7 +221,9 @@ namespace GarneRel.UI.Pages.Lists
 
                 if (!string.IsNullOrEmpty(eventTarget) && eventTarget.StartsWith("$$RadMenu1_"))
                 {
-                    RadMenu1_Action(eventTarget.Substring(eventTarget.IndexOf("_") + 1), (eventArgument == "true") ? true : false);
+                    string menuValue = eventTarget.Substring(eventTarget.IndexOf("_") + 1);
+                    if (IsMenuActionPermitted(menuValue))
+                        RadMenu1_Action(menuValue, (eventArgument == "true") ? true : false);
                 }                
 
                 if (RadComboBoxViews != null)
@@ -822,6 +824,7 @@ namespace GarneRel.UI.Pages.Lists
                                 {
                                     Logging.Trace(LogLevel.Debug, "Computer View", "Security Group '" + securityGroup.Value + "' has access to Computer View '" + cvItem.Name + "', adding to list.");
                                     allowedViews.Add(cvItem);
+                                    break;
                                 }
                                 else
                                     Logging.Trace(LogLevel.Debug, "Computer View", "Security Group '" + securityGroup.Value + "' does not have access to Computer View '" + cvItem.Name + "'.");
@@ -1051,6 +1054,25 @@ namespace GarneRel.UI.Pages.Lists
                         item.Visible = Security.IsPortalSuperAdmin() || (GlobalSettings.GetPageAreas().Any(x => x.Area == "NewDeploySWFull") && GlobalSettings.GetPageAreas().Any(x => x.Area == "NewDeploySWQuick") && !Settings.EmptyLicense);
                         break;
                 }
+            }
+        }
+
+        private bool IsMenuActionPermitted(string menuValue)
+        {
+            switch (menuValue)
+            {
+                case "reinstall":
+                case "clean":
+                case "clone":
+                    return ManagePermission;
+                case "edit":
+                case "metadata":
+                case "uda":
+                    return ModifyPermission;
+                case "delete":
+                    return DeletePermission;
+                default:
+                    return true;
             }
         }
 
