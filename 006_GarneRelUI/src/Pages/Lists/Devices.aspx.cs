@@ -604,7 +604,7 @@ namespace GarneRel.UI.Pages.Lists
                     ClearSelectedComputers();
 
                     Dictionary<int, string> selected = Caching.GetCustom("DeviceView", Page.User.Identity.Name) as Dictionary<int, string>;
-                    if (selected != null && selected.Count > 1)
+                    if (selected != null && selected.Count > 0)
                     {
                         if (checkedDevices != null) DeleteMultiple(checkedDevices);
                     }
@@ -804,7 +804,9 @@ namespace GarneRel.UI.Pages.Lists
         private Dictionary<string, string> GetMDTProperties(string mdtID)
         {
             Dictionary<string, string> mdtProperties = new Dictionary<string, string>();
-            DataTable table = GarneRel.MDT.Query.GetComputerProperties(int.Parse(mdtID));
+            int parsedMdtID;
+            if (!int.TryParse(mdtID, out parsedMdtID)) return mdtProperties;
+            DataTable table = GarneRel.MDT.Query.GetComputerProperties(parsedMdtID);
 
             foreach (DataRow row in table.Rows)
             {
