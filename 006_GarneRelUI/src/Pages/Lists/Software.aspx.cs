@@ -127,8 +127,8 @@ namespace GarneRel.UI.Pages.Lists
             _useDeploymentFilter = int.TryParse(Request.QueryString["ci_id"], out _ciId) ||
                                    !string.IsNullOrWhiteSpace(_softwareName);
 
-            DeploymentSoftwareLabel.Text = Request.QueryString["deploymentSoftware"];
-            DeploymentDateLabel.Text = Request.QueryString["deploymentDate"];
+            DeploymentSoftwareLabel.Text = HttpUtility.HtmlEncode(Request.QueryString["deploymentSoftware"]);
+            DeploymentDateLabel.Text = HttpUtility.HtmlEncode(Request.QueryString["deploymentDate"]);
             RemoveFilterButton.MergeStyle(new Style {Height = Unit.Pixel(22)});
 
             if (!_useDeploymentFilter)
@@ -647,6 +647,7 @@ namespace GarneRel.UI.Pages.Lists
                         }
                     }
 
+                    allowedSoftware = allowedSoftware.Distinct().ToList();
                     Caching.AddCustom("SoftwareView", Page.User.Identity.Name, allowedSoftware);
                 }
 
@@ -691,6 +692,7 @@ namespace GarneRel.UI.Pages.Lists
                                     Logging.Trace(LogLevel.Debug, "Software View",
                                         "Security Group '" + ug.Value + "' has access to Software View '" + viewItem.Name + "', adding to list.");
                                     userViewsList.Add(viewItem);
+                                    break;
                                 }
                                 else
                                 {
@@ -900,7 +902,7 @@ namespace GarneRel.UI.Pages.Lists
 
                         RadGridDeploymentStatus.DataSource =
                             summaries.GetDeploymentSummaries(new DateTime(2000, 1, 1)).Where(
-                                x => x.CI_ID == selectedSoftwareItem.CI_ID);
+                                x => selectedSoftwareItem != null ? x.CI_ID == selectedSoftwareItem.CI_ID : _ciId > 0 && x.CI_ID == _ciId);
                         RadGridDeploymentStatus.DataBind();
                     }
                 }
@@ -1004,6 +1006,7 @@ namespace GarneRel.UI.Pages.Lists
                     Caching.AddCustom("skipget_softwareview", Page.User.Identity.Name, true);
 
                     CaptureSelectedSoftware();
+                    if (!DeletePermission && checkedSoftware.Any(x => !HasInstanceDeletePermission(x))) break;
                     ClearSelectedSoftware();
 
                     if (checkedSoftware != null)
@@ -1167,6 +1170,22 @@ namespace GarneRel.UI.Pages.Lists
                         temp.Add(selectedSoftwareItem.Id, selectedSoftwareItem.Name);
                 }
             }
+        }
+
+        /// <summary>
+        /// True when the user owns the item or any of the user's security groups has a Delete
+        /// override on it.
+        /// </summary>
+        private bool HasInstanceDeletePermission(SoftwareItem item)
+        {
+            if (string.Equals(item.Owner, Page.User.Identity.Name, StringComparison.OrdinalIgnoreCase)) return true;
+            SystemClassItem itemClass = SystemClass.GetItem(item.PackageTypeId == 2 ? "tasksequence" : "packages");
+            foreach (KeyValuePair<int, string> ugItem in GlobalSettings.UserSecurityGroups())
+            {
+                SecurityInstancePermissionItem siPerm = SecurityInstancePermission.GetItem(itemClass.Id, item.Id.ToString(), ugItem.Key);
+                if (siPerm != null && (siPerm.Permissions & (int)PermissionType.delete) != 0) return true;
+            }
+            return false;
         }
 
         private void ClearSelectedSoftware()
