@@ -622,6 +622,7 @@ namespace GarneRel.UI.Pages.Lists
                                 {
                                     Logging.Trace(LogLevel.Information, "User View", "Security Group '" + group.Value + "' has access to User View '" + view.Name + "', adding to list.");
                                     allowedUserViews.Add(view);
+                                    break;
                                 }
                                 else
                                 {
@@ -930,6 +931,11 @@ namespace GarneRel.UI.Pages.Lists
                 switch (menuValue)
                 {
                     case "unlock":
+                        if (!this.ModifyPermission)
+                        {
+                            gui.ShowNotification("You do not have permission to unlock users.", RadAlertIconType.Warning, Page);
+                            break;
+                        }
                         try
                         {
                             if (AccountManagement.IsUserAccountLocked(userItem.UniqueName))
@@ -1017,6 +1023,11 @@ namespace GarneRel.UI.Pages.Lists
                         var allowedUserViews = new List<UserViewItem>();
                         break;
                     case "delete":
+                        if (!this.DeletePermission)
+                        {
+                            gui.ShowNotification("You do not have permission to delete users.", RadAlertIconType.Warning, Page);
+                            break;
+                        }
                         CaptureSelectedUsers();
                         ClearSelectedUsers();
                         if (checkedUsers == null || checkedUsers.Count <= 1)
