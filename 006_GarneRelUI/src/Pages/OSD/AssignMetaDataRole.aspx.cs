@@ -98,10 +98,8 @@ namespace GarneRel.UI.Pages.OSD
                                         {
                                             computerMetadata.AddPackages(item, Core.DAL.MetaData.ListEntry.GetListEntries(metadata, item.Id, item.PackageId));
 
-                                            // The same computerMetadata object is added once for
-                                            // each package with metadata, so computerList can hold
-                                            // one computer several times.
-                                            computerList.Add(computerMetadata);
+                                            if (!computerList.Contains(computerMetadata))
+                                                computerList.Add(computerMetadata);
                                             string pName = Query.GetPackageFullName(item.PackageId);
 
                                             RadTreeNode packageTreeItem = new RadTreeNode();
@@ -137,13 +135,16 @@ namespace GarneRel.UI.Pages.OSD
                 // The session key includes the user name, so MetaDataView reads this user's
                 // collected metadata.
                 HttpContext.Current.Session[Page.User.Identity.Name + "_computerPackagesMetadata"] = computerList;
-                // This assumes the first computer has at least one package child. Otherwise the
-                // indexer throws and the error is logged and rethrown.
-                RadTreeViewMenu.Nodes[0].Nodes[0].Selected = true;
-                RadTreeViewMenu.Nodes[0].Expanded = true;
-                // The first package is selected and loaded by calling the click handler directly.
-                // Its sender is null, and the handler does not use it.
-                RadTreeViewMenu_NodeClick(null, new RadTreeNodeEventArgs(RadTreeViewMenu.Nodes[0].Nodes[0]));
+                // The first package is selected only when the first computer has at least one
+                // package child.
+                if (RadTreeViewMenu.Nodes.Count > 0 && RadTreeViewMenu.Nodes[0].Nodes.Count > 0)
+                {
+                    RadTreeViewMenu.Nodes[0].Nodes[0].Selected = true;
+                    RadTreeViewMenu.Nodes[0].Expanded = true;
+                    // The first package is selected and loaded by calling the click handler directly.
+                    // Its sender is null, and the handler does not use it.
+                    RadTreeViewMenu_NodeClick(null, new RadTreeNodeEventArgs(RadTreeViewMenu.Nodes[0].Nodes[0]));
+                }
             }
             catch (Exception ex)
             {

@@ -98,7 +98,8 @@ namespace GarneRel.UI.Pages.Packages
                                         if (idepTemp != null && idepTemp.Count > 0)
                                         {
                                             computerMetadata.AddPackages(softwareItem, MetaData.ListEntry.GetListEntries(idepTemp, softwareItem.Id, softwareItem.PackageId));
-                                            computerList.Add(computerMetadata);
+                                            if (!computerList.Contains(computerMetadata))
+                                                computerList.Add(computerMetadata);
 
                                             Telerik.Web.UI.RadTreeNode subNode = new Telerik.Web.UI.RadTreeNode();
                                             string _packageName = ConfigMgr.Query.GetPackageFullName(softwareItem.PackageId);
