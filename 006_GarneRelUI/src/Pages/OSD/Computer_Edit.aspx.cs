@@ -380,7 +380,7 @@ namespace GarneRel.UI.Pages.OSD
             }
             else if (Session[LabelComputerName.Text + "_PackageVariablesSet"].ToString() == "true")
             {
-                SaveAll(false);
+                SaveAll(true);
 
                 // Save package Variables
                 if (computer != null)
@@ -430,8 +430,6 @@ namespace GarneRel.UI.Pages.OSD
                 // No packages with metadata was found.. save as usual
                 SaveAll(true);
             }
-
-            GUI.CloseRadWindow(this.Page);
         }
 
 
