@@ -285,7 +285,7 @@ namespace GarneRel.UI.Pages.OSD
 
         private void ValidateLineData(int lineNum, string lineData)
         {
-            string[] item = lineData.Split(";".ToCharArray());
+            string[] item = SplitLine(lineData);
             //Test if we have correct set of data, else undo and confirm.
             if (item.GetUpperBound(0) != 6)
                 ThrowException(lineNum, "Invalid number of data columns!");
@@ -308,10 +308,18 @@ namespace GarneRel.UI.Pages.OSD
                 ThrowException(lineNum, "The MAC Address is missing!");
             }
 
-            if (!Regex.IsMatch(MACAddress.Trim(), "([0-9a-fA-F]{2}:){5}([0-9a-fA-F]{2})", RegexOptions.IgnoreCase))
+            if (!Regex.IsMatch(MACAddress.Trim(), "([0-9a-fA-F]{2}[:-]){5}([0-9a-fA-F]{2})", RegexOptions.IgnoreCase))
             {
                 ThrowException(lineNum, "The MAC Address has an invalid format!");
             }
+        }
+
+        private string[] SplitLine(string lineData)
+        {
+            string[] item = lineData.Split(";".ToCharArray());
+            if (!Core.Settings.MDT_Enabled && item.Length == 5)
+                item = new string[] { item[0], item[1], "", item[2], item[3], "", item[4] };
+            return item;
         }
 
         private void ThrowException(int lineNum, string description)
@@ -324,7 +332,7 @@ namespace GarneRel.UI.Pages.OSD
         private DataRow GetDataRow(DataTable dt, string lineData)
         {
             //Get the field data from line
-            string[] item = lineData.Split(";".ToCharArray());
+            string[] item = SplitLine(lineData);
 
             string ComputerName = item[0].Trim();                      //Computer name
             string MACAddress = item[1].Trim();                        //MAC Address
