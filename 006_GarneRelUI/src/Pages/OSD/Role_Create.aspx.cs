@@ -43,6 +43,8 @@ namespace GarneRel.UI.Pages.OSD
 			// Make some checks
 			if (Query.GetRoleID(roleName) > 0)
 				errorMessage = "Role with that name already exist.";
+			if (!Security.HasAccessToFeature("NewMDTRoles"))
+				errorMessage = "You do not have access to create roles.";
 
 			// Display error if there were any
 			if (errorMessage != "") {
