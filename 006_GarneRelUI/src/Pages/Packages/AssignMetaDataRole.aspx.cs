@@ -129,9 +129,12 @@ namespace GarneRel.UI.Pages.Packages
                     }
                 } 
                 HttpContext.Current.Session[Page.User.Identity.Name + "_computerPackagesMetadata"] = computerList;
-                RadTreeViewMenu.Nodes[0].Nodes[0].Selected = true;
-                RadTreeViewMenu.Nodes[0].Expanded = true;
-                RadTreeViewMenu_NodeClick(null, new Telerik.Web.UI.RadTreeNodeEventArgs(RadTreeViewMenu.Nodes[0].Nodes[0]));
+                if (RadTreeViewMenu.Nodes.Count > 0 && RadTreeViewMenu.Nodes[0].Nodes.Count > 0)
+                {
+                    RadTreeViewMenu.Nodes[0].Nodes[0].Selected = true;
+                    RadTreeViewMenu.Nodes[0].Expanded = true;
+                    RadTreeViewMenu_NodeClick(null, new Telerik.Web.UI.RadTreeNodeEventArgs(RadTreeViewMenu.Nodes[0].Nodes[0]));
+                }
             }
             catch (Exception exc)
             {
