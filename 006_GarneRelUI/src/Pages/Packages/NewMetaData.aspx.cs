@@ -84,6 +84,7 @@ namespace GarneRel.UI.Pages.Packages
                             int queryMetaDataID;
                             int.TryParse(Request.QueryString["metaid"], out queryMetaDataID);
                             metaDataID = queryMetaDataID;
+                            LoadData();
                             LoadPackageMetaValues(packageID, metaDataID);
                         }
                     }
@@ -126,15 +127,16 @@ namespace GarneRel.UI.Pages.Packages
         }
 
         /// <summary>
-        /// In edit mode LoadData is not called, so the type combo has no items bound here and
-        /// FindItemByText finds nothing unless the markup supplies items.
+        /// In edit mode LoadData runs first, so the type combo is bound here and FindItemByText
+        /// can select the stored type.
         /// </summary>
         private void LoadPackageMetaValues(int packageID, int metaDataID)
         {
             IList<MetaDataItem> PackageMetaItem = MetaData.GetAll(packageID);
             MetaDataItem MetaItem = MetaData.GetItem(metaDataID);
-            // MetaItem is dereferenced here before the null check below, so a missing id throws
-            // before that check runs.
+            // A missing id leaves the fields as loaded.
+            if (MetaItem == null)
+                return;
             RadTextBoxVariable.Text = MetaItem.Variable;
             // The variable name is the item's identity and cannot be renamed in edit mode.
             RadTextBoxVariable.ReadOnly = true;
@@ -149,12 +151,13 @@ namespace GarneRel.UI.Pages.Packages
             RadNumericTextBoxMinLenth.Value = MetaItem.MinLenght;
             RadNumericTextBoxMaxLenght.Value = MetaItem.MaxLenght;
             RadEditDescription.Content = MetaItem.Description;
+            CheckBoxRequired.Checked = MetaItem.Required;
 
             RadButtonCreate.Text = "Save changes";
         }
 
         /// <summary>
-        /// Relies on mdItems, which is only set during the first "new" load; the comparison ignores
+        /// Relies on mdItems, which is only set during the first load; the comparison ignores
         /// case.
         /// </summary>
         [System.Web.Services.WebMethod]
