@@ -121,9 +121,9 @@ namespace GarneRel.UI.Pages.Packages
             }
             catch
             {
-                // An empty list throws on index -1 and falls back to "1", so the first release
-                // created for a new platform and language is R2, not R1.
-                LabelRelease.Text = "1";
+                // An empty list throws on index -1 and falls back to "0", so the first release
+                // created for a new platform and language is R1.
+                LabelRelease.Text = "0";
             }
         }
         /// <summary>
