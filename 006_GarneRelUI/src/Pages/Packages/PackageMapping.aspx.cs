@@ -137,9 +137,7 @@ namespace GarneRel.UI.Pages.Packages
 
                 if (startIndex > 0)
                 {
-                    currentResult = allArp.Where(arpEntry => ((arpEntry.ID >= 0)
-                        && (arpEntry.DisplayName.ToLower().Contains(searchString.ToLower()))
-						| (arpEntry.ProdID.ToLower().Contains(searchString.ToLower())))).Take(maxItems);
+                    currentResult = filteredArp;
                 }
                 else
                 {
@@ -154,7 +152,7 @@ namespace GarneRel.UI.Pages.Packages
 
                 if (startIndex > 0)
                 {
-                    currentResult = (allArp.Where(arpEntry => ((arpEntry.ID >= 0)))).Take(maxItems);
+                    currentResult = arpRange;
                 }
                 else
                 {
