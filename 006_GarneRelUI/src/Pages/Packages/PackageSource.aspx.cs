@@ -27,17 +27,16 @@ namespace GarneRel.UI.Pages.Packages
         protected RadTreeView RadTreeSources;
 
         /// <summary>
-        /// Static, so this value is shared by every user and request in the application domain, not
-        /// kept per page or per session. One user's repository choice changes the repository
-        /// another user's next expansion reads from.
+        /// Kept in the session, so each user's repository choice is used only for that user's
+        /// expansions.
         /// </summary>
-        private static String currentRepository = String.Empty;
+        private String currentRepository { get { return Session["PackageSource.currentRepository"] as String ?? String.Empty; } set { Session["PackageSource.currentRepository"] = value; } }
         /// <summary>
-        /// Static state machine for LoadStructure: "root" lists the top folders, then "L1" handles
-        /// every later node expansion. Any other value makes LoadStructure do nothing. Shared
-        /// across users like currentRepository.
+        /// State machine for LoadStructure: "root" lists the top folders, then "L1" handles
+        /// every later node expansion. Any other value makes LoadStructure do nothing. Kept
+        /// in the session like currentRepository.
         /// </summary>
-        private static String currentFolderLevel = "root";
+        private String currentFolderLevel { get { return Session["PackageSource.currentFolderLevel"] as String ?? "root"; } set { Session["PackageSource.currentFolderLevel"] = value; } }
         
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -217,7 +216,9 @@ namespace GarneRel.UI.Pages.Packages
 
                             // The path comes from the node's display text, so this only works for
                             // top-level folder nodes whose text is the folder name.
-                            foreach (String folder in Directory.GetDirectories(currentRepository + "\\" + currentNode.Text))
+                            String levelFolder = Path.GetFullPath(currentRepository + "\\" + currentNode.Text);
+                            if (!levelFolder.StartsWith(Path.GetFullPath(currentRepository + "\\"), StringComparison.OrdinalIgnoreCase)) break;
+                            foreach (String folder in Directory.GetDirectories(levelFolder))
                             {
                                 string curWrapper = string.Empty;
                                 isPackage = false;
