@@ -19,12 +19,20 @@ namespace GarneRel.UI.Pages.Packages
     public partial class RepositoryContent : BasePage
     {
         /// <summary>
-        /// Shared by every request of this page type, because they are static fields. The level
+        /// Kept in the view state of this page, so each user and page has its own values. The level
         /// goes from "root" to "L1" once the root folders are loaded, and stays at "L1" until
         /// ResetTreeview sets it back.
         /// </summary>
-        private static string currentRepository = string.Empty;
-        private static string currentFolderLevel = "root";
+        private string currentRepository
+        {
+            get { return (string)ViewState["currentRepository"] ?? string.Empty; }
+            set { ViewState["currentRepository"] = value; }
+        }
+        private string currentFolderLevel
+        {
+            get { return (string)ViewState["currentFolderLevel"] ?? "root"; }
+            set { ViewState["currentFolderLevel"] = value; }
+        }
 
 
         protected void Page_Load(object sender, EventArgs e)
