@@ -221,9 +221,8 @@ namespace GarneRel.UI.Pages.ServiceWindow
             CbUTC.Checked = win.isGMT;
             DatePickerEffectiveDate.SelectedDate = (win.StartTime);
             RadTimePickerStart.DbSelectedDate = win.StartTime;
-            // The end picker is set to start plus duration, and GetTimeSpan reads only its hour
-            // back. A saved window that is saved again keeps its whole hours but loses any
-            // minutes.
+            // The end picker is set to start plus duration, and GetTimeSpan reads its hour and
+            // minute back. A saved window that is saved again keeps a duration under a day.
             RadTimePickerEnd.DbSelectedDate = win.StartTime.AddTicks(win.Duration.Ticks);
             // Only the Hours and Minutes parts are shown, so a duration of a day or more loses its
             // Days part in this text. For example, 1:30:00 shows as "1 Hour(s) 30 minute(s)".
@@ -635,9 +634,9 @@ namespace GarneRel.UI.Pages.ServiceWindow
         }
 
         /// <summary>
-        /// Duration is counted in whole hours from the hour parts of the start and end pickers, and
-        /// minutes are not used. An end hour below the start hour is taken as the next day: 22:40
-        /// to 02:10 gives 2 - 22 = -20, then 24 - 20 = 4 hours.
+        /// Duration is counted in hours and minutes from the start and end pickers. An end time
+        /// below the start time is taken as the next day: 22:40 to 02:10 gives -20:30, then
+        /// 24:00 - 20:30 = 3:30.
         /// </summary>
         private TimeSpan GetTimeSpan()
         {
@@ -645,16 +644,15 @@ namespace GarneRel.UI.Pages.ServiceWindow
             DateTime start = (DateTime)(RadTimePickerStart.SelectedDate.Value);
             DateTime end = (DateTime)(RadTimePickerEnd.SelectedDate.Value);
 
-            // The difference falls between -23 and 23, so one wrap of 24 is enough to bring it
-            // into 0..23.
-            int hours = end.TimeOfDay.Hours - start.TimeOfDay.Hours;
-            if (hours < 0)
+            // The difference falls within one day either way, so one wrap of 24 hours is enough
+            // to bring it below 24 hours and not below zero.
+            TimeSpan duration = new TimeSpan(end.Hour, end.Minute, 0) - new TimeSpan(start.Hour, start.Minute, 0);
+            if (duration < TimeSpan.Zero)
             {
-                hours = 24 - (hours * (-1));
+                duration = duration.Add(new TimeSpan(24, 0, 0));
             }
 
-            // Equal start and end hours give a zero duration; the value never reaches 24 hours.
-            TimeSpan duration = new TimeSpan(0, hours, 0, 0);
+            // Equal start and end times give a zero duration; the value never reaches 24 hours.
 
             return duration;
         }
