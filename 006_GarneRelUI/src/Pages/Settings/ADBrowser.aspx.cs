@@ -20,13 +20,12 @@ namespace GarneRel.UI.Pages.Settings
     public partial class ADBrowser : BaseDialog
     {
         /// <summary>
-        /// These three fields are static, so every request and every user of this dialog shares
-        /// them. The domain chosen on one page load can be overwritten by another session before a
-        /// node is expanded.
+        /// These three fields belong to the page instance. The selected domain id is kept in the
+        /// session so that a node expansion can reload the domain it belongs to.
         /// </summary>
-        private static DomainItem domainItem = null;
-        private static IList<OrganizationalUnit> ouList = null;
-        private static int domainId;
+        private DomainItem domainItem = null;
+        private IList<OrganizationalUnit> ouList = null;
+        private int domainId;
 
         #region Enums
 
@@ -72,8 +71,7 @@ namespace GarneRel.UI.Pages.Settings
 
                 if (Request.QueryString["id"] != null)
                 {
-                    // A missing or non-numeric id leaves domainId at whatever value is already
-                    // there, because the field is static. It is not reset to zero.
+                    // A missing or non-numeric id leaves domainId at zero.
                     int.TryParse(Request.QueryString["id"], out domainId);
                 }
             }
@@ -84,9 +82,9 @@ namespace GarneRel.UI.Pages.Settings
 
                 if (domainId == 0)
                 {
-                    // This throws if the combo is empty, which happens when no domains are
-                    // configured.
-                    domainId = int.Parse(RadComboDomains.SelectedValue);
+                    // If the combo is empty, which happens when no domains are configured,
+                    // domainId stays at zero.
+                    int.TryParse(RadComboDomains.SelectedValue, out domainId);
                 }
                 else
                 {
@@ -323,8 +321,8 @@ namespace GarneRel.UI.Pages.Settings
             {
                 try
                 {
-                    // This checks the static domainItem rather than the domain parameter. The two
-                    // only agree once LoadAD has set domainItem.
+                    // This checks the domainItem field rather than the domain parameter. The two
+                    // only agree once LoadAD or a node expansion has set domainItem.
                     if (string.IsNullOrEmpty(domainItem.UserPwd))
                     {
                         server = GetDomainControllerFromDomain(domain.Name, domain.NetBiosName, "", "");
@@ -425,6 +423,7 @@ namespace GarneRel.UI.Pages.Settings
                 // Get the domain selected in the dropdown
 
                 domainItem = GarneRel.Core.DAL.Domain.GetItem(domainId);
+                Session["ADBrowserDomainId"] = domainId;
 
                 // Get the AD root as per the provided credentials
 
@@ -473,6 +472,7 @@ namespace GarneRel.UI.Pages.Settings
             {
                 // Get the path for the expanded node
 
+                domainItem = GarneRel.Core.DAL.Domain.GetItem((int)Session["ADBrowserDomainId"]);
                 DirectoryEntry entry = GetDirectoryEntry(domainItem, e.Node.Value);
                 DirectoryEntries entries = entry.Children;
 
