@@ -52,7 +52,7 @@ namespace GarneRel.UI.Pages.Settings
                 switch (menuValue)
                 {
                     case ("ViewDetails"): 
-                        gui.OpenRadWindow("Pages/Settings/ServiceDetailsForm.aspx?ServiceID=" + itemId, 460, 400, "Hosted Services", true, WindowBehaviors.Move | WindowBehaviors.Resize | WindowBehaviors.Close, false, this.Page);
+                        gui.OpenRadWindow(ResolveUrl("~/Pages/Settings/ServiceDetailsForm.aspx") + "?ServiceID=" + itemId, 460, 400, "Hosted Services", true, WindowBehaviors.Move | WindowBehaviors.Resize | WindowBehaviors.Close, false, this.Page);
                         break;
                 }
 
