@@ -15,7 +15,7 @@ namespace GarneRel.UI.Pages.Settings
         {
             if (Request.QueryString.Count > 0)
             {
-                Int32.TryParse(Request.QueryString["id"], out itemId);
+                if (!Int32.TryParse(Request.QueryString["id"], out itemId)) itemId = -1;
                 
             }
 
