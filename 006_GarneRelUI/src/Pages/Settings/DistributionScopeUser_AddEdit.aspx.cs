@@ -45,6 +45,9 @@ namespace GarneRel.UI.Pages.Settings
                     DistributionScopeItem item = Core.DAL.DistributionScope.GetItem(itemId);
                     if (item != null)
                     {
+                        if (item.Type == "Collection")
+                            HiddenFieldCollectionID.Value = item.CollectionID;
+
                         RadComboBoxType.SelectedValue = item.Type.ToLower();
                         RadGridUsers.Rebind();
 
