@@ -49,6 +49,9 @@ namespace GarneRel.UI.Pages.Settings
 
                     if (Scope != null)
                     {
+                        if (Scope.Type == "Collection")
+                            HiddenFieldCollectionID.Value = Scope.CollectionID;
+
                         // Only a scope with Version 2 rebinds the v2 grid and restores the v2
                         // filter; every other version goes through the v3 controls. LoadData uses
                         // "< 3" for the same split.
