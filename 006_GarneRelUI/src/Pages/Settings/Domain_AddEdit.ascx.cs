@@ -28,7 +28,7 @@ namespace GarneRel.UI.Pages.Settings
             {
                 // A missing or non-numeric id leaves itemId at -1 through TryParse's failure path,
                 // so the dialog falls back to create mode.
-                int.TryParse(Request.QueryString["id"], out itemId);
+                if (!int.TryParse(Request.QueryString["id"], out itemId)) itemId = -1;
             }
 
             if (!IsPostBack)
