@@ -37,7 +37,7 @@ namespace GarneRel.UI.Pages.Settings
                 if (tabID != string.Empty)
                 {
                     Telerik.Web.UI.RadTab tab = RadTabStripGeneral.Tabs.FindTabByValue(tabID, true);
-                    if (tab != null)
+                    if (tab != null && tab.Visible)
                     {
                         // The tab strip and multipage are matched by index, so the tab order and
                         // the page view order in the markup must stay aligned.
