@@ -133,6 +133,10 @@ namespace GarneRel.UI.Pages.Settings
                         }
                     case "delete":
                         {
+                            if (!(IsSystemAdmin || HasClassPermission(GarneRel.Core.Security.PermissionType.delete)
+                                || (GlobalSettings.UserOSDNumberSerie().ContainsKey(id) && GlobalSettings.UserOSDNumberSerie()[id][3] == 1)))
+                                return;
+
                             GarneRel.Core.DAL.OSDNumberSerie numberseries = GarneRel.Core.DAL.OSDNumberSeries.GetItem(id);
                             if (numberseries == null)
                                 return;
