@@ -89,6 +89,9 @@ namespace GarneRel.UI.Pages.Settings
                         }
                     case "delete":
                         {
+                            if (!(IsSystemAdmin || HasClassPermission(GarneRel.Core.Security.PermissionType.delete)
+                                || (GlobalSettings.UserOSDTemplate().ContainsKey(id) && GlobalSettings.UserOSDTemplate()[id][3] == 1)))
+                                break;
                             GarneRel.Core.DAL.OSDTemplateItem tmp = Core.DAL.OSDTemplate.GetItem(id);
                             tmp.Delete();
 
