@@ -69,6 +69,8 @@ namespace GarneRel.UI.Pages.Settings
                     case "delete":
                         OrganizationalUnit item = OrganizationalUnits.GetItem(id);
                         if (item == null) return;
+                        if (!(IsSystemAdmin || HasClassPermission(PermissionType.delete)
+                            || (GlobalSettings.UserOU().ContainsKey(id) && GlobalSettings.UserOU()[id][3] == 1))) return;
                         item.Delete();
 
                         gui.ShowNotification("The Organizational Unit has been deleted.", GUI.RadAlertIconType.OK, this.Page);
