@@ -17,8 +17,8 @@ namespace GarneRel.UI.Pages.Settings
             // Rebinds on first load and when client script posts back with "refresh" or an
             // argument containing "RebindGrid", such as after the edit window closes.
             string posteventvalue = Request["__EVENTARGUMENT"];
-            // On a postback without an event argument this is null, and the Contains call throws.
-            if (!Page.IsPostBack || posteventvalue == "refresh" || posteventvalue.Contains("RebindGrid"))
+            // On a postback without an event argument this is null.
+            if (!Page.IsPostBack || posteventvalue == "refresh" || (posteventvalue != null && posteventvalue.Contains("RebindGrid")))
             {
                 this.RadGridDefault.Rebind();
 
