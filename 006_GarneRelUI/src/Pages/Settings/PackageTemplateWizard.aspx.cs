@@ -143,9 +143,9 @@ namespace GarneRel.UI.Pages.Settings
 				// if a program exists prerun was enabled
 				CheckBoxRunAnotherProgram.Checked =  currentTemplate.ProgramPreRunPackageID != string.Empty ? true : false;
 				// Shows the name of the stored pre-run package; FirstOrDefault gives null when the
-				// id is not in the global package list, and Field is then called on it.
+				// id is not in the global package list, and the text is then left empty.
 				RadSearchBoxRunFirstPackage.Text = currentTemplate.ProgramPreRunPackageID != string.Empty ? GlobalSettings.GlobalPackages().AsEnumerable().
-				    Where(x => x.Field<string>("PackageID") == currentTemplate.ProgramPreRunPackageID).FirstOrDefault().Field<string>("Name") : string.Empty;
+				    Where(x => x.Field<string>("PackageID") == currentTemplate.ProgramPreRunPackageID).Select(x => x.Field<string>("Name")).FirstOrDefault() ?? string.Empty : string.Empty;
 				// Seeds the ViewState value so an edit saved without a new search keeps the stored
 				// package.
 				preRunPackageID = currentTemplate.ProgramPreRunPackageID;
