@@ -47,6 +47,13 @@ namespace GarneRel.UI.Pages.Settings
 
         protected void RadButtonOK_Click(object sender, EventArgs e)
         {
+            double? enteredValue = RadNumericTextBoxReturnCode.Value;
+            if (!enteredValue.HasValue || enteredValue.Value != Math.Floor(enteredValue.Value))
+            {
+                gui.ShowNotification("- Return code must be a whole number!", GUI.RadAlertIconType.Warning, this.Page);
+                return;
+            }
+
             Core.DAL.ReturnCodeItem code = null;
 
             if (codeID > 0)
@@ -55,8 +62,7 @@ namespace GarneRel.UI.Pages.Settings
                 // When the id no longer exists, code stays null and Save below throws.
                 if (code != null)
                 {
-                    // Value is a nullable double. An empty box gives an empty string, and
-                    // int.Parse then throws.
+                    // Value is a nullable double; it is checked above to hold a whole number.
                     code.Value = int.Parse(RadNumericTextBoxReturnCode.Value.ToString());
                     code.Type = this.RadTextBoxType.Text;
                     code.Description = this.RadTextBoxDescription.Text;
