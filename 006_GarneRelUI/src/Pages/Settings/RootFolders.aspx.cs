@@ -70,6 +70,15 @@ namespace GarneRel.UI.Pages.Settings
                                 RadTextBoxOSImageRootFolder.Text = b.Name;
                                 this.ViewState["OSImageRootFolder"] = b;
                                 break;
+                            case "PackageFolder":
+                                this.ViewState["PackageRootFolder"] = b;
+                                break;
+                            case "ApplicationFolder":
+                                this.ViewState["ApplicationRootFolder"] = b;
+                                break;
+                            case "MWFolder":
+                                this.ViewState["MWRootFolder"] = b;
+                                break;
                         }
                     }
                 }
