@@ -15,8 +15,8 @@ namespace GarneRel.UI.Pages.Settings
             string eventArg = Request["__EVENTARGUMENT"];
 
             // Reloads on first load and on the client "refresh" or "RebindGrid" arguments. On a
-            // postback without an event argument, eventArg is null and Contains throws.
-            if (!Page.IsPostBack || eventArg == "refresh" || eventArg.Contains("RebindGrid"))
+            // postback without an event argument, eventArg is null and no reload happens.
+            if (!Page.IsPostBack || eventArg == "refresh" || (eventArg != null && eventArg.Contains("RebindGrid")))
             {
                 LoadData();
                 Session["Category"] = "Settings";
