@@ -111,6 +111,8 @@ namespace GarneRel.UI.Pages.Settings
                 item = DAL.SystemClass.AddNew(name, alias);
             }
 
+            item.Name = name;
+            item.Alias = alias;
             item.ClassPermissions = classPermissions;
             item.InstancePermissions = instancePermissions;
             item.PagePermissions = pagePermissions;
