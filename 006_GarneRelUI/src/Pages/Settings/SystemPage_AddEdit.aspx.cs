@@ -71,6 +71,9 @@ namespace GarneRel.UI.Pages.Settings
             item.ToolTip = path;
          }
 
+         // Empty entry with value 0 lets a page sit at the root.
+         DropDownListParentPageId.Items.Insert(0, new RadComboBoxItem("-none-", "0"));
+
          DirectoryInfo di = new DirectoryInfo(GlobalSettings.AppPath);
          // Every .aspx under the application folder, subfolders included, is offered as a page
          // file.
@@ -111,9 +114,9 @@ namespace GarneRel.UI.Pages.Settings
             //remove the current sp from the list
             foreach (RadComboBoxItem sp in DropDownListParentPageId.Items)
             {
-               // Hides the page itself from the parent list so it cannot be chosen as its own
-               // parent.
-               if (sp.Value == s.Id.ToString())
+               // Hides the page itself and its descendants from the parent list so none of them
+               // can be chosen as its parent.
+               if (sp.Value == s.Id.ToString() || IsDescendantOf(int.Parse(sp.Value), s.Id))
                   sp.Visible = false;
             }
 
@@ -242,6 +245,21 @@ namespace GarneRel.UI.Pages.Settings
                gui.ShowRadAlert("Error!", exc.Message, GUI.RadAlertIconType.Error);
             }
          }
+      }
+
+      private bool IsDescendantOf(int pageId, int ancestorId)
+      {
+         SystemPageItem p = Core.DAL.SystemPage.GetItem(pageId);
+
+         while (p != null && p.ParentPageId != 0)
+         {
+            if (p.ParentPageId == ancestorId)
+               return true;
+
+            p = Core.DAL.SystemPage.GetItem(p.ParentPageId);
+         }
+
+         return false;
       }
 
       private string FormatName(int pageId, string text)
