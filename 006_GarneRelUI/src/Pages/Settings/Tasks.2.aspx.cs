@@ -57,7 +57,8 @@ namespace GarneRel.UI.Pages.Settings
                 // tempCache is not persisted across postbacks; it is reloaded here and on every
                 // task type change.
                 tempCache = CachingServiceSyncSchedule.GetSchedule(CachingServiceSyncSchedule.GetEnumSyncType(ComboBox_TaskType.Items[0].Text));
-                SetValues();
+                if (tempCache != null)
+                    SetValues();
                 if (GarneRel.Core.Settings.MDT_Enabled)
                 {
                     trMergeSMBIOS.Visible = true;
