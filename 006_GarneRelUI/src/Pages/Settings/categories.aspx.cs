@@ -50,11 +50,11 @@ namespace GarneRel.UI.Pages.Settings
             {
 				HeaderTitle = "Edit Category";
 
-				// Disables the category itself as a parent choice; descendants stay selectable, so
-				// a cycle can still be chosen.
+				// Disables the category itself and its descendants as parent choices, so no cycle
+				// can be chosen.
 				foreach (RadComboBoxItem item in RadComboBoxParentCategories.Items)
 				{
-					if (item.Value == c.Id.ToString()) item.Enabled = false;
+					if (IsSelfOrDescendant(int.Parse(item.Value), c.Id)) item.Enabled = false;
 				}
 
 				LabelID.Text = c.Id.ToString();
@@ -83,6 +83,9 @@ namespace GarneRel.UI.Pages.Settings
 				if (itemID != 0 && itemID != itemId)
 					popupErrorMessage += "- Category with same name already exists!\n";
 			}
+
+			if (itemId != 0 && IsSelfOrDescendant(parentId, itemId))
+				popupErrorMessage += "- Parent cannot be the category itself or one of its subcategories!\n";
 
 			if (popupErrorMessage != "")
 			{
@@ -126,6 +129,19 @@ namespace GarneRel.UI.Pages.Settings
 				if (c.ParentCategoryId > 0) name = FormatName(c.ParentCategoryId, name);
 			}
 			return name;
+		}
+
+		private bool IsSelfOrDescendant(int categoryId, int ancestorId)
+		{
+			HashSet<int> visited = new HashSet<int>();
+			while (categoryId > 0 && visited.Add(categoryId))
+			{
+				if (categoryId == ancestorId) return true;
+				GarneRel.Core.DAL.CategoryItem c = GarneRel.Core.DAL.Category.GetItem(categoryId);
+				if (c == null) return false;
+				categoryId = c.ParentCategoryId;
+			}
+			return false;
 		}
 
 		protected void RadButtonCancel_Click(object sender, EventArgs e)
