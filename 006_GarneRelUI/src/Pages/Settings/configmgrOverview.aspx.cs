@@ -38,7 +38,7 @@ namespace GarneRel.UI.Pages.Settings
                 if (tabID != string.Empty)
                 {
                     var tab = RadTabStripGeneral.Tabs.FindTabByValue(tabID, true);
-                    if (tab != null)
+                    if (tab != null && tab.Visible)
                     {
                         RadTabStripGeneral.SelectedIndex = tab.Index;
                         RadMultiPageCM.SelectedIndex = tab.Index;
