@@ -13,9 +13,9 @@ namespace GarneRel.UI.Pages.Settings
 		{
 			string eventArgument = Request["__EVENTARGUMENT"];
 
-			// eventArgument is null on a postback without that field, and Contains would then
-			// throw; "RebindGrid" is matched anywhere within the argument.
-			if (!Page.IsPostBack || (eventArgument == "refresh" || eventArgument.Contains("RebindGrid")))
+			// eventArgument is null on a postback without that field, so it is checked before
+			// Contains; "RebindGrid" is matched anywhere within the argument.
+			if (!Page.IsPostBack || (eventArgument == "refresh" || (eventArgument != null && eventArgument.Contains("RebindGrid"))))
 			{
 				RadGridDefault.Rebind();
 
