@@ -282,7 +282,7 @@ namespace GarneRel.UI.Pages.Software_Order
                     _softwareList = Software.GetItemsByField(SoftwareItem.Field.SoftwareOrder, Comparison.Equals, true);
             }
 
-            return _softwareList;
+            return (IsSystemAdmin || HasClassPermission(SystemClass.GetItem("packages").Id, Security.PermissionType.view)) ? _softwareList : null;
         }
 
         private IList<DepartmentItem> GetGroups()
