@@ -100,10 +100,12 @@ namespace GarneRel.UI.Pages.Software_Order
                         this.RadGridDefault.Rebind();
                         break;
                     case "approve":
+                        if (!CanChangeOrderLine(id)) break;
                         ApproveOrder(id);
                         this.RadGridDefault.Rebind();
                         break;
                     case "decline":
+                        if (!CanChangeOrderLine(id)) break;
                         DeclineOrder(id);
                         break;
                 }
@@ -154,6 +156,16 @@ namespace GarneRel.UI.Pages.Software_Order
                 username = username.Substring(index, username.Length - index);
             }
             return username;
+        }
+        //----------------------------------------------------------------------------------------
+        private bool CanChangeOrderLine(int orderlineId)
+        {
+            SoftwareOrder.OrderItem order = SoftwareOrder.Order.GetItem(orderID);
+            if (order == null || order.Deleted || order.Status != SoftwareOrder.OrderItem.EnumStatus.Pending) return false;
+            if (orderlineId != SoftwareOrder.OrderItem.GetNextOrderLineIdFromOrderId(orderID)) return false;
+            SoftwareOrder.OrderlineItem orderLine = SoftwareOrder.OrderLine.GetItem(orderlineId);
+            if (orderLine == null) return false;
+            return this.IsSystemAdmin || this.HasClassPermission(Core.Security.PermissionType.manage) || orderLine.Approver.Username == this.GetCurrentUsername();
         }
         //----------------------------------------------------------------------------------------
         private void ApproveOrder(int orderlineId)
