@@ -28,7 +28,7 @@ namespace GarneRel.UI.Pages.TaskSequence
         string TSName = "";
         List<ListPackage> _currentItems;
         private SoftwareItem _currentSWItem;
-        private static List<SoftwareItem> allPortalSoftware;
+        private List<SoftwareItem> allPortalSoftware;
         private bool readonlyState;
 
         protected RadAjaxManagerProxy RadAjaxManagerProxy1;
@@ -397,7 +397,7 @@ namespace GarneRel.UI.Pages.TaskSequence
                 if (allPortalSoftware == null)
                 {
                     if (LinkedSoftware.Count > 0)
-                        allPortalSoftware = Software.GetAllTaskSequenceSoftwareItems(SoftwareItem.Field.Name).Where(s => LinkedSoftware.Any(linkedSoftware => linkedSoftware.PackageID != s.PackageId)).ToList();
+                        allPortalSoftware = Software.GetAllTaskSequenceSoftwareItems(SoftwareItem.Field.Name).Where(s => LinkedSoftware.All(linkedSoftware => linkedSoftware.PackageID != s.PackageId)).ToList();
                     else
                         allPortalSoftware = Software.GetAllTaskSequenceSoftwareItems(SoftwareItem.Field.Name).ToList();
                 }
@@ -456,7 +456,7 @@ namespace GarneRel.UI.Pages.TaskSequence
                 if (ViewState["LinkedSoftware"] != null)
                 {
                     Logging.AddNew(LogType.TaskSequence, "About to add the package with PackageID " + packageId + ", program " + program + " to the linked software list.", LogLevel.Debug);
-                    SoftwareItem package = allPortalSoftware.Where(x => x.PackageId == packageId).FirstOrDefault();
+                    SoftwareItem package = (allPortalSoftware ?? Software.GetAllTaskSequenceSoftwareItems(SoftwareItem.Field.Name).ToList()).Where(x => x.PackageId == packageId).FirstOrDefault();
                     if (package != null)
                     {
                         if (!LinkedSoftware.Any(x => x.PackageID == packageId))
