@@ -29,7 +29,7 @@ namespace GarneRel.UI.Pages.UDA
         {
             if (!IsPostBack)
             {
-                LabelHeaderPrefix.Text = "Manage Primary " + (resourceType == 5 ? "Users" : "Devices") + " for '" + name + "'";
+                LabelHeaderPrefix.Text = "Manage Primary " + (resourceType == 5 ? "Users" : "Devices") + " for '" + Server.HtmlEncode(name) + "'";
                 PopulateUDAList(resourceType);
             }
             SetSearchDataSource();
@@ -148,7 +148,7 @@ namespace GarneRel.UI.Pages.UDA
 
         protected void RadButtonAdd_Click(object sender, EventArgs e)
         {
-            if (RadSearchBoxResources.Text != string.Empty)
+            if (RadSearchBoxResources.Text != string.Empty && ViewState["SearchResultValue"] != null)
             {
                 UDAData newEntry = new UDAData()
                 {
