@@ -33,10 +33,10 @@ namespace GarneRel.UI.Pages.Settings
                 RadTabStripGeneral.Tabs.FindTabByValue("ou").Visible = Settings.MDT_Enabled;
                 if (tabID != string.Empty)
                 {
-                    // A requested tab that exists but is hidden can still be selected here,
-                    // because the lookup does not check visibility.
+                    // A requested tab that exists but is hidden is not selected; the first tab
+                    // is shown instead.
                     Telerik.Web.UI.RadTab tab = RadTabStripGeneral.Tabs.FindTabByValue(tabID, true);
-                    if (tab != null)
+                    if (tab != null && tab.Visible)
                     {
                         RadTabStripGeneral.SelectedIndex = tab.Index;
                         // The tab strip and multipage are matched by index, so the tab order and

@@ -39,7 +39,7 @@ namespace GarneRel.UI.Pages.Settings
                     // The tab strip and the multipage share index order, so the matched tab's
                     // index also picks its page view.
                     Telerik.Web.UI.RadTab tab = RadTabStripGeneral.Tabs.FindTabByValue(tabID, true);
-                    if (tab != null)
+                    if (tab != null && tab.Visible)
                     {
                         RadTabStripGeneral.SelectedIndex = tab.Index;
                         RadMultiPageSoftware.SelectedIndex = tab.Index;
