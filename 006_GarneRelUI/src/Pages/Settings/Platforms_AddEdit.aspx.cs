@@ -18,7 +18,7 @@ namespace GarneRel.UI.Pages.Settings
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            if (Request.QueryString.Count > 0)
+            if (Request.QueryString["id"] != null)
                 int.TryParse(Request.QueryString["id"], out itemId);
 
             if (!Page.IsPostBack)
