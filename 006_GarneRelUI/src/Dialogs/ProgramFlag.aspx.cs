@@ -23,7 +23,7 @@ namespace GarneRel.UI.Dialogs
             if (string.IsNullOrEmpty(label))
                 label = "Program Flag";
 
-            LabelProgramFlag.Text = label;
+            LabelProgramFlag.Text = HttpUtility.HtmlEncode(label);
             if (!this.Page.IsPostBack) TextBoxProgramFlag.Text = selectedFlags;
 
             if (!this.Page.IsPostBack)
