@@ -153,8 +153,8 @@ namespace GarneRel.Core.DAL
             {
                 groupName = group.Name;
             }
-            // Clears only the current user's cache entry, and requires a current HttpContext.
-            Caching.RemoveCustom("SecurityInstancePermissions", HttpContext.Current.User.Identity.Name);
+            // Clears the shared cache entry, so every user reloads it.
+            Caching.RemoveCustom("SecurityInstancePermissions", SecurityInstancePermissionItem.TableName);
             Logging.AddNew(LogType.System, string.Format("{0} {1} updated! (Group: {2} / Permissions: {3})", TableName, _Id.ToString(), groupName, this.Permissions.ToString()));
         }
 
@@ -176,7 +176,7 @@ namespace GarneRel.Core.DAL
             {
                 groupName = group.Name;
             }
-            Caching.RemoveCustom("SecurityInstancePermissions", HttpContext.Current.User.Identity.Name);
+            Caching.RemoveCustom("SecurityInstancePermissions", SecurityInstancePermissionItem.TableName);
             Logging.AddNew(LogType.System, string.Format("{0} {1} deleted! (Group: {2})", TableName, this.Id.ToString(), groupName));
         }
 

@@ -115,9 +115,8 @@ namespace GarneRel.Core.DAL
 
             Logging.AddNew(LogType.System, string.Format("{0} {1} updated! (Group: {2} / Permissions: {3})", TableName, _Id.ToString(), groupName, Permissions.ToString()));
 
-            // Clears only the current user's cached table, so other users may keep reading the old
-            // flags.
-            Caching.RemoveCustom("SecurityPagePermissions", HttpContext.Current.User.Identity.Name);
+            // Clears the shared cached table, so every user reads the new flags.
+            Caching.RemoveCustom("SecurityPagePermissions", SecurityPagePermissionItem.TableName);
         }
 
        
@@ -143,7 +142,7 @@ namespace GarneRel.Core.DAL
 
             Logging.AddNew(LogType.System, string.Format("{0} {1} deleted! (Group: {2})", TableName, Id.ToString(), groupName));
 
-            Caching.RemoveCustom("SecurityPagePermissions", HttpContext.Current.User.Identity.Name);
+            Caching.RemoveCustom("SecurityPagePermissions", SecurityPagePermissionItem.TableName);
         }
 
     }
