@@ -1692,7 +1692,7 @@ namespace GarneRel.Core
 
                 uint result = 0;
 
-                string query = "SELECT * FROM SMS_R_SYSTEM WHERE MACAddresses = '" + EscapeWql(MACAddress) + "' AND (Obsolete = 0 OR Obsolete IS NULL)";
+                string query = "SELECT * FROM SMS_R_SYSTEM WHERE MACAddresses = '" + EscapeWql(MACAddress == null ? null : MACAddress.Replace("-", ":")) + "' AND (Obsolete = 0 OR Obsolete IS NULL)";
                 IResultObject results = conn.WqlConnection.QueryProcessor.ExecuteQuery(query);
 
                 foreach (IResultObject ro in results)
@@ -1878,7 +1878,7 @@ namespace GarneRel.Core
 
                 uint result = 0;
 
-                string query = "SELECT * FROM SMS_R_SYSTEM WHERE MACAddresses = '" + EscapeWql(MACAddress) + "' AND Obsolete = 0";
+                string query = "SELECT * FROM SMS_R_SYSTEM WHERE MACAddresses = '" + EscapeWql(MACAddress == null ? null : MACAddress.Replace("-", ":")) + "' AND Obsolete = 0";
                 IResultObject results = conn.WqlConnection.QueryProcessor.ExecuteQuery(query);
 
                 foreach (IResultObject ro in results)
