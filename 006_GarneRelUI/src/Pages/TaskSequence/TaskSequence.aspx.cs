@@ -462,7 +462,7 @@ namespace GarneRel.UI.Pages.TaskSequence
                         }
                     }
                 }
-                return tsPackages;
+                return tsPackages.Distinct().ToList();
             }
             catch (Exception ex)
             {
