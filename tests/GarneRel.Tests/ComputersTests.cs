@@ -134,6 +134,8 @@ namespace GarneRel.Tests
             Assert.Contains("/Pages/OSD/Import.aspx", browser.Get("Pages/Dashboard/Index.aspx?action=import-computer"));
             string page = browser.Get(Import);
             Assert.Contains("The MAC Address has an invalid format!", Browser.Text(file(page, name + ";00-11;" + ou + ";PS1;;;")));
+            // The format help allows dashes between the MAC address's hex values.
+            Assert.Contains("add_load(showRadwindowImportValidate)", file(page, name + ";" + Mac().Replace(':', '-') + ";" + ou + ";PS1;;;"));
 
             page = file(page, name + ";" + Mac() + ";" + ou + ";PS1;;;\n" + name + "B;" + Mac() + ";NoSuchOU;PS1;;;");
             Assert.Contains("showRadwindowImportValidate", page);
@@ -164,6 +166,8 @@ namespace GarneRel.Tests
             Assert.Contains(name, page);
             string missing = browser.Post(edit, page, "ctl00$Content$ButtonSave", "ctl00$Content$DrpDwnLstOURad", "0");
             Assert.Contains("Select OU", Browser.Text(missing));
+            // The notice leaves the dialog open for the user to choose an OU.
+            Assert.DoesNotMatch("(?m)(^|;)RadClose\\(", missing);
 
             page = browser.Post(edit, page, "ctl00$Content$ButtonSave", "ctl00$Content$DrpDwnLstOURad", Browser.Option(page, "ctl00$Content$DrpDwnLstOURad", other),
                 "ctl00$Content$RadSearchBoxPrimaryUser", "CORP\\carol");
@@ -177,7 +181,10 @@ namespace GarneRel.Tests
             string variable = "EditVar" + DateTime.Now.Ticks;
             PortalDatabase.Sql(Mdt, "INSERT INTO Settings_Roles (Type, ID, Sequence, Role) VALUES ('C', @p0, 1, 'Standard Workstation')", computer[2]);
             PortalDatabase.AddPackageVariable(variable, "PS100001", "en");
-            Assert.Contains("add_load(ShowAssignPackageVariableForm)", browser.Post(edit, browser.Get(edit), "ctl00$Content$ButtonSave"));
+            string asked = browser.Post(edit, browser.Get(edit), "ctl00$Content$ButtonSave");
+            Assert.Contains("add_load(ShowAssignPackageVariableForm)", asked);
+            // The dialog stays open under the variable form, so the edit is saved once the values are given.
+            Assert.DoesNotMatch("(?m)(^|;)RadClose\\(", asked);
             PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM SoftwareToMetaData WHERE FK_MetaDataID IN (SELECT ID FROM MetaData WHERE Variable = @p0)", variable);
             PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM OrganizationalUnit WHERE Name IN (@p0, @p1)", ou, other);
         }

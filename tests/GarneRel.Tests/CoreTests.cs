@@ -7,7 +7,7 @@ using LicenseValidation = GarneRel.Core.License.Validation;
 
 namespace GarneRel.Tests
 {
-    /// <summary>Rules GarneRel.Core's jobs rest on that need no portal: licence validation, computer naming over the DAL.</summary>
+    /// <summary>Rules GarneRel.Core's jobs rest on that need no portal: licence validation, computer naming, OSD settings and software links over the DAL.</summary>
     public class CoreTests
     {
         public CoreTests()
@@ -42,6 +42,49 @@ namespace GarneRel.Tests
             Assert.Equal(5, OSDNumberSeries.GetItem(series.Id).StartNumber);
             Assert.Equal("PC005", new NameGenerator().GetComputerName(template.Id, true));
             Assert.Null(new NameGenerator().GetComputerName(template.Id, false));
+        }
+
+        [Fact]
+        public void NumberSeriesTemplatesAndUnitsSavedAgainAfterCreationUpdateTheirRow()
+        {
+            var suffix = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var series = new OSDNumberSerie(0, DateTime.Now) { Name = "Series " + suffix, StartNumber = 1, EndNumber = 9 };
+            series.Save();
+            series.EndNumber = 99;
+            series.Save();
+            Assert.Equal(99, OSDNumberSeries.GetItem("Series " + suffix).EndNumber);
+            var template = new OSDTemplateItem { Name = "Template " + suffix, NumberSerieID = series.Id, NamingTemplate = "PC(n:2)" };
+            template.Save();
+            template.NamingTemplate = "WS(n:2)";
+            template.Save();
+            Assert.Equal("WS(n:2)", OSDTemplate.GetItem("Template " + suffix).NamingTemplate);
+            var unit = new OrganizationalUnit(0, DateTime.Now) { Name = "Unit " + suffix, LDAPPath = "OU=A,DC=garne,DC=test" };
+            unit.Save();
+            unit.LDAPPath = "OU=B,DC=garne,DC=test";
+            unit.Save();
+            Assert.Equal("OU=B,DC=garne,DC=test", OrganizationalUnits.GetItem("Unit " + suffix).LDAPPath);
+
+            template.Delete();
+            series.Delete();
+            unit.Delete();
+            Assert.Null(OSDTemplate.GetItem("Template " + suffix));
+            Assert.Null(OSDNumberSeries.GetItem("Series " + suffix));
+            Assert.Null(OrganizationalUnits.GetItem("Unit " + suffix));
+        }
+
+        [Fact]
+        public void SavingASoftwareDepartmentLinkAddsItAndKeepsTheOtherLinks()
+        {
+            int software = 900000 + new Random().Next(99999);
+            SoftwareToDepartment.AddNew(software, 1);
+            SoftwareToDepartment.AddNew(software + 1, 2);
+            new SoftwareToDepartmentItem { SoftwareId = software, DepartmentId = 3 }.Save();
+            Assert.NotNull(SoftwareToDepartment.GetItem(software, 1));
+            Assert.NotNull(SoftwareToDepartment.GetItem(software + 1, 2));
+            Assert.NotNull(SoftwareToDepartment.GetItem(software, 3));
+
+            foreach (var link in new[] { new[] { software, 1 }, new[] { software + 1, 2 }, new[] { software, 3 } })
+                new SoftwareToDepartmentItem { SoftwareId = link[0], DepartmentId = link[1] }.Delete();
         }
     }
 }

@@ -233,6 +233,20 @@ namespace GarneRel.Tests
         }
 
         [Fact]
+        public void CleanShowsAndCleansTheComputerPickedInItsList()
+        {
+            var collectionId = DeployedCollection("CM01");
+            var browser = Browser.Installed();
+            const string clean = "/pages/distribution/clean.aspx?name=SRV001", computers = "ctl00$Content$RadComboBoxComputers";
+            var page = browser.Get(clean);
+            page = browser.Post(clean, page, "", computers, "CM");
+            page = browser.Post(clean, page, "", computers, "CM01");
+            Assert.Contains(collectionId, Browser.Text(page));
+            browser.Post(clean, page, "ctl00$Content$RadButtonClean");
+            Assert.True(PortalDatabase.Eventually(() => !IsMember(collectionId, "CM01")));
+        }
+
+        [Fact]
         public void CloneCopiesTheSoftwareOntoAnotherComputer()
         {
             var collectionId = DeployedCollection("SRV001");
@@ -262,6 +276,30 @@ namespace GarneRel.Tests
             var list = browser.PostJson("/Webservice/DistSelection.asmx/GetResourceList", "{}");
             Assert.Contains("\"Name\":\"PC001\"", list);
             Assert.DoesNotContain("NOSUCH", list);
+        }
+
+        [Fact]
+        public void ImportReadsSemicolonFilesAndRowsAfterAShortOne()
+        {
+            var browser = Browser.Installed();
+            const string import = "/pages/distribution/importresources.aspx";
+            // The name is the second column; a row without it does not end the import.
+            var page = browser.Get(import);
+            Select(browser, "ClearResourceList", "{}");
+            page = browser.PostFile(import, page, "ctl00$Content$RadWizardImport|next", "ctl00$Content$RadWizardImport$RadUpload1", "computers.csv",
+                Encoding.UTF8.GetBytes("Owner,Name\r\nalice,PC001\r\nbob\r\ncarol,PC002\r\n"));
+            browser.Post(import, page, "ctl00$Content$RadWizardImport|finish");
+            var list = browser.PostJson("/Webservice/DistSelection.asmx/GetResourceList", "{}");
+            Assert.Contains("\"Name\":\"PC001\"", list);
+            Assert.Contains("\"Name\":\"PC002\"", list);
+
+            // A file separated by semicolons gets its columns from that separator.
+            page = browser.Get(import);
+            Select(browser, "ClearResourceList", "{}");
+            page = browser.PostFile(import, page, "ctl00$Content$RadWizardImport|next", "ctl00$Content$RadWizardImport$RadUpload1", "computers.csv",
+                Encoding.UTF8.GetBytes("Owner;Name\r\nalice;PC003\r\n"));
+            browser.Post(import, page, "ctl00$Content$RadWizardImport|finish");
+            Assert.Contains("\"Name\":\"PC003\"", browser.PostJson("/Webservice/DistSelection.asmx/GetResourceList", "{}"));
         }
     }
 }

@@ -85,6 +85,45 @@ namespace GarneRel.Tests
         }
 
         [Fact]
+        public void W15_MaintenanceWindowShorterThanAnHourKeepsItsMinutes()
+        {
+            string name = "Window " + DateTime.Now.Ticks;
+            const string description = "Occurs every 5 weeks(s) on Wednesday effective 2/3/2027";
+            PortalDatabase.Sql(Site, "DELETE FROM SMS_CollectionSettings_ServiceWindows WHERE Description LIKE @p0", description + "%");
+            var browser = Browser.Installed();
+            const string url = "Pages/ServiceWindow/Schedule.aspx?collectionId=PS100009";
+            string page = browser.Get(url);
+            page = browser.Post(url, page, "ctl00$Content$RadButtonOK", "ctl00$Content$TbName", name, "ctl00$Content$DatePickerEffectiveDate", "2027-02-03",
+                "ctl00$Content$RadTimePickerStart", "20:00", "ctl00$Content$RadTimePickerEnd", "20:45", "ctl00$Content$RadioListReccurrence", "weekly",
+                "ctl00$Content$RbWeeklyWeekdays", "Wednesday", "ctl00$Content$TbWeeklyRecurEvery", "5");
+            Assert.Contains("Schedule was created.", page);
+            string item = Regex.Match(page, "<option value=\"(\\d+)\">\\s*" + Regex.Escape(description)).Groups[1].Value;
+            page = browser.Post(url, page, "ctl00$Content$CbWindows|", "ctl00$Content$CbWindows", item);
+            Assert.Contains("value=\"" + name + "\"", page);
+            Assert.Contains("0 Hour(s) 45 minute(s)", page);
+            PortalDatabase.Sql(Site, "DELETE FROM SMS_CollectionSettings_ServiceWindows WHERE Name = @p0", name);
+        }
+
+        [Fact]
+        public void W15_MonthlyWindowOnTheFirstTuesdayIsStoredForTheFirstWeek()
+        {
+            string name = "Window " + DateTime.Now.Ticks;
+            var browser = Browser.Installed();
+            const string url = "Pages/ServiceWindow/Schedule.aspx?collectionId=PS100009";
+            string page = browser.Get(url);
+            // The week and weekday combos post their item's index: First and Tuesday.
+            page = browser.Post(url, page, "ctl00$Content$RadButtonOK", "ctl00$Content$TbName", name, "ctl00$Content$DatePickerEffectiveDate", "2027-01-05",
+                "ctl00$Content$RadTimePickerStart", "20:00", "ctl00$Content$RadTimePickerEnd", "23:00", "ctl00$Content$RadioListReccurrence", "monthly",
+                "ctl00$Content$Monthly", "RbMonthlyWeekdays", "ctl00$Content$CbMonthlyWeekIndex", "0", "ctl00$Content$CbMonthlyWeekDays", "2", "ctl00$Content$TbMonthly", "1");
+            Assert.Contains("Schedule was created.", page);
+            Assert.StartsWith("Occurs the First Tuesday of every 1 month(s) effective", ScheduleWindow(name));
+            // The site numbers the week order from Last = 0, so the first week is stored as 1 (bits 8-10 of the token's low word).
+            string token = (string)PortalDatabase.Sql(Site, "SELECT ServiceWindowSchedules FROM SMS_CollectionSettings_ServiceWindows WHERE Name = @p0", name).Single()[0];
+            Assert.Equal(1u, (Convert.ToUInt32(token.Substring(8, 8), 16) >> 8) & 7);
+            PortalDatabase.Sql(Site, "DELETE FROM SMS_CollectionSettings_ServiceWindows WHERE Name = @p0", name);
+        }
+
+        [Fact]
         public void W15_ComputerIsAddedToAMaintenanceWindowCollectionAndRemoved()
         {
             var browser = Browser.Installed();

@@ -66,6 +66,20 @@ namespace GarneRel.Tests
         }
 
         [Fact]
+        public void NewReleaseListsTheLanguagesBesideAFolderWithOneUnderscore()
+        {
+            var browser = Browser.Installed();
+            string vendor = Vendor("Wingtip"), url = "pages/packages/newrelease.aspx", page = browser.Get(url);
+            // A folder of the platform that names no language, beside the release folder.
+            Directory.CreateDirectory(Path.Combine(Share, vendor, "Viewer", "1.0", "X64_Backup"));
+            page = browser.Post(url, page, Content + "RadDropDownListVendors|", Content + "RadDropDownListVendors", Browser.Option(page, "RadDropDownListVendors", vendor));
+            Assert.Contains("EN-US", Browser.Text(page));
+            page = browser.Post(url, page, Content + "RadButtonCreate", Content + "CheckBoxKeepOpen", "on");
+            Assert.Contains("New release folder has been created!", Browser.Text(page));
+            Assert.True(Directory.Exists(Path.Combine(Share, vendor, "Viewer", "1.0", "X64_EN-US_R2")));
+        }
+
+        [Fact]
         public void W7_NewPatchCreatesTheNextPatchFolderOfTheRelease()
         {
             var browser = Browser.Installed();
@@ -126,6 +140,13 @@ namespace GarneRel.Tests
             string vendor = Vendor("Tailspin"), name = PortalDatabase.Sql(Browser.InstalledDb, "SELECT Name FROM Repository WHERE DefaultCreate = 1")[0][0].ToString();
             Assert.Contains("<ApplicationManufacturer>" + vendor, browser.Get("FileSystemHandler.ashx?path=" + name + "/" + vendor + "/Viewer/1.0/X64_EN-US_R1/Windows/Package.xml"));
             Assert.Equal("", browser.Get("FileSystemHandler.ashx?path=" + name + "/../etc/hostname"));
+
+            // A file whose name contains the repository's name is served too, as a download.
+            string notes = vendor + "/Viewer/1.0/X64_EN-US_R1/Windows/Old" + name + ".txt";
+            File.WriteAllText(Path.Combine(Share, notes), "Notes of " + vendor);
+            var response = new System.Net.Http.HttpClient().GetAsync(Browser.InstalledUrl + "FileSystemHandler.ashx?path=" + name + "/" + notes).Result;
+            Assert.Equal("Notes of " + vendor, response.Content.ReadAsStringAsync().Result);
+            Assert.Equal("attachment", response.Content.Headers.ContentDisposition.DispositionType);
         }
 
         [Fact]

@@ -190,6 +190,8 @@ namespace GarneRel.Tests
             Assert.Contains("Printers", page);
             browser.Post(form + "?ID=" + id, page, C + "ButtonSubmit", C + "TextBoxClassPermissions", "31");
             Assert.Equal(31, Convert.ToInt32(Scalar("SELECT ClassPermissions FROM SystemClass WHERE ID = @p0", id)));
+            browser.Post(form + "?ID=" + id, browser.Get(form + "?ID=" + id), C + "ButtonSubmit", C + "TextBoxName", "Label printers");
+            Assert.Equal("Label printers", Scalar("SELECT Name FROM SystemClass WHERE ID = @p0", id));
 
             page = browser.Get(S + "SystemClass.aspx");
             page = browser.Post(S + "SystemClass.aspx", page, Link(page, alias, "Delete"));

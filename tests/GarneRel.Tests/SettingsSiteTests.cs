@@ -335,6 +335,22 @@ namespace GarneRel.Tests
             PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM Computer WHERE Name IN (@p0, @p1)", "LAB" + stamp, "SRV" + stamp);
         }
 
+        /// <summary>A computer scope by collection, opened for editing, lists the portal computers of its collection.</summary>
+        [Fact]
+        public void S20_ComputerScopeByCollectionShowsItsMembersWhenEdited()
+        {
+            string stamp = DateTime.Now.Ticks.ToString(), name = "Scope " + stamp;
+            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO Computer (Name, Domain, ResourceID) VALUES (@p0, 'GARNE', '16777222')", "LAB" + stamp);
+            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO DistributionScope (Name, ResourceType, Type, Filter, CollectionID, Version) VALUES (@p0, 5, 'Collection', '', 'PS100011', 3)", name);
+            int id = (int)Scalar("SELECT ID FROM DistributionScope WHERE Name = @p0", name);
+            var browser = Browser.Installed();
+            string page = browser.Get(S + "DistributionScope_AddEdit.aspx?ID=" + id + "&action=edit");
+            // The grid shows one portal computer for each member of the collection.
+            Assert.Contains(PortalDatabase.Sql(Browser.InstalledDb, "SELECT Name FROM Computer WHERE ResourceID = '16777222'"), row => page.Contains("<td>" + row[0] + "</td>"));
+            PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM DistributionScope WHERE ID = @p0", id);
+            PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM Computer WHERE Name = @p0", "LAB" + stamp);
+        }
+
         /// <summary>A user scope by collection needs a collection: the one picked in the collection browser is kept.</summary>
         [Fact]
         public void S20_UserScopesTakeTheirMembersFromACollection()

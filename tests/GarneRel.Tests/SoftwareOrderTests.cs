@@ -203,12 +203,44 @@ namespace GarneRel.Tests
             dialog = browser.Get(edit);
             Assert.Contains("Status Pending Next approver Carol White", Browser.Text(dialog));
 
-            // The second declines: the order is closed and nothing is deployed.
+            // The second declines: the order is closed and nothing is deployed, not even by an Approve clicked in a
+            // dialog another session opened before the decline.
+            var other = Browser.Installed();
+            string stale = other.Get(edit);
             browser.Post(edit, dialog, Regex.Match(dialog, Link + "Decline").Groups[1].Value + "|");
+            other.Post(edit, stale, Regex.Match(stale, Link + "Approve").Groups[1].Value + "|");
             Assert.Equal("Declined", OrderStatus(orderId));
             Assert.Contains("Status Closed Next approver None", Browser.Text(browser.Get(edit)));
             Assert.DoesNotMatch(Link + "(Approve|Decline)", browser.Get(edit));
             Assert.False(Deployed(o));
+        }
+
+        [Fact]
+        public void AUserNameWithoutItsDomainStillGetsTheRequestMailSent()
+        {
+            var browser = Browser.Installed();
+            var o = NewOrderable(1);
+            AddApprover(browser, o.Id, "GARNE\\alice");
+            // The client may send the bare account name. With no domain to look the users up in, the request mail goes
+            // from the order system's address to the order administrator's, as set in the software order settings.
+            const string settings = "Pages/Settings/SoftwareOrder.aspx";
+            string before = browser.Get(settings);
+            browser.Post(settings, before, C + "ButtonSave", C + "TextBoxAdministratorEmail", "orders@garne.test", C + "TextBoxSystemEmail", "portal@garne.test");
+            try
+            {
+                using (var sink = new SmtpSink(25))
+                {
+                    Assert.Equal("", Result(Soap("OrderWithApproval", "ComputerName", Computer, "UserName", "dave", "SoftwareID", o.Id, "PackageName", o.Package, "Reason", "Sales tool"), "OrderWithApproval"));
+                    string mail = sink.Mail();
+                    Assert.Contains("MAIL FROM:<portal@garne.test>", mail);
+                    Assert.Contains("RCPT TO:<orders@garne.test>", mail);
+                    Assert.Contains("Subject: Software order request", mail);
+                }
+            }
+            finally
+            {
+                browser.Post(settings, before, C + "ButtonSave");
+            }
         }
 
         [Fact]
@@ -240,6 +272,19 @@ namespace GarneRel.Tests
             AddApprover(browser, o.Id, "GARNE\\alice");
             Assert.Equal("The approver is already approver on the software.", alert("RadButtonOK", "GARNE\\alice"));
             Assert.Single(Db("SELECT 1 FROM SoftwareApprover WHERE SoftwareId = @p0", o.Id));
+        }
+
+        /// <summary>The groups to link to are the groups under the top portal group (parent 0), not that group itself.</summary>
+        [Fact]
+        public void LinkedDepartmentsListsTheGroupsUnderTheTopGroupOnly()
+        {
+            var browser = Browser.Installed();
+            string name = "Linkable " + DateTime.Now.Ticks, top = (string)Db("SELECT Name FROM Department WHERE Parent = 0")[0][0];
+            Db("INSERT INTO Department (Name, Type, Parent, Description) VALUES (@p0, 0, 1, '')", name);
+            string form = browser.Get("Pages/Software_Order/LinkedDepartments.aspx");
+            Db("DELETE FROM Department WHERE Name = @p0", name);
+            Assert.NotEqual("", Row(form, "RadGridDepartmentGroups", name));
+            Assert.Equal("", Row(form, "RadGridDepartmentGroups", top));
         }
 
         [Fact]

@@ -164,6 +164,13 @@ namespace GarneRel.Tests
             var metaId = Scalar("SELECT m.ID FROM MetaData m JOIN SoftwareToMetaData s ON s.FK_MetaDataID = m.ID WHERE s.FK_SoftwareID = @p0 AND m.Variable = @p1 AND m.DefaultValue = @p2", package.Item1, variable, @"C:\Tools");
             Assert.NotNull(metaId);
 
+            // Made required in its edit dialog, the definition stays required when that dialog saves it again untouched.
+            var edit = "Pages/Packages/NewMetaData.aspx?id=" + package.Item1 + "&mode=edit&metaid=" + metaId;
+            browser.Post(edit, browser.Get(edit), Content + "RadButtonCreate", Content + "CheckBoxRequired", "on");
+            Assert.True(Convert.ToBoolean(Scalar("SELECT Required FROM MetaData WHERE ID = @p0", metaId)));
+            browser.Post(edit, browser.Get(edit), Content + "RadButtonCreate");
+            Assert.True(Convert.ToBoolean(Scalar("SELECT Required FROM MetaData WHERE ID = @p0", metaId)));
+
             url = "Pages/Packages/Properties.aspx?ID=" + package.Item1;
             page = browser.Get(url);
             Assert.Contains(variable + @" String C:\Tools", Browser.Text(page));

@@ -138,6 +138,8 @@ namespace GarneRel.Tests
             Assert.Contains("Bob Berg", Browser.Text(page));
             page = browser.Post(List, page, TabClick(page, "Active Directory"));
             Assert.Contains("bob", Browser.Text(page.Substring(page.IndexOf("RadGridUserProperties"))));
+            // bob's account does not forbid him to change his password.
+            Assert.Contains("Can User Change Password True", Browser.Text(page.Substring(page.IndexOf("RadGridUserProperties"))));
 
             // Unlock asks the directory first; bob is not locked out.
             page = browser.Post(List, page, "$$RadMenu1_unlock|true");
@@ -156,6 +158,8 @@ namespace GarneRel.Tests
             var uda = "Pages/UDA/UDA_Edit.aspx?resourceid=" + id + "&name=" + name + "&resourcetype=4";
             string dialog = browser.Get(uda);
             Assert.Contains("Manage Primary Devices for '" + name + "'", dialog);
+            // Add with a name typed but no search result chosen leaves the dialog as it is.
+            Assert.Contains("Manage Primary Devices for '" + name + "'", browser.Post(uda, dialog, "ctl00$Content$RadButtonAdd", "ctl00$Content$RadSearchBoxResources", "PC003"));
             dialog = browser.Post(uda, dialog, "ctl00$Content$RadSearchBoxResources$search", "ctl00$Content$RadSearchBoxResources", "PC003");
             dialog = browser.Post(uda, dialog, "ctl00$Content$RadButtonAdd");
             Assert.Contains("PC003", Browser.Text(dialog));
