@@ -437,18 +437,10 @@ namespace GarneRel.DAL
     public async Task<object> ExecuteStoredProcedureScalarAsync(string procedureName)
     {
       using (SqlCommandWrapper command = await this.OpenStoredProcedureCommandAsync(procedureName))
+      using (command.Connection)
       {
-        try
-        {
-          object obj = await command.ExecuteScalarAsync();
-          return obj;
-        }
-        finally
-        {
-          // The connection opened by OpenStoredProcedureCommandAsync is not under a using in this
-          // method, so it is disposed explicitly, whether or not the call succeeds.
-          command.Connection.Dispose();
-        }
+        object obj = await command.ExecuteScalarAsync();
+        return obj;
       }
     }
 
@@ -775,17 +767,11 @@ namespace GarneRel.DAL
     public bool ExecuteStoredProcedure(string procedureName, Action<ISqlDataReaderWrapper> action)
     {
       using (SqlCommandWrapper command = this.OpenStoredProcedureCommand(procedureName))
+      using (command.Connection)
       {
-        try
-        {
-          ISqlDataReaderWrapper reader = command.ExecuteReader();
-          while (reader.Read())
-            action(reader);
-        }
-        finally
-        {
-          command.Connection.Dispose();
-        }
+        ISqlDataReaderWrapper reader = command.ExecuteReader();
+        while (reader.Read())
+          action(reader);
       }
 
       return true;
