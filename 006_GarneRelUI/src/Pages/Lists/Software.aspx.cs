@@ -1180,12 +1180,7 @@ namespace GarneRel.UI.Pages.Lists
         {
             if (string.Equals(item.Owner, Page.User.Identity.Name, StringComparison.OrdinalIgnoreCase)) return true;
             SystemClassItem itemClass = SystemClass.GetItem(item.PackageTypeId == 2 ? "tasksequence" : "packages");
-            foreach (KeyValuePair<int, string> ugItem in GlobalSettings.UserSecurityGroups())
-            {
-                SecurityInstancePermissionItem siPerm = SecurityInstancePermission.GetItem(itemClass.Id, item.Id.ToString(), ugItem.Key);
-                if (siPerm != null && (siPerm.Permissions & (int)PermissionType.delete) != 0) return true;
-            }
-            return false;
+            return HasInstancePermission(itemClass.Id, item.Id.ToString(), PermissionType.delete);
         }
 
         private void ClearSelectedSoftware()

@@ -212,14 +212,8 @@ namespace GarneRel.UI.Pages.OSD
 						// Delete is allowed by class delete permission, by owning the role, or by a
 						// Delete override on this role for any of the user's security groups.
 						scItem = SystemClass.GetItem( "mdtroles" );
-						bool mayDelete = IsSystemAdmin || HasClassPermission( scItem.Id, Security.PermissionType.delete ) || User.Identity.Name == UserToRole.GetOwnerName( itemID );
-						foreach ( KeyValuePair<int, string> securityGroup in GlobalSettings.UserSecurityGroups() )
-						{
-							SecurityInstancePermissionItem permissionItem = SecurityInstancePermission.GetItem( scItem.Id, itemID.ToString(), securityGroup.Key );
-							if ( permissionItem != null && ( permissionItem.Permissions & (int)Security.PermissionType.delete ) != 0 )
-								mayDelete = true;
-						}
-						if ( !mayDelete )
+						if ( !( IsSystemAdmin || HasClassPermission( scItem.Id, Security.PermissionType.delete ) || User.Identity.Name == UserToRole.GetOwnerName( itemID )
+							|| HasInstancePermission( scItem.Id, itemID.ToString(), Security.PermissionType.delete ) ) )
 							break;
 
 						// Delete from DB

@@ -156,7 +156,8 @@ namespace GarneRel.UI.Pages.Reports
                         break;
                     case "delete":
                         ReportItem ri = Report.GetItem(int.Parse(gridDataItem["ID"].Text));
-                        if (ri != null && (IsSystemAdmin || HasClassPermission(SystemClass.GetItem("reports").Id, Security.PermissionType.delete) || HasInstanceDeletePermission(ri.Id)))
+                        int reportsClassId = SystemClass.GetItem("reports").Id;
+                        if (ri != null && (IsSystemAdmin || HasClassPermission(reportsClassId, Security.PermissionType.delete) || HasInstancePermission(reportsClassId, ri.Id.ToString(), Security.PermissionType.delete)))
                         {
                             ri.Delete();
                             RadDataGridReports.Rebind();
@@ -174,21 +175,6 @@ namespace GarneRel.UI.Pages.Reports
                 }
 	        }
 
-        }
-
-        /// <summary>
-        /// True when any of the user's security groups has a Delete override on the report.
-        /// </summary>
-        private bool HasInstanceDeletePermission(int reportId)
-        {
-            int classId = SystemClass.GetItem("reports").Id;
-            foreach (KeyValuePair<int, string> securityGroupItem in GlobalSettings.UserSecurityGroups())
-            {
-                SecurityInstancePermissionItem sipItem = SecurityInstancePermission.GetItem(classId, reportId.ToString(), securityGroupItem.Key);
-                if (sipItem != null && (sipItem.Permissions & (int)Security.PermissionType.delete) != 0)
-                    return true;
-            }
-            return false;
         }
 
         protected void RadDataGridReports_ItemCommand(object sender, Telerik.Web.UI.GridCommandEventArgs e)

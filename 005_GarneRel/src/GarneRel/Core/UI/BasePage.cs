@@ -54,6 +54,20 @@ namespace GarneRel.Core.UI
                 return false;
         }
 
+        /// <summary>
+        /// True when any of the user's security groups has the permission on the instance.
+        /// </summary>
+        public bool HasInstancePermission(int classId, string instanceId, Security.PermissionType permType)
+        {
+            foreach (KeyValuePair<int, string> securityGroup in GlobalSettings.UserSecurityGroups())
+            {
+                DAL.SecurityInstancePermissionItem permissionItem = DAL.SecurityInstancePermission.GetItem(classId, instanceId, securityGroup.Key);
+                if (permissionItem != null && (permissionItem.Permissions & (int)permType) != 0)
+                    return true;
+            }
+            return false;
+        }
+
         #endregion
 
         #region SITEMAPS
