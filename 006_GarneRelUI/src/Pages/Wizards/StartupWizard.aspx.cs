@@ -522,14 +522,16 @@ namespace GarneRel.UI.Pages.Wizards
             {
                 #region Save to Web.Config
                 // Boost data
-                ConfigurationManager.AppSettings["SQLServerName"] = TextBoxServer.Text;
-                ConfigurationManager.AppSettings["SQLDatabaseName"] = TextBoxDatabase.Text;
-                ConfigurationManager.AppSettings["SQLAuthenticationMode"] = RadComboAuthMode_Boost.SelectedItem.Value;
-                ConfigurationManager.AppSettings["SQLUserName"] = TextBoxSQLUser_Boost.Text;
+                System.Configuration.Configuration webConfig = WebConfigurationManager.OpenWebConfiguration("~");
+                SetWebConfigAppSetting(webConfig, "SQLServerName", TextBoxServer.Text);
+                SetWebConfigAppSetting(webConfig, "SQLDatabaseName", TextBoxDatabase.Text);
+                SetWebConfigAppSetting(webConfig, "SQLAuthenticationMode", RadComboAuthMode_Boost.SelectedItem.Value);
+                SetWebConfigAppSetting(webConfig, "SQLUserName", TextBoxSQLUser_Boost.Text);
                 if (TextBoxDatabasePassword_Boost.Text != "")
-                    ConfigurationManager.AppSettings["SQLPassword"] = DPAPICrypt.Encrypt(TextBoxDatabasePassword_Boost.Text);
+                    SetWebConfigAppSetting(webConfig, "SQLPassword", DPAPICrypt.Encrypt(TextBoxDatabasePassword_Boost.Text));
                 else
-                    ConfigurationManager.AppSettings["SQLPassword"] = DPAPICrypt.Decrypt(ViewState["SCCMPassword"].ToString());
+                    SetWebConfigAppSetting(webConfig, "SQLPassword", ViewState["password"].ToString());
+                webConfig.Save();
                 #endregion Save to Web.Config
             }
             else
@@ -582,6 +584,13 @@ namespace GarneRel.UI.Pages.Wizards
             }
         }
 
+        private static void SetWebConfigAppSetting(System.Configuration.Configuration config, string key, string value)
+        {
+            KeyValueConfigurationCollection settings = config.AppSettings.Settings;
+            if (settings[key] == null) settings.Add(key, value);
+            else settings[key].Value = value;
+        }
+
         #endregion
 
         #endregion Events
@@ -609,16 +618,18 @@ namespace GarneRel.UI.Pages.Wizards
             {
                 // Web.Config SQL data
                 #region Save to Web.Config
-                ConfigurationManager.AppSettings["SQLServerName"] = TextBoxServer.Text;
-                ConfigurationManager.AppSettings["SQLDatabaseName"] = TextBoxDatabase.Text;
-                ConfigurationManager.AppSettings["SQLAuthenticationMode"] = RadComboAuthMode_Boost.SelectedItem.Value;
-                ConfigurationManager.AppSettings["SQLUserName"] = TextBoxSQLUser_Boost.Text;
-                // A blank password box here stores an empty string, not the stored password kept
-                // in ViewState.
+                System.Configuration.Configuration webConfig = WebConfigurationManager.OpenWebConfiguration("~");
+                SetWebConfigAppSetting(webConfig, "SQLServerName", TextBoxServer.Text);
+                SetWebConfigAppSetting(webConfig, "SQLDatabaseName", TextBoxDatabase.Text);
+                SetWebConfigAppSetting(webConfig, "SQLAuthenticationMode", RadComboAuthMode_Boost.SelectedItem.Value);
+                SetWebConfigAppSetting(webConfig, "SQLUserName", TextBoxSQLUser_Boost.Text);
+                // A blank password box here keeps the stored password, taken encrypted from
+                // ViewState.
                 if (TextBoxDatabasePassword_Boost.Text != "")
-                    ConfigurationManager.AppSettings["SQLPassword"] = DPAPICrypt.Encrypt(TextBoxDatabasePassword_Boost.Text);
+                    SetWebConfigAppSetting(webConfig, "SQLPassword", DPAPICrypt.Encrypt(TextBoxDatabasePassword_Boost.Text));
                 else
-                    ConfigurationManager.AppSettings["SQLPassword"] = String.Empty;
+                    SetWebConfigAppSetting(webConfig, "SQLPassword", ViewState["password"].ToString());
+                webConfig.Save();
                 #endregion Save to Web.Config
                 
                 // Portal data
