@@ -70,7 +70,7 @@ namespace GarneRel.UI.PortalAuthentication
         {
             if (string.IsNullOrEmpty(key))
             {
-                key = "Development";
+                throw new ArgumentException("A key must be configured.", nameof(key));
             }
 
             var encodingKey = Encoding.ASCII.GetBytes(key);
