@@ -123,6 +123,8 @@ namespace GarneRel.Tests
             var o = NewOrderable(1);
             Assert.Contains("1 links between software and groups created.", LinkToDepartment(browser, o));
             Assert.Contains("RadClose()", AddApprover(browser, o.Id, "GARNE\\alice"));
+            var o2 = NewOrderable(1);
+            AddApprover(browser, o2.Id, "GARNE\\alice");
 
             // The client: is the service there, is the computer known, what may it order.
             Assert.Equal("true", Result(Soap("IsConnected"), "IsConnected"));
@@ -134,6 +136,7 @@ namespace GarneRel.Tests
             packages.Columns.Add("InstallType", typeof(string));
             packages.Columns.Add("Reason", typeof(string));
             packages.Rows.Add(o.Id, "Install", "Needed for the project");
+            packages.Rows.Add(o2.Id, "Install", "Needed for the project");
             var ds = new DataSet();
             ds.Tables.Add(packages);
             string mail;
@@ -148,6 +151,7 @@ namespace GarneRel.Tests
             Assert.Contains("Subject: Software order request", mail);
             int orderId = Convert.ToInt32(Db("SELECT Id FROM [Order] WHERE SoftwareId = @p0", o.Id)[0][0]);
             Assert.Equal("Pending", OrderStatus(orderId));
+            Assert.Single(Db("SELECT 1 FROM [Order] WHERE SoftwareId = @p0", o2.Id));
 
             // The approver's list, chosen in the toolbar by the approver's full name, shows the order; its View opens the order dialog.
             Db("IF NOT EXISTS (SELECT 1 FROM Approver WHERE Username = 'carol') INSERT INTO Approver (Username, FullName, Domain) VALUES ('carol', 'Carol White', 'garne.test')");
@@ -221,8 +225,10 @@ namespace GarneRel.Tests
             var browser = Browser.Installed();
             var o = NewOrderable(1);
             AddApprover(browser, o.Id, "GARNE\\alice");
+            AddApprover(browser, o.Id, "GARNE\\[manager]");
             // The client may send the bare account name. With no domain to look the users up in, the request mail goes
-            // from the order system's address to the order administrator's, as set in the software order settings.
+            // from the order system's address to the order administrator's, as set in the software order settings,
+            // and an AD-property approver such as [manager] stays unresolved.
             const string settings = "Pages/Settings/SoftwareOrder.aspx";
             string before = browser.Get(settings);
             browser.Post(settings, before, C + "ButtonSave", C + "TextBoxAdministratorEmail", "orders@garne.test", C + "TextBoxSystemEmail", "portal@garne.test");

@@ -197,8 +197,7 @@ namespace GarneRel.UI.Webservice
                         info = "Unable to order software! Collection was not found in Configuration Manager.";
                     else
                     {
-                        if (!uniqApprovers.ContainsKey(approver))
-                            orderID = 0;
+                        orderID = 0;
 
                         switch (installType.ToLower())
                         {
@@ -434,7 +433,9 @@ namespace GarneRel.UI.Webservice
 
                             PrincipalContext pc = null;
 
-                            if (di.UserName != string.Empty)
+                            if (di == null)
+                                Logging.AddNew(LogType.SoftwareOrder, "Warning. The domain '" + propertySource + "' is not registered in the portal database.", LogLevel.Warning, GlobalSettings.ApplicationPoolUserName);
+                            else if (di.UserName != string.Empty)
                             {
                                 string pwdDecrypted = DPAPICrypt.Decrypt(di.UserPwd);
                                 pc = new PrincipalContext(ContextType.Domain, di.Name, di.UserName, pwdDecrypted);
@@ -442,7 +443,7 @@ namespace GarneRel.UI.Webservice
                             else
                                 pc = new PrincipalContext(ContextType.Domain, di.Name);
 
-                            UserPrincipal up = UserPrincipal.FindByIdentity(pc, propertyUserName);
+                            UserPrincipal up = pc != null ? UserPrincipal.FindByIdentity(pc, propertyUserName) : null;
 
                             if (up != null)
                             {
