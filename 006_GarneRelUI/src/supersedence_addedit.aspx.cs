@@ -38,8 +38,8 @@ namespace
         }
 
         /// <summary>
-        /// Rebuilt only in EntryAdded and not kept between requests, so it is null in any postback
-        /// that did not add an entry.
+        /// Rebuilt only in EntryAdded, which also keeps a copy in session so later postbacks can
+        /// read it back.
         /// </summary>
         private List<ApplicationDeploymentType> appDTList = null;
         private List<ApplicationDeploymentType> selectedAppDTList = new List<ApplicationDeploymentType>();
@@ -86,7 +86,7 @@ namespace
 
             RadAutoCompleteBoxSupersede.DataSource = allItems;
             RadAutoCompleteBoxSupersede.DataTextField = SoftwareItem.Field.Name.ToString();
-            RadAutoCompleteBoxSupersede.DataValueField = SoftwareItem.Field.CI_ID.ToString();
+            RadAutoCompleteBoxSupersede.DataValueField = SoftwareItem.Field.PackageID.ToString();
             RadAutoCompleteBoxSupersede.DataBind();
 
         }
@@ -126,7 +126,7 @@ namespace
         }
 
         /// <summary>
-        /// The value is the CI_ID bound as DataValueField in Page_Load; an empty value skips the
+        /// The value is the PackageID bound as DataValueField in Page_Load; an empty value skips the
         /// lookup.
         /// </summary>
         protected void RadAutoCompleteBoxSupersede_EntryAdded(object sender, AutoCompleteEntryEventArgs e)
@@ -153,6 +153,7 @@ namespace
                     appDTList.Add(appDT);
                 }
 
+                Session["SupersedeAppDTList"] = appDTList;
                 RadGridDefault.DataSource = appDTList;
                 RadGridDefault.Rebind();
             }
@@ -186,11 +187,14 @@ namespace
         }
 
         /// <summary>
-        /// Grid rows are matched to appDTList by CI_ID; appDTList is null here unless EntryAdded
-        /// ran in this same request.
+        /// Grid rows are matched to appDTList by CI_ID; appDTList is read back from session when
+        /// EntryAdded did not run in this same request.
         /// </summary>
         protected void RadButtonOK_Click(object sender, EventArgs e)
         {
+            if (appDTList == null)
+                appDTList = (Session["SupersedeAppDTList"] as List<ApplicationDeploymentType>) ?? new List<ApplicationDeploymentType>();
+
             foreach (GridDataItem row in RadGridDefault.Items)
             {
                 string appCiId = ((GridEditableItem)row)["CI_ID"].Text;

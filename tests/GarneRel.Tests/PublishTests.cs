@@ -177,6 +177,12 @@ namespace GarneRel.Tests
             page = browser.Post(url, browser.Get(url), "EVERYUSER|", "DEFAULT_PROGRAM", "on", "EVERYUSER", "on");
             Assert.Contains("value=\"65552\"", page);
             Assert.Contains("window.returnValue='65552'", browser.Post(url, page, "ButtonSubmit"));
+
+            // The supersedence dialog lists the deployment types of the application added; OK, a later postback, keeps them and closes it.
+            url = "/supersedence_addedit.aspx";
+            page = browser.Post(url, browser.Get(url), "", "ctl00$Content$RadAutoCompleteBoxSupersede", "Contoso Timesheet");
+            Assert.Contains("<td>Contoso Timesheet - Windows Installer (*.msi file)</td>", page);
+            Assert.Matches("CDATA\\[\\s*RadClose\\(\\);", browser.Post(url, page, "ctl00$Content$RadButtonOK"));
         }
 
         [Fact]
