@@ -1,4 +1,5 @@
 using System;
+using System.Data.SqlClient;
 using System.Linq;
 using System.Threading.Tasks;
 using GarneRel.DAL;
@@ -80,6 +81,8 @@ namespace GarneRel.Tests
 
             Assert.Empty(await search.GetDashboardQueryDataAsync("DELETE FROM DataSourceConfiguration WHERE Id = " + source.Id));
             Assert.Single(await search.GetDashboardQueryDataAsync(sql));
+            await Assert.ThrowsAsync<SqlException>(() => search.GetDashboardQueryDataAsync("SELECT NoSuchColumn FROM DataSourceConfiguration"));
+            await Assert.ThrowsAsync<SqlException>(() => search.GetDashboardQueryDataAsyncFromDataSource("SELECT NoSuchColumn FROM DataSourceConfiguration", PortalDatabase.ConnectionString));
         }
     }
 }

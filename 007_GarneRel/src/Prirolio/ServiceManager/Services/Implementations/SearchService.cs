@@ -46,7 +46,7 @@ namespace Prirolio.ServiceManager.Services.Implementations
             }
             catch (Exception)
             {
-
+                throw;
             }
             return results;
         }
@@ -78,7 +78,7 @@ namespace Prirolio.ServiceManager.Services.Implementations
             }
             catch (Exception)
             {
-
+                throw;
             }
             return results;
         }
