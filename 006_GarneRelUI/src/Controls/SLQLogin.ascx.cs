@@ -470,7 +470,7 @@ namespace GarneRel.UI.Controls
             }
         }
 
-        private static void SetAppSetting(System.Configuration.Configuration config, string key, string value)
+        internal static void SetAppSetting(System.Configuration.Configuration config, string key, string value)
         {
             if (config.AppSettings.Settings[key] == null)
                 config.AppSettings.Settings.Add(key, value);

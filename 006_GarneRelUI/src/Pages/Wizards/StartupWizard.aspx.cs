@@ -17,6 +17,7 @@ namespace GarneRel.UI.Pages.Wizards
 {
 	using DAL = GarneRel.Core.DAL;
 	using Settings = GarneRel.Core.Settings;
+	using SLQLogin = GarneRel.UI.Controls.SLQLogin;
 	public partial class StartupWizard : System.Web.UI.Page
 	{
         private GUI gui;
@@ -523,14 +524,14 @@ namespace GarneRel.UI.Pages.Wizards
                 #region Save to Web.Config
                 // Boost data
                 System.Configuration.Configuration webConfig = WebConfigurationManager.OpenWebConfiguration("~");
-                SetWebConfigAppSetting(webConfig, "SQLServerName", TextBoxServer.Text);
-                SetWebConfigAppSetting(webConfig, "SQLDatabaseName", TextBoxDatabase.Text);
-                SetWebConfigAppSetting(webConfig, "SQLAuthenticationMode", RadComboAuthMode_Boost.SelectedItem.Value);
-                SetWebConfigAppSetting(webConfig, "SQLUserName", TextBoxSQLUser_Boost.Text);
+                SLQLogin.SetAppSetting(webConfig, "SQLServerName", TextBoxServer.Text);
+                SLQLogin.SetAppSetting(webConfig, "SQLDatabaseName", TextBoxDatabase.Text);
+                SLQLogin.SetAppSetting(webConfig, "SQLAuthenticationMode", RadComboAuthMode_Boost.SelectedItem.Value);
+                SLQLogin.SetAppSetting(webConfig, "SQLUserName", TextBoxSQLUser_Boost.Text);
                 if (TextBoxDatabasePassword_Boost.Text != "")
-                    SetWebConfigAppSetting(webConfig, "SQLPassword", DPAPICrypt.Encrypt(TextBoxDatabasePassword_Boost.Text));
+                    SLQLogin.SetAppSetting(webConfig, "SQLPassword", DPAPICrypt.Encrypt(TextBoxDatabasePassword_Boost.Text));
                 else
-                    SetWebConfigAppSetting(webConfig, "SQLPassword", ViewState["password"].ToString());
+                    SLQLogin.SetAppSetting(webConfig, "SQLPassword", ViewState["password"].ToString());
                 webConfig.Save();
                 #endregion Save to Web.Config
             }
@@ -584,13 +585,6 @@ namespace GarneRel.UI.Pages.Wizards
             }
         }
 
-        private static void SetWebConfigAppSetting(System.Configuration.Configuration config, string key, string value)
-        {
-            KeyValueConfigurationCollection settings = config.AppSettings.Settings;
-            if (settings[key] == null) settings.Add(key, value);
-            else settings[key].Value = value;
-        }
-
         #endregion
 
         #endregion Events
@@ -619,16 +613,16 @@ namespace GarneRel.UI.Pages.Wizards
                 // Web.Config SQL data
                 #region Save to Web.Config
                 System.Configuration.Configuration webConfig = WebConfigurationManager.OpenWebConfiguration("~");
-                SetWebConfigAppSetting(webConfig, "SQLServerName", TextBoxServer.Text);
-                SetWebConfigAppSetting(webConfig, "SQLDatabaseName", TextBoxDatabase.Text);
-                SetWebConfigAppSetting(webConfig, "SQLAuthenticationMode", RadComboAuthMode_Boost.SelectedItem.Value);
-                SetWebConfigAppSetting(webConfig, "SQLUserName", TextBoxSQLUser_Boost.Text);
+                SLQLogin.SetAppSetting(webConfig, "SQLServerName", TextBoxServer.Text);
+                SLQLogin.SetAppSetting(webConfig, "SQLDatabaseName", TextBoxDatabase.Text);
+                SLQLogin.SetAppSetting(webConfig, "SQLAuthenticationMode", RadComboAuthMode_Boost.SelectedItem.Value);
+                SLQLogin.SetAppSetting(webConfig, "SQLUserName", TextBoxSQLUser_Boost.Text);
                 // A blank password box here keeps the stored password, taken encrypted from
                 // ViewState.
                 if (TextBoxDatabasePassword_Boost.Text != "")
-                    SetWebConfigAppSetting(webConfig, "SQLPassword", DPAPICrypt.Encrypt(TextBoxDatabasePassword_Boost.Text));
+                    SLQLogin.SetAppSetting(webConfig, "SQLPassword", DPAPICrypt.Encrypt(TextBoxDatabasePassword_Boost.Text));
                 else
-                    SetWebConfigAppSetting(webConfig, "SQLPassword", ViewState["password"].ToString());
+                    SLQLogin.SetAppSetting(webConfig, "SQLPassword", ViewState["password"].ToString());
                 webConfig.Save();
                 #endregion Save to Web.Config
                 
