@@ -168,8 +168,6 @@ namespace GarneRel.UI.Webservice
                 DataView dv = dt.DefaultView;
                 dv.Sort = "Approver ASC";
 
-                Dictionary<string, int> uniqApprovers = new Dictionary<string, int>();
-
                 foreach (DataRowView drv in dv)
                 {
                     softwareID = int.Parse(drv["SoftwareID"].ToString());
@@ -186,7 +184,6 @@ namespace GarneRel.UI.Webservice
                     string installType = drv["InstallType"].ToString();
                     string programName = (packageName + " " + installType).Trim();
                     string collectionName = Query.GetCollectionID(programName);
-                    string approver = drv["Approver"].ToString();
                     bool reOrder = false;
                     bool.TryParse(drv["PreviouslyApproved"].ToString(), out reOrder);
                     if (resourceID == 0)
@@ -233,12 +230,6 @@ namespace GarneRel.UI.Webservice
                                 }
 
                                 break;
-                        }
-
-                        // Add to unique approvers for email purposes
-                        if (!uniqApprovers.ContainsKey(approver))
-                        {
-                            uniqApprovers.Add(approver, orderID);
                         }
                     }
                     Logging.AddNew(LogType.SoftwareOrder, "Finalizing. Setting up status datatable...", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
