@@ -14,9 +14,9 @@ fi
 command -v mono-service >/dev/null || apt-get install -y mono-4.0-service
 DATA="$DATA" bash scripts/start-sql.sh
 if ! dotnet stubs/SqlServer/bin/Debug/SqlServer.dll --data "$DATA/sql" --script GarneRel <(echo "SELECT TOP 1 ID FROM DatabaseHistory") --exit 2>/dev/null; then
-	dotnet stubs/SqlServer/bin/Debug/SqlServer.dll --data "$DATA/sql" --script GarneRel 006_GarneRelUI/src/_Setup/Database/dbTables.sql \
-		--script GarneRel 006_GarneRelUI/src/_Setup/Database/dbSeed.sql --exit
+	dotnet stubs/SqlServer/bin/Debug/SqlServer.dll --data "$DATA/sql" --script GarneRel GarneRel.UI/_Setup/Database/dbTables.sql \
+		--script GarneRel GarneRel.UI/_Setup/Database/dbSeed.sql --exit
 fi
-cd 004_GarneRel/bin/Debug
+cd GarneRel.HostingSvc/bin/Debug
 mono-service -d:. -l:"$LOCK" GarneRel.HostingSvc.exe
-echo "HostingService started: Caching Service on 127.0.0.1:8733, Deployment Service on 127.0.0.1:8734 (log: 004_GarneRel/bin/Debug/logs)"
+echo "HostingService started: Caching Service on 127.0.0.1:8733, Deployment Service on 127.0.0.1:8734 (log: GarneRel.HostingSvc/bin/Debug/logs)"

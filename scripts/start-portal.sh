@@ -8,7 +8,7 @@ cd "$(dirname "$0")/.."
 ROOT="$PWD"
 PORT="${PORT:-8080}"
 FCGI_PORT="${FCGI_PORT:-9000}"
-WEB="$(cd "${WEB:-006_GarneRelUI/src}" && pwd)"
+WEB="$(cd "${WEB:-GarneRel.UI}" && pwd)"
 DATA="${DATA:-$ROOT/.data}"
 export MONO_IOMAP=all USERDNSDOMAIN=garne.test
 mkdir -p "$DATA"

@@ -7,11 +7,11 @@
 set -eu
 cd "$(dirname "$0")/.."
 WEB="$1" SQLDATA="$2" DB="${3:-GarneRelInstalled}"
-rm -rf "$WEB" && cp -r 006_GarneRelUI/src "$WEB"
+rm -rf "$WEB" && cp -r GarneRel.UI "$WEB"
 sed -i 's|key="Version" value="[^"]*"|key="Version" value="1.0.0.0"|' "$WEB/web.config"
 sed -i "0,/<DataBase>[^<]*</s||<DataBase>$DB<|" "$WEB/Configuration.xml"
-scripts=(--script "$DB" 006_GarneRelUI/src/_Setup/Database/dbTables.sql)
-for f in $(ls 006_GarneRelUI/src/_Setup/Database/*.sql | sort); do
+scripts=(--script "$DB" GarneRel.UI/_Setup/Database/dbTables.sql)
+for f in $(ls GarneRel.UI/_Setup/Database/*.sql | sort); do
 	[ "$(basename "$f")" = dbTables.sql ] || scripts+=(--script "$DB" "$f")
 done
 dotnet stubs/SqlServer/bin/Debug/SqlServer.dll --data "$SQLDATA" "${scripts[@]}" \

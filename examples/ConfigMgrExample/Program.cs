@@ -16,7 +16,7 @@ namespace ConfigMgrExample
         public static void Main(string[] args)
         {
             // The portal's own settings file names the ConfigMgr server and its site database.
-            Settings.SetConfigPath(System.IO.Path.Combine(args.Length > 0 ? args[0] : ".", "006_GarneRelUI", "src", "Configuration.xml"));
+            Settings.SetConfigPath(System.IO.Path.Combine(args.Length > 0 ? args[0] : ".", "GarneRel.UI", "Configuration.xml"));
             var server = Settings.ConfigMgr_Server;
             var collections = new Collection(server);
             var id = collections.CreateCollection("Example " + DateTime.Now.ToString("yyyyMMddHHmmss"), "created by the README example", true, Collection.PERIODIC_REFRESH, false, "0");

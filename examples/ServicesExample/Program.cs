@@ -29,7 +29,7 @@ namespace ServicesExample
             if (!exists)
             {
                 await database.QueryAsyncCustomDataSource(builder.ConnectionString, "CREATE DATABASE [" + name + "]", r => { });
-                var script = File.ReadAllText(Path.Combine(args.Length > 0 ? args[0] : ".", "006_GarneRelUI", "src", "_Setup", "Database", "dbTables.sql"));
+                var script = File.ReadAllText(Path.Combine(args.Length > 0 ? args[0] : ".", "GarneRel.UI", "_Setup", "Database", "dbTables.sql"));
                 var batches = Regex.Split(script, @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase).Where(b => b.Trim().Length > 0).ToList();
                 foreach (var batch in batches)
                     await database.QueryAsync(null, batch, r => { });

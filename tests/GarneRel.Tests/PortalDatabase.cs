@@ -28,7 +28,7 @@ namespace GarneRel.Tests
         static PortalDatabase()
         {
             RuntimeHelpers.RunClassConstructor(typeof(GarneRel.DAL.Database).TypeHandle);
-            Create(new SqlConnectionStringBuilder(ConnectionString).InitialCatalog, Path.Combine("006_GarneRelUI", "src", "_Setup", "Database", "dbTables.sql"), Path.Combine("006_GarneRelUI", "src", "_Setup", "Database", "dbSeed.sql"));
+            Create(new SqlConnectionStringBuilder(ConnectionString).InitialCatalog, Path.Combine("GarneRel.UI", "_Setup", "Database", "dbTables.sql"), Path.Combine("GarneRel.UI", "_Setup", "Database", "dbSeed.sql"));
             Create("MDT", Path.Combine("stubs", "ConfigMgr", "Database", "MdtDatabase.sql"));
             Create("CM_PS1", Path.Combine("stubs", "ConfigMgr", "Database", "SiteDatabase.sql"));
             Create("ReportServer", Path.Combine("stubs", "ReportViewer", "Database", "ReportServer.sql"));

@@ -13,7 +13,7 @@ namespace GarneRel.Tests
     public class PortalTests
     {
         static readonly string Url = Environment.GetEnvironmentVariable("PORTAL_URL") ?? "http://127.0.0.1:8080/";
-        static readonly string Web = Environment.GetEnvironmentVariable("PORTAL_WEB") ?? Path.Combine("006_GarneRelUI", "src");
+        static readonly string Web = Environment.GetEnvironmentVariable("PORTAL_WEB") ?? Path.Combine("GarneRel.UI");
         const string PortalDb = "Data Source=127.0.0.1;Initial Catalog=GarneRel;User ID=sa;Password=";
         const string Wizard = "Pages/Wizards/StartupWizard.aspx", Next = "WizardStartup$StepNavigationTemplateContainerID$StepNextButton";
 
