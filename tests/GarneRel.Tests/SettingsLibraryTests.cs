@@ -354,7 +354,7 @@ namespace GarneRel.Tests
         public void S34_CategoriesAndOperatingSystemTypesAreManagedWithTheirImportDefaults()
         {
             var browser = Browser.Installed();
-            string parent = "Office " + DateTime.Now.Ticks, child = "Viewers " + DateTime.Now.Ticks, form = S + "Category_AddEdit.aspx", list = S + "tasks.aspx";
+            string parent = "Office " + DateTime.Now.Ticks, child = "Viewers " + DateTime.Now.Ticks, form = S + "Category_AddEdit.aspx", list = S + "Category.aspx";
             Assert.True(Closed(browser.Post(form, browser.Get(form), C + "ButtonSubmit", C + "RadTextBoxName", parent)));
             int parentId = (int)Scalar("SELECT ID FROM Category WHERE Name = @p0", parent);
             string page = browser.Get(form);

@@ -246,10 +246,10 @@ namespace GarneRel.Tests
             Assert.Contains("Services hosted by service with the ID: " + id, page);
             Assert.Contains("http://127.0.0.1:8733/", page);
 
-            page = browser.Get(S + "Tasks.2.aspx");
-            page = browser.Post(S + "Tasks.2.aspx", page, C + "ComboBox_TaskType|", C + "ComboBox_TaskType", Browser.Option(page, C + "ComboBox_TaskType", "Software"));
+            page = browser.Get(S + "Tasks.aspx");
+            page = browser.Post(S + "Tasks.aspx", page, C + "ComboBox_TaskType|", C + "ComboBox_TaskType", Browser.Option(page, C + "ComboBox_TaskType", "Software"));
             Assert.Contains("Get Software every:", page);
-            browser.Post(S + "Tasks.2.aspx", page, C + "button_SaveChanges", C + "textBox_RadNumericPCs", "2", C + "ComboBox_TimeValuesPCs", Browser.Option(page, C + "ComboBox_TimeValuesPCs", "hours"));
+            browser.Post(S + "Tasks.aspx", page, C + "button_SaveChanges", C + "textBox_RadNumericPCs", "2", C + "ComboBox_TimeValuesPCs", Browser.Option(page, C + "ComboBox_TimeValuesPCs", "hours"));
             Assert.Equal("hours 2", PortalDatabase.Sql(Browser.InstalledDb, "SELECT IntervalType, Interval FROM CachingServiceSyncSchedule WHERE SyncType = 'Software'").ConvertAll(r => r[0] + " " + r[1])[0]);
             PortalDatabase.Sql(Browser.InstalledDb, "UPDATE CachingServiceSyncSchedule SET IntervalType = 'minutes', Interval = 60 WHERE SyncType = 'Software'");
         }

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="categories.aspx.cs" Inherits="GarneRel.UI.Pages.Settings.Category_AddEdit" MasterPageFile="~/Dialog.Master" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="Category_AddEdit.aspx.cs" Inherits="GarneRel.UI.Pages.Settings.Category_AddEdit" MasterPageFile="~/Dialog.Master" %>
 <asp:Content ID="ContentMain" ContentPlaceHolderID="Content" runat="server">
     <telerik:RadScriptBlock ID="RadScriptBlock1" runat="server" />
     <table>

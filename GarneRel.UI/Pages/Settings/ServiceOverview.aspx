@@ -11,7 +11,7 @@
         </telerik:RadTabStrip>
         <telerik:RadMultiPage ID="RadMultiPageService" runat="server">
             <telerik:RadPageView ID="RagPageViewServices" runat="server" ContentUrl="~/Pages/Settings/CachingServices.aspx" />
-            <telerik:RadPageView ID="RadPageViewTasks" runat="server" ContentUrl="~/Pages/Settings/Tasks.2.aspx" />
+            <telerik:RadPageView ID="RadPageViewTasks" runat="server" ContentUrl="~/Pages/Settings/Tasks.aspx" />
         </telerik:RadMultiPage>
     </telerik:RadAjaxPanel>
 </asp:Content>

@@ -52,7 +52,7 @@ INSERT INTO SystemPage (ParentPageID, FK_SystemClassID, Alias, SysFile, Title, D
 (@p, 0, 'settingsplatforms_addedit', '/pages/settings/platforms_addedit.aspx', 'Platform', '', '', 3, 1),
 (@p, 0, 'settingslanguages', '/pages/settings/folder.aspx', 'Languages', '', '', 4, 0),
 (@p, 0, 'settingslanguages_addedit', '/pages/settings/folder_addedit.aspx', 'Language', '', '', 4, 1),
-(@p, 0, 'settingscategory', '/pages/settings/tasks.aspx', 'Categories', '', '', 8, 0),
+(@p, 0, 'settingscategory', '/pages/settings/category.aspx', 'Categories', '', '', 8, 0),
 (@p, 0, 'settingscategory_addedit', '/pages/settings/category_addedit.aspx', 'Category', '', '', 8, 1),
 (@p, 0, 'settingsostype', '/pages/settings/operatingsystem.aspx', 'Operating System Types', '', '', 9, 0),
 (@p, 0, 'settingsostype_addedit', '/pages/settings/operatingsystem_addedit.aspx', 'Operating System Type', '', '', 9, 1)

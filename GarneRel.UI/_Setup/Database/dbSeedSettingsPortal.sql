@@ -28,7 +28,7 @@ INSERT INTO SystemPage (ParentPageID, FK_SystemClassID, Alias, SysFile, Title, D
 SELECT @p = ID FROM SystemPage WHERE Alias = 'settingsserviceoverview'
 INSERT INTO SystemPage (ParentPageID, FK_SystemClassID, Alias, SysFile, Title, Description, Icon, SortIndex, Hidden) VALUES
 (@p, 0, 'settingsservices', '/pages/settings/cachingservices.aspx', 'Registered Services', '', '', 1, 0),
-(@p, 0, 'settingsservicestasks', '/pages/settings/tasks.2.aspx', 'Tasks', '', '', 2, 0)
+(@p, 0, 'settingsservicestasks', '/pages/settings/tasks.aspx', 'Tasks', '', '', 2, 0)
 SELECT @p = ID FROM SystemPage WHERE Alias = 'settingssecurityoverview'
 INSERT INTO SystemPage (ParentPageID, FK_SystemClassID, Alias, SysFile, Title, Description, Icon, SortIndex, Hidden) VALUES
 (@p, 0, 'settingsgroups', '/pages/settings/securitygroup.aspx', 'Security Groups', '', '', 2, 0),

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="tasks.aspx.cs" Inherits="GarneRel.UI.Pages.Settings.Category" MasterPageFile="~/Dialog.Master" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="Category.aspx.cs" Inherits="GarneRel.UI.Pages.Settings.Category" MasterPageFile="~/Dialog.Master" %>
 <asp:Content ID="ContentMain" ContentPlaceHolderID="Content" runat="server">
     <telerik:RadCodeBlock ID="RadCodeBlock1" runat="server">
         <script type="text/javascript">

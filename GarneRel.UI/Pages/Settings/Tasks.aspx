@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="Tasks.2.aspx.cs" Inherits="GarneRel.UI.Pages.Settings.Tasks" MasterPageFile="~/Dialog.Master" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="Tasks.aspx.cs" Inherits="GarneRel.UI.Pages.Settings.Tasks" MasterPageFile="~/Dialog.Master" %>
 <asp:Content ID="ContentMain" ContentPlaceHolderID="Content" runat="server">
     <table>
         <tr><td><asp:Label ID="ComboLabel" runat="server" Text="Task" /></td>
