@@ -56,7 +56,7 @@ namespace GarneRel.DAL
         }
         try
         {
-          return (ISqlConnectionWrapper) new SqlConnectionWrapper(connection);
+          return new SqlConnectionWrapper(connection);
         }
         catch (Exception ex)
         {
@@ -81,8 +81,8 @@ namespace GarneRel.DAL
     {
       try
       {
-        string str = !string.IsNullOrEmpty(connectionString) ? connectionString : Database.ConnectionString;
-        SqlConnection connection = new SqlConnection(str);
+        string connectionStringToUse = !string.IsNullOrEmpty(connectionString) ? connectionString : Database.ConnectionString;
+        SqlConnection connection = new SqlConnection(connectionStringToUse);
         try
         {
           await connection.OpenAsync();
@@ -93,7 +93,7 @@ namespace GarneRel.DAL
         }
         try
         {
-          return (ISqlConnectionWrapper) new SqlConnectionWrapper(connection);
+          return new SqlConnectionWrapper(connection);
         }
         catch (Exception ex)
         {
@@ -127,7 +127,7 @@ namespace GarneRel.DAL
         }
         try
         {
-          return (ISqlConnectionWrapper) new SqlConnectionWrapper(connection);
+          return new SqlConnectionWrapper(connection);
         }
         catch (Exception ex)
         {
@@ -155,7 +155,7 @@ namespace GarneRel.DAL
     {
       try
       {
-        Exception exception = (Exception) null;
+        Exception exception = null;
         using (SqlConnection connection = new SqlConnection(Database.ConnectionString))
         {
           try
@@ -169,7 +169,7 @@ namespace GarneRel.DAL
 
           try
           {
-            action((ISqlConnectionWrapper) new SqlConnectionWrapper(connection));
+            action(new SqlConnectionWrapper(connection));
           }
           catch (Exception ex)
           {
@@ -347,7 +347,7 @@ namespace GarneRel.DAL
           await this.CreateUniqueIndexOnTempTableAsync(connection, tempTableName, joinColumns);
         }
 
-        await this.MergeTempTableAsync(connection, tempTableName, tableName, joinColumns, new HashSet<string>(), updateColumns, false, (string) null);
+        await this.MergeTempTableAsync(connection, tempTableName, tableName, joinColumns, new HashSet<string>(), updateColumns, false, null);
         await this.DropTempTableAsync(connection, tempTableName);
       }
 
@@ -377,7 +377,7 @@ namespace GarneRel.DAL
           await this.CreateUniqueIndexOnTempTableAsync(connection, tempTableName, joinColumns);
         }
 
-        await this.MergeTempTableAsync(connection, tempTableName, tableName, joinColumns, insertColumns, updateColumns, false, (string) null);
+        await this.MergeTempTableAsync(connection, tempTableName, tableName, joinColumns, insertColumns, updateColumns, false, null);
         await this.DropTempTableAsync(connection, tempTableName);
       }
 
@@ -402,7 +402,7 @@ namespace GarneRel.DAL
                 this.BulkCopy<T>(connection, tempTableName, batchSize, collection);
                 if (joinColumns.Any<string>())
                   this.CreateUniqueIndexOnTempTable(connection, tempTableName, joinColumns);
-                this.MergeTempTable(connection, tempTableName, tableName, joinColumns, insertColumns, updateColumns, false, (string) null);
+                this.MergeTempTable(connection, tempTableName, tableName, joinColumns, insertColumns, updateColumns, false, null);
                 this.DropTempTable(connection, tempTableName);
               }), "SqlBulkCopy");
     }
@@ -439,8 +439,7 @@ namespace GarneRel.DAL
       using (SqlCommandWrapper command = await this.OpenStoredProcedureCommandAsync(procedureName))
       using (command.Connection)
       {
-        object obj = await command.ExecuteScalarAsync();
-        return obj;
+        return await command.ExecuteScalarAsync();
       }
     }
 
@@ -462,10 +461,9 @@ namespace GarneRel.DAL
           if (parameter.Value != null && parameter.Value.GetType() == typeof (byte[]) && ((byte[]) parameter.Value).Length == 0)
             command.Parameters.Add(parameter.Key, SqlDbType.Image).Value = DBNull.Value;
           else
-            command.Parameters.Add(new SqlParameter(parameter.Key, parameter.Value.GetSQLParameterValue() ?? (object) DBNull.Value));
+            command.Parameters.Add(new SqlParameter(parameter.Key, parameter.Value.GetSQLParameterValue() ?? DBNull.Value));
         }
-        object obj = await command.ExecuteScalarAsync();
-        return obj;
+        return await command.ExecuteScalarAsync();
       }
     }
 
@@ -474,8 +472,7 @@ namespace GarneRel.DAL
       using (SqlCommandWrapper command = await this.OpenStoredProcedureCommandAsync(procedureName))
       using (command.Connection)
       {
-        int num = await command.ExecuteNonQueryAsync();
-        return num;
+        return await command.ExecuteNonQueryAsync();
       }
     }
 
@@ -493,10 +490,9 @@ namespace GarneRel.DAL
           if (parameter.Value != null && parameter.Value.GetType() == typeof (byte[]) && ((byte[]) parameter.Value).Length == 0)
             command.Parameters.Add(parameter.Key, SqlDbType.Image).Value = DBNull.Value;
           else
-            command.Parameters.Add(new SqlParameter(parameter.Key, parameter.Value.GetSQLParameterValue() ?? (object) DBNull.Value));
+            command.Parameters.Add(new SqlParameter(parameter.Key, parameter.Value.GetSQLParameterValue() ?? DBNull.Value));
         }
-        int num = await command.ExecuteNonQueryAsync();
-        return num;
+        return await command.ExecuteNonQueryAsync();
       }
     }
 
@@ -510,8 +506,7 @@ namespace GarneRel.DAL
       using (command.Connection)
       {
         command.Parameters.AddRange((Array) parameters.ToArray<SqlParameter>());
-        int num = await command.ExecuteNonQueryAsync();
-        return num;
+        return await command.ExecuteNonQueryAsync();
       }
     }
 
@@ -520,8 +515,7 @@ namespace GarneRel.DAL
       using (SqlCommandWrapper wrapper = this.OpenStoredProcedureCommand(procedureName))
       using (wrapper.Connection)
       {
-        int num = wrapper.ExecuteNonQuery();
-        return num;
+        return wrapper.ExecuteNonQuery();
       }
     }
 
@@ -539,10 +533,9 @@ namespace GarneRel.DAL
           if (parameter.Value != null && parameter.Value.GetType() == typeof (byte[]) && ((byte[]) parameter.Value).Length == 0)
             wrapper.Parameters.Add(parameter.Key, SqlDbType.Image).Value = DBNull.Value;
           else
-            wrapper.Parameters.Add(new SqlParameter(parameter.Key, parameter.Value.GetSQLParameterValue() ?? (object) DBNull.Value));
+            wrapper.Parameters.Add(new SqlParameter(parameter.Key, parameter.Value.GetSQLParameterValue() ?? DBNull.Value));
         }
-        int num = wrapper.ExecuteNonQuery();
-        return num;
+        return wrapper.ExecuteNonQuery();
       }
     }
 
@@ -582,8 +575,8 @@ namespace GarneRel.DAL
         {
           if (parameters != null)
           {
-            SqlParameter[] array = parameters.Select<KeyValuePair<string, object>, SqlParameter>((Func<KeyValuePair<string, object>, SqlParameter>) (p => new SqlParameter(p.Key, p.Value.GetSQLParameterValue()))).ToArray<SqlParameter>();
-            command.Parameters.AddRange((Array) array);
+            SqlParameter[] sqlParameters = parameters.Select<KeyValuePair<string, object>, SqlParameter>((Func<KeyValuePair<string, object>, SqlParameter>) (p => new SqlParameter(p.Key, p.Value.GetSQLParameterValue()))).ToArray<SqlParameter>();
+            command.Parameters.AddRange((Array) sqlParameters);
           }
           using (ISqlDataReaderWrapper reader = command.ExecuteReader())
           {
@@ -621,8 +614,8 @@ namespace GarneRel.DAL
         {
           if (parameters != null)
           {
-            SqlParameter[] array = parameters.Select((Func<KeyValuePair<string, object>, SqlParameter>) (p => new SqlParameter(p.Key, p.Value.GetSQLParameterValue()))).ToArray<SqlParameter>();
-            command.Parameters.AddRange((Array) array);
+            SqlParameter[] sqlParameters = parameters.Select((Func<KeyValuePair<string, object>, SqlParameter>) (p => new SqlParameter(p.Key, p.Value.GetSQLParameterValue()))).ToArray<SqlParameter>();
+            command.Parameters.AddRange((Array) sqlParameters);
           }
           using (ISqlDataReaderWrapper reader = command.ExecuteReader())
           {
@@ -674,8 +667,8 @@ namespace GarneRel.DAL
           }
           using (ISqlDataReaderWrapper reader = sqlCommandWrapper.ExecuteReader())
           {
-            foreach (T obj in action(reader))
-              yield return obj;
+            foreach (T item in action(reader))
+              yield return item;
           }
         }
         if (sqlConnectionWrapper.State == ConnectionState.Open)
@@ -703,8 +696,8 @@ namespace GarneRel.DAL
       {
         if (parameters != null && parameters.Any<KeyValuePair<string, object>>())
         {
-          SqlParameter[] array = parameters.Select<KeyValuePair<string, object>, SqlParameter>((Func<KeyValuePair<string, object>, SqlParameter>) (p => new SqlParameter(p.Key, p.Value.GetSQLParameterValue()))).ToArray<SqlParameter>();
-          sqlCommand.Parameters.AddRange((Array) array);
+          SqlParameter[] sqlParameters = parameters.Select<KeyValuePair<string, object>, SqlParameter>((Func<KeyValuePair<string, object>, SqlParameter>) (p => new SqlParameter(p.Key, p.Value.GetSQLParameterValue()))).ToArray<SqlParameter>();
+          sqlCommand.Parameters.AddRange((Array) sqlParameters);
         }
 
         try
@@ -753,8 +746,8 @@ namespace GarneRel.DAL
       using (SqlCommandWrapper command = await this.OpenStoredProcedureCommandAsync(procedureName))
       using (command.Connection)
       {
-        SqlParameter[] array = parameters.Select<KeyValuePair<string, object>, SqlParameter>((Func<KeyValuePair<string, object>, SqlParameter>) (p => new SqlParameter(p.Key, p.Value.GetSQLParameterValue()))).ToArray<SqlParameter>();
-        command.Parameters.AddRange((Array) array);
+        SqlParameter[] sqlParameters = parameters.Select<KeyValuePair<string, object>, SqlParameter>((Func<KeyValuePair<string, object>, SqlParameter>) (p => new SqlParameter(p.Key, p.Value.GetSQLParameterValue()))).ToArray<SqlParameter>();
+        command.Parameters.AddRange((Array) sqlParameters);
         using (ISqlDataReaderWrapper reader = command.ExecuteReader())
         {
           while (reader.Read())
@@ -787,8 +780,8 @@ namespace GarneRel.DAL
       using (SqlCommandWrapper command = this.OpenStoredProcedureCommand(procedureName))
       using (command.Connection)
       {
-        SqlParameter[] array = parameters.Select<KeyValuePair<string, object>, SqlParameter>((Func<KeyValuePair<string, object>, SqlParameter>) (p => new SqlParameter(p.Key, p.Value.GetSQLParameterValue()))).ToArray<SqlParameter>();
-        command.Parameters.AddRange((Array) array);
+        SqlParameter[] sqlParameters = parameters.Select<KeyValuePair<string, object>, SqlParameter>((Func<KeyValuePair<string, object>, SqlParameter>) (p => new SqlParameter(p.Key, p.Value.GetSQLParameterValue()))).ToArray<SqlParameter>();
+        command.Parameters.AddRange((Array) sqlParameters);
         using (ISqlDataReaderWrapper reader = command.ExecuteReader())
         {
           while (reader.Read())
@@ -809,8 +802,8 @@ namespace GarneRel.DAL
 
       void fillData(IEnumerable collection)
       {
-        foreach (object obj in collection)
-          dt.Rows.Add(obj);
+        foreach (object value in collection)
+          dt.Rows.Add(value);
       }
     }
 
@@ -821,10 +814,10 @@ namespace GarneRel.DAL
       DataTable dataTable = new DataTable();
       // DataColumn does not accept Nullable<T>, so the underlying type is used; null values are
       // stored as DBNull.
-      DataColumn[] array = columns.Select<Tuple<string, Type>, DataColumn>((Func<Tuple<string, Type>, DataColumn>) (column => new DataColumn(column.Item1, Nullable.GetUnderlyingType(column.Item2) ?? column.Item2))).ToArray<DataColumn>();
-      dataTable.Columns.AddRange(array);
-      foreach (object[] objArray in values)
-        dataTable.Rows.Add(objArray);
+      DataColumn[] dataColumns = columns.Select<Tuple<string, Type>, DataColumn>((Func<Tuple<string, Type>, DataColumn>) (column => new DataColumn(column.Item1, Nullable.GetUnderlyingType(column.Item2) ?? column.Item2))).ToArray<DataColumn>();
+      dataTable.Columns.AddRange(dataColumns);
+      foreach (object[] rowValues in values)
+        dataTable.Rows.Add(rowValues);
       return dataTable;
     }
 
@@ -861,9 +854,9 @@ namespace GarneRel.DAL
     {
       using (ISqlCommandWrapper command = connection.CreateCommand())
       {
-        command.CommandText = string.Format("TRUNCATE TABLE {0}", (object) tableName);
+        command.CommandText = string.Format("TRUNCATE TABLE {0}", tableName);
         command.CommandTimeout = 0;
-        int num = await command.ExecuteNonQueryAsync();
+        await command.ExecuteNonQueryAsync();
       }
     }
 
@@ -875,9 +868,9 @@ namespace GarneRel.DAL
       using (SqlCommand command = new SqlCommand(procedureName, connection.SqlConnection))
       {
         command.CommandType = CommandType.StoredProcedure;
-        command.Parameters.AddWithValue("@Drop", (object) drop);
+        command.Parameters.AddWithValue("@Drop", drop);
         command.CommandTimeout = 0;
-        int num = await command.ExecuteNonQueryAsync();
+        await command.ExecuteNonQueryAsync();
       }
     }
 
@@ -906,7 +899,7 @@ namespace GarneRel.DAL
           string columnName = reader.GetColumnName(propertyName);
           sqlBulkCopy.ColumnMappings.Add(propertyName, columnName);
         }
-        await sqlBulkCopy.WriteToServerAsync((IDataReader) reader);
+        await sqlBulkCopy.WriteToServerAsync(reader);
         sqlBulkCopy.Close();
       }
     }
@@ -933,7 +926,7 @@ namespace GarneRel.DAL
           string columnName = reader.GetColumnName(propertyName);
           sqlBulkCopy.ColumnMappings.Add(propertyName, columnName);
         }
-        sqlBulkCopy.WriteToServer((IDataReader) reader);
+        sqlBulkCopy.WriteToServer(reader);
         sqlBulkCopy.Close();
       }
     }
@@ -973,11 +966,10 @@ namespace GarneRel.DAL
     {
       using (ISqlCommandWrapper command = connection.CreateCommand())
       {
-        string str1 = string.Join(", ", joinColumns);
-        string str2 = string.Format("\r\n                        WITH cte \r\n                            AS (SELECT ROW_NUMBER() OVER (PARTITION BY {0} \r\n                                                              ORDER BY ( SELECT 0)) RN \r\n                                FROM {1})\r\n                        DELETE FROM cte \r\n                        WHERE RN > 1", str1, tableName);
-        command.CommandText = str2;
+        string partitionColumns = string.Join(", ", joinColumns);
+        command.CommandText = string.Format("\r\n                        WITH cte \r\n                            AS (SELECT ROW_NUMBER() OVER (PARTITION BY {0} \r\n                                                              ORDER BY ( SELECT 0)) RN \r\n                                FROM {1})\r\n                        DELETE FROM cte \r\n                        WHERE RN > 1", partitionColumns, tableName);
         command.CommandTimeout = 0;
-        int num2 = await command.ExecuteNonQueryAsync();
+        await command.ExecuteNonQueryAsync();
       }
     }
 
@@ -999,20 +991,20 @@ namespace GarneRel.DAL
       string tableName,
       HashSet<string> columnNames)
     {
-      bool flag = columnNames.Any<string>();
+      bool restrictColumns = columnNames.Any<string>();
       using (ISqlCommandWrapper command = connection.CreateCommand())
       {
-        string str = flag ? string.Join(", ", (IEnumerable<string>) columnNames) : "*";
-        command.CommandText = string.Format("SELECT TOP 0 {0} INTO {1} FROM {2}", (object) str, (object) tempTableName, (object) tableName);
+        string columns = restrictColumns ? string.Join(", ", columnNames) : "*";
+        command.CommandText = string.Format("SELECT TOP 0 {0} INTO {1} FROM {2}", columns, tempTableName, tableName);
         command.CommandTimeout = 0;
         command.ExecuteNonQuery();
       }
-      if (flag) return;
+      if (restrictColumns) return;
       using (SqlCommand sqlCommand = new SqlCommand("spSchema_CopyDefaults", connection.SqlConnection))
       {
         sqlCommand.CommandType = CommandType.StoredProcedure;
-        sqlCommand.Parameters.AddWithValue("@SourceTable", (object) tableName);
-        sqlCommand.Parameters.AddWithValue("@TargetTable", (object) tempTableName);
+        sqlCommand.Parameters.AddWithValue("@SourceTable", tableName);
+        sqlCommand.Parameters.AddWithValue("@TargetTable", tempTableName);
         sqlCommand.CommandTimeout = 0;
         sqlCommand.ExecuteNonQuery();
       }
@@ -1040,19 +1032,19 @@ namespace GarneRel.DAL
       bool restrictColumns = columnNames.Any<string>();
       using (ISqlCommandWrapper command = connection.CreateCommand())
       {
-        string columns = restrictColumns ? string.Join(", ", (IEnumerable<string>) columnNames) : "*";
-        command.CommandText = string.Format("SELECT TOP 0 {0} INTO {1} FROM {2}", (object) columns, (object) tempTableName, (object) tableName);
+        string columns = restrictColumns ? string.Join(", ", columnNames) : "*";
+        command.CommandText = string.Format("SELECT TOP 0 {0} INTO {1} FROM {2}", columns, tempTableName, tableName);
         command.CommandTimeout = 0;
-        int num = await command.ExecuteNonQueryAsync();
+        await command.ExecuteNonQueryAsync();
       }
       if (restrictColumns) return;
       using (SqlCommand command = new SqlCommand("spSchema_CopyDefaults", connection.SqlConnection))
       {
         command.CommandType = CommandType.StoredProcedure;
-        command.Parameters.AddWithValue("@SourceTable", (object) tableName);
-        command.Parameters.AddWithValue("@TargetTable", (object) tempTableName);
+        command.Parameters.AddWithValue("@SourceTable", tableName);
+        command.Parameters.AddWithValue("@TargetTable", tempTableName);
         command.CommandTimeout = 0;
-        int num = await command.ExecuteNonQueryAsync();
+        await command.ExecuteNonQueryAsync();
       }
     }
 
@@ -1063,12 +1055,12 @@ namespace GarneRel.DAL
     private async Task DropTempTableAsync(ISqlConnectionWrapper connection, string tempTableName)
     {
       if (!tempTableName.StartsWith("#"))
-        throw new Exception(string.Format("Cannot drop non-temporary table: {0}", (object) tempTableName));
+        throw new Exception(string.Format("Cannot drop non-temporary table: {0}", tempTableName));
       using (ISqlCommandWrapper command = connection.CreateCommand())
       {
-        command.CommandText = string.Format("DROP TABLE {0}", (object) tempTableName);
+        command.CommandText = string.Format("DROP TABLE {0}", tempTableName);
         command.CommandTimeout = 0;
-        int num = await command.ExecuteNonQueryAsync();
+        await command.ExecuteNonQueryAsync();
       }
     }
 
@@ -1079,10 +1071,10 @@ namespace GarneRel.DAL
     private void DropTempTable(ISqlConnectionWrapper connection, string tempTableName)
     {
       if (!tempTableName.StartsWith("#"))
-        throw new Exception(string.Format("Cannot drop non-temporary table: {0}", (object) tempTableName));
+        throw new Exception(string.Format("Cannot drop non-temporary table: {0}", tempTableName));
       using (ISqlCommandWrapper command = connection.CreateCommand())
       {
-        command.CommandText = string.Format("DROP TABLE {0}", (object) tempTableName);
+        command.CommandText = string.Format("DROP TABLE {0}", tempTableName);
         command.CommandTimeout = 0;
         command.ExecuteNonQuery();
       }
@@ -1109,19 +1101,18 @@ namespace GarneRel.DAL
       {
         // Join predicate, e.g. {Id, Site} becomes "T.Id = S.Id AND T.Site = S.Site". An empty join
         // set produces "ON ()", so callers are expected to declare join columns.
-        string str1 = string.Join(" AND ", joinColumns.Select<string, string>((Func<string, string>) (n => string.Format("T.{0} = S.{0}", (object) n))));
-        string str2 = insertColumns.Any<string>() ? string.Format("WHEN NOT MATCHED BY TARGET THEN INSERT ({0}) VALUES ({1})", (object) string.Join(",", (IEnumerable<string>) insertColumns), (object) string.Join(",", insertColumns.Select<string, string>((Func<string, string>) (n => string.Format("S.{0}", (object) n))))) : string.Empty;
-        string str3 = updateColumns.Any<string>((Func<string, bool>) (n => !joinColumns.Contains(n))) ? string.Format("WHEN MATCHED THEN UPDATE SET {0}", (object) string.Join(",", updateColumns.Where<string>((Func<string, bool>) (n => !joinColumns.Contains(n))).Select<string, string>((Func<string, string>) (n => string.Format("T.{0} = S.{0}", (object) n))))) : string.Empty;
-        string str4 = string.Empty;
+        string joinCondition = string.Join(" AND ", joinColumns.Select<string, string>((Func<string, string>) (n => string.Format("T.{0} = S.{0}", n))));
+        string insertClause = insertColumns.Any<string>() ? string.Format("WHEN NOT MATCHED BY TARGET THEN INSERT ({0}) VALUES ({1})", string.Join(",", insertColumns), string.Join(",", insertColumns.Select<string, string>((Func<string, string>) (n => string.Format("S.{0}", n))))) : string.Empty;
+        string updateClause = updateColumns.Any<string>((Func<string, bool>) (n => !joinColumns.Contains(n))) ? string.Format("WHEN MATCHED THEN UPDATE SET {0}", string.Join(",", updateColumns.Where<string>((Func<string, bool>) (n => !joinColumns.Contains(n))).Select<string, string>((Func<string, string>) (n => string.Format("T.{0} = S.{0}", n))))) : string.Empty;
+        string deleteClause = string.Empty;
         // The delete branch removes target rows that have no staging row. A non-empty
         // deleteCondition is spliced in as raw SQL and narrows which unmatched rows are deleted; a
         // null or empty condition deletes every unmatched row.
         if (useDeleteClause)
-          str4 = string.IsNullOrEmpty(deleteCondition) ? "WHEN NOT MATCHED BY SOURCE THEN DELETE" : string.Format("WHEN NOT MATCHED BY SOURCE AND {0} THEN DELETE", (object) deleteCondition);
-        string str5 = string.Format("\r\n                        MERGE {0} WITH (XLOCK) AS T\r\n                        USING {1} AS S\r\n                        ON ({2}) \r\n                                {3}\r\n                                {4}\r\n                        {5};", (object) tableName, (object) tempTableName, (object) str1, (object) str2, (object) str3, (object) str4);
-        command.CommandText = str5;
+          deleteClause = string.IsNullOrEmpty(deleteCondition) ? "WHEN NOT MATCHED BY SOURCE THEN DELETE" : string.Format("WHEN NOT MATCHED BY SOURCE AND {0} THEN DELETE", deleteCondition);
+        command.CommandText = string.Format("\r\n                        MERGE {0} WITH (XLOCK) AS T\r\n                        USING {1} AS S\r\n                        ON ({2}) \r\n                                {3}\r\n                                {4}\r\n                        {5};", tableName, tempTableName, joinCondition, insertClause, updateClause, deleteClause);
         command.CommandTimeout = 0;
-        int num = await command.ExecuteNonQueryAsync();
+        await command.ExecuteNonQueryAsync();
       }
     }
 
@@ -1140,14 +1131,13 @@ namespace GarneRel.DAL
     {
       using (ISqlCommandWrapper command = connection.CreateCommand())
       {
-        string str1 = string.Join(" AND ", joinColumns.Select<string, string>((Func<string, string>) (n => string.Format("T.{0} = S.{0}", (object) n))));
-        string str2 = insertColumns.Any<string>() ? string.Format("WHEN NOT MATCHED BY TARGET THEN INSERT ({0}) VALUES ({1})", (object) string.Join(",", (IEnumerable<string>) insertColumns), (object) string.Join(",", insertColumns.Select<string, string>((Func<string, string>) (n => string.Format("S.{0}", (object) n))))) : string.Empty;
-        string str3 = updateColumns.Any<string>((Func<string, bool>) (n => !joinColumns.Contains(n))) ? string.Format("WHEN MATCHED THEN UPDATE SET {0}", (object) string.Join(",", updateColumns.Where<string>((Func<string, bool>) (n => !joinColumns.Contains(n))).Select<string, string>((Func<string, string>) (n => string.Format("T.{0} = S.{0}", (object) n))))) : string.Empty;
-        string str4 = string.Empty;
+        string joinCondition = string.Join(" AND ", joinColumns.Select<string, string>((Func<string, string>) (n => string.Format("T.{0} = S.{0}", n))));
+        string insertClause = insertColumns.Any<string>() ? string.Format("WHEN NOT MATCHED BY TARGET THEN INSERT ({0}) VALUES ({1})", string.Join(",", insertColumns), string.Join(",", insertColumns.Select<string, string>((Func<string, string>) (n => string.Format("S.{0}", n))))) : string.Empty;
+        string updateClause = updateColumns.Any<string>((Func<string, bool>) (n => !joinColumns.Contains(n))) ? string.Format("WHEN MATCHED THEN UPDATE SET {0}", string.Join(",", updateColumns.Where<string>((Func<string, bool>) (n => !joinColumns.Contains(n))).Select<string, string>((Func<string, string>) (n => string.Format("T.{0} = S.{0}", n))))) : string.Empty;
+        string deleteClause = string.Empty;
         if (useDeleteClause)
-          str4 = string.IsNullOrEmpty(deleteCondition) ? "WHEN NOT MATCHED BY SOURCE THEN DELETE" : string.Format("WHEN NOT MATCHED BY SOURCE AND {0} THEN DELETE", (object) deleteCondition);
-        string str5 = string.Format("\r\n                        MERGE {0} WITH (XLOCK) AS T\r\n                        USING {1} AS S\r\n                        ON ({2}) \r\n                                {3}\r\n                                {4}\r\n                        {5};", (object) tableName, (object) tempTableName, (object) str1, (object) str2, (object) str3, (object) str4);
-        command.CommandText = str5;
+          deleteClause = string.IsNullOrEmpty(deleteCondition) ? "WHEN NOT MATCHED BY SOURCE THEN DELETE" : string.Format("WHEN NOT MATCHED BY SOURCE AND {0} THEN DELETE", deleteCondition);
+        command.CommandText = string.Format("\r\n                        MERGE {0} WITH (XLOCK) AS T\r\n                        USING {1} AS S\r\n                        ON ({2}) \r\n                                {3}\r\n                                {4}\r\n                        {5};", tableName, tempTableName, joinCondition, insertClause, updateClause, deleteClause);
         command.CommandTimeout = 0;
         command.ExecuteNonQuery();
       }
@@ -1165,9 +1155,9 @@ namespace GarneRel.DAL
     {
       using (ISqlCommandWrapper command = connection.CreateCommand())
       {
-        command.CommandText = string.Format("CREATE UNIQUE INDEX idx_Id ON {0} ({1})", (object) tempTableName, (object) string.Join(",", joinColumns));
+        command.CommandText = string.Format("CREATE UNIQUE INDEX idx_Id ON {0} ({1})", tempTableName, string.Join(",", joinColumns));
         command.CommandTimeout = 0;
-        int num = await command.ExecuteNonQueryAsync();
+        await command.ExecuteNonQueryAsync();
       }
     }
 
@@ -1178,7 +1168,7 @@ namespace GarneRel.DAL
     {
       using (ISqlCommandWrapper command = connection.CreateCommand())
       {
-        command.CommandText = string.Format("CREATE UNIQUE INDEX idx_Id ON {0} ({1})", (object) tempTableName, (object) string.Join(",", joinColumns));
+        command.CommandText = string.Format("CREATE UNIQUE INDEX idx_Id ON {0} ({1})", tempTableName, string.Join(",", joinColumns));
         command.CommandTimeout = 0;
         command.ExecuteNonQuery();
       }
@@ -1240,10 +1230,10 @@ namespace GarneRel.DAL
     /// </summary>
     private string GetTempTableName(string tableName)
     {
-      string str = "#zSTG_{0}_{1}";
-      long num = _tempTableCounter;
-      _tempTableCounter = num + 1L;
-      return string.Format(str, (object) num, (object) tableName);
+      string nameFormat = "#zSTG_{0}_{1}";
+      long tableNumber = _tempTableCounter;
+      _tempTableCounter = tableNumber + 1L;
+      return string.Format(nameFormat, tableNumber, tableName);
     }
 
     public void Dispose()

@@ -10,7 +10,7 @@ namespace GarneRel.DAL.Extensions
     public static object GetSQLParameterValue(this object value)
     {
       if (value == null)
-        return (object) DBNull.Value;
+        return DBNull.Value;
       if (value is Enum)
         return Convert.ChangeType(value, Enum.GetUnderlyingType(value.GetType()));
       return value;

@@ -43,7 +43,7 @@ namespace GarneRel.DAL.Wrappers
 
     public ISqlDataReaderWrapper ExecuteReader()
     {
-      return (ISqlDataReaderWrapper) new SqlDataReaderWrapper(this._command.ExecuteReader());
+      return new SqlDataReaderWrapper(this._command.ExecuteReader());
     }
 
     public int ExecuteNonQuery()

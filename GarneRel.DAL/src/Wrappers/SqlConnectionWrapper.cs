@@ -30,7 +30,7 @@ namespace GarneRel.DAL.Wrappers
 
     public ISqlCommandWrapper CreateCommand()
     {
-      return (ISqlCommandWrapper) new SqlCommandWrapper(this.SqlConnection.CreateCommand(), this);
+      return new SqlCommandWrapper(this.SqlConnection.CreateCommand(), this);
     }
 
     public void Dispose()
