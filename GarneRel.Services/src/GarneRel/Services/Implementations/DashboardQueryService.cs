@@ -26,7 +26,7 @@ namespace GarneRel.Services.Implementations
         {
             // The synchronous reader runs on a pool thread so the caller is not blocked. The
             // result is a sequence, which is empty when no row matches.
-            var dq = await Task.Run(() =>
+            return await Task.Run(() =>
             {
                 var para = new Dictionary<string, object>
                 {
@@ -35,13 +35,11 @@ namespace GarneRel.Services.Implementations
 
                 return _database.ReadFromStoredProcedure("spGet_DashboardQueryById", para, PopulateDataSource);
             });
-
-            return dq;
         }
 
         public async Task<IEnumerable<DashboardQuery>> GetDashboardQueryByNameAsync(string name)
         {
-            var dq = await Task.Run(() =>
+            return await Task.Run(() =>
             {
                 var para = new Dictionary<string, object>
                 {
@@ -50,18 +48,14 @@ namespace GarneRel.Services.Implementations
 
                 return _database.ReadFromStoredProcedure("spGet_DashboardQueryByName", para, PopulateDataSource);
             });
-
-            return dq;
         }
 
         public async Task<IEnumerable<DashboardQuery>> GetDashboardQueriesAsync()
         {
-            var dq = await Task.Run(() =>
+            return await Task.Run(() =>
             {
                 return _database.ReadFromStoredProcedure("spGet_DashboardQueryAll", PopulateDataSource);
             });
-
-            return dq;
         }
 
         public async Task<bool> CreateDashboardQueryAsync(DashboardQuery dq)
@@ -130,9 +124,9 @@ namespace GarneRel.Services.Implementations
             // method returns false without deleting.
             if (!result)
             {
-                var x = await _database.ExecuteStoredProcedureNonQueryAsync("spDelete_DashboardQuery", parameters);
+                var rowsAffected = await _database.ExecuteStoredProcedureNonQueryAsync("spDelete_DashboardQuery", parameters);
 
-                return x > 0;
+                return rowsAffected > 0;
             }
 
             return false;

@@ -18,7 +18,7 @@ namespace Prirolio.ServiceManager.Services.Implementations
 
         public async Task<IEnumerable<DataSourceConfiguration>> GetDataSourceByName(string name)
         {
-            var ds = await Task.Run(() =>
+            return await Task.Run(() =>
             {
                 var dataSource = new Dictionary<string, object>
                  {
@@ -27,12 +27,11 @@ namespace Prirolio.ServiceManager.Services.Implementations
 
                 return _database.ReadFromStoredProcedure("spGet_DataSourceConfiguration", dataSource, PopulateDataSource);
             });
-            return ds;
         }
 
         public async Task<IEnumerable<DataSourceConfiguration>> GetDataSources(bool onlyEnabled, bool includeSealed)
         {
-            var ds = await Task.Run(() =>
+            return await Task.Run(() =>
             {
                 var dataSource = new Dictionary<string, object>
                  {
@@ -41,7 +40,6 @@ namespace Prirolio.ServiceManager.Services.Implementations
                  };
                 return _database.ReadFromStoredProcedure("spGet_DataSourceConfigurationAll", dataSource, PopulateDataSource);
             });
-            return ds;
         }
 
         public async Task<bool> CreateDataSource(DataSourceConfiguration ds)

@@ -89,14 +89,14 @@ namespace Prirolio.ServiceManager.Services.Implementations
             try
             {
                 var allow = true;
-                var dataarray = datasourceQuery.Trim().ToLowerInvariant();
+                var normalizedQuery = datasourceQuery.Trim().ToLowerInvariant();
                 var denyItems = new string[]
                 {
                     "delete", "exec", "execute", "insert", "update", "merge", "alter", "create", "drop", "truncate",
                     "into", "grant", "revoke", "deny", "dbcc", "backup", "restore", "shutdown", "kill", "bulk",
                     "openrowset", "openquery", "opendatasource", "sp_executesql"
                 };
-                var tokens = Regex.Split(dataarray, @"\W+");
+                var tokens = Regex.Split(normalizedQuery, @"\W+");
                 var hasSQLCommands = tokens.Intersect(denyItems).ToArray().Length != 0;
                 if (hasSQLCommands)
                 {
