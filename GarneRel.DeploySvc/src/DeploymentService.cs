@@ -250,9 +250,9 @@ namespace GarneRel.DeploySvc
                     int returnValue = 0;
                     if (int.TryParse(comp.WMIComputerIDBySMBIOSGUID(SMBios, includeObsolete).ToString(), out returnValue))
                     {
-                        if ((int)returnValue > 0)
+                        if (returnValue > 0)
                         {
-                            resourceID = (int)returnValue;
+                            resourceID = returnValue;
                             Logging.AddNew(LogType.Webservice, "Checking if computer with SMBios '" + SMBios + "' exists. Found, returning " + resourceID + ". ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         }
                         else
@@ -298,12 +298,12 @@ namespace GarneRel.DeploySvc
                     // Check SMBios
                     if (int.TryParse(comp.WMIComputerIDBySMBIOSGUID(SMBios, includeObsolete).ToString(), out returnValue))
                     {
-                        if ((int)returnValue > 0)
+                        if (returnValue > 0)
                         {
                             int resourceIDFromName = (Int32)comp.WMIInactiveComputerID(computerName);
                             if (returnValue == resourceIDFromName)
                             {
-                                resourceID = (int)returnValue;
+                                resourceID = returnValue;
                                 Logging.AddNew(LogType.Webservice, "Checking if computer with SMBios '" + SMBios + "' and name '" + computerName + "' exists. Found, returning " + resourceID + ". ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                             }
                         }
@@ -345,12 +345,12 @@ namespace GarneRel.DeploySvc
                     // Check MAC address
                     if (int.TryParse(comp.WMIComputerIDByMACAddress(macAddress, includeObsolete).ToString(), out returnValue))
                     {
-                        if ((int)returnValue > 0)
+                        if (returnValue > 0)
                         {
                             int resourceIDFromName = (Int32)comp.WMIInactiveComputerID(computerName);
                             if (returnValue == resourceIDFromName)
                             {
-                                resourceID = (int)returnValue;
+                                resourceID = returnValue;
                                 Logging.AddNew(LogType.Webservice, "Checking if computer with macAddress '" + macAddress + "' and name '" + computerName + "' exists. Found, returning " + resourceID + ". ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                             }
                         }
@@ -584,8 +584,8 @@ namespace GarneRel.DeploySvc
                 try
                 {
                     Logging.AddNew(LogType.Webservice, "Getting next name available in OSD Template with ID '" + OSDTemplate + "'... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
-                    NameGenerator name = new NameGenerator();
-                    computername = name.GetComputerName(OSDTemplate, false);
+                    NameGenerator nameGenerator = new NameGenerator();
+                    computername = nameGenerator.GetComputerName(OSDTemplate, false);
                 }
                 catch (Exception ex)
                 {
@@ -621,9 +621,9 @@ namespace GarneRel.DeploySvc
                         MDTcomputerID = MDT.Query.GetComputerIDByName(name);
                         MAC = GarneRel.MDT.Query.GetMACAddress(MDTcomputerID);
                     }
-                    DeleteComputerThread deletep = new DeleteComputerThread(name, MAC, MDTcomputerID);
-                    deletep.logUser = System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name;
-                    deletep.DeleteComputer();
+                    DeleteComputerThread deleteThread = new DeleteComputerThread(name, MAC, MDTcomputerID);
+                    deleteThread.logUser = System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name;
+                    deleteThread.DeleteComputer();
                     success = true;
                 }
                 catch (Exception ex)
@@ -666,9 +666,9 @@ namespace GarneRel.DeploySvc
                         name = GarneRel.ConfigMgr.Query.GetComputerNameByMACAddress(MACAdress);
                     }
 
-                    DeleteComputerThread deletep = new DeleteComputerThread(name, MACAdress, MDTcomputerID);
-                    deletep.logUser = System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name;
-                    deletep.DeleteComputer();
+                    DeleteComputerThread deleteThread = new DeleteComputerThread(name, MACAdress, MDTcomputerID);
+                    deleteThread.logUser = System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name;
+                    deleteThread.DeleteComputer();
                     success = true;
                 }
                 catch (Exception ex)
@@ -1548,14 +1548,13 @@ namespace GarneRel.DeploySvc
                 {
                     Logging.AddNew(LogType.Webservice, "Preparing reinstalling of computer (Name: '" + Name + "', MAC Address: '" + MACAddress + "', SMBios: '" + SMBios + "', CollectionID: '" + CollectionID + "', ComputerOU: '" + ComputerOU + "'... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     int resourceID = GarneRel.ConfigMgr.Query.GetComputerIDByName(Name);
-                    int ResourceID = (int)resourceID;
-                    if (ResourceID == 0)
+                    if (resourceID == 0)
                     {
                         Logging.AddNew(LogType.Webservice, "Error retrieving the ID of the computer... ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         return false;
                     }
                     Logging.AddNew(LogType.Webservice, "The ID of the computer to be reinstalled has been retrieved... ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
-                    ComputerItem comp = GarneRel.Core.DAL.Computer.GetFromResourceId(ResourceID);
+                    ComputerItem comp = GarneRel.Core.DAL.Computer.GetFromResourceId(resourceID);
                     string PrimaryUser = string.Empty;
                     string SiteServerName = string.Empty;
                     if (comp != null)
@@ -1687,7 +1686,7 @@ namespace GarneRel.DeploySvc
                 {
                     // We only care about externalaccess. If it's not set in portal, the user has no access
                     Dictionary<Int32, GarneRel.Core.Security.PermissionType> permissions = Security.UserClassPermissions();
-                    if ((GarneRel.Core.Security.PermissionType)permissions[SystemClass.GetItemID("externalaccess")] == GarneRel.Core.Security.PermissionType.manage)
+                    if (permissions[SystemClass.GetItemID("externalaccess")] == GarneRel.Core.Security.PermissionType.manage)
                     {
                         returnValue = true;
                     }
@@ -2117,7 +2116,7 @@ namespace GarneRel.DeploySvc
                             case 7:
                                 strDep = "AppV Package";
                                 break;
-                            case 8:
+                            case (int)SMSPackageType.SMS_PackageType_Application:
                                 strDep = "Application";
                                 break;
                         }
@@ -2174,7 +2173,7 @@ namespace GarneRel.DeploySvc
                             case 7:
                                 strDep = "AppV Package";
                                 break;
-                            case 8:
+                            case (int)SMSPackageType.SMS_PackageType_Application:
                                 strDep = "Application";
                                 break;
                         }

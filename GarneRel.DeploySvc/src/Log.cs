@@ -23,13 +23,13 @@ namespace GarneRel.DeploySvc
             try
             {
                 string logfile = Path.Combine(BaseApplicationPath, logfilename);
-                string CompanyPath = BaseApplicationPath;
+                string logDirectory = BaseApplicationPath;
 
                 if (!File.Exists(logfile))
                 {
-                    if (!Directory.Exists(CompanyPath))
+                    if (!Directory.Exists(logDirectory))
                     {
-                        Directory.CreateDirectory(CompanyPath);
+                        Directory.CreateDirectory(logDirectory);
                     }
                     // Create and immediately close the handle so the following AppendAllText can
                     // open the file; a new file skips the size check since it is empty.
@@ -62,13 +62,13 @@ namespace GarneRel.DeploySvc
             try
             {
                 string logfile = Path.Combine(BaseApplicationPath, logfilename);
-                string companyPath = BaseApplicationPath;
+                string logDirectory = BaseApplicationPath;
 
                 if (!File.Exists(logfile))
                 {
-                    if (!Directory.Exists(companyPath))
+                    if (!Directory.Exists(logDirectory))
                     {
-                        Directory.CreateDirectory(companyPath);
+                        Directory.CreateDirectory(logDirectory);
                     }
                     File.Create(logfile).Close();
                 }
@@ -94,28 +94,28 @@ namespace GarneRel.DeploySvc
             string logfile = Path.Combine(BaseApplicationPath, logfilename);
             // String.Replace touches every ".log" in the path, so a folder name containing ".log"
             // would be renamed too.
-            string logfile2 = logfile.Replace(".log", "_last.log");
-            string CompanyPath = BaseApplicationPath;
+            string lastLogFile = logfile.Replace(".log", "_last.log");
+            string logDirectory = BaseApplicationPath;
 
             if (!File.Exists(logfile))
             {
-                if (!Directory.Exists(CompanyPath))
+                if (!Directory.Exists(logDirectory))
                 {
-                    Directory.CreateDirectory(CompanyPath);
+                    Directory.CreateDirectory(logDirectory);
                 }
                 File.Create(logfile).Close();
             }
             if (!File.Exists(logfile))
             {
-                if (!Directory.Exists(CompanyPath))
+                if (!Directory.Exists(logDirectory))
                 {
-                    Directory.CreateDirectory(CompanyPath);
+                    Directory.CreateDirectory(logDirectory);
                 }
                 File.Create(logfile).Close();
             }
 
             string oldLogs = File.ReadAllText(logfile);
-            File.AppendAllText(logfile2, oldLogs);
+            File.AppendAllText(lastLogFile, oldLogs);
             File.WriteAllText(logfile, string.Empty);
         }
 
@@ -148,14 +148,14 @@ namespace GarneRel.DeploySvc
 
                 // The _last file is filled by MoveOldContent and is rotated under the same 10 MB
                 // rule.
-                string logfile2 = logfile.Replace(".log", "_last.log");
-                if (File.Exists(logfile2))
+                string lastLogFile = logfile.Replace(".log", "_last.log");
+                if (File.Exists(lastLogFile))
                 {
-                    double size = ConvertBytes(new FileInfo(logfile2).Length, convTo.MB);
+                    double size = ConvertBytes(new FileInfo(lastLogFile).Length, convTo.MB);
                     if (size > 10D)
                     {
-                        File.Copy(logfile2, logfile2.Replace(".log", "_backup_" + string.Format("{0:yyyy-MM-dd_HHmmss}", DateTime.Now) + ".log"));
-                        File.WriteAllText(logfile2, "");
+                        File.Copy(lastLogFile, lastLogFile.Replace(".log", "_backup_" + string.Format("{0:yyyy-MM-dd_HHmmss}", DateTime.Now) + ".log"));
+                        File.WriteAllText(lastLogFile, "");
                     }
                 }
 
