@@ -332,12 +332,12 @@ namespace GarneRel.Caching.Service
         {
             try
             {
-                var selectQ = new UpdateQueryBuilder();
-                selectQ.Table = "[DatabaseHistory]";
-                selectQ.SetField("TimeStamp", Core.Utilities.DateTimeConverter.DatetimeValueToDatabaseString(DateTime.Now, false, null));
-                selectQ.AddWhere(new CodeEngine.Framework.QueryBuilder.WhereClause("Name", CodeEngine.Framework.QueryBuilder.Enums.Comparison.EQUALS, "ComputerTableUpdate"));
+                var updateQ = new UpdateQueryBuilder();
+                updateQ.Table = "[DatabaseHistory]";
+                updateQ.SetField("TimeStamp", Core.Utilities.DateTimeConverter.DatetimeValueToDatabaseString(DateTime.Now, false, null));
+                updateQ.AddWhere(new CodeEngine.Framework.QueryBuilder.WhereClause("Name", CodeEngine.Framework.QueryBuilder.Enums.Comparison.EQUALS, "ComputerTableUpdate"));
 
-                SqlHelper.ExecuteNonQuery(selectQ.BuildQuery());
+                SqlHelper.ExecuteNonQuery(updateQ.BuildQuery());
             }
             catch (Exception ex)
             {
@@ -609,24 +609,24 @@ namespace GarneRel.Caching.Service
                         {
                             try
                             {
-                                var insertQuery = new UpdateQueryBuilder();
-                                insertQuery.Table = "[" + ComputerItem.TableName + "]";
-                                insertQuery.SetField(ComputerItem.Field.Number.ToString(), GetComputerNumber(tmpMDTComputer["Description"].ToString()));
-                                insertQuery.SetField(ComputerItem.Field.MdtID.ToString(), int.Parse(tmpMDTComputer["ID"].ToString()));
-                                insertQuery.SetField(ComputerItem.Field.MDTMacAddress.ToString(), tmpMDTComputer["MacAddress"].ToString());
-                                insertQuery.SetField(ComputerItem.Field.MDTSMBIOSGUID.ToString(), tmpMDTComputer["UUID"].ToString());
+                                var updateQuery = new UpdateQueryBuilder();
+                                updateQuery.Table = "[" + ComputerItem.TableName + "]";
+                                updateQuery.SetField(ComputerItem.Field.Number.ToString(), GetComputerNumber(tmpMDTComputer["Description"].ToString()));
+                                updateQuery.SetField(ComputerItem.Field.MdtID.ToString(), int.Parse(tmpMDTComputer["ID"].ToString()));
+                                updateQuery.SetField(ComputerItem.Field.MDTMacAddress.ToString(), tmpMDTComputer["MacAddress"].ToString());
+                                updateQuery.SetField(ComputerItem.Field.MDTSMBIOSGUID.ToString(), tmpMDTComputer["UUID"].ToString());
                                 // MachineObjectOU comes from the first settings row whose
                                 // ComputerName or OSDComputerName equals the Description. The
                                 // column value may be empty.
                                 if ((from x in mdtSettings.AsEnumerable() where x.Field<string>("ComputerName") == tmpMDTComputer["Description"].ToString() || x.Field<string>("OSDComputerName") == tmpMDTComputer["Description"].ToString() select x).Any())
                                 {
                                     // Check for setting or OSDSetting
-                                    insertQuery.SetField(ComputerItem.Field.MDTOU.ToString(), (from x in mdtSettings.AsEnumerable() where x.Field<string>("ComputerName") == tmpMDTComputer["Description"].ToString() || x.Field<string>("OSDComputerName") == tmpMDTComputer["Description"].ToString() select x).FirstOrDefault()["MachineObjectOU"].ToString());
+                                    updateQuery.SetField(ComputerItem.Field.MDTOU.ToString(), (from x in mdtSettings.AsEnumerable() where x.Field<string>("ComputerName") == tmpMDTComputer["Description"].ToString() || x.Field<string>("OSDComputerName") == tmpMDTComputer["Description"].ToString() select x).FirstOrDefault()["MachineObjectOU"].ToString());
                                 }
                                 // The update is keyed by name, so every portal row with this name
                                 // gets the MDT values.
-                                insertQuery.AddWhere(new CodeEngine.Framework.QueryBuilder.WhereClause(ComputerItem.Field.Name.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Comparison.EQUALS, tmpMDTComputer["Description"].ToString()));
-                                SqlHelper.ExecuteNonQuery(insertQuery.BuildQuery());
+                                updateQuery.AddWhere(new CodeEngine.Framework.QueryBuilder.WhereClause(ComputerItem.Field.Name.ToString(), CodeEngine.Framework.QueryBuilder.Enums.Comparison.EQUALS, tmpMDTComputer["Description"].ToString()));
+                                SqlHelper.ExecuteNonQuery(updateQuery.BuildQuery());
 
                             }
                             catch (Exception ex)

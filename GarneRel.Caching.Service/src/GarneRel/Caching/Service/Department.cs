@@ -96,7 +96,7 @@ namespace GarneRel.Caching.Service
 
                     // Counts only links actually made; stopping early skips the summary log line
                     // below.
-                    int idx = 0;
+                    int linkedCount = 0;
                     foreach (GarneRel.Core.DAL.ComputerItem tmpComputer in (IList<GarneRel.Core.DAL.ComputerItem>)depComputers)
                     {
                         // A cancel here leaves the department with only the computers linked so
@@ -105,10 +105,10 @@ namespace GarneRel.Caching.Service
                             return;
 
                         GarneRel.Core.DAL.ComputerToDepartment.Link(tmpComputer.Id, dep.Id);
-                        idx += 1;
+                        linkedCount += 1;
                     }
 
-                    service.classes.Log.WriteProgress("GroupTask : " + idx.ToString() + " computers is linked to group '" + dep.Name + "'.");
+                    service.classes.Log.WriteProgress("GroupTask : " + linkedCount.ToString() + " computers is linked to group '" + dep.Name + "'.");
                 }
                 else
                     service.classes.Log.WriteProgress("GroupTask : Group '" + dep.Name + "' has no filter specified.");
@@ -158,7 +158,7 @@ namespace GarneRel.Caching.Service
                         // row is linked.
                         var resources = GarneRel.ConfigMgr.Query.GetResourcesFromCollections(collectionArray);
 
-                        int idx = 0;
+                        int linkedCount = 0;
                         // int.Parse throws on a missing or non-numeric resourceID, which aborts
                         // the rest of this department after its links were already cleared.
                         foreach (System.Data.DataRow tmpRow in resources.Rows)
@@ -172,12 +172,12 @@ namespace GarneRel.Caching.Service
                             {
                                 if (_debug) service.classes.Log.WriteProgress("(Debug)GroupTask : LinkFromResource : Linking computer '" + tmpComputer.Name + "' (ResourceID " + tmpComputer.ResourceID + ") to department '" + dep.Name + "'");
                                 GarneRel.Core.DAL.ComputerToDepartment.Link(tmpComputer.Id, dep.Id);
-                                idx += 1;
+                                linkedCount += 1;
                             }
                             else
                                 service.classes.Log.WriteProgress("GroupTask : Computer '" + tmpRow["Name"].ToString() + "' having resourceid " + tmpRow["resourceID"].ToString() + " is not synchronized to Boost, skipping.");
                         }
-                        service.classes.Log.WriteProgress("GroupTask : " + idx.ToString() + " computers is linked to group '" + dep.Name + "'.");
+                        service.classes.Log.WriteProgress("GroupTask : " + linkedCount.ToString() + " computers is linked to group '" + dep.Name + "'.");
                     }
                     else
                         service.classes.Log.WriteProgress("GroupTask : Group '" + dep.Name + "' has no ConfigMgr Collection specified.");

@@ -116,7 +116,7 @@ namespace GarneRel.Caching.Service
             // Filter in correct resource type. We might have collection containing both users and computer ID's
             var filteredResults = new System.Data.DataView(members) { RowFilter = string.Format("ResourceType = {0}", deploymentScope.ResourceType) };
 
-            var mc = new List<object>();
+            var matchedMembers = new List<object>();
             foreach (DataRow tmpRow in filteredResults.ToTable().Rows)
             {
                 if (tmpRow["ResourceID"] == null)
@@ -132,13 +132,13 @@ namespace GarneRel.Caching.Service
                     if (computerOrUser.ResourceID != tmpRow["ResourceID"].ToString())
                         continue;
 
-                    mc.Add(computerOrUser);
+                    matchedMembers.Add(computerOrUser);
                     // Stops at the first match so one row counts once, although the same object
                     // can be counted again if the collection returns it twice.
                     break;
                 }
             }
-            return mc.Count;
+            return matchedMembers.Count;
         }
     }
 }

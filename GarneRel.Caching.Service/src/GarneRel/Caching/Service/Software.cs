@@ -155,7 +155,7 @@ namespace GarneRel.Caching.Service
                             q.SetField(SoftwareItem.Field.Language.ToString(), appl["Language"].ToString());
                             // 6000 marks the row as an application. MarkAndRemoveUnpresentSoftware
                             // relies on this value to pick the application list.
-                            q.SetField(SoftwareItem.Field.PackageTypeID.ToString(), 6000);
+                            q.SetField(SoftwareItem.Field.PackageTypeID.ToString(), (int)Core.DAL.Software.SoftwareType.Applications);
                             q.SetField(SoftwareItem.Field.CI_ID.ToString(), appl["CI_ID"].ToString());
                             q.SetField(SoftwareItem.Field.IsExpired.ToString(), Convert.ToBoolean(appl["IsExpired"]));
                             // A superseded value of "1" means true. Empty or any other value means
@@ -191,7 +191,7 @@ namespace GarneRel.Caching.Service
                                 q.SetField(SoftwareItem.Field.ShortName.ToString(), appl["ShortName"].ToString());
                                 q.SetField(SoftwareItem.Field.Manufacturer.ToString(), appl["Manufacturer"].ToString());
                                 q.SetField(SoftwareItem.Field.Version.ToString(), appl["SoftwareVersion"].ToString());
-                                q.SetField(SoftwareItem.Field.PackageTypeID.ToString(), 6000);
+                                q.SetField(SoftwareItem.Field.PackageTypeID.ToString(), (int)Core.DAL.Software.SoftwareType.Applications);
                                 q.SetField(SoftwareItem.Field.CI_ID.ToString(), appl["CI_ID"].ToString());
                                 q.SetField(SoftwareItem.Field.IsExpired.ToString(), Convert.ToBoolean(appl["IsExpired"]));
                                 if (appl["IsSuperseded"] != null)
@@ -415,7 +415,7 @@ namespace GarneRel.Caching.Service
                                 Log.WriteProgress("SoftwareTask : '" + tmpNavn + "' is a Task Sequence.");
                                 // Find additional data for TS / TS Types
                                 var tmpTS = configMgrTaskSequences.AsEnumerable();
-                                q.SetField(SoftwareItem.Field.PackageTypeID.ToString(), 2);
+                                q.SetField(SoftwareItem.Field.PackageTypeID.ToString(), (int)Core.DAL.Software.SoftwareType.TaskSequence);
                                 // A task sequence with no matching row keeps type 2 but gets no
                                 // subtype, category or boot image.
                                 var tsEntry = tmpTS.FirstOrDefault(x => x.Field<String>("PackageID") == configMgrAppl["PackageID"].ToString());
@@ -441,7 +441,7 @@ namespace GarneRel.Caching.Service
                             }
                             else
                             {
-                                q.SetField(SoftwareItem.Field.PackageTypeID.ToString(), 1);
+                                q.SetField(SoftwareItem.Field.PackageTypeID.ToString(), (int)Core.DAL.Software.SoftwareType.Packages);
                             }
                             DateTime pkgDate = new DateTime();
                             // CreatedDate is set only when DateCreated parses as a date. Otherwise
@@ -479,7 +479,7 @@ namespace GarneRel.Caching.Service
                                     Log.WriteProgress("SoftwareTask : '" + tmpNavn + "' is a Task Sequence.");
                                     // Find additional data for TS / TS Types
                                     var tmpTS = configMgrTaskSequences.AsEnumerable();
-                                    q.SetField(SoftwareItem.Field.PackageTypeID.ToString(), 2);
+                                    q.SetField(SoftwareItem.Field.PackageTypeID.ToString(), (int)Core.DAL.Software.SoftwareType.TaskSequence);
                                     var tsEntry = tmpTS.FirstOrDefault(x => x.Field<String>("PackageID") == configMgrAppl["PackageID"].ToString());
                                     if (tsEntry != null)
                                     {
@@ -500,7 +500,7 @@ namespace GarneRel.Caching.Service
                                 }
                                 else
                                 {
-                                    q.SetField(SoftwareItem.Field.PackageTypeID.ToString(), 1);
+                                    q.SetField(SoftwareItem.Field.PackageTypeID.ToString(), (int)Core.DAL.Software.SoftwareType.Packages);
                                 }
                                 DateTime pkgDate = new DateTime();
                                 if (DateTime.TryParse(configMgrAppl["DateCreated"].ToString(), out pkgDate))

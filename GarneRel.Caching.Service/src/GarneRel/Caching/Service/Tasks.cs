@@ -63,8 +63,8 @@ namespace GarneRel.Caching.Service
 
                 // One task is created per enum value, so adding a value to EnumSyncType adds a
                 // task with no extra wiring.
-                Array arr = Enum.GetValues(typeof(CachingServiceSyncSchedule.EnumSyncType));
-                foreach (CachingServiceSyncSchedule.EnumSyncType ty in arr)
+                Array syncTypes = Enum.GetValues(typeof(CachingServiceSyncSchedule.EnumSyncType));
+                foreach (CachingServiceSyncSchedule.EnumSyncType ty in syncTypes)
                 {
                     service.classes.Log.WriteProgress("BeginSync : Processing type '" + ty.ToString() + "'");
                     Tasks t = new Tasks(ty);

@@ -99,7 +99,7 @@ namespace GarneRel.Caching.Service
                     service.classes.Log.WriteProgress("UserTask : Got " + db_UsersSCCM.Rows.Count + " users from ConfigMgr.");
 
                     // Adding in pertinent information to a Hash table. While going through it, store ResourceID into a user string
-                    Dictionary<string, string> dict = new Dictionary<string, string>();
+                    Dictionary<string, string> resourceIdBySid = new Dictionary<string, string>();
                     string sid = string.Empty;
                     string resourceId = string.Empty;
                     string value;
@@ -114,9 +114,9 @@ namespace GarneRel.Caching.Service
 
                             // Duplicate SIDs in the portal keep their first ResourceID; later rows
                             // are ignored rather than failing the Add.
-                            if (!dict.TryGetValue(sid, out value))
+                            if (!resourceIdBySid.TryGetValue(sid, out value))
                             {
-                                dict.Add(sid, resourceId);
+                                resourceIdBySid.Add(sid, resourceId);
                             }
                         }
                     }
@@ -133,7 +133,7 @@ namespace GarneRel.Caching.Service
                         // partial run never removes users.
                         if (_isCancelled) return false;
 
-                        if (dict.TryGetValue(sccmUserRow["SID0"].ToString(), out value))
+                        if (resourceIdBySid.TryGetValue(sccmUserRow["SID0"].ToString(), out value))
                         {
                             UpdateQueryBuilder uqb = new UpdateQueryBuilder();
                             uqb.Table = String.Format("[{0}]", UserItem.TableName);
@@ -151,8 +151,8 @@ namespace GarneRel.Caching.Service
                             {
                                 // A primary-device lookup failure only drops that column; the rest
                                 // of the row is still updated.
-                                string pd = GetPrimaryDevices(sccmUserRow["Unique_User_Name0"].ToString());
-                                uqb.SetField(UserItem.Field.PrimaryComputer.ToString(), pd);
+                                string primaryDevice = GetPrimaryDevices(sccmUserRow["Unique_User_Name0"].ToString());
+                                uqb.SetField(UserItem.Field.PrimaryComputer.ToString(), primaryDevice);
                             }
                             catch (Exception ex)
                             {
@@ -201,8 +201,8 @@ namespace GarneRel.Caching.Service
                                     // *** Move this column to the end of the list for the load balancing + HA environment
                                     try
                                     {
-                                        string pd = GetPrimaryDevices(sccmUserRow["Unique_User_Name0"].ToString());
-                                        iqb.SetField(UserItem.Field.PrimaryComputer.ToString(), pd);
+                                        string primaryDevice = GetPrimaryDevices(sccmUserRow["Unique_User_Name0"].ToString());
+                                        iqb.SetField(UserItem.Field.PrimaryComputer.ToString(), primaryDevice);
                                     }
                                     catch (Exception ex)
                                     {
@@ -225,7 +225,7 @@ namespace GarneRel.Caching.Service
                     // Deletion compares every portal user against the full ConfigMgr result, so an
                     // empty ConfigMgr result deletes every portal user.
                     IList<UserItem> allUsers = User.GetAll();
-                    List<UserItem> deleteIDs = new List<UserItem>();
+                    List<UserItem> usersToDelete = new List<UserItem>();
                     EnumerableRowCollection<DataRow> rows = System.Data.DataTableExtensions.AsEnumerable(db_UsersSCCM);
 
                     foreach (UserItem userItem in allUsers)
@@ -237,11 +237,11 @@ namespace GarneRel.Caching.Service
                              where x.Field<string>("SID0") == userItem.SID
                              select x).All(x => x.Field<string>("SID0") != userItem.SID))
                         {
-                            deleteIDs.Add(userItem);
+                            usersToDelete.Add(userItem);
                         }
                     }
 
-                        foreach (UserItem userItem in deleteIDs)
+                        foreach (UserItem userItem in usersToDelete)
                         {
                             service.classes.Log.WriteProgress("Removing deleted user '" + userItem.FullName + "' from portal database.");
                             try
