@@ -171,13 +171,13 @@ namespace GarneRel.HostingSvc
                 {
                     //Host information found in DataBase
 
-                    string val = host.ProductVersion;
+                    string registeredVersion = host.ProductVersion;
 
                     //If DataBase version is different from the version of the executable file (has been upgrade) 
-                    if (val != this._productVersion)
+                    if (registeredVersion != this._productVersion)
                     {
                         //Mark file is created in the service folder, to flag that the services are to be upgraded to the newest version
-                        Log.WriteProgress("The version of the service (" + this._productVersion + ") is different from the one registered in the database (" + val + "). Forcing update");
+                        Log.WriteProgress("The version of the service (" + this._productVersion + ") is different from the one registered in the database (" + registeredVersion + "). Forcing update");
                         try
                         {
                             // The mark file is created empty and only its presence matters.
@@ -309,11 +309,11 @@ namespace GarneRel.HostingSvc
                 // Three WMI queries on Win32_OperatingSystem each take the first instance; if a
                 // query returns nothing, FirstOrDefault gives null and the log line shows an empty
                 // part instead of failing.
-                object o = new ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem").Get().Cast<ManagementObject>().Select(x => (object)x.GetPropertyValue("Caption")).FirstOrDefault();
-                object o2 = new ManagementObjectSearcher("SELECT OSArchitecture FROM Win32_OperatingSystem").Get().Cast<ManagementObject>().Select(x => (object)x.GetPropertyValue("OSArchitecture")).FirstOrDefault();
-                object o3 = new ManagementObjectSearcher("SELECT Version FROM Win32_OperatingSystem").Get().Cast<ManagementObject>().Select(x => (object)x.GetPropertyValue("Version")).FirstOrDefault();
+                object osCaption = new ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem").Get().Cast<ManagementObject>().Select(x => x.GetPropertyValue("Caption")).FirstOrDefault();
+                object osArchitecture = new ManagementObjectSearcher("SELECT OSArchitecture FROM Win32_OperatingSystem").Get().Cast<ManagementObject>().Select(x => x.GetPropertyValue("OSArchitecture")).FirstOrDefault();
+                object osVersion = new ManagementObjectSearcher("SELECT Version FROM Win32_OperatingSystem").Get().Cast<ManagementObject>().Select(x => x.GetPropertyValue("Version")).FirstOrDefault();
 
-                Log.WriteProgress("System:\t" + o + " - " + o2 + " - " + o3);
+                Log.WriteProgress("System:\t" + osCaption + " - " + osArchitecture + " - " + osVersion);
                 Log.WriteProgress("");
                 Log.WriteProgress("------------------------------------------------------------");
                 Log.WriteProgress("");
