@@ -11,7 +11,7 @@ using Xunit;
 namespace GarneRel.Tests
 {
     /// <summary>
-    /// Job W3, managing computers, through the installed portal over HTTP. The portal's computer list reads the
+    /// Managing computers through the installed portal over HTTP. The portal's computer list reads the
     /// portal's Computer table, which the Caching Service fills from the site database: its computer and user syncs
     /// run in-process, in an application domain of their own that reads the installed portal's Configuration.xml.
     /// </summary>

@@ -7,7 +7,7 @@ using LicenseValidation = GarneRel.Core.License.Validation;
 
 namespace GarneRel.Tests
 {
-    /// <summary>Rules GarneRel.Core's jobs rest on that need no portal: licence validation, computer naming, OSD settings and software links over the DAL.</summary>
+    /// <summary>Rules of GarneRel.Core that need no portal: licence validation, computer naming, OSD settings and software links over the DAL.</summary>
     public class CoreTests
     {
         public CoreTests()

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace GarneRel.Tests
 {
-    /// <summary>Job L1: GarneRel.DAL's stored-procedure and ad-hoc SQL access against the SQL Server stand-in.</summary>
+    /// <summary>GarneRel.DAL's stored-procedure and ad-hoc SQL access against the SQL Server stand-in.</summary>
     public class DatabaseTests
     {
         public DatabaseTests()

@@ -13,8 +13,8 @@ using Xunit;
 namespace GarneRel.Tests
 {
     /// <summary>
-    /// Deploying software through the deployment wizard and watching its status (W10), and cleaning or cloning a
-    /// computer's software (W11), through the installed portal. The wizard's lists read the portal's Computer, User
+    /// Deploying software through the deployment wizard and watching its status, and cleaning or cloning a
+    /// computer's software, through the installed portal. The wizard's lists read the portal's Computer, User
     /// and Software tables, which the Caching Service fills from the site database: its sync runs first.
     /// </summary>
     public class DeploymentTests

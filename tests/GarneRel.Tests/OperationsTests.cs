@@ -11,9 +11,9 @@ using Xunit;
 namespace GarneRel.Tests
 {
     /// <summary>
-    /// Maintenance windows on the collections of the console folder "Maintenance Windows" (W15), reports of the report
-    /// catalog linked to the portal (W16), the portal event log (W17) and the permissions of security groups on classes,
-    /// instances and pages (W18), through the installed portal. The collections MW Servers Sunday Night (PS100008, with
+    /// Maintenance windows on the collections of the console folder "Maintenance Windows", reports of the report
+    /// catalog linked to the portal, the portal event log and the permissions of security groups on classes,
+    /// instances and pages, through the installed portal. The collections MW Servers Sunday Night (PS100008, with
     /// SRV001) and MW Workstations Wednesday (PS100009, with PC001) and the report catalog are the stand-ins' seed data.
     /// </summary>
     public class OperationsTests
@@ -55,7 +55,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W15_MaintenanceWindowIsCreatedOnACollectionAndChanged()
+        public void MaintenanceWindowIsCreatedOnACollectionAndChanged()
         {
             string name = "Window " + DateTime.Now.Ticks;
             var browser = Browser.Installed();
@@ -85,7 +85,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W15_MaintenanceWindowShorterThanAnHourKeepsItsMinutes()
+        public void MaintenanceWindowShorterThanAnHourKeepsItsMinutes()
         {
             string name = "Window " + DateTime.Now.Ticks;
             const string description = "Occurs every 5 weeks(s) on Wednesday effective 2/3/2027";
@@ -105,7 +105,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W15_MonthlyWindowOnTheFirstTuesdayIsStoredForTheFirstWeek()
+        public void MonthlyWindowOnTheFirstTuesdayIsStoredForTheFirstWeek()
         {
             string name = "Window " + DateTime.Now.Ticks;
             var browser = Browser.Installed();
@@ -124,7 +124,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W15_ComputerIsAddedToAMaintenanceWindowCollectionAndRemoved()
+        public void ComputerIsAddedToAMaintenanceWindowCollectionAndRemoved()
         {
             var browser = Browser.Installed();
             string page = browser.Get(Collection);
@@ -142,7 +142,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W15_ScheduleWithoutANameIsRefusedAndThePickerMarksTheCollectionsOfAComputer()
+        public void ScheduleWithoutANameIsRefusedAndThePickerMarksTheCollectionsOfAComputer()
         {
             var browser = Browser.Installed();
             const string url = "Pages/ServiceWindow/Schedule.aspx?collectionId=PS100008";
@@ -162,7 +162,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W16_ReportOfTheCatalogIsLinkedViewedAndRemoved()
+        public void ReportOfTheCatalogIsLinkedViewedAndRemoved()
         {
             const string itemId = "8c1a0b2d-3e4f-4a5b-9c6d-000000000006";
             Db("DELETE FROM Report WHERE ItemID = @p0", itemId);
@@ -194,7 +194,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W16_ReportLinkedTwiceIsRefused()
+        public void ReportLinkedTwiceIsRefused()
         {
             const string itemId = "8c1a0b2d-3e4f-4a5b-9c6d-000000000008";
             Db("IF NOT EXISTS (SELECT 1 FROM Report WHERE ItemID = @p0) INSERT INTO Report (ItemID, Path, Name, Description, ParentItemID) VALUES (@p0, '/ConfigMgr_PS1/Software Distribution - Collections/Maintenance windows available to a specified client', 'Maintenance windows available to a specified client', '', '8c1a0b2d-3e4f-4a5b-9c6d-000000000004')", itemId);
@@ -209,7 +209,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W17_EventLogIsSearchedAThreadShownAndOldEntriesCleanedUp()
+        public void EventLogIsSearchedAThreadShownAndOldEntriesCleanedUp()
         {
             string tag = "Oplog" + DateTime.Now.Ticks;
             Db("INSERT INTO EventLog (LogType, ThreadFunction, ThreadID, Origin, IsService, Username, Message, Level) VALUES ('Distribution', 'DistributePackage', @p0, 'Portal', 0, 'GARNE\\alice', @p1, 'Information'), ('Distribution', 'DistributePackage', @p0, 'Portal', 0, 'GARNE\\alice', @p2, 'Information')",
@@ -250,7 +250,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W18_SecurityGroupIsGivenClassInstanceAndPagePermissions()
+        public void SecurityGroupIsGivenClassInstanceAndPagePermissions()
         {
             string group = "Operations " + DateTime.Now.Ticks;
             Db("INSERT INTO SecurityGroup (Name, Roles) VALUES (@p0, '')", group);
@@ -292,7 +292,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W18_PermissionFlagSumsTheCheckedFlagsAndTheServiceKeepsInstancePermissionsPerSession()
+        public void PermissionFlagSumsTheCheckedFlagsAndTheServiceKeepsInstancePermissionsPerSession()
         {
             var browser = Browser.Installed();
             const string url = "Dialogs/PermissionFlag.aspx?value=5&label=Instance";

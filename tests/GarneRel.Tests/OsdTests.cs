@@ -6,8 +6,8 @@ using Xunit;
 namespace GarneRel.Tests
 {
     /// <summary>
-    /// Reinstalling a computer with its package variables (W4) and the MDT roles with their packages and the
-    /// installed-program mapping (W5), through the installed portal. The pages read the portal's Computer and Software
+    /// Reinstalling a computer with its package variables and the MDT roles with their packages and the
+    /// installed-program mapping, through the installed portal. The pages read the portal's Computer and Software
     /// tables, which the tests fill by running the Caching Service's syncs from the site database (PC003, 7-Zip PS100001,
     /// Notepad++ PS100002). Other tests add packages of their own, so the tests find theirs as a user would: by the
     /// grid's filter on the package ID, or by paging the grid on.
@@ -37,7 +37,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W4_PackageVariableOfAComputerIsSavedToConfigMgrAndMdtAndDeleted()
+        public void PackageVariableOfAComputerIsSavedToConfigMgrAndMdtAndDeleted()
         {
             string variable = "OsdVar" + DateTime.Now.Ticks;
             PortalDatabase.AddPackageVariable(variable, "PS100001", "en");
@@ -67,7 +67,7 @@ namespace GarneRel.Tests
         /// the OSD collection, clears its PXE flag and sets its MDT OU, role and variable.
         /// </summary>
         [Fact]
-        public void W4_ReinstallAsksForAnOUSetsThePackageVariablesAndRedeploysTheComputer()
+        public void ReinstallAsksForAnOUSetsThePackageVariablesAndRedeploysTheComputer()
         {
             const string C = "ctl00$Content$", ouForm = "Pages/Settings/OU_AddEdit.aspx", add = "Pages/Lists/Computer_Add.aspx", reinstall = "Pages/OSD/Reinstall.aspx", window = "Pages/OSD/AssignMetaDataRole.aspx";
             string tag = (DateTime.Now.Ticks % 100000000).ToString("D8"), name = "WSRE" + tag, ou = "OU Reinstall " + tag, variable = "OsdLang" + tag;
@@ -132,7 +132,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W5_RoleIsCreatedRenamedGivenAPackageAndDeleted()
+        public void RoleIsCreatedRenamedGivenAPackageAndDeleted()
         {
             string name = "OSD Role " + DateTime.Now.Ticks;
             var browser = Browser.Installed();
@@ -178,7 +178,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W5_InstalledProgramIsMappedToAPackageProgramAndUnmapped()
+        public void InstalledProgramIsMappedToAPackageProgramAndUnmapped()
         {
             var browser = Browser.Installed();
             const string url = "Pages/Packages/PackageMapping.aspx";

@@ -6,7 +6,7 @@ using Xunit;
 namespace GarneRel.Tests
 {
     /// <summary>
-    /// Preparing a package's source in the software repository (W7) through the installed portal: the package, release
+    /// Preparing a package's source in the software repository through the installed portal: the package, release
     /// and patch folders, the repository browsers, the file explorer and the file handler. The repository share is the
     /// local folder the seeded default Repository row names; each test makes its own uniquely named vendor in it.
     /// </summary>
@@ -34,7 +34,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W7_NewPackageCreatesTheSourceFoldersWithTheSettingsFile()
+        public void NewPackageCreatesTheSourceFoldersWithTheSettingsFile()
         {
             var browser = Browser.Installed();
             string vendor = "Contoso" + DateTime.Now.Ticks, page = browser.Get("new_package.aspx");
@@ -51,7 +51,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W7_NewReleaseCreatesTheNextReleaseFolder()
+        public void NewReleaseCreatesTheNextReleaseFolder()
         {
             var browser = Browser.Installed();
             string vendor = Vendor("Fabrikam"), url = "pages/packages/newrelease.aspx", page = browser.Get(url);
@@ -80,7 +80,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W7_NewPatchCreatesTheNextPatchFolderOfTheRelease()
+        public void NewPatchCreatesTheNextPatchFolderOfTheRelease()
         {
             var browser = Browser.Installed();
             string vendor = Vendor("Northwind"), url = "pages/packages/newpatch.aspx", page = browser.Get(url);
@@ -94,7 +94,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W7_PackageSourceShowsTheVendorsPackagesAndImportsTheSelectedOne()
+        public void PackageSourceShowsTheVendorsPackagesAndImportsTheSelectedOne()
         {
             var browser = Browser.Installed();
             string vendor = Vendor("Litware", "setup.msi"), url = "pages/packages/packagesource.aspx", page = browser.Get(url);
@@ -108,7 +108,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W7_RepositoryContentListsTheReleasesOfAVendor()
+        public void RepositoryContentListsTheReleasesOfAVendor()
         {
             var browser = Browser.Installed();
             string vendor = Vendor("Proseware", "setup.msi"), url = "pages/packages/repositorycontent.aspx", page = browser.Get(url);
@@ -119,7 +119,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W7_FileExplorerReturnsTheChosenFileAndFolder()
+        public void FileExplorerReturnsTheChosenFileAndFolder()
         {
             var browser = Browser.Installed();
             string vendor = Vendor("Adatum"), root = Path.Combine(Share, vendor, "Viewer", "1.0", "X64_EN-US_R1");
@@ -134,7 +134,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W7_FileSystemHandlerServesFilesInsideARepositoryOnly()
+        public void FileSystemHandlerServesFilesInsideARepositoryOnly()
         {
             var browser = Browser.Installed();
             string vendor = Vendor("Tailspin"), name = PortalDatabase.Sql(Browser.InstalledDb, "SELECT Name FROM Repository WHERE DefaultCreate = 1")[0][0].ToString();
@@ -150,7 +150,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W7_PackageDefinitionListsTheElementsOfItsDefinitionFile()
+        public void PackageDefinitionListsTheElementsOfItsDefinitionFile()
         {
             // The page reads one fixed developer file, C:\Development\Wrapper.xml, which no install has; Mono reads that
             // name as a path under the web server's working folder, the repository root (scripts/start-portal.sh).

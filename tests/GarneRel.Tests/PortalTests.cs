@@ -6,7 +6,7 @@ using Xunit;
 namespace GarneRel.Tests
 {
     /// <summary>
-    /// Jobs W1 (site shell) and W2 (first-time setup) through the running portal over HTTP, as far as the licence
+    /// The site shell and the first-time setup through the running portal over HTTP, as far as the licence
     /// lets a fresh install go without a key. .ci/run starts it from a fresh copy of the web root (PORTAL_WEB) on
     /// PORTAL_URL, over an empty portal database.
     /// </summary>
@@ -23,7 +23,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W2_FirstTimeSetupStopsAtTheLicenceStepWithoutAValidKey()
+        public void FirstTimeSetupStopsAtTheLicenceStepWithoutAValidKey()
         {
             var browser = new Browser(Url);
             browser.Get("");
@@ -43,7 +43,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W1_UnconfiguredPortalSendsEveryPageToSetupAndShowsTheErrorPage()
+        public void UnconfiguredPortalSendsEveryPageToSetupAndShowsTheErrorPage()
         {
             var browser = new Browser(Url);
             foreach (string path in new[] { "", "pages/dashboard/index.aspx", "Default.aspx" })

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace GarneRel.Tests
 {
-    /// <summary>Job W8: publishing packages and applications to ConfigMgr through the portal's wizards and their dialogs.</summary>
+    /// <summary>Publishing packages and applications to ConfigMgr through the portal's wizards and their dialogs.</summary>
     public class PublishTests
     {
         const string W = "ctl00$Content$RadWizardPubWizard$";

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace GarneRel.Tests
 {
-    /// <summary>Job L2: GarneRel.Services over GarneRel.DAL and the portal's stored procedures.</summary>
+    /// <summary>GarneRel.Services over GarneRel.DAL and the portal's stored procedures.</summary>
     public class ServicesTests
     {
         private readonly Database _database = new Database();

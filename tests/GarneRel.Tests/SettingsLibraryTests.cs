@@ -6,9 +6,9 @@ using Xunit;
 namespace GarneRel.Tests
 {
     /// <summary>
-    /// Settings jobs S7, S13-S15, S27-S29 and S32-S34 (views, publishing profiles, software-library folders and naming,
+    /// The settings of views, publishing profiles, software-library folders and naming,
     /// program and task-sequence defaults, software sources, platforms, languages, templates, detection scripts, return
-    /// codes, categories and OS types) through the installed portal over HTTP. Pages shown in the overview tabs and
+    /// codes, categories and OS types through the installed portal over HTTP. Pages shown in the overview tabs and
     /// popups are opened directly, as their frames do. Settings a test changes are saved back to what they were.
     /// </summary>
     public class SettingsLibraryTests
@@ -48,7 +48,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void S7_ComputerViewsAreDefinedWithAFilterAndListedEditedAndDeleted()
+        public void ComputerViewsAreDefinedWithAFilterAndListedEditedAndDeleted()
         {
             // The preview lists the portal's computers, which the Caching Service's computer sync fills.
             Browser.Sync("Computer");
@@ -81,7 +81,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void S13_PublishingProfilesAreSavedAndEdited()
+        public void PublishingProfilesAreSavedAndEdited()
         {
             var browser = Browser.Installed();
             string name = "Profile " + DateTime.Now.Ticks, form = S + "PublishingProfile_AddEdit.aspx", g = C + "RadPanelBarTemplate$ctl00$";
@@ -101,7 +101,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void S14_SoftwareLibraryFoldersAndNamingAreSaved()
+        public void SoftwareLibraryFoldersAndNamingAreSaved()
         {
             var browser = Browser.Installed();
             string form = S + "package.aspx", p = C + "RadPanelBarSoftwareLibrary$ctl00$";
@@ -125,7 +125,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void S15_ProgramAndTaskSequenceDefaultsAreSaved()
+        public void ProgramAndTaskSequenceDefaultsAreSaved()
         {
             var browser = Browser.Installed();
             string form = S + "Program.aspx", original = browser.Get(form);
@@ -148,7 +148,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void S27_SoftwareSourcesAreAddedMadeDefaultAndDeleted()
+        public void SoftwareSourcesAreAddedMadeDefaultAndDeleted()
         {
             var browser = Browser.Installed();
             string name = "Source " + DateTime.Now.Ticks, dir = Path.Combine(Path.GetTempPath(), name.Replace(' ', '_')), form = S + "PackageShares_AddEdit.aspx";
@@ -181,7 +181,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void S28_PlatformsAreAddedEditedMadeDefaultAndDeleted()
+        public void PlatformsAreAddedEditedMadeDefaultAndDeleted()
         {
             var browser = Browser.Installed();
             string a = "x" + DateTime.Now.Ticks % 100000000, b = a + "-arm", form = S + "Platforms_AddEdit.aspx", list = S + "Platforms.aspx";
@@ -208,7 +208,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void S29_LanguagesAreAddedEditedAndDeleted()
+        public void LanguagesAreAddedEditedAndDeleted()
         {
             var browser = Browser.Installed();
             string lang = "NL-" + DateTime.Now.Ticks % 100000000, form = S + "Folder_AddEdit.aspx", list = S + "Folder.aspx";
@@ -228,7 +228,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void S32_TemplatesAreCreatedThroughTheirWizardsAndListedEditedAndDeleted()
+        public void TemplatesAreCreatedThroughTheirWizardsAndListedEditedAndDeleted()
         {
             var browser = Browser.Installed();
             string name = "Deploy " + DateTime.Now.Ticks, form = S + "PackageDeploymentTemplateWizard.aspx", w = C + "RadWizardAppDeploymentWizard";
@@ -275,7 +275,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void S32_ApplicationAndTaskSequenceTemplatesAreCreatedThroughTheirWizardsEditedAndDeleted()
+        public void ApplicationAndTaskSequenceTemplatesAreCreatedThroughTheirWizardsEditedAndDeleted()
         {
             var browser = Browser.Installed();
             string app = "AppT " + DateTime.Now.Ticks, form = S + "ApplicationTemplateWizard.aspx", w = C + "RadWizardPubWizard";
@@ -315,7 +315,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void S33_DetectionScriptsAndReturnCodesAreAddedEditedAndDeleted()
+        public void DetectionScriptsAndReturnCodesAreAddedEditedAndDeleted()
         {
             var browser = Browser.Installed();
             string name = "Detect " + DateTime.Now.Ticks, form = S + "DetectionScript_AddEdit.aspx", list = S + "DetectionScripts.aspx";
@@ -351,7 +351,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void S34_CategoriesAndOperatingSystemTypesAreManagedWithTheirImportDefaults()
+        public void CategoriesAndOperatingSystemTypesAreManagedWithTheirImportDefaults()
         {
             var browser = Browser.Installed();
             string parent = "Office " + DateTime.Now.Ticks, child = "Viewers " + DateTime.Now.Ticks, form = S + "Category_AddEdit.aspx", list = S + "Category.aspx";

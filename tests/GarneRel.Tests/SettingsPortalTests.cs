@@ -11,7 +11,7 @@ using Xunit;
 namespace GarneRel.Tests
 {
     /// <summary>
-    /// Settings jobs S1-S3, S8, S21-S26, S30 and S31 (portal, security and services settings) through the installed
+    /// Portal, security and services settings through the installed
     /// portal over HTTP. Pages shown in the overview tabs and popups are opened directly, as their frames do.
     /// </summary>
     public class SettingsPortalTests
@@ -33,7 +33,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void S1_SettingsAreasShowTheirTabsAndOpenTheRequestedOne()
+        public void SettingsAreasShowTheirTabsAndOpenTheRequestedOne()
         {
             var browser = Browser.Installed();
             string page = browser.Get(S + "SecurityOverview.aspx?tabid=groups");
@@ -54,7 +54,7 @@ namespace GarneRel.Tests
         /// web.config, rewrites it without most of its sections, so the save is not carried through here.
         /// </summary>
         [Fact]
-        public void S2_GeneralSettingsShowTheCurrentValuesAndNeedTheDatabasePassword()
+        public void GeneralSettingsShowTheCurrentValuesAndNeedTheDatabasePassword()
         {
             var browser = Browser.Installed();
             string page = browser.Get(S + "General.aspx"), culture = C + "RadPanelBarGeneralSetting$ctl00$RadComboBoxCulture";
@@ -68,7 +68,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void S3_LicenseKeysThatAreNotValidAreRefused()
+        public void LicenseKeysThatAreNotValidAreRefused()
         {
             var browser = Browser.Installed();
             string page = browser.Get(S + "License.aspx");
@@ -82,7 +82,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void S8_CacheEntriesAreListedRemovedAndCleared()
+        public void CacheEntriesAreListedRemovedAndCleared()
         {
             var browser = Browser.Installed();
             string page = browser.Get(S + "Cache.aspx");
@@ -95,7 +95,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void S21_SecurityGroupsAreAddedEditedAndDeleted()
+        public void SecurityGroupsAreAddedEditedAndDeleted()
         {
             var browser = Browser.Installed();
             string name = "Helpdesk " + DateTime.Now.Ticks, form = S + "SecurityGroup_AddEdit.aspx";
@@ -121,7 +121,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void S21_SecurityGroupNeedsAUniqueName()
+        public void SecurityGroupNeedsAUniqueName()
         {
             var browser = Browser.Installed();
             string name = "Unique " + DateTime.Now.Ticks, form = S + "SecurityGroup_AddEdit.aspx";
@@ -133,7 +133,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void S22_RightsOfASecurityGroupAreSaved()
+        public void RightsOfASecurityGroupAreSaved()
         {
             var browser = Browser.Installed();
             string name = "Rights " + DateTime.Now.Ticks, form = S + "SecurityAreas.aspx", combo = C + "RadToolBarUpper$ctl00$RadComboBoxSecurityGroups";
@@ -162,7 +162,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void S23_SystemAdministratorGroupMustExistInTheDirectory()
+        public void SystemAdministratorGroupMustExistInTheDirectory()
         {
             var browser = Browser.Installed();
             string page = browser.Get(S + "Security.aspx");
@@ -175,7 +175,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void S24_SystemClassesAreAddedEditedAndDeleted()
+        public void SystemClassesAreAddedEditedAndDeleted()
         {
             var browser = Browser.Installed();
             string alias = "class" + DateTime.Now.Ticks, form = S + "SystemClass_AddEdit.aspx";
@@ -201,7 +201,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void S25_SystemPagesAndTheirViewPermissionsAreSaved()
+        public void SystemPagesAndTheirViewPermissionsAreSaved()
         {
             var browser = Browser.Installed();
             string alias = "page" + DateTime.Now.Ticks, form = S + "SystemPage_AddEdit.aspx";
@@ -231,7 +231,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void S26_RegisteredServicesAndTheCacheSyncScheduleAreShownAndSaved()
+        public void RegisteredServicesAndTheCacheSyncScheduleAreShownAndSaved()
         {
             string server = "SRV" + DateTime.Now.Ticks;
             PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO HostingService (ServiceName, ServerName, Version, HeartBeat, ProductVersion) VALUES ('Hosting Service', @p0, '1.0', GETDATE(), '1.0')", server);
@@ -255,7 +255,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void S30_SoftwareOrderSettingsAreSavedAndATestMailIsSent()
+        public void SoftwareOrderSettingsAreSavedAndATestMailIsSent()
         {
             var browser = Browser.Installed();
             string before = browser.Get(S + "SoftwareOrder.aspx");
@@ -285,7 +285,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void S31_SoftwareOrderStringsAreEditedPerLanguage()
+        public void SoftwareOrderStringsAreEditedPerLanguage()
         {
             var browser = Browser.Installed();
             int id = (int)Scalar("SELECT ID FROM MailTemplateString WHERE Type = 'status' AND LCID = 1033 AND EnglishString = 'Rejected'");

@@ -6,7 +6,7 @@ using Xunit;
 namespace GarneRel.Tests
 {
     /// <summary>
-    /// Settings jobs S4-S6, S9-S12 and S16-S20 (directory, ConfigMgr, reporting and OSD settings) through the installed
+    /// Directory, ConfigMgr, reporting and OSD settings through the installed
     /// portal over HTTP. Pages shown in the overview tabs and popups are opened directly, as their frames do.
     /// </summary>
     public class SettingsSiteTests
@@ -31,7 +31,7 @@ namespace GarneRel.Tests
         static string Field(string page, string id) { return Regex.Match(page, "name=\"([^\"]*\\$" + id + ")\"").Groups[1].Value; }
 
         [Fact]
-        public void S4_DomainsAreRegisteredEditedAndDeleted()
+        public void DomainsAreRegisteredEditedAndDeleted()
         {
             var browser = Browser.Installed();
             string stamp = DateTime.Now.Ticks.ToString(), name = "d" + stamp + ".test", netbios = "L" + stamp.Substring(stamp.Length - 9), form = S + "Domain_AddEdit.aspx", list = S + "Domain.aspx";
@@ -62,7 +62,7 @@ namespace GarneRel.Tests
         /// CM01.corp.local is in corp.local, which no domain covers.
         /// </summary>
         [Fact]
-        public void S4_DomainFormChecksItsFieldsAndWarnsOfSiteServersWithoutAccess()
+        public void DomainFormChecksItsFieldsAndWarnsOfSiteServersWithoutAccess()
         {
             var browser = Browser.Installed();
             string name = "d" + DateTime.Now.Ticks + ".test", form = S + "Domain_AddEdit.aspx";
@@ -81,7 +81,7 @@ namespace GarneRel.Tests
         /// (System.Management), which cannot run here.
         /// </summary>
         [Fact]
-        public void S5_DnsServersAreRegisteredAndRecordCleanupIsSet()
+        public void DnsServersAreRegisteredAndRecordCleanupIsSet()
         {
             var browser = Browser.Installed();
             string server = "dns" + DateTime.Now.Ticks + ".garne.test", form = S + "DNS_AddEdit.aspx", list = S + "DNS.aspx";
@@ -107,7 +107,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void S6_PreStagingAutoNamingIsSaved()
+        public void PreStagingAutoNamingIsSaved()
         {
             var browser = Browser.Installed();
             string form = S + "PreStaging.aspx", page = browser.Get(form);
@@ -121,7 +121,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void S9_ExternalToolsAreAddedEditedAndDeleted()
+        public void ExternalToolsAreAddedEditedAndDeleted()
         {
             var browser = Browser.Installed();
             string name = "Tool " + DateTime.Now.Ticks, form = S + "RemoteTools_AddEdit.aspx", list = S + "RemoteTools.aspx";
@@ -148,7 +148,7 @@ namespace GarneRel.Tests
         /// stored; a typed password (which the stand-in does not check) is stored encrypted.
         /// </summary>
         [Fact]
-        public void S10_ConfigMgrConnectionIsSavedAndTheSiteIsShown()
+        public void ConfigMgrConnectionIsSavedAndTheSiteIsShown()
         {
             var browser = Browser.Installed();
             string form = S + "ConfigMgr.aspx", page = browser.Get(form), password = Field(page, "TextBoxPassword");
@@ -162,7 +162,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void S11_ReportingServerAndItsAccountAreSaved()
+        public void ReportingServerAndItsAccountAreSaved()
         {
             var browser = Browser.Installed();
             string form = S + "Reporting.aspx", page = browser.Get(form), url = "http://127.0.0.1/ReportServer" + DateTime.Now.Ticks;
@@ -177,7 +177,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void S12_SiteServersAreDisabledAndEnabled()
+        public void SiteServersAreDisabledAndEnabled()
         {
             var browser = Browser.Installed();
             string form = S + "Sites.aspx", page = browser.Get(form), box = Field(page, "CB_enabled");
@@ -194,7 +194,7 @@ namespace GarneRel.Tests
 
         /// <summary>MDT integration needs the MDT database's name: without it the save turns MDT off.</summary>
         [Fact]
-        public void S16_OsdSettingsAreSavedAndMdtNeedsItsDatabase()
+        public void OsdSettingsAreSavedAndMdtNeedsItsDatabase()
         {
             var browser = Browser.Installed();
             string form = S + "OSD.aspx", page = browser.Get(form), password = Field(page, "TextBoxPassword");
@@ -221,7 +221,7 @@ namespace GarneRel.Tests
         /// form through the session.
         /// </summary>
         [Fact]
-        public void S17_OrganizationalUnitsAreAddedEditedAndDeleted()
+        public void OrganizationalUnitsAreAddedEditedAndDeleted()
         {
             var browser = Browser.Installed();
             string name = "OU " + DateTime.Now.Ticks, path = "OU=Domain Controllers,DC=garne,DC=test", form = S + "OU_AddEdit.aspx", list = S + "OU.aspx", ad = S + "ADBrowser.aspx";
@@ -255,7 +255,7 @@ namespace GarneRel.Tests
         static string Node(string page, string text) { return Regex.Match(page, "click:([0-9_]+)&#39;\\)\">(?:<img[^>]*>)?" + Regex.Escape(text) + "</a>").Groups[1].Value; }
 
         [Fact]
-        public void S18_NumberSeriesAreAddedEditedAndDeleted()
+        public void NumberSeriesAreAddedEditedAndDeleted()
         {
             var browser = Browser.Installed();
             string name = "Series " + DateTime.Now.Ticks, form = S + "OSDNumberSerie_AddEdit.aspx", list = S + "OSDNumberSerie.aspx";
@@ -276,7 +276,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void S19_NamingTemplatesAreAddedEditedAndDeleted()
+        public void NamingTemplatesAreAddedEditedAndDeleted()
         {
             var browser = Browser.Installed();
             string name = "Template " + DateTime.Now.Ticks, form = S + "OSDTemplate_AddEdit.aspx", list = S + "OSDTemplate.aspx";
@@ -307,7 +307,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void S20_ComputerScopesAreFilteredSavedAndEdited()
+        public void ComputerScopesAreFilteredSavedAndEdited()
         {
             var browser = Browser.Installed();
             string stamp = DateTime.Now.Ticks.ToString(), name = "Scope " + stamp, form = S + "DistributionScope_AddEdit.aspx?action=add", list = S + "DistributionScope.aspx";
@@ -337,7 +337,7 @@ namespace GarneRel.Tests
 
         /// <summary>A computer scope by collection, opened for editing, lists the portal computers of its collection.</summary>
         [Fact]
-        public void S20_ComputerScopeByCollectionShowsItsMembersWhenEdited()
+        public void ComputerScopeByCollectionShowsItsMembersWhenEdited()
         {
             string stamp = DateTime.Now.Ticks.ToString(), name = "Scope " + stamp;
             PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO Computer (Name, Domain, ResourceID) VALUES (@p0, 'GARNE', '16777222')", "LAB" + stamp);
@@ -353,7 +353,7 @@ namespace GarneRel.Tests
 
         /// <summary>A user scope by collection needs a collection: the one picked in the collection browser is kept.</summary>
         [Fact]
-        public void S20_UserScopesTakeTheirMembersFromACollection()
+        public void UserScopesTakeTheirMembersFromACollection()
         {
             var browser = Browser.Installed();
             string name = "Users " + DateTime.Now.Ticks, form = S + "DistributionScopeUser_AddEdit.aspx?action=add";

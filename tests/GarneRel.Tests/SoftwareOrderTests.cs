@@ -12,7 +12,7 @@ using Xunit;
 namespace GarneRel.Tests
 {
     /// <summary>
-    /// Software orders (W13) through the installed portal: the self-service client orders through
+    /// Software orders through the installed portal: the self-service client orders through
     /// Webservice/SoftwareOrder.asmx (SOAP, as its generated proxy calls it), the approver gets the request mail (an SMTP
     /// sink on the configured server's port 25), approves or declines in Order.aspx / Order_Edit.aspx, an approved order
     /// puts the computer into the software's install collection, and Order_History.aspx keeps the handled orders.
@@ -117,7 +117,7 @@ namespace GarneRel.Tests
         static object OrderStatus(int orderId) { return Db("SELECT Status FROM [Order] WHERE Id = @p0", orderId)[0][0]; }
 
         [Fact]
-        public void W13_AUserOrdersSoftwareTheApproverApprovesItAndItIsDeployed()
+        public void AUserOrdersSoftwareTheApproverApprovesItAndItIsDeployed()
         {
             var browser = Browser.Installed();
             var o = NewOrderable(1);

@@ -7,7 +7,7 @@ using Xunit;
 namespace GarneRel.Tests
 {
     /// <summary>
-    /// Browsing and maintaining software (W9) through the installed portal: the software list, the software
+    /// Browsing and maintaining software through the installed portal: the software list, the software
     /// properties with their categories, package variables and software order settings, the content status of a
     /// package on the distribution points, distributing content, and deleting software. The list reads the portal's
     /// Software table, which the Caching Service's software sync fills from the site database (Browser.Sync).

@@ -7,7 +7,7 @@ using Xunit;
 namespace GarneRel.Tests
 {
     /// <summary>
-    /// Task sequences (W12) through the installed portal: the list, the custom, software and OSD wizards, editing
+    /// Task sequences through the installed portal: the list, the custom, software and OSD wizards, editing
     /// the software steps, viewing the steps and deleting. The pages write SMS_TaskSequencePackage and its sequence
     /// through the ConfigMgr stand-in and register each task sequence in the portal's Software table, which otherwise
     /// the Caching Service's sync fills; its software sync runs first, for the site's 7-Zip (PS100001), Notepad++
@@ -81,7 +81,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W12_ListShowsTheTaskSequencesOfThePortalThatConfigMgrHas()
+        public void ListShowsTheTaskSequencesOfThePortalThatConfigMgrHas()
         {
             string page = Browser.Text(Browser.Installed().Get(List));
             Assert.Contains("Deploy Windows 10", page);
@@ -91,7 +91,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W12_CustomWizardCreatesAnEmptyTaskSequenceWithItsBootImage()
+        public void CustomWizardCreatesAnEmptyTaskSequenceWithItsBootImage()
         {
             string name = "TS Custom " + DateTime.Now.Ticks;
             var browser = Browser.Installed();
@@ -109,7 +109,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W12_SoftwareWizardCreatesATaskSequenceThatInstallsTheSoftwareInOrder()
+        public void SoftwareWizardCreatesATaskSequenceThatInstallsTheSoftwareInOrder()
         {
             string name = "TS Software " + DateTime.Now.Ticks;
             CreateSoftware(Browser.Installed(), name);
@@ -119,7 +119,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W12_OsdWizardCreatesATaskSequenceThatAppliesTheImageAndInstallsTheSoftware()
+        public void OsdWizardCreatesATaskSequenceThatAppliesTheImageAndInstallsTheSoftware()
         {
             string name = "TS OSD " + DateTime.Now.Ticks;
             const string url = "Pages/TaskSequence/TSOSDWizard.aspx";
@@ -143,7 +143,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W12_EditRemovesAddsAndReordersTheSoftwareSteps()
+        public void EditRemovesAddsAndReordersTheSoftwareSteps()
         {
             string name = "TS Edit " + DateTime.Now.Ticks;
             var browser = Browser.Installed();
@@ -169,7 +169,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W12_ViewShowsTheStepsOfATaskSequenceAndTheClickedStep()
+        public void ViewShowsTheStepsOfATaskSequenceAndTheClickedStep()
         {
             var browser = Browser.Installed();
             int id = (int)Db("SELECT MIN(ID) FROM Software WHERE PackageID = 'PS100006'").Single()[0];
@@ -184,7 +184,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W12_DeleteRemovesTheTaskSequenceFromConfigMgrAndThePortal()
+        public void DeleteRemovesTheTaskSequenceFromConfigMgrAndThePortal()
         {
             string name = "TS Delete " + DateTime.Now.Ticks;
             var browser = Browser.Installed();

@@ -10,7 +10,7 @@ using Xunit;
 namespace GarneRel.Tests
 {
     /// <summary>
-    /// Jobs W6 (users: list with views, unlock, set password, delete, user-device affinity) and W14 (portal groups: the
+    /// Users (list with views, unlock, set password, delete, user-device affinity) and portal groups (the
     /// tree, its filters and members) through the installed portal over HTTP. The portal's User, Computer and group
     /// member rows come from the Caching Service's syncs, run against the installed portal's database.
     /// </summary>
@@ -119,7 +119,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W6_UsersAreListedShownUnlockedGivenAPasswordLinkedAndDeleted()
+        public void UsersAreListedShownUnlockedGivenAPasswordLinkedAndDeleted()
         {
             var name = DiscoverUser("w6user" + DateTime.Now.Ticks % 1000000, 2063700000 + (int)(DateTime.Now.Ticks % 90000));
             Browser.Sync("User", "Computer", "Group");
@@ -220,7 +220,7 @@ namespace GarneRel.Tests
         /// NetBIOS domain names (the registered domain's name is the server asked).
         /// </summary>
         [Fact]
-        public void W6_WithItsDomainRegisteredAUserGetsANewPasswordAndIsUnlocked()
+        public void WithItsDomainRegisteredAUserGetsANewPasswordAndIsUnlocked()
         {
             var browser = Browser.Installed();
             RegisterDomain(browser);
@@ -250,7 +250,7 @@ namespace GarneRel.Tests
         }
 
         [Fact]
-        public void W14_PortalGroupsAreAddedWithAFilterFilledBySyncRenamedAndDeleted()
+        public void PortalGroupsAreAddedWithAFilterFilledBySyncRenamedAndDeleted()
         {
             var name = "Workstations " + DateTime.Now.Ticks;
             var browser = Browser.Installed();
