@@ -689,7 +689,7 @@ namespace SqlServer
                 return;
             }
             var args = pr.Parameters.Select(p => (p.Variable?.Name, p.IsOutput && p.ParameterValue is VariableReference ? vars.TryGetValue(((VariableReference)p.ParameterValue).Name, out var cur) ? cur.Value : DBNull.Value : Eval(p.ParameterValue))).ToList();
-            var saved2 = vars;
+            var callerVars = vars;
             Dictionary<string, Var> inner;
             List<string> names;
             int status;
@@ -698,7 +698,7 @@ namespace SqlServer
                 status = CallProcedure(string.Join(".", name.Identifiers.Select(i => i.Value)), args, outp, out names);
                 inner = vars;
             }
-            finally { vars = saved2; }
+            finally { vars = callerVars; }
             for (int i = 0; i < pr.Parameters.Count; i++)
                 if (pr.Parameters[i].IsOutput && pr.Parameters[i].ParameterValue is VariableReference vr)
                 {
