@@ -418,20 +418,20 @@ namespace GarneRel.UI.Pages.Distribution
 
             // The filtering columns are created from the resource and software lists as they stand
             // when LoadData runs, so they reflect that moment's lists.
-            var myTemporaryColumn = new ResourceFilteringColumn(allResources);
-            RadGridResource.MasterTableView.Columns.Add(myTemporaryColumn);
-            myTemporaryColumn.AllowFiltering = true;
-            myTemporaryColumn.FilterControlWidth = Unit.Pixel(540);
-            myTemporaryColumn.DataField = "Name";
-            myTemporaryColumn.HeaderText = "Name";
+            var resourceFilterColumn = new ResourceFilteringColumn(allResources);
+            RadGridResource.MasterTableView.Columns.Add(resourceFilterColumn);
+            resourceFilterColumn.AllowFiltering = true;
+            resourceFilterColumn.FilterControlWidth = Unit.Pixel(540);
+            resourceFilterColumn.DataField = "Name";
+            resourceFilterColumn.HeaderText = "Name";
 
-            var mySoftwareColumn = new SoftwareFilteringColumn(RestrictSoftwareItemTypes().ToList());
-            RadGridPackages.MasterTableView.Columns.Add(mySoftwareColumn);
+            var softwareFilterColumn = new SoftwareFilteringColumn(RestrictSoftwareItemTypes().ToList());
+            RadGridPackages.MasterTableView.Columns.Add(softwareFilterColumn);
 
-            mySoftwareColumn.AllowFiltering = true;
-            mySoftwareColumn.FilterControlWidth = Unit.Pixel(520);
-            mySoftwareColumn.DataField = "Name";
-            mySoftwareColumn.HeaderText = "Name";
+            softwareFilterColumn.AllowFiltering = true;
+            softwareFilterColumn.FilterControlWidth = Unit.Pixel(520);
+            softwareFilterColumn.DataField = "Name";
+            softwareFilterColumn.HeaderText = "Name";
 
             // Permissions are read once and kept in ViewState; on later postbacks only the stored
             // flag is read back.
@@ -443,7 +443,7 @@ namespace GarneRel.UI.Pages.Distribution
                 }
                 else
                 {
-                    int rwt = 0;
+                    int resourceWarningThreshold = 0;
                     foreach (var deploymentGroup in Core.GlobalSettings.UserSecurityGroups())
                     {
                         var deploymentGroupPermissions = Core.DAL.SecurityGroupPermissions.GetAll(deploymentGroup.Key);
@@ -459,11 +459,11 @@ namespace GarneRel.UI.Pages.Distribution
 
                             if (perm.Name == "ResourceWarningThreshold")
                             {
-                                if (perm.Value > rwt) rwt = perm.Value;
+                                if (perm.Value > resourceWarningThreshold) resourceWarningThreshold = perm.Value;
                             }
                         }
                     }
-                    ViewState["ResourceWarningThreshold"] = rwt;
+                    ViewState["ResourceWarningThreshold"] = resourceWarningThreshold;
                 }
 
                 ViewState["allowADGroupDeployment"] = allowADGroupDeployment;
@@ -497,7 +497,7 @@ namespace GarneRel.UI.Pages.Distribution
                 {
                     // When the collections tree has a single root node, folders of object type
                     // 5000 are added under it and the tree is expanded.
-                    currentObjectType = 5000;
+                    currentObjectType = Folder.SMS_Collection_Device;
                     AddRootFolders(RadTreeViewCollections.Nodes[0], currentObjectType);
                     RadTreeViewCollections.ExpandAllNodes();
                 }
@@ -555,8 +555,7 @@ namespace GarneRel.UI.Pages.Distribution
             // When the user view is active, package type 2 is hidden; a null software list yields
             // an empty result rather than an exception.
             var fromUserView = Session["fromView"]?.ToString().Equals("user", StringComparison.InvariantCultureIgnoreCase) ?? false;
-            IEnumerable<SoftwareItem> result = allowedSoftware?.Where(s => !fromUserView || s.PackageTypeId != 2) ?? new SoftwareItem[] { };
-            return result;
+            return allowedSoftware?.Where(s => !fromUserView || s.PackageTypeId != (int)Software.SoftwareType.TaskSequence) ?? new SoftwareItem[] { };
         }
     }
 }

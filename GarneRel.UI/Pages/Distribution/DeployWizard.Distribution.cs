@@ -117,40 +117,34 @@ namespace GarneRel.UI.Pages.Distribution
                 switch (searchStrings.Length)
                 {
                     case 1:
-                        var case1 = allResources.Where(sw => sw.Name.IndexOf(searchStrings[0], StringComparison.OrdinalIgnoreCase) != -1);
-                        currentFilterResourceList = case1.ToList();
+                        currentFilterResourceList = allResources.Where(sw => sw.Name.IndexOf(searchStrings[0], StringComparison.OrdinalIgnoreCase) != -1).ToList();
                         break;
                     case 2:
-                        var case2 = allResources.Where(sw => sw.Name.IndexOf(searchStrings[0], StringComparison.OrdinalIgnoreCase) != -1 &&
-                                       sw.Name.IndexOf(searchStrings[1], StringComparison.OrdinalIgnoreCase) != -1);
-                        currentFilterResourceList = case2.ToList();
+                        currentFilterResourceList = allResources.Where(sw => sw.Name.IndexOf(searchStrings[0], StringComparison.OrdinalIgnoreCase) != -1 &&
+                                       sw.Name.IndexOf(searchStrings[1], StringComparison.OrdinalIgnoreCase) != -1).ToList();
                         break;
                     case 3:
-                        var case3 = allResources.Where(sw => sw.Name.IndexOf(searchStrings[0], StringComparison.OrdinalIgnoreCase) != -1 &&
+                        currentFilterResourceList = allResources.Where(sw => sw.Name.IndexOf(searchStrings[0], StringComparison.OrdinalIgnoreCase) != -1 &&
                                        sw.Name.IndexOf(searchStrings[1], StringComparison.OrdinalIgnoreCase) != -1 &&
-                                       sw.Name.IndexOf(searchStrings[2], StringComparison.OrdinalIgnoreCase) != -1);
-                        currentFilterResourceList = case3.ToList();
+                                       sw.Name.IndexOf(searchStrings[2], StringComparison.OrdinalIgnoreCase) != -1).ToList();
                         break;
                     case 4:
-                        var case4 = allResources.Where(sw => sw.Name.IndexOf(searchStrings[0], StringComparison.OrdinalIgnoreCase) != -1 &&
+                        currentFilterResourceList = allResources.Where(sw => sw.Name.IndexOf(searchStrings[0], StringComparison.OrdinalIgnoreCase) != -1 &&
                                        sw.Name.IndexOf(searchStrings[1], StringComparison.OrdinalIgnoreCase) != -1 &&
                                        sw.Name.IndexOf(searchStrings[2], StringComparison.OrdinalIgnoreCase) != -1 &&
-                                       sw.Name.IndexOf(searchStrings[3], StringComparison.OrdinalIgnoreCase) != -1);
-                        currentFilterResourceList = case4.ToList();
+                                       sw.Name.IndexOf(searchStrings[3], StringComparison.OrdinalIgnoreCase) != -1).ToList();
                         break;
                     case 5:
-                        var case5 = allResources.Where(sw => sw.Name.IndexOf(searchStrings[0], StringComparison.OrdinalIgnoreCase) != -1 &&
+                        currentFilterResourceList = allResources.Where(sw => sw.Name.IndexOf(searchStrings[0], StringComparison.OrdinalIgnoreCase) != -1 &&
                                        sw.Name.IndexOf(searchStrings[1], StringComparison.OrdinalIgnoreCase) != -1 &&
                                        sw.Name.IndexOf(searchStrings[2], StringComparison.OrdinalIgnoreCase) != -1 &&
                                        sw.Name.IndexOf(searchStrings[3], StringComparison.OrdinalIgnoreCase) != -1 &&
-                                       sw.Name.IndexOf(searchStrings[4], StringComparison.OrdinalIgnoreCase) != -1);
-                        currentFilterResourceList = case5.ToList();
+                                       sw.Name.IndexOf(searchStrings[4], StringComparison.OrdinalIgnoreCase) != -1).ToList();
                         break;
                     // Cases 1 to 5 and the default all apply the same rule. The default handles
                     // any number of terms through All.
                     default:
-                        var caseDefault = allResources.Where(sw => searchStrings.All(term => sw.Name.IndexOf(term, StringComparison.OrdinalIgnoreCase) != -1));
-                        currentFilterResourceList = caseDefault.ToList();
+                        currentFilterResourceList = allResources.Where(sw => searchStrings.All(term => sw.Name.IndexOf(term, StringComparison.OrdinalIgnoreCase) != -1)).ToList();
                         break;
                 }
                 // The grid's own filter expression is cleared after the list is built, so Telerik
@@ -184,8 +178,8 @@ namespace GarneRel.UI.Pages.Distribution
             // Adds whatever the grid last bound, filtered or not, as cached by NeedDataSource
             // under the current user's name. This relies on NeedDataSource having run earlier in
             // the session.
-            IList<DistributionResourceItem> distDT =  (IList<DistributionResourceItem>) Caching.GetCustom("CurrentResourceList", Page.User.Identity.Name);
-            foreach(var res in distDT)
+            IList<DistributionResourceItem> currentResources =  (IList<DistributionResourceItem>) Caching.GetCustom("CurrentResourceList", Page.User.Identity.Name);
+            foreach(var res in currentResources)
             {
                 ws.AddResource(res.Id, res.Name, res.Type);
             }
@@ -198,9 +192,9 @@ namespace GarneRel.UI.Pages.Distribution
                     // The warning appears only when the count is above both the configured
                     // threshold and 20. A threshold of 0 or less, or one that does not parse,
                     // never warns. Adding happens regardless of the warning.
-                    if (limit > 0 && distDT.Count > limit && distDT.Count > 20)
+                    if (limit > 0 && currentResources.Count > limit && currentResources.Count > 20)
                     {
-                        gui.ShowNotification("Please be aware that you have added " + distDT.Count + " resources to the deployment list.", GUI.RadAlertIconType.Warning, Page, null, null);
+                        gui.ShowNotification("Please be aware that you have added " + currentResources.Count + " resources to the deployment list.", GUI.RadAlertIconType.Warning, Page, null, null);
                     }
                 }
             }
@@ -352,14 +346,14 @@ namespace GarneRel.UI.Pages.Distribution
                     // Rerun is always written as false for every package.
                     bool cRerun = false;
 
-                    SoftwareItem appTemp = Software.GetItem(SelectedSoftware.Id);
+                    SoftwareItem softwareItem = Software.GetItem(SelectedSoftware.Id);
 
                     // Software that Software.GetItem cannot resolve is skipped silently and does
                     // not count toward the package limit.
-                    if (appTemp != null)
+                    if (softwareItem != null)
                     {
-                        Package["PackageID"] = appTemp.PackageId;
-                        Package["PackageName"] = appTemp.Name;
+                        Package["PackageID"] = softwareItem.PackageId;
+                        Package["PackageName"] = softwareItem.Name;
                         Package["InstallType"] = SelectedSoftware.Action.Trim();
                         Package["Rerun"] = cRerun;
                         dtSW.Rows.Add(Package);

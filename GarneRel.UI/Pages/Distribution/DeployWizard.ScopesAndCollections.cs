@@ -36,10 +36,10 @@ namespace GarneRel.UI.Pages.Distribution
                     // Each resource ID from the WQL result is matched against the portal user list
                     // as a string. IDs with no match add nothing, and an ID matching several users
                     // adds them all.
-                    var user = allPortalUsers.Where(usr => usr.ResourceID == resourceID.ToString());
-                    if (user != null)
+                    var matchingUsers = allPortalUsers.Where(usr => usr.ResourceID == resourceID.ToString());
+                    if (matchingUsers != null)
                     {
-                        foreach (var usr in user)
+                        foreach (var usr in matchingUsers)
                             result.Add(usr);
                     }
 
@@ -62,13 +62,13 @@ namespace GarneRel.UI.Pages.Distribution
             try
             {
                 var Computer = new GarneRel.Core.Computer(Settings.ConfigMgr_Server);
-                var ResourceIDList = Computer.WMIGetAllUserGroupsFromQuery(wqlQueryExpression);
+                var userGroupNames = Computer.WMIGetAllUserGroupsFromQuery(wqlQueryExpression);
 
-                if (ResourceIDList == null)
+                if (userGroupNames == null)
                     return new List<string>();
 
                 // The returned names are copied into a new list.
-                result = ResourceIDList.ToList<string>();
+                result = userGroupNames.ToList<string>();
             }
             catch (Exception e)
             {
@@ -130,9 +130,9 @@ namespace GarneRel.UI.Pages.Distribution
                     var dataSource = GarneRel.Core.DAL.Computer.GetFromDepartmentId(department.Id);
                     // Only the department computers that are not in the portal computer list are
                     // cached for this user. The cache key is the signed-in user's name.
-                    var _newItem = dataSource.Where(x => !GlobalSettings.PortalComputerList().Contains(x)).ToList();
+                    var departmentComputers = dataSource.Where(x => !GlobalSettings.PortalComputerList().Contains(x)).ToList();
 
-                    Caching.AddCustom("allowedComputer", Page.User.Identity.Name, _newItem);
+                    Caching.AddCustom("allowedComputer", Page.User.Identity.Name, departmentComputers);
                     currentQueryType = "Computer";
                 }
                 else
@@ -199,13 +199,13 @@ namespace GarneRel.UI.Pages.Distribution
                         // Only scopes with ResourceType 5 are read as computer filters here, and
                         // ResourceType 4 as user filters. A null result keeps the empty list, so
                         // the Count checks below never see null.
-                        if (searchComputers && scope.ResourceType == 5)
+                        if (searchComputers && scope.ResourceType == (int)PortalResourceType.TargetComputers)
                         {
                             isComputerScope = true;
                             computers = (IList<GarneRel.Core.DAL.ComputerItem>)GarneRel.Core.DAL.Computer.GetFilteredResources3(scope.Filter, GlobalSettings.PortalComputerList()) ?? computers;
                         }
 
-                        if (searchUsers && scope.ResourceType == 4)
+                        if (searchUsers && scope.ResourceType == (int)PortalResourceType.TargetUsers)
                         {
                             isUserScope = true;
                             // Users are only looked up when no computers were found, so a scope
@@ -222,9 +222,9 @@ namespace GarneRel.UI.Pages.Distribution
                         foreach (DataRow DR in ScopeCollections.Rows)
                         {
                             // Is this a computer collection? Then check to see if we have the right to query on computers...
-                            var resource = GlobalSettings.PortalComputerList().Where(cmp => cmp.ResourceID == DR["ResourceID"].ToString());
-                            if (resource != null) {
-                                foreach (var res in resource)
+                            var matchingComputers = GlobalSettings.PortalComputerList().Where(cmp => cmp.ResourceID == DR["ResourceID"].ToString());
+                            if (matchingComputers != null) {
+                                foreach (var res in matchingComputers)
                                     computers.Add(res);
                             }
                         }
@@ -237,10 +237,10 @@ namespace GarneRel.UI.Pages.Distribution
                             // if computers is empty, we might have user resources.
                             foreach (DataRow DR in ScopeCollections.Rows)
                             {
-                                var user = GlobalSettings.PortalUserList().Where(cmp => cmp.ResourceID == DR["ResourceID"].ToString());
-                                if (user != null)
+                                var matchingUsers = GlobalSettings.PortalUserList().Where(usr => usr.ResourceID == DR["ResourceID"].ToString());
+                                if (matchingUsers != null)
                                 {
-                                    foreach (var usr in user)
+                                    foreach (var usr in matchingUsers)
                                         users.Add(usr);
                                 }
                             }
@@ -333,11 +333,11 @@ namespace GarneRel.UI.Pages.Distribution
                 case "UserRoot":
                     // The user tree uses object type 5001 for folders and 1 for root collections
                     // and member counts. The device tree uses 5000 and 2.
-                    currentObjectType = 5001;
+                    currentObjectType = Folder.SMS_Collection_User;
                     AddRootFolders(e.Node, currentObjectType);
-                    AddRootCollections(e.Node, 1);
+                    AddRootCollections(e.Node, (int)Core.Collection.CollectionType.User);
                     // Get documented count for collections in the root of ConfigMgr.
-                    DataTable dt = Query.GetRootCollectionMemberCount(1);
+                    DataTable dt = Query.GetRootCollectionMemberCount((int)Core.Collection.CollectionType.User);
                     // Walk the rows backwards so Delete does not shift the index of rows still to
                     // be checked. Only collections whose numeric ID is in the RBAC list survive;
                     // int.Parse throws if a CollectionID is not an integer.
@@ -363,10 +363,10 @@ namespace GarneRel.UI.Pages.Distribution
                     // expanding it again does not add the folders a second time.
                     if (RadTreeViewCollections.GetAllNodes().Count == 1)
                     { 
-                        currentObjectType = 5000;
+                        currentObjectType = Folder.SMS_Collection_Device;
                         AddRootFolders(e.Node, currentObjectType);
                         // Get documented count for collections in the root of ConfigMgr.
-                        DataTable dtDevice = Query.GetRootCollectionMemberCount(2);
+                        DataTable dtDevice = Query.GetRootCollectionMemberCount((int)Core.Collection.CollectionType.Device);
                         for (int i = dtDevice.Rows.Count - 1; (i >= 0); i--)
                         {
                             DataRow dr = dtDevice.Rows[i];
@@ -472,7 +472,7 @@ namespace GarneRel.UI.Pages.Distribution
             foreach (DataRow collection in collections.Rows)
             {
                 var collectionNode = new RadTreeNode(collection["Name"].ToString(), collection["CollectionID"].ToString());
-                if (objectType == 5000)
+                if (objectType == Folder.SMS_Collection_Device)
                     collectionNode.ImageUrl = "/gfx/Icons/16x16/diversity_16.png";
                 else
                     collectionNode.ImageUrl = "/gfx/Icons/16x16/directive_board2_16.png";
@@ -501,8 +501,8 @@ namespace GarneRel.UI.Pages.Distribution
             switch (e.Node.Value)
             {
                 case "UserRoot":
-                    currentObjectType = 5001;
-                    DataTable dt = Query.GetRootCollectionMemberCount(1);
+                    currentObjectType = Folder.SMS_Collection_User;
+                    DataTable dt = Query.GetRootCollectionMemberCount((int)Core.Collection.CollectionType.User);
                     for (int i = dt.Rows.Count - 1; (i >= 0); i--)
                     {
                         DataRow dr = dt.Rows[i];
@@ -519,8 +519,8 @@ namespace GarneRel.UI.Pages.Distribution
                     break;
 
                 case "DeviceRoot":
-                    currentObjectType = 5000;
-                    DataTable dtDevice = Query.GetRootCollectionMemberCount(2);
+                    currentObjectType = Folder.SMS_Collection_Device;
+                    DataTable dtDevice = Query.GetRootCollectionMemberCount((int)Core.Collection.CollectionType.Device);
                     for (int i = dtDevice.Rows.Count - 1; (i >= 0); i--)
                     {
                         DataRow dr = dtDevice.Rows[i];
@@ -579,12 +579,12 @@ namespace GarneRel.UI.Pages.Distribution
 
                 if (RadComboBoxCollectionType.SelectedValue == "device")
                 {
-                    currentObjectType = 5000;
+                    currentObjectType = Folder.SMS_Collection_Device;
                     HiddenFieldSelectedResourceType.Value = "Computer";
                 }
                 else
                 {
-                    currentObjectType = 5001;
+                    currentObjectType = Folder.SMS_Collection_User;
                     HiddenFieldSelectedResourceType.Value = "User";
                 }
 
@@ -595,7 +595,7 @@ namespace GarneRel.UI.Pages.Distribution
                 RadTreeViewCollections.ExpandAllNodes();
 
                 // Get documented count for collections in the root of ConfigMgr.
-                DataTable dt = Query.GetRootCollectionMemberCount( currentObjectType == 5000 ? 2 : 1);
+                DataTable dt = Query.GetRootCollectionMemberCount( currentObjectType == Folder.SMS_Collection_Device ? (int)Core.Collection.CollectionType.Device : (int)Core.Collection.CollectionType.User);
                 for (int i = dt.Rows.Count - 1; (i >= 0); i--)
                 {
                     DataRow dr = dt.Rows[i];

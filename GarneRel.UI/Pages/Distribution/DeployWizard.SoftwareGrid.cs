@@ -35,13 +35,13 @@ namespace GarneRel.UI.Pages.Distribution
         {
             // This dialog URL is opened in an 800 by 500 window, and OnClientClose runs on the
             // client when it closes.
-            const string blankUrl = "/pages/distribution/importresources.aspx";
+            const string importResourcesUrl = "/pages/distribution/importresources.aspx";
 
             switch (((ControlItem)e.Item).Value)
             {
                 case "ImportComputers":
                     //Show the import resource dialog
-                    gui.OpenRadWindow(blankUrl, 800, 500, "Import resources", true, "OnClientClose", Page);
+                    gui.OpenRadWindow(importResourcesUrl, 800, 500, "Import resources", true, "OnClientClose", Page);
                     break;
             }
         }
@@ -64,8 +64,7 @@ namespace GarneRel.UI.Pages.Distribution
                     // A non-numeric value falls back to every allowed type.
                     if (int.TryParse(e.Value, out intTypeID))
                     {
-                        IEnumerable<SoftwareItem> newSource = RestrictSoftwareItemTypes().Where(swType => swType.PackageTypeId == int.Parse(e.Value));
-                        RadGridPackages.DataSource = newSource;
+                        RadGridPackages.DataSource = RestrictSoftwareItemTypes().Where(swType => swType.PackageTypeId == int.Parse(e.Value));
                     }
                     else
                         RadGridPackages.DataSource = RestrictSoftwareItemTypes();
@@ -227,21 +226,19 @@ namespace GarneRel.UI.Pages.Distribution
                 catID.Add(int.Parse(item.Value));
             }
 
-            List<int> vcatID = catID.Cast<int>().ToList();
-
             // ViewState holds the checked count as a string, such as "0" or "3".
             ViewState["Categories"] = catID.Count.ToString();
             IList <SoftwareToCategoryItem> swToCat = SoftwareToCategory.GetAll();
             categorisedSoftware = new List<SoftwareItem>();
-            IEnumerable<SoftwareToCategoryItem> swFromCatList = swToCat.Where(swCat => vcatID.Contains(swCat.CategoryId));
+            IEnumerable<SoftwareToCategoryItem> swFromCatList = swToCat.Where(swCat => catID.Contains(swCat.CategoryId));
 
             foreach (var swCatItem in swFromCatList)
             {
                 // An item is looked up only among the allowed types. FirstOrDefault adds null when
                 // the mapped software is not among them.
-                IEnumerable<SoftwareItem> tempSoftwareList = RestrictSoftwareItemTypes().Where(swItem => swItem.Id == swCatItem.SoftwareId);
+                IEnumerable<SoftwareItem> matchingSoftware = RestrictSoftwareItemTypes().Where(swItem => swItem.Id == swCatItem.SoftwareId);
                 // A program in two checked categories is added once for each mapping.
-                categorisedSoftware.Add(tempSoftwareList.FirstOrDefault());
+                categorisedSoftware.Add(matchingSoftware.FirstOrDefault());
             }
 
             // The cache entry is keyed by the signed-in user name, so each user keeps a separate
@@ -267,10 +264,10 @@ namespace GarneRel.UI.Pages.Distribution
 
             if (int.TryParse(pkgTypeString, out pkgType))
             {
-                List<SoftwareItem> packageTypes = GlobalSettings.PortalSoftwareList(Page.User.Identity.Name).Where(x => x.PackageTypeId == pkgType).ToList();
+                List<SoftwareItem> softwareOfType = GlobalSettings.PortalSoftwareList(Page.User.Identity.Name).Where(x => x.PackageTypeId == pkgType).ToList();
                 // The notice appears only when the grid row count equals the number of portal
                 // items of that type, and that number is above 20.
-                if (RadGridPackages.Items.Count == packageTypes.Count && packageTypes.Count > 1 && packageTypes.Count > 20)
+                if (RadGridPackages.Items.Count == softwareOfType.Count && softwareOfType.Count > 1 && softwareOfType.Count > 20)
                 {
                     gui.ShowNotification("Please be aware that you have added all software that met the query criteria to the deployment list.", GUI.RadAlertIconType.Warning, Page);
                 }
@@ -297,15 +294,15 @@ namespace GarneRel.UI.Pages.Distribution
                     string strButtonValue = string.Empty;
                     switch (packageTypeID)
                     {
-                        case 1:
+                        case (int)Software.SoftwareType.Packages:
                             strButtonValue = string.Empty;
                             //Get all programs / advertisements
                             var entities = GlobalSettings.GlobalPrograms().AsEnumerable().Where(rows => rows.Field<string>("PkgID") == dataBoundItem["PackageID"].Text);
-                            var list = new List<string>();
+                            var programNames = new List<string>();
                             foreach (DataRow entity in entities)
                             {
                                 string actualProgramName = entity.Field<string>("Name");
-                                list.Add(actualProgramName);
+                                programNames.Add(actualProgramName);
                                 // The button Value becomes every program name joined with "|", for
                                 // example "Install|Repair|Uninstall".
                                 if (strButtonValue == string.Empty)
@@ -320,35 +317,35 @@ namespace GarneRel.UI.Pages.Distribution
                             // Default-action preference is a name starting with "install"
                             // (case-insensitive), then one starting with "run". If neither exists,
                             // the first program in the list is used.
-                            var programs = list.FirstOrDefault(x => x.StartsWith("install", StringComparison.OrdinalIgnoreCase));
-                            if (programs == null)
-                                programs = list.FirstOrDefault(x => x.StartsWith("run", StringComparison.OrdinalIgnoreCase));
-                            if (programs == null)
+                            var defaultProgram = programNames.FirstOrDefault(x => x.StartsWith("install", StringComparison.OrdinalIgnoreCase));
+                            if (defaultProgram == null)
+                                defaultProgram = programNames.FirstOrDefault(x => x.StartsWith("run", StringComparison.OrdinalIgnoreCase));
+                            if (defaultProgram == null)
                             {
-                                if (list.Count > 0)
+                                if (programNames.Count > 0)
                                 {
                                     actionButton.Value = strButtonValue;
-                                    actionButton.Text = list[0];
+                                    actionButton.Text = programNames[0];
                                 }
                             }
                             else
                             {
                               // An exact "Install" program takes the label over any other name
                               // that merely starts with "install".
-                              if (list.Contains("Install"))
+                              if (programNames.Contains("Install"))
                                     actionButton.Text = "Install";
                                 else
-                                    actionButton.Text = programs;
+                                    actionButton.Text = defaultProgram;
                                 actionButton.Value = strButtonValue;
                             }
 
                             break;
-                        case 2:
+                        case (int)Software.SoftwareType.TaskSequence:
                             strButtonValue = "Install";
                             actionButton.Value = strButtonValue;
                             actionButton.Text = "Install";
                             break;
-                        case 6000:
+                        case (int)Software.SoftwareType.Applications:
                             //Application
                             strButtonValue = "Install|Uninstall";
                             actionButton.Value = strButtonValue;
@@ -370,9 +367,9 @@ namespace GarneRel.UI.Pages.Distribution
             if (e.Item is GridFilteringItem)
             {
                 var filterItem = e.Item as GridFilteringItem;
-                var actualColumn = filterItem["PackageTypeIdFormatted"];
+                var typeFilterCell = filterItem["PackageTypeIdFormatted"];
 
-                var gridColumn = actualColumn.FindControl("RadComboBoxTypeFilter") as RadComboBox;
+                var typeFilterCombo = typeFilterCell.FindControl("RadComboBoxTypeFilter") as RadComboBox;
 
                 // The combo item is selected only when the expression is exactly one of these
                 // single-type strings. Combined expressions select nothing.
@@ -385,20 +382,20 @@ namespace GarneRel.UI.Pages.Distribution
                 switch (actualExpression)
                 {
                     case "([PackageTypeID] = 1)":
-                        actualCollabedItem = gridColumn.Items.FindItemByValue("1");
+                        actualCollabedItem = typeFilterCombo.Items.FindItemByValue("1");
                         // The count label shows every item of that type, before hidden rows are
                         // taken out, and overwrites the count set in NeedDataSource.
-                        count = RestrictSoftwareItemTypes().Where(s => s.PackageTypeId == 1).Count();
+                        count = RestrictSoftwareItemTypes().Where(s => s.PackageTypeId == (int)Software.SoftwareType.Packages).Count();
                         labelSoftwareCount.Text = DisplayCountResult(count, "software items", "item");
                         break;
                     case "([PackageTypeID] = 2)":
-                        actualCollabedItem = gridColumn.Items.FindItemByValue("2");
-                        count = RestrictSoftwareItemTypes().Where(s => s.PackageTypeId == 2).Count();
+                        actualCollabedItem = typeFilterCombo.Items.FindItemByValue("2");
+                        count = RestrictSoftwareItemTypes().Where(s => s.PackageTypeId == (int)Software.SoftwareType.TaskSequence).Count();
                         labelSoftwareCount.Text = DisplayCountResult(count, "software items", "item"); 
                         break;
                     case "([PackageTypeID] = 6000)":
-                        actualCollabedItem = gridColumn.Items.FindItemByValue("6000");
-                        count = RestrictSoftwareItemTypes().Where(s => s.PackageTypeId == 6000).Count();
+                        actualCollabedItem = typeFilterCombo.Items.FindItemByValue("6000");
+                        count = RestrictSoftwareItemTypes().Where(s => s.PackageTypeId == (int)Software.SoftwareType.Applications).Count();
                         labelSoftwareCount.Text = DisplayCountResult(count, "software items", "item"); 
                         break;
                 }
@@ -444,36 +441,29 @@ namespace GarneRel.UI.Pages.Distribution
                 {
                     case 1:
                         // Name contains(searchStrings[0])
-                        var list1 = RestrictSoftwareItemTypes().Where(sw => sw.Name.IndexOf(searchStrings[0], StringComparison.OrdinalIgnoreCase) != -1);
-                        currentFilterSoftwareList = list1.ToList();
+                        currentFilterSoftwareList = RestrictSoftwareItemTypes().Where(sw => sw.Name.IndexOf(searchStrings[0], StringComparison.OrdinalIgnoreCase) != -1).ToList();
                         break;
                     case 2:
                         // Name contains(searchStrings[0]) AND NAME contains(searchStrings[1])
-                        var list2 = RestrictSoftwareItemTypes().Where(sw => sw.Name.IndexOf(searchStrings[0], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[1], StringComparison.OrdinalIgnoreCase) != -1);
-                        currentFilterSoftwareList = list2.ToList();
+                        currentFilterSoftwareList = RestrictSoftwareItemTypes().Where(sw => sw.Name.IndexOf(searchStrings[0], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[1], StringComparison.OrdinalIgnoreCase) != -1).ToList();
                         break;
                     case 3:
                         // Name contains(searchStrings[0]) AND NAME contains(searchStrings[1]) ......
-                        var list3 = RestrictSoftwareItemTypes().Where(sw => sw.Name.IndexOf(searchStrings[0], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[1], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[2], StringComparison.OrdinalIgnoreCase) != -1);
-                        currentFilterSoftwareList = list3.ToList();
+                        currentFilterSoftwareList = RestrictSoftwareItemTypes().Where(sw => sw.Name.IndexOf(searchStrings[0], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[1], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[2], StringComparison.OrdinalIgnoreCase) != -1).ToList();
                         break;
                     case 4:
-                        var list4 = RestrictSoftwareItemTypes().Where(sw => sw.Name.IndexOf(searchStrings[0], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[1], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[2], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[3], StringComparison.OrdinalIgnoreCase) != -1);
-                        currentFilterSoftwareList = list4.ToList();
+                        currentFilterSoftwareList = RestrictSoftwareItemTypes().Where(sw => sw.Name.IndexOf(searchStrings[0], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[1], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[2], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[3], StringComparison.OrdinalIgnoreCase) != -1).ToList();
                         break;
                     case 5:
-                        var list5 = RestrictSoftwareItemTypes().Where(sw => sw.Name.IndexOf(searchStrings[0], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[1], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[2], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[3], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[4], StringComparison.OrdinalIgnoreCase) != -1);
-                        currentFilterSoftwareList = list5.ToList();
+                        currentFilterSoftwareList = RestrictSoftwareItemTypes().Where(sw => sw.Name.IndexOf(searchStrings[0], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[1], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[2], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[3], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[4], StringComparison.OrdinalIgnoreCase) != -1).ToList();
                         break;
                     case 6:
-                        var list6 = RestrictSoftwareItemTypes().Where(sw => sw.Name.IndexOf(searchStrings[0], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[1], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[2], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[3], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[4], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[5], StringComparison.OrdinalIgnoreCase) != -1);
-                        currentFilterSoftwareList = list6.ToList();
+                        currentFilterSoftwareList = RestrictSoftwareItemTypes().Where(sw => sw.Name.IndexOf(searchStrings[0], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[1], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[2], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[3], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[4], StringComparison.OrdinalIgnoreCase) != -1 && sw.Name.IndexOf(searchStrings[5], StringComparison.OrdinalIgnoreCase) != -1).ToList();
                         break;
                     // With more than six pieces, the whole expression is matched as one
                     // case-sensitive substring of Name.
                     default:
-                        var searchlist = RestrictSoftwareItemTypes().Where(sw => sw.Name.IndexOf(actualColumn.Owner.FilterExpression) != -1);
-                        currentFilterSoftwareList = searchlist.ToList();
+                        currentFilterSoftwareList = RestrictSoftwareItemTypes().Where(sw => sw.Name.IndexOf(actualColumn.Owner.FilterExpression) != -1).ToList();
                         break;
                 }
                 // Clearing here is why NeedDataSource later finds no Name clause to strip unless

@@ -19,7 +19,7 @@ namespace GarneRel.UI.Pages.Distribution
         /// not kept per page instance.
         /// </summary>
         private static Webservice.DistSelection ws = null;
-        private static int currentObjectType = 5000;
+        private static int currentObjectType = Folder.SMS_Collection_Device;
 
         private bool quickDeploy = false;
         private bool standardDeploy = false;
@@ -49,8 +49,7 @@ namespace GarneRel.UI.Pages.Distribution
             if (nvc.Get("wizardtype") == "both")
             {
                 nvc.Set("wizardtype", "standard");
-                String path = Request.Url.AbsolutePath;
-                Response.Redirect(path + "?" + nvc.ToString());
+                Response.Redirect(Request.Url.AbsolutePath + "?" + nvc.ToString());
             }
 
             // Verify if software has been provided

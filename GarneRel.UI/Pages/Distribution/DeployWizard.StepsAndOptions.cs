@@ -186,7 +186,7 @@ namespace GarneRel.UI.Pages.Distribution
                                     if (perm != null)
                                     {
                                         int permissions = perm.Permissions;
-                                        if ((permissions & 1) != 0)
+                                        if ((permissions & (int)Security.PermissionType.view) != 0)
                                         {
                                             packageDeploymentTemplates.Add(template);
                                             break;
@@ -217,7 +217,7 @@ namespace GarneRel.UI.Pages.Distribution
                                     if (perm != null)
                                     {
                                         int permissions = perm.Permissions;
-                                        if ((permissions & 1) != 0)
+                                        if ((permissions & (int)Security.PermissionType.view) != 0)
                                         {
                                             appDeploymentTemplates.Add(template);
                                             break;
@@ -248,7 +248,7 @@ namespace GarneRel.UI.Pages.Distribution
                                     if (perm != null)
                                     {
                                         int permissions = perm.Permissions;
-                                        if ((permissions & 1) != 0)
+                                        if ((permissions & (int)Security.PermissionType.view) != 0)
                                         {
                                             taskDeploymentTemplates.Add(template);
                                             break;
@@ -339,11 +339,11 @@ namespace GarneRel.UI.Pages.Distribution
             string siteID = string.Empty;
             GarneRel.Core.Collection cm = new GarneRel.Core.Collection();
 
-            foreach (DistributionSoftwareItem swItemId in ws.GetSoftwareList())
+            foreach (DistributionSoftwareItem selectedSoftware in ws.GetSoftwareList())
             {
                 // Software that is not in this user's portal list is skipped, and no deployment
                 // check is made for it.
-                SoftwareItem sItem = GlobalSettings.PortalSoftwareList(Page.User.Identity.Name).FirstOrDefault(x => x.Id == swItemId.Id);
+                SoftwareItem sItem = GlobalSettings.PortalSoftwareList(Page.User.Identity.Name).FirstOrDefault(x => x.Id == selectedSoftware.Id);
                 if (sItem != null)
                 {
                     // A static target takes the collection from the first selected grid row.
@@ -359,7 +359,7 @@ namespace GarneRel.UI.Pages.Distribution
                     }
                     else
                     {
-                        string collectionName = sItem.Name + " " + (RadComboBoxCollectionType.SelectedValue == "user" ? "User" : "") + swItemId.Action;
+                        string collectionName = sItem.Name + " " + (RadComboBoxCollectionType.SelectedValue == "user" ? "User" : "") + selectedSoftware.Action;
                         siteID = cm.GetCollectionID(collectionName);
                     }
 
@@ -371,11 +371,11 @@ namespace GarneRel.UI.Pages.Distribution
 
                         // PackageTypeId values below 6000 are checked as package or task sequence
                         // deployments, and the rest as application assignments.
-                        if (sItem.PackageTypeId < 6000)
+                        if (sItem.PackageTypeId < (int)Software.SoftwareType.Applications)
                         {
                             //package or tasksequence
                             Core.Deployment deployment = new Core.Deployment();
-                            exists = deployment.ExistsDeployment(swItemId.Action, siteID, sItem.PackageId);
+                            exists = deployment.ExistsDeployment(selectedSoftware.Action, siteID, sItem.PackageId);
                         }
                         else
                         {
@@ -415,19 +415,19 @@ namespace GarneRel.UI.Pages.Distribution
                     limitingCollectionResources = new List<DistributionResourceItem>();
 
                     string selectedCollID = ((GridDataItem)RadGridCollections.SelectedItems[0])["SiteID"].Text;
-                    string lc = ConfigMgr.Query.GetLimitingCollection(selectedCollID);
+                    string limitingCollectionId = ConfigMgr.Query.GetLimitingCollection(selectedCollID);
 
-                    if (!string.IsNullOrEmpty(lc))
+                    if (!string.IsNullOrEmpty(limitingCollectionId))
                     {
                         // These two limiting collection IDs are ignored, so no limiting collection
                         // is recorded for them.
-                        if (lc != "SMS00001" && lc != "SMS00004")
+                        if (limitingCollectionId != "SMS00001" && limitingCollectionId != "SMS00004")
                         {
                             hasLimitingCollection = true;
 
                             if (RadComboBoxCollectionType.SelectedValue == "device")
                             {
-                                DataTable resources = ConfigMgr.Query.GetResourcesFromCollection(lc);
+                                DataTable resources = ConfigMgr.Query.GetResourcesFromCollection(limitingCollectionId);
                                 foreach (DataRow dr in resources.Rows)
                                 {
                                     if (RadComboBoxCollectionType.SelectedValue == "device")
@@ -438,11 +438,11 @@ namespace GarneRel.UI.Pages.Distribution
                                         if (computerResource != null)
                                         {
                                             //add it to the selected items
-                                            DistributionResourceItem i = new DistributionResourceItem();
-                                            i.Id = computerResource.Id;
-                                            i.Name = computerResource.Name;
-                                            i.Type = "Computer";
-                                            limitingCollectionResources.Add(i);
+                                            DistributionResourceItem resourceItem = new DistributionResourceItem();
+                                            resourceItem.Id = computerResource.Id;
+                                            resourceItem.Name = computerResource.Name;
+                                            resourceItem.Type = "Computer";
+                                            limitingCollectionResources.Add(resourceItem);
                                         }
                                     }
                                     else
@@ -451,11 +451,11 @@ namespace GarneRel.UI.Pages.Distribution
                                         if (userResource != null)
                                         {
                                             //add it to the selected items
-                                            DistributionResourceItem i = new DistributionResourceItem();
-                                            i.Id = userResource.Id;
-                                            i.Name = userResource.Name;
-                                            i.Type = "User";
-                                            limitingCollectionResources.Add(i);
+                                            DistributionResourceItem resourceItem = new DistributionResourceItem();
+                                            resourceItem.Id = userResource.Id;
+                                            resourceItem.Name = userResource.Name;
+                                            resourceItem.Type = "User";
+                                            limitingCollectionResources.Add(resourceItem);
                                         }
                                     }
                                 }
@@ -470,11 +470,11 @@ namespace GarneRel.UI.Pages.Distribution
         {
             // Only the static method enables the collection pickers. The selection flag is set
             // before CheckData so that CheckData can see that the user changed the input.
-            bool c = RadioButtonListDeploymentMethod.Items.FindByValue("static").Selected ? true : false;
-            RadComboBoxCollectionType.Enabled = c;
-            RadTreeViewCollections.Enabled = c;
-            RadGridCollections.Enabled = c;
-            tdRadGridCollections.Visible = c;
+            bool isStatic = RadioButtonListDeploymentMethod.Items.FindByValue("static").Selected ? true : false;
+            RadComboBoxCollectionType.Enabled = isStatic;
+            RadTreeViewCollections.Enabled = isStatic;
+            RadGridCollections.Enabled = isStatic;
+            tdRadGridCollections.Visible = isStatic;
 
             userSelectionChanged = true;
             CheckData();
@@ -708,16 +708,14 @@ namespace GarneRel.UI.Pages.Distribution
             // parameters survive the reload into the other mode.
             System.Collections.Specialized.NameValueCollection querystringValues = HttpUtility.ParseQueryString(Request.QueryString.ToString());
             querystringValues.Set("wizardtype", "quick");
-            string url = Request.Url.AbsolutePath;
-            Response.Redirect(url + "?" + querystringValues);
+            Response.Redirect(Request.Url.AbsolutePath + "?" + querystringValues);
         }
 
         protected void RadioButtonStandardDeployment_OnCheckedChanged(object sender, EventArgs e)
         {
             System.Collections.Specialized.NameValueCollection querystringValues = HttpUtility.ParseQueryString(Request.QueryString.ToString());
             querystringValues.Set("wizardtype", "standard");
-            string url = Request.Url.AbsolutePath;
-            Response.Redirect(url + "?" + querystringValues);
+            Response.Redirect(Request.Url.AbsolutePath + "?" + querystringValues);
         }
 
         #endregion

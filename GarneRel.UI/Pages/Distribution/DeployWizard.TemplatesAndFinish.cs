@@ -35,7 +35,7 @@ namespace GarneRel.UI.Pages.Distribution {
                 // task sequence template. Any other type leaves the form as it was.
                 switch (software.PackageTypeId)
                 {
-                    case 6000:
+                    case (int)Software.SoftwareType.Applications:
                         // The combo value is parsed as an int template id, so a non-numeric value
                         // throws here before anything is filled.
                         ApplicationDeploymentTemplateItem appTemplate = ApplicationDeploymentTemplate.GetItem(int.Parse(e.Value));
@@ -80,7 +80,7 @@ namespace GarneRel.UI.Pages.Distribution {
                             CheckBoxDeploymentOpsMgrMaintenanceMode.Checked = appTemplate.EnableOpsMgrMaintMode;
                         }
                         break;
-                    case 1:
+                    case (int)Software.SoftwareType.Packages:
                         PackageDeploymentTemplateItem packageTemplate = PackageDeploymentTemplate.GetItem(int.Parse(e.Value));
                         if (packageTemplate != null)
                         {
@@ -130,7 +130,7 @@ namespace GarneRel.UI.Pages.Distribution {
                             }
                         }
                         break;
-                    case 2:
+                    case (int)Software.SoftwareType.TaskSequence:
                         TaskSequenceDeploymentTemplateItem tsTemplate = TaskSequenceDeploymentTemplate.GetItem(int.Parse(e.Value));
                         if (tsTemplate != null)
                         {
@@ -439,12 +439,12 @@ namespace GarneRel.UI.Pages.Distribution {
         /// Writes one variable name and value pair to a computer on the given site. It returns
         /// false after logging the error, and never throws.
         /// </summary>
-        private bool SaveMetadataToComputer(ListEntry tmpMetadataItem, int computerId, string siteCode, string siteServer)
+        private bool SaveMetadataToComputer(ListEntry metadataEntry, int computerId, string siteCode, string siteServer)
         {
             try
             {
                 var computerVariable = new ComputerVariable();
-                computerVariable.AddVariable(computerId, siteCode, siteServer, tmpMetadataItem.Variable, tmpMetadataItem.Value);
+                computerVariable.AddVariable(computerId, siteCode, siteServer, metadataEntry.Variable, metadataEntry.Value);
                 return true;
             }
             catch (Exception ex)
@@ -534,11 +534,11 @@ namespace GarneRel.UI.Pages.Distribution {
             var computerResult = new List<ComputerItem>();
             try
             {
-                var c = new Core.Computer(Core.Settings.ConfigMgr_Server);
+                var computer = new Core.Computer(Core.Settings.ConfigMgr_Server);
 
                 var allowedComputers = GlobalSettings.PortalComputerList();
                 
-                IList<int> resourceIDList = c.WMIGetAllComputersFromQuery(wqlQueryExpression);
+                IList<int> resourceIDList = computer.WMIGetAllComputersFromQuery(wqlQueryExpression);
 
                 if (resourceIDList != null)
                 {
@@ -546,11 +546,11 @@ namespace GarneRel.UI.Pages.Distribution {
                     {
                         // A resource ID can match more than one allowed entry, and every match is
                         // added.
-                        var tmpResult = allowedComputers.Where(cmp => cmp.ResourceID == resourceID.ToString());
+                        var matchingComputers = allowedComputers.Where(cmp => cmp.ResourceID == resourceID.ToString());
 
-                        if (tmpResult != null)
+                        if (matchingComputers != null)
                         {
-                            foreach (var comp in tmpResult)
+                            foreach (var comp in matchingComputers)
                             {
                                 computerResult.Add(comp);
                             }
