@@ -62,37 +62,34 @@ namespace GarneRel.UI.Pages
             var roles = windowsIdentity.ResolveRoles();
 
             // Create my own cookie format.
-            var portalAuthUser = new PortalAuthUser
+            return new PortalAuthUser
             {
                 UserName = userName,
                 Roles = roles
             };
-
-            return portalAuthUser;
         }
 
         private string SerializePortalAuthUser(PortalAuthUser portalAuthUser)
         {
             // Serialize the cookie information.
-            var serializeObject = JsonConvert.SerializeObject(portalAuthUser);
-            return serializeObject;
+            return JsonConvert.SerializeObject(portalAuthUser);
         }
 
         private void CreateCookie(string name, string value, DateTime expiry)
         {
             // Create a new cookie and wipe out the old cookie by setting 
             // the expiry time to a date in the past.
-            var client = new HttpCookie(name, value)
+            var cookie = new HttpCookie(name, value)
             {
                 Expires = expiry
             };
-            Response.Cookies.Add(client);
+            Response.Cookies.Add(cookie);
         }
 
         private void CreateCookie(string name, string value)
         {
-            var client = new HttpCookie(name, value);
-            Response.Cookies.Add(client);
+            var cookie = new HttpCookie(name, value);
+            Response.Cookies.Add(cookie);
         }
 
         private bool CookieExists(string name)
@@ -111,13 +108,13 @@ namespace GarneRel.UI.Pages
             var urlToLower = HttpContext.Current.Request.Url.ToString().ToLower();
             if (url.StartsWith("/Reserved.ReportViewerWebControl.axd") && !urlToLower.Contains("iteration"))
             {
-                var queryString = HttpContext.Current.Request.QueryString["ResourceStreamId"];
-                if (queryString == null)
+                var resourceStreamId = HttpContext.Current.Request.QueryString["ResourceStreamId"];
+                if (resourceStreamId == null)
                 {
                     return;
                 }
 
-                if (queryString.ToString().Equals("blank.gif", StringComparison.InvariantCultureIgnoreCase))
+                if (resourceStreamId.ToString().Equals("blank.gif", StringComparison.InvariantCultureIgnoreCase))
                 {
                     Context.RewritePath(HttpContext.Current.Request.Url.PathAndQuery + "&IterationId=0");
                 }

@@ -25,8 +25,7 @@ namespace GarneRel.UI.Webservice
 
             if (computers != null)
             {
-                var items = computers.OrderBy(comp => comp.Name).Select( comp => new RadListBoxItemData() { Text = comp.Name }).Distinct();
-                return items.ToArray();
+                return computers.OrderBy(comp => comp.Name).Select( comp => new RadListBoxItemData() { Text = comp.Name }).Distinct().ToArray();
             }
             else
                 return null;
