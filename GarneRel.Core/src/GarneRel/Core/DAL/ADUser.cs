@@ -679,16 +679,16 @@ namespace GarneRel.Core.DAL
 
             for (int i = 0; i < pieces.Length; i++)
             {
-                string[] pieces2 = pieces[i].Split('=');
+                string[] nameValue = pieces[i].Split('=');
 
                 // A piece without "=" yields only one entry, and the dc case is reached only when
                 // a value follows. A DN that contains escaped commas can split in the wrong place.
-                switch (pieces2[0].ToLower())
+                switch (nameValue[0].ToLower())
                 {
                     case "dc":
                         if (domain != "")
                             domain += ".";
-                        domain += pieces2[1];
+                        domain += nameValue[1];
                         break;
                 }
             }

@@ -35,7 +35,7 @@ namespace GarneRel.Core.DAL
             // name valid as a SQL identifier.
             selectStatement.SelectFromTable("[" + TableName + "]");
 
-            List<ApplicationDeploymentTemplateItem> Approvalrules = new List<ApplicationDeploymentTemplateItem>();
+            List<ApplicationDeploymentTemplateItem> templates = new List<ApplicationDeploymentTemplateItem>();
             System.Data.DataTable res = SqlHelper.ExecuteDataTable(selectStatement.BuildQuery());
 
             foreach (System.Data.DataRow row in res.Rows)
@@ -107,10 +107,10 @@ namespace GarneRel.Core.DAL
                 bool tmpAsapDeployment = false;
                 bool.TryParse(row[ApplicationDeploymentTemplateItem.Field.AsapDeployment.ToString()].ToString(), out tmpAsapDeployment);
                 item.AsapDeployment = tmpAsapDeployment;
-                Approvalrules.Add(item);
+                templates.Add(item);
             }
             res.Dispose();
-            return Approvalrules.AsReadOnly();
+            return templates.AsReadOnly();
         }
 
         public static IList<ApplicationDeploymentTemplateItem> GetAll()

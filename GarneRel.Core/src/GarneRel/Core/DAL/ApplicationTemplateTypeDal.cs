@@ -25,10 +25,10 @@ namespace GarneRel.Core.DAL
             selectStatement.SelectFromTable(string.Concat("[", TableName, "]"));
 
             List<ApplicationDeploymentTypeTemplateItem> objList = new List<ApplicationDeploymentTypeTemplateItem>();
-            DataTable theSchema = SqlHelper.ExecuteDataTable(selectStatement.BuildQuery());
+            DataTable dt = SqlHelper.ExecuteDataTable(selectStatement.BuildQuery());
 
 
-            foreach (DataRow dr in theSchema.Rows)
+            foreach (DataRow dr in dt.Rows)
             {
                 // The ID column must parse as an integer; a null or non-numeric ID throws and
                 // stops the whole list.
@@ -156,7 +156,7 @@ namespace GarneRel.Core.DAL
                 objList.Add(objItem);
             }
 
-            theSchema.Dispose();
+            dt.Dispose();
             return objList.AsReadOnly();
         }
 

@@ -46,12 +46,12 @@ namespace GarneRel.Core.DAL
             // database.
             if (Settings.AllowCachedPages && selectStatement.Where.Count == 0)
             {
-                IList<DomainItem> cachedConfigManagers = (IList<DomainItem>)Caching.Get(Caching.OBJECT_TYPE.CMPDomains, "SYSTEM");
+                IList<DomainItem> cachedDomains = (IList<DomainItem>)Caching.Get(Caching.OBJECT_TYPE.CMPDomains, "SYSTEM");
 
                 // A cache hit returns the cached list as is and ignores any ORDER BY on the
                 // builder.
-                if (cachedConfigManagers != null)
-                    return cachedConfigManagers;
+                if (cachedDomains != null)
+                    return cachedDomains;
 
                 // Create statement
                 data = SqlHelper.ExecuteDataTable(selectStatement.BuildQuery());
@@ -76,8 +76,8 @@ namespace GarneRel.Core.DAL
                 }
                 // The list that gets cached is the one built for this call, in the order this
                 // call's query returned.
-                cachedConfigManagers = returnValue.AsReadOnly();
-                Caching.Add(Caching.OBJECT_TYPE.CMPDomains, "SYSTEM", cachedConfigManagers);
+                cachedDomains = returnValue.AsReadOnly();
+                Caching.Add(Caching.OBJECT_TYPE.CMPDomains, "SYSTEM", cachedDomains);
             }
             else
             {

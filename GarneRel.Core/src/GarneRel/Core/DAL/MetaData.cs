@@ -418,10 +418,10 @@ namespace GarneRel.Core.DAL
             /// One ListEntry per variable, in the order given. Each entry costs one extra query
             /// through SetMedataitem.
             /// </summary>
-            public static List<ListEntry> GetListEntries(IList<MetaDataItem> softwarelist,int packageId,string packagePackageId)
+            public static List<ListEntry> GetListEntries(IList<MetaDataItem> metaDataItems,int packageId,string packagePackageId)
             {
                 var list = new List<ListEntry>();
-                foreach (var itm in softwarelist)
+                foreach (var itm in metaDataItems)
 	            {
                     var listItem = new ListEntry();
                     SetMedataitem(ref listItem,itm,packageId,packagePackageId);
@@ -625,11 +625,11 @@ namespace GarneRel.Core.DAL
                 if (Software.GetAll(query).Count > 0)
                     throw new Exception("MetaDataItem is already linked to this package");
 
-            InsertQueryBuilder query2 = new InsertQueryBuilder();
-            query2.Table = "SoftwareToMetaData";
-            query2.SetField("FK_SoftwareID", package.Id);
-            query2.SetField("FK_MetaDataID",_id);
-            SqlHelper.ExecuteNonQuery(query2.BuildQuery());
+            InsertQueryBuilder insertQuery = new InsertQueryBuilder();
+            insertQuery.Table = "SoftwareToMetaData";
+            insertQuery.SetField("FK_SoftwareID", package.Id);
+            insertQuery.SetField("FK_MetaDataID",_id);
+            SqlHelper.ExecuteNonQuery(insertQuery.BuildQuery());
 
             // The second placeholder is filled with the variable's own id, not the package id.
             Logging.AddNew(LogType.System, (string.Format("MetaDataItem '{0}' Linked to Package '{1}'", _variable, _id)));

@@ -81,11 +81,11 @@ namespace GarneRel.Core.DAL
             SelectQueryBuilder selectStatement = new SelectQueryBuilder();
             selectStatement.AddWhere(RemoteToolItem.Field.ID.ToString(), Comparison.Equals, id);
 
-            IList<RemoteToolItem> categories = GetAll(selectStatement);
+            IList<RemoteToolItem> tools = GetAll(selectStatement);
             // Anything other than exactly one match, whether none or several, gives null.
-            if (categories.Count == 1)
+            if (tools.Count == 1)
             {
-                return (RemoteToolItem)categories[0];
+                return tools[0];
             }
             return null;
         }
@@ -98,10 +98,10 @@ namespace GarneRel.Core.DAL
             SelectQueryBuilder selectStatement = new SelectQueryBuilder();
             selectStatement.AddWhere(RemoteToolItem.Field.DisplayName.ToString(), Comparison.Equals, displayName);
 
-            IList<RemoteToolItem> categories = GetAll(selectStatement);
-            if (categories.Count == 1)
+            IList<RemoteToolItem> tools = GetAll(selectStatement);
+            if (tools.Count == 1)
             {
-                return (RemoteToolItem)categories[0];
+                return tools[0];
             }
             return null;
         }

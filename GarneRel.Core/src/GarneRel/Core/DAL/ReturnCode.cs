@@ -72,10 +72,10 @@ namespace GarneRel.Core.DAL
             SelectQueryBuilder selectStatement = new SelectQueryBuilder();
             selectStatement.AddWhere(ReturnCodeItem.Field.ID.ToString(), Comparison.Equals, id);
 
-            IList<ReturnCodeItem> categories = GetAll(selectStatement);
-            if (categories.Count == 1)
+            IList<ReturnCodeItem> returnCodes = GetAll(selectStatement);
+            if (returnCodes.Count == 1)
             {
-                return (ReturnCodeItem)categories[0];
+                return returnCodes[0];
             }
             return null;
         }
@@ -90,10 +90,10 @@ namespace GarneRel.Core.DAL
             selectStatement.AddWhere(ReturnCodeItem.Field.Value.ToString(), Comparison.Equals, code);
             selectStatement.AddWhere(ReturnCodeItem.Field.Type.ToString(), Comparison.Equals, type);
 
-            IList<ReturnCodeItem> categories = GetAll(selectStatement);
-            if (categories.Count == 1)
+            IList<ReturnCodeItem> returnCodes = GetAll(selectStatement);
+            if (returnCodes.Count == 1)
             {
-                return (ReturnCodeItem)categories[0];
+                return returnCodes[0];
             }
             return null;
         }

@@ -37,7 +37,7 @@ namespace GarneRel.Core.DAL
             // Gives the ISO week number, with weeks starting Monday and week 1 being the first
             // week with four or more days, to match DATEPART(isowk) on the server. Only used in
             // the "wk" branch.
-            int dateValue2 = Microsoft.VisualBasic.DateAndTime.DatePart(
+            int isoWeek = Microsoft.VisualBasic.DateAndTime.DatePart(
                 Microsoft.VisualBasic.DateInterval.WeekOfYear,
                 dateValue,
                 Microsoft.VisualBasic.FirstDayOfWeek.Monday,
@@ -58,7 +58,7 @@ namespace GarneRel.Core.DAL
             if (datepart.ToLower() == "wk")
             {
                 wcField = "DATEPART(isowk, " + columnName + ")";
-                query.AddWhere(wcField, Comparison.Equals, dateValue2);
+                query.AddWhere(wcField, Comparison.Equals, isoWeek);
             }
             else
             {

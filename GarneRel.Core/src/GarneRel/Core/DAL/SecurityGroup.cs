@@ -39,11 +39,11 @@ namespace GarneRel.Core.DAL
                 // The ID column is read as text and parsed, so a null or non-numeric ID throws a
                 // FormatException and aborts the whole list.
                 int id = int.Parse(row[SecurityGroupItem.Field.ID.ToString()].ToString());
-                SecurityGroupItem obj = new SecurityGroupItem(id);
-                obj.Name = row[SecurityGroupItem.Field.Name.ToString()].ToString();
-                obj.Roles = row[SecurityGroupItem.Field.Roles.ToString()].ToString();
+                SecurityGroupItem securityGroup = new SecurityGroupItem(id);
+                securityGroup.Name = row[SecurityGroupItem.Field.Name.ToString()].ToString();
+                securityGroup.Roles = row[SecurityGroupItem.Field.Roles.ToString()].ToString();
 
-                list.Add(obj);
+                list.Add(securityGroup);
             }
 
             dt.Dispose();

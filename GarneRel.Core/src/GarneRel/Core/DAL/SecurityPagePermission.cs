@@ -69,10 +69,10 @@ namespace GarneRel.Core.DAL
                     int id = int.Parse(row[SecurityPagePermissionItem.Field.ID.ToString()].ToString());
                     int systemPageId = int.Parse(row[SecurityPagePermissionItem.Field.FK_SystemPageID.ToString()].ToString());
                     int securityGroupId = int.Parse(row[SecurityPagePermissionItem.Field.FK_SecurityGroupID.ToString()].ToString());
-                    SecurityPagePermissionItem obj = new SecurityPagePermissionItem(id, systemPageId, securityGroupId);
-                    obj.Permissions = int.Parse(row[SecurityPagePermissionItem.Field.Permissions.ToString()].ToString());
+                    SecurityPagePermissionItem pagePermission = new SecurityPagePermissionItem(id, systemPageId, securityGroupId);
+                    pagePermission.Permissions = int.Parse(row[SecurityPagePermissionItem.Field.Permissions.ToString()].ToString());
 
-                    list.Add(obj);
+                    list.Add(pagePermission);
                 }
 
                 allSecurityPages = list.AsReadOnly();
@@ -87,10 +87,10 @@ namespace GarneRel.Core.DAL
                     int id = int.Parse(row[SecurityPagePermissionItem.Field.ID.ToString()].ToString());
                     int systemPageId = int.Parse(row[SecurityPagePermissionItem.Field.FK_SystemPageID.ToString()].ToString());
                     int securityGroupId = int.Parse(row[SecurityPagePermissionItem.Field.FK_SecurityGroupID.ToString()].ToString());
-                    SecurityPagePermissionItem obj = new SecurityPagePermissionItem(id, systemPageId, securityGroupId);
-                    obj.Permissions = int.Parse(row[SecurityPagePermissionItem.Field.Permissions.ToString()].ToString());
+                    SecurityPagePermissionItem pagePermission = new SecurityPagePermissionItem(id, systemPageId, securityGroupId);
+                    pagePermission.Permissions = int.Parse(row[SecurityPagePermissionItem.Field.Permissions.ToString()].ToString());
 
-                    list.Add(obj);
+                    list.Add(pagePermission);
                 }
 
                 dt.Dispose();
@@ -118,9 +118,9 @@ namespace GarneRel.Core.DAL
                 IList<SecurityPagePermissionItem> collection = GetAll(null);
                 // With caching the group filter runs in memory over the full table; without it, it
                 // runs in the database.
-                var packages = collection.Where(p => p.SecurityGroupId == securityGroupId);
+                var pagePermissions = collection.Where(p => p.SecurityGroupId == securityGroupId);
 
-                return packages.ToList();
+                return pagePermissions.ToList();
             }
             else
             {

@@ -26,8 +26,7 @@ namespace GarneRel.Core.DAL
                 string value = enumVar.ToString();
 
                 // Add the key/value to start with, this is in case no permission are selected (e.g. "No acces")
-                SecurityPermissionItem obj = new SecurityPermissionItem(key, value);
-                list.Add(obj);
+                list.Add(new SecurityPermissionItem(key, value));
             }
 
             return list.AsReadOnly();
@@ -48,8 +47,7 @@ namespace GarneRel.Core.DAL
                 string value = enumVar.ToString();
 
                 // Add the key/value to start with, this is in case no permission are selected (e.g. "No acces")
-                SecurityPermissionItem obj = new SecurityPermissionItem(key, value);
-                list.Add(obj);
+                list.Add(new SecurityPermissionItem(key, value));
             }
 
             return list.AsReadOnly();

@@ -527,14 +527,14 @@ namespace GarneRel.Core.DAL
                 ownerFilter.DataType = typeof(string);
                 // These are text editors, but their DataType is bool, which matches the boolean
                 // properties.
-                RadFilterTextFieldEditor issupFilter = new RadFilterTextFieldEditor();
-                softwareFilter.FieldEditors.Add(issupFilter);
-                issupFilter.FieldName = "IsSuperseded";
-                issupFilter.DataType = typeof(bool);
-                RadFilterTextFieldEditor issupFilter2 = new RadFilterTextFieldEditor();
-                softwareFilter.FieldEditors.Add(issupFilter2);
-                issupFilter2.FieldName = "IsSuperseding";
-                issupFilter2.DataType = typeof(bool);
+                RadFilterTextFieldEditor supersededFilter = new RadFilterTextFieldEditor();
+                softwareFilter.FieldEditors.Add(supersededFilter);
+                supersededFilter.FieldName = "IsSuperseded";
+                supersededFilter.DataType = typeof(bool);
+                RadFilterTextFieldEditor supersedingFilter = new RadFilterTextFieldEditor();
+                softwareFilter.FieldEditors.Add(supersedingFilter);
+                supersedingFilter.FieldName = "IsSuperseding";
+                supersedingFilter.DataType = typeof(bool);
                 RadFilterTextFieldEditor expFilter = new RadFilterTextFieldEditor();
                 softwareFilter.FieldEditors.Add(expFilter);
                 expFilter.FieldName = "IsExpired";

@@ -655,59 +655,59 @@ namespace GarneRel.Core.DAL
                 }
 
                 //Delete Software-ADGroupName links
-                var links2 = SoftwareToADGroupName.GetByField(SoftwareToADGroupNameItem.Field.SoftwareID,
+                var groupLinks = SoftwareToADGroupName.GetByField(SoftwareToADGroupNameItem.Field.SoftwareID,
                     Comparison.Equals, Id);
-                foreach (var link2 in links2)
+                foreach (var groupLink in groupLinks)
                 {
-                    var adgroupname = ADGroupName.GetItem(link2.ADGroupID);
+                    var adgroupname = ADGroupName.GetItem(groupLink.ADGroupID);
                     LogDeleteEntry("Removing Software->ADGroupName link for ADGroupName '" + adgroupname.Name + "'");
-                    link2.Delete();
+                    groupLink.Delete();
                 }
 
                 //Delete Software-Department links
-                var links3 = SoftwareToDepartment.GetByField(SoftwareToDepartmentItem.Field.SoftwareID,
+                var departmentLinks = SoftwareToDepartment.GetByField(SoftwareToDepartmentItem.Field.SoftwareID,
                     Comparison.Equals, Id);
-                foreach (var link3 in links3)
+                foreach (var departmentLink in departmentLinks)
                 {
-                    var department = Department.GetItem(link3.DepartmentId);
+                    var department = Department.GetItem(departmentLink.DepartmentId);
                     LogDeleteEntry("Removing Software->Department link for Department '" + department.Name + "'");
-                    link3.Delete();
+                    departmentLink.Delete();
                 }
 
                 //Delete Software-OS links
-                var links4 = SoftwareToOperatingSystem.GetByField(SoftwareToOperatingSystemItem.Field.FK_SoftwareID,
+                var osLinks = SoftwareToOperatingSystem.GetByField(SoftwareToOperatingSystemItem.Field.FK_SoftwareID,
                     Comparison.Equals, Id);
-                foreach (var link4 in links4)
+                foreach (var osLink in osLinks)
                 {
-                    var os = OperatingSystem.GetItem(link4.OperatingSystemId);
+                    var os = OperatingSystem.GetItem(osLink.OperatingSystemId);
                     LogDeleteEntry("Removing Software->OperatingSystem link for OS '" + os.Name + "'");
-                    link4.Delete();
+                    osLink.Delete();
                 }
 
                 //Delete SoftwareApprover-Software links
-                var links5 =
+                var approverLinks =
                     GarneRel.Core.DAL.SoftwareOrder.SoftwareApprover.GetItemsByField(
                         GarneRel.Core.DAL.SoftwareOrder.SoftwareApproverItem.Field.SoftwareId, Comparison.Equals, Id);
-                foreach (var link5 in links5)
+                foreach (var approverLink in approverLinks)
                 {
                     //Find Approver for log
-                    var approver = GarneRel.Core.DAL.SoftwareOrder.Approver.GetItem(link5.ApproverId);
+                    var approver = GarneRel.Core.DAL.SoftwareOrder.Approver.GetItem(approverLink.ApproverId);
                     LogDeleteEntry("Removing Software->SoftwareApprover link for Approver '" + approver.FullName + "'");
-                    link5.Delete();
+                    approverLink.Delete();
                 }
 
                 //Delete connection to an Orders
-                var links6 =
+                var orders =
                     GarneRel.Core.DAL.SoftwareOrder.Order.GetItemsByField(
                         GarneRel.Core.DAL.SoftwareOrder.OrderItem.Field.SoftwareId, Comparison.Equals, Id);
-                foreach (var link6 in links6)
+                foreach (var order in orders)
                 {
                     // Orders are kept rather than deleted; only their link to this software is
                     // broken.
-                    LogDeleteEntry("Removing Software->Order link for Order issued by '" + link6.UserName + " on " + link6.ComputerName + "'");
+                    LogDeleteEntry("Removing Software->Order link for Order issued by '" + order.UserName + " on " + order.ComputerName + "'");
                     // -1 means the order no longer points to any software entry.
-                    link6.SoftwareId = -1;
-                    link6.Save();
+                    order.SoftwareId = -1;
+                    order.Save();
                 }
 
                 //Delete package variables (metadata)

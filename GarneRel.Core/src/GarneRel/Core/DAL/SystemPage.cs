@@ -36,12 +36,12 @@ namespace GarneRel.Core.DAL
             // when caching is on.
             if (Settings.AllowCachedPages && Caching.GetCustom("SystemPages", HttpContext.Current.User.Identity.Name) == null)
             {
-                SelectQueryBuilder selectStatement2 = new SelectQueryBuilder();
-                selectStatement2.SelectFromTable("[" + TableName + "]");
+                SelectQueryBuilder pageCacheStatement = new SelectQueryBuilder();
+                pageCacheStatement.SelectFromTable("[" + TableName + "]");
 
                 // The cache key is the user name, so each user holds a separate copy of the whole
                 // page table.
-                Caching.AddCustom("SystemPages", HttpContext.Current.User.Identity.Name, SqlHelper.ExecuteDataTable(selectStatement2.BuildQuery()));
+                Caching.AddCustom("SystemPages", HttpContext.Current.User.Identity.Name, SqlHelper.ExecuteDataTable(pageCacheStatement.BuildQuery()));
             }
 
             // With caching on, the select statement and its filters are ignored and all pages are

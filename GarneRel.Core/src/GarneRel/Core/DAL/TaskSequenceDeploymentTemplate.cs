@@ -25,7 +25,7 @@ namespace GarneRel.Core.DAL
             // The table is set here, so callers pass only WHERE clauses.
             selectStatement.SelectFromTable("[" + TableName + "]");
 
-            List<TaskSequenceDeploymentTemplateItem> Approvalrules = new List<TaskSequenceDeploymentTemplateItem>();
+            List<TaskSequenceDeploymentTemplateItem> templates = new List<TaskSequenceDeploymentTemplateItem>();
             System.Data.DataTable res = SqlHelper.ExecuteDataTable(selectStatement.BuildQuery());
 
             foreach (System.Data.DataRow row in res.Rows)
@@ -102,10 +102,10 @@ namespace GarneRel.Core.DAL
                 bool.TryParse(row[TaskSequenceDeploymentTemplateItem.Field.AllowBranchCache.ToString()].ToString(), out tmpAllowBranchCache);
                 item.AllowBranchCache = tmpAllowBranchCache;
 
-                Approvalrules.Add(item);
+                templates.Add(item);
             }
             res.Dispose();
-            return Approvalrules.AsReadOnly();
+            return templates.AsReadOnly();
         }
 
         public static IList<TaskSequenceDeploymentTemplateItem> GetAll()

@@ -168,10 +168,10 @@ namespace GarneRel.Core.DAL
 
             Query.AddWhere(UserItem.Field.ID.ToString(), Comparison.Equals, id);
 
-            IList<UserItem> Array = GetAll(Query);
-            if (Array.Count == 1)
+            IList<UserItem> users = GetAll(Query);
+            if (users.Count == 1)
             {
-                return Array[0];
+                return users[0];
             }
             else
             {
@@ -186,10 +186,10 @@ namespace GarneRel.Core.DAL
 
             Query.AddWhere(UserItem.Field.ResourceID.ToString(), Comparison.Equals, resourceId);
 
-            IList<UserItem> Array = GetAll(Query);
-            if (Array.Count == 1)
+            IList<UserItem> users = GetAll(Query);
+            if (users.Count == 1)
             {
-                return Array[0];
+                return users[0];
             }
             else
             {
@@ -204,10 +204,10 @@ namespace GarneRel.Core.DAL
 
             Query.AddWhere(UserItem.Field.SID.ToString(), Comparison.Equals, SID);
 
-            IList<UserItem> Array = GetAll(Query);
-            if (Array.Count == 1)
+            IList<UserItem> users = GetAll(Query);
+            if (users.Count == 1)
             {
-                return Array[0];
+                return users[0];
             }
             else
             {
@@ -222,10 +222,10 @@ namespace GarneRel.Core.DAL
 
 			Query.AddWhere(UserItem.Field.Name.ToString(), Comparison.Equals, name);
 
-			IList<UserItem> Array = GetAll(Query);
-			if (Array.Count == 1)
+			IList<UserItem> users = GetAll(Query);
+			if (users.Count == 1)
 			{
-				return Array[0];
+				return users[0];
 			}
 			else
 			{
@@ -250,9 +250,9 @@ namespace GarneRel.Core.DAL
 
 			Query.AddWhere(UserItem.Field.UPN.ToString(), Comparison.Equals, upn);
 
-			IList<UserItem> Array = GetAll(Query);
-			if (Array.Count == 1)
-				return Array[0];
+			IList<UserItem> users = GetAll(Query);
+			if (users.Count == 1)
+				return users[0];
 			return null;
 		}
 
@@ -288,8 +288,8 @@ namespace GarneRel.Core.DAL
 				portalUsersFiltered = null;
 				portalUsers = null;
 				Core.Logging.Trace(Core.LogLevel.Debug, "Initializing filter (GetFilteredUsers).");
-				Stopwatch stopWatch11 = new Stopwatch();
-				stopWatch11.Start();
+				Stopwatch stopWatch = new Stopwatch();
+				stopWatch.Start();
 
 				var filter = new Telerik.Web.UI.RadFilter();
 
@@ -339,8 +339,8 @@ namespace GarneRel.Core.DAL
 				int count = portalUsersFiltered.Count;
 				Core.Logging.Trace(Core.LogLevel.Debug, "Filter applied. " + count + " users returned.");
 
-				stopWatch11.Stop();
-				Core.Logging.Trace(Core.LogLevel.Debug, "Returning filtered list (GetFilteredUsers). Filtering took " + stopWatch11.ElapsedMilliseconds + " msecs.");
+				stopWatch.Stop();
+				Core.Logging.Trace(Core.LogLevel.Debug, "Returning filtered list (GetFilteredUsers). Filtering took " + stopWatch.ElapsedMilliseconds + " msecs.");
 				return portalUsersFiltered;
 			}
 			catch (Exception ex)

@@ -66,10 +66,10 @@ namespace GarneRel.Core.DAL.SoftwareOrder
 
             Query.AddWhere(ApproverItem.Field.Id.ToString(), Comparison.Equals, id);
 
-            IList<ApproverItem> Array = GetAll(Query);
-            if (Array.Count == 1)
+            IList<ApproverItem> approvers = GetAll(Query);
+            if (approvers.Count == 1)
             {
-                return Array[0];
+                return approvers[0];
             }
             else
             {

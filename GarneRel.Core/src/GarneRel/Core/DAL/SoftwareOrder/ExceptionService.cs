@@ -50,10 +50,10 @@ namespace GarneRel.Core.DAL.SoftwareOrder
 
 			Query.AddWhere(ExceptionServiceItem.Field.ID.ToString(), Comparison.Equals, id);
 
-			IList<ExceptionServiceItem> Array = GetAll(Query);
-			if (Array.Count == 1)
+			IList<ExceptionServiceItem> services = GetAll(Query);
+			if (services.Count == 1)
 			{
-				return Array[0];
+				return services[0];
 			}
 			else
 			{
@@ -68,10 +68,10 @@ namespace GarneRel.Core.DAL.SoftwareOrder
 
 			Query.AddWhere(ExceptionServiceItem.Field.ServiceName.ToString(), Comparison.Equals, ServiceName);
 
-			IList<ExceptionServiceItem> Array = GetAll(Query);
-			if (Array.Count == 1)
+			IList<ExceptionServiceItem> services = GetAll(Query);
+			if (services.Count == 1)
 			{
-				return Array[0];
+				return services[0];
 			}
 			else
 			{

@@ -220,8 +220,7 @@ namespace GarneRel.Core.DAL.SoftwareOrder
             Logging.AddNew(LogType.SoftwareOrder, string.Format("{0} created with id '" + newID.ToString() + "' (Computer Name: {1} / User Name: {2} /Package Name: {3} / SoftwareID: {4})", TableName, computerName, userName, newPackageName, newSoftwareId, GlobalSettings.ApplicationPoolUserName));
 
             // The row is read back to return the values as stored.
-            OrderItem o = GetItem(newID);
-            return o;
+            return GetItem(newID);
         }
 
         #endregion
