@@ -362,7 +362,7 @@ namespace GarneRel.ConfigMgr
                 folder = new GarneRel.Core.Folder();
                 // This folder type is used both for creating the manufacturer folder and for
                 // moving the application into it, so the two calls must use the same value.
-                folderType = 6000;
+                folderType = (int)GarneRel.ConfigMgr.Query.FolderType.SMS_ApplicationLatest;
 
                 // Only the bare file name is kept, because every later use joins
                 // PackageSourceFolder with a backslash and Executable. Example:
@@ -596,14 +596,14 @@ namespace GarneRel.ConfigMgr
                         GarneRel.Core.Caching.Notification.Add(timestamp, "Publish", "Application", GarneRel.Core.Caching.Notification.State.InProgress, "Creating App-V 5 based Deployment Type.", logUserName);
 
                         // Parse App-V xml manifest from source folder .
-                        string[] manifestFile2 = Directory.GetFiles(PackageSourceFolder, "*.appv");
+                        string[] appvFiles = Directory.GetFiles(PackageSourceFolder, "*.appv");
                         // Only the first *.appv file found is used. Directory.GetFiles does not
                         // guarantee an order, so a folder with several .appv files may pick any of
                         // them.
-                        if (manifestFile2.Length > 0)
+                        if (appvFiles.Length > 0)
                         {
                             // Create Deployment Type for APPV 5.x
-                            dt = CreateAppV5DeploymentType(manifestFile2[0], Name);
+                            dt = CreateAppV5DeploymentType(appvFiles[0], Name);
                             _eventMsg = _eventMsg + "Creating App-V 5 Deployment Type." + Environment.NewLine;
                         }
                         break;
@@ -767,7 +767,7 @@ namespace GarneRel.ConfigMgr
                 bool add = false;
                 // The portal's function type uses the same value as the console folder type set
                 // earlier in Publish.
-                int functionTypeId = 6000;
+                int functionTypeId = (int)GarneRel.Core.DAL.Software.SoftwareType.Applications;
                 if (software == null)
                 {
                     add = true;
@@ -2941,7 +2941,7 @@ namespace GarneRel.ConfigMgr
 
             // Check to see if collection with the same name already exists
             GarneRel.Core.Folder folder = new GarneRel.Core.Folder();
-            if (!folder.ExistsConsoleFolder(Name, objectType, (int)parentFolderID))
+            if (!folder.ExistsConsoleFolder(Name, objectType, parentFolderID))
                 collID = col.CreateCollection(Name, Comment, OwnedByThisSite, RefreshType, ReplicateToSubSites, parentFolderID.ToString());
             else collID = Name;
 

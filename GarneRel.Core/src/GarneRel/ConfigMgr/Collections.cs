@@ -316,9 +316,7 @@ namespace GarneRel.ConfigMgr
                 // Convert the schedule string back to schedule tokens
                 IResultObject methodOutput = null;
                 methodOutput = connection.ExecuteMethod("SMS_ScheduleMethods", "ReadFromString", scheduleTokenStringParam);
-                IList<IResultObject> myScheduleTokens = new List<IResultObject>();
-                myScheduleTokens = methodOutput.GetArrayItems("TokenData");
-                return myScheduleTokens;
+                return methodOutput.GetArrayItems("TokenData");
             }
 
             /// <summary>

@@ -324,8 +324,7 @@ namespace GarneRel.ConfigMgr
                 if (outputParms["ReturnValue"].IntegerValue == 0)
                 {
                     // success...  
-                    string s = outputParms["StringData"].StringValue;
-                    return s;
+                    return outputParms["StringData"].StringValue;
                 }
                 else
                 {
@@ -341,8 +340,7 @@ namespace GarneRel.ConfigMgr
             {
                 // Seconds are always 0. For example, DayDuration 1, HourDuration 2, MinuteDuration
                 // 30 gives 1.02:30:00.
-                TimeSpan ret = new TimeSpan(recurInterval["DayDuration"].IntegerValue, recurInterval["HourDuration"].IntegerValue, recurInterval["MinuteDuration"].IntegerValue, 0);
-                return ret;
+                return new TimeSpan(recurInterval["DayDuration"].IntegerValue, recurInterval["HourDuration"].IntegerValue, recurInterval["MinuteDuration"].IntegerValue, 0);
             }
 
           
@@ -359,11 +357,9 @@ namespace GarneRel.ConfigMgr
                 IResultObject outputParms = null;   // receive out parmeters here  
                 outputParms = connection.ExecuteMethod("SMS_ScheduleMethods", "ReadFromString", inputParms);
 
-                List<IResultObject> item = new List<IResultObject>();
                 // ReturnValue is not checked here. The list holds whatever TokenData the provider
                 // returns for the string.
-                item = outputParms.GetArrayItems("TokenData");
-                return item;
+                return outputParms.GetArrayItems("TokenData");
             }
 
             /// <summary>
@@ -383,10 +379,10 @@ namespace GarneRel.ConfigMgr
                     c.Connect();
 
                     IResultObject deployment = c.WqlConnection.GetInstance(@"SMS_Advertisement.AdvertisementID='" + EscapeKeyValue(deploymentId) + "'");
-                    List<IResultObject> liObj = deployment.GetArrayItems("AssignedSchedule");
+                    List<IResultObject> assignedSchedules = deployment.GetArrayItems("AssignedSchedule");
 
 
-                    foreach (IResultObject io in liObj)
+                    foreach (IResultObject io in assignedSchedules)
                     {
                         DeploymentSchedule.Schedule ds = null;
                         if (io.ObjectClass == "SMS_ST_NonRecurring")
@@ -474,7 +470,7 @@ namespace GarneRel.ConfigMgr
                         // so it matches what ChangeDeploymentAssignment later compares against.
                         ds.tokenString = DeploymentSchedule.Schedule.GetTokenAsString(io, c.WqlConnection);
                         listSchedules.Add(ds);
-                    } // foreach (IResultObject io in liObj)
+                    } // foreach (IResultObject io in assignedSchedules)
                 }
                 catch (Exception)
                 {

@@ -31,7 +31,7 @@ namespace GarneRel.ConfigMgr
         {
             // A null value is sent as an empty string, so a null argument matches rows holding ''
             // and never rows holding NULL. A string value makes the parameter NVarChar.
-            return new SqlParameter(name, (object)value ?? string.Empty);
+            return new SqlParameter(name, value ?? string.Empty);
         }
 
         private static string EscapeLiteral(string value)
@@ -1407,8 +1407,7 @@ namespace GarneRel.ConfigMgr
             DataTable dt = SqlHelper.ExecuteDataTable(sql, CreateParameter("@ComputerName", computerName));
             if (dt.Rows.Count > 0)
             {
-                int resourceid = int.Parse(dt.Rows[0]["ResourceID"].ToString());
-                return resourceid;
+                return int.Parse(dt.Rows[0]["ResourceID"].ToString());
             }
             else
             {
@@ -2254,7 +2253,7 @@ namespace GarneRel.ConfigMgr
         /// 
         public static DataTable GetUsersByComputer(string searchString, bool includeServers)
         {
-            string tempSQL; string tempSQL2;
+            string tempSQL; string sql;
             List<SqlParameter> parameters = new List<SqlParameter>();
             // The text is split at the first backslash, so "CORP\PC01" searches domain CORP and
             // names containing PC01.
@@ -2272,12 +2271,12 @@ namespace GarneRel.ConfigMgr
                 parameters.Add(CreateParameter("@SearchString", searchString));
             }
 
-            tempSQL2 = "SELECT Sys.ResourceID, LOWER(Sys.Name0) AS Name, LOWER(Sys.Domain0) AS Domain, LOWER(Network.SystemConsoleUser0) AS LogonName, ISNULL(Network.LastConsoleUse0, Network.TimeStamp) AS LastLogon, WorkStation.TimeStamp AS LastHWInventory, Sys.SystemRole0 AS OSRole FROM v_GS_System AS Sys WITH (NOLOCK) INNER JOIN v_R_System AS Res WITH (NOLOCK) ON Res.ResourceID = Sys.ResourceID INNER JOIN v_GS_WORKSTATION_STATUS AS WorkStation WITH (NOLOCK) ON WorkStation.ResourceID = Sys.ResourceID INNER JOIN v_GS_SYSTEM_CONSOLE_USER AS Network WITH (NOLOCK) ON Network.ResourceID = Sys.ResourceID WHERE (Res.Client0 = 1) AND (Res.Obsolete0 = 0) AND " + tempSQL + " AND (Network.SystemConsoleUser0 not LIKE 'NT AUTHORITY\\%')";
+            sql = "SELECT Sys.ResourceID, LOWER(Sys.Name0) AS Name, LOWER(Sys.Domain0) AS Domain, LOWER(Network.SystemConsoleUser0) AS LogonName, ISNULL(Network.LastConsoleUse0, Network.TimeStamp) AS LastLogon, WorkStation.TimeStamp AS LastHWInventory, Sys.SystemRole0 AS OSRole FROM v_GS_System AS Sys WITH (NOLOCK) INNER JOIN v_R_System AS Res WITH (NOLOCK) ON Res.ResourceID = Sys.ResourceID INNER JOIN v_GS_WORKSTATION_STATUS AS WorkStation WITH (NOLOCK) ON WorkStation.ResourceID = Sys.ResourceID INNER JOIN v_GS_SYSTEM_CONSOLE_USER AS Network WITH (NOLOCK) ON Network.ResourceID = Sys.ResourceID WHERE (Res.Client0 = 1) AND (Res.Obsolete0 = 0) AND " + tempSQL + " AND (Network.SystemConsoleUser0 not LIKE 'NT AUTHORITY\\%')";
             if (!includeServers)
-                tempSQL2 += " AND (Sys.SystemRole0 = 'Workstation')";
+                sql += " AND (Sys.SystemRole0 = 'Workstation')";
 
-            tempSQL2 += " ORDER BY LastLogon DESC";
-            return SqlHelper.ExecuteDataTable(tempSQL2, parameters.ToArray());
+            sql += " ORDER BY LastLogon DESC";
+            return SqlHelper.ExecuteDataTable(sql, parameters.ToArray());
         }
 
         /// <summary>
@@ -2704,8 +2703,7 @@ namespace GarneRel.ConfigMgr
             string sql = "SELECT distinct SMS_Assigned_Sites0 As SiteCodes FROM v_RA_System_SMSAssignedSites WITH (NOLOCK) WHERE ResourceID = {0}";
 
             sql = string.Format(sql, resourceId.ToString());
-            DataTable dt = SqlHelper.ExecuteDataTable(sql);
-            return dt;
+            return SqlHelper.ExecuteDataTable(sql);
         }
 
         /// <summary>
