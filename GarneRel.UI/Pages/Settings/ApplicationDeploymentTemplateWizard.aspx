@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="ApplicationDeploymentTemplateWizard.ascx.cs" Inherits="GarneRel.UI.Pages.Settings.ApplicationDeploymentTemplateWizard" MasterPageFile="~/Dialog.Master" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="ApplicationDeploymentTemplateWizard.aspx.cs" Inherits="GarneRel.UI.Pages.Settings.ApplicationDeploymentTemplateWizard" MasterPageFile="~/Dialog.Master" %>
 <asp:Content ID="ContentMain" ContentPlaceHolderID="Content" runat="server">
     <telerik:RadScriptBlock ID="RadScriptBlock1" runat="server" />
     <telerik:RadAjaxLoadingPanel ID="RadAjaLoadingPanelAppDeploymentWizard" runat="server" />

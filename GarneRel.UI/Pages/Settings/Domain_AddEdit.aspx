@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="Domain_AddEdit.ascx.cs" Inherits="GarneRel.UI.Pages.Settings.Domain_AddEdit" MasterPageFile="~/Page.Master" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="Domain_AddEdit.aspx.cs" Inherits="GarneRel.UI.Pages.Settings.Domain_AddEdit" MasterPageFile="~/Page.Master" %>
 <asp:Content ID="ContentMain" ContentPlaceHolderID="Content" runat="server">
     <table>
         <tr><td>Domain name (FQDN)</td><td><telerik:RadTextBox ID="RadTextBoxDomainName" runat="server" Width="250px" /></td></tr>

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="Folder_AddEdit.ascx.cs" Inherits="GarneRel.UI.Pages.Settings.Folder_AddEdit" MasterPageFile="~/Dialog.Master" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="Folder_AddEdit.aspx.cs" Inherits="GarneRel.UI.Pages.Settings.Folder_AddEdit" MasterPageFile="~/Dialog.Master" %>
 <asp:Content ID="ContentMain" ContentPlaceHolderID="Content" runat="server">
     <table>
         <tr><td>Language</td><td><asp:TextBox ID="TextBoxLanguage" runat="server" Width="250px" /></td></tr>

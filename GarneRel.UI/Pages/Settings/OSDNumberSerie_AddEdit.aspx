@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="OSDNumberSerie_AddEdit.ascx.cs" Inherits="GarneRel.UI.Pages.Settings.OSDNumberSerie_AddEdit" MasterPageFile="~/Dialog.Master" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="OSDNumberSerie_AddEdit.aspx.cs" Inherits="GarneRel.UI.Pages.Settings.OSDNumberSerie_AddEdit" MasterPageFile="~/Dialog.Master" %>
 <asp:Content ID="ContentMain" ContentPlaceHolderID="Content" runat="server">
     <table>
         <tr><td>Name</td><td><telerik:RadTextBox ID="RadTextBoxName" runat="server" Width="250px" /></td></tr>

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="PackageDeploymentTemplateWizard.ascx.cs" Inherits="GarneRel.UI.Pages.Settings.PackageDeploymentTemplateWizard" MasterPageFile="~/Dialog.Master" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="PackageDeploymentTemplateWizard.aspx.cs" Inherits="GarneRel.UI.Pages.Settings.PackageDeploymentTemplateWizard" MasterPageFile="~/Dialog.Master" %>
 <asp:Content ID="ContentMain" ContentPlaceHolderID="Content" runat="server">
     <telerik:RadScriptBlock ID="RadScriptBlock1" runat="server" />
     <telerik:RadAjaxLoadingPanel ID="RadAjaLoadingPanelAppDeploymentWizard" runat="server" />

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="SecurityAreas.cs" Inherits="GarneRel.UI.Pages.Settings.SecurityAreas" MasterPageFile="~/Dialog.Master" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="SecurityAreas.aspx.cs" Inherits="GarneRel.UI.Pages.Settings.SecurityAreas" MasterPageFile="~/Dialog.Master" %>
 <asp:Content ID="ContentMain" ContentPlaceHolderID="Content" runat="server">
     <asp:HiddenField ID="HiddenFieldSecurityGroupID" runat="server" />
     <telerik:RadSplitter ID="RadSplitterSecView" runat="server" Orientation="Horizontal">
