@@ -108,18 +108,18 @@ namespace GarneRel.UI.Pages.Settings
 
             // Split the domain by the dot and construct a new domain string based on DC=divisions
 
-            string[] tmpDomain = domain.Split('.');
+            string[] domainParts = domain.Split('.');
             string dn = "";
 
-            foreach (string tmpdom in tmpDomain)
+            foreach (string domainPart in domainParts)
             {
                 if (dn == "")
                 {
-                    dn = "DC=" + tmpdom;
+                    dn = "DC=" + domainPart;
                 }
                 else
                 {
-                    dn = dn + ",DC=" + tmpdom;
+                    dn = dn + ",DC=" + domainPart;
                 }
             }
 

@@ -277,14 +277,14 @@ namespace GarneRel.UI.Pages.Settings
         {
             appReqList = (List<ApplicationRequirement>)ViewState["Requirements"];
 
-            var request = new ApplicationRequirement();
+            var requirement = new ApplicationRequirement();
             // A new GUID per row is the key the grid's remove command uses, because two rows may
             // otherwise be identical.
-            request.UniqueID = Guid.NewGuid().ToString();
-            request.CI_ID = RadComboBoxReqConditions.SelectedValue;
-            request.Category = RadComboBoxReqCategories.Text;
-            request.RequirementType = RadComboBoxReqConditions.Text;
-            request.Operator = RadComboBoxReqOperators.Text;
+            requirement.UniqueID = Guid.NewGuid().ToString();
+            requirement.CI_ID = RadComboBoxReqConditions.SelectedValue;
+            requirement.Category = RadComboBoxReqCategories.Text;
+            requirement.RequirementType = RadComboBoxReqConditions.Text;
+            requirement.Operator = RadComboBoxReqOperators.Text;
 
             switch (RadComboBoxReqConditions.Text)
             {
@@ -292,31 +292,31 @@ namespace GarneRel.UI.Pages.Settings
                     // The entry is in MB and the stored value is in bytes, for example 512 →
                     // 536,870,912. It is multiplied as a long, so 4096 and more are stored whole.
                     // Text that is not an integer throws FormatException.
-                    request.Value = (long.Parse(RadTextBoxReqSingleValue.Text) * 1024 * 1024).ToString();
-                    request.DisplayValue = RadTextBoxReqSingleValue.Text + " MB";
+                    requirement.Value = (long.Parse(RadTextBoxReqSingleValue.Text) * 1024 * 1024).ToString();
+                    requirement.DisplayValue = RadTextBoxReqSingleValue.Text + " MB";
                     break;
                 case "CPU speed":
                     // The same ×1,048,576 scaling is applied here and reversed in
                     // LoadRequirements, so a value entered as 2000 shows again as 2000 MHz.
-                    request.Value = (long.Parse(RadTextBoxReqSingleValue.Text) * 1024 * 1024).ToString();
-                    request.DisplayValue = RadTextBoxReqSingleValue.Text + " MHz";
+                    requirement.Value = (long.Parse(RadTextBoxReqSingleValue.Text) * 1024 * 1024).ToString();
+                    requirement.DisplayValue = RadTextBoxReqSingleValue.Text + " MHz";
                     break;
                 case "Disk space":
-                    request.Value = (long.Parse(RadTextBoxReqSingleValue.Text) * 1024 * 1024).ToString();
-                    request.DisplayValue = RadTextBoxReqSingleValue.Text + " MB";
+                    requirement.Value = (long.Parse(RadTextBoxReqSingleValue.Text) * 1024 * 1024).ToString();
+                    requirement.DisplayValue = RadTextBoxReqSingleValue.Text + " MB";
                     break;
                 default:
-                    if (request.RequirementType == "Operating system")
+                    if (requirement.RequirementType == "Operating system")
                     {
                         // For the operating system the value is a List<string> of unique IDs, not
                         // a string. Value is typed object to hold either form.
-                        request.Value = GetListOfOperatingSystems();
-                        request.DisplayValue = RadDropDownTreeReqValues.SelectedText;
+                        requirement.Value = GetListOfOperatingSystems();
+                        requirement.DisplayValue = RadDropDownTreeReqValues.SelectedText;
                     }
                     else
                     {
-                        request.Value = RadTextBoxReqSingleValue.Text;
-                        request.DisplayValue = RadTextBoxReqSingleValue.Text;
+                        requirement.Value = RadTextBoxReqSingleValue.Text;
+                        requirement.DisplayValue = RadTextBoxReqSingleValue.Text;
                     }
                     break;
             }
@@ -324,7 +324,7 @@ namespace GarneRel.UI.Pages.Settings
             // ViewState holds no list until the first requirement is added or loaded.
             if (appReqList == null) appReqList = new List<ApplicationRequirement>();
 
-            appReqList.Add(request);
+            appReqList.Add(requirement);
 
             ViewState["Requirements"] = appReqList;
             // Kept in both places: the grid and Save read ViewState, while the remove command
@@ -347,29 +347,29 @@ namespace GarneRel.UI.Pages.Settings
 
                 foreach (var ReqPairItem in reqPairs)
                 {
-                    var request = new ApplicationRequirement();
-                    request.UniqueID = Guid.NewGuid().ToString();
-                    request.CI_ID = ReqPairItem.RequirementItem.CI_ID;
-                    request.Category = ReqPairItem.RequirementItem.Category;
-                    request.RequirementType = ReqPairItem.RequirementItem.Name;
-                    request.Operator = ReqPairItem.OperatorType;
+                    var requirement = new ApplicationRequirement();
+                    requirement.UniqueID = Guid.NewGuid().ToString();
+                    requirement.CI_ID = ReqPairItem.RequirementItem.CI_ID;
+                    requirement.Category = ReqPairItem.RequirementItem.Category;
+                    requirement.RequirementType = ReqPairItem.RequirementItem.Name;
+                    requirement.Operator = ReqPairItem.OperatorType;
 
                     switch (ReqPairItem.RequirementItem.Name)
                     {
                         case "Total physical memory":
                         case "Disk space":
-                            request.Value = ((object)ReqPairItem.RequirementItem.Value).ToString();
+                            requirement.Value = ReqPairItem.RequirementItem.Value.ToString();
                             // Reverses the byte scaling with integer division, which truncates.
                             // For example, 536,870,912 / 1024 / 1024 = 512. The stored value must
                             // parse as a long.
-                            request.DisplayValue = (long.Parse(((object)ReqPairItem.RequirementItem.Value).ToString()) / 1024 / 1024).ToString() + " MB";
+                            requirement.DisplayValue = (long.Parse(ReqPairItem.RequirementItem.Value.ToString()) / 1024 / 1024).ToString() + " MB";
                             break;
                         case "CPU speed":
-                            request.Value = ((object)ReqPairItem.RequirementItem.Value).ToString();
-                            request.DisplayValue = (long.Parse(((object)ReqPairItem.RequirementItem.Value).ToString()) / 1024 / 1024).ToString() + " MHz";
+                            requirement.Value = ReqPairItem.RequirementItem.Value.ToString();
+                            requirement.DisplayValue = (long.Parse(ReqPairItem.RequirementItem.Value.ToString()) / 1024 / 1024).ToString() + " MHz";
                             break;
                         default:
-                            if (request.RequirementType == "Operating system")
+                            if (requirement.RequirementType == "Operating system")
                             {
                                 var results = Query.GetGlobalConditionOSTypeList().AsEnumerable();
                                 var displayValues = new List<string>();
@@ -377,9 +377,9 @@ namespace GarneRel.UI.Pages.Settings
                                 // A stored OS value is either a List<string> of IDs or a single
                                 // ID. IDs with no matching row are left out of the display text,
                                 // but the value keeps them.
-                                if (((object)ReqPairItem.RequirementItem.Value).GetType() == typeof(List<string>))
+                                if (ReqPairItem.RequirementItem.Value.GetType() == typeof(List<string>))
                                 {
-                                    foreach (var value in (List<string>)((object)ReqPairItem.RequirementItem.Value))
+                                    foreach (var value in (List<string>)ReqPairItem.RequirementItem.Value)
                                     {
                                         var item = results.FirstOrDefault(x => x.Field<string>("CI_UniqueID") == value);
                                         if (item != null) displayValues.Add(item.Field<string>("DisplayName"));
@@ -387,24 +387,24 @@ namespace GarneRel.UI.Pages.Settings
                                 }
                                 else
                                 {
-                                    var item = results.FirstOrDefault(x => x.Field<string>("CI_UniqueID") == ((object)ReqPairItem.RequirementItem.Value).ToString());
+                                    var item = results.FirstOrDefault(x => x.Field<string>("CI_UniqueID") == ReqPairItem.RequirementItem.Value.ToString());
                                     if (item != null) displayValues.Add(item.Field<string>("DisplayName"));
                                 }
 
                                 // The original object is kept so that a list value stays a list
                                 // when it is saved again.
-                                request.Value = ReqPairItem.RequirementItem.Value;
-                                request.DisplayValue = string.Join(";", displayValues);
+                                requirement.Value = ReqPairItem.RequirementItem.Value;
+                                requirement.DisplayValue = string.Join(";", displayValues);
                             }
                             else
                             {
-                                request.Value = ((object)ReqPairItem.RequirementItem.Value).ToString();
-                                request.DisplayValue = ((object)ReqPairItem.RequirementItem.Value).ToString();
+                                requirement.Value = ReqPairItem.RequirementItem.Value.ToString();
+                                requirement.DisplayValue = ReqPairItem.RequirementItem.Value.ToString();
                             }
                             break;
                     }
 
-                    appReqList.Add(request);
+                    appReqList.Add(requirement);
                 }
 
                 RadGridReq.DataSource = null;

@@ -59,8 +59,7 @@ namespace GarneRel.UI.Pages.Settings
                     case "delete":
 
                         {
-                            GridEditableItem selectedItem = item;
-                            string key = selectedItem["Key"].Text;
+                            string key = item["Key"].Text;
 
                             Caching.Remove(key);
                             RadGridDefault.Rebind();
@@ -80,10 +79,10 @@ namespace GarneRel.UI.Pages.Settings
             Caching.Clear();
 
             // Remove all runtime caches
-            System.Collections.IDictionaryEnumerator enumerator = System.Web.HttpRuntime.Cache.GetEnumerator();
-            while (enumerator.MoveNext())
+            System.Collections.IDictionaryEnumerator runtimeCacheEntries = System.Web.HttpRuntime.Cache.GetEnumerator();
+            while (runtimeCacheEntries.MoveNext())
             {
-                string key = enumerator.Key.ToString();
+                string key = runtimeCacheEntries.Key.ToString();
                 if (key.Contains(":"))
                     System.Web.HttpRuntime.Cache.Remove(key);
             }
@@ -109,15 +108,15 @@ namespace GarneRel.UI.Pages.Settings
             dataTable.Columns.Add("Value", typeof(string));
             dataTable.Columns.Add("Type", typeof(string));
 
-            System.Collections.IDictionaryEnumerator enumerator = System.Web.HttpRuntime.Cache.GetEnumerator();
-            while (enumerator.MoveNext())
+            System.Collections.IDictionaryEnumerator runtimeCacheEntries = System.Web.HttpRuntime.Cache.GetEnumerator();
+            while (runtimeCacheEntries.MoveNext())
             {
-                string key = enumerator.Key.ToString();
+                string key = runtimeCacheEntries.Key.ToString();
                 if (key.Contains(":"))
                 {
                     DataRow dr = dataTable.NewRow();
                     dr["Key"] = key;
-                    dr["Value"] = enumerator.Value.GetType().ToString();
+                    dr["Value"] = runtimeCacheEntries.Value.GetType().ToString();
                     dr["Type"] = "RuntimeCache";
 
                     dataTable.Rows.Add(dr);

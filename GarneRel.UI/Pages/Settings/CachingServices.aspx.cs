@@ -13,11 +13,11 @@ namespace GarneRel.UI.Pages.Settings
             // state to keep its rows.
             if (!Page.IsPostBack)
             {
-                IList<Core.DAL.HostingService> hsl = new List<Core.DAL.HostingService>();
+                IList<Core.DAL.HostingService> hostingServices = new List<Core.DAL.HostingService>();
                 
-                hsl = Core.DAL.HostingService.GetHostingServices("SELECT * FROM HostingService");
+                hostingServices = Core.DAL.HostingService.GetHostingServices("SELECT * FROM HostingService");
 
-                ServicesGrid.DataSource = hsl;
+                ServicesGrid.DataSource = hostingServices;
                 Session["Category"] = "Settings";
             }
             else

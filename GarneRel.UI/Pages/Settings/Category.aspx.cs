@@ -44,10 +44,10 @@ namespace GarneRel.UI.Pages.Settings
                 case ("edit"):
                     e.Canceled = true;
 					VisibleDuringInit = true;
-                    gui.OpenRadWindow("/pages/settings/Category_AddEdit.aspx?ID=" + ((GridEditableItem)item)["ID"].Text, 500, 270, "Edit Category", true, "OnClientClose", this.Page);
+                    gui.OpenRadWindow("/pages/settings/Category_AddEdit.aspx?ID=" + item["ID"].Text, 500, 270, "Edit Category", true, "OnClientClose", this.Page);
                     break;
                 case ("delete"):
-                    int catId = int.Parse(((GridEditableItem)item)["ID"].Text);
+                    int catId = int.Parse(item["ID"].Text);
                     GarneRel.Core.DAL.Category.GetItem(catId).Delete();
                     gui.ShowNotification("The Category has been deleted!", RadAlertIconType.Information, this.Page);
                     RadGridDefault.Rebind();
@@ -60,10 +60,10 @@ namespace GarneRel.UI.Pages.Settings
             if (e.Item is GridDataItem)
             {
                 GridDataItem item = e.Item as GridDataItem;
-                int itemID = int.Parse(((GridEditableItem)item)["ID"].Text);
+                int itemID = int.Parse(item["ID"].Text);
 				// Takes the first control of the ImportDefault cell and casts it to CheckBox; the
 				// cast throws if that control is another type.
-				System.Web.UI.WebControls.CheckBox chk = (System.Web.UI.WebControls.CheckBox)((GridEditableItem)item)["ImportDefault"].Controls[0];
+				System.Web.UI.WebControls.CheckBox chk = (System.Web.UI.WebControls.CheckBox)item["ImportDefault"].Controls[0];
 				if (chk != null) chk.Checked = GarneRel.Core.Settings.DefaultImportCategories.Contains(itemID);
             }
 		}

@@ -145,28 +145,28 @@ namespace GarneRel.UI.Pages.Settings
                                 classId = Library.GetSystemClassID("deviceview");
                                 break;
                         }
-                        string link = string.Format("/Dialogs/Permissions.aspx?type={0}&id={1}&key={2}", "I", classId, ((GridEditableItem)selectedItem)["ID"].Text);
+                        string link = string.Format("/Dialogs/Permissions.aspx?type={0}&id={1}&key={2}", "I", classId, selectedItem["ID"].Text);
                         gui.OpenRadWindow(link, 500, 400, "Permissions", true, this.Page);
                         break;
                     case "edit":
                         switch (viewType)
                         {
                             case "Computer View":
-                                gui.OpenRadWindow("/pages/Settings/ComputerView_AddEdit.aspx?ID=" + ((GridEditableItem)selectedItem)["ID"].Text, 1100, 550, "Edit Computer View", true, WindowBehaviors.Move | WindowBehaviors.Close | WindowBehaviors.Resize, false, "OnClientClose", this.Page);
+                                gui.OpenRadWindow("/pages/Settings/ComputerView_AddEdit.aspx?ID=" + selectedItem["ID"].Text, 1100, 550, "Edit Computer View", true, WindowBehaviors.Move | WindowBehaviors.Close | WindowBehaviors.Resize, false, "OnClientClose", this.Page);
                                 break;
                             case "Software View":
-                                gui.OpenRadWindow("/pages/Settings/SoftwareView_AddEdit.aspx?ID=" + ((GridEditableItem)selectedItem)["ID"].Text, 1100, 550, "Edit Software View", true, WindowBehaviors.Move | WindowBehaviors.Close | WindowBehaviors.Resize, false, "OnClientClose", this.Page);
+                                gui.OpenRadWindow("/pages/Settings/SoftwareView_AddEdit.aspx?ID=" + selectedItem["ID"].Text, 1100, 550, "Edit Software View", true, WindowBehaviors.Move | WindowBehaviors.Close | WindowBehaviors.Resize, false, "OnClientClose", this.Page);
                                 break;
                             case "User View":
-                                gui.OpenRadWindow("/pages/Settings/UserView_AddEdit.aspx?ID=" + ((GridEditableItem)selectedItem)["ID"].Text, 1100, 550, "Edit User View", true, WindowBehaviors.Move | WindowBehaviors.Close | WindowBehaviors.Resize, false, "OnClientClose", this.Page);
+                                gui.OpenRadWindow("/pages/Settings/UserView_AddEdit.aspx?ID=" + selectedItem["ID"].Text, 1100, 550, "Edit User View", true, WindowBehaviors.Move | WindowBehaviors.Close | WindowBehaviors.Resize, false, "OnClientClose", this.Page);
                                 break;
                             case "Device View":
-                                gui.OpenRadWindow("/pages/Settings/DeviceView_AddEdit.aspx?ID=" + ((GridEditableItem)selectedItem)["ID"].Text, 1100, 550, "Edit Device View", true, WindowBehaviors.Move | WindowBehaviors.Close | WindowBehaviors.Resize, false, "OnClientClose", this.Page);
+                                gui.OpenRadWindow("/pages/Settings/DeviceView_AddEdit.aspx?ID=" + selectedItem["ID"].Text, 1100, 550, "Edit Device View", true, WindowBehaviors.Move | WindowBehaviors.Close | WindowBehaviors.Resize, false, "OnClientClose", this.Page);
                                 break;
                         }
                         break;
                     case "delete":
-                        int id = int.Parse(((GridEditableItem)selectedItem)["ID"].Text);
+                        int id = int.Parse(selectedItem["ID"].Text);
 
                         switch (viewType)
                         {
@@ -250,7 +250,7 @@ namespace GarneRel.UI.Pages.Settings
             GridDataItem item = e.Item as GridDataItem;
             if (item != null)
             {
-                string type = ((GridEditableItem)item)["Type"].Text;
+                string type = item["Type"].Text;
 
                 switch (e.CommandName.ToLower())
                 {

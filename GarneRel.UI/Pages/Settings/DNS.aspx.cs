@@ -65,10 +65,10 @@ namespace GarneRel.UI.Pages.Settings
                 switch (menuValue)
                 {
                     case "edit":
-                        gui.OpenRadWindow("/pages/settings/DNS_AddEdit.aspx?ID=" + ((GridEditableItem)item)["ID"].Text, 570, 360, "Edit DNS Server", true, "OnClientClose", Page);
+                        gui.OpenRadWindow("/pages/settings/DNS_AddEdit.aspx?ID=" + item["ID"].Text, 570, 360, "Edit DNS Server", true, "OnClientClose", Page);
                         break;
                     case "delete":
-                        DNSItem dns = GarneRel.Core.DAL.DNS.GetItem((((GridEditableItem)item)["ServerName"].Text));
+                        DNSItem dns = GarneRel.Core.DAL.DNS.GetItem(item["ServerName"].Text);
                         if (dns != null)
                         {
                             dns.Delete();
@@ -99,7 +99,7 @@ namespace GarneRel.UI.Pages.Settings
             if (e.Item is GridDataItem)
             {
                 GridDataItem dataItem = e.Item as GridDataItem;
-                itemID = int.Parse(((GridEditableItem)dataItem)["ID"].Text);
+                itemID = int.Parse(dataItem["ID"].Text);
             }
 
             switch (e.CommandName.ToLower())

@@ -164,8 +164,8 @@ namespace GarneRel.UI.Pages.Settings
             {
                 case "filter":
                     RadFilterQueryBuilder.FireApplyCommand();
-                    string filterExpression1 = RadFilterQueryBuilder.SaveSettings();
-                    if (filterExpression1.Length > 7168) gui.ShowNotification("The specificed filter is too extensive to fit the database table.", GUI.RadAlertIconType.Error, Page);
+                    string filterExpression = RadFilterQueryBuilder.SaveSettings();
+                    if (filterExpression.Length > 7168) gui.ShowNotification("The specificed filter is too extensive to fit the database table.", GUI.RadAlertIconType.Error, Page);
                     break;
             }
         }

@@ -49,34 +49,34 @@ namespace GarneRel.UI.Pages.Settings
             int siteGroupSystemClassId = Library.GetSystemClassID("distribution");
 
             if (dataItem != null) {
-                string tempPage = null;
+                string permissionsUrl = null;
                 
                 switch (menuValue)
                 {
                     case "permissions":
                         // Permissions are keyed by the system class id of "distribution" and the
                         // scope's ID.
-                        tempPage = string.Format("/Dialogs/Permissions.aspx?type={0}&id={1}&key={2}", "I", siteGroupSystemClassId.ToString(), id.ToString());
-                        this.gui.OpenRadWindow(tempPage, 500, 400, "Permissions", true, Page);
+                        permissionsUrl = string.Format("/Dialogs/Permissions.aspx?type={0}&id={1}&key={2}", "I", siteGroupSystemClassId.ToString(), id.ToString());
+                        this.gui.OpenRadWindow(permissionsUrl, 500, 400, "Permissions", true, Page);
                     break;
                     
                     case "edit":
-                        string temp = string.Empty;
+                        string editPage = string.Empty;
                         // ResourceType "4" opens the user editor. "5" and any other value open the
                         // computer editor.
                         switch (dataItem["ResourceType"].Text)
                         {
                             case "5":
-                                temp = "/pages/Settings/DistributionScope_AddEdit.aspx";
+                                editPage = "/pages/Settings/DistributionScope_AddEdit.aspx";
                                 break;
                             case "4":
-                                temp = "/pages/Settings/DistributionScopeUser_AddEdit.aspx";
+                                editPage = "/pages/Settings/DistributionScopeUser_AddEdit.aspx";
                                 break;
                             default:
-                                temp = "/pages/Settings/DistributionScope_AddEdit.aspx";
+                                editPage = "/pages/Settings/DistributionScope_AddEdit.aspx";
                                 break;
                         }
-                        this.gui.OpenRadWindow(temp + "?ID=" + dataItem["ID"].Text + "&action=edit", 1090, 600, "Edit Deployment Scope", true, WindowBehaviors.Resize | WindowBehaviors.Move | WindowBehaviors.Close, false, "OnClientClose", Page);
+                        this.gui.OpenRadWindow(editPage + "?ID=" + dataItem["ID"].Text + "&action=edit", 1090, 600, "Edit Deployment Scope", true, WindowBehaviors.Resize | WindowBehaviors.Move | WindowBehaviors.Close, false, "OnClientClose", Page);
                         
                         break;
                         

@@ -158,9 +158,9 @@ namespace GarneRel.UI.Pages.Settings
             }
             else
             {
-                Int32 itemNameExists = Core.DAL.DistributionScope.GetItemID(name, 4);
+                Int32 existingId = Core.DAL.DistributionScope.GetItemID(name, (int)PortalResourceType.TargetUsers);
 
-                if (itemNameExists != 0 && itemNameExists != itemId)
+                if (existingId != 0 && existingId != itemId)
                 {
                     errStr += "Deployment Scope with same name already exists!\n";
                 }
@@ -176,13 +176,13 @@ namespace GarneRel.UI.Pages.Settings
             if (item == null)
             {
                 if (RadComboBoxType.SelectedValue == "collection")
-                    item = Core.DAL.DistributionScope.AddNew(name, collectionID, 4);
+                    item = Core.DAL.DistributionScope.AddNew(name, collectionID, (int)PortalResourceType.TargetUsers);
                 else
                 {
                     String filter = RadFilter1.SaveSettings();
 
                     if (filter.Length < 7168)
-                        item = Core.DAL.DistributionScope.AddNew(name, collectionID, filter, 4);
+                        item = Core.DAL.DistributionScope.AddNew(name, collectionID, filter, (int)PortalResourceType.TargetUsers);
                     else
                     {
                         gui.ShowNotification("The specificed filter is too big to fit the database table. Please split your filter into two filters.", RadAlertIconType.Error, Page);

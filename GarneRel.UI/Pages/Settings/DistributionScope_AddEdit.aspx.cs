@@ -272,7 +272,7 @@ namespace GarneRel.UI.Pages.Settings
                 // A name match with the same id as this scope is the scope itself being renamed or
                 // re-saved, so it is not reported as a duplicate. GetItemID returns 0 when no
                 // scope has the name.
-                int iID = DAL.DistributionScope.GetItemID(name, 5);
+                int iID = DAL.DistributionScope.GetItemID(name, (int)Core.PortalResourceType.TargetComputers);
                 if (iID != 0)
                 {
                     if (iID != itemId)
@@ -293,7 +293,7 @@ namespace GarneRel.UI.Pages.Settings
                 if (item == null)
                 {
                     if (RadComboBoxType.SelectedValue == "collection")
-                        item = DAL.DistributionScope.AddNew(name, collectionID, 5);
+                        item = DAL.DistributionScope.AddNew(name, collectionID, (int)Core.PortalResourceType.TargetComputers);
                     else
                     {
                         string filter = RadFilter_v3.SaveSettings();
@@ -301,7 +301,7 @@ namespace GarneRel.UI.Pages.Settings
                         // anything is written. The preview and toolbar checks warn only when the
                         // length is above 7168.
                         if (filter.Length < 7168)
-                            item = DAL.DistributionScope.AddNew(name, collectionID, filter, 5);
+                            item = DAL.DistributionScope.AddNew(name, collectionID, filter, (int)Core.PortalResourceType.TargetComputers);
                         else
                         {
                             gui.ShowNotification("The specificed filter is too big to fit the database table. Please split your filter into two filters.", Core.GUI.RadAlertIconType.Warning, Page);
@@ -413,7 +413,7 @@ namespace GarneRel.UI.Pages.Settings
                             // ResourceID is used, so each collection row adds at most one item.
                             if (row["ResourceID"] != null)
                             {
-                                bool notYetFound = false;
+                                bool found = false;
 
                                 pos = 20;
                                 foreach (DAL.ComputerItem c in cmComputers)
@@ -423,13 +423,13 @@ namespace GarneRel.UI.Pages.Settings
                                         if (c.ResourceID == row["ResourceID"].ToString())
                                         {
                                             comps.Add(c);
-                                            notYetFound = true;
+                                            found = true;
                                             break;
                                         }
                                     }
                                 }
 
-                                if (!notYetFound)
+                                if (!found)
                                 {
                                     pos = 21;
                                     counter = counter + 1;

@@ -150,17 +150,17 @@ namespace GarneRel.UI.Pages.Settings
 
             try
             {
-                var f = GarneRel.Core.DAL.Domain.GetItem(itemId);
+                var domain = GarneRel.Core.DAL.Domain.GetItem(itemId);
                 // A null result means this is a create, so the record is added first and then
                 // given the remaining fields.
-                if (f == null) f = GarneRel.Core.DAL.Domain.AddNew(domainName, netbiosDomainName);
+                if (domain == null) domain = GarneRel.Core.DAL.Domain.AddNew(domainName, netbiosDomainName);
 
-                f.Name = domainName;
-                f.NetBiosName = netbiosDomainName;
-                f.UserName = admin;
+                domain.Name = domainName;
+                domain.NetBiosName = netbiosDomainName;
+                domain.UserName = admin;
                 // An empty password never overwrites the stored one.
-                if (!string.IsNullOrEmpty(pass)) f.UserPwd = pass;
-                f.Save();
+                if (!string.IsNullOrEmpty(pass)) domain.UserPwd = pass;
+                domain.Save();
 
                 //Update domains collection in App variable.
                 HttpContext.Current.Application.Lock();
@@ -285,11 +285,11 @@ namespace GarneRel.UI.Pages.Settings
             try
             {
                 //Check if there are any sitesystems with added domain, but no set useraccessto that domain.
-                var notdomains = GetSiteServersWithNoAccess();
+                var serversWithNoAccess = GetSiteServersWithNoAccess();
                 string hits = "";
-                foreach (var domain in notdomains)
+                foreach (var server in serversWithNoAccess)
                 {
-                    hits += domain + "</br>";
+                    hits += server + "</br>";
                 }
                 if (hits != "")
                 {

@@ -137,12 +137,12 @@ namespace GarneRel.UI.Pages.Settings
                                 || (GlobalSettings.UserOSDNumberSerie().ContainsKey(id) && GlobalSettings.UserOSDNumberSerie()[id][3] == 1)))
                                 return;
 
-                            GarneRel.Core.DAL.OSDNumberSerie numberseries = GarneRel.Core.DAL.OSDNumberSeries.GetItem(id);
-                            if (numberseries == null)
+                            GarneRel.Core.DAL.OSDNumberSerie numberSerie = GarneRel.Core.DAL.OSDNumberSeries.GetItem(id);
+                            if (numberSerie == null)
                                 return;
 
-                            name = numberseries.Name;
-                            numberseries.Delete();
+                            name = numberSerie.Name;
+                            numberSerie.Delete();
 
                             gui.ShowNotification("The number sequence '" + name + "' has been deleted!", Core.GUI.RadAlertIconType.Information, Page);
 
@@ -161,44 +161,43 @@ namespace GarneRel.UI.Pages.Settings
 
             GarneRel.Core.NameGenerator nameGenerator = new GarneRel.Core.NameGenerator();
 
-            IList<OSDTemplateItem> ts = GarneRel.Core.DAL.OSDTemplate.GetAll();
-            foreach (OSDTemplateItem t in ts)
+            foreach (OSDTemplateItem t in GarneRel.Core.DAL.OSDTemplate.GetAll())
             {
-                GarneRel.Core.DAL.OSDNumberSerie numberseries = GarneRel.Core.DAL.OSDNumberSeries.GetItem(t.NumberSerieID);
-                if (numberseries != null)
+                GarneRel.Core.DAL.OSDNumberSerie templateSerie = GarneRel.Core.DAL.OSDNumberSeries.GetItem(t.NumberSerieID);
+                if (templateSerie != null)
                 {
-                    int currenctVal = numberseries.EndNumber - numberseries.StartNumber;
-                    if (numberseries.EndNumber > numberseries.StartNumber)
+                    int currentNumber = templateSerie.EndNumber - templateSerie.StartNumber;
+                    if (templateSerie.EndNumber > templateSerie.StartNumber)
                     {
 
                         if (!nameGenerator.IsFirstComputerNameExistByTemplate(t.Id))
                         {
-                            ++currenctVal;
+                            ++currentNumber;
                         }
                     }
 
-                    TempOSDNumberSeriesModel existe = numberSeries.Where(n => n.Name.Equals(numberseries.Name)).FirstOrDefault();
-                    if (existe == null)
+                    TempOSDNumberSeriesModel existing = numberSeries.Where(n => n.Name.Equals(templateSerie.Name)).FirstOrDefault();
+                    if (existing == null)
                     {
 
                         numberSeries.Add(new TempOSDNumberSeriesModel()
                         {
-                            Id = numberseries.Id,
-                            Name = numberseries.Name,
-                            Description = numberseries.Description,
-                            Owner = numberseries.Owner,
-                            StartNumber = numberseries.StartNumber,
-                            EndNumber = numberseries.EndNumber,
-                            CurrentNumber = currenctVal
+                            Id = templateSerie.Id,
+                            Name = templateSerie.Name,
+                            Description = templateSerie.Description,
+                            Owner = templateSerie.Owner,
+                            StartNumber = templateSerie.StartNumber,
+                            EndNumber = templateSerie.EndNumber,
+                            CurrentNumber = currentNumber
                         });
                     }
                 }
             }
             foreach(GarneRel.Core.DAL.OSDNumberSerie item in GarneRel.Core.DAL.OSDNumberSeries.GetAll())
             {
-                TempOSDNumberSeriesModel existe = numberSeries.Where(n => n.Name.Equals(item.Name)).FirstOrDefault();
-                if(existe == null) {
-                    int currenctVal = item.EndNumber - item.StartNumber + 1;
+                TempOSDNumberSeriesModel existing = numberSeries.Where(n => n.Name.Equals(item.Name)).FirstOrDefault();
+                if(existing == null) {
+                    int currentNumber = item.EndNumber - item.StartNumber + 1;
                         numberSeries.Add(new TempOSDNumberSeriesModel()
                         {
                             Id = item.Id,
@@ -207,7 +206,7 @@ namespace GarneRel.UI.Pages.Settings
                             Owner = item.Owner,
                             StartNumber = item.StartNumber,
                             EndNumber = item.EndNumber,
-                            CurrentNumber = currenctVal
+                            CurrentNumber = currentNumber
                         });
                 }
             }

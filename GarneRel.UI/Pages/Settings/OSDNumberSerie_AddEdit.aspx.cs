@@ -30,13 +30,13 @@ namespace GarneRel.UI.Pages.Settings
 
                 if (osNumSerieID > 0)
                 {
-                    var d = OSDNumberSeries.GetItem(osNumSerieID);
-                    if (d != null)
+                    var numberSerie = OSDNumberSeries.GetItem(osNumSerieID);
+                    if (numberSerie != null)
                     {
-                        RadTextBoxName.Text = d.Name;
-                        RadNumericTextBoxStart.Value = d.StartNumber;
-                        RadNumericTextBoxEnd.Value = d.EndNumber;
-                        RadTextBoxDescription.Text = d.Description;
+                        RadTextBoxName.Text = numberSerie.Name;
+                        RadNumericTextBoxStart.Value = numberSerie.StartNumber;
+                        RadNumericTextBoxEnd.Value = numberSerie.EndNumber;
+                        RadTextBoxDescription.Text = numberSerie.Description;
                     }
                 }
                 else
@@ -89,21 +89,21 @@ namespace GarneRel.UI.Pages.Settings
             try
             {
                 //Check if the number serie already exists
-                var f = OSDNumberSeries.GetItem(osNumSerieID);
-                if (f == null)
+                var numberSerie = OSDNumberSeries.GetItem(osNumSerieID);
+                if (numberSerie == null)
                 {
-                    f = new Core.DAL.OSDNumberSerie(0, DateTime.Now);
-                    f.Owner = User.Identity.Name;
+                    numberSerie = new Core.DAL.OSDNumberSerie(0, DateTime.Now);
+                    numberSerie.Owner = User.Identity.Name;
                 }
 
-                f.Name = RadTextBoxName.Text;
-                f.Description = RadTextBoxDescription.Text;
+                numberSerie.Name = RadTextBoxName.Text;
+                numberSerie.Description = RadTextBoxDescription.Text;
                 // The Text of the numeric boxes is parsed as int, and a format error here reaches
                 // the catch below as a notification.
-                f.StartNumber = int.Parse(RadNumericTextBoxStart.Text);
-                f.EndNumber = int.Parse(RadNumericTextBoxEnd.Text);
+                numberSerie.StartNumber = int.Parse(RadNumericTextBoxStart.Text);
+                numberSerie.EndNumber = int.Parse(RadNumericTextBoxEnd.Text);
                 
-                f.Save();
+                numberSerie.Save();
 
                 // The cached number series are dropped so later reads pick up the saved values.
                 Caching.RemoveAll(GarneRel.Core.Caching.OBJECT_TYPE.NumberSerie);

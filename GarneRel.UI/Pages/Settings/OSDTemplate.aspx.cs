@@ -63,9 +63,9 @@ namespace GarneRel.UI.Pages.Settings
             }
 
             
-            int mewPageSize = 360;
+            int windowHeight = 360;
             if (Core.Settings.MDT_Enabled)
-                mewPageSize = 520;
+                windowHeight = 520;
 
 
             int objectId = GarneRel.Core.Library.GetSystemClassID("settings/namingtemplates");
@@ -76,7 +76,7 @@ namespace GarneRel.UI.Pages.Settings
                 {
                     case "edit":
                         {
-                            gui.OpenRadWindow("/pages/settings/OSDTemplate_AddEdit.aspx?ID=" + id, 680, mewPageSize, "Edit Template", true, WindowBehaviors.Close | WindowBehaviors.Move | WindowBehaviors.Resize, false, false, "OnClientClose", Page);
+                            gui.OpenRadWindow("/pages/settings/OSDTemplate_AddEdit.aspx?ID=" + id, 680, windowHeight, "Edit Template", true, WindowBehaviors.Close | WindowBehaviors.Move | WindowBehaviors.Resize, false, false, "OnClientClose", Page);
                             break;
                         }
                     case "permissions":
@@ -92,8 +92,7 @@ namespace GarneRel.UI.Pages.Settings
                             if (!(IsSystemAdmin || HasClassPermission(GarneRel.Core.Security.PermissionType.delete)
                                 || (GlobalSettings.UserOSDTemplate().ContainsKey(id) && GlobalSettings.UserOSDTemplate()[id][3] == 1)))
                                 break;
-                            GarneRel.Core.DAL.OSDTemplateItem tmp = Core.DAL.OSDTemplate.GetItem(id);
-                            tmp.Delete();
+                            Core.DAL.OSDTemplate.GetItem(id).Delete();
 
 
                             gui.ShowNotification( "The OSD Template has been deleted !", Core.GUI.RadAlertIconType.Information, Page);
@@ -144,9 +143,9 @@ namespace GarneRel.UI.Pages.Settings
                 int.TryParse(item["ID"].Text, out itemID);
 
 
-            int mewPageSize = 360;
+            int windowHeight = 360;
             if (Core.Settings.MDT_Enabled)
-                mewPageSize = 520;
+                windowHeight = 520;
 
             switch (e.CommandName.ToLower())
             {
@@ -154,7 +153,7 @@ namespace GarneRel.UI.Pages.Settings
                     {
                         // This is called when Add New action is selected - open the corresponding RadWindow
                         e.Canceled = true;
-                        gui.OpenRadWindow("/pages/settings/OSDTemplate_AddEdit.aspx", 680, mewPageSize, "Add Template", true, WindowBehaviors.Close | WindowBehaviors.Move | WindowBehaviors.Resize, false, false, "OnClientClose", Page);
+                        gui.OpenRadWindow("/pages/settings/OSDTemplate_AddEdit.aspx", 680, windowHeight, "Add Template", true, WindowBehaviors.Close | WindowBehaviors.Move | WindowBehaviors.Resize, false, false, "OnClientClose", Page);
                         break;
                     }
             }

@@ -271,22 +271,22 @@ namespace GarneRel.UI.Pages.Settings
           
             try
             {
-                OSDTemplateItem x = Core.DAL.OSDTemplate.GetItem(id);
-                if (x == null)
+                OSDTemplateItem template = Core.DAL.OSDTemplate.GetItem(id);
+                if (template == null)
                 {
-                    x = new OSDTemplateItem(0, DateTime.Now);
-                    x.Owner = User.Identity.Name;
+                    template = new OSDTemplateItem(0, DateTime.Now);
+                    template.Owner = User.Identity.Name;
                 }
 
-                x.Name = name;           
-                x.NumberSerieID = numSeries;
-                x.NamingTemplate = namingTemplate;
-                x.OUPath = ouName;
-                x.SiteServerName = site;
-                x.CollectionID = collectionID;
-                x.MDTRoles = mdtRolesID;
+                template.Name = name;           
+                template.NumberSerieID = numSeries;
+                template.NamingTemplate = namingTemplate;
+                template.OUPath = ouName;
+                template.SiteServerName = site;
+                template.CollectionID = collectionID;
+                template.MDTRoles = mdtRolesID;
 
-                x.Save();
+                template.Save();
 
                 Caching.RemoveAll(Caching.OBJECT_TYPE.NamingTemplate);
             }
@@ -305,24 +305,24 @@ namespace GarneRel.UI.Pages.Settings
         protected void FillControlsForEdit(int id)
         {
             HeaderTitle = "Edit Template";
-            OSDTemplateItem x = Core.DAL.OSDTemplate.GetItem(id);            
-            if (x == null) return;
+            OSDTemplateItem template = Core.DAL.OSDTemplate.GetItem(id);            
+            if (template == null) return;
 
-            LabelID.Text = x.Id.ToString();
-            RadTextBoxName.Text = x.Name;            
-            if (ComboBoxNumberSerieID.Items.FindItemByValue(x.NumberSerieID.ToString()) != null) ComboBoxNumberSerieID.SelectedValue = x.NumberSerieID.ToString();
-            RadTextBoxNamingTemplate.Text = x.NamingTemplate;
-            ComboBoxListSite.SelectedValue = x.SiteServerName;
+            LabelID.Text = template.Id.ToString();
+            RadTextBoxName.Text = template.Name;            
+            if (ComboBoxNumberSerieID.Items.FindItemByValue(template.NumberSerieID.ToString()) != null) ComboBoxNumberSerieID.SelectedValue = template.NumberSerieID.ToString();
+            RadTextBoxNamingTemplate.Text = template.NamingTemplate;
+            ComboBoxListSite.SelectedValue = template.SiteServerName;
 
-            if (x.CollectionID != string.Empty)
+            if (template.CollectionID != string.Empty)
             {
-                HiddenFieldCollectionID.Value = x.CollectionID;
-                RadSearchBoxCollection.Text = Query.GetCollectionName(x.CollectionID);
+                HiddenFieldCollectionID.Value = template.CollectionID;
+                RadSearchBoxCollection.Text = Query.GetCollectionName(template.CollectionID);
             }
 
             if (GarneRel.Core.Settings.MDT_Enabled == true)
             {
-                RadComboBoxItem ou = RadComboBoxOU.Items.FindItemByValue(x.OUPath);
+                RadComboBoxItem ou = RadComboBoxOU.Items.FindItemByValue(template.OUPath);
                 if (ou != null)
                     ou.Selected = true;
 
@@ -335,7 +335,7 @@ namespace GarneRel.UI.Pages.Settings
 
                 foreach (RadListBoxItem listItem in RadListBoxRoles.Items)
                 {
-                    foreach (int roleID in x.MDTRoles)
+                    foreach (int roleID in template.MDTRoles)
                     {
                         if (listItem.Value.ToString() == roleID.ToString())
                         {

@@ -120,17 +120,17 @@ namespace GarneRel.UI.Pages.Settings
 
             try
             {
-                OrganizationalUnit x = OrganizationalUnits.GetItem(id);
-                if (x == null)
+                OrganizationalUnit ou = OrganizationalUnits.GetItem(id);
+                if (ou == null)
                 {
-                    x = new OrganizationalUnit(0, DateTime.Now);
-                    x.Owner = User.Identity.Name;
+                    ou = new OrganizationalUnit(0, DateTime.Now);
+                    ou.Owner = User.Identity.Name;
                 }
 
-                x.Name = name;
-                x.LDAPPath = ldap;
+                ou.Name = name;
+                ou.LDAPPath = ldap;
 
-                x.Save();
+                ou.Save();
 
                 Caching.RemoveAll(Caching.OBJECT_TYPE.OrganizationalUnit);
                 GUI.CloseRadWindow(Page);
@@ -165,12 +165,12 @@ namespace GarneRel.UI.Pages.Settings
         
         private void LoadControlsForEdit()
         {
-            OrganizationalUnit x = OrganizationalUnits.GetItem(itemId);
-            if (x == null) return;
+            OrganizationalUnit ou = OrganizationalUnits.GetItem(itemId);
+            if (ou == null) return;
 
             LabelID.Text = itemId.ToString();
-            RadTextBoxName.Text = x.Name;
-            RadTextBoxLDAPPath.Text = x.LDAPPath;
+            RadTextBoxName.Text = ou.Name;
+            RadTextBoxLDAPPath.Text = ou.LDAPPath;
             ButtonSubmit.Attributes.Add("onclick", "return confirm('Are you sure you want to save changes?');");
         }
     }

@@ -54,25 +54,25 @@ namespace GarneRel.UI.Pages.Settings
 
         protected void ButtonSubmit_Click(object sender, EventArgs e)
         {
-            string errrorMessage = "";
+            string errorMessage = "";
 
             string name = this.TextBoxName.Text;
 
             if (name == "")
             {
-                errrorMessage += "- Name is missing!\n";
+                errorMessage += "- Name is missing!\n";
             }
             else
             {
                 // Zero from GetItemID means no such name; a match on this item's own id is allowed
                 // so a rename that keeps the name passes.
                 int existingItemId = Core.DAL.OperatingSystem.GetItemID(name);
-                if (existingItemId != 0 && existingItemId != this.itemId) { errrorMessage += "- Operating System with same name already exists!\n"; }
+                if (existingItemId != 0 && existingItemId != this.itemId) { errorMessage += "- Operating System with same name already exists!\n"; }
             }
 
-            if (errrorMessage != "")
+            if (errorMessage != "")
             {
-                this.gui.ShowNotification(errrorMessage, RadAlertIconType.Warning, Page);
+                this.gui.ShowNotification(errorMessage, RadAlertIconType.Warning, Page);
                 return;
             }
 

@@ -71,16 +71,16 @@ namespace GarneRel.UI.Pages.Settings
                         // This is required for access to the GUI and must only be enabled for this one dialog
                         base.VisibleDuringInit = true;
 
-                        string url1 = String.Format("/Dialogs/Permissions.aspx?type={0}&id={1}&key={2}", "I", systemClassId.ToString(), itemId.ToString());
-                        gui.OpenRadWindow(url1, 500, 400, "Permissions", true, this.Page);
+                        string permissionsUrl = String.Format("/Dialogs/Permissions.aspx?type={0}&id={1}&key={2}", "I", systemClassId.ToString(), itemId.ToString());
+                        gui.OpenRadWindow(permissionsUrl, 500, 400, "Permissions", true, this.Page);
                         break;
 
                     case "delete":
-                        Core.DAL.RemoteToolItem item5 = Core.DAL.RemoteTool.GetItem(itemId);
-                        if (item5 == null)
+                        Core.DAL.RemoteToolItem remoteTool = Core.DAL.RemoteTool.GetItem(itemId);
+                        if (remoteTool == null)
                             return;
 
-                        item5.Delete();
+                        remoteTool.Delete();
                         gui.ShowNotification("External Tool has been deleted!", GUI.RadAlertIconType.Information, this.Page);
                         RadGridRemoteTools.Rebind();
                         break;

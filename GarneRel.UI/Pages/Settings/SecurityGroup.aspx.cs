@@ -31,12 +31,11 @@ namespace GarneRel.UI.Pages.Settings
             else
             {
                 string eventTarget = Request["__EVENTTARGET"];
-                string cntrlIndex = Request["__EVENTARGUMENT"];
 
                 // Menu postbacks arrive with a target of "$$RadMenuSG_<value>". The text after the
                 // first '_' is the menu value, and the argument "true" becomes the allowed flag.
                 if (!string.IsNullOrEmpty(eventTarget) && eventTarget.StartsWith("$$RadMenuSG_"))
-                    RadMenuSG_Action(eventTarget.Substring(eventTarget.IndexOf("_") + 1), cntrlIndex == "true");
+                    RadMenuSG_Action(eventTarget.Substring(eventTarget.IndexOf("_") + 1), eventArg == "true");
             }
         }
 

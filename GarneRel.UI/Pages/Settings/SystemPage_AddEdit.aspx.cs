@@ -127,10 +127,10 @@ namespace GarneRel.UI.Pages.Settings
             if (ddlValue != null)
                ddlValue.Selected = true;
 
-            var usrString = DropDownListParentPageId.Items.FindItemByValue(s.ParentPageId.ToString());
+            var parentPageItem = DropDownListParentPageId.Items.FindItemByValue(s.ParentPageId.ToString());
 
-            if (usrString != null)
-               usrString.Selected = true;
+            if (parentPageItem != null)
+               parentPageItem.Selected = true;
 
             TextBoxAlias.Text = s.Alias;
 

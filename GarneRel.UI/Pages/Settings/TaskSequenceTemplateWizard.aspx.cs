@@ -566,18 +566,18 @@ namespace GarneRel.UI.Pages.Settings
         /// </summary>
         protected void RadioButtonRandomizeAdminPassword_CheckedChanged(object sender, EventArgs e)
         {
-            bool isTrue = ((RadioButton)sender).Checked;
+            bool isChecked = ((RadioButton)sender).Checked;
 
-            RadioButtonEnableAdminAccount.Checked = !isTrue;
-            RadTextBoxLocalAdminPassword.Enabled = !isTrue;
+            RadioButtonEnableAdminAccount.Checked = !isChecked;
+            RadTextBoxLocalAdminPassword.Enabled = !isChecked;
         }
 
         protected void RadioButtonEnableAdminAccount_CheckedChanged(object sender, EventArgs e)
         {
-            bool isTrue = ((RadioButton)sender).Checked;
+            bool isChecked = ((RadioButton)sender).Checked;
 
-            RadioButtonRandomizeAdminPassword.Checked = !isTrue;
-            RadTextBoxLocalAdminPassword.Enabled = isTrue;
+            RadioButtonRandomizeAdminPassword.Checked = !isChecked;
+            RadTextBoxLocalAdminPassword.Enabled = isChecked;
         }
 
         protected void RadioButtonListSavePoint_SelectedIndexChanged(object sender, EventArgs e)

@@ -21,7 +21,7 @@ namespace GarneRel.UI.Pages.Settings
 {
     public partial class Tasks : BaseDialog
     {
-        private CachingServiceSyncSchedule tempCache;
+        private CachingServiceSyncSchedule schedule;
         
         /// <summary>
         /// Saves the schedule for whichever task type is selected. The numeric box value is cast
@@ -54,10 +54,10 @@ namespace GarneRel.UI.Pages.Settings
                 ComboBox_TimeValuesPCs.DataSource = System.Enum.GetNames(typeof(CachingServiceSyncSchedule.EnumIntervalType));
                 ComboBox_TimeValuesPCs.DataBind();
 
-                // tempCache is not persisted across postbacks; it is reloaded here and on every
+                // schedule is not persisted across postbacks; it is reloaded here and on every
                 // task type change.
-                tempCache = CachingServiceSyncSchedule.GetSchedule(CachingServiceSyncSchedule.GetEnumSyncType(ComboBox_TaskType.Items[0].Text));
-                if (tempCache != null)
+                schedule = CachingServiceSyncSchedule.GetSchedule(CachingServiceSyncSchedule.GetEnumSyncType(ComboBox_TaskType.Items[0].Text));
+                if (schedule != null)
                     SetValues();
                 if (GarneRel.Core.Settings.MDT_Enabled)
                 {
@@ -86,8 +86,8 @@ namespace GarneRel.UI.Pages.Settings
 
         protected void ComboBox_TaskType_SelectedIndexChanged(object sender, RadComboBoxSelectedIndexChangedEventArgs e)
         {
-            tempCache = CachingServiceSyncSchedule.GetSchedule(CachingServiceSyncSchedule.GetEnumSyncType(e.Text));
-            if (tempCache != null)
+            schedule = CachingServiceSyncSchedule.GetSchedule(CachingServiceSyncSchedule.GetEnumSyncType(e.Text));
+            if (schedule != null)
             {
                 SetValues();
             }
@@ -100,12 +100,12 @@ namespace GarneRel.UI.Pages.Settings
             // Both FindItemByText lookups return null when no item matches, and setting Selected
             // would then throw.
             label_TaskInfoPCs.Text = string.Format("Get {0} every: ", ComboBox_TaskType.Text);
-            textBox_RadNumericPCs.Value = tempCache.Interval;
-            RadComboBoxItem tempInterval = ComboBox_TimeValuesPCs.FindItemByText(tempCache.IntervalType.ToString());
-            tempInterval.Selected = true;
+            textBox_RadNumericPCs.Value = schedule.Interval;
+            RadComboBoxItem intervalItem = ComboBox_TimeValuesPCs.FindItemByText(schedule.IntervalType.ToString());
+            intervalItem.Selected = true;
 
-            RadComboBoxItem tempType = ComboBox_TaskType.FindItemByText(tempCache.SyncType.ToString());
-            tempType.Selected = true;
+            RadComboBoxItem taskTypeItem = ComboBox_TaskType.FindItemByText(schedule.SyncType.ToString());
+            taskTypeItem.Selected = true;
         }
       
       

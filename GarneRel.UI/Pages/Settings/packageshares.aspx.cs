@@ -52,13 +52,13 @@ namespace GarneRel.UI.Pages.Settings
         {
             // The allowed flag, ClickedRowIndex and windowLength are not used below.
             int ClickedRowIndex = Convert.ToInt32(Request.Form["radGridClickedRowIndex"]);
-            Telerik.Web.UI.GridDataItem iGridDataItem = null;
+            Telerik.Web.UI.GridDataItem dataItem = null;
             int id = 0;
             // The row is found by the ID in the hidden field. If there is no ID or no matching
             // row, nothing happens.
             if (Int32.TryParse(HiddenFieldSelectedID.Value, out id))
             {
-                iGridDataItem = (GridDataItem)RadDataGrid.MasterTableView.FindItemByKeyValue("ID", id);
+                dataItem = RadDataGrid.MasterTableView.FindItemByKeyValue("ID", id);
             }
 
             bool mdtEnabled = Core.Settings.MDT_Enabled;
@@ -66,7 +66,7 @@ namespace GarneRel.UI.Pages.Settings
 
             int MEMSystemClassID_SoftwareSources = Core.Library.GetSystemClassID("softwaresources");
 
-            if ((iGridDataItem != null))
+            if ((dataItem != null))
             {
 
                 switch (menuValue)

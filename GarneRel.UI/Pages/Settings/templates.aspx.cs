@@ -68,15 +68,14 @@ namespace GarneRel.UI.Pages.Settings
 			}
 			else
 			{
-				string target1 = Request["__EVENTTARGET"];
-				string argument1 = Request["__EVENTARGUMENT"];
+				string eventTarget = Request["__EVENTTARGET"];
 
 				// Context menu posts arrive as a synthetic event target
 				// "$$RadMenuTemplates_<value>"; the text after the first underscore is the menu
 				// value.
-				if (!String.IsNullOrEmpty(target1) && target1.StartsWith("$$RadMenuTemplates_"))
+				if (!String.IsNullOrEmpty(eventTarget) && eventTarget.StartsWith("$$RadMenuTemplates_"))
 				{
-					RadMenuTemplates_Action(target1.Substring(target1.IndexOf("_") + 1), (argument1 == "true" ? true : false));
+					RadMenuTemplates_Action(eventTarget.Substring(eventTarget.IndexOf("_") + 1), (eventArgument == "true" ? true : false));
 				}
 			}
 		}
@@ -95,10 +94,10 @@ namespace GarneRel.UI.Pages.Settings
 
 			List<CombinedTemplateItem> ctList = new List<CombinedTemplateItem>();
 
-			int c = 0;
+			int listId = 0;
 			foreach (PackageTemplateItem pkg in pkgtemplates)
 			{
-				CombinedTemplateItem cti = new CombinedTemplateItem(c);
+				CombinedTemplateItem cti = new CombinedTemplateItem(listId);
 				cti.Description = pkg.TemplateDescription;
 				cti.Name = pkg.TemplateName;
 				cti.TemplateId = pkg.Id;
@@ -107,57 +106,57 @@ namespace GarneRel.UI.Pages.Settings
 				// permissions for that kind.
 				cti.Type = "Package Template";
 				ctList.Add(cti);
-				c = c + 1;
+				listId = listId + 1;
 			}
 			foreach (ApplicationTemplateItem app in apptemplates)
 			{
-				CombinedTemplateItem cti = new CombinedTemplateItem(c);
+				CombinedTemplateItem cti = new CombinedTemplateItem(listId);
 				cti.Description = app.TemplateDescription;
 				cti.Name = app.TemplateName;
 				cti.TemplateId = app.Id;
 				cti.Type = "Application Template";
 				ctList.Add(cti);
-				c = c + 1;
+				listId = listId + 1;
 			}
 			foreach (TaskSequenceTemplateItem ts in tstemplates)
 			{
-				CombinedTemplateItem cti = new CombinedTemplateItem(c);
+				CombinedTemplateItem cti = new CombinedTemplateItem(listId);
 				cti.Description = ts.TemplateDescription;
 				cti.Name = ts.TemplateName;
 				cti.TemplateId = ts.Id;
 				cti.Type = "OSD Task Sequence Template";
 				ctList.Add(cti);
-				c = c + 1;
+				listId = listId + 1;
 			}
 			foreach (PackageDeploymentTemplateItem pkg in pkgdeploytemplates)
 			{
-				CombinedTemplateItem cti = new CombinedTemplateItem(c);
+				CombinedTemplateItem cti = new CombinedTemplateItem(listId);
 				cti.Description = pkg.TemplateDescription;
 				cti.Name = pkg.TemplateName;
 				cti.TemplateId = pkg.Id;
 				cti.Type = "Package Deployment Template";
 				ctList.Add(cti);
-				c = c + 1;
+				listId = listId + 1;
 			}
 			foreach (ApplicationDeploymentTemplateItem dp in appdeploytemplates)
 			{
-				CombinedTemplateItem cti = new CombinedTemplateItem(c);
+				CombinedTemplateItem cti = new CombinedTemplateItem(listId);
 				cti.Description = dp.TemplateDescription;
 				cti.Name = dp.TemplateName;
 				cti.TemplateId = dp.Id;
 				cti.Type = "Application Deployment Template";
 				ctList.Add(cti);
-				c = c + 1;
+				listId = listId + 1;
 			}
 			foreach (TaskSequenceDeploymentTemplateItem td in tsdeploytemplates)
 			{
-				CombinedTemplateItem cti = new CombinedTemplateItem(c);
+				CombinedTemplateItem cti = new CombinedTemplateItem(listId);
 				cti.Description = td.TemplateDescription;
 				cti.Name = td.TemplateName;
 				cti.TemplateId = td.Id;
 				cti.Type = "Task Sequence Deployment Template";
 				ctList.Add(cti);
-				c = c + 1;
+				listId = listId + 1;
 			}
 
 			RadGridDefault.DataSource = ctList;
@@ -228,7 +227,7 @@ namespace GarneRel.UI.Pages.Settings
 			{
 				// Chooses the template kind from the displayed Type text, because TemplateID alone
 				// is ambiguous: two kinds can share the same id.
-				string qType = ((GridEditableItem)item)["Type"].Text;
+				string qType = item["Type"].Text;
 				switch (menuValue.ToLower())
 				{
 					case "permissions":
@@ -257,29 +256,29 @@ namespace GarneRel.UI.Pages.Settings
                                 systemClassId = Library.GetSystemClassID("tasksequencedeploymenttemplate");
                                 break;
                         }
-                        String argum = String.Format("/Dialogs/Permissions.aspx?type={0}&id={1}&key={2}", "I", systemClassId.ToString(), ((GridEditableItem)item)["TemplateID"].Text);
-                        gui.OpenRadWindow(argum, 500, 400, "Permissions", true, this.Page);
+                        String permissionsUrl = String.Format("/Dialogs/Permissions.aspx?type={0}&id={1}&key={2}", "I", systemClassId.ToString(), item["TemplateID"].Text);
+                        gui.OpenRadWindow(permissionsUrl, 500, 400, "Permissions", true, this.Page);
 					break;
 					case "edit":
 						switch (qType)
 						{
 							case "Package Template":
-								gui.OpenRadWindow("/pages/settings/PackageTemplateWizard.aspx?ID=" + ((GridEditableItem)item)["TemplateID"].Text, 1000, 560, "Edit Package Template", true, "OnClientClose", this.Page);
+								gui.OpenRadWindow("/pages/settings/PackageTemplateWizard.aspx?ID=" + item["TemplateID"].Text, 1000, 560, "Edit Package Template", true, "OnClientClose", this.Page);
 								break;
 							case "Application Template":
-								gui.OpenRadWindow("/pages/settings/ApplicationTemplateWizard.aspx?ID=" + ((GridEditableItem)item)["TemplateID"].Text, 1000, 560, "Edit Application Template", true, "OnClientClose", this.Page);
+								gui.OpenRadWindow("/pages/settings/ApplicationTemplateWizard.aspx?ID=" + item["TemplateID"].Text, 1000, 560, "Edit Application Template", true, "OnClientClose", this.Page);
 								break;
 							case "OSD Task Sequence Template":
-								gui.OpenRadWindow("/pages/settings/TaskSequenceTemplateWizard.aspx?ID=" + ((GridEditableItem)item)["TemplateID"].Text, 1000, 560, "Edit OSD Task Sequence Template", true, "OnClientClose", this.Page);
+								gui.OpenRadWindow("/pages/settings/TaskSequenceTemplateWizard.aspx?ID=" + item["TemplateID"].Text, 1000, 560, "Edit OSD Task Sequence Template", true, "OnClientClose", this.Page);
 								break;
 							case "Package Deployment Template":
-								gui.OpenRadWindow("/pages/Settings/PackageDeploymentTemplateWizard.aspx?ID=" + ((GridEditableItem)item)["TemplateID"].Text, 1000, 560, "Edit Package Deployment Template", true, WindowBehaviors.Move | WindowBehaviors.Resize | WindowBehaviors.Close, false, "OnClientClose", this.Page);
+								gui.OpenRadWindow("/pages/Settings/PackageDeploymentTemplateWizard.aspx?ID=" + item["TemplateID"].Text, 1000, 560, "Edit Package Deployment Template", true, WindowBehaviors.Move | WindowBehaviors.Resize | WindowBehaviors.Close, false, "OnClientClose", this.Page);
 								break;
 							case "Application Deployment Template":
-								gui.OpenRadWindow("/pages/Settings/ApplicationDeploymentTemplateWizard.aspx?ID=" + ((GridEditableItem)item)["TemplateID"].Text, 1000, 560, "Edit Application Deployment Template", true, WindowBehaviors.Move | WindowBehaviors.Resize | WindowBehaviors.Close, false, "OnClientClose", this.Page);
+								gui.OpenRadWindow("/pages/Settings/ApplicationDeploymentTemplateWizard.aspx?ID=" + item["TemplateID"].Text, 1000, 560, "Edit Application Deployment Template", true, WindowBehaviors.Move | WindowBehaviors.Resize | WindowBehaviors.Close, false, "OnClientClose", this.Page);
 								break;
 							case "Task Sequence Deployment Template":
-								gui.OpenRadWindow("/pages/Settings/TaskSequenceDeploymentTemplateWizard.aspx?ID=" + ((GridEditableItem)item)["TemplateID"].Text, 1000, 560, "Edit Task Sequence Deployment Template", true, WindowBehaviors.Move | WindowBehaviors.Resize | WindowBehaviors.Close, false, "OnClientClose", this.Page);
+								gui.OpenRadWindow("/pages/Settings/TaskSequenceDeploymentTemplateWizard.aspx?ID=" + item["TemplateID"].Text, 1000, 560, "Edit Task Sequence Deployment Template", true, WindowBehaviors.Move | WindowBehaviors.Resize | WindowBehaviors.Close, false, "OnClientClose", this.Page);
 								break;
 						}
 						break;
@@ -287,31 +286,31 @@ namespace GarneRel.UI.Pages.Settings
 						// Throws if the TemplateID cell is not an integer; GetItem is dereferenced
 						// without a null check, so a template already deleted elsewhere throws
 						// here.
-						int tmpId = int.Parse(((GridEditableItem)item)["TemplateID"].Text);
+						int templateId = int.Parse(item["TemplateID"].Text);
 						switch (qType)
 						{
 							case "Package Template":
-								PackageTemplate.GetItem(tmpId).Delete();
+								PackageTemplate.GetItem(templateId).Delete();
 								gui.ShowNotification("The " + qType + " has been deleted!", RadAlertIconType.Information, this.Page);
 								break;
 							case "Application Template":
-								ApplicationTemplate.GetItem(tmpId).Delete();
+								ApplicationTemplate.GetItem(templateId).Delete();
 								gui.ShowNotification("The " + qType + " has been deleted!", RadAlertIconType.Information, this.Page);
 								break;
 							case "OSD Task Sequence Template":
-								TaskSequenceTemplate.GetItem(tmpId).Delete();
+								TaskSequenceTemplate.GetItem(templateId).Delete();
 								gui.ShowNotification("The " + qType + " has been deleted!", RadAlertIconType.Information, this.Page);
 								break;
 							case "Package Deployment Template":
-								PackageDeploymentTemplate.GetItem(tmpId).Delete();
+								PackageDeploymentTemplate.GetItem(templateId).Delete();
 								gui.ShowNotification("The " + qType + " has been deleted!", RadAlertIconType.Information, this.Page);
 								break;
 							case "Application Deployment Template":
-								ApplicationDeploymentTemplate.GetItem(tmpId).Delete();
+								ApplicationDeploymentTemplate.GetItem(templateId).Delete();
 								gui.ShowNotification("The " + qType + " has been deleted!", RadAlertIconType.Information, this.Page);
 								break;
 							case "Task Sequence Deployment Template":
-								TaskSequenceDeploymentTemplate.GetItem(tmpId).Delete();
+								TaskSequenceDeploymentTemplate.GetItem(templateId).Delete();
 								gui.ShowNotification("The " + qType + " has been deleted!", RadAlertIconType.Information, this.Page);
 								break;
 						}
