@@ -50,10 +50,10 @@ namespace GarneRel.Core
         public static Dictionary<int, string> SecurityGroups()
         {
             Dictionary<int, string> dictionary = new Dictionary<int, string>();
-            SecurityGroupItem[] itemArray = SecurityGroup.GetAll().ToArray();
-            for (int i = 0; i < itemArray.Length; i++)
+            SecurityGroupItem[] groups = SecurityGroup.GetAll().ToArray();
+            for (int i = 0; i < groups.Length; i++)
             {
-                SecurityGroupItem item = itemArray[i];
+                SecurityGroupItem item = groups[i];
                 if (IsMemberOf(item.Roles))
                 {
                     dictionary.Add(item.Id, item.Name);
@@ -66,13 +66,13 @@ namespace GarneRel.Core
         {
             var dictionary = new Dictionary<string, string>();
             int classId = Library.GetSystemClassID("distribution");
-            foreach (int num2 in SecurityGroups().Keys)
+            foreach (int groupId in SecurityGroups().Keys)
             {
-                Logging.Trace(LogLevel.Debug, "Checking Deployment Scopes for Security Group \"" + SecurityGroups()[num2] + "\"");
-                foreach (SecurityInstancePermissionItem item in SecurityInstancePermission.GetAllBySecurityGroup(classId, num2))
+                Logging.Trace(LogLevel.Debug, "Checking Deployment Scopes for Security Group \"" + SecurityGroups()[groupId] + "\"");
+                foreach (SecurityInstancePermissionItem item in SecurityInstancePermission.GetAllBySecurityGroup(classId, groupId))
                 {
                     // Key 1 is the view flag; instances without view are skipped.
-                    if (item.GetPermissions().ContainsKey(1))
+                    if (item.GetPermissions().ContainsKey((int)PermissionType.view))
                     {
                         int id = 0;
                         // A key that does not parse gives id 0, which then goes through the same
@@ -90,7 +90,7 @@ namespace GarneRel.Core
                             // skipped.
                             if (!dictionary.ContainsKey(key))
                             {
-                                Logging.Trace(LogLevel.Debug, "Security Group \"" + SecurityGroups()[num2] + "\" has been granted permissions to Deployment Scope \"" + ds.Name + "\"");
+                                Logging.Trace(LogLevel.Debug, "Security Group \"" + SecurityGroups()[groupId] + "\" has been granted permissions to Deployment Scope \"" + ds.Name + "\"");
                                 dictionary.Add(key, ds.Name);
                             }
                         }
@@ -110,10 +110,10 @@ namespace GarneRel.Core
             var dictionary = new Dictionary<int, PermissionType>();
             try
             {
-                foreach (int num in SecurityGroups().Keys)
+                foreach (int groupId in SecurityGroups().Keys)
                 {
-                    Logging.Trace(LogLevel.Debug, "Checking Class Permissions for Security Group \"" + SecurityGroups()[num] + "\"");
-                    foreach (SecurityClassPermissionItem item in SecurityClassPermission.GetAllBySecurityGroup(num))
+                    Logging.Trace(LogLevel.Debug, "Checking Class Permissions for Security Group \"" + SecurityGroups()[groupId] + "\"");
+                    foreach (SecurityClassPermissionItem item in SecurityClassPermission.GetAllBySecurityGroup(groupId))
                     {
                         PermissionType ptype = 0;
                         if (dictionary.ContainsKey(item.SystemClassId))
@@ -156,37 +156,36 @@ namespace GarneRel.Core
                 {
                     if (!dictionary.ContainsKey(item.Key))
                     {
-                        string str = string.Empty;
-                        if (dict.TryGetValue(item.Key, out str))
-                            dictionary.Add(item.Key, str);
+                        string packageId = string.Empty;
+                        if (dict.TryGetValue(item.Key, out packageId))
+                            dictionary.Add(item.Key, packageId);
                     }
                 }
-                foreach (SoftwareItem item2 in Software.GetAll())
+                foreach (SoftwareItem softwareItem in Software.GetAll())
                 {
-                    if (!dictionary.ContainsKey(item2.Id))
+                    if (!dictionary.ContainsKey(softwareItem.Id))
                     {
-                        dictionary.Add(item2.Id, item2.PackageId);
+                        dictionary.Add(softwareItem.Id, softwareItem.PackageId);
                     }
                 }
                 return dictionary;
             }
-            foreach (int num2 in SecurityGroups().Keys)
+            foreach (int groupId in SecurityGroups().Keys)
             {
-                foreach (SecurityInstancePermissionItem item3 in SecurityInstancePermission.GetAllBySecurityGroup(classId, num2))
+                foreach (SecurityInstancePermissionItem item in SecurityInstancePermission.GetAllBySecurityGroup(classId, groupId))
                 {
-                    int num4 = 0;
-                    if (item3.GetPermissions().ContainsKey(1) && int.TryParse(item3.InstanceKey, out num4))
+                    int softwareId = 0;
+                    if (item.GetPermissions().ContainsKey((int)PermissionType.view) && int.TryParse(item.InstanceKey, out softwareId))
                     {
                         // Only ids that Software.GetIDs still returns are kept, so grants for
                         // removed software are dropped.
-                        if (dict.ContainsKey(num4))
+                        if (dict.ContainsKey(softwareId))
                         {
-                            bool flag = dictionary.ContainsKey(num4);
-                            if (!flag)
+                            if (!dictionary.ContainsKey(softwareId))
                             {
-                                string str = string.Empty;
-                                if (dict.TryGetValue(num4, out str))
-                                    dictionary.Add(num4, str);
+                                string packageId = string.Empty;
+                                if (dict.TryGetValue(softwareId, out packageId))
+                                    dictionary.Add(softwareId, packageId);
                             }
                         }
                     }
@@ -199,18 +198,18 @@ namespace GarneRel.Core
         {
             List<int> list = new List<int>();
             int classId = Library.GetSystemClassID("remotetools");
-            foreach (int num2 in SecurityGroups().Keys)
+            foreach (int groupId in SecurityGroups().Keys)
             {
-                foreach (SecurityInstancePermissionItem item in SecurityInstancePermission.GetAllBySecurityGroup(classId, num2))
+                foreach (SecurityInstancePermissionItem item in SecurityInstancePermission.GetAllBySecurityGroup(classId, groupId))
                 {
-                    if (item.GetPermissions().ContainsKey(1))
+                    if (item.GetPermissions().ContainsKey((int)PermissionType.view))
                     {
                         int result = 0;
                         int.TryParse(item.InstanceKey, out result);
-                        RemoteToolItem item2 = RemoteTool.GetItem(result);
-                        if (item2 != null && !list.Contains(item2.Id))
+                        RemoteToolItem remoteTool = RemoteTool.GetItem(result);
+                        if (remoteTool != null && !list.Contains(remoteTool.Id))
                         {
-                            list.Add(item2.Id);
+                            list.Add(remoteTool.Id);
                         }
                     }
                 }
@@ -230,64 +229,64 @@ namespace GarneRel.Core
             // by all entries, so changing one changes them all.
             if (IsPortalSuperAdmin())
             {
-                List<int> list = new List<int>();
-                list.Add(1);
-                list.Add(1);
-                list.Add(1);
-                list.Add(1);
+                List<int> allFlags = new List<int>();
+                allFlags.Add(1);
+                allFlags.Add(1);
+                allFlags.Add(1);
+                allFlags.Add(1);
                 foreach (OSDTemplateItem item in OSDTemplate.GetAll())
                 {
                     if (!dictionary.ContainsKey(item.Id))
                     {
-                        dictionary.Add(item.Id, list);
+                        dictionary.Add(item.Id, allFlags);
                     }
                 }
                 return dictionary;
             }
             int classId = Library.GetSystemClassID("settings/namingtemplates");
-            foreach (int num2 in SecurityGroups().Keys)
+            foreach (int groupId in SecurityGroups().Keys)
             {
-                foreach (SecurityInstancePermissionItem item2 in SecurityInstancePermission.GetAllBySecurityGroup(classId, num2))
+                foreach (SecurityInstancePermissionItem item in SecurityInstancePermission.GetAllBySecurityGroup(classId, groupId))
                 {
-                    List<int> list2 = new List<int>();
+                    List<int> flags = new List<int>();
                     int result = 0;
                     // An InstanceKey that does not parse gives key 0.
-                    int.TryParse(item2.InstanceKey, out result);
-                    if (item2.GetPermissions().ContainsKey(1))
+                    int.TryParse(item.InstanceKey, out result);
+                    if (item.GetPermissions().ContainsKey((int)PermissionType.view))
                     {
-                        list2.Add(1);
+                        flags.Add(1);
                     }
                     else
                     {
-                        list2.Add(0);
+                        flags.Add(0);
                     }
-                    if (item2.GetPermissions().ContainsKey(4))
+                    if (item.GetPermissions().ContainsKey((int)PermissionType.modify))
                     {
-                        list2.Add(1);
-                    }
-                    else
-                    {
-                        list2.Add(0);
-                    }
-                    if (item2.GetPermissions().ContainsKey(0x10))
-                    {
-                        list2.Add(1);
+                        flags.Add(1);
                     }
                     else
                     {
-                        list2.Add(0);
+                        flags.Add(0);
                     }
-                    if (item2.GetPermissions().ContainsKey(8))
+                    if (item.GetPermissions().ContainsKey((int)PermissionType.manage))
                     {
-                        list2.Add(1);
+                        flags.Add(1);
                     }
                     else
                     {
-                        list2.Add(0);
+                        flags.Add(0);
+                    }
+                    if (item.GetPermissions().ContainsKey((int)PermissionType.delete))
+                    {
+                        flags.Add(1);
+                    }
+                    else
+                    {
+                        flags.Add(0);
                     }
                     if (!dictionary.ContainsKey(result))
                     {
-                        dictionary.Add(result, list2);
+                        dictionary.Add(result, flags);
                     }
                 }
             }
@@ -302,63 +301,63 @@ namespace GarneRel.Core
         {
             var dictionary = new Dictionary<int, List<int>>();
             int classId = Library.GetSystemClassID("settings/numberserie");
-            foreach (int num2 in SecurityGroups().Keys)
+            foreach (int groupId in SecurityGroups().Keys)
             {
-                foreach (SecurityInstancePermissionItem item in SecurityInstancePermission.GetAllBySecurityGroup(classId, num2))
+                foreach (SecurityInstancePermissionItem item in SecurityInstancePermission.GetAllBySecurityGroup(classId, groupId))
                 {
-                    List<int> list = new List<int>();
+                    List<int> flags = new List<int>();
                     int result = 0;
                     int.TryParse(item.InstanceKey, out result);
-                    if (item.GetPermissions().ContainsKey(1))
+                    if (item.GetPermissions().ContainsKey((int)PermissionType.view))
                     {
-                        list.Add(1);
+                        flags.Add(1);
                     }
                     else
                     {
-                        list.Add(0);
+                        flags.Add(0);
                     }
-                    if (item.GetPermissions().ContainsKey(4))
+                    if (item.GetPermissions().ContainsKey((int)PermissionType.modify))
                     {
-                        list.Add(1);
-                    }
-                    else
-                    {
-                        list.Add(0);
-                    }
-                    if (item.GetPermissions().ContainsKey(0x10))
-                    {
-                        list.Add(1);
+                        flags.Add(1);
                     }
                     else
                     {
-                        list.Add(0);
+                        flags.Add(0);
                     }
-                    if (item.GetPermissions().ContainsKey(8))
+                    if (item.GetPermissions().ContainsKey((int)PermissionType.manage))
                     {
-                        list.Add(1);
+                        flags.Add(1);
                     }
                     else
                     {
-                        list.Add(0);
+                        flags.Add(0);
+                    }
+                    if (item.GetPermissions().ContainsKey((int)PermissionType.delete))
+                    {
+                        flags.Add(1);
+                    }
+                    else
+                    {
+                        flags.Add(0);
                     }
                     if (!dictionary.ContainsKey(result))
                     {
-                        dictionary.Add(result, list);
+                        dictionary.Add(result, flags);
                     }
                 }
             }
             if (IsPortalSuperAdmin())
             {
-                List<int> list2 = new List<int>();
-                list2.Add(1);
-                list2.Add(1);
-                list2.Add(1);
-                list2.Add(1);
-                foreach (OSDNumberSerie item2 in OSDNumberSeries.GetAll())
+                List<int> allFlags = new List<int>();
+                allFlags.Add(1);
+                allFlags.Add(1);
+                allFlags.Add(1);
+                allFlags.Add(1);
+                foreach (OSDNumberSerie numberSerie in OSDNumberSeries.GetAll())
                 {
-                    if (!dictionary.ContainsKey(item2.Id))
+                    if (!dictionary.ContainsKey(numberSerie.Id))
                     {
-                        dictionary.Add(item2.Id, list2);
+                        dictionary.Add(numberSerie.Id, allFlags);
                     }
                 }
             }
@@ -373,63 +372,63 @@ namespace GarneRel.Core
         {
             Dictionary<int, List<int>> dictionary = new Dictionary<int, List<int>>();
             int classId = Library.GetSystemClassID("settings/ou");
-            foreach (int num2 in SecurityGroups().Keys)
+            foreach (int groupId in SecurityGroups().Keys)
             {
-                foreach (SecurityInstancePermissionItem item in SecurityInstancePermission.GetAllBySecurityGroup(classId, num2))
+                foreach (SecurityInstancePermissionItem item in SecurityInstancePermission.GetAllBySecurityGroup(classId, groupId))
                 {
-                    List<int> list = new List<int>();
+                    List<int> flags = new List<int>();
                     int result = 0;
                     int.TryParse(item.InstanceKey, out result);
-                    if (item.GetPermissions().ContainsKey(1))
+                    if (item.GetPermissions().ContainsKey((int)PermissionType.view))
                     {
-                        list.Add(1);
+                        flags.Add(1);
                     }
                     else
                     {
-                        list.Add(0);
+                        flags.Add(0);
                     }
-                    if (item.GetPermissions().ContainsKey(4))
+                    if (item.GetPermissions().ContainsKey((int)PermissionType.modify))
                     {
-                        list.Add(1);
-                    }
-                    else
-                    {
-                        list.Add(0);
-                    }
-                    if (item.GetPermissions().ContainsKey(0x10))
-                    {
-                        list.Add(1);
+                        flags.Add(1);
                     }
                     else
                     {
-                        list.Add(0);
+                        flags.Add(0);
                     }
-                    if (item.GetPermissions().ContainsKey(8))
+                    if (item.GetPermissions().ContainsKey((int)PermissionType.manage))
                     {
-                        list.Add(1);
+                        flags.Add(1);
                     }
                     else
                     {
-                        list.Add(0);
+                        flags.Add(0);
+                    }
+                    if (item.GetPermissions().ContainsKey((int)PermissionType.delete))
+                    {
+                        flags.Add(1);
+                    }
+                    else
+                    {
+                        flags.Add(0);
                     }
                     if (!dictionary.ContainsKey(result))
                     {
-                        dictionary.Add(result, list);
+                        dictionary.Add(result, flags);
                     }
                 }
             }
             if (IsPortalSuperAdmin())
             {
-                List<int> list2 = new List<int>();
-                list2.Add(1);
-                list2.Add(1);
-                list2.Add(1);
-                list2.Add(1);
+                List<int> allFlags = new List<int>();
+                allFlags.Add(1);
+                allFlags.Add(1);
+                allFlags.Add(1);
+                allFlags.Add(1);
                 foreach (OrganizationalUnit unit in OrganizationalUnits.GetAll())
                 {
                     if (!dictionary.ContainsKey(unit.Id))
                     {
-                        dictionary.Add(unit.Id, list2);
+                        dictionary.Add(unit.Id, allFlags);
                     }
                 }
             }
@@ -455,11 +454,11 @@ namespace GarneRel.Core
             }
             else
             {
-                foreach (int num2 in SecurityGroups().Keys)
+                foreach (int groupId in SecurityGroups().Keys)
                 {
-                    foreach (SecurityInstancePermissionItem item in SecurityInstancePermission.GetAllBySecurityGroup(classId, num2))
+                    foreach (SecurityInstancePermissionItem item in SecurityInstancePermission.GetAllBySecurityGroup(classId, groupId))
                     {
-                        if (item.GetPermissions().ContainsKey(1))
+                        if (item.GetPermissions().ContainsKey((int)PermissionType.view))
                         {
                             int result = 0;
                             int.TryParse(item.InstanceKey, out result);
@@ -486,11 +485,11 @@ namespace GarneRel.Core
             }
             else
             {
-                foreach (int num2 in SecurityGroups().Keys)
+                foreach (int groupId in SecurityGroups().Keys)
                 {
-                    foreach (SecurityInstancePermissionItem item in SecurityInstancePermission.GetAllBySecurityGroup(classId, num2))
+                    foreach (SecurityInstancePermissionItem item in SecurityInstancePermission.GetAllBySecurityGroup(classId, groupId))
                     {
-                        if (item.GetPermissions().ContainsKey(1))
+                        if (item.GetPermissions().ContainsKey((int)PermissionType.view))
                         {
                             int result = 0;
                             int.TryParse(item.InstanceKey, out result);
@@ -756,63 +755,63 @@ namespace GarneRel.Core
             int classId = Library.GetSystemClassID("mdtroles");
             if (IsPortalSuperAdmin())
             {
-                List<int> list2 = new List<int>();
-                list2.Add(1);
-                list2.Add(1);
-                list2.Add(1);
-                list2.Add(1);
+                List<int> allFlags = new List<int>();
+                allFlags.Add(1);
+                allFlags.Add(1);
+                allFlags.Add(1);
+                allFlags.Add(1);
                 foreach (DataRow row in GarneRel.MDT.Query.GetRoles().Rows)
                 {
-                    int item = int.Parse(row["ID"].ToString());
-                    if (!dictionary.ContainsKey(item))
+                    int roleId = int.Parse(row["ID"].ToString());
+                    if (!dictionary.ContainsKey(roleId))
                     {
-                        dictionary.Add(item, list2);
+                        dictionary.Add(roleId, allFlags);
                     }
                 }
                 return dictionary;
             }
-            foreach (int num2 in SecurityGroups().Keys)
+            foreach (int groupId in SecurityGroups().Keys)
             {
-                foreach (SecurityInstancePermissionItem item2 in SecurityInstancePermission.GetAllBySecurityGroup(classId, num2))
+                foreach (SecurityInstancePermissionItem item in SecurityInstancePermission.GetAllBySecurityGroup(classId, groupId))
                 {
-                    List<int> list3 = new List<int>();
+                    List<int> flags = new List<int>();
                     int result = 0;
-                    int.TryParse(item2.InstanceKey, out result);
-                    if (item2.GetPermissions().ContainsKey(1))
+                    int.TryParse(item.InstanceKey, out result);
+                    if (item.GetPermissions().ContainsKey((int)PermissionType.view))
                     {
-                        list3.Add(1);
+                        flags.Add(1);
                     }
                     else
                     {
-                        list3.Add(0);
+                        flags.Add(0);
                     }
-                    if (item2.GetPermissions().ContainsKey(4))
+                    if (item.GetPermissions().ContainsKey((int)PermissionType.modify))
                     {
-                        list3.Add(1);
-                    }
-                    else
-                    {
-                        list3.Add(0);
-                    }
-                    if (item2.GetPermissions().ContainsKey(0x10))
-                    {
-                        list3.Add(1);
+                        flags.Add(1);
                     }
                     else
                     {
-                        list3.Add(0);
+                        flags.Add(0);
                     }
-                    if (item2.GetPermissions().ContainsKey(8))
+                    if (item.GetPermissions().ContainsKey((int)PermissionType.manage))
                     {
-                        list3.Add(1);
+                        flags.Add(1);
                     }
                     else
                     {
-                        list3.Add(0);
+                        flags.Add(0);
+                    }
+                    if (item.GetPermissions().ContainsKey((int)PermissionType.delete))
+                    {
+                        flags.Add(1);
+                    }
+                    else
+                    {
+                        flags.Add(0);
                     }
                     if (!dictionary.ContainsKey(result))
                     {
-                        dictionary.Add(result, list3);
+                        dictionary.Add(result, flags);
                     }
                 }
             }
@@ -822,11 +821,11 @@ namespace GarneRel.Core
         public static IList<PermissionType> GetAllPermissionTypes(int permissionFlags)
         {
             List<PermissionType> list = new List<PermissionType>();
-            var list2 = GetAllPermissionTypes();
+            var allTypes = GetAllPermissionTypes();
             // Subtracts flags from the largest down, so 0x13 (19) gives manage (16), create (2)
             // and view (1). A value that is not a sum of flags drops the remainder; for example,
             // 32 gives manage only.
-            foreach (PermissionType type in list2.OrderByDescending(element => (int)element))
+            foreach (PermissionType type in allTypes.OrderByDescending(element => (int)element))
             {
                 if (permissionFlags >= (int)type)
                 {
@@ -845,7 +844,7 @@ namespace GarneRel.Core
         /// </summary>
         public static bool IsPortalSuperAdmin()
         {
-            bool flag = false;
+            bool isSuperAdmin = false;
             if (System.Web.HttpContext.Current == null)
             {
                 // WCF calls have no HttpContext; membership is then checked against the service
@@ -857,33 +856,33 @@ namespace GarneRel.Core
                 // SystemAdministratorGroup may list several groups separated by ',' or ';';
                 // membership of any one of them is enough.
                 char[] separator = new char[] { ',', ';' };
-                string[] strArray = Settings.SystemAdministratorGroup.Split(separator);
-                foreach (string str in strArray)
+                string[] adminGroups = Settings.SystemAdministratorGroup.Split(separator);
+                foreach (string group in adminGroups)
                 {
-                    Logging.Trace(LogLevel.Debug, "IsPortalSuperAdmin: checking group " + str);
-                    if (IsMemberOf(str))
+                    Logging.Trace(LogLevel.Debug, "IsPortalSuperAdmin: checking group " + group);
+                    if (IsMemberOf(group))
                     {
-                        flag = true;
-                        Logging.Trace(LogLevel.Debug, "IsPortalSuperAdmin: IsMember = True (based on membership of the group " + str);
+                        isSuperAdmin = true;
+                        Logging.Trace(LogLevel.Debug, "IsPortalSuperAdmin: IsMember = True (based on membership of the group " + group);
                         break;
                     }
-                    flag = false;
+                    isSuperAdmin = false;
                     Logging.Trace(LogLevel.Debug, "IsPortalSuperAdmin: IsMember = False");
                 }
                 // Per-user cache of the super-admin result. Membership changes are not seen while
                 // the entry stays cached.
                 if (System.Web.HttpContext.Current != null)
-                    Caching.AddCustom("IsPortalSuperAdmin", System.Web.HttpContext.Current.User.Identity.Name, flag);
+                    Caching.AddCustom("IsPortalSuperAdmin", System.Web.HttpContext.Current.User.Identity.Name, isSuperAdmin);
             }
             else
             {
-                flag = (bool)Caching.GetCustom("IsPortalSuperAdmin", System.Web.HttpContext.Current.User.Identity.Name);
+                isSuperAdmin = (bool)Caching.GetCustom("IsPortalSuperAdmin", System.Web.HttpContext.Current.User.Identity.Name);
             }
             // Lockdown is applied after the cache is read, so it takes effect at once even for
             // users whose super-admin result is already cached as true.
             if (GarneRel.Core.GlobalSettings.IsAdminLockedDown())
-                flag = false;
-            return flag;
+                isSuperAdmin = false;
+            return isSuperAdmin;
         }
 
         /// <summary>
@@ -892,19 +891,19 @@ namespace GarneRel.Core
         /// </summary>
         public static bool IsPortalServiceCallerSuperAdmin()
         {
-            bool flag = false;
+            bool isSuperAdmin = false;
             char[] separator = new char[] { ',', ';' };
-            string[] strArray = Settings.SystemAdministratorGroup.Split(separator);
-            foreach (string str in strArray)
+            string[] adminGroups = Settings.SystemAdministratorGroup.Split(separator);
+            foreach (string group in adminGroups)
             {
-                if (IsMemberOf(str))
+                if (IsMemberOf(group))
                 {
-                    flag = true;
+                    isSuperAdmin = true;
                     break;
                 }
-                flag = false;
+                isSuperAdmin = false;
             }
-            return flag;
+            return isSuperAdmin;
         }
 
         /// <summary>
@@ -932,7 +931,7 @@ namespace GarneRel.Core
         {
             try
             {
-                foreach (string str in Roles)
+                foreach (string role in Roles)
                 {
                     if (System.Web.HttpContext.Current != null)
                     {
@@ -941,26 +940,26 @@ namespace GarneRel.Core
                             bool state = false;
                             // A cached false goes on to the next role instead of returning, so
                             // every role in the list is still tried before the answer is false.
-                            if (TryGetRoleState(System.Web.HttpContext.Current.User.Identity.Name + "|" + str, out state))
+                            if (TryGetRoleState(System.Web.HttpContext.Current.User.Identity.Name + "|" + role, out state))
                             {
-                                Logging.Trace(LogLevel.Debug, "IsInRole for " + System.Web.HttpContext.Current.User.Identity.Name + " (" + str + "): Cached entry returned " + state.ToString());
+                                Logging.Trace(LogLevel.Debug, "IsInRole for " + System.Web.HttpContext.Current.User.Identity.Name + " (" + role + "): Cached entry returned " + state.ToString());
                                 if (state)
                                     return true;
                                 continue;
                             }
-                            bool isInRole = System.Web.HttpContext.Current.User.IsInRole(str.Trim());
-                            Logging.Trace(LogLevel.Debug, "IsInRole for " + System.Web.HttpContext.Current.User.Identity.Name + " (" + str + "): httpcontext IsInRole returned " + isInRole.ToString());
+                            bool isInRole = System.Web.HttpContext.Current.User.IsInRole(role.Trim());
+                            Logging.Trace(LogLevel.Debug, "IsInRole for " + System.Web.HttpContext.Current.User.Identity.Name + " (" + role + "): httpcontext IsInRole returned " + isInRole.ToString());
                             // The cache key is the identity name, a "|" and the role string as
                             // given, untrimmed, while the check itself uses the trimmed role; so
                             // "A; B" and "A;B" produce separate entries for B. An existing entry
                             // for the key is overwritten.
-                            SetRoleState(System.Web.HttpContext.Current.User.Identity.Name + "|" + str, isInRole);
+                            SetRoleState(System.Web.HttpContext.Current.User.Identity.Name + "|" + role, isInRole);
                             if (isInRole)
                             {
-                                Logging.Trace(LogLevel.Information, System.Web.HttpContext.Current.User.Identity.Name + " is member of " + str);
+                                Logging.Trace(LogLevel.Information, System.Web.HttpContext.Current.User.Identity.Name + " is member of " + role);
                                 return true;
                             }
-                            Logging.Trace(LogLevel.Error, System.Web.HttpContext.Current.User.Identity.Name + " is NOT member of " + str);
+                            Logging.Trace(LogLevel.Error, System.Web.HttpContext.Current.User.Identity.Name + " is NOT member of " + role);
                         }
                     }
                     else if (System.ServiceModel.ServiceSecurityContext.Current != null)
@@ -970,24 +969,24 @@ namespace GarneRel.Core
                             bool state = false;
 
                             System.Security.Principal.WindowsPrincipal userData = new System.Security.Principal.WindowsPrincipal( System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity );
-                            if (TryGetRoleState(userData.Identity.Name + "|" + str, out state))
+                            if (TryGetRoleState(userData.Identity.Name + "|" + role, out state))
                             {
-                                Logging.Trace(LogLevel.Debug, "IsInRole for " + userData.Identity.Name + " (" + str + "): Cached entry returned " + state.ToString());
+                                Logging.Trace(LogLevel.Debug, "IsInRole for " + userData.Identity.Name + " (" + role + "): Cached entry returned " + state.ToString());
                                 if (state)
                                     return true;
                                 continue;
                             }
-                            bool isInRole = userData.IsInRole(str.Trim());
-                            Logging.Trace(LogLevel.Debug, "IsInRole for " + userData.Identity.Name + " (" + str + "): ServiceSecurityContext IsInRole returned " + isInRole.ToString());
+                            bool isInRole = userData.IsInRole(role.Trim());
+                            Logging.Trace(LogLevel.Debug, "IsInRole for " + userData.Identity.Name + " (" + role + "): ServiceSecurityContext IsInRole returned " + isInRole.ToString());
                             // Keyed on the WCF caller's Windows identity name, in the same cache
                             // used for web users.
-                            SetRoleState(userData.Identity.Name + "|" + str, isInRole);
+                            SetRoleState(userData.Identity.Name + "|" + role, isInRole);
                             if (isInRole)
                             {
-                                Logging.Trace(LogLevel.Information, userData.Identity.Name + " is member of " + str);
+                                Logging.Trace(LogLevel.Information, userData.Identity.Name + " is member of " + role);
                                 return true;
                             }
-                            Logging.Trace(LogLevel.Error, userData.Identity.Name + " is NOT member of " + str);
+                            Logging.Trace(LogLevel.Error, userData.Identity.Name + " is NOT member of " + role);
                         }
                     }
                 }
@@ -1018,29 +1017,29 @@ namespace GarneRel.Core
         {
             try
             {
-                foreach (string str in Roles)
+                foreach (string role in Roles)
                 {
                     if (System.Web.HttpContext.Current.User != null)
                     {
                         bool state = false;
                         if (_roleState.TryGetValue(
-                            System.Web.HttpContext.Current.User.Identity.Name + "|" + str, out state))
+                            System.Web.HttpContext.Current.User.Identity.Name + "|" + role, out state))
                         {
-                            Logging.Trace(LogLevel.Debug, "IsInRole for " + System.Web.HttpContext.Current.User.Identity.Name + " (" + str + "): Cached entry returned " + state.ToString());
+                            Logging.Trace(LogLevel.Debug, "IsInRole for " + System.Web.HttpContext.Current.User.Identity.Name + " (" + role + "): Cached entry returned " + state.ToString());
                             if (state)
                                 return true;
                             continue;
                         }
 
-                        bool isInRole = System.Web.HttpContext.Current.User.IsInRole(str.Trim());
-                        Logging.Trace(LogLevel.Debug, "IsInRole for " + System.Web.HttpContext.Current.User.Identity.Name + " (" + str + "): httpcontext IsInRole returned " + isInRole.ToString());
-                        _roleState.Add(System.Web.HttpContext.Current.User.Identity.Name + "|" + str, isInRole);
+                        bool isInRole = System.Web.HttpContext.Current.User.IsInRole(role.Trim());
+                        Logging.Trace(LogLevel.Debug, "IsInRole for " + System.Web.HttpContext.Current.User.Identity.Name + " (" + role + "): httpcontext IsInRole returned " + isInRole.ToString());
+                        _roleState.Add(System.Web.HttpContext.Current.User.Identity.Name + "|" + role, isInRole);
                         if (isInRole)
                         {
-                            Logging.Trace(LogLevel.Information, System.Web.HttpContext.Current.User.Identity.Name + " is member of " + str);
+                            Logging.Trace(LogLevel.Information, System.Web.HttpContext.Current.User.Identity.Name + " is member of " + role);
                             return true;
                         }
-                        Logging.Trace(LogLevel.Error, System.Web.HttpContext.Current.User.Identity.Name + " is NOT member of " + str);
+                        Logging.Trace(LogLevel.Error, System.Web.HttpContext.Current.User.Identity.Name + " is NOT member of " + role);
                     }
                 }
 
@@ -1062,22 +1061,22 @@ namespace GarneRel.Core
                 if (roleDomain.Contains(".")) item= GarneRel.Core.DAL.Domain.GetItemByNetBiosName(roleDomain);
                 else item = GarneRel.Core.DAL.Domain.GetItem(roleDomain);
 
-                UserPrincipal principal1 = null;
+                UserPrincipal userPrincipal = null;
                 PrincipalContext principalContext = null;
                 if (item != null && item.UserName != string.Empty)
                 {
                     string password = DPAPICrypt.Decrypt(item.UserPwd);
                     principalContext = new PrincipalContext(ContextType.Domain, item.Name, item.UserName, password);
-                    principal1 = UserPrincipal.FindByIdentity(principalContext, IdentityType.SamAccountName, roleGroup);
+                    userPrincipal = UserPrincipal.FindByIdentity(principalContext, IdentityType.SamAccountName, roleGroup);
                 }
                 else
                 {
-                    principal1 = UserPrincipal.FindByIdentity(new PrincipalContext(ContextType.Domain, roleDomain), IdentityType.SamAccountName, roleGroup);
+                    userPrincipal = UserPrincipal.FindByIdentity(new PrincipalContext(ContextType.Domain, roleDomain), IdentityType.SamAccountName, roleGroup);
                 }
 
-                if (principal1 != null)
+                if (userPrincipal != null)
                 {
-                    foreach (GroupPrincipal principal in principal1.GetGroups())
+                    foreach (GroupPrincipal principal in userPrincipal.GetGroups())
                     {
                         string name = principal.Name;
                     }
@@ -1191,8 +1190,7 @@ namespace GarneRel.Core
             if (!IsPortalSuperAdmin())
             {
                 var pageareas = GlobalSettings.GetPageAreas();
-                bool showArea = pageareas != null && pageareas.Any(x => x.Area == feature);
-                return showArea;
+                return pageareas != null && pageareas.Any(x => x.Area == feature);
             }
             else
             {
