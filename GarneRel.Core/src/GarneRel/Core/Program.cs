@@ -403,36 +403,36 @@ namespace GarneRel.Core
 
             // 0x1 AUTHORIZED_DYNAMIC_INSTALL, 0x20 DISABLEMOMALERTONRUNNING, 0x40 MOMALERTONFAIL,
             // 0x80 RUN_DEPENDANT_ALWAYS, 0x400 COUNTDOWN.
-            if (programProperties.ProgramAllowAsTS) { retValue += 0x00000001; }
-            if (programProperties.ProgramDisableOpsMgrAlerts) { retValue += 0x00000020; }
-            if (programProperties.ProgramOpsMgrAlertOnFailure) { retValue += 0x00000040; }
-            if (programProperties.ProgramAlwaysRunPreRun) { retValue += 0x00000080; }
-            if (programProperties.ProgramSuppressNotifications) { retValue += 0x00000400; }
+            if (programProperties.ProgramAllowAsTS) { retValue += (uint)ProgramFlags.AUTHORIZED_DYNAMIC_INSTALL; }
+            if (programProperties.ProgramDisableOpsMgrAlerts) { retValue += (uint)ProgramFlags.DISABLEMOMALERTONRUNNING; }
+            if (programProperties.ProgramOpsMgrAlertOnFailure) { retValue += (uint)ProgramFlags.MOMALERTONFAIL; }
+            if (programProperties.ProgramAlwaysRunPreRun) { retValue += (uint)ProgramFlags.RUN_DEPENDANT_ALWAYS; }
+            if (programProperties.ProgramSuppressNotifications) { retValue += (uint)ProgramFlags.COUNTDOWN; }
             // Logon requirement 0 gives USERCONTEXT (0x4000) and 1 gives NOUSERLOGGEDIN (0x20000);
             // any other value adds neither.
-            if (programProperties.ProgramLogonRequirement == 0) { retValue += 0x00004000; }
-            if (programProperties.ProgramLogonRequirement == 1) { retValue += 0x00020000; }
+            if (programProperties.ProgramLogonRequirement == 0) { retValue += (uint)ProgramFlags.USERCONTEXT; }
+            if (programProperties.ProgramLogonRequirement == 1) { retValue += (uint)ProgramFlags.NOUSERLOGGEDIN; }
             // Run mode 2 gives ADMINRIGHTS (0x8000) and 1 gives UNATTENDED (0x2000). Run behavior
             // 2 gives EVERYUSER (0x10000).
-            if (programProperties.ProgramRunMode == 2) { retValue += 0x00008000; }
-            if (programProperties.ProgramRunMode == 1) { retValue += 0x00002000; }
-            if (programProperties.ProgramRunBehavior == 2) { retValue += 0x00010000; }
+            if (programProperties.ProgramRunMode == 2) { retValue += (uint)ProgramFlags.ADMINRIGHTS; }
+            if (programProperties.ProgramRunMode == 1) { retValue += (uint)ProgramFlags.UNATTENDED; }
+            if (programProperties.ProgramRunBehavior == 2) { retValue += (uint)ProgramFlags.EVERYUSER; }
             // After-run action 2 gives OKTOQUIT, 1 gives OKTOREBOOT and 3 gives OKTOLOGOFF
             // (0x2000000, set further down).
-            if (programProperties.ProgramAfterRunAction == 2) { retValue += 0x00040000; }
-            if (programProperties.ProgramAfterRunAction == 1) { retValue += 0x00080000; }
+            if (programProperties.ProgramAfterRunAction == 2) { retValue += (uint)ProgramFlags.OKTOQUIT; }
+            if (programProperties.ProgramAfterRunAction == 1) { retValue += (uint)ProgramFlags.OKTOREBOOT; }
             // Drive mode 1 gives USEUNCPATH and 3 gives PERSISTCONNECTION; other modes add no bit.
-            if (programProperties.ProgramDriveMode == 1) { retValue += 0x00100000; }
-            if (programProperties.ProgramDriveMode == 3) { retValue += 0x00200000; }
+            if (programProperties.ProgramDriveMode == 1) { retValue += (uint)ProgramFlags.USEUNCPATH; }
+            if (programProperties.ProgramDriveMode == 3) { retValue += (uint)ProgramFlags.PERSISTCONNECTION; }
             // Run type 2 gives RUNMINIMIZED, 3 gives RUNMAXIMIZED and 0 gives HIDEWINDOW. For
             // example, run mode 1, run type 0 and after-run action 1 give 0x2000 + 0x1000000 +
             // 0x80000 = 0x1082000.
-            if (programProperties.ProgramRunType == 2) { retValue += 0x00400000; }
-            if (programProperties.ProgramRunType == 3) { retValue += 0x00800000; }
-            if (programProperties.ProgramRunType == 0) { retValue += 0x01000000; }
-            if (programProperties.ProgramAfterRunAction == 3) { retValue += 0x02000000; }            
+            if (programProperties.ProgramRunType == 2) { retValue += (uint)ProgramFlags.RUNMINIMIZED; }
+            if (programProperties.ProgramRunType == 3) { retValue += (uint)ProgramFlags.RUNMAXIMIZED; }
+            if (programProperties.ProgramRunType == 0) { retValue += (uint)ProgramFlags.HIDEWINDOW; }
+            if (programProperties.ProgramAfterRunAction == 3) { retValue += (uint)ProgramFlags.OKTOLOGOFF; }            
             // Platform ID 0 in the template means any platform and sets ANY_PLATFORM (0x8000000).
-            if (programProperties.ProgramPlatforms.Contains(0)) { retValue += 0x08000000; }
+            if (programProperties.ProgramPlatforms.Contains(0)) { retValue += (uint)ProgramFlags.ANY_PLATFORM; }
 
             return retValue;
         }
