@@ -52,15 +52,15 @@ namespace GarneRel.Core
             // lose the original type and stack.
             try
             {
-                DirectoryEntry obj;
+                DirectoryEntry entry;
                 if (this.userName != "" && this.password != "")
-                    obj = new DirectoryEntry("LDAP://" + objectDn, this.userName, this.password);
+                    entry = new DirectoryEntry("LDAP://" + objectDn, this.userName, this.password);
                 else
-                    obj = new DirectoryEntry("LDAP://" + objectDn);
+                    entry = new DirectoryEntry("LDAP://" + objectDn);
                 // Removal goes through the parent's Children collection, because a DirectoryEntry
                 // cannot remove itself from the directory.
-                obj.Parent.Children.Remove(obj);
-                obj.CommitChanges();
+                entry.Parent.Children.Remove(entry);
+                entry.CommitChanges();
             }
             catch (Exception e)
             {

@@ -47,11 +47,11 @@ namespace GarneRel.Core
         {
             // Defaults: limiting collection "SMS00001" and object type 5000, used for the folder
             // move.
-            return CreateCollection(newCollectionName, CollectionType.Device, newCollectionComment, ownedByThisSite, refreshType, replicateToSubSites, existingParentCollectionID,"SMS00001", 5000);
+            return CreateCollection(newCollectionName, CollectionType.Device, newCollectionComment, ownedByThisSite, refreshType, replicateToSubSites, existingParentCollectionID,"SMS00001", Folder.SMS_Collection_Device);
         }
         public string CreateCollection(string newCollectionName, string newCollectionComment, bool ownedByThisSite, int refreshType, bool replicateToSubSites, string existingParentCollectionID, string limitingCollectionID)
         {
-            return CreateCollection(newCollectionName, CollectionType.Device, newCollectionComment, ownedByThisSite, refreshType, replicateToSubSites, existingParentCollectionID, limitingCollectionID, 5000);
+            return CreateCollection(newCollectionName, CollectionType.Device, newCollectionComment, ownedByThisSite, refreshType, replicateToSubSites, existingParentCollectionID, limitingCollectionID, Folder.SMS_Collection_Device);
         }
 
         public string CreateCollection(string newCollectionName, CollectionType collectionType, string newCollectionComment, bool ownedByThisSite, int refreshType, bool replicateToSubSites, string existingParentCollectionID, string limitingCollectionID, int objectType)
@@ -103,8 +103,8 @@ namespace GarneRel.Core
                     
                     // Move collection to designated folder, typically the ConfigMgr Portal Folder
                     Dictionary<string, object> paramsDict = new Dictionary<string, object>();
-                    string[] str = new string[] { objectColl["CollectionID"].StringValue };
-                    paramsDict.Add("InstanceKeys", str);
+                    string[] instanceKeys = new string[] { objectColl["CollectionID"].StringValue };
+                    paramsDict.Add("InstanceKeys", instanceKeys);
                     // ContainerNodeID 0 is the source folder; the new collection is assumed to sit
                     // in the root node right after creation.
                     paramsDict.Add("ContainerNodeID", 0);
@@ -852,7 +852,7 @@ namespace GarneRel.Core
                 catch
                 {
                     // If it fails, periodical = 2
-                    objectColl["RefreshType"].IntegerValue = 2;
+                    objectColl["RefreshType"].IntegerValue = PERIODIC_REFRESH;
                     objectColl.Put();
                 }
 
@@ -1434,11 +1434,11 @@ namespace GarneRel.Core
                 {
                     // Every poll opens its own connection through this call; the connection opened
                     // above is not used by the loop.
-                    DateTime t1 = GetCollectionLastMembershipUpdateTime(collectionId);
+                    DateTime lastUpdate = GetCollectionLastMembershipUpdateTime(collectionId);
                     // monitorAfter.DateTime drops the offset and is compared with the returned
                     // time as-is; both sides must be in the same time zone for the comparison to
                     // hold.
-                    if (t1 > monitorAfter.DateTime)
+                    if (lastUpdate > monitorAfter.DateTime)
                     {
                         //collection was updated, proceed.
                         return true;

@@ -533,7 +533,7 @@ namespace GarneRel.Core
                 Collection coll = new Collection(Settings.ConfigMgr_Server);
                 // The computer is removed from every collection in the OSD root folder before
                 // being added to the chosen one. This leaves it in a single deployment collection.
-                int folderId = ConfigMgr.Query.GetFolderID(Settings.OSDRootCollection, 5000);
+                int folderId = ConfigMgr.Query.GetFolderID(Settings.OSDRootCollection, Folder.SMS_Collection_Device);
                 DataTable dt = ConfigMgr.Query.GetFolderCollections(folderId);
                 foreach (DataRow dr in dt.Rows)
                 {

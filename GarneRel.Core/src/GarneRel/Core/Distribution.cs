@@ -269,9 +269,9 @@ namespace GarneRel.Core
 
                     // Evaluation runs straight after the request, in that order, so the client
                     // applies the policy it has just fetched.
-                    ManagementBaseObject inParams2 = ccmClient.GetMethodParameters("EvaluateMachinePolicy");                    
+                    ManagementBaseObject evaluateParams = ccmClient.GetMethodParameters("EvaluateMachinePolicy");                    
                     
-                    ccmClient.InvokeMethod("EvaluateMachinePolicy", inParams2, null);
+                    ccmClient.InvokeMethod("EvaluateMachinePolicy", evaluateParams, null);
                 }
             }
             catch (Exception ex)

@@ -291,7 +291,7 @@ namespace GarneRel.Core
             hid.ID = "hidRadConfirmLabel";
             hid.Visible = false;
             _page.Form.Controls.Add(hid);
-            ScriptManager.RegisterHiddenField((Control)_page.Form.FindControl("hidRadConfirmLabel"), "hidRadConfirmLabel", "0");
+            ScriptManager.RegisterHiddenField(_page.Form.FindControl("hidRadConfirmLabel"), "hidRadConfirmLabel", "0");
 
             string script = "<script type=\"text/javascript\">\n";
             script += "function confirmCallBackFn(arg) {";

@@ -902,7 +902,7 @@ namespace GarneRel.Core
                 IList<SoftwareItem> SWList = Software.GetAll();
 
 
-                IList<SoftwareItem> restultList = new List<SoftwareItem>();
+                IList<SoftwareItem> resultList = new List<SoftwareItem>();
                 // With RBAC on, the candidate list is narrowed to packages the provider allows for
                 // the caller's admin ids; with no admin ids it stays empty and nothing passes.
                 if (Settings.ConfigMgr_UseRBAC) // RBAC/Scope
@@ -917,7 +917,7 @@ namespace GarneRel.Core
                             // items times allowed packages.
                             if (packagesViaScope.Any(x => x.Field<string>("PackageID").ToString() == swItem.PackageId) == true)
                             {
-                                restultList.Add(swItem);
+                                resultList.Add(swItem);
                             }
                         }
 
@@ -930,7 +930,7 @@ namespace GarneRel.Core
                 }
                 else
                 {
-                    restultList = SWList;
+                    resultList = SWList;
                 }
 
                 // Super admins get the full list, so they are not limited by scope when RBAC is
@@ -952,17 +952,17 @@ namespace GarneRel.Core
                     // the RBAC-narrowed list with no object-level checks.
                     if (_hasPackagePermission && _hasTaskSequencesPermission) // Backwards compatible, do nothing if both permissions set.
                     {
-                        list = restultList;
+                        list = resultList;
                     }
                     else // Seems we will need to filter based on UserObject and Category where applicable.
                     {
                         Dictionary<int, string> AllowedPackages = Security.UserSoftware();
-                        foreach (SoftwareItem swItem in restultList)
+                        foreach (SoftwareItem swItem in resultList)
                         {
                             // Package type 2 is handled as a task sequence: it is allowed by class
                             // permission, by ownership, or by an instance permission on any of the
                             // user's groups.
-                            if (swItem.PackageTypeId == 2) // Process Category 2 
+                            if (swItem.PackageTypeId == (int)Software.SoftwareType.TaskSequence) // Process Category 2 
                             {
                                 // Ownership is compared case-insensitively; a null Owner here
                                 // throws.

@@ -127,8 +127,8 @@ namespace GarneRel.Core
                 if (!String.IsNullOrEmpty(packageProperties.PackageManufacturer)) { newPackage["Manufacturer"].StringValue = packageProperties.PackageManufacturer; }
                 if (!String.IsNullOrEmpty(packageProperties.PackageLanguage)) { newPackage["Language"].StringValue = packageProperties.PackageLanguage; }
                 if (!String.IsNullOrEmpty(packageProperties.ProgramDescription)) { newPackage["Description"].StringValue = packageProperties.ProgramDescription; }
-                // 2 is STORAGE_DIRECT; a template cannot choose another source mode.
-                newPackage["PkgSourceFlag"].LongValue = 2;
+                // A template cannot choose another source mode.
+                newPackage["PkgSourceFlag"].LongValue = STORAGE_DIRECT;
                 if (!String.IsNullOrEmpty(packageProperties.PackageSourceFolder)) { newPackage["PkgSourcePath"].StringValue = packageProperties.PackageSourceFolder; }
 
                 if (packageProperties.PackageUpdateDPOnSchedule)
@@ -154,14 +154,13 @@ namespace GarneRel.Core
 
                 if (packageProperties.PackageCustomShareNameEnabled)
                 {
-                    // 2 and 1 are SHARED_DISTRIBUTION_FOLDER and COMMON_DISTRIBUTION_FOLDER; a
-                    // share name is only sent with the custom share type.
-                    newPackage["ShareType"].LongValue = 2;
+                    // A share name is only sent with the custom share type.
+                    newPackage["ShareType"].LongValue = SHARED_DISTRIBUTION_FOLDER;
                     newPackage["ShareName"].StringValue = packageProperties.PackageCustomShareName;
                 }
                 else
                 {
-                    newPackage["ShareType"].LongValue = 1;
+                    newPackage["ShareType"].LongValue = COMMON_DISTRIBUTION_FOLDER;
                 }
 
                 newPackage["ForcedDisconnectEnabled"].BooleanValue = packageProperties.PackageDisconnectUsers;
@@ -183,7 +182,7 @@ namespace GarneRel.Core
                 // value.
                 newPackage.Put();
                 newPackage.Get();
-                return (string)newPackage["PackageID"].StringValue;
+                return newPackage["PackageID"].StringValue;
             }
             catch (Exception ex)
             {
@@ -259,7 +258,7 @@ namespace GarneRel.Core
                 newPackage["PkgFlags"].LongValue = Settings.VirtualPackageFlags;
                 newPackage.Put();
                 newPackage.Get();
-                return (string)newPackage["PackageID"].StringValue;
+                return newPackage["PackageID"].StringValue;
             }
             catch (Exception ex)
             {
@@ -291,7 +290,7 @@ namespace GarneRel.Core
                 newPackage["PkgSourcePath"].StringValue = newPackageSourcePath;
                 newPackage.Put();
                 newPackage.Get();
-                return (string)newPackage["PackageID"].StringValue;
+                return newPackage["PackageID"].StringValue;
             }
             catch (Exception ex)
             {
@@ -326,7 +325,7 @@ namespace GarneRel.Core
                 newPackage["ShareName"].StringValue = newPackageName;
                 newPackage.Put();
                 newPackage.Get();
-                return (string)newPackage["PackageID"].StringValue;
+                return newPackage["PackageID"].StringValue;
             }
             catch (Exception ex)
             {

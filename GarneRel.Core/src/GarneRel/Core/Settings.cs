@@ -1250,8 +1250,7 @@ namespace GarneRel.Core
                 // entries are not trimmed.
                 if (out_value == "")
                     out_value = "Pkg";
-                List<string> lst = out_value.Split(',').ToList<string>();
-                return lst;
+                return out_value.Split(',').ToList<string>();
             }
             set { WriteValue("Software", "AlternativePackageSourceFolders", String.Join(",", value.ToArray())); }
         }
@@ -1272,8 +1271,7 @@ namespace GarneRel.Core
         {
             get
             {
-                List<int> out_value = GetList("Software", "DefaultImportCategories");
-                return out_value;
+                return GetList("Software", "DefaultImportCategories");
             }
             set { SetList("Software", "DefaultImportCategories", value); }
         }
@@ -1282,8 +1280,7 @@ namespace GarneRel.Core
         {
             get
             {
-                List<int> out_value = GetList("Software", "DefaultImportOSTypes");
-                return out_value;
+                return GetList("Software", "DefaultImportOSTypes");
             }
             set { SetList("Software", "DefaultImportOSTypes", value); }
         }
@@ -1598,8 +1595,8 @@ namespace GarneRel.Core
                     XmlElement root = xmldoc.DocumentElement;
                     // The indexer returns null for a missing element, so the next dereference
                     // throws and the catch turns it into an empty string.
-                    XmlElement parentNode = (XmlElement)root[parentNodeName];
-                    XmlElement childNode = (XmlElement)parentNode[childNodeName];
+                    XmlElement parentNode = root[parentNodeName];
+                    XmlElement childNode = parentNode[childNodeName];
 
                     result = childNode.InnerText;
                 }
@@ -1678,7 +1675,7 @@ namespace GarneRel.Core
                         // A missing section makes the indexer return null; the InnerText access
                         // then throws and the section is created and appended at the end of the
                         // root.
-                        parentNode = (XmlElement)root[parentNodeName];
+                        parentNode = root[parentNodeName];
                         NodeValue = parentNode.InnerText;
                     }
                     catch
@@ -1690,7 +1687,7 @@ namespace GarneRel.Core
                     XmlElement childNode;
                     try
                     {
-                        childNode = (XmlElement)parentNode[childNodeName];
+                        childNode = parentNode[childNodeName];
                         NodeValue = childNode.InnerText;
                     }
                     catch
@@ -1802,17 +1799,17 @@ namespace GarneRel.Core
         /// </summary>
         private static void SetStringList(string parentNodeName, string childNodeName, List<string> list)
         {
-            string str2 = "";
+            string joined = "";
             foreach (string s in list)
             {
 
-                if (str2 != "")
+                if (joined != "")
                 {
-                    str2 = str2 + ";";
+                    joined = joined + ";";
                 }
-                str2 = str2 + s.ToString();
+                joined = joined + s.ToString();
             }
-            WriteValue(parentNodeName, childNodeName, str2);
+            WriteValue(parentNodeName, childNodeName, joined);
         }
         /// <summary>
         /// Splits on ',' or ';' and silently skips entries that are not integers. Example: "3;x;5"
@@ -1838,17 +1835,17 @@ namespace GarneRel.Core
         }
         private static void SetList(string parentNodeName, string childNodeName, List<int> list)
         {
-            string str2 = "";
+            string joined = "";
             foreach (int i in list)
             {
 
-                if (str2 != "")
+                if (joined != "")
                 {
-                    str2 = str2 + ";";
+                    joined = joined + ";";
                 }
-                str2 = str2 + i.ToString();
+                joined = joined + i.ToString();
             }
-            WriteValue(parentNodeName, childNodeName, str2);
+            WriteValue(parentNodeName, childNodeName, joined);
         }
 
 
@@ -1873,7 +1870,7 @@ namespace GarneRel.Core
                     root.AppendChild(parentNode);
                 }
 
-                XmlElement parentNodeVar = (XmlElement)root[parentNodeName];
+                XmlElement parentNodeVar = root[parentNodeName];
                 nodelist = parentNodeVar.GetElementsByTagName(childNodeName);
                 for (int i = 0; i < nodelist.Count; i++)
                 {
@@ -1992,7 +1989,7 @@ namespace GarneRel.Core
                     string NodeValue;
                     try
                     {
-                        parentNode = (XmlElement)root[parentNodeName];
+                        parentNode = root[parentNodeName];
                         NodeValue = parentNode.InnerText;
                     }
                     catch
@@ -2004,7 +2001,7 @@ namespace GarneRel.Core
                     XmlElement childNode;
                     try
                     {
-                        childNode = (XmlElement)parentNode[childNodeName];
+                        childNode = parentNode[childNodeName];
                         NodeValue = childNode.InnerText;
                     }
                     catch
@@ -2151,8 +2148,7 @@ namespace GarneRel.Core
         public static System.Data.DataTable GetDatabaseScriptsAlreadyRun()
         {
             GarneRel.Core.DAL.SQLHelper dl = new GarneRel.Core.DAL.SQLHelper(Core.GlobalSettings.DBConnString);
-            System.Data.DataTable dt = dl.ExecuteDataTable("SELECT Name,[Timestamp] FROM [dbo].[DatabaseHistory]");
-            return dt;
+            return dl.ExecuteDataTable("SELECT Name,[Timestamp] FROM [dbo].[DatabaseHistory]");
         }
         /// <summary>
         /// Runs one setup script by file name. The name doubles as a GetFiles search pattern, and a

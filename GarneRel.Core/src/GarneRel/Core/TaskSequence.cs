@@ -228,7 +228,7 @@ namespace GarneRel.Core
 
                     //Create TaskSequencePackage instance object
                     IResultObject newTaskSequencePackage = dalconn.WqlConnection.CreateInstance("SMS_TaskSequencePackage");
-                    newTaskSequencePackage["PackageType"].LongValue = 4;
+                    newTaskSequencePackage["PackageType"].LongValue = Package.TASK_SEQUENCE_PACKAGE;
                     newTaskSequencePackage["Name"].StringValue = tsProperties.TaskSequenceName;
                     newTaskSequencePackage["Description"].StringValue = tsProperties.TaskSequenceDescription;
                     newTaskSequencePackage["Category"].StringValue = category;
@@ -249,7 +249,7 @@ namespace GarneRel.Core
 
                     //Move the package into the Portal folder
                     if (Settings.TSRootFolderID > 0)
-                        folder.MoveConsoleFolderItem(this._ID, 20, 0, Settings.TSRootFolderID);
+                        folder.MoveConsoleFolderItem(this._ID, Folder.SMS_TASKSEQUENCEPACKAGE, 0, Settings.TSRootFolderID);
 
                     Logging.AddNew(LogType.TaskSequence, "TaskSequence successfully created", LogLevel.Information, logUser);
                 }
@@ -1052,7 +1052,7 @@ namespace GarneRel.Core
                         {
                             TaskSequence ts = new TaskSequence();
 
-                            if (TSsoftware.Software.PackageTypeId == 6000) //This is an Application
+                            if (TSsoftware.Software.PackageTypeId == (int)Software.SoftwareType.Applications) //This is an Application
                             {
                                 InstallApplicationSettings installAppItem = new InstallApplicationSettings();
                                 installAppItem.Name = TSsoftware.Software.Name;
@@ -1069,7 +1069,7 @@ namespace GarneRel.Core
                                 // An empty parent name adds the step at the root.
                                 this.AddTaskSequenceInstallApplications(TaskSequenceID, installAppItem, string.Empty);
                             }
-                            else if (TSsoftware.Software.PackageTypeId == 1) //This is a package
+                            else if (TSsoftware.Software.PackageTypeId == (int)Software.SoftwareType.Packages) //This is a package
                             {
                                 InstallSoftwareSettings swItem = new InstallSoftwareSettings();
                                 swItem.Name = TSsoftware.Software.Name;
@@ -1152,7 +1152,7 @@ namespace GarneRel.Core
 
                     //Create TaskSequencePackage instance object
                     IResultObject newTaskSequencePackage = dalconn.WqlConnection.CreateInstance("SMS_TaskSequencePackage");
-                    newTaskSequencePackage["PackageType"].LongValue = 4;
+                    newTaskSequencePackage["PackageType"].LongValue = Package.TASK_SEQUENCE_PACKAGE;
                     newTaskSequencePackage["Name"].StringValue = name;
                     newTaskSequencePackage["Description"].StringValue = description;
                     newTaskSequencePackage["Category"].StringValue = category;
@@ -1171,7 +1171,7 @@ namespace GarneRel.Core
 
                     //Move the package into the Portal folder
                     if (Settings.TSRootFolderID > 0)
-                        folder.MoveConsoleFolderItem(this._ID, 20, 0, Settings.TSRootFolderID);
+                        folder.MoveConsoleFolderItem(this._ID, Folder.SMS_TASKSEQUENCEPACKAGE, 0, Settings.TSRootFolderID);
 
                     Logging.AddNew(LogType.TaskSequence, "Task Sequence Package successfully created", LogLevel.Information, logUser);
                 }
@@ -1244,7 +1244,7 @@ namespace GarneRel.Core
 
                     //Move the package into the Portal folder
                     if (Settings.TSRootFolderID > 0)
-                        folder.MoveConsoleFolderItem(this._ID, 20, 0, Settings.TSRootFolderID);
+                        folder.MoveConsoleFolderItem(this._ID, Folder.SMS_TASKSEQUENCEPACKAGE, 0, Settings.TSRootFolderID);
 
                     Logging.AddNew(LogType.TaskSequence, "TaskSequence successfully created", LogLevel.Information, logUser);
                 }
@@ -2831,7 +2831,7 @@ namespace GarneRel.Core
                 SqlConnection conn = new SqlConnection(Settings.ConfigMgr_DBConnString);
                 SqlDataAdapter da = new SqlDataAdapter(sql, conn);
                 // A null ID is sent as an empty string.
-                da.SelectCommand.Parameters.AddWithValue("@PackageID", (object)PackageID ?? string.Empty);
+                da.SelectCommand.Parameters.AddWithValue("@PackageID", PackageID ?? string.Empty);
                 DataTable dt = new DataTable();
                 da.Fill(dt);
                 if (dt.Rows.Count == 1)
@@ -2859,7 +2859,7 @@ namespace GarneRel.Core
 
                 SqlConnection conn = new SqlConnection(Settings.ConfigMgr_DBConnString);
                 SqlDataAdapter da = new SqlDataAdapter(sql, conn);
-                da.SelectCommand.Parameters.AddWithValue("@PackageName", (object)PackageName ?? string.Empty);
+                da.SelectCommand.Parameters.AddWithValue("@PackageName", PackageName ?? string.Empty);
                 DataTable dt = new DataTable();
                 da.Fill(dt);
                 if (dt.Rows.Count == 1)

@@ -81,7 +81,7 @@ namespace GarneRel.Core
                 vPackage["PkgSourceFlag"].IntegerValue = STORAGE_DIRECT;
                 vPackage["PkgSourcePath"].StringValue = PackageSourcePath;
                 vPackage["PkgFlags"].LongValue = Settings.VirtualPackageFlags;
-                vPackage["PackageType"].LongValue = 7;
+                vPackage["PackageType"].LongValue = Package.SOFTGRID_PACKAGE;
                 byte[] VersionGUID = StrToByteArray(versionGUID);
                 vPackage["ExtendedData"].ByteArrayValue = VersionGUID;
                 vPackage["ExtendedDataSize"].LongValue = VersionGUID.GetUpperBound(0) + 1;

@@ -93,9 +93,9 @@ namespace GarneRel.Core.Providers
                     // build until a root page exists.
                     if (rootPageItem == null)
                     {
-                        NameValueCollection ev1 = new NameValueCollection();
-                        NameValueCollection ev3 = new NameValueCollection();
-                        return new SiteMapNode(this, "0", "nopages.aspx", "Error", "/gfx/error.gif", new string[0], ev1, ev3, "root"); 
+                        NameValueCollection attributes = new NameValueCollection();
+                        NameValueCollection explicitResourceKeys = new NameValueCollection();
+                        return new SiteMapNode(this, "0", "nopages.aspx", "Error", "/gfx/error.gif", new string[0], attributes, explicitResourceKeys, "root"); 
                     }
 
                     // Create root node
@@ -240,11 +240,11 @@ namespace GarneRel.Core.Providers
                 attributes.Add("alias", pageItem.Alias.ToString());
                 attributes.Add("hidden", pageItem.Hidden.ToString());
 
-                NameValueCollection ev1 = new NameValueCollection();
+                NameValueCollection explicitResourceKeys = new NameValueCollection();
 
                 // The page Id is the node key and the alias is its resource key. Paths are
                 // normalized to forward slashes for URLs.
-                return new SiteMapNode(this, pageItem.Id.ToString(), pageItem.SysFile.Replace("\\", "/"), pageItem.Title, pageItem.Description, roles, attributes, ev1, pageItem.Alias);
+                return new SiteMapNode(this, pageItem.Id.ToString(), pageItem.SysFile.Replace("\\", "/"), pageItem.Title, pageItem.Description, roles, attributes, explicitResourceKeys, pageItem.Alias);
             }
             else
             {

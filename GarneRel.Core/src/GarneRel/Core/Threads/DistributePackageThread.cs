@@ -1034,7 +1034,7 @@ namespace GarneRel.Core.Threads
 
 				// Create collection folder
 				string nameScheduledDeployments = string.Empty;
-				nameScheduledDeployments = CreateCollectionFolder("Scheduled Deployments", "Placeholder for scheduled deployment collections", true, 1, Settings.ReplicateToSubSites, parentCollectionID);
+				nameScheduledDeployments = CreateCollectionFolder("Scheduled Deployments", "Placeholder for scheduled deployment collections", true, Collection.MANUAL_REFRESH, Settings.ReplicateToSubSites, parentCollectionID);
 
 				// Create collection
 				string scheduledCollectionID = string.Empty;
@@ -1046,7 +1046,7 @@ namespace GarneRel.Core.Threads
 				// object type whatever resourceClass is.
 				int scheduledFolderType = folder.GetConsoleFolderID("Scheduled Deployments", Convert.ToInt32(SMSResourceType.SMS_Collection_Device), folderType);
 
-				scheduledCollectionID = CreateCollection(packageDisplayName + " " + program + "_" + scheduleTime, "", true, 1, Settings.ReplicateToSubSites, scheduledFolderType);
+				scheduledCollectionID = CreateCollection(packageDisplayName + " " + program + "_" + scheduleTime, "", true, Collection.MANUAL_REFRESH, Settings.ReplicateToSubSites, scheduledFolderType);
 
 				// Create Advertisement structure
 				int colFolder = Convert.ToInt32(SMSResourceType.SMS_Collection_Device);
@@ -1284,7 +1284,7 @@ namespace GarneRel.Core.Threads
 
                 // The collection is created under the manufacturer folder only when manufacturer
                 // naming is enabled. Otherwise it goes under the root (0).
-                userCollectionID = CreateCollection(packageName + " User" + programName, Collection.CollectionType.User, "", true, 1, Settings.ReplicateToSubSites, parentID, limitingCollectionID, Convert.ToInt32(SMSResourceType.SMS_Collection_User));
+                userCollectionID = CreateCollection(packageName + " User" + programName, Collection.CollectionType.User, "", true, Collection.MANUAL_REFRESH, Settings.ReplicateToSubSites, parentID, limitingCollectionID, Convert.ToInt32(SMSResourceType.SMS_Collection_User));
 
                 // Create advertisement
                 uint flags = (uint)(advertisement.GetDeploymentFlags(packageName + " " + programName, systemCollectionID));
@@ -1378,7 +1378,7 @@ namespace GarneRel.Core.Threads
 
 				// create the collection		        
 				string collectionName = packageName + " " + (collectionType == Collection.CollectionType.User ? "User" : "") + programName;
-				collectionID = CreateCollection(collectionName, collectionType, "", true, 1, Settings.ReplicateToSubSites, parentID, limitingCollectionID, objectType);
+				collectionID = CreateCollection(collectionName, collectionType, "", true, Collection.MANUAL_REFRESH, Settings.ReplicateToSubSites, parentID, limitingCollectionID, objectType);
 
 				// Create advertisement
                 if (packageDeploymentProperties != null)
@@ -1495,7 +1495,7 @@ namespace GarneRel.Core.Threads
 
                 // create the collection		        
                 string collectionName = packageName + " " + rerunProgram;
-                collectionID = CreateCollection(collectionName, collectionType, "Rerun collection created by Web Portal", true, 1, Settings.ReplicateToSubSites, rerunFolderID, limitingCollectionID, objectType);
+                collectionID = CreateCollection(collectionName, collectionType, "Rerun collection created by Web Portal", true, Collection.MANUAL_REFRESH, Settings.ReplicateToSubSites, rerunFolderID, limitingCollectionID, objectType);
 
                 // Create advertisement
                 uint flags = (uint)(advertisement.GetDeploymentFlags(packageName + " " + programName, parentCollectionID));

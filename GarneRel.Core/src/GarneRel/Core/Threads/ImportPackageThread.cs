@@ -125,7 +125,7 @@ namespace GarneRel.Core.Threads
                     {
                         // When no root folder is configured, rootNodeID stays 0 and the
                         // manufacturer folder is created at the top level.
-                        manufacturerNodeID = CreatePackageFolder(generalTemplateItem.PackageManufacturer, 2, rootNodeID);
+                        manufacturerNodeID = CreatePackageFolder(generalTemplateItem.PackageManufacturer, Folder.SMS_PACKAGE, rootNodeID);
                     }
 
 
@@ -145,13 +145,13 @@ namespace GarneRel.Core.Threads
                     {
                         // The manufacturer folder takes precedence over the root folder; when
                         // neither exists the package stays where it is.
-                        folder.MoveConsoleFolderItem(packageID, 2, 0, manufacturerNodeID);
+                        folder.MoveConsoleFolderItem(packageID, Folder.SMS_PACKAGE, 0, manufacturerNodeID);
                     }
                     else
                     {
                         if (rootNodeID > 0)
                         {
-                            folder.MoveConsoleFolderItem(packageID, 2, 0, rootNodeID);
+                            folder.MoveConsoleFolderItem(packageID, Folder.SMS_PACKAGE, 0, rootNodeID);
                         }
                     }
 
@@ -281,11 +281,11 @@ namespace GarneRel.Core.Threads
                     if (!string.IsNullOrEmpty(generalTemplateItem.PackageManufacturer) && Settings.PackageCategorizeByManufacturer)
                     {
                         // Create missing folders for both new and existing packages
-                        ManufacturerFolderID = CreateAdvertisementFolder(generalTemplateItem.PackageManufacturer, 5000, ManufacturerFolderID);
+                        ManufacturerFolderID = CreateAdvertisementFolder(generalTemplateItem.PackageManufacturer, Folder.SMS_Collection_Device, ManufacturerFolderID);
                         // The release folder name combines name, version and language, e.g.
                         // "Reader 11 EN", and is nested under the manufacturer folder created on
                         // the line above.
-                        ManufacturerReleaseFolderID = CreateAdvertisementFolder(generalTemplateItem.PackageName + " " + generalTemplateItem.PackageVersion + " " + generalTemplateItem.PackageLanguage, 5000, ManufacturerFolderID);
+                        ManufacturerReleaseFolderID = CreateAdvertisementFolder(generalTemplateItem.PackageName + " " + generalTemplateItem.PackageVersion + " " + generalTemplateItem.PackageLanguage, Folder.SMS_Collection_Device, ManufacturerFolderID);
                     }
                     #endregion
 

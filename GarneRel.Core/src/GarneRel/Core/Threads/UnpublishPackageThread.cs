@@ -51,11 +51,11 @@ namespace GarneRel.Core.Threads
             {
                 foreach (SoftwareItem swItem in _softwareList)
                 {
-                    if (swItem.PackageTypeId == 6000)
+                    if (swItem.PackageTypeId == (int)Software.SoftwareType.Applications)
                     {
                         UnpublishApplication(swItem);
                     }
-                    else if (swItem.PackageTypeId == 2)
+                    else if (swItem.PackageTypeId == (int)Software.SoftwareType.TaskSequence)
                     {
                         // Task sequences are removed through TaskSequence without any deployment
                         // or collection cleanup or portal record removal here.
