@@ -265,12 +265,12 @@ namespace GarneRel.UI.Pages.Lists
 
                     if (isSuperAdmin || hasResourcePermission || GlobalSettings.UserMDTRoles().Contains(itemID) || roles_ownerRoles_rows.Any(ro => ro["RoleID"].ToString() == itemID.ToString()))
                     {
-                        DataRow drj = roles.NewRow();
+                        DataRow roleRow = roles.NewRow();
 
-                        drj["ID"] = dr["ID"];
-                        drj["Role"] = dr["Role"];
+                        roleRow["ID"] = dr["ID"];
+                        roleRow["Role"] = dr["Role"];
 
-                        roles.Rows.Add(drj);
+                        roles.Rows.Add(roleRow);
                     }
                 }
 

@@ -1510,8 +1510,7 @@ namespace GarneRel.UI.Pages.Lists
                             int totalcount = 0;
                             foreach (ComputerItem item in checkedComputers)
                             {
-                                int dc = Core.DNS.DeleteDNSEntry(item.Name, string.Empty);
-                                totalcount += dc;
+                                totalcount += Core.DNS.DeleteDNSEntry(item.Name, string.Empty);
                             }
 
                             gui.ShowNotification(totalcount.ToString() + " DNS Record" + (totalcount > 1 ? "s" : "") + " for " + count.ToString() + " computer deleted.", RadAlertIconType.OK, Page, null, null);
@@ -1618,8 +1617,7 @@ namespace GarneRel.UI.Pages.Lists
 
                 if (item != null)
                 {
-                    GridDataItem dataItem = item;
-                    box = (CheckBox)dataItem["ClientCheckColumn"].Controls[0];
+                    box = (CheckBox)item["ClientCheckColumn"].Controls[0];
                 }
 
                 if (box != null && box.Checked)
@@ -1960,12 +1958,12 @@ namespace GarneRel.UI.Pages.Lists
 
                             if (_useDeploymentFilter)
                             {
-                                var appStatus_ = Status.GetAppDeployments(c.ResourceID, DeploymentStatus.ResourceType.System, _deploymentId);
-                                var classicStatus_ = Status.GetClassicDeploymentDetails(c.ResourceID, DeploymentStatus.ResourceType.System, _deploymentId);
+                                var appStatus = Status.GetAppDeployments(c.ResourceID, DeploymentStatus.ResourceType.System, _deploymentId);
+                                var classicStatus = Status.GetClassicDeploymentDetails(c.ResourceID, DeploymentStatus.ResourceType.System, _deploymentId);
 
-                                var collection_ = GetCombinedDeploymentList(appStatus_, classicStatus_);
+                                var collection = GetCombinedDeploymentList(appStatus, classicStatus);
 
-                                RadGridDeployments.DataSource = collection_;
+                                RadGridDeployments.DataSource = collection;
                                 RadGridDeployments.DataBind();
                             }
                             else
@@ -2532,8 +2530,7 @@ namespace GarneRel.UI.Pages.Lists
                 b = new Bitmap(1, 1);
                 g = Graphics.FromImage(b);
                 f = new Font("PT Sans", 12);
-                int i = (int)g.MeasureString(TheText, f).Width;
-                return i;
+                return (int)g.MeasureString(TheText, f).Width;
             }
             finally
             {
@@ -2575,7 +2572,7 @@ namespace GarneRel.UI.Pages.Lists
             if (c != null)
             {
                 var dataItem = (GridEditableItem)(e.Item);
-                var obj = dataItem.GetDataKeyValue("Key");
+                var propertyKey = dataItem.GetDataKeyValue("Key");
                 Hashtable originalValues = new Hashtable();
                 Hashtable newValues = new Hashtable();
 
@@ -2583,8 +2580,8 @@ namespace GarneRel.UI.Pages.Lists
                 e.Item.OwnerTableView.ExtractValuesFromItem(newValues, dataItem);
 
                 string oldValue = (originalValues["Value"] == null ? "" : originalValues["Value"].ToString());
-                Logging.AddNew(LogType.Computer, "MDT Computer property '" + obj + "' changed from '" + oldValue + "' to '" + newValues["Value"].ToString() + "' for computer '" + c.Name + "'.", LogLevel.Information);
-                MDT.Query.UpdateComputerProperty(c.MdtID, obj.ToString(), newValues["Value"].ToString());
+                Logging.AddNew(LogType.Computer, "MDT Computer property '" + propertyKey + "' changed from '" + oldValue + "' to '" + newValues["Value"].ToString() + "' for computer '" + c.Name + "'.", LogLevel.Information);
+                MDT.Query.UpdateComputerProperty(c.MdtID, propertyKey.ToString(), newValues["Value"].ToString());
             }
         }
         #endregion
@@ -2615,8 +2612,7 @@ namespace GarneRel.UI.Pages.Lists
 
                 if (item != null)
                 {
-                    GridDataItem dataItem = item;
-                    box = (CheckBox)dataItem["ClientCheckColumn"].Controls[0];
+                    box = (CheckBox)item["ClientCheckColumn"].Controls[0];
                 }
 
                 box.Checked = ((CheckBox)sender).Checked;

@@ -373,13 +373,13 @@ namespace GarneRel.UI.Pages.Lists
                     foreach (KeyValuePair<int, string> secGroup in securityGroups)
                     {
                         // retrieve the permission item for the current class, item and group
-                        SecurityInstancePermissionItem permisison = SecurityInstancePermission.GetItem(deviceViewClass.Id, dvItem.Id.ToString(), secGroup.Key);
+                        SecurityInstancePermissionItem instancePermission = SecurityInstancePermission.GetItem(deviceViewClass.Id, dvItem.Id.ToString(), secGroup.Key);
 
                         // check if null
-                        if (permisison != null)
+                        if (instancePermission != null)
                         {
                             // get int value from item
-                            int perm = permisison.Permissions;
+                            int perm = instancePermission.Permissions;
 
                             // apply permission binary
                             if ((perm & (int)PermissionType.view) != 0)
@@ -484,13 +484,13 @@ namespace GarneRel.UI.Pages.Lists
             ContainerStructure root = new ContainerStructure();
             int counter = 0;
 
-            foreach (DepartmentItem itemx in containers)
+            foreach (DepartmentItem container in containers)
             {
                 ContainerStructure node = new ContainerStructure();
-                node.ParentID = itemx.Parent;
+                node.ParentID = container.Parent;
                 node.ID = counter++;
-                node.ContainerID = itemx.Id;
-                node.Name = itemx.Name;
+                node.ContainerID = container.Id;
+                node.Name = container.Name;
                 node.GroupType = "Portal Group";
                 hierarchy.Add(node);
             }
@@ -639,7 +639,7 @@ namespace GarneRel.UI.Pages.Lists
 
                 if (row is GridDataItem)
                 {
-                    cb = (CheckBox)((GridDataItem)row)["ClientCheckColumn"].FindControl("CheckBox1");
+                    cb = (CheckBox)row["ClientCheckColumn"].FindControl("CheckBox1");
                 }
 
                 if (!cb.Checked)
@@ -673,7 +673,7 @@ namespace GarneRel.UI.Pages.Lists
                 CheckBox cb = null;
                 if (row is GridDataItem)
                 {
-                    cb = (CheckBox)((GridDataItem)row)["ClientCheckColumn"].FindControl("CheckBox1");
+                    cb = (CheckBox)row["ClientCheckColumn"].FindControl("CheckBox1");
                 }
 
                 if (cb != null && cb.Checked)
@@ -1025,7 +1025,7 @@ namespace GarneRel.UI.Pages.Lists
                 CheckBox cb = null;
                 if (row is GridDataItem)
                 {
-                    cb = (CheckBox)((GridDataItem)row)["ClientCheckColumn"].FindControl("CheckBox1");
+                    cb = (CheckBox)row["ClientCheckColumn"].FindControl("CheckBox1");
                 }
                 cb.Checked = ((CheckBox)sender).Checked;
             }

@@ -485,7 +485,7 @@ namespace GarneRel.UI.Pages.Lists
                     try
                     {
                         string rowIndex = e.CommandArgument.ToString();
-                        GridItem itemselected = (GridItem) RadGridSoftware.MasterTableView.Items[int.Parse(rowIndex)];
+                        GridItem itemselected = RadGridSoftware.MasterTableView.Items[int.Parse(rowIndex)];
                         dataItem = itemselected as GridDataItem;
 
                         gui.OpenRadWindow(
@@ -540,7 +540,7 @@ namespace GarneRel.UI.Pages.Lists
                         //check permissions
                         switch (swItem.PackageTypeId)
                         {
-                            case 2: //TS
+                            case (int)Core.DAL.Software.SoftwareType.TaskSequence:
                                 if (!swItem.IsOSDTaskSequence)
                                 {
                                     if (IsSystemAdmin || TSViewPermission ||
@@ -983,14 +983,14 @@ namespace GarneRel.UI.Pages.Lists
             string selectedPackageID = _useDeploymentFilter ? _packageId : HiddenFieldPackageID.Value;
 
             if (selectedPackageID != string.Empty)
-                selectedSoftwareItem = (SoftwareItem)GlobalSettings.PortalSoftwareList(Page.User.Identity.Name)
+                selectedSoftwareItem = GlobalSettings.PortalSoftwareList(Page.User.Identity.Name)
                     .FirstOrDefault(x => x.PackageId == selectedPackageID);
 
             switch (menuValue)
             {
                 case "permissions":
                     SystemClassItem scItem = SystemClass.GetItem("packages");
-                    if (selectedSoftwareItem.PackageTypeId == 2)
+                    if (selectedSoftwareItem.PackageTypeId == (int)Core.DAL.Software.SoftwareType.TaskSequence)
                         scItem = SystemClass.GetItem("tasksequence");
                     string windowLocation = string.Format("/Dialogs/Permissions.aspx?type=I&id={0}&key={1}", scItem.Id,
                         selectedSoftwareItem.Id);
@@ -1016,7 +1016,7 @@ namespace GarneRel.UI.Pages.Lists
                             SoftwareItem item = checkedSoftware[0];
                             if (item != null)
                             {
-                                if (item.PackageTypeId == 2)
+                                if (item.PackageTypeId == (int)Core.DAL.Software.SoftwareType.TaskSequence)
                                 {
                                     GarneRel.Core.TaskSequence taskSequence = new GarneRel.Core.TaskSequence(item.PackageId);
                                     taskSequence.logUser = Page.User.Identity.Name;
@@ -1052,7 +1052,7 @@ namespace GarneRel.UI.Pages.Lists
                     }
                     break;
                 case "retire":
-                    if (selectedSoftwareItem.PackageTypeId == 6000)
+                    if (selectedSoftwareItem.PackageTypeId == (int)Core.DAL.Software.SoftwareType.Applications)
                     {
                         if (ApplicationManagement.RetireApplicationByPackageID(selectedSoftwareItem.PackageId))
                         {
@@ -1081,7 +1081,7 @@ namespace GarneRel.UI.Pages.Lists
                         foreach (SoftwareItem sw in checkedSoftware)
                         {
                             string action =
-                                sw.PackageTypeId == 6000 ? "Install" : TransformToAction(sw.PackageId);
+                                sw.PackageTypeId == (int)Core.DAL.Software.SoftwareType.Applications ? "Install" : TransformToAction(sw.PackageId);
 
                             ws.AddSoftware(sw.Id, sw.Name, sw.PackageTypeId.ToString(), action);
                         }
@@ -1179,7 +1179,7 @@ namespace GarneRel.UI.Pages.Lists
         private bool HasInstanceDeletePermission(SoftwareItem item)
         {
             if (string.Equals(item.Owner, Page.User.Identity.Name, StringComparison.OrdinalIgnoreCase)) return true;
-            SystemClassItem itemClass = SystemClass.GetItem(item.PackageTypeId == 2 ? "tasksequence" : "packages");
+            SystemClassItem itemClass = SystemClass.GetItem(item.PackageTypeId == (int)Core.DAL.Software.SoftwareType.TaskSequence ? "tasksequence" : "packages");
             return HasInstancePermission(itemClass.Id, item.Id.ToString(), PermissionType.delete);
         }
 
@@ -1384,7 +1384,7 @@ namespace GarneRel.UI.Pages.Lists
                         break;
                     case "deployments":
                         var deployment = new DeploymentStatus();
-                        if (selectedSoftwareItem.PackageTypeId == 6000)
+                        if (selectedSoftwareItem.PackageTypeId == (int)Core.DAL.Software.SoftwareType.Applications)
                         {
                             if (selectedSoftwareItem.CI_ID > 0)
                             {
@@ -1466,7 +1466,7 @@ namespace GarneRel.UI.Pages.Lists
 
             foreach (GridDataItem dataItem in RadGridSoftware.Items)
             {
-                CheckBox cBox = (CheckBox) (((dataItem as GridDataItem)["SoftwareClientCheckColumn"]).Controls[0]);
+                CheckBox cBox = (CheckBox) (dataItem["SoftwareClientCheckColumn"].Controls[0]);
                 cBox.Checked = ((CheckBox) sender).Checked;
             }
 
@@ -1497,17 +1497,17 @@ namespace GarneRel.UI.Pages.Lists
 
             if (Page.IsPostBack)
             {
-                var f1 = RadGridSoftware.MasterTableView.FilterExpression;
-                var f2 = ViewState["CurrentViewFilterExpression"] as string;
+                var gridFilter = RadGridSoftware.MasterTableView.FilterExpression;
+                var viewFilter = ViewState["CurrentViewFilterExpression"] as string;
 
-                if (!f1.Equals(ViewState["CurrentViewFilterExpression"]))
+                if (!gridFilter.Equals(ViewState["CurrentViewFilterExpression"]))
                 {
-                    if (String.IsNullOrEmpty(f1))
-                        RadGridSoftware.MasterTableView.FilterExpression = f2;
-                    else if (String.IsNullOrEmpty(f2))
-                        RadGridSoftware.MasterTableView.FilterExpression = f1;
+                    if (String.IsNullOrEmpty(gridFilter))
+                        RadGridSoftware.MasterTableView.FilterExpression = viewFilter;
+                    else if (String.IsNullOrEmpty(viewFilter))
+                        RadGridSoftware.MasterTableView.FilterExpression = gridFilter;
                     else
-                        RadGridSoftware.MasterTableView.FilterExpression = f1 + " AND " +
+                        RadGridSoftware.MasterTableView.FilterExpression = gridFilter + " AND " +
                                                                            ViewState["CurrentViewFilterExpression"];
 
                     RadGridSoftware.MasterTableView.Rebind();
@@ -1547,7 +1547,7 @@ namespace GarneRel.UI.Pages.Lists
                 int type = c.GetCollectionType(dataItem["CollectionID"].Text);
                 switch (type)
                 {
-                    case 1:
+                    case (int)Collection.CollectionType.User:
                         if (Security.IsPortalSuperAdmin() ||
                             GlobalSettings.GetPageAreas().Any(x => x.Area == "BrowseUsers"))
                             Response.Redirect(

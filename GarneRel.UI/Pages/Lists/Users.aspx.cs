@@ -829,9 +829,9 @@ namespace GarneRel.UI.Pages.Lists
                             {
                                 var status = new DeploymentStatus();
 
-                                var list1 = status.GetAppDeployments(RadGridUsers.Items[0]["UniqueName"].Text, DeploymentStatus.ResourceType.User, _deploymentId);
-                                var list2 = status.GetClassicDeploymentDetails(RadGridUsers.Items[0]["UniqueName"].Text, DeploymentStatus.ResourceType.User, _deploymentId);
-                                var combinedList = GetCombinedDeploymentList(list1, list2);
+                                var appStatus = status.GetAppDeployments(RadGridUsers.Items[0]["UniqueName"].Text, DeploymentStatus.ResourceType.User, _deploymentId);
+                                var classicStatus = status.GetClassicDeploymentDetails(RadGridUsers.Items[0]["UniqueName"].Text, DeploymentStatus.ResourceType.User, _deploymentId);
+                                var combinedList = GetCombinedDeploymentList(appStatus, classicStatus);
 
                                 RadGridDeployments.DataSource = combinedList;
                                 RadGridDeployments.DataBind();
@@ -1181,9 +1181,9 @@ namespace GarneRel.UI.Pages.Lists
                                 {
                                     var status = new DeploymentStatus();
 
-                                    var list1 = status.GetAppDeployments(userItem.UniqueName, DeploymentStatus.ResourceType.User, _deploymentId);
-                                    var list2 = status.GetClassicDeploymentDetails(userItem.UniqueName, DeploymentStatus.ResourceType.User, _deploymentId);
-                                    var combinedList = GetCombinedDeploymentList(list1, list2);
+                                    var appStatus = status.GetAppDeployments(userItem.UniqueName, DeploymentStatus.ResourceType.User, _deploymentId);
+                                    var classicStatus = status.GetClassicDeploymentDetails(userItem.UniqueName, DeploymentStatus.ResourceType.User, _deploymentId);
+                                    var combinedList = GetCombinedDeploymentList(appStatus, classicStatus);
 
                                     RadGridDeployments.DataSource = combinedList;
                                     RadGridDeployments.DataBind();
@@ -1192,9 +1192,9 @@ namespace GarneRel.UI.Pages.Lists
                                 {
                                     var status = new DeploymentStatus();
 
-                                    var list1 = status.GetAppDeployments(userItem.UniqueName, DeploymentStatus.ResourceType.User, null);
-                                    var list2 = status.GetClassicDeploymentDetails(userItem.UniqueName, DeploymentStatus.ResourceType.User, null);
-                                    var combinedList = GetCombinedDeploymentList(list1, list2);
+                                    var appStatus = status.GetAppDeployments(userItem.UniqueName, DeploymentStatus.ResourceType.User, null);
+                                    var classicStatus = status.GetClassicDeploymentDetails(userItem.UniqueName, DeploymentStatus.ResourceType.User, null);
+                                    var combinedList = GetCombinedDeploymentList(appStatus, classicStatus);
 
                                     RadGridDeployments.DataSource = combinedList;
                                     RadGridDeployments.DataBind();
