@@ -200,8 +200,8 @@ namespace
                     // away.
                     TextBoxApplicationName.Text = string.Empty;
                     TextBoxPackageVersion.Text = string.Empty;
-                    RadComboBoxItem lang1 = RadComboBoxVendors.SelectedItem;
-                    if (lang1 != null) lang1.Selected = false;
+                    RadComboBoxItem selectedVendor = RadComboBoxVendors.SelectedItem;
+                    if (selectedVendor != null) selectedVendor.Selected = false;
                     RadComboBoxVendors.Text = string.Empty;
 
                     Logging.AddNew(LogType.Packages, "Package folder successfully created!");

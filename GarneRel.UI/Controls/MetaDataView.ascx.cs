@@ -385,8 +385,8 @@ namespace GarneRel.UI.Controls
                         var c = currentItem["Value"].Controls[1];
 
                         //Identify item in view state collection 
-                        var tmpValue = currentItem["Id"].Text;
-                        var tmpMetadataItem = GetPackageMeta(tmpValue);
+                        var metadataId = currentItem["Id"].Text;
+                        var tmpMetadataItem = GetPackageMeta(metadataId);
 
                         var errtxt = "";
                         if (e.CommandName.ToLower() == "save".ToLower())
@@ -397,7 +397,7 @@ namespace GarneRel.UI.Controls
                                 // A literal "&nbsp;" Id marks a row with no portal entry. Only
                                 // such a row named PrimaryUser takes the directory-validated path;
                                 // any other row goes through SaveMetadataToComputer.
-                                if (tmpValue.Equals("&nbsp;") && currentItem["Variable"].Text.Equals("PrimaryUser"))
+                                if (metadataId.Equals("&nbsp;") && currentItem["Variable"].Text.Equals("PrimaryUser"))
                                 {
                                     RadTextBox textbox = c as RadTextBox;
                                     primaryUser = textbox.Text;
@@ -435,9 +435,9 @@ namespace GarneRel.UI.Controls
                                 // SaveMetadataToLocalCollection validates it again and shows its
                                 // own error, so the "saved" notice appears even when that
                                 // validation fails.
-                                var tmpValue2 = GetValue(c, tmpMetadataItem);
+                                var enteredValue = GetValue(c, tmpMetadataItem);
                                 this.gui.ShowNotification("Value was saved.", GUI.RadAlertIconType.Information, Page, null, null);  
-                                SaveMetadataToLocalCollection(tmpMetadataItem, tmpValue2, c);  
+                                SaveMetadataToLocalCollection(tmpMetadataItem, enteredValue, c);  
                             }
                         }
                         else if (e.CommandName.ToLower() == "delete".ToLower())
@@ -657,15 +657,15 @@ namespace GarneRel.UI.Controls
                     string validationError = "";
                     foreach (GridDataItem item in RadGridDefault.Items)
                     {
-                        String tmpValue = item["Id"].Text;
-                        var tmpMetadataItem = GetPackageMeta(tmpValue);
+                        String metadataId = item["Id"].Text;
+                        var tmpMetadataItem = GetPackageMeta(metadataId);
                             
                         //Got Software Item
                         var tmpSw = Software.GetItemByPackageID(tmpMetadataItem.PackagePackageId);
                         var c = item["Value"].Controls[1];
 
                         //var value
-                        string tmpValue2 = GetValue(c, tmpMetadataItem);
+                        string enteredValue = GetValue(c, tmpMetadataItem);
 
                         //Validate value
                         if (validateValue(c, tmpMetadataItem, ref validationError))
@@ -675,7 +675,7 @@ namespace GarneRel.UI.Controls
                             {
                                 if (tmpMetadataItem.Id == md.Id.ToString())
                                 {
-                                    md.Value = tmpValue2;
+                                    md.Value = enteredValue;
                                 }
                             }
                         }
@@ -712,15 +712,15 @@ namespace GarneRel.UI.Controls
                     string validationError = "";
                     foreach (GridDataItem item in RadGridDefault.Items)
                     {
-                        String tmpValue = item["Id"].Text;
-                        var tmpMetadataItem = GetPackageMeta(tmpValue);
+                        String metadataId = item["Id"].Text;
+                        var tmpMetadataItem = GetPackageMeta(metadataId);
                             
                         //Got Software Item
                         var tmpSw = Software.GetItemByPackageID(tmpMetadataItem.PackagePackageId);
                         var c = item["Value"].Controls[1];
 
                         //var value
-                        string tmpValue2 = GetValue(c, tmpMetadataItem);
+                        string enteredValue = GetValue(c, tmpMetadataItem);
 
                         //Validate value
                         if (validateValue(c, tmpMetadataItem, ref validationError))
@@ -730,7 +730,7 @@ namespace GarneRel.UI.Controls
                             {
                                 if (tmpMetadataItem.Id == md.Id.ToString())
                                 {
-                                    md.Value = tmpValue2;
+                                    md.Value = enteredValue;
                                 }
                             }
                         }
@@ -830,8 +830,8 @@ namespace GarneRel.UI.Controls
                             var c = item["Value"].Controls[1];
 
                             //Check If PrimaryUser
-                            var tmpValue = item["Id"].Text;
-                            var tmpMetadataItem = GetPackageMeta(tmpValue);
+                            var metadataId = item["Id"].Text;
+                            var tmpMetadataItem = GetPackageMeta(metadataId);
 
                             // Unlike the single-row save, the PrimaryUser test here does not check
                             // for the "&nbsp;" Id.
@@ -1045,15 +1045,15 @@ namespace GarneRel.UI.Controls
                             // "False"), and marks the row as unset.
                             if (tmpValue != string.Empty)
                             {
-                                var xx = cmb.FindItemByValue(tmpValue);
-                                if (xx != null) xx.Selected = true;
+                                var matchingItem = cmb.FindItemByValue(tmpValue);
+                                if (matchingItem != null) matchingItem.Selected = true;
                             }
                             else
                             {
                                 if (mdItem.DefaultValue != string.Empty)
                                 {
-                                    var xx = cmb.FindItemByText(mdItem.DefaultValue);
-                                    if (xx != null) xx.Selected = true;
+                                    var matchingItem = cmb.FindItemByText(mdItem.DefaultValue);
+                                    if (matchingItem != null) matchingItem.Selected = true;
                                 }
                                 // A red border marks a value that is unset. Such a row is visible
                                 // only while definitions are shown.
@@ -1397,7 +1397,7 @@ namespace GarneRel.UI.Controls
             /// </summary>
             public bool SaveSelected()
             {
-                bool retbool = true;
+                bool allSaved = true;
 
                 foreach (GridDataItem dataItem in RadGridDefault.Items)
                 {
@@ -1416,10 +1416,10 @@ namespace GarneRel.UI.Controls
                                 var c = dataItem["Value"].Controls[1];
 
                                 //Check If PrimaryUser
-                                var tmpValue = dataItem["Id"].Text;
-                                var tmpMetadataItem = GetPackageMeta(tmpValue);
+                                var metadataId = dataItem["Id"].Text;
+                                var tmpMetadataItem = GetPackageMeta(metadataId);
 
-                                if (tmpValue.Equals("&nbsp;") && dataItem["Variable"].Text.Equals("PrimaryUser"))
+                                if (metadataId.Equals("&nbsp;") && dataItem["Variable"].Text.Equals("PrimaryUser"))
                                 {
                                     RadTextBox textbox = c as RadTextBox;
                                     primaryUser = textbox.Text;
@@ -1437,7 +1437,7 @@ namespace GarneRel.UI.Controls
                                     else
                                     {
                                         this.gui.ShowNotification("Username specified for primary user cannot be validated.", GUI.RadAlertIconType.Warning, Page, null, null);
-                                        retbool = false;
+                                        allSaved = false;
                                         break;
                                     }
                                 }
@@ -1451,7 +1451,7 @@ namespace GarneRel.UI.Controls
                                 if (errorText != string.Empty)
                                 {
                                     this.gui.ShowNotification("Error saving Package Variable data. Variable '" + dataItem["Variable"].Text + "'. Error is " + errorText, GUI.RadAlertIconType.Error, Page, null, null);
-                                    retbool = false;
+                                    allSaved = false;
                                     break;
                                 }
                                 
@@ -1460,7 +1460,7 @@ namespace GarneRel.UI.Controls
                     }
                 }
 
-                return retbool;
+                return allSaved;
             }
 
             #endregion

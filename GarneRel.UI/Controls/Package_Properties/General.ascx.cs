@@ -45,7 +45,7 @@ namespace GarneRel.UI.Controls.Package_Properties
                     // Type ids below 7 show as "Normal" and 7 shows as the App-V label; above 7
                     // the label is left unchanged.
                     if (item.PackageTypeId < 7) LabelType.Text = "Normal";
-                    else if (item.PackageTypeId == 7) LabelType.Text = "AppV™";
+                    else if (item.PackageTypeId == (int)Software.SoftwareType.AppV) LabelType.Text = "AppV™";
                     RadTextBoxOwner.Text = item.Owner;
                     RadTextBoxPackageDescription.Text = item.Description;
                 }

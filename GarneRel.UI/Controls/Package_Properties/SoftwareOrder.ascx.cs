@@ -83,10 +83,10 @@ namespace GarneRel.UI.Controls.Package_Properties
                     switch (soft.ApprovalMethod)
                     {
 
-                        case 1:
+                        case (int)ApprovalMethod.ApproverRequired:
                             CheckBoxEnableApprovers.Checked = true;
                             break;
-                        case 2:
+                        case (int)ApprovalMethod.ApproverRequiredButReorderWithNoApprove:
                             CheckBoxEnableApprovers.Checked = true;
                             CheckBoxAllowreorder.Checked = true;
                             break;
@@ -102,8 +102,7 @@ namespace GarneRel.UI.Controls.Package_Properties
                 var itms = SoftwareApprover.GetItemsByField(
                     SoftwareApproverItem.Field.SoftwareId, CodeEngine.Framework.QueryBuilder.Enums.Comparison.Is, packageId);
                 // Approvers are listed in ascending Rank order.
-                var itms2 = itms.OrderBy(swApp => swApp.Rank);
-                RadListBoxApprovers.DataSource = itms2;
+                RadListBoxApprovers.DataSource = itms.OrderBy(swApp => swApp.Rank);
                 // Each item's value starts out as the SoftwareApprover Id. ItemDataBound then rewrites the
                 // text and the value.
                 RadListBoxApprovers.DataValueField = SoftwareApproverItem.Field.Id.ToString();

@@ -86,9 +86,9 @@ namespace GarneRel.UI.Pages.Distribution
 
                                     // Every selected package is added under every computer, so the
                                     // tree is computers times packages.
-                                    foreach (DistributionSoftwareItem entrys in ws.GetSoftwareList())
+                                    foreach (DistributionSoftwareItem selectedSoftware in ws.GetSoftwareList())
                                     {
-                                        SoftwareItem softwareItem = GarneRel.Core.DAL.Software.GetItem(entrys.Id);
+                                        SoftwareItem softwareItem = GarneRel.Core.DAL.Software.GetItem(selectedSoftware.Id);
 
                                         if (softwareItem != null)
                                         {

@@ -121,7 +121,7 @@ namespace GarneRel.UI.Pages.Distribution {
                     // Collection type 1 opens the user list; every other type is treated as a
                     // device collection.
                     switch (featureType) {
-                        case 1: // User
+                        case (int)Collection.CollectionType.User:
                             if (GarneRel.Core.Security.IsPortalSuperAdmin() || GarneRel.Core.GlobalSettings.GetPageAreas().Any(x => x.Area == "BrowseUsers")) {
                                 Response.Redirect(string.Format("/pages/lists/users.aspx?collectionName={0}&collectionId={1}&policyModelID={2}&deploymentID={3}&deploymentSoftware={4}&deploymentDate={5}&deploymentStatus={6}&deploymentIntent={7}",
                                     QueryValue(dataItem["CollectionName"].Text),

@@ -107,7 +107,7 @@ namespace GarneRel.UI.Pages.OSD
         {
             if(GlobalSettings.IsConfigMgr2012Plus())
             {
-                int FolderId = Query.GetFolderID(Settings.OSDRootCollection, 5000);
+                int FolderId = Query.GetFolderID(Settings.OSDRootCollection, (int)Query.FolderType.SMS_Collection_Device);
                 
                 this.DrpDwnLstCollection.DataSource = Query.GetFolderCollections(FolderId);
                 this.DrpDwnLstCollection.DataTextField = "CollectionName";
@@ -267,8 +267,8 @@ namespace GarneRel.UI.Pages.OSD
 
                 //Show dialog
                 VisibleDuringInit = true;
-                string fn1 = "<script language='javascript' type='text/javascript'>Sys.Application.add_load(showRadwindowImportValidate);</script>";
-                Page.ClientScript.RegisterStartupScript(this.GetType(), "showRadwindowImportValidate", fn1);
+                string script = "<script language='javascript' type='text/javascript'>Sys.Application.add_load(showRadwindowImportValidate);</script>";
+                Page.ClientScript.RegisterStartupScript(this.GetType(), "showRadwindowImportValidate", script);
             }
             catch (Exception ex)
             {

@@ -215,11 +215,11 @@ namespace GarneRel.UI.Pages.OSD
             HttpContext.Current.Session["ImportComputers"] = null;
 
             //close this RAD window and return to parent on close JavaScript code
-            string fn1 = "<script language='javascript' type='text/javascript'>Sys.Application.add_load(closeRadWindowOnSuccess);</script>";
-            Page.ClientScript.RegisterStartupScript(this.GetType(), "closeRadWindowOnSuccess", fn1);
+            string closeScript = "<script language='javascript' type='text/javascript'>Sys.Application.add_load(closeRadWindowOnSuccess);</script>";
+            Page.ClientScript.RegisterStartupScript(this.GetType(), "closeRadWindowOnSuccess", closeScript);
 
-            string fn2 = "<script language='javascript' type='text/javascript'>Sys.Application.add_load(setAccess('" + isAuthorized.ToString() + "'));</script>";
-            Page.ClientScript.RegisterStartupScript(this.GetType(), "setAccess", fn2);
+            string setAccessScript = "<script language='javascript' type='text/javascript'>Sys.Application.add_load(setAccess('" + isAuthorized.ToString() + "'));</script>";
+            Page.ClientScript.RegisterStartupScript(this.GetType(), "setAccess", setAccessScript);
         }
 
         private void HideMDTStuff()

@@ -265,11 +265,11 @@ namespace GarneRel.UI.Pages.OSD
                 List<RadListBoxItem> removeList = new List<RadListBoxItem>();
                 foreach (RadListBoxItem item in RadListBoxSelectedRoles.Items)
                 {
-                    foreach (RadListBoxItem item1 in RadListBoxRoles.Items)
+                    foreach (RadListBoxItem availableItem in RadListBoxRoles.Items)
                     {
-                        if (item1.Text.Equals(item.Text))
+                        if (availableItem.Text.Equals(item.Text))
                         {
-                            removeList.Add(item1);
+                            removeList.Add(availableItem);
                             continue;
                         }
                     }

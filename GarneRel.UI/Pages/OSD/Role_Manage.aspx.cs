@@ -495,7 +495,7 @@ namespace GarneRel.UI.Pages.OSD
                         || portalSoftware.Owner.ToLower() == Page.User.Identity.Name || HasClassPermission(mdtCriteriaId, PermissionType.view))
                     {
                         // Items with PackageTypeId 2 are never offered in the source list.
-                        if (portalSoftware.PackageTypeId != 2)
+                        if (portalSoftware.PackageTypeId != (int)Software.SoftwareType.TaskSequence)
                         {
                             itemsList.Add(new ListPackage(portalSoftware.Id,
                                             portalSoftware.PackageId,
@@ -1123,12 +1123,12 @@ namespace GarneRel.UI.Pages.OSD
                     {
                         List<ListEntry> tmpList = ComputerPackageMetadata.GetMedatadaList(computerList, item.computerId, package.PackageId);
                         
-                        foreach (ListEntry item2 in tmpList)
+                        foreach (ListEntry entry in tmpList)
                         {
-                            Logging.Trace(LogLevel.Debug, "Saving package variables " + item2.Variable + " = " + item2.Value + " to computer having id " + item.computerId + " on siteserver " + item.siteServer);
+                            Logging.Trace(LogLevel.Debug, "Saving package variables " + entry.Variable + " = " + entry.Value + " to computer having id " + item.computerId + " on siteserver " + item.siteServer);
                             // The return value is ignored, so a failed variable write is only
                             // logged and the run still reports success.
-                            this.SaveMetadataToComputer(item2, item.computerId, item.siteCode, item.siteServer);
+                            this.SaveMetadataToComputer(entry, item.computerId, item.siteCode, item.siteServer);
                         }
                     }
                 }

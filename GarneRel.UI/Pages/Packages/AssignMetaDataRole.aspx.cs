@@ -90,14 +90,14 @@ namespace GarneRel.UI.Pages.Packages
                                         SoftwareItem softwareItem = Software.GetItem(int.Parse(t));
                                         softwareItems.Add(softwareItem);
 
-                                        IList<MetaDataItem> idepTemp;
+                                        IList<MetaDataItem> packageMetadata;
 
-                                        if (packageMetaDict.ContainsKey(int.Parse(t))) packageMetaDict.TryGetValue(int.Parse(t), out idepTemp);
-                                        else idepTemp = MetaData.GetAll(int.Parse(t));
+                                        if (packageMetaDict.ContainsKey(int.Parse(t))) packageMetaDict.TryGetValue(int.Parse(t), out packageMetadata);
+                                        else packageMetadata = MetaData.GetAll(int.Parse(t));
 
-                                        if (idepTemp != null && idepTemp.Count > 0)
+                                        if (packageMetadata != null && packageMetadata.Count > 0)
                                         {
-                                            computerMetadata.AddPackages(softwareItem, MetaData.ListEntry.GetListEntries(idepTemp, softwareItem.Id, softwareItem.PackageId));
+                                            computerMetadata.AddPackages(softwareItem, MetaData.ListEntry.GetListEntries(packageMetadata, softwareItem.Id, softwareItem.PackageId));
                                             if (!computerList.Contains(computerMetadata))
                                                 computerList.Add(computerMetadata);
 

@@ -192,11 +192,11 @@ namespace GarneRel.UI.Pages.Packages
                     {
                         
                          System.Data.DataTable dtComputers = Query.GetLinkedComputerIds(packageRow["ID"].ToString());
-                        foreach (System.Data.DataRow comuter in dtComputers.Rows)
+                        foreach (System.Data.DataRow computerRow in dtComputers.Rows)
                         {
-                            if (!computerList.Contains(comuter["Id"].ToString()))
+                            if (!computerList.Contains(computerRow["Id"].ToString()))
                             {
-                                computerList.Add(comuter["Id"].ToString());
+                                computerList.Add(computerRow["Id"].ToString());
                             }
                         }
 

@@ -417,7 +417,7 @@ namespace GarneRel.UI.Pages.Packages
 
                     bool add = false;
 
-                    foreach (var ite in items)
+                    foreach (var match in items)
                     {
                         add = true;
                         break;

@@ -1528,8 +1528,7 @@ namespace GarneRel.UI.Pages.Packages
 
                 if (templateId > 0)
                 {
-                    GarneRel.Core.DAL.ApplicationTemplateItem _SAT = ApplicationTemplate.GetItem(templateId);
-                    LoadTemplateData(_SAT);
+                    LoadTemplateData(ApplicationTemplate.GetItem(templateId));
                 }
             }
 
@@ -1550,18 +1549,18 @@ namespace GarneRel.UI.Pages.Packages
 
                 if (currentTemplate.DeploymentTypes != null && currentTemplate.DeploymentTypes.FirstOrDefault() != null)
                 {
-                    GarneRel.Core.DAL.ApplicationDeploymentTypeTemplateItem d1 = currentTemplate.DeploymentTypes.FirstOrDefault();
-                    RadTextBoxInstallCommand.Text = !string.IsNullOrEmpty(d1.DeploymentTypeInstallProgram) ? d1.DeploymentTypeInstallProgram : RadTextBoxInstallCommand.Text;
-                    RadTextBoxUninstallCommand.Text = !string.IsNullOrEmpty(d1.DeploymentTypeUninstallProgram) ? d1.DeploymentTypeUninstallProgram : RadTextBoxUninstallCommand.Text;
-                    if (d1.DeploymentTypeRequirements != null)
-                        LoadRequirements(d1.DeploymentTypeRequirements);
-                    RadComboBoxItem _ddvInstallBehaviour = RadComboBoxInstallBehaviour.FindItemByValue(d1.DeploymentTypeInstallationBehavior.ToString());
+                    GarneRel.Core.DAL.ApplicationDeploymentTypeTemplateItem firstDeploymentType = currentTemplate.DeploymentTypes.FirstOrDefault();
+                    RadTextBoxInstallCommand.Text = !string.IsNullOrEmpty(firstDeploymentType.DeploymentTypeInstallProgram) ? firstDeploymentType.DeploymentTypeInstallProgram : RadTextBoxInstallCommand.Text;
+                    RadTextBoxUninstallCommand.Text = !string.IsNullOrEmpty(firstDeploymentType.DeploymentTypeUninstallProgram) ? firstDeploymentType.DeploymentTypeUninstallProgram : RadTextBoxUninstallCommand.Text;
+                    if (firstDeploymentType.DeploymentTypeRequirements != null)
+                        LoadRequirements(firstDeploymentType.DeploymentTypeRequirements);
+                    RadComboBoxItem _ddvInstallBehaviour = RadComboBoxInstallBehaviour.FindItemByValue(firstDeploymentType.DeploymentTypeInstallationBehavior.ToString());
                     if (_ddvInstallBehaviour != null)
                         _ddvInstallBehaviour.Selected = true;
-                    RadComboBoxItem _ddvLogOn = RadComboBoxLogonBehaviour.FindItemByValue(d1.DeploymentTypeLogonRequirement.ToString());
+                    RadComboBoxItem _ddvLogOn = RadComboBoxLogonBehaviour.FindItemByValue(firstDeploymentType.DeploymentTypeLogonRequirement.ToString());
                     if (_ddvLogOn != null)
                         _ddvLogOn.Selected = true;
-                    RadNumericTextBoxEstimatedTime.Text = d1.DeploymentTypeEstimatedRunTimeMinutes.ToString();
+                    RadNumericTextBoxEstimatedTime.Text = firstDeploymentType.DeploymentTypeEstimatedRunTimeMinutes.ToString();
                 }
             }
         }
@@ -1611,7 +1610,7 @@ namespace GarneRel.UI.Pages.Packages
 
         protected void RadComboBoxSupersedence_ItemsRequested(object sender, RadComboBoxItemsRequestedEventArgs e)
         {
-            var items = GarneRel.Core.GlobalSettings.PortalSoftwareList(Page.User.Identity.Name).Where(x => x.PackageTypeId == 6000 && x.Name.IndexOf(e.Text, StringComparison.InvariantCultureIgnoreCase) > -1).ToList();
+            var items = GarneRel.Core.GlobalSettings.PortalSoftwareList(Page.User.Identity.Name).Where(x => x.PackageTypeId == (int)Software.SoftwareType.Applications && x.Name.IndexOf(e.Text, StringComparison.InvariantCultureIgnoreCase) > -1).ToList();
 
             if (items.Any())
             {
@@ -1621,13 +1620,13 @@ namespace GarneRel.UI.Pages.Packages
 
                 for (int x = startAt; x < endOffset; x++)
                 {
-                    string _t = items[x].Name;
+                    string applicationName = items[x].Name;
 
-                    if (_t != string.Empty)
+                    if (applicationName != string.Empty)
                     {
-                        RadComboBoxItem item = ((RadComboBox)(sender)).Items.FindItemByText(_t);
+                        RadComboBoxItem item = ((RadComboBox)(sender)).Items.FindItemByText(applicationName);
                         if (item == null)
-                            ((RadComboBox)(sender)).Items.Add(new RadComboBoxItem(_t, items[x].PackageId));
+                            ((RadComboBox)(sender)).Items.Add(new RadComboBoxItem(applicationName, items[x].PackageId));
                     }
                 }
                 e.Message = GetStatusMessage(endOffset, items.Count);
@@ -1662,7 +1661,7 @@ namespace GarneRel.UI.Pages.Packages
 
         protected void RadComboBoxDependencies_ItemsRequested(object sender, RadComboBoxItemsRequestedEventArgs e)
         {
-           var items = GarneRel.Core.GlobalSettings.PortalSoftwareList(Page.User.Identity.Name).Where(x => x.PackageTypeId == 6000 && x.Name.IndexOf(e.Text, StringComparison.InvariantCultureIgnoreCase) > -1).ToList();
+           var items = GarneRel.Core.GlobalSettings.PortalSoftwareList(Page.User.Identity.Name).Where(x => x.PackageTypeId == (int)Software.SoftwareType.Applications && x.Name.IndexOf(e.Text, StringComparison.InvariantCultureIgnoreCase) > -1).ToList();
 
            if (items.Any())
            {
@@ -1672,13 +1671,13 @@ namespace GarneRel.UI.Pages.Packages
 
                for (int x = startAt; x < endOffset; x++)
                {
-                   string _t = items[x].Name;
+                   string applicationName = items[x].Name;
 
-                   if (_t != string.Empty)
+                   if (applicationName != string.Empty)
                    {
-                       RadComboBoxItem item = ((RadComboBox)(sender)).Items.FindItemByText(_t);
+                       RadComboBoxItem item = ((RadComboBox)(sender)).Items.FindItemByText(applicationName);
                        if (item == null)
-                           ((RadComboBox)(sender)).Items.Add(new RadComboBoxItem(_t, items[x].PackageId));
+                           ((RadComboBox)(sender)).Items.Add(new RadComboBoxItem(applicationName, items[x].PackageId));
                    }
                }
                e.Message = GetStatusMessage(endOffset, items.Count);

@@ -98,7 +98,7 @@ namespace GarneRel.UI.Pages.Packages
             RadSearchBoxRunFirstPackage.DataValueField = "PackageID";
             RadSearchBoxRunFirstPackage.DataBind();
 
-            RadAsyncUpload u = this.RadAsyncUploadSource as RadAsyncUpload;
+            RadAsyncUpload u = this.RadAsyncUploadSource;
             if (this.HiddenFieldFileUpload.Value.ToString().ToLower() == "true")
             {
                 u.ManualUpload = true;

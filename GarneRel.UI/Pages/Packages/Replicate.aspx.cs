@@ -211,7 +211,7 @@ namespace GarneRel.UI.Pages.Packages
 
                             // Only package types 1 and 7 are kept. A row with a permitted item of
                             // another type, or with no permitted item at all, is deleted.
-                            if (item.PackageTypeId == 1 || item.PackageTypeId == 7)
+                            if (item.PackageTypeId == (int)Software.SoftwareType.Packages || item.PackageTypeId == (int)Software.SoftwareType.AppV)
                                 packageAllowed = true;
                             break;
                         }

@@ -311,8 +311,7 @@ namespace GarneRel.UI.Pages.Packages
             DateTime time = StartTime.SelectedDate.Value;
             DateTime date = StartDate.SelectedDate.Value;
 
-            DateTime startDateTime = new DateTime(date.Year, date.Month, date.Day, time.Hour, time.Minute, 0);
-            return startDateTime;
+            return new DateTime(date.Year, date.Month, date.Day, time.Hour, time.Minute, 0);
         }
 
         private void CreateScheduleNone()
