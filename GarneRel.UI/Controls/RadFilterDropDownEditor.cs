@@ -13,8 +13,8 @@ namespace GarneRel.UI.Controls
     public class RadFilterDropDownEditor : RadFilterDataFieldEditor
     {
         private RadComboBox _combo = null;
-        private RadTextBox _text1 = null;
-        private RadTextBox _text2 = null;
+        private RadTextBox _rangeFrom = null;
+        private RadTextBox _rangeTo = null;
 
         /// <summary>
         /// Runs when the filter clones its editor. The data fields and the value list are copied
@@ -49,8 +49,8 @@ namespace GarneRel.UI.Controls
             }
             else
             {
-                arrayList.Add(_text1.Text);
-                arrayList.Add(_text2.Text);
+                arrayList.Add(_rangeFrom.Text);
+                arrayList.Add(_rangeTo.Text);
             }
             return arrayList;
         }
@@ -82,17 +82,17 @@ namespace GarneRel.UI.Controls
             }
             else
             {
-                _text1 = new RadTextBox();
-                this._text1.ID = "MyText";
-                this._text1.Width = System.Web.UI.WebControls.Unit.Pixel(50);
-                container.Controls.Add(_text1);
+                _rangeFrom = new RadTextBox();
+                this._rangeFrom.ID = "MyText";
+                this._rangeFrom.Width = System.Web.UI.WebControls.Unit.Pixel(50);
+                container.Controls.Add(_rangeFrom);
                 // The delimiter sits between the two boxes, so the order of the adds sets the
                 // on-screen layout.
                 this.AddBetweenDelimeterControl(container);
-                this._text2 = new RadTextBox();
-                this._text2.ID = "MyText2";
-                this._text2.Width = System.Web.UI.WebControls.Unit.Pixel(50);
-                container.Controls.Add(_text2);
+                this._rangeTo = new RadTextBox();
+                this._rangeTo.ID = "MyText2";
+                this._rangeTo.Width = System.Web.UI.WebControls.Unit.Pixel(50);
+                container.Controls.Add(_rangeTo);
             }
         }
 
@@ -110,8 +110,8 @@ namespace GarneRel.UI.Controls
             }
             else
             {
-                this._text1.Text = values[0].ToString();
-                this._text2.Text = values[1].ToString();
+                this._rangeFrom.Text = values[0].ToString();
+                this._rangeTo.Text = values[1].ToString();
             }
         }
 

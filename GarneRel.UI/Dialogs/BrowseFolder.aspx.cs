@@ -157,25 +157,25 @@ namespace GarneRel.UI.Dialogs
             switch (e.Node.Value)
             {
                 case "UserRoot":
-                    currentObjectType = 5001;
+                    currentObjectType = (int)ConfigMgr.Query.FolderType.SMS_Collection_User;
                     AddRootFolders(e.Node, currentObjectType);
-                    if (includeCollections) AddRootCollections(e.Node, 1);
+                    if (includeCollections) AddRootCollections(e.Node, (int)Collection.CollectionType.User);
                     break;
                 case "DeviceRoot":
-                    currentObjectType = 5000;
+                    currentObjectType = (int)ConfigMgr.Query.FolderType.SMS_Collection_Device;
                     AddRootFolders(e.Node, currentObjectType);
-                    if (includeCollections) AddRootCollections(e.Node, 2);
+                    if (includeCollections) AddRootCollections(e.Node, (int)Collection.CollectionType.Device);
                     break;
                 case "ApplicationRoot":
-                    currentObjectType = 6000;
+                    currentObjectType = (int)ConfigMgr.Query.FolderType.SMS_ApplicationLatest;
                     AddRootFolders(e.Node, currentObjectType);
                     break;
                 case "PackageRoot":
-                    currentObjectType = 2;
+                    currentObjectType = (int)ConfigMgr.Query.FolderType.SMS_Package;
                     AddRootFolders(e.Node, currentObjectType);
                     break;
                 case "TaskSequencesRoot":
-                    currentObjectType = 20;
+                    currentObjectType = (int)ConfigMgr.Query.FolderType.SMS_TaskSequencePackage;
                     AddRootFolders(e.Node, currentObjectType);
                     break;
                 case "RootOverview":
@@ -215,7 +215,7 @@ namespace GarneRel.UI.Dialogs
                 foreach (DataRow drCollection in dtCollections.Rows)
                 {
                     RadTreeNode tnCollection = new RadTreeNode(drCollection["Name"].ToString(), drCollection["CollectionID"].ToString());
-                        if (objectType == 5000)
+                        if (objectType == (int)ConfigMgr.Query.FolderType.SMS_Collection_Device)
                             tnCollection.ImageUrl = "/gfx/Icons/16x16/diversity_16.png";
                         else
                             tnCollection.ImageUrl = "/gfx/Icons/16x16/directive_board2_16.png";

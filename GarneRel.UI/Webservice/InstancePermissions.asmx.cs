@@ -50,8 +50,7 @@ namespace GarneRel.UI.Webservice
         [WebMethod(EnableSession = true)]
         public IList<InstancePermissionItem> GetInstancePermissions(int classId)
         {
-            IList<InstancePermissionItem> pItems = (List<InstancePermissionItem>)HttpContext.Current.Session["ClassID_" + classId.ToString() + "InstancePermissions"];
-            return pItems;
+            return (List<InstancePermissionItem>)HttpContext.Current.Session["ClassID_" + classId.ToString() + "InstancePermissions"];
         }
 
         [WebMethod(EnableSession = true)]
@@ -63,8 +62,8 @@ namespace GarneRel.UI.Webservice
             {
                 if (HttpContext.Current.Session["ClassID_" + cls.ToString() + "InstancePermissions"] != null)
                 {
-                    List<InstancePermissionItem> tmp = (List<InstancePermissionItem>)HttpContext.Current.Session["ClassID_" + cls.ToString() + "InstancePermissions"];
-                    foreach(InstancePermissionItem item in tmp)
+                    List<InstancePermissionItem> classPermissions = (List<InstancePermissionItem>)HttpContext.Current.Session["ClassID_" + cls.ToString() + "InstancePermissions"];
+                    foreach(InstancePermissionItem item in classPermissions)
                     {
                         pItems.Add(item);
                     }

@@ -176,7 +176,7 @@ namespace GarneRel.UI.Pages.Groups
                 Session[User.Identity.Name + "_Item"] = depItem;
 
                 if(depItem != null && depItem.Parent > 0){
-                    parentItem = GarneRel.Core.DAL.Department.GetItem((int)depItem.Parent);
+                    parentItem = GarneRel.Core.DAL.Department.GetItem(depItem.Parent);
                     Session[User.Identity.Name + "_ParentItem"] = parentItem;
                 }
             }
@@ -429,7 +429,7 @@ namespace GarneRel.UI.Pages.Groups
                 Session[User.Identity.Name + "_Progress"] = progress;
                 e.Node.ImageUrl = "/gfx/Icons/16x16/ou.png";
 
-                DataTable sources = GarneRel.ConfigMgr.Query.GetCollectionsByFolderID(Int32.Parse(e.Node.Value), 5000);
+                DataTable sources = GarneRel.ConfigMgr.Query.GetCollectionsByFolderID(Int32.Parse(e.Node.Value), (int)GarneRel.ConfigMgr.Query.FolderType.SMS_Collection_Device);
                 foreach (DataRow d in sources.Rows)
                 {
                     RadTreeNode newNode = new RadTreeNode(d["Name"].ToString(), d["CollectionID"].ToString());

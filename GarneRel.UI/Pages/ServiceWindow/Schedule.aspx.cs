@@ -72,10 +72,10 @@ namespace GarneRel.UI.Pages.ServiceWindow
             Session["windows"] = list;
             // The placeholder goes first, with value "0", so that index 0 always means create in
             // every Create method.
-            RadComboBoxItem item1 = new RadComboBoxItem();
-            item1.Value = "0";
-            item1.Text = "Create a new maintainance window";
-            CbWindows.Items.Add(item1);
+            RadComboBoxItem placeholderItem = new RadComboBoxItem();
+            placeholderItem.Value = "0";
+            placeholderItem.Text = "Create a new maintainance window";
+            CbWindows.Items.Add(placeholderItem);
             foreach (GarneRel.ConfigMgr.Collections.MaintainceWindows wind in list)
             {
                 RadComboBoxItem item = new RadComboBoxItem();
@@ -358,7 +358,7 @@ namespace GarneRel.UI.Pages.ServiceWindow
                 var descr = "";
                 // ValuesSet has already checked that both pickers hold a value, so .Value does not
                 // throw here.
-                DateTime date = (DateTime)(RadTimePickerStart.SelectedDate.Value);
+                DateTime date = RadTimePickerStart.SelectedDate.Value;
                 TimeSpan duration = GetTimeSpan();
                 DateTime start = DatePickerEffectiveDate.SelectedDate.Value;
                 // The date comes from the date picker and the time of day from the start picker,
@@ -409,7 +409,7 @@ namespace GarneRel.UI.Pages.ServiceWindow
             {
                 var name = TbName.Text;
                 var descr = "";
-                DateTime date = (DateTime)(RadTimePickerStart.SelectedDate.Value);
+                DateTime date = RadTimePickerStart.SelectedDate.Value;
                 TimeSpan duration = GetTimeSpan();
                 DateTime start = DatePickerEffectiveDate.SelectedDate.Value;
                 start = new DateTime(start.Year, start.Month, start.Day, date.Hour, date.Minute, 0);
@@ -461,7 +461,7 @@ namespace GarneRel.UI.Pages.ServiceWindow
             {
                 var name = TbName.Text;
                 var descr = "";
-                DateTime date = (DateTime)(RadTimePickerStart.SelectedDate.Value);
+                DateTime date = RadTimePickerStart.SelectedDate.Value;
                 TimeSpan duration = GetTimeSpan();
                 DateTime start = DatePickerEffectiveDate.SelectedDate.Value;
                 start = new DateTime(start.Year, start.Month, start.Day, date.Hour, date.Minute, 0);
@@ -559,7 +559,7 @@ namespace GarneRel.UI.Pages.ServiceWindow
             {
                 var name = TbName.Text;
                 var descr = "";
-                DateTime date = (DateTime)(RadTimePickerStart.SelectedDate.Value);
+                DateTime date = RadTimePickerStart.SelectedDate.Value;
                 TimeSpan duration = GetTimeSpan();
                 DateTime start = DatePickerEffectiveDate.SelectedDate.Value;
                 start = new DateTime(start.Year, start.Month, start.Day, date.Hour, date.Minute, 0);
@@ -641,8 +641,8 @@ namespace GarneRel.UI.Pages.ServiceWindow
         private TimeSpan GetTimeSpan()
         {
 
-            DateTime start = (DateTime)(RadTimePickerStart.SelectedDate.Value);
-            DateTime end = (DateTime)(RadTimePickerEnd.SelectedDate.Value);
+            DateTime start = RadTimePickerStart.SelectedDate.Value;
+            DateTime end = RadTimePickerEnd.SelectedDate.Value;
 
             // The difference falls within one day either way, so one wrap of 24 hours is enough
             // to bring it below 24 hours and not below zero.

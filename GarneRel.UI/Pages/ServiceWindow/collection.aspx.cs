@@ -237,7 +237,7 @@ namespace GarneRel.UI.Pages.ServiceWindow
                     {
                         var folder = new GarneRel.Core.Folder();
                         string FolderName = GarneRel.Core.Settings.ServiceWindowCollection;
-                        int FolderID = folder.GetConsoleFolderID(FolderName, 5000);
+                        int FolderID = folder.GetConsoleFolderID(FolderName, (int)GarneRel.ConfigMgr.Query.FolderType.SMS_Collection_Device);
                         CollectionName = FolderName;
                         CollectionID = FolderID.ToString();
                        

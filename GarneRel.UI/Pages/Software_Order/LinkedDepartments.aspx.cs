@@ -39,8 +39,7 @@ namespace GarneRel.UI.Pages.Software_Order
         protected void RadGridLinkedGroups_NeedDataSource(object source, GridNeedDataSourceEventArgs e)
         {
             // get the ID of the parent item.
-            GridDataItem parentItem = (GridDataItem)((source as RadGrid).NamingContainer as GridNestedViewItem).ParentItem;
-            GridDataItem dataItem = parentItem as GridDataItem;
+            GridDataItem dataItem = ((source as RadGrid).NamingContainer as GridNestedViewItem).ParentItem;
             int id = int.Parse(dataItem["Id"].Text);
 
             SoftwareItem softwareItem = Software.GetItem(id);
@@ -90,8 +89,7 @@ namespace GarneRel.UI.Pages.Software_Order
         {
             GridDataItem linkedDataItem = e.Item as GridDataItem;
 
-            GridDataItem parentItem = (GridDataItem)((source as RadGrid).NamingContainer as GridNestedViewItem).ParentItem;
-            GridDataItem dataItem = parentItem as GridDataItem;
+            GridDataItem dataItem = ((source as RadGrid).NamingContainer as GridNestedViewItem).ParentItem;
 
             switch (e.CommandName.ToLower())
             {
@@ -166,8 +164,7 @@ namespace GarneRel.UI.Pages.Software_Order
         protected void RadGridLinkedSoftware_NeedDataSource(object source, GridNeedDataSourceEventArgs e)
         {
             // get the ID of the parent item.
-            GridDataItem parentItem = (GridDataItem)((source as RadGrid).NamingContainer as GridNestedViewItem).ParentItem;
-            GridDataItem dataItem = parentItem as GridDataItem;
+            GridDataItem dataItem = ((source as RadGrid).NamingContainer as GridNestedViewItem).ParentItem;
             int id = int.Parse(dataItem["Id"].Text);
 
             DepartmentItem departmentItem = Core.DAL.Department.GetItem(id);
@@ -201,8 +198,7 @@ namespace GarneRel.UI.Pages.Software_Order
         {
             GridDataItem linkedDataItem = e.Item as GridDataItem;
 
-            GridDataItem parentItem = (GridDataItem)((source as RadGrid).NamingContainer as GridNestedViewItem).ParentItem;
-            GridDataItem dataItem = parentItem as GridDataItem;
+            GridDataItem dataItem = ((source as RadGrid).NamingContainer as GridNestedViewItem).ParentItem;
 
             int softwareId = int.Parse(linkedDataItem["SoftwareID"].Text);
 

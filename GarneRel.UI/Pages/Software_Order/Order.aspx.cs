@@ -91,7 +91,7 @@ namespace GarneRel.UI.Pages.Software_Order
         //----------------------------------------------------------------------------------------
         protected void HeaderContextMenu_ItemClick(object sender, RadMenuEventArgs e)
         {
-            RadMenuItem selectedItem = e.Item as RadMenuItem;
+            RadMenuItem selectedItem = e.Item;
             string value = selectedItem.Value;
 
             if (value == "Toggle")

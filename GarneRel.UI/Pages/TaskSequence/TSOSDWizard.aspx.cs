@@ -193,19 +193,19 @@ namespace GarneRel.UI.Pages.TaskSequence
             RadComboBoxBootImage.DataValueField = "PackageID";
             RadComboBoxBootImage.DataBind();
 
-            DataTable dt2 = Query.GetOSImages();
-            for (int i = dt2.Rows.Count - 1; i >= 0; i--)
+            DataTable osImages = Query.GetOSImages();
+            for (int i = osImages.Rows.Count - 1; i >= 0; i--)
             {
-                DataRow dr = dt2.Rows[i];
+                DataRow dr = osImages.Rows[i];
                 if (!GlobalSettings.RBACOSImages().Contains(dr["PackageID"].ToString()))
                 {
                     dr.Delete();
                 }
             }
-            dt2.AcceptChanges();
+            osImages.AcceptChanges();
 
             Dictionary<string, string> dict = new Dictionary<string, string>();
-            foreach (DataRow dr in dt2.Rows)
+            foreach (DataRow dr in osImages.Rows)
             {
                 // Keys are PackageIDs, so Dictionary.Add throws if the query returns the same
                 // PackageID twice. The display text is name, version and language separated by
@@ -251,7 +251,7 @@ namespace GarneRel.UI.Pages.TaskSequence
             if (this.ViewState["SoftwareList"] == null)
             {
                 List<SoftwareItem> softwareList = new List<SoftwareItem>();
-                foreach (SoftwareItem item in GlobalSettings.PortalSoftwareList(Page.User.Identity.Name).Where(x => x.PackageTypeId == 1 | x.PackageTypeId == 6000).ToList())
+                foreach (SoftwareItem item in GlobalSettings.PortalSoftwareList(Page.User.Identity.Name).Where(x => x.PackageTypeId == (int)Software.SoftwareType.Packages | x.PackageTypeId == (int)Software.SoftwareType.Applications).ToList())
                 {
                     if (item.LogonRequirement != null && item.LogonRequirement == false)
                     {
@@ -405,13 +405,13 @@ namespace GarneRel.UI.Pages.TaskSequence
                     // application.
                     switch (existingSoftware.PackageTypeId)
                     {
-                        case 1:
+                        case (int)Software.SoftwareType.Packages:
                             softwareItemType = "A software Package";
                             break;
-                        case 2:
+                        case (int)Software.SoftwareType.TaskSequence:
                             softwareItemType = "A Task Sequence";
                             break;
-                        case 6000:
+                        case (int)Software.SoftwareType.Applications:
                             softwareItemType = "An application";
                             break;
                         default:
@@ -1015,16 +1015,16 @@ namespace GarneRel.UI.Pages.TaskSequence
                 // type 6000 = application
                 switch (type)
                 {
-                    case 1:
+                    case (int)Software.SoftwareType.Packages:
                         dataItem["PackageType"].Text = "Package";
                         break;
-                    case 2:
+                    case (int)Software.SoftwareType.TaskSequence:
                         dataItem["PackageType"].Text = "Task Sequence";
                         break;
-                    case 7:
+                    case (int)Software.SoftwareType.AppV:
                         dataItem["PackageType"].Text = "AppV Package";
                         break;
-                    case 6000:
+                    case (int)Software.SoftwareType.Applications:
                         dataItem["PackageType"].Text = "Application";
                         break;
                 }
@@ -1096,7 +1096,7 @@ namespace GarneRel.UI.Pages.TaskSequence
             }
             else if (e.Item is GridFilteringItem)
             {
-                RadComboBox rcmbCategory = ((GridFilteringItem)(e.Item as GridFilteringItem))["PackageType"].FindControl("RadComboBoxTypeFilter") as RadComboBox;
+                RadComboBox rcmbCategory = (e.Item as GridFilteringItem)["PackageType"].FindControl("RadComboBoxTypeFilter") as RadComboBox;
 
                 // Restore Software Type
                 string currentFilter = RadGridSoftware.MasterTableView.FilterExpression;
@@ -1112,14 +1112,14 @@ namespace GarneRel.UI.Pages.TaskSequence
                         case "([PackageTypeID] = 1)":
                             foundItem = rcmbCategory.Items.FindItemByValue("1");
 
-                            noOfItems = RestrictSoftwareItemTypes().Where(s => s.PackageTypeId == 1).Count();
+                            noOfItems = RestrictSoftwareItemTypes().Where(s => s.PackageTypeId == (int)Software.SoftwareType.Packages).Count();
 
                             labelSoftwareCount.Text = DisplayCountResult(noOfItems, "software items", "item");
                             break;
                         case "([PackageTypeID] = 2)":
                             foundItem = rcmbCategory.Items.FindItemByValue("2");
 
-                            noOfItems = RestrictSoftwareItemTypes().Where(s => s.PackageTypeId == 2).Count();
+                            noOfItems = RestrictSoftwareItemTypes().Where(s => s.PackageTypeId == (int)Software.SoftwareType.TaskSequence).Count();
 
                             labelSoftwareCount.Text = DisplayCountResult(noOfItems, "software items", "item");
                             break;
@@ -1458,9 +1458,9 @@ namespace GarneRel.UI.Pages.TaskSequence
                         // currentFilterSoftwareList while enumerating a live query over it would
                         // throw.
                         var existing = currentFilterSoftwareList.Where(x => x.Id == selectedSoftware.Id).ToList();
-                        foreach(var e1 in existing)
+                        foreach(var existingItem in existing)
                         {
-                            currentFilterSoftwareList.Remove(e1);
+                            currentFilterSoftwareList.Remove(existingItem);
                         }
                     }
                 }

@@ -771,8 +771,8 @@ namespace GarneRel.UI.Pages.TaskSequence
                         IList<CustomPackage> selected = new List<CustomPackage>();
                         foreach (GridDataItem i in e.DestinationGrid.SelectedItems)
                         {
-                            CustomPackage item0 = GetOrder(_gridLinkedSoftware, ((GridEditableItem)i)["Name"].Text);
-                            if (item0 != null) selected.Add(item0);
+                            CustomPackage linkedPackage = GetOrder(_gridLinkedSoftware, ((GridEditableItem)i)["Name"].Text);
+                            if (linkedPackage != null) selected.Add(linkedPackage);
                         }
                         selected = selected.Reverse().ToList();
 
@@ -842,8 +842,8 @@ namespace GarneRel.UI.Pages.TaskSequence
                 IList<CustomPackage> selected = new List<CustomPackage>();
                 foreach (GridDataItem i in selectedTmp)
                 {
-                    CustomPackage item0 = GetOrder(gridLinkedSoftware, ((GridEditableItem)i)["name"].Text);
-                    if (item0 != null) selected.Add(item0);
+                    CustomPackage linkedPackage = GetOrder(gridLinkedSoftware, ((GridEditableItem)i)["name"].Text);
+                    if (linkedPackage != null) selected.Add(linkedPackage);
                 }
                 selected = selected.Reverse().ToList();
 
@@ -885,8 +885,8 @@ namespace GarneRel.UI.Pages.TaskSequence
                 IList<CustomPackage> selected = new List<CustomPackage>();
                 foreach (GridDataItem i in selectedTmp)
                 {
-                    CustomPackage item0 = GetOrder(gridLinkedSoftware, ((GridEditableItem)i)["name"].Text);
-                    if (item0 != null) selected.Add(item0);
+                    CustomPackage linkedPackage = GetOrder(gridLinkedSoftware, ((GridEditableItem)i)["name"].Text);
+                    if (linkedPackage != null) selected.Add(linkedPackage);
                 }
                 foreach (CustomPackage item in selected)
                 {

@@ -374,8 +374,7 @@ namespace GarneRel.UI.Pages.TaskSequence
             // Un check all check box columns on the list.
             foreach (GridDataItem row in RadGridDefault.Items)
             {
-                GridDataItem taskSequencesTab = (GridDataItem)row;
-                CheckBox rowCheckBox = (System.Web.UI.WebControls.CheckBox)taskSequencesTab["ClientCheckColumn"].Controls[0];
+                CheckBox rowCheckBox = (System.Web.UI.WebControls.CheckBox)row["ClientCheckColumn"].Controls[0];
                 if (rowCheckBox.Checked == true)
                     rowCheckBox.Checked = false;
             }

@@ -61,7 +61,7 @@ namespace GarneRel.UI.Pages.TaskSequence
 
 						if (steps != null && steps.Count > 0)
 						{
-							ViewState["Steps"] = steps as object;
+							ViewState["Steps"] = steps;
 
 							RadTreeViewTSSteps.DataSource = steps;
 							RadTreeViewTSSteps.DataTextField = "Name";

@@ -198,11 +198,11 @@ namespace GarneRel.UI.Pages.UDA
                     case "remove":     // Remove already selected items
                         var list = (List<UDAData>)curObject;
                         var tempList = new List<UserItem>();
-                        foreach (var item2 in userItems)
+                        foreach (var userItem in userItems)
                         {
-                            var x = list.FirstOrDefault(t => t.ResourceID == item2.ResourceID);
-                            if (x == null) tempList.Add(item2);
-                            else userItemsSelected.Add(item2);
+                            var x = list.FirstOrDefault(t => t.ResourceID == userItem.ResourceID);
+                            if (x == null) tempList.Add(userItem);
+                            else userItemsSelected.Add(userItem);
                         }
                         Caching.AddCustom("UserItems", Page.User.Identity.Name, tempList);
                         Caching.AddCustom("UserSelectedItems", Page.User.Identity.Name, userItemsSelected);
@@ -239,11 +239,11 @@ namespace GarneRel.UI.Pages.UDA
                     case "remove":     // Remove already selected items
                         var list = (List<UDAData>)curObject;
                         var tempList = new List<ComputerItem>();
-                        foreach (var item2 in computerItems)
+                        foreach (var computerItem in computerItems)
                         {
-                            var x = list.FirstOrDefault(t => t.ResourceID == item2.ResourceID);
-                            if (x == null) tempList.Add(item2);
-                            else computerItemsSelected.Add(item2);
+                            var x = list.FirstOrDefault(t => t.ResourceID == computerItem.ResourceID);
+                            if (x == null) tempList.Add(computerItem);
+                            else computerItemsSelected.Add(computerItem);
                         }
 
                         Caching.AddCustom("ComputerItems", Page.User.Identity.Name, tempList);

@@ -898,7 +898,7 @@ namespace GarneRel.UI.Pages.Wizards
                     case "sql server":
                         sqlServer = TextBoxServer.Text;
                         sqlDatabase = TextBoxDatabase.Text;
-                        sqlAuthType = (string)RadComboAuthMode_Boost.SelectedItem.Value;
+                        sqlAuthType = RadComboAuthMode_Boost.SelectedItem.Value;
                         sqlUserName = TextBoxSQLUser_Boost.Text;
                         sqlPassword = TextBoxDatabasePassword_Boost.Text;
                         database_type = "Portal";
@@ -906,7 +906,7 @@ namespace GarneRel.UI.Pages.Wizards
                     case "configmgr":
                         sqlServer = TextBoxSCCMSQLServer.Text;
                         sqlDatabase = TextBoxSCCMDbName.Text;
-                        sqlAuthType = (string)RadComboAuthMode_SCCM.SelectedItem.Value;
+                        sqlAuthType = RadComboAuthMode_SCCM.SelectedItem.Value;
                         sqlUserName = TextBoxSCCMDbUsername.Text;
                         sqlPassword = TextBoxSCCMDbPassword.Text;
                         database_type = "Configuration Manager";
@@ -914,7 +914,7 @@ namespace GarneRel.UI.Pages.Wizards
                     case "mdt database":
                         sqlServer = RadTextBoxMDTSQLServer.Text;
                         sqlDatabase = RadTextBoxMDTDatabase.Text;
-                        sqlAuthType = (string)RadComboBoxMDTAuthMode.SelectedItem.Value;
+                        sqlAuthType = RadComboBoxMDTAuthMode.SelectedItem.Value;
                         sqlUserName = RadTextBoxMDTDbUser.Text;
                         sqlPassword = RadTextBoxMDTDBPassword.Text;
                         database_type = "MDT";

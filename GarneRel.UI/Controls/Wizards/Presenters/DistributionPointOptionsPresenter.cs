@@ -103,44 +103,44 @@ namespace GarneRel.UI.Controls.Wizards.Presenters
         {
             if (template is ApplicationTemplateItem)
             {
-                var tmp = (ApplicationTemplateItem) template;
+                var applicationTemplate = (ApplicationTemplateItem) template;
 
                 // An empty text box gives a list with one empty string rather than an empty list,
                 // for example "" becomes [""].
-                tmp.ApplicationAdministrativeCategories =
+                applicationTemplate.ApplicationAdministrativeCategories =
                     _view.AdminCategories.Split(';').ToList();
-                tmp.ApplicationSupportContact = _view.Contacts;
-                tmp.ApplicationDistributeToPreferredDPEnabled = _view.EnablePreferedDistributionPoint;
-                tmp.ApplicationOptionalReference = _view.OptionalReference;
-                tmp.ApplicationOwners = _view.Owners.Split(';').ToList();
+                applicationTemplate.ApplicationSupportContact = _view.Contacts;
+                applicationTemplate.ApplicationDistributeToPreferredDPEnabled = _view.EnablePreferedDistributionPoint;
+                applicationTemplate.ApplicationOptionalReference = _view.OptionalReference;
+                applicationTemplate.ApplicationOwners = _view.Owners.Split(';').ToList();
                 // int.Parse throws if no priority is selected.
-                tmp.ApplicationPriority = int.Parse(_view.Priority);
-                tmp.ApplicationPrestagedContent = _view.PrestageContent;
+                applicationTemplate.ApplicationPriority = int.Parse(_view.Priority);
+                applicationTemplate.ApplicationPrestagedContent = _view.PrestageContent;
             }
             else if (template is PackageTemplateItem)
             {
-                var tmp = (PackageTemplateItem) template;
+                var packageTemplate = (PackageTemplateItem) template;
 
                 // The schedule is written only in the software package view; for a package
                 // template the stored value is kept.
-                if (_view.IsSwPackageView) tmp.PackageDPSchedule = _view.DPSchedule;
+                if (_view.IsSwPackageView) packageTemplate.PackageDPSchedule = _view.DPSchedule;
 
-                tmp.PackageUpdateDPOnSchedule = _view.IsPackageUpdateDpOnSchedule;
-                tmp.PackagePersistContent = _view.IsPersistContent;
-                tmp.PackageBinaryReplication = _view.IsBinaryReplication;
-                tmp.PackageCopyToShare = _view.IsCopyToShare;
-                tmp.PackageCustomShareNameEnabled = _view.HasCustomShareName;
-                tmp.PackageCustomShareName = _view.CustomShareName;
-                tmp.PackageDisconnectUsers = _view.IsDisconnectUser;
-                tmp.PackageDisconnectRetries = _view.DisconnectRetires;
-                tmp.PackageDisconnectInterval = _view.DisconnectInterval;
-                tmp.PackagePriority = int.Parse(_view.Priority);
-                tmp.PackageDistributeToPreferredDPEnabled = _view.EnablePreferedDistributionPoint;
-                tmp.PackagePrestagedContent = _view.PrestageContent;
+                packageTemplate.PackageUpdateDPOnSchedule = _view.IsPackageUpdateDpOnSchedule;
+                packageTemplate.PackagePersistContent = _view.IsPersistContent;
+                packageTemplate.PackageBinaryReplication = _view.IsBinaryReplication;
+                packageTemplate.PackageCopyToShare = _view.IsCopyToShare;
+                packageTemplate.PackageCustomShareNameEnabled = _view.HasCustomShareName;
+                packageTemplate.PackageCustomShareName = _view.CustomShareName;
+                packageTemplate.PackageDisconnectUsers = _view.IsDisconnectUser;
+                packageTemplate.PackageDisconnectRetries = _view.DisconnectRetires;
+                packageTemplate.PackageDisconnectInterval = _view.DisconnectInterval;
+                packageTemplate.PackagePriority = int.Parse(_view.Priority);
+                packageTemplate.PackageDistributeToPreferredDPEnabled = _view.EnablePreferedDistributionPoint;
+                packageTemplate.PackagePrestagedContent = _view.PrestageContent;
 
-                tmp.PackageWinPEMulticast = _view.IsWinPeMulticast;
-                tmp.PackageWinPEEncrypt = _view.IsWinPeEncrypt;
-                tmp.PackageWinPETranferMulticastOnly = _view.IsWinPeTransferMutlicastOnly;
+                packageTemplate.PackageWinPEMulticast = _view.IsWinPeMulticast;
+                packageTemplate.PackageWinPEEncrypt = _view.IsWinPeEncrypt;
+                packageTemplate.PackageWinPETranferMulticastOnly = _view.IsWinPeTransferMutlicastOnly;
             }
 
             // Runs for every template type, including types that neither branch handles.
