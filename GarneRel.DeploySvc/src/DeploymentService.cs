@@ -22,9 +22,9 @@ namespace GarneRel.DeploySvc
     {
         #region Variables
 
-        public static UserContext ctx = null;
+        public UserContext ctx = null;
         public static SQLHelper sqlHelp = new SQLHelper(Settings.Portal_DBConnString);
-        public static bool HasClientAccess = false;
+        public bool HasClientAccess = false;
 
         #endregion Variables
 
@@ -1922,6 +1922,11 @@ namespace GarneRel.DeploySvc
         public bool FlushCollectionMemberships(string collectionID, string advertisementID)
         {
             bool result = false;
+            if (!HasClientAccess)
+            {
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                return false;
+            }
             try
             {
                 Log.WriteProgress("---------------------");
@@ -1958,6 +1963,11 @@ namespace GarneRel.DeploySvc
         public bool SetLastCollectionFlush(string collectionID)
         {
             bool result = false;
+            if (!HasClientAccess)
+            {
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                return false;
+            }
             try
             {
                 Log.WriteProgress("---------------------");
@@ -1991,6 +2001,11 @@ namespace GarneRel.DeploySvc
         public bool AddCollectionMemberShip(string computerName, string collectionID)
         {
             bool result = false;
+            if (!HasClientAccess)
+            {
+                Logging.AddNew(LogType.Webservice, "Failed to validate user attempting to access the Deployment Service. Windows Identity: '" + System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name + "' ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
+                return false;
+            }
             try
             {
                 Log.WriteProgress("---------------------");

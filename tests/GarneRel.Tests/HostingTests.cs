@@ -183,10 +183,23 @@ namespace GarneRel.Tests
         [Fact]
         public void DeploymentServiceAccessCheckRefusesACallerWithoutWindowsIdentity()
         {
-            // The gate is shared by every caller: one refused caller closes it for all.
-            DeploymentService.HasClientAccess = true;
-            Assert.False(new DeploymentService().HasAccess());
-            Assert.False(DeploymentService.HasClientAccess);
+            // The gate is kept per service instance, that is per client session: a refused caller
+            // closes its own gate, not an authorized caller's.
+            var authorized = new DeploymentService { HasClientAccess = true };
+            var refused = new DeploymentService { HasClientAccess = true };
+            Assert.False(refused.HasAccess());
+            Assert.False(refused.HasClientAccess);
+            Assert.True(authorized.HasClientAccess);
+
+            // A caller that has not passed the check changes no collection; the refusal is logged
+            // under the WCF caller's Windows identity, which an in-process call has none of.
+            var id = new GarneRel.Core.Collection(SiteDatabase.Server).CreateCollection("Test " + Guid.NewGuid().ToString("N"), "", true, 1, false, "0");
+            Assert.True(authorized.AddCollectionMemberShip("PC002", id));
+            var caller = new DeploymentService();
+            Assert.Throws<NullReferenceException>(() => caller.AddCollectionMemberShip("PC001", id));
+            Assert.Throws<NullReferenceException>(() => caller.FlushCollectionMemberships(id, "PS120000"));
+            Assert.Throws<NullReferenceException>(() => caller.SetLastCollectionFlush(id));
+            Assert.Equal(new object[] { 16777223, "" }, PortalDatabase.Sql(SiteDatabase.ConnectionString, "SELECT m.ResourceID, c.Comment FROM v_FullCollectionMembership m JOIN v_Collection c ON c.CollectionID = m.CollectionID WHERE m.CollectionID = @p0", id).Single());
         }
     }
 }
