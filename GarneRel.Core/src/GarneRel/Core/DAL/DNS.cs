@@ -38,6 +38,7 @@ namespace GarneRel.Core.DAL
                 item.UserName = dr[DNSItem.Field.UserName.ToString()].ToString();
                 // The value is copied exactly as stored, so UserPwd here holds the encrypted form.
                 item.UserPwd = dr[DNSItem.Field.UserPwd.ToString()].ToString();
+                item._StoredPwd = item.UserPwd;
                 
                 sets.Add(item);
             }

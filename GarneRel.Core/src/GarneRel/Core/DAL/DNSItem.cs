@@ -25,6 +25,8 @@ namespace GarneRel.Core.DAL
         string _DomainName = "";
         string _UserName = "";
         string _UserPwd = "";
+        // The encrypted password as GetAll read it from the database.
+        internal string _StoredPwd = "";
         DateTime _CreatedDate = DateTime.MinValue;
 
         public int Id { get { return _Id; } }
@@ -56,9 +58,9 @@ namespace GarneRel.Core.DAL
             sql.SetField(Field.ServerName.ToString(), ServerName);
             sql.SetField(Field.DomainName.ToString(), DomainName);
             sql.SetField(Field.UserName.ToString(), UserName);
-            // The password is encrypted on every save. Loading a stored item and saving it again
-            // therefore encrypts the value that is already encrypted.
-            sql.SetField(Field.UserPwd.ToString(), DPAPICrypt.Encrypt(UserPwd));
+            // A password set since loading is encrypted; the stored encrypted value is written back
+            // as it is.
+            sql.SetField(Field.UserPwd.ToString(), UserPwd == _StoredPwd ? UserPwd : DPAPICrypt.Encrypt(UserPwd));
             sql.AddWhere(new WhereClause(Field.ID.ToString(), Comparison.Equals, Id));
 
             SqlHelper.ExecuteNonQuery(sql.BuildQuery());

@@ -71,6 +71,7 @@ namespace GarneRel.Core.DAL
                     newDomain.NetBiosName = dr[DomainItem.Field.NetBiosName.ToString()].ToString();
                     newDomain.UserName = dr[DomainItem.Field.UserName.ToString()].ToString();
                     newDomain.UserPwd = dr[DomainItem.Field.UserPwd.ToString()].ToString();
+                    newDomain._StoredPwd = newDomain.UserPwd;
 
                     returnValue.Add(newDomain);
                 }
@@ -97,6 +98,7 @@ namespace GarneRel.Core.DAL
                     newDomain.NetBiosName = dr[DomainItem.Field.NetBiosName.ToString()].ToString();
                     newDomain.UserName = dr[DomainItem.Field.UserName.ToString()].ToString();
                     newDomain.UserPwd = dr[DomainItem.Field.UserPwd.ToString()].ToString();
+                    newDomain._StoredPwd = newDomain.UserPwd;
 
                     returnValue.Add(newDomain);
                 }

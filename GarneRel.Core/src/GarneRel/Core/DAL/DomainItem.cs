@@ -31,6 +31,8 @@ namespace GarneRel.Core.DAL
         string _NetBiosName = "";
         string _UserName = "";
         string _UserPwd = "";
+        // The encrypted password as GetAll read it from the database.
+        internal string _StoredPwd = "";
         /// <summary>
         /// Set only by the constructor; this class never writes it to the database.
         /// </summary>
@@ -98,7 +100,7 @@ namespace GarneRel.Core.DAL
         }
 
         /// <summary>
-        /// Writes the fields back under this ID and encrypts the password on the way in. Name and
+        /// Writes the fields back under this ID and encrypts a newly set password on the way in. Name and
         /// NetBIOS name must each be unused by any other row.
         /// </summary>
         public void Save()
@@ -130,9 +132,9 @@ namespace GarneRel.Core.DAL
             qry.SetField(DomainItem.Field.Name.ToString(), Name);
             qry.SetField(DomainItem.Field.NetBiosName.ToString(), NetBiosName);
             qry.SetField(DomainItem.Field.UserName.ToString(), UserName);
-            // The property holds whatever it was given; if it already holds the stored encrypted
-            // text from GetAll, that text is encrypted again.
-            qry.SetField(DomainItem.Field.UserPwd.ToString(), DPAPICrypt.Encrypt(UserPwd));
+            // A password set since loading is encrypted; the stored encrypted text from GetAll is
+            // written back as it is.
+            qry.SetField(DomainItem.Field.UserPwd.ToString(), UserPwd == _StoredPwd ? UserPwd : DPAPICrypt.Encrypt(UserPwd));
 
             // Add where statement
             qry.AddWhere(new WhereClause(DomainItem.Field.ID.ToString(), Comparison.Equals, Id));

@@ -51,6 +51,7 @@ namespace GarneRel.Core.DAL
                 // UserPwd is returned as stored, which is the value written through
                 // DPAPICrypt.Encrypt.
                 entityItem.UserPwd = row[ReportingServerItem.Field.UserPwd.ToString()].ToString();
+                entityItem._StoredPwd = entityItem.UserPwd;
                 entityItem.AuthenticationMode = row[ReportingServerItem.Field.AuthenticationMode.ToString()].ToString();
 
                 entityList.Add(entityItem);

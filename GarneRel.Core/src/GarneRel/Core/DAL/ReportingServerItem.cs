@@ -32,6 +32,8 @@ namespace GarneRel.Core.DAL
         private string _ServerURL = "";
         private string _UserName = "";
         private string _UserPwd = "";
+        // The encrypted password as GetAll read it from the database.
+        internal string _StoredPwd = "";
         private string _AuthenticationMode = "";
 
         //Properties
@@ -91,10 +93,9 @@ namespace GarneRel.Core.DAL
 
             query.SetField(ReportingServerItem.Field.ServerURL.ToString(), ServerURL);
             query.SetField(ReportingServerItem.Field.UserName.ToString(), UserName);
-            // UserPwd is encrypted on every save. An object loaded through GetAll already holds
-            // the stored encrypted value, so saving it without resetting UserPwd encrypts that
-            // value again.
-            query.SetField(ReportingServerItem.Field.UserPwd.ToString(), DPAPICrypt.Encrypt(UserPwd));
+            // UserPwd is encrypted when it was set since loading. An object loaded through GetAll
+            // holds the stored encrypted value, which is written back as it is.
+            query.SetField(ReportingServerItem.Field.UserPwd.ToString(), UserPwd == _StoredPwd ? UserPwd : DPAPICrypt.Encrypt(UserPwd));
             query.SetField(ReportingServerItem.Field.AuthenticationMode.ToString(), AuthenticationMode);
 
             query.AddWhere(new WhereClause(ReportingServerItem.Field.ID.ToString(), Comparison.Equals, this.Id));
