@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Text.RegularExpressions;
+using GarneRel.Core;
+using GarneRel.Core.DAL;
 using Xunit;
 
 namespace GarneRel.Tests
@@ -51,6 +53,15 @@ namespace GarneRel.Tests
             Assert.Equal(netbios + "B", Scalar("SELECT NetBiosName FROM Domain WHERE ID = @p0", id));
             Assert.Equal(sealedLength, ((string)Scalar("SELECT UserPwd FROM Domain WHERE ID = @p0", id)).Length);
             Assert.Contains(netbios + "B", Browser.Text(browser.Post(list, page, Rebind("RadGridDefault"))));
+            // A stored domain loaded and saved again keeps a password that decrypts to the one set (over the DAL, in the tests' database).
+            DomainItem domain = Domain.AddNew(name, netbios);
+            domain.UserPwd = "Passw0rd!";
+            domain.Save();
+            domain = Domain.GetItem(domain.Id);
+            domain.NetBiosName = netbios + "B";
+            domain.Save();
+            Assert.Equal("Passw0rd!", DPAPICrypt.Decrypt(Domain.GetItem(domain.Id).UserPwd));
+            domain.Delete();
 
             page = browser.Post(list, browser.Get(list), "$$RadMenuDomain_delete|true", C + "HiddenFieldSelectedRoleID", id.ToString());
             Assert.Contains("The domain entry has been deleted !", page);
@@ -94,6 +105,15 @@ namespace GarneRel.Tests
 
             browser.Post(form + "?ID=" + id, browser.Get(form + "?ID=" + id), C + "ButtonSubmit", C + "RadTextBoxDomain", "lab.garne.test");
             Assert.Equal("lab.garne.test", Scalar("SELECT DomainName FROM DNSServer WHERE ID = @p0", id));
+            // A stored server loaded and saved again keeps a password that decrypts to the one set (over the DAL, in the tests' database).
+            DNSItem dns = GarneRel.Core.DAL.DNS.AddNew(server, "garne.test");
+            dns.UserPwd = "Passw0rd!1";
+            dns.Save();
+            dns = GarneRel.Core.DAL.DNS.GetItem(dns.Id);
+            dns.DomainName = "lab.garne.test";
+            dns.Save();
+            Assert.Equal("Passw0rd!1", DPAPICrypt.Decrypt(GarneRel.Core.DAL.DNS.GetItem(dns.Id).UserPwd));
+            dns.Delete();
 
             page = browser.Get(list);
             Assert.Contains("lab.garne.test", Browser.Text(page));
@@ -174,6 +194,12 @@ namespace GarneRel.Tests
             Assert.Matches("value=\"Custom\" checked", page);
             browser.Post(form, page, C + "ButtonSave", Field(page, "TextBoxPassword"), "stand-in");
             Assert.Equal(sealedLength, ((string)Scalar("SELECT UserPwd FROM ReportingServer WHERE ServerURL = @p0", url)).Length);
+            // A stored server loaded and saved again keeps a password that decrypts to the one set (over the DAL, in the tests' database).
+            ReportingServerItem reporting = ReportingServer.AddNew(url, "GARNE\\bob", "Passw0rd!1", ReportingServer.AuthenticationMode.Custom);
+            reporting.ServerURL = url + "/2";
+            reporting.Save();
+            Assert.Equal("Passw0rd!1", DPAPICrypt.Decrypt(ReportingServer.GetItem(reporting.Id).UserPwd));
+            reporting.Delete();
         }
 
         [Fact]
@@ -330,6 +356,8 @@ namespace GarneRel.Tests
             Assert.DoesNotContain("SRV" + stamp, page);
             browser.Post(edit, page, C + "RadButtonSave", C + "RadTextBoxName", name + " 2");
             Assert.Equal(name + " 2", Scalar("SELECT Name FROM DistributionScope WHERE ID = @p0", id));
+            Assert.DoesNotContain("has been deleted", browser.Post(list, browser.Get(list), "$$RadMenuDS_delete|false", C + "HiddenFieldSelectedID", id.ToString()));
+            Assert.Equal(id, Scalar("SELECT ID FROM DistributionScope WHERE ID = @p0", id));
             Assert.Contains("The Deployment Scope has been deleted!", browser.Post(list, browser.Get(list), "$$RadMenuDS_delete|true", C + "HiddenFieldSelectedID", id.ToString()));
             Assert.Null(Scalar("SELECT ID FROM DistributionScope WHERE ID = @p0", id));
             PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM Computer WHERE Name IN (@p0, @p1)", "LAB" + stamp, "SRV" + stamp);

@@ -81,8 +81,12 @@ namespace GarneRel.UI.Pages.Settings
                         break;
                         
                     case "delete":
-                        // Deletion happens right away, with no confirmation on the server side.
+                        // Deletion happens right away, with no confirmation on the server side, for a
+                        // user with the delete right on the distribution class or on this scope.
                         // The grid is rebound afterwards so the removed row disappears.
+                        if (!allowed || !(IsSystemAdmin || HasClassPermission(siteGroupSystemClassId, GarneRel.Core.Security.PermissionType.delete)
+                            || HasInstancePermission(siteGroupSystemClassId, id.ToString(), GarneRel.Core.Security.PermissionType.delete)))
+                            break;
                         GarneRel.Core.DAL.DistributionScope.GetItem(id).Delete();
                         this.gui.ShowNotification("The Deployment Scope has been deleted!", GUI.RadAlertIconType.OK, Page);
                         this.RadGridDefault.Rebind();
