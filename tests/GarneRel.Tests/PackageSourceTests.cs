@@ -131,6 +131,13 @@ namespace GarneRel.Tests
 
             page = browser.Post(url, page, Content + "RadButtonSave", Content + "HiddenFieldFileName", "setup.msi");
             Assert.Contains("RadClose('setup.msi$$Windows$$sourceFile')", page);
+
+            // A folder outside the repositories is not browsed.
+            string outside = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), vendor)).FullName;
+            File.WriteAllText(Path.Combine(outside, "other.msi"), "msi");
+            page = browser.Get("dialogs/fileexplorer.aspx?callerID=sourceFile&pattern=*.msi&rootFolder=" + Uri.EscapeDataString(outside));
+            Directory.Delete(outside, true);
+            Assert.DoesNotContain("other.msi", page);
         }
 
         [Fact]
