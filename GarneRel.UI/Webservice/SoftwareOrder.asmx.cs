@@ -147,7 +147,7 @@ namespace GarneRel.UI.Webservice
                             IList<OrderItem> orderItems = Order.GetItemsByField(OrderItem.Field.SoftwareId, Comparison.Equals, softwareID);
                             foreach (OrderItem o in orderItems)
                             {
-                                if (o.UserName.ToLower() == UserName.ToLower())
+                                if (o.UserName.ToLower() == UserName.ToLower() && o.Status == OrderItem.EnumStatus.Approved)
                                 {
                                     Logging.AddNew(LogType.SoftwareOrder, "Software has previously been approved, re-approval not required.", LogLevel.Debug, GlobalSettings.ApplicationPoolUserName);
                                     drInput["PreviouslyApproved"] = true.ToString();

@@ -40,7 +40,7 @@ namespace GarneRel.Tests
 
         /// <summary>
         /// A new site package with its install collection, the portal's software row for it (orderable with the given
-        /// approval method: 0 none, 1 approvers), a new department the ordering computer belongs to, and the
+        /// approval method: 0 none, 1 approvers, 2 approvers but none for a re-order), a new department the ordering computer belongs to, and the
         /// registered domain the mails look users up in.
         /// </summary>
         static Orderable NewOrderable(int approvalMethod)
@@ -167,6 +167,7 @@ namespace GarneRel.Tests
             Assert.Contains("Next approver Alice Smith", Browser.Text(dialog));
             Assert.Contains("RadClose()", browser.Post(edit, dialog, Regex.Match(dialog, Link + "Approve").Groups[1].Value + "|"));
             Assert.Equal("Approved", OrderStatus(orderId));
+            Assert.Equal(DBNull.Value, Db("SELECT DeletedDate FROM [Order] WHERE Id = @p0", orderId)[0][0]);
             Assert.True(Deployed(o));
 
             string history = Browser.Text(browser.Get("Pages/Software_Order/Order_History.aspx"));
@@ -178,7 +179,8 @@ namespace GarneRel.Tests
         public void ApproversApproveInRankTheUserIsToldAndADeclineClosesTheOrder()
         {
             var browser = Browser.Installed();
-            var o = NewOrderable(1);
+            // Approvers, but a re-order of software approved before needs no new approval.
+            var o = NewOrderable(2);
             AddApprover(browser, o.Id, "GARNE\\alice");
             AddApprover(browser, o.Id, "GARNE\\carol");
             Assert.Equal("1 2", string.Join(" ", Db("SELECT Rank FROM SoftwareApprover WHERE SoftwareId = @p0 ORDER BY Rank", o.Id).ConvertAll(r => r[0])));
@@ -217,6 +219,18 @@ namespace GarneRel.Tests
             Assert.Contains("Status Closed Next approver None", Browser.Text(browser.Get(edit)));
             Assert.DoesNotMatch(Link + "(Approve|Decline)", browser.Get(edit));
             Assert.False(Deployed(o));
+
+            // Ordered again after the decline, it waits for approval once more.
+            var packages = new DataTable("Packages");
+            packages.Columns.Add("SoftwareID", typeof(int));
+            packages.Columns.Add("InstallType", typeof(string));
+            packages.Rows.Add(o.Id, "Install");
+            var ds = new DataSet();
+            ds.Tables.Add(packages);
+            using (new SmtpSink(25))
+                Assert.Contains("<Status>true</Status>", Soap("OrderMultiple", "ComputerName", Computer, "UserName", "GARNE\\bob", "PackageDS", ds));
+            Assert.False(Deployed(o));
+            Assert.Single(Db("SELECT 1 FROM [Order] WHERE SoftwareId = @p0 AND Status = 'Pending'", o.Id));
         }
 
         [Fact]

@@ -50,7 +50,7 @@ namespace GarneRel.Core.DAL.SoftwareOrder
                 DateTime statusDate = DateTime.Now;
                 DateTime.TryParse(dataRow[OrderItem.Field.StatusDate.ToString()].ToString(), out statusDate);
                 DateTime deletedDate = DateTime.Now;
-                DateTime.TryParse(dataRow[OrderItem.Field.CreatedDate.ToString()].ToString(), out deletedDate);
+                DateTime.TryParse(dataRow[OrderItem.Field.DeletedDate.ToString()].ToString(), out deletedDate);
                 string reason = dataRow[OrderItem.Field.Reason.ToString()].ToString();
                 int softwareId = int.Parse(dataRow[OrderItem.Field.SoftwareId.ToString()].ToString());
                 OrderItem order = new OrderItem(id, computername, userName, createdDate, reason, softwareId);
@@ -91,7 +91,7 @@ namespace GarneRel.Core.DAL.SoftwareOrder
                 DateTime statusDate = DateTime.Now;
                 DateTime.TryParse(dataRow[OrderItem.Field.StatusDate.ToString()].ToString(), out statusDate);
                 DateTime deletedDate = DateTime.Now;
-                DateTime.TryParse(dataRow[OrderItem.Field.CreatedDate.ToString()].ToString(), out deletedDate);
+                DateTime.TryParse(dataRow[OrderItem.Field.DeletedDate.ToString()].ToString(), out deletedDate);
                 string reason = dataRow[OrderItem.Field.Reason.ToString()].ToString();
                 int softwareId = int.Parse(dataRow[OrderItem.Field.SoftwareId.ToString()].ToString());
                 OrderItem order = new OrderItem(id, computername, userName, createdDate, reason, softwareId);
@@ -336,7 +336,8 @@ namespace GarneRel.Core.DAL.SoftwareOrder
             updateStatement.SetField(OrderItem.Field.StatusDate.ToString(), _tempStatusDate);
             updateStatement.SetField(OrderItem.Field.CreatedDate.ToString(), _tempCreatedDate);
             updateStatement.SetField(OrderItem.Field.Deleted.ToString(), Deleted);
-            updateStatement.SetField(OrderItem.Field.DeletedDate.ToString(), _tempDeletedDate);
+            // An unset deleted date, read from a NULL column, is written back as NULL.
+            updateStatement.SetField(OrderItem.Field.DeletedDate.ToString(), DeletedDate == DateTime.MinValue ? null : (object)_tempDeletedDate);
             updateStatement.SetField(OrderItem.Field.DistributeTo.ToString(), DistributeTo);
             updateStatement.SetField(OrderItem.Field.Reason.ToString(), Reason);
             // -1 tells Save to write NULL to SoftwareId; any other value is written as it is.
