@@ -27,7 +27,6 @@ namespace GarneRel.UI.Pages.Distribution
                     RadGridResource.DataSource = GlobalSettings.PortalUserList();
                     break;
             }
-            RadGridResource.DataSource = null;
             RadGridResource.DataBind();
         }
 
