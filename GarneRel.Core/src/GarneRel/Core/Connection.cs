@@ -323,10 +323,13 @@ namespace GarneRel.Core
                         ConnectionPool.AddNew(tmpServer, this);
                 }
                 else
+                {
                     Logging.AddNew(LogType.System, "WQL connection to '" + tmpServer + "' created, but could not be connected.", LogLevel.Debug);
+                    throw new SmsException("WQL connection to '" + tmpServer + "' could not be established.");
+                }
 
-                // The manager is returned even when it did not connect; callers see the failure
-                // only when a later query fails.
+                // Only a connected manager is returned; a failed connect throws, so callers such
+                // as CanConnect see the failure and the public Connect can fall back.
                 return WqlConnection;
             }
             catch (SmsException smsEx)
