@@ -39,17 +39,20 @@ namespace GarneRel.Tests
             page = browser.Post(url, page, W + "RadComboBoxPrograms|", W + "RadComboBoxPrograms", "1", W + "RadTextBoxCommandLine", "setup.cmd /install",
                 W + "RadComboBoxPrograms$ClientState", "{\"logEntries\":[{\"Type\":\"Insert\",\"Index\":2,\"Text\":\"Repair\",\"Value\":\"repair\"},{\"Type\":\"Remove\",\"Index\":1}]}",
                 W + "RadTextBoxPackageName", name, W + "RadTextBoxManufacturer", "Acme", W + "RadTextBoxVersion", "1.0", W + "distributionPointOptions$RadComboBoxDP$0", "on",
-                W + "distributionPointOptions$CheckBoxPackageUpdateDPOnSchedule", "on", W + "distributionPointOptions$HiddenDPScheduleUpdateValue", schedule);
+                W + "distributionPointOptions$CheckBoxPackageUpdateDPOnSchedule", "on", W + "distributionPointOptions$HiddenDPScheduleUpdateValue", schedule,
+                W + "distributionPointOptions$CheckBoxPackageWinPETranferMulticastOnly", "on");
             page = browser.Post(url, page, W.TrimEnd('$') + "|finish", W + "RadTextBoxCommandLine", "setup.cmd /repair");
 
             Assert.Contains("RadClose('true')", page);
             Assert.Equal(1, PortalDatabase.Await(30, Browser.InstalledDb, "SELECT PackageTypeID FROM Software WHERE Name = @p0", name)[0]);
-            object[] package = PortalDatabase.Sql(Site, "SELECT PackageID, RefreshPkgSourceFlag, RefreshSchedule, Description FROM SMS_Package WHERE Name = @p0 AND Manufacturer = 'Acme'", name).Single();
+            object[] package = PortalDatabase.Sql(Site, "SELECT PackageID, RefreshPkgSourceFlag, RefreshSchedule, Description, PkgFlags FROM SMS_Package WHERE Name = @p0 AND Manufacturer = 'Acme'", name).Single();
             string id = (string)package[0];
             Assert.Equal(true, package[1]);
             Assert.NotEmpty((string)package[2]);
             // The user descriptions, left empty through the wizard's postbacks, stay empty.
             Assert.Equal("", package[3] + "");
+            // "Transfer this package only via multicast" sets its own flag, not the encryption flag.
+            Assert.Equal(0x00100000, Convert.ToInt32(package[4]) & 0x00300000);
             Assert.Equal(new[] { "Install|setup.cmd /install|", "Repair|setup.cmd /repair|" },
                 PortalDatabase.Sql(Site, "SELECT ProgramName, CommandLine, Description FROM SMS_Program WHERE PackageID = @p0 ORDER BY ProgramName", id).Select(r => r[0] + "|" + r[1] + "|" + r[2]));
             Assert.Contains("CM01.corp.local", (string)PortalDatabase.Sql(Site, "SELECT ServerNALPath FROM SMS_DistributionPoint WHERE PackageID = @p0", id).Single()[0]);

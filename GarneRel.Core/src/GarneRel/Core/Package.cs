@@ -213,7 +213,7 @@ namespace GarneRel.Core
             if (packageProperties.PackageDistributeToPreferredDPEnabled) { result += 1073741824; }
             if (packageProperties.PackageWinPEMulticast) { result += 134217728; }
             if (packageProperties.PackageWinPEEncrypt) { result += 2097152; }
-            if (packageProperties.PackageWinPEEncrypt) { result += 1048576; }
+            if (packageProperties.PackageWinPETranferMulticastOnly) { result += 1048576; }
 
             return result;
         }
