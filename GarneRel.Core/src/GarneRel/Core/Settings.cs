@@ -1628,11 +1628,10 @@ namespace GarneRel.Core
                     qry.AddWhere("Category", CodeEngine.Framework.QueryBuilder.Enums.Comparison.Equals, parentNodeName);
                     qry.AddWhere("Variable", CodeEngine.Framework.QueryBuilder.Enums.Comparison.Equals, childNodeName);
                     qry.SelectColumn("Value");
-                    // The existence check runs a SELECT through ExecuteNonQuery, and its row count
-                    // decides between update and insert. The outcome therefore depends on what
-                    // SQLHelper reports for a SELECT.
-                    int x = _dirDB.ExecuteNonQuery(qry.BuildQuery());
-                    if (x > 0)
+                    // The existence check reads the SELECT's first value: no row gives null, while
+                    // an existing row gives its Value, or DBNull when that is NULL.
+                    object x = _dirDB.ExecuteScalar<object>(qry.BuildQuery());
+                    if (x != null)
                     {
                         UpdateQueryBuilder uqry = new UpdateQueryBuilder();
                         uqry.Table = qTable;
