@@ -186,7 +186,7 @@ namespace GarneRel.UI.Pages.TaskSequence
             // Permissions
             GarneRel.Core.DAL.SystemClassItem classItem = GarneRel.Core.DAL.SystemClass.GetItem("tasksequence");
 
-            bool hasPermission = this.HasClassPermission(PermissionType.view) || this.IsSystemAdmin;
+            bool hasPermission = this.HasClassPermission(PermissionType.modify) || this.IsSystemAdmin;
             if (!hasPermission)
             {
                 var groups = GarneRel.Core.GlobalSettings.UserSecurityGroups();
@@ -196,7 +196,7 @@ namespace GarneRel.UI.Pages.TaskSequence
                     if (instancePermission != null)
                     {
                         int Permissions = instancePermission.Permissions;
-                        if ((Permissions & (int)PermissionType.view) != 0)
+                        if ((Permissions & (int)PermissionType.modify) != 0)
                         {
                             hasPermission = true;
                             break;
