@@ -311,6 +311,8 @@ namespace GarneRel.UI.Pages.TaskSequence
                         ClearSelectedTaskSequences();
                         break;
                     case "delete":
+                        SystemClassItem tsClass = SystemClass.GetItem("tasksequence");
+                        bool HasClassDeletePermissions = IsSystemAdmin || base.HasClassPermission(tsClass.Id, Security.PermissionType.delete);
 
                         CaptureSelectedTaskSequences();
                         ClearSelectedTaskSequences();
@@ -321,12 +323,12 @@ namespace GarneRel.UI.Pages.TaskSequence
                             if (checkedSoftware != null && checkedSoftware.Count > 1)
                             {
                                 if (checkedSoftware != null)
-                                    DeleteMultiple(checkedSoftware);
+                                    DeleteMultiple(checkedSoftware.Where(x => HasClassDeletePermissions || HasInstancePermission(tsClass.Id, x.Id.ToString(), Security.PermissionType.delete)).ToList());
                             }
                             else
                             {
                                 SoftwareItem tsp = GlobalSettings.PortalSoftwareList(this.Page.User.Identity.Name).FirstOrDefault(x => x.Id == selectedSoftwareItem.Id);
-                                if (tsp != null)
+                                if (tsp != null && (HasClassDeletePermissions || HasInstancePermission(tsClass.Id, tsp.Id.ToString(), Security.PermissionType.delete)))
                                 {
                                     Core.TaskSequence ts = new Core.TaskSequence(tsp.PackageId);
                                     ts.logUser = this.Page.User.Identity.Name;
