@@ -21,7 +21,7 @@ namespace GarneRel.UI.Pages.Reports
             if (!IsPostBack)
             {
                 int.TryParse(Request.QueryString["id"], out itemId);
-                if (itemId > 0)
+                if (itemId > 0 && (IsSystemAdmin || HasClassPermission(SystemClass.GetItem("reports").Id, Security.PermissionType.view) || GlobalSettings.UserReports().Contains(itemId)))
                 {
                     LoadReport(itemId);
                 }
