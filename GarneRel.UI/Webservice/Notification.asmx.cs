@@ -41,7 +41,7 @@ namespace GarneRel.UI.Webservice
                     notifyState = Caching.Notification.State.Completed;
                     break;
             }
-            Caching.Notification.Add(Id, Area, ItemName, notifyState, Message, UserName);
+            Caching.Notification.Add(Id, Area, ItemName, notifyState, Message, User.Identity.Name);
         }
 
         /// <summary>

@@ -328,8 +328,9 @@ namespace GarneRel.Tests
             string user = "notified" + DateTime.Now.Ticks, id = Guid.NewGuid().ToString();
             Func<string, string, string> call = (method, json) => browser.PostJson("Webservice/Notification.asmx/" + method, json);
             call("AddNotification", "{\"Id\":\"" + id + "\",\"Area\":\"Test\",\"ItemName\":\"Item\",\"State\":\"inprogress\",\"Message\":\"" + user + "\",\"UserName\":\"" + user + "\"}");
-            Assert.StartsWith("{\"d\":[{\"ID\":\"" + id + "\",\"Area\":\"Test\",\"ItemName\":\"Item\",\"StateEntry\":1,\"Message\":\"" + user + "\",\"UserName\":\"" + user + "\",", call("GetNotifications", "{\"userName\":\"" + user + "\"}"));
-            Assert.Equal("{\"d\":[]}", call("GetNotifications", "{\"userName\":\"" + user + "x\"}"));
+            // The notification is kept for the signed-in user, not for the user the call names.
+            Assert.Contains("{\"ID\":\"" + id + "\",\"Area\":\"Test\",\"ItemName\":\"Item\",\"StateEntry\":1,\"Message\":\"" + user + "\",\"UserName\":\"GARNE\\\\alice\",", call("GetNotifications", "{\"userName\":\"GARNE\\\\alice\"}"));
+            Assert.Equal("{\"d\":[]}", call("GetNotifications", "{\"userName\":\"" + user + "\"}"));
         }
     }
 }
