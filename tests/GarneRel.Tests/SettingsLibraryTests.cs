@@ -402,6 +402,20 @@ namespace GarneRel.Tests
             Assert.False(Closed(page));
             PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM OperatingSystem WHERE Name = @p0", os);
 
+            string tsd = "TSD " + DateTime.Now.Ticks;
+            form = S + "TaskSequenceDeploymentTemplateWizard.aspx";
+            w = C + "RadWizardTSDeploymentWizard";
+            browser.Post(form, browser.Get(form), w + "|finish", w + "$RadTextBoxName", tsd);
+            browser.Post(form, browser.Get(form), w + "|finish", w + "$RadTextBoxName", tsd + " 2");
+            string edit = form + "?ID=" + Scalar("SELECT ID FROM TaskSequenceDeploymentTemplate WHERE TemplateName = @p0", tsd + " 2");
+            Assert.False(Closed(browser.Post(edit, browser.Get(edit), w + "|finish", w + "$RadTextBoxName", tsd)));
+            Assert.Equal(1, Scalar("SELECT COUNT(*) FROM TaskSequenceDeploymentTemplate WHERE TemplateName = @p0", tsd));
+            // A name an application template holds is free for a task sequence deployment template.
+            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO ApplicationTemplate (TemplateName) VALUES (@p0)", tsd + " 3");
+            edit = form + "?ID=" + Scalar("SELECT ID FROM TaskSequenceDeploymentTemplate WHERE TemplateName LIKE @p0 AND ID <> (SELECT ID FROM ApplicationTemplate WHERE TemplateName = @p1)", tsd + "%", tsd + " 3");
+            Assert.True(Closed(browser.Post(edit, browser.Get(edit), w + "|finish", w + "$RadTextBoxName", tsd + " 3")));
+            PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM TaskSequenceDeploymentTemplate WHERE TemplateName LIKE @p0; DELETE FROM ApplicationTemplate WHERE TemplateName = @p1", tsd + "%", tsd + " 3");
+
             form = S + "Folder_AddEdit.aspx";
             Assert.Contains("Language must be specified.", browser.Post(form, browser.Get(form), C + "ButtonAddLanguageAndCountry", C + "TextBoxLanguage", ""));
             form = S + "PackageShares_AddEdit.aspx";

@@ -269,7 +269,7 @@ namespace GarneRel.Core.DAL
                 throw ex;
             }
             // Check for name duplicate
-            if (ApplicationTemplate.GetItemID(TemplateName) != this._Id && ApplicationTemplate.GetItemID(TemplateName) != 0)
+            if (TaskSequenceDeploymentTemplate.GetItemID(TemplateName) != this._Id && TaskSequenceDeploymentTemplate.GetItemID(TemplateName) != 0)
             {
                 DuplicateNameException ex = new DuplicateNameException(string.Format("{0} already exists! (Name: {1})", TableName, TemplateName));
                 throw ex;
