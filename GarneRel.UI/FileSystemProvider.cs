@@ -21,7 +21,7 @@ namespace GarneRel.UI
         {
         }
 
-        private static bool IsInsideAny(string path, string[] folders)
+        internal static bool IsInsideAny(string path, string[] folders)
         {
             // The trailing separator stops a sibling folder such as "RepoX" from passing as inside "Repo".
             char separator = Path.DirectorySeparatorChar;

@@ -31,9 +31,7 @@ namespace GarneRel.UI.Dialogs
             }
 
             // The root folder is browsed only where it lies inside a repository folder of the portal.
-            char separator = System.IO.Path.DirectorySeparatorChar;
-            if (!String.IsNullOrEmpty(this.rootFolder) && !GarneRel.Core.DAL.Repository.GetAll(null).Exists(r => !String.IsNullOrEmpty(r.RepPath) &&
-                (System.IO.Path.GetFullPath(this.rootFolder).TrimEnd(separator) + separator).StartsWith(System.IO.Path.GetFullPath(r.RepPath).TrimEnd(separator) + separator, StringComparison.OrdinalIgnoreCase)))
+            if (!String.IsNullOrEmpty(this.rootFolder) && !FileSystemProvider.IsInsideAny(this.rootFolder, GarneRel.Core.DAL.Repository.GetAll(null).ConvertAll(r => r.RepPath).ToArray()))
                 this.rootFolder = String.Empty;
 
             string[] viewPaths = { this.rootFolder };
