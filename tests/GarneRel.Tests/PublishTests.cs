@@ -73,9 +73,13 @@ namespace GarneRel.Tests
                 page = browser.Post(dialog, page, "ctl00$Content$RadComboBox1|", "ctl00$Content$RadComboBox1", text);
             browser.Post(dialog, page, "ctl00$Content$RadButtonCreate", "ctl00$Content$TextBoxProgramName", "Custom");
             Assert.Single(PortalDatabase.Sql(Site, "SELECT 1 FROM SMS_Program WHERE PackageID = @p0 AND ProgramName = 'Custom'", id));
-            // A zipped source whose Package.xml names each program's file: picking Uninstall shows its own file.
-            page = Upload(browser, url, SourcePage(browser, url), name + ".zip", Wrapped("install.cmd", "remove.cmd"));
-            Assert.Contains("value=\"remove.cmd\"", browser.Post(url, page, W + "RadComboBoxPrograms|", W + "RadComboBoxPrograms", "1"));
+            // A zipped source whose Package.xml names each program's file: Install's MSI gets a quiet msiexec command, picking Uninstall shows its own file.
+            page = Upload(browser, url, SourcePage(browser, url), name + ".zip", Wrapped("install.msi", "remove.cmd"));
+            Assert.Contains("value=\"msiexec.exe /i install.msi /q /l*v ", page);
+            page = browser.Post(url, page, W + "RadComboBoxPrograms|", W + "RadComboBoxPrograms", "1");
+            Assert.Contains("value=\"remove.cmd\"", page);
+            // Picking Install again shows its msiexec command, quiet and not quoted as a whole.
+            Assert.Contains("value=\"msiexec.exe /i install.msi /q /l*v ", browser.Post(url, page, W + "RadComboBoxPrograms|", W + "RadComboBoxPrograms", "0"));
         }
 
         [Fact]

@@ -362,7 +362,7 @@ namespace GarneRel.UI.Pages.Packages
                     switch (RadComboBoxPrograms.Items[0].Text)
                     {
                         case "Install":
-                            cmdLine = "msiexec.exe /i " + (cmdLine.IndexOf(" ") > 0 ? "\"" + cmdLine + "\"" : cmdLine) + " / q /l*v  \"%SystemRoot%\\Logs\\" + packageName + "_" + RadComboBoxPrograms.Items[0].Text + ".log\"";
+                            cmdLine = "msiexec.exe /i " + (cmdLine.IndexOf(" ") > 0 ? "\"" + cmdLine + "\"" : cmdLine) + " /q /l*v  \"%SystemRoot%\\Logs\\" + packageName + "_" + RadComboBoxPrograms.Items[0].Text + ".log\"";
                             break;
                         case "Uninstall":
                             cmdLine = "msiexec.exe /x " + productCode + " /q /l*v \"%SystemRoot%\\Logs\\" + packageName + "_" + RadComboBoxPrograms.Items[0].Text + ".log\"";
@@ -707,7 +707,7 @@ namespace GarneRel.UI.Pages.Packages
                             switch (e.Text)
                             {
                                 case "Install":
-                                    filename = "msiexec.exe /i " + file + (parameters != string.Empty ? " " + parameters : "") + " / q /l*v \"%SystemRoot%\\Logs\\" + appName + "_install.log\"";
+                                    filename = "msiexec.exe /i " + file + (parameters != string.Empty ? " " + parameters : "") + " /q /l*v \"%SystemRoot%\\Logs\\" + appName + "_install.log\"";
                                     break;
                                 case "Uninstall":
                                     filename = "msiexec.exe /x " + productCode + (parameters != string.Empty ? " " + parameters : "") + " /q /l*v \"%SystemRoot%\\Logs\\" + appName + "_uninstall.log\"";
@@ -715,10 +715,10 @@ namespace GarneRel.UI.Pages.Packages
                                 case "Reinstall":
                                     if (!parameters.ToUpper().Contains("REINSTALLMODE=")) parameters = parameters + " REINSTALLMODE=omus";
                                     if (!parameters.ToUpper().Contains("REINSTALL=")) parameters = parameters + " REINSTALL=ALL";
-                                    filename = "msiexec.exe /i " + file + (parameters != string.Empty ? " " + parameters : "") + " / q /l*v \"%SystemRoot%\\Logs\\" + appName + "_reinstall.log\"";
+                                    filename = "msiexec.exe /i " + file + (parameters != string.Empty ? " " + parameters : "") + " /q /l*v \"%SystemRoot%\\Logs\\" + appName + "_reinstall.log\"";
                                     break;
                                 case "Repair":
-                                    filename = "msiexec.exe /fa " + productCode + (parameters != string.Empty ? " " + parameters : "") + " / q /l*v \"%SystemRoot%\\Logs\\" + appName + "_repair.log\"";
+                                    filename = "msiexec.exe /fa " + productCode + (parameters != string.Empty ? " " + parameters : "") + " /q /l*v \"%SystemRoot%\\Logs\\" + appName + "_repair.log\"";
                                     break;
                             }
                         }
@@ -728,7 +728,7 @@ namespace GarneRel.UI.Pages.Packages
                         }
                         if (filename != string.Empty)
                         {
-                            string cmdLine = filename.IndexOf(" ") > 0 ? "\"" + filename + "\"" : filename;
+                            string cmdLine = filename.IndexOf(" ") > 0 && !filename.StartsWith("msiexec.exe ") ? "\"" + filename + "\"" : filename;
                             RadTextBoxCommandLine.Text = cmdLine;
                         }
                     }
