@@ -96,6 +96,8 @@ namespace GarneRel.Tests
                 W + "RadComboBoxInstallBehaviour", Browser.Option(template, "RadComboBoxInstallBehaviour", "Install for user"),
                 W + "RadComboBoxDTEnforceBehavior", Browser.Option(template, "RadComboBoxDTEnforceBehavior", "The software install program might force a device restart"));
             string page = Upload(browser, url, SourcePage(browser, url), name + ".cmd");
+            // The upload's postback leaves the fixed lists without a second copy of their entries.
+            Assert.Single(Regex.Matches(page, "'HKEY_LOCAL_MACHINE'").Cast<Match>());
             page = browser.Post(url, page, W + "RadButtonLoadTemplate", W + "RadComboBoxPubProfile", Browser.Option(page, "RadComboBoxPubProfile", name));
             Assert.Contains("Greater than 4096 MB", Browser.Text(page));
             Assert.Contains("value=\"" + name + ".cmd /u\"", page);

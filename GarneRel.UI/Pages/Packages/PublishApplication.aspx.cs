@@ -133,6 +133,8 @@ namespace GarneRel.UI.Pages.Packages
             RadComboBoxPubProfile.DataBind();
             RadComboBoxPubProfile.Items.Insert(0, new RadComboBoxItem("Select a template", "0"));
             
+            if (RadComboBoxHive.Items.Count == 0)
+            {
             RadComboBoxHive.Items.Add(new RadComboBoxItem("HKEY_CLASSES_ROOT", "HKCR"));
             RadComboBoxHive.Items.Add(new RadComboBoxItem("HKEY_CURRENT_CONFIG", "HKCC"));
             RadComboBoxHive.Items.Add(new RadComboBoxItem("HKEY_CURRENT_USER", "HKCU"));
@@ -180,6 +182,7 @@ namespace GarneRel.UI.Pages.Packages
             RadComboBoxLogonBehaviour.Items.Add(new RadComboBoxItem("Only when no user is logged on", "3")); 
             selectedPrio = RadComboBoxLogonBehaviour.Items.FindItemByValue("2");
             selectedPrio.Selected = true;
+            }
 
             CreateDPTreeView(RadDropDownTreeDP.EmbeddedTree, new List<String>(), new List<String>());
 
@@ -1190,7 +1193,7 @@ namespace GarneRel.UI.Pages.Packages
 
 
                 if (cond == null)
-                    RadComboBoxReqConditions.Items.Add(new RadComboBoxItem(_item.Name, valueType));
+                    RadComboBoxReqConditions.Items.Add(new RadComboBoxItem(_item.Name, _item.CI_ID));
             }
 
             if (RadComboBoxReqConditions.Items.Count > 0)
