@@ -143,6 +143,29 @@ namespace GarneRel.Tests
             Assert.True(PortalDatabase.Eventually(() => IsMember((string)sequenceDeployed()[0][0], "PC001")));
         }
 
+        [Fact]
+        public void WizardDeploysBesideTwoComputersThatConfigMgrDoesNotHave()
+        {
+            // Two computers known to MDT only, added to the list as the Computers page adds them, have no ResourceID; the others in the list are still deployed to.
+            const string TaskSequence = "Deploy Windows 10 Install", Cache = "/pages/settings/cache.aspx";
+            PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM Computer WHERE Name LIKE 'MDTONLY%'");
+            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO Computer (Name, InMDT, InConfigMgr, Client) VALUES ('MDTONLY1', 1, 0, 0), ('MDTONLY2', 1, 0, 0)");
+            foreach (var old in Site("SELECT CollectionID FROM v_Collection WHERE Name = @p0", TaskSequence)) new Collection(Settings.ConfigMgr_Server).DeleteCollection((string)old[0]);
+            var browser = Browser.Installed();
+            browser.Post(Cache, browser.Get(Cache), "ctl00$Content$ButtonClear");
+            var page = browser.Post(Wizard + "standard", browser.Get(Wizard + "standard"), WizardControl + "$RadComboBoxPackageType|", WizardControl + "$RadComboBoxPackageType", "2");
+            AddSoftware(browser, page, "Deploy Windows 10");
+            page = browser.Post(Wizard + "standard", browser.Post(Wizard + "standard", page, WizardControl + "|next"), WizardControl + "|next");
+            AddComputer(browser, page, "PC001");
+            foreach (var id in PortalDatabase.Sql(Browser.InstalledDb, "SELECT ID, Name FROM Computer WHERE Name LIKE 'MDTONLY%'")) Select(browser, "AddResource", "{\"id\":" + id[0] + ",\"name\":\"" + id[1] + "\",\"type\":\"Computer\"}");
+            page = browser.Post(Wizard + "standard", page, WizardControl + "|next");
+            page = browser.Post(Wizard + "standard", page, WizardControl + "$RadComboBoxPurpose|", WizardControl + "$RadComboBoxPurpose", "1");
+            browser.Post(Wizard + "standard", page, WizardControl + "|finish");
+            PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM Computer WHERE Name LIKE 'MDTONLY%'");
+            Func<List<object[]>> deployed = () => Site("SELECT a.CollectionID FROM SMS_Advertisement a JOIN v_Collection c ON c.CollectionID = a.CollectionID WHERE c.Name = @p0 AND a.PackageID = 'PS100006'", TaskSequence);
+            Assert.True(PortalDatabase.Eventually(() => deployed().Count > 0 && IsMember((string)deployed()[0][0], "PC001")));
+        }
+
         /// <summary>The deployment's row on the status page, over all time.</summary>
         private static string StatusRow(Browser browser, string deploymentId)
         {

@@ -215,8 +215,8 @@ namespace GarneRel.UI.Pages.Distribution
 
             // Setup ResourceID with the type of string is required for SDK V4 as ResourceID is often NULL for non-Windows devices but also because of that it won't show any users because resource id for them is NULL always
             resourceIdColumn.ColumnName = "ResourceID"; resourceIdColumn.DataType = Type.GetType("System.String"); 
-            // ResourceID is the primary key, so two rows with the same ResourceID make Rows.Add
-            // throw. That includes two resources that are not found and both fall back to 0.
+            // ResourceID is the primary key, so a resource whose ResourceID is already in the table
+            // is left out. That includes a second resource that is not found and falls back to 0.
             Primarykey[0] = resourceIdColumn;
             dt.Columns.Add(resourceIdColumn);
             dt.Columns.Add("Name");
@@ -240,7 +240,7 @@ namespace GarneRel.UI.Pages.Distribution
                         var user = GlobalSettings.PortalUserList().FirstOrDefault(x => x.Id == distResource.Id); 
                         if (user != null) dr["ResourceID"] = user.ResourceID; else dr["ResourceID"] = 0;
                     }
-                    dt.Rows.Add(dr);
+                    if (!dt.Rows.Contains(dr["ResourceID"])) dt.Rows.Add(dr);
                 }
 
             }
