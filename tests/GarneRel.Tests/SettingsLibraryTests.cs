@@ -85,7 +85,7 @@ namespace GarneRel.Tests
         {
             var browser = Browser.Installed();
             string name = "Profile " + DateTime.Now.Ticks, form = S + "PublishingProfile_AddEdit.aspx", g = C + "RadPanelBarTemplate$ctl00$";
-            string page = browser.Post(form, browser.Get(form), C + "ButtonSave", g + "RadTextBoxName", name, g + "CheckBoxWOL", "on", C + "RadPanelBarTemplate$ctl01$CheckBoxForce32bit", "on");
+            string page = browser.Post(form, browser.Get(form), C + "ButtonSave", g + "RadTextBoxName", name, g + "CheckBoxWOL", "on", g + "CheckBoxAllowFallback", "on", C + "RadPanelBarTemplate$ctl01$CheckBoxForce32bit", "on");
             Assert.True(Closed(page));
             int id = (int)Scalar("SELECT ID FROM PublishingProfile WHERE Name = @p0", name);
             Assert.Equal("1", Scalar("SELECT Priority FROM PublishingProfile WHERE ID = @p0", id).ToString());
@@ -93,10 +93,11 @@ namespace GarneRel.Tests
             page = browser.Get(form + "?ID=" + id);
             Assert.Equal(name, Value(page, g + "RadTextBoxName"));
             Assert.Matches("name=\"" + Regex.Escape(g + "CheckBoxWOL") + "\"[^>]*checked", page);
-            // Saved again under a new name, the profile keeps its 32-bit choice and logging options.
+            // Saved again under a new name, the profile keeps its 32-bit choice, download fallback and logging options.
             Assert.True(Closed(browser.Post(form + "?ID=" + id, page, C + "ButtonSave", g + "RadTextBoxName", name + " renamed")));
             Assert.Equal(name + " renamed", Scalar("SELECT Name FROM PublishingProfile WHERE ID = @p0", id));
             Assert.True(Convert.ToBoolean(Scalar("SELECT Forcex86 FROM PublishingProfile WHERE ID = @p0", id)));
+            Assert.Equal("21", Scalar("SELECT ContentDownload FROM PublishingProfile WHERE ID = @p0", id).ToString());
             Assert.Equal("l*vv", Scalar("SELECT MSILoggingOptions FROM PublishingProfile WHERE ID = @p0", id));
         }
 

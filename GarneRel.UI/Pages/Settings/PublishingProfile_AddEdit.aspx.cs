@@ -179,8 +179,8 @@ namespace GarneRel.UI.Pages.Settings
         }
 
         /// <summary>
-        /// The profile is rebuilt from the controls; the fallback and hide-program checks are read
-        /// but never written to it.
+        /// The profile is rebuilt from the controls; the hide-program check is read but never
+        /// written to it.
         /// </summary>
         protected void ButtonSave_Click(object sender, EventArgs e)
         {
@@ -211,9 +211,8 @@ namespace GarneRel.UI.Pages.Settings
             profile.Name = nameBox.Text;
 
             profile.Priority = int.Parse(priorityBox.SelectedItem.Value);
-            // Only 4 or 6 can come from the list, so a profile stored as 21 or 23 is saved back as
-            // 4 or 6.
-            profile.ContentDownload = int.Parse(downloadBox.SelectedItem.Value);
+            // The list gives 4 or 6; the fallback check adds 17, giving 21 or 23.
+            profile.ContentDownload = int.Parse(downloadBox.SelectedItem.Value) + (fallbackCheck.Checked ? 17 : 0);
 
             // Each checked value is appended after "l*v". For example, checking "+" and "!" gives
             // "l*v+!".
