@@ -119,10 +119,8 @@ namespace GarneRel.Tests
             // The supersedence, dependency and requirement rules are saved in revisions after the first.
             Func<string, string> latest = n => (string)PortalDatabase.Sql(Site, "SELECT SDMPackageXML FROM SMS_Application WHERE LocalizedDisplayName = @p0 AND IsLatest = 1", n).Single()[0];
             Assert.True(PortalDatabase.Eventually(() => new[] { ">NotPresent<", "Web Portal Dependency Group", "WebConsole_RequirementRule_" }.All(latest(name).Contains)));
-            // The template's uninstall command and its 4096 MB (times 1024 * 1024) are saved beside the 2048 added.
-            Assert.True(PortalDatabase.Eventually(() => new[] { ">" + name + ".cmd /u<", ">4294967296<", ">2147483648<" }.All(latest(name).Contains)));
-            // The 2048 typed is stored times 1024 * 1024, past the range of an int.
-            Assert.Contains(">2147483648</Field>", latest(name));
+            // The template's uninstall command and its 4096 MB (times 1024 * 1024) are saved beside the 2048 MHz added, kept as typed.
+            Assert.True(PortalDatabase.Eventually(() => new[] { ">" + name + ".cmd /u<", ">4294967296<", ">2048<" }.All(latest(name).Contains)));
             // The template's "Install for user" runs the installer in the user's context.
             Assert.Contains("ApplicationManagement.ExecutionContext\">User</Field>", latest(name));
             Assert.Equal("Script", PortalDatabase.Sql(Site, "SELECT Technology FROM SMS_DeploymentType WHERE AppModelName = @p0 AND IsLatest = 1", app[0]).Single()[0]);

@@ -286,8 +286,12 @@ namespace GarneRel.Tests
             Assert.Contains("Deployment Type is required.", page);
             Assert.Null(Scalar("SELECT ID FROM ApplicationTemplate WHERE TemplateName = @p0", app));
             page = browser.Post(form, page, w + "$RadComboBoxDTs|", w + "$RadComboBoxDTs", Browser.Option(page, w + "$RadComboBoxDTs", "Windows Installer"));
+            // A CPU speed requirement is kept in MHz as entered, not scaled like a size in bytes.
+            page = browser.Post(form, page, w + "$RadButtonReqAdd", w + "$RadComboBoxReqConditions", Browser.Option(page, w + "$RadComboBoxReqConditions", "CPU speed"), w + "$RadTextBoxReqSingleValue", "3000");
             Assert.True(Closed(browser.Post(form, page, w + "|finish", w + "$RadTextBoxName", app, w + "$RadTextBoxInstallProgram", "msiexec /i app.msi /q")));
             Assert.Equal("msiexec /i app.msi /q", Scalar("SELECT DeploymentTypeInstallProgram FROM ApplicationDeploymentTypeTemplate WHERE DeploymentTypeTechnology = 'Windows Installer' AND ApplicationTemplateId = (SELECT ID FROM ApplicationTemplate WHERE TemplateName = @p0)", app));
+            Assert.EndsWith("$$$3000", (string)Scalar("SELECT DeploymentTypeRequirements FROM ApplicationDeploymentTypeTemplate WHERE ApplicationTemplateId = (SELECT ID FROM ApplicationTemplate WHERE TemplateName = @p0)", app));
+            Assert.Contains("3000 MHz", Browser.Text(browser.Get(form + "?ID=" + Scalar("SELECT ID FROM ApplicationTemplate WHERE TemplateName = @p0", app))));
 
             string ts = "TST " + DateTime.Now.Ticks, t = C + "RadWizardTSWizard";
             form = S + "TaskSequenceTemplateWizard.aspx";

@@ -1090,7 +1090,7 @@ namespace GarneRel.UI.Pages.Packages
                     newEntry.DisplayValue = RadTextBoxReqSingleValue.Text + " MB";
                     break;
                 case "CPU speed":
-                    newEntry.Value = (long.Parse(RadTextBoxReqSingleValue.Text) * 1024 * 1024).ToString();
+                    newEntry.Value = long.Parse(RadTextBoxReqSingleValue.Text).ToString();
                     newEntry.DisplayValue = RadTextBoxReqSingleValue.Text + " MHz";
                     break;
                 case "Disk space":
@@ -1137,7 +1137,7 @@ namespace GarneRel.UI.Pages.Packages
                             break;
                         case "CPU speed":
                             _ait.Value = ReqPairItem.RequirementItem.Value.ToString();
-                            _ait.DisplayValue = (long.Parse(ReqPairItem.RequirementItem.Value.ToString())/ 1024 / 1024) + " MHz";
+                            _ait.DisplayValue = ReqPairItem.RequirementItem.Value.ToString() + " MHz";
                             break;
                         default:
                             if (_ait.RequirementType == "Operating system") {

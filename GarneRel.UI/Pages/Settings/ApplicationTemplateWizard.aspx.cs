@@ -296,9 +296,8 @@ namespace GarneRel.UI.Pages.Settings
                     requirement.DisplayValue = RadTextBoxReqSingleValue.Text + " MB";
                     break;
                 case "CPU speed":
-                    // The same ×1,048,576 scaling is applied here and reversed in
-                    // LoadRequirements, so a value entered as 2000 shows again as 2000 MHz.
-                    requirement.Value = (long.Parse(RadTextBoxReqSingleValue.Text) * 1024 * 1024).ToString();
+                    // The speed is kept in MHz as entered, so 2000 is stored and shown as 2000 MHz.
+                    requirement.Value = long.Parse(RadTextBoxReqSingleValue.Text).ToString();
                     requirement.DisplayValue = RadTextBoxReqSingleValue.Text + " MHz";
                     break;
                 case "Disk space":
@@ -366,7 +365,7 @@ namespace GarneRel.UI.Pages.Settings
                             break;
                         case "CPU speed":
                             requirement.Value = ReqPairItem.RequirementItem.Value.ToString();
-                            requirement.DisplayValue = (long.Parse(ReqPairItem.RequirementItem.Value.ToString()) / 1024 / 1024).ToString() + " MHz";
+                            requirement.DisplayValue = ReqPairItem.RequirementItem.Value.ToString() + " MHz";
                             break;
                         default:
                             if (requirement.RequirementType == "Operating system")
