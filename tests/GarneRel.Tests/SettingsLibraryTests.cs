@@ -292,6 +292,15 @@ namespace GarneRel.Tests
             Assert.Equal("msiexec /i app.msi /q", Scalar("SELECT DeploymentTypeInstallProgram FROM ApplicationDeploymentTypeTemplate WHERE DeploymentTypeTechnology = 'Windows Installer' AND ApplicationTemplateId = (SELECT ID FROM ApplicationTemplate WHERE TemplateName = @p0)", app));
             Assert.EndsWith("$$$3000", (string)Scalar("SELECT DeploymentTypeRequirements FROM ApplicationDeploymentTypeTemplate WHERE ApplicationTemplateId = (SELECT ID FROM ApplicationTemplate WHERE TemplateName = @p0)", app));
             Assert.Contains("3000 MHz", Browser.Text(browser.Get(form + "?ID=" + Scalar("SELECT ID FROM ApplicationTemplate WHERE TemplateName = @p0", app))));
+            // The application name, version and manufacturer of a template are saved and read back (over the DAL, in the tests' database).
+            var template = GarneRel.Core.DAL.ApplicationTemplate.AddNew(app);
+            template.ApplicationName = "App";
+            template.ApplicationVersion = "2.1";
+            template.ApplicationManufacturer = "Contoso";
+            template.Save();
+            template = GarneRel.Core.DAL.ApplicationTemplate.GetItem(template.Id);
+            Assert.Equal("App 2.1 Contoso", template.ApplicationName + " " + template.ApplicationVersion + " " + template.ApplicationManufacturer);
+            template.Delete();
 
             string ts = "TST " + DateTime.Now.Ticks, t = C + "RadWizardTSWizard";
             form = S + "TaskSequenceTemplateWizard.aspx";

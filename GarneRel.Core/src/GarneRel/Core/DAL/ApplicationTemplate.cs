@@ -263,6 +263,9 @@ namespace GarneRel.Core.DAL
             uqb.Table = string.Format("[{0}]", TableName);
             uqb.SetField(Field.TemplateName.ToString(), TemplateName);
             uqb.SetField(Field.TemplateDescription.ToString(), TemplateDescription);
+            uqb.SetField(Field.ApplicationName.ToString(), ApplicationName);
+            uqb.SetField(Field.ApplicationVersion.ToString(), ApplicationVersion);
+            uqb.SetField(Field.ApplicationManufacturer.ToString(), ApplicationManufacturer);
             // All four comma-joined lists (languages, categories, owners and the distribution
             // lists) must be non-null here, or string.Join throws before the update is sent.
             uqb.SetField(Field.ApplicationLanguages.ToString(), String.Join(",", ApplicationLanguages));
@@ -340,6 +343,9 @@ namespace GarneRel.Core.DAL
                 var item = new ApplicationTemplateItem(id);
                 item.TemplateName = dr[ApplicationTemplateItem.Field.TemplateName.ToString()].ToString();
                 item.TemplateDescription = dr[ApplicationTemplateItem.Field.TemplateDescription.ToString()].ToString();
+                item.ApplicationName = dr[ApplicationTemplateItem.Field.ApplicationName.ToString()].ToString();
+                item.ApplicationVersion = dr[ApplicationTemplateItem.Field.ApplicationVersion.ToString()].ToString();
+                item.ApplicationManufacturer = dr[ApplicationTemplateItem.Field.ApplicationManufacturer.ToString()].ToString();
                 item.ApplicationLanguages = dr[ApplicationTemplateItem.Field.ApplicationLanguages.ToString()].ToString().Split(',').ToList();
                 item.ApplicationDescription = dr[ApplicationTemplateItem.Field.ApplicationDescription.ToString()].ToString();
                 item.ApplicationOptionalReference = dr[ApplicationTemplateItem.Field.ApplicationOptionalReference.ToString()].ToString();
