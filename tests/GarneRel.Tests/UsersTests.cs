@@ -278,6 +278,13 @@ namespace GarneRel.Tests
             Assert.Contains("PC003", members);
             Assert.DoesNotContain("CM01", members);
 
+            // A new folder from its menu is a group under it, renamed in the tree.
+            page = browser.Post(Groups, page, Link(page, "New Folder"));
+            var folder = Regex.Match(page, @"New Group 1</a>.*?__doPostBack\(&#39;([^&]*)&#39;,&#39;(edit:[0-9_]+)&#39;\)").Groups;
+            page = browser.Post(Groups, page, folder[1].Value + "|" + folder[2].Value, "ctl00$Content$RadTreeView1$edit", name + " folder");
+            Assert.Equal(group[0], PortalDatabase.Sql(Browser.InstalledDb, "SELECT Parent FROM Department WHERE Name = @p0", name + " folder").Single()[0]);
+            PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM Department WHERE Name = @p0", name + " folder");
+
             // Renamed in the tree, then deleted from its menu.
             page = browser.Post(Groups, page, Link(page, "Rename"), "ctl00$Content$RadTreeView1$edit", name + " renamed");
             Assert.Equal(1, PortalDatabase.Sql(Browser.InstalledDb, "SELECT ID FROM Department WHERE Name = @p0", name + " renamed").Count);

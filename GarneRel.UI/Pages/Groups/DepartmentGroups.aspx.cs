@@ -87,8 +87,9 @@ namespace GarneRel.UI.Pages.Groups
             {
                 case "NewFolder":
                     // The suffix is the parent's child count plus one, so a parent with 2 children
-                    // gets "New Group 3". Names can repeat after deletions.
+                    // gets "New Group 3". Names can repeat after deletions, and a name in use is refused.
                     RadTreeNode newNode = new RadTreeNode(string.Format("New Group {0}", clickedNode.Nodes.Count + 1));
+                    Core.DAL.Department.AddNew(newNode.Text, 0, Core.DAL.Department.GetItemID(DepartmentName(clickedNode)), string.Empty);
                     newNode.Selected = true;
                     newNode.ImageUrl = clickedNode.ImageUrl;
                     clickedNode.Nodes.Add(newNode);
