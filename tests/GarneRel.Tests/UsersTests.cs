@@ -312,6 +312,19 @@ namespace GarneRel.Tests
                 .Select(r => (string)r[0]).OrderBy(n => n).ToList();
             Assert.Equal(new[] { "PC002", "PC003" }, members);
             PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM ComputerToDepartment WHERE DepartmentId IN (SELECT ID FROM Department WHERE Name = @p0); DELETE FROM Department WHERE Name = @p0", name);
+
+            // A collection group switched to a filter in its dialog is saved as a filter group with a filter of its own.
+            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO Department (Name, Type, Parent, CollectionID) VALUES (@p0, 1, 1, 'SMS00001')", name = "Collection " + DateTime.Now.Ticks);
+            string edit = "Pages/Groups/Default.aspx?action=edit&name=" + Uri.EscapeDataString(name), type = "ctl00$Content$RadComboBoxType";
+            page = browser.Post(edit, browser.Get(edit), type + "|", type, "0");
+            browser.Post(edit, page, "ctl00$Content$RadButtonSave");
+            Assert.Equal(new object[] { 0, "DepartmentFilter_" + name }, PortalDatabase.Sql(Browser.InstalledDb, "SELECT d.Type, f.Name FROM Department d JOIN Filter f ON f.ID = d.FK_FilterID WHERE d.Name = @p0", name).Single());
+            // Switched back to a collection there, it is a collection group again.
+            page = browser.Post(edit, browser.Get(edit), type + "|", type, "1");
+            page = browser.Post(edit, browser.Post(edit, page, "ctl00$Content$RadTreeViewCollection|expand:0_0"), "ctl00$Content$RadTreeViewCollection|click:0_0_0");
+            browser.Post(edit, page, "ctl00$Content$RadButtonSave");
+            Assert.Equal(new object[] { 1, "PS100010" }, PortalDatabase.Sql(Browser.InstalledDb, "SELECT Type, CollectionID FROM Department WHERE Name = @p0", name).Single());
+            PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM Department WHERE Name = @p0; DELETE FROM Filter WHERE Name = @p1", name, "DepartmentFilter_" + name);
         }
 
         [Fact]

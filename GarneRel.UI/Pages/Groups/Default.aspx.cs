@@ -297,11 +297,12 @@ namespace GarneRel.UI.Pages.Groups
                 {
                     depItem.Name = portalGroupName;
                     depItem.CollectionID = collID;
+                    depItem.Type = RadComboBoxType.SelectedValue == "collection" ? DepartmentItem.QueryType.Collection : DepartmentItem.QueryType.Filter;
 
                     if (RadComboBoxType.SelectedValue == "filter")
                     {
                         FilterItem fItem = GarneRel.Core.DAL.Filter.GetItem(depItem.FK_FilterID);
-                        if (fItem == null) fItem = GarneRel.Core.DAL.Filter.GetItem("DepartmentFilter_" + portalGroupName);
+                        if (fItem == null) fItem = GarneRel.Core.DAL.Filter.GetItem("DepartmentFilter_" + portalGroupName) ?? GarneRel.Core.DAL.Filter.AddNew("DepartmentFilter_" + portalGroupName, string.Empty);
                         fItem.Expression = RadFilter1.SaveSettings();
 
                         fItem.Save();
