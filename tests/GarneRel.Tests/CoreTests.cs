@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Specialized;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using GarneRel.Core;
 using GarneRel.Core.DAL;
 using Xunit;
@@ -7,7 +10,7 @@ using LicenseValidation = GarneRel.Core.License.Validation;
 
 namespace GarneRel.Tests
 {
-    /// <summary>Rules of GarneRel.Core that need no portal: licence validation, computer naming, OSD settings and software links over the DAL.</summary>
+    /// <summary>Rules of GarneRel.Core that need no portal: licence validation, computer naming, OSD settings, software links and the site map over the DAL.</summary>
     public class CoreTests
     {
         public CoreTests()
@@ -85,6 +88,59 @@ namespace GarneRel.Tests
 
             foreach (var link in new[] { new[] { software, 1 }, new[] { software + 1, 2 }, new[] { software, 3 } })
                 new SoftwareToDepartmentItem { SoftwareId = link[0], DepartmentId = link[1] }.Delete();
+        }
+
+        static Type Web(string name) { return Type.GetType("System.Web." + name + ", System.Web, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a", true); }
+
+        /// <summary>The portal's site map provider, initialized; it is reached through reflection, as its base class is System.Web's.</summary>
+        static object NewSitemap()
+        {
+            object provider = Activator.CreateInstance(Type.GetType("GarneRel.Core.Providers.SitemapProvider, GarneRel.Core", true));
+            provider.GetType().GetMethod("Initialize").Invoke(provider, new object[] { "PortalSiteMapProvider", new NameValueCollection() });
+            GarneRel.Core.Caching.AddCustom("IsPortalSuperAdmin", "sitemap-admin", true);
+            return provider;
+        }
+
+        /// <summary>Builds the site map in a request of a portal administrator and gives its root's address.</summary>
+        static string BuildSitemapUrl(object provider)
+        {
+            // Trace reads its settings on first use: they are read before the request exists, as System.Web's configuration needs a hosted site.
+            System.Diagnostics.Trace.IndentSize = System.Diagnostics.Trace.IndentSize;
+            object context = Activator.CreateInstance(Web("HttpContext"), Activator.CreateInstance(Web("HttpRequest"), "", "http://localhost/", ""), Activator.CreateInstance(Web("HttpResponse"), System.IO.TextWriter.Null));
+            Web("HttpContext").GetProperty("User").SetValue(context, new System.Security.Principal.GenericPrincipal(new System.Security.Principal.GenericIdentity("sitemap-admin"), new string[0]), null);
+            Web("HttpContext").GetProperty("Current").SetValue(null, context, null);
+            object root;
+            try { root = provider.GetType().GetMethod("BuildSiteMap").Invoke(provider, null); }
+            finally { Web("HttpContext").GetProperty("Current").SetValue(null, null, null); }
+            return root == null ? null : (string)root.GetType().GetProperty("Url").GetValue(root, null);
+        }
+
+        [Fact]
+        public void SitemapBuildLoadsTheSecurityGroupsWhenTheirLoadFailedAtStart()
+        {
+            object provider = NewSitemap();
+            // The database was unavailable while the provider initialized, so the group list was left unset.
+            provider.GetType().GetField("allSecurityGroups", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            Assert.Equal("/default.aspx", BuildSitemapUrl(provider));
+        }
+
+        [Fact]
+        public void SitemapAskedWhileAnotherThreadBuildsItWaitsForTheTree()
+        {
+            object provider = NewSitemap();
+            FieldInfo building = provider.GetType().GetField("_building", BindingFlags.NonPublic | BindingFlags.Instance);
+            string url = null;
+            var request = new Thread(() => url = BuildSitemapUrl(provider));
+            // Another request thread is building the tree: it holds the provider's lock with the flag set.
+            lock (provider)
+            {
+                building.SetValue(provider, true);
+                request.Start();
+                request.Join(1000);
+                building.SetValue(provider, false);
+            }
+            request.Join();
+            Assert.Equal("/default.aspx", url);
         }
     }
 }

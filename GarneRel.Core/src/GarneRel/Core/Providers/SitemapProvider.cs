@@ -71,8 +71,8 @@ namespace GarneRel.Core.Providers
         /// <param name="config">Persistent configuration data</param>
         public override void Initialize(string name, NameValueCollection config)
         {
-            // Failures are swallowed here, so allSecurityGroups can stay null, and GetSiteMapNode
-            // then throws when it loops over it during the build.
+            // Failures are swallowed here, so allSecurityGroups can stay null; BuildSiteMap then
+            // loads it again before it makes the first node.
             try
             {
                 allSecurityGroups = SecurityGroup.GetAll();
@@ -112,17 +112,21 @@ namespace GarneRel.Core.Providers
             // Re-entry guard: while a build is running on this thread, nested calls from base
             // methods such as AddNode get the root being built (AddNode reads RootNode to tell
             // the root from its children). The lock below is re-entrant, so it does not block
-            // those calls.
-            if (_building)
+            // those calls; other threads wait on the lock until the build is done.
+            if (_building && System.Threading.Monitor.IsEntered(this))
                 return _rootNode;
 
-            // Once a tree exists it is returned without the lock, and it stays until Clear sets
-            // _rootNode to null.
-            if (_rootNode != null)
+            // Once a finished tree exists it is returned without the lock, and it stays until
+            // Clear sets _rootNode to null.
+            if (_rootNode != null && !_building)
                 return _rootNode;
 
             lock (this)
             {
+                // A thread that waited here for another thread's build returns that tree.
+                if (_rootNode != null)
+                    return _rootNode;
+
                 Stopwatch sw = new Stopwatch();
                 sw.Start();
 
@@ -160,6 +164,9 @@ namespace GarneRel.Core.Providers
                         return new SiteMapNode(this, "0", "nopages.aspx", "Error", "/gfx/error.gif", new string[0], rootAttributes, rootExplicitRouteValues, "root");
                     }
 
+                    if (allSecurityGroups == null)
+                        allSecurityGroups = SecurityGroup.GetAll();
+
                     // The root is assigned before the recursive child build, and the finally block
                     // leaves it set even if a child fails. Later calls then return a partly built
                     // tree until Clear runs.
@@ -186,8 +193,8 @@ namespace GarneRel.Core.Providers
                 }
                 finally
                 {
-                    // Always reset, even on an exception, or every later BuildSiteMap would return
-                    // null.
+                    // Always reset, even on an exception, or every later BuildSiteMap would have to
+                    // take the lock.
                     _building = false;
                     Logging.Trace(LogLevel.Debug, "BuildSiteMap : Build took " + sw.ElapsedMilliseconds + " msec");
                     sw.Stop();
