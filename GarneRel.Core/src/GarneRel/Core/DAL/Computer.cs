@@ -518,10 +518,10 @@ namespace GarneRel.Core.DAL
                 fe3.FieldName = "Domain";
                 fe3.DataType = typeof(String);
 
-                Telerik.Web.UI.RadFilterNumericFieldEditor fe4 = new Telerik.Web.UI.RadFilterNumericFieldEditor();
+                Telerik.Web.UI.RadFilterTextFieldEditor fe4 = new Telerik.Web.UI.RadFilterTextFieldEditor();
                 testFilter.FieldEditors.Add(fe4);
                 fe4.FieldName = "ResourceID";
-                fe4.DataType = typeof(long);
+                fe4.DataType = typeof(String);
 
                 Telerik.Web.UI.RadFilterTextFieldEditor fe5 = new Telerik.Web.UI.RadFilterTextFieldEditor();
                 testFilter.FieldEditors.Add(fe5);
@@ -661,10 +661,10 @@ namespace GarneRel.Core.DAL
                 fe3.FieldName = "Domain";
                 fe3.DataType = typeof(String);
 
-                Telerik.Web.UI.RadFilterNumericFieldEditor fe4 = new Telerik.Web.UI.RadFilterNumericFieldEditor();
+                Telerik.Web.UI.RadFilterTextFieldEditor fe4 = new Telerik.Web.UI.RadFilterTextFieldEditor();
                 testFilter.FieldEditors.Add(fe4);
                 fe4.FieldName = "ResourceID";
-                fe4.DataType = typeof(long);
+                fe4.DataType = typeof(String);
 
                 // Each editor's FieldName must be an existing ComputerItem property, or the
                 // Dynamic LINQ Where fails and the method returns null.

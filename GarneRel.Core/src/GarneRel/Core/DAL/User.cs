@@ -307,10 +307,10 @@ namespace GarneRel.Core.DAL
 				filter.FieldEditors.Add(Domain);
 				Domain.FieldName = "Domain";
 				Domain.DataType = typeof(string);
-				Telerik.Web.UI.RadFilterNumericFieldEditor ResourceID = new Telerik.Web.UI.RadFilterNumericFieldEditor();
+				Telerik.Web.UI.RadFilterTextFieldEditor ResourceID = new Telerik.Web.UI.RadFilterTextFieldEditor();
 				filter.FieldEditors.Add(ResourceID);
 				ResourceID.FieldName = "ResourceID";
-				ResourceID.DataType = typeof(long);
+				ResourceID.DataType = typeof(string);
 				Telerik.Web.UI.RadFilterTextFieldEditor UniqueName = new Telerik.Web.UI.RadFilterTextFieldEditor();
 				filter.FieldEditors.Add(UniqueName);
 				UniqueName.FieldName = "UniqueName";
