@@ -36,6 +36,9 @@ namespace GarneRel.Tests
             return null;
         }
 
+        /// <summary>Whether the page closes its dialog: the close script is registered, beyond the master page's own function.</summary>
+        static bool Closes(string page) { return Regex.IsMatch(page, "(?<!return )RadClose\\(\\);"); }
+
         [Fact]
         public void PackageVariableOfAComputerIsSavedToConfigMgrAndMdtAndDeleted()
         {
@@ -89,14 +92,16 @@ namespace GarneRel.Tests
             browser.Post("Pages/Lists/Computers.aspx", page, "$$RadMenu1_reinstall|true", C + "HiddenFieldSelectedResourceID", computer[0].ToString(), C + "HiddenFieldSelectedResourceIDs", computer[0].ToString());
             page = browser.Get(reinstall);
             Assert.Contains("value=\"CORP\\carol\"", page);
-            Assert.Contains("Please select OU!", browser.Post(reinstall, page, C + "ButtonReinstall"));
+            // A refused selection and the package variable step leave the dialog open; the reinstall with the variables closes it.
+            string refused = browser.Post(reinstall, page, C + "ButtonReinstall");
+            Assert.True(refused.Contains("Please select OU!") && !Closes(refused));
             page = browser.Post(reinstall, page, "", C + "RadListBoxRoles", Browser.Option(page, C + "RadListBoxRoles", "Standard Workstation"), C + "RadListBoxRoles$transfer", "Add");
             page = browser.Post(reinstall, page, C + "ButtonReinstall", C + "DrpDwnLstCollection", "PS100010", C + "DrpDwnLstOU", Browser.Option(page, C + "DrpDwnLstOU", ou + "New"), C + "CheckBoxAllowInstall", "on");
-            Assert.Contains("showRadWindowAssignMetaDataRole", page);
+            Assert.True(page.Contains("showRadWindowAssignMetaDataRole") && !Closes(page));
             string variables = browser.Get(window);
             variables = browser.Post(window, variables, C + "RadToolBarResourcesFooter|click:1", Field(variables, variable, "RadTextStringValue00000000-0000-0000-0000-000000000000"), "sv", C + "RadToolBarResourcesFooter$ctl00$CheckBox1", "on");
             Assert.Contains("CloseWindow();", browser.Post(window, variables, C + "RadToolBarResourcesFooter|click:2"));
-            browser.Post(reinstall, page, C + "RadBtnSaveWithMetadata");
+            Assert.True(Closes(browser.Post(reinstall, page, C + "RadBtnSaveWithMetadata")));
 
             Assert.NotNull(PortalDatabase.Await(120, Site, "SELECT 1 FROM SMS_CollectionRuleDirect WHERE CollectionID = 'PS100010' AND ResourceID = @p0", computer[0]));
             Assert.NotNull(PortalDatabase.Await(120, Site, "SELECT 1 FROM SMS_SystemAuxInfo WHERE NetbiosName = @p0 AND AdvertisementID IS NULL", name));
@@ -108,11 +113,20 @@ namespace GarneRel.Tests
             // Notepad++, which only the other seeded role has.
             string other = "OsdEdition" + tag;
             PortalDatabase.AddPackageVariable(other, "PS100002", "x");
+            // It has a second role, whose one package the portal does not know; that package is passed over.
+            string partly = "OSD Partly " + tag;
+            PortalDatabase.Sql(Mdt, "INSERT INTO RoleIdentity (Role) VALUES (@p0)", partly);
+            object partlyId = PortalDatabase.Sql(Mdt, "SELECT ID FROM RoleIdentity WHERE Role = @p0", partly).Single()[0];
+            PortalDatabase.Sql(Mdt, "INSERT INTO Settings_Packages (Type, ID, Sequence, Packages) VALUES ('R', @p0, 1, 'PS1FFFFF:Install')", partlyId);
+            PortalDatabase.Sql(Mdt, "INSERT INTO Settings_Roles (Type, ID, Sequence, Role) VALUES ('C', @p0, 2, @p1)", computer[1], partly);
             browser = Browser.Installed();
             browser.Post("Pages/Lists/Computers.aspx", browser.Get("Pages/Lists/Computers.aspx"), "$$RadMenu1_reinstall|true", C + "HiddenFieldSelectedResourceID", computer[0].ToString(), C + "HiddenFieldSelectedResourceIDs", computer[0].ToString());
             page = browser.Get(reinstall);
             string asking = browser.Post(reinstall, page, C + "ButtonReinstall", C + "DrpDwnLstCollection", "PS100010", C + "DrpDwnLstOU", Browser.Option(page, C + "DrpDwnLstOU", ou + "New"), C + "CheckBoxAllowInstall", "on"), asked = browser.Get(window);
             Db("DELETE FROM SoftwareToMetaData WHERE FK_MetaDataID = (SELECT ID FROM MetaData WHERE Variable = @p0)", other);
+            PortalDatabase.Sql(Mdt, "DELETE FROM Settings_Roles WHERE Type = 'C' AND Role = @p0", partly);
+            PortalDatabase.Sql(Mdt, "DELETE FROM Settings_Packages WHERE Type = 'R' AND ID = @p0", partlyId);
+            PortalDatabase.Sql(Mdt, "DELETE FROM RoleIdentity WHERE ID = @p0", partlyId);
             Db("DELETE FROM MetaData WHERE Variable = @p0", other);
             Assert.Contains("add_load(showRadWindowAssignMetaDataRole)", asking);
             Assert.True(asked.Contains(variable) && !asked.Contains(other));

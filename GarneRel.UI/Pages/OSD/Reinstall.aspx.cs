@@ -452,11 +452,9 @@ namespace GarneRel.UI.Pages.OSD
                 else
                 {
                     ReInstallComputers();
+                    GarneRel.Core.GUI.CloseRadWindow(Page);
                 }
             }
-
-            // Runs whether or not validation passed or the reinstall was started.
-            GarneRel.Core.GUI.CloseRadWindow(Page);
 
         }
 
@@ -768,7 +766,8 @@ namespace GarneRel.UI.Pages.OSD
         {
             // Builds a comma-separated list of the portal software IDs of the packages, each
             // package taken as the text before the first ':', under the key the package variable
-            // window reads. Entries without ':' are skipped, and an ID can appear more than once.
+            // window reads. Entries without ':' and packages the portal does not know (they can
+            // have no variables) are skipped, and an ID can appear more than once.
             Session["rolemanager_PACKAGES"] = "";
 
             foreach (RadListBoxItem role in RadListBoxSelectedRoles.Items)
@@ -779,7 +778,9 @@ namespace GarneRel.UI.Pages.OSD
                     string package = dr["Packages"].ToString();
                     if (package.Contains(":"))
                     {
-                        string packageId = GarneRel.Core.DAL.Software.GetItemByPackageID(package.Substring(0, package.IndexOf(":"))).Id.ToString();
+                        string packageId = GarneRel.Core.DAL.Software.GetItemByPackageID(package.Substring(0, package.IndexOf(":")))?.Id.ToString();
+                        if (packageId == null)
+                            continue;
 
                         if (Session["rolemanager_PACKAGES"].ToString() == "")
                             Session["rolemanager_PACKAGES"] = packageId;
@@ -853,6 +854,7 @@ namespace GarneRel.UI.Pages.OSD
                 {
                     Logging.AddNew(GarneRel.Core.LogType.System, "Package variables was updated.");
                     ReInstallComputers();                    
+                    GarneRel.Core.GUI.CloseRadWindow(Page);
                 }
                 else
                 {
