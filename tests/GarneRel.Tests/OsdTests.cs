@@ -168,11 +168,21 @@ namespace GarneRel.Tests
             string variable = "RoleVar" + DateTime.Now.Ticks, window = "Pages/OSD/AssignMetaDataRole.aspx", toolbar = "ctl00$Content$RadToolBarResourcesFooter";
             PortalDatabase.AddPackageVariable(variable, "PS100001", "en");
             PortalDatabase.Sql(Mdt, "INSERT INTO Settings_Roles (Type, ID, Sequence, Role) VALUES ('C', 1, @p0, @p1)", 1000 + id, name + " renamed");
+            // The role already holds an application of the portal and one the portal does not know; both stay applications.
+            string unknown = "{" + Guid.NewGuid().ToString().ToUpper() + "}";
+            PortalDatabase.Sql(Mdt, "INSERT INTO Settings_Applications (Type, ID, Sequence, Applications) VALUES ('R', @p0, 1, 'Contoso Timesheet'), ('R', @p0, 2, @p1)", id, unknown);
             string manage = "Pages/OSD/Role_Manage.aspx?ID=" + id;
             page = browser.Get(manage);
             string filter = Regex.Match(page, "name=\"([^\"]*RadGridSourcePackages\\$[^\"]*\\$)Filter_packageID\"").Groups[1].Value;
             page = browser.Post(manage, page, filter + "Filter_packageID", filter + "FilterTextBox_packageID", "PS100001");
-            page = browser.Post(manage, page, Field(page, "PS100001", "RadButtonAdd"));
+            // Other users opening the dialog meanwhile do not keep the package from being added.
+            bool done = false;
+            string filtered = page, add = Field(page, "PS100001", "RadButtonAdd");
+            var others = Enumerable.Range(0, 3).Select(i => System.Threading.Tasks.Task.Run(() => { var other = Browser.Installed(); while (!done) other.Get(manage); })).ToArray();
+            var added = Enumerable.Range(0, 5).Select(i => page = browser.Post(manage, filtered, add)).ToList();
+            done = true;
+            System.Threading.Tasks.Task.WaitAll(others);
+            Assert.All(added, a => Assert.Contains(Regex.Matches(a, "<tr[^>]*>((?:(?!</?tr).)*)</tr>", RegexOptions.Singleline).Cast<Match>(), row => row.Value.Contains("PS100001") && row.Value.Contains("grdPendingOrders")));
             string saved = browser.Post(manage, page, Regex.Match(page, "name=\"([^\"]*RadBtnSave)\"").Groups[1].Value);
             Assert.Contains("add_load(showRadWindowAssignMetaDataRole)", saved);
             string variables = browser.Get(window);
@@ -180,6 +190,7 @@ namespace GarneRel.Tests
             Assert.Contains("CloseWindow();", browser.Post(window, variables, toolbar + "|click:2"));
             browser.Post(manage, saved, Regex.Match(saved, "name=\"([^\"]*RadBtnSaveWithMetadata)\"").Groups[1].Value);
             Assert.Equal("PS100001:Install", PortalDatabase.Sql(Mdt, "SELECT Packages FROM RolePackages WHERE ID = @p0", id).Single()[0]);
+            Assert.Equal(new object[] { "Contoso Timesheet", unknown }, PortalDatabase.Sql(Mdt, "SELECT Applications FROM RoleApplications WHERE ID = @p0 ORDER BY Sequence", id).Select(r => r[0]));
             Assert.Equal("nb", PortalDatabase.Sql(Site, "SELECT Value FROM SMS_MachineSettings_MachineVariables WHERE ResourceID = 16777224 AND Name = @p0", variable).Single()[0]);
             PortalDatabase.Sql(Mdt, "DELETE FROM Settings_Roles WHERE Type = 'C' AND ID = 1 AND Sequence = @p0", 1000 + id);
             Db("DELETE FROM SoftwareToMetaData WHERE FK_MetaDataID IN (SELECT ID FROM MetaData WHERE Variable = @p0)", variable);

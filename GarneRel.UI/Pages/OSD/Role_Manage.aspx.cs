@@ -29,7 +29,7 @@ namespace GarneRel.UI.Pages.OSD
         private IList<CustomPackage> LinkedSoftware = new List<CustomPackage>();
         private IList<CustomPackage> AllSoftware = new List<CustomPackage>();
         private List<ListPackage> currentItems;
-        private static IList<SoftwareItem> allPortalSoftware;
+        private IList<SoftwareItem> allPortalSoftware;
         private bool readonlyState;
         #endregion
 
@@ -267,7 +267,7 @@ namespace GarneRel.UI.Pages.OSD
                 string packageID = row["Packages"].ToString().Split(splitter)[0];
                 string programName = row["Packages"].ToString().Split(splitter)[1];
                 string sequence = row["Sequence"].ToString();
-                // The shared cache is searched when it is filled; otherwise each package costs a
+                // The page's cache is searched when it is filled; otherwise each package costs a
                 // separate lookup.
                 if (allPortalSoftware != null)
                 {
@@ -347,13 +347,14 @@ namespace GarneRel.UI.Pages.OSD
                 else
                 {
                     // An application with no portal software item gets package id "0", so it
-                    // cannot match a source row and cannot be added again by id.
+                    // cannot match a source row and cannot be added again by id; its type is
+                    // still "Application", so a save writes it back as an application.
                     string packageID = "0";
                     Logging.Trace(LogLevel.Debug,
                                   "LoadPackages",
                                   string.Format("Adding linked application. PackageID: {0}, SoftwareName: {1}, PackageType: {2}, SoftwareItemID: {3}, Sequence: {4}",
                                       packageID, applicationName, "Install", "null", sequence));
-                    this.LinkedSoftware.Add(new CustomPackage(packageID, applicationName, "Install", null, sequence));
+                    this.LinkedSoftware.Add(new CustomPackage(packageID, applicationName, "Install", null, sequence) { PackageType = "Application" });
                 }
             }
 
@@ -472,9 +473,8 @@ namespace GarneRel.UI.Pages.OSD
 
         protected void RadGridSourcePackages_NeedDataSource(object sender, GridNeedDataSourceEventArgs e)
         {
-            // The source list is rebuilt on the first load, after the shared cache is cleared, or
-            // when this user's session copy is missing; any other postback reuses the session
-            // copy.
+            // The page's cache starts empty on every request, so the source list is rebuilt
+            // whenever the grid asks for its data.
             if (!IsPostBack | allPortalSoftware == null | Session[this.Page.User.Identity.Name + "_role_packages"] == null)
             {
                 List<ListPackage> itemsList = new List<ListPackage>();
@@ -482,8 +482,8 @@ namespace GarneRel.UI.Pages.OSD
                 int mdtCriteriaId = SystemClass.GetItemID("packages");
                 if (allPortalSoftware == null)
                 {
-                    // allPortalSoftware is static, so it is shared by every user and request in
-                    // the application, and is reset to null on first load and on "rebindgrid".
+                    // allPortalSoftware belongs to this page instance, so it is filled per request
+                    // and is reset to null on first load and on "rebindgrid".
                     allPortalSoftware = Software.GetAll(SoftwareItem.Field.Name);
                 }
 
@@ -603,8 +603,8 @@ namespace GarneRel.UI.Pages.OSD
                                    " to the linked software list.",
                                    LogLevel.Debug);
 
-                    // A package missing from the shared cache is not added.
-                    SoftwareItem portalApp = allPortalSoftware.Where(x => x.PackageId == packageId).FirstOrDefault();
+                    // A package missing from the portal's software is not added.
+                    SoftwareItem portalApp = (allPortalSoftware ?? Software.GetAll(SoftwareItem.Field.Name)).Where(x => x.PackageId == packageId).FirstOrDefault();
                     if (portalApp != null)
                     {
                         // The duplicate check is on package id only, so one package can be linked
@@ -914,9 +914,9 @@ namespace GarneRel.UI.Pages.OSD
             Session["rolemanager_PACKAGES"] = "";
             foreach (CustomPackage item in newSoftware)
             {
-                // Contains is a substring test, so an id that appears inside an earlier id is
-                // taken as a duplicate and left out; for example "1" after "12".
-                if (!(Session["rolemanager_PACKAGES"]).ToString().Contains(item.Id))
+                // An id already in the list is left out; the empty entry the trailing ',' adds
+                // also leaves out the empty id of a package with no portal software item.
+                if (!(Session["rolemanager_PACKAGES"] + ",").Split(',').Contains(item.Id))
                 {
                     if (Session["rolemanager_PACKAGES"].ToString() == "")
                         Session["rolemanager_PACKAGES"] = item.Id;
@@ -962,9 +962,10 @@ namespace GarneRel.UI.Pages.OSD
                     Logging.AddNew(LogType.System, "Note. Metadata/Package variables exists for packages in this role.", LogLevel.Debug);
                     Logging.AddNew(LogType.System, "About to update MDT role. First clearing the packages from the role.", LogLevel.Debug);
                     int sequence = 0;
-                    // Only packages are cleared and recreated here, and every grid row is written
-                    // as a package.
+                    // Packages and applications are cleared and recreated here, each grid row as
+                    // its type, as in RadBtnSave_Click.
                     Query.DeletettingsPackages(this.roleID);
+                    Query.DeleteSettingsApplications(this.roleID);
                     Logging.AddNew(LogType.System, "Adding " + this.grdPendingOrders.Items.Count + " packages to the role.", LogLevel.Debug);
                     foreach (GridDataItem item in this.grdPendingOrders.Items)
                     {
@@ -979,7 +980,10 @@ namespace GarneRel.UI.Pages.OSD
 
                         if (order != null)
                         {
-                            Query.CreateRolePackage(this.roleName, this.roleID, sequence, order.PackageID + ":" + order.Program);
+                            if (item["PackageType"].Text == "Application")
+                                Query.CreateRoleApplication(this.roleName, this.roleID, sequence, order.Name);
+                            else
+                                Query.CreateRolePackage(this.roleName, this.roleID, sequence, order.PackageID + ":" + order.Program);
                         }
                         else
                         {
