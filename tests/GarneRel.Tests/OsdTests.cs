@@ -234,6 +234,15 @@ namespace GarneRel.Tests
                 .SelectMany(row => Regex.Matches(row.Value, "__doPostBack\\(&#39;([^&]*RadGridPackageMappings[^&]*)&#39;").Cast<Match>()).Last().Groups[1].Value;
             page = browser.Post(url, page, delete + "|");
             Assert.Empty(PortalDatabase.Sql(Mdt, "SELECT 1 FROM PackageMapping WHERE ARPName = @p0 AND Packages = 'PS100002:Install'", prodId));
+
+            // The installed program a user's search found is the one linked, though another user opened the page meanwhile.
+            string office = PortalDatabase.Sql(Site, "SELECT ProdID0 FROM v_Add_Remove_Programs WHERE DisplayName0 LIKE 'Office 16%'").First()[0].ToString(), arpSearch = Regex.Match(page, "name=\"([^\"]*RadSearchBoxArp)\"").Groups[1].Value;
+            PortalDatabase.Sql(Mdt, "DELETE FROM PackageMapping WHERE ARPName = @p0 AND Packages = 'PS100002:Install'", office);
+            page = browser.Post(url, page, arpSearch + "$search", arpSearch, "Office 16");
+            Browser.Installed().Get(url);
+            browser.Post(url, page, Regex.Match(page, "name=\"([^\"]*RadButtonLink)\"").Groups[1].Value, select.Groups[1].Value, "0", program, install);
+            Assert.Single(PortalDatabase.Sql(Mdt, "SELECT 1 FROM PackageMapping WHERE ARPName = @p0 AND Packages = 'PS100002:Install'", office));
+            PortalDatabase.Sql(Mdt, "DELETE FROM PackageMapping WHERE ARPName = @p0 AND Packages = 'PS100002:Install'", office);
         }
     }
 }

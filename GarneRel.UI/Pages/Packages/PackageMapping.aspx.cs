@@ -64,9 +64,9 @@ namespace GarneRel.UI.Pages.Packages
 
 		private IList<SoftwareItem> filteredSoftwareItemList = null;
 		private DataTable dtConfigMgrPrograms = GlobalSettings.GlobalPrograms();
-        private static IList<AddRemoveItem> allArp = null;
-        private static string searchString = string.Empty;
-		private static IEnumerable<AddRemoveItem> currentResult;
+        private static IList<AddRemoveItem> allArp { get { return (IList<AddRemoveItem>)System.Web.HttpContext.Current.Session["PackageMapping_allArp"]; } set { System.Web.HttpContext.Current.Session["PackageMapping_allArp"] = value; } }
+        private static string searchString { get { return (string)System.Web.HttpContext.Current.Session["PackageMapping_searchString"] ?? string.Empty; } set { System.Web.HttpContext.Current.Session["PackageMapping_searchString"] = value; } }
+		private static IEnumerable<AddRemoveItem> currentResult { get { return (IEnumerable<AddRemoveItem>)System.Web.HttpContext.Current.Session["PackageMapping_currentResult"]; } set { System.Web.HttpContext.Current.Session["PackageMapping_currentResult"] = value; } }
 		private bool managePerm = false;
 
 		protected void Page_Load(object sender, EventArgs e)
@@ -116,7 +116,7 @@ namespace GarneRel.UI.Pages.Packages
 			}
 		}
 
-		[WebMethod]
+		[WebMethod(EnableSession = true)]
 		public static int GetArpCount()
 		{
 			LoadData();
@@ -124,7 +124,7 @@ namespace GarneRel.UI.Pages.Packages
 		}
 
 		//Usage of Linq and deferred execution helps to simplify the code
-		[WebMethod]
+		[WebMethod(EnableSession = true)]
         public static IEnumerable<AddRemoveItem> GetArp(int startIndex, int maxItems)
         {
             LoadData();
