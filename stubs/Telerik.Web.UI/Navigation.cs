@@ -353,13 +353,13 @@ namespace Telerik.Web.UI
 
         /// <summary>
         /// The tree's client object, found with $find(ClientID): get_selectedNode and findNodeByValue give nodes with
-        /// get_text, get_value and startEdit (which focuses the selected node's edit box).
+        /// get_text, get_value, get_attributes (getAttribute reads a node attribute) and startEdit (which focuses the selected node's edit box).
         /// </summary>
         string ClientObject()
         {
-            var nodes = GetAllNodes().Select(n => "{t:" + Js(n.Text) + ",v:" + Js(n.Value) + ",s:" + (n.Selected ? "true" : "false") + "}");
+            var nodes = GetAllNodes().Select(n => "{t:" + Js(n.Text) + ",v:" + Js(n.Value) + ",s:" + (n.Selected ? "true" : "false") + ",a:{" + string.Join(",", n.Attributes.Keys.Cast<string>().Select(k => Js(k) + ":" + Js(n.Attributes[k]))) + "}}");
             return "(function(){var id=" + Js(ClientID) + ",all=[" + string.Join(",", nodes) + "];" +
-                "function node(n){return n?{get_text:function(){return n.t;},get_value:function(){return n.v;},startEdit:function(){var b=document.getElementById(id+'_edit');if(b){b.focus();b.select();}}}:null;}" +
+                "function node(n){return n?{get_text:function(){return n.t;},get_value:function(){return n.v;},get_attributes:function(){return {getAttribute:function(k){return n.a[k];}};},startEdit:function(){var b=document.getElementById(id+'_edit');if(b){b.focus();b.select();}}}:null;}" +
                 "var tree={get_id:function(){return id;},get_element:function(){return document.getElementById(id);}," +
                 "get_selectedNode:function(){for(var i=0;i<all.length;i++)if(all[i].s)return node(all[i]);return null;}," +
                 "findNodeByValue:function(v){for(var i=0;i<all.length;i++)if(all[i].v==v)return node(all[i]);return null;}};" +

@@ -5,7 +5,7 @@
         function groupDialog(action) {
             var tree = $find('<%= RadTreeView1.ClientID %>');
             var node = tree ? tree.get_selectedNode() : null;
-            if (node) radopen('/Pages/Groups/Default.aspx?action=' + action + '&name=' + encodeURIComponent(node.get_text()), 'radWindowFilter');
+            if (node) radopen('/Pages/Groups/Default.aspx?action=' + action + '&name=' + encodeURIComponent(node.get_attributes().getAttribute('Name') || node.get_text()), 'radWindowFilter');
             return false;
         }
         // The tree is read again once the dialog closes.
