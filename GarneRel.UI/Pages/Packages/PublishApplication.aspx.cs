@@ -1187,9 +1187,6 @@ namespace GarneRel.UI.Pages.Packages
             foreach (GarneRel.ConfigMgr.ApplicationManagement.GlobalCondtionItem _item in conds)
             {
                 RadComboBoxItem cond = RadComboBoxReqConditions.Items.FindItemByText(_item.Name);
-                string valueType = "string";
-                if (_item.DataType != null)
-                        valueType = _item.DataType.ToString();
 
 
                 if (cond == null)
