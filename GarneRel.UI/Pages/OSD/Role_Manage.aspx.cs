@@ -474,7 +474,7 @@ namespace GarneRel.UI.Pages.OSD
         protected void RadGridSourcePackages_NeedDataSource(object sender, GridNeedDataSourceEventArgs e)
         {
             // The page's cache starts empty on every request, so the source list is rebuilt
-            // whenever the grid asks for its data.
+            // unless an add in this request filled it; then this user's session copy is reused.
             if (!IsPostBack | allPortalSoftware == null | Session[this.Page.User.Identity.Name + "_role_packages"] == null)
             {
                 List<ListPackage> itemsList = new List<ListPackage>();
@@ -603,8 +603,9 @@ namespace GarneRel.UI.Pages.OSD
                                    " to the linked software list.",
                                    LogLevel.Debug);
 
-                    // A package missing from the portal's software is not added.
-                    SoftwareItem portalApp = (allPortalSoftware ?? Software.GetAll(SoftwareItem.Field.Name)).Where(x => x.PackageId == packageId).FirstOrDefault();
+                    // A package missing from the portal's software is not added. The page's cache is
+                    // filled once, so adding several selected packages reads the software once.
+                    SoftwareItem portalApp = (allPortalSoftware = allPortalSoftware ?? Software.GetAll(SoftwareItem.Field.Name)).Where(x => x.PackageId == packageId).FirstOrDefault();
                     if (portalApp != null)
                     {
                         // The duplicate check is on package id only, so one package can be linked
