@@ -36,9 +36,6 @@ namespace GarneRel.Tests
             return null;
         }
 
-        /// <summary>Whether the page closes its dialog: the close script is registered, beyond the master page's own function.</summary>
-        static bool Closes(string page) { return Regex.IsMatch(page, "(?<!return )RadClose\\(\\);"); }
-
         [Fact]
         public void PackageVariableOfAComputerIsSavedToConfigMgrAndMdtAndDeleted()
         {
@@ -94,14 +91,14 @@ namespace GarneRel.Tests
             Assert.Contains("value=\"CORP\\carol\"", page);
             // A refused selection and the package variable step leave the dialog open; the reinstall with the variables closes it.
             string refused = browser.Post(reinstall, page, C + "ButtonReinstall");
-            Assert.True(refused.Contains("Please select OU!") && !Closes(refused));
+            Assert.True(refused.Contains("Please select OU!") && !SettingsLibraryTests.Closed(refused));
             page = browser.Post(reinstall, page, "", C + "RadListBoxRoles", Browser.Option(page, C + "RadListBoxRoles", "Standard Workstation"), C + "RadListBoxRoles$transfer", "Add");
             page = browser.Post(reinstall, page, C + "ButtonReinstall", C + "DrpDwnLstCollection", "PS100010", C + "DrpDwnLstOU", Browser.Option(page, C + "DrpDwnLstOU", ou + "New"), C + "CheckBoxAllowInstall", "on");
-            Assert.True(page.Contains("showRadWindowAssignMetaDataRole") && !Closes(page));
+            Assert.True(page.Contains("showRadWindowAssignMetaDataRole") && !SettingsLibraryTests.Closed(page));
             string variables = browser.Get(window);
             variables = browser.Post(window, variables, C + "RadToolBarResourcesFooter|click:1", Field(variables, variable, "RadTextStringValue00000000-0000-0000-0000-000000000000"), "sv", C + "RadToolBarResourcesFooter$ctl00$CheckBox1", "on");
             Assert.Contains("CloseWindow();", browser.Post(window, variables, C + "RadToolBarResourcesFooter|click:2"));
-            Assert.True(Closes(browser.Post(reinstall, page, C + "RadBtnSaveWithMetadata")));
+            Assert.True(SettingsLibraryTests.Closed(browser.Post(reinstall, page, C + "RadBtnSaveWithMetadata")));
 
             Assert.NotNull(PortalDatabase.Await(120, Site, "SELECT 1 FROM SMS_CollectionRuleDirect WHERE CollectionID = 'PS100010' AND ResourceID = @p0", computer[0]));
             Assert.NotNull(PortalDatabase.Await(120, Site, "SELECT 1 FROM SMS_SystemAuxInfo WHERE NetbiosName = @p0 AND AdvertisementID IS NULL", name));

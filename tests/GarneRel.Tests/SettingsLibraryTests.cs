@@ -39,7 +39,7 @@ namespace GarneRel.Tests
         }
 
         /// <summary>Whether the dialog closed itself (the startup script GUI.CloseRadWindow registers).</summary>
-        static bool Closed(string page) { return Regex.IsMatch(page, "(?<!return )RadClose\\(\\);"); }
+        internal static bool Closed(string page) { return Regex.IsMatch(page, "(?<!return )RadClose\\(\\);"); }
 
         /// <summary>Whether the grid row holding this text has its check box ticked.</summary>
         static bool Ticked(string page, string text)
