@@ -111,6 +111,7 @@ namespace GarneRel.Core
             catch (Exception crm)
             {
                 Logging.AddNew(LogType.Distribution, "Error in VirtualApp.CreateVirtualProgram. Error: " + crm.Message, LogLevel.Error);
+                throw;
             }
         }
 
