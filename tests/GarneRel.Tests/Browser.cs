@@ -50,10 +50,17 @@ namespace GarneRel.Tests
         /// <summary>Posts the page's form as <see cref="Post"/> does, with a file in the named file input.</summary>
         public string PostFile(string path, string page, string button, string fileField, string fileName, byte[] content, params string[] changed)
         {
+            return PostFiles(path, page, button, fileField, new[] { fileName }, content, changed);
+        }
+
+        /// <summary>As <see cref="PostFile"/>, with several files of the same content picked at once in the file input.</summary>
+        public string PostFiles(string path, string page, string button, string fileField, string[] fileNames, byte[] content, params string[] changed)
+        {
             var form = new MultipartFormDataContent();
             foreach (KeyValuePair<string, string> field in Fields(page, button, changed))
                 form.Add(new StringContent(field.Value), field.Key);
-            form.Add(new ByteArrayContent(content), fileField, fileName);
+            foreach (string fileName in fileNames)
+                form.Add(new ByteArrayContent(content), fileField, fileName);
             return Read(client.PostAsync(path, form).Result);
         }
 

@@ -33,10 +33,15 @@ namespace GarneRel.Tests
             // The distribution points' update schedule, as the Schedule... button's dialog returns it to the page.
             string dialog = "/pages/packages/schedule.aspx?caller=dpschedule", schedule = Regex.Match(browser.Post(dialog, browser.Get(dialog), "ctl00$Content$RadButtonOK",
                 "ctl00$Content$RadioListReccurrence", "custom", "ctl00$Content$TbDailyRecurEvery", "3"), "RadClose\\('\"([^$]*)\\$\\$").Groups[1].Value;
-            string page = Upload(browser, url, SourcePage(browser, url), name + ".cmd");
+            // Several files picked at once all go into the package's source folder.
+            string page = UploadFiles(browser, url, SourcePage(browser, url), name + ".cmd", "setup.ini");
+            Assert.True(File.Exists(Path.Combine(SourceFolder(name), "setup.ini")));
+            // Install runs a program of the package searched for first, a postback before the one that keeps Install's settings.
+            page = browser.Post(url, page, "", W + "RadSearchBoxRunFirstPackage", "Igor Pavlov 7-Zip 19.00 English", W + "RadSearchBoxRunFirstPackage$search", "x");
             // The page's script adds the add program dialog's "Repair" and removes "Uninstall" on the client, then picks Repair:
             // the list's client state carries the changes.
             page = browser.Post(url, page, W + "RadComboBoxPrograms|", W + "RadComboBoxPrograms", "1", W + "RadTextBoxCommandLine", "setup.cmd /install",
+                W + "CheckBoxRunAnotherProgram", "on", W + "RadComboBoxRunFirstProgram", Browser.Option(page, "RadComboBoxRunFirstProgram", "Install"),
                 W + "RadComboBoxPrograms$ClientState", "{\"logEntries\":[{\"Type\":\"Insert\",\"Index\":2,\"Text\":\"Repair\",\"Value\":\"repair\"},{\"Type\":\"Remove\",\"Index\":1}]}",
                 W + "RadTextBoxPackageName", name, W + "RadTextBoxManufacturer", "Acme", W + "RadTextBoxVersion", "1.0", W + "distributionPointOptions$RadComboBoxDP$0", "on",
                 W + "distributionPointOptions$CheckBoxPackageUpdateDPOnSchedule", "on", W + "distributionPointOptions$HiddenDPScheduleUpdateValue", schedule,
@@ -56,6 +61,7 @@ namespace GarneRel.Tests
             Assert.Equal(new[] { "Install|setup.cmd /install|", "Repair|setup.cmd /repair|" },
                 PortalDatabase.Sql(Site, "SELECT ProgramName, CommandLine, Description FROM SMS_Program WHERE PackageID = @p0 ORDER BY ProgramName", id).Select(r => r[0] + "|" + r[1] + "|" + r[2]));
             Assert.Contains("CM01.corp.local", (string)PortalDatabase.Sql(Site, "SELECT ServerNALPath FROM SMS_DistributionPoint WHERE PackageID = @p0", id).Single()[0]);
+            Assert.StartsWith("PS100001;;", PortalDatabase.Sql(Site, "SELECT DependentProgram FROM SMS_Program WHERE PackageID = @p0 AND ProgramName = 'Install'", id).Single()[0] + "");
             // The software list, refreshed and filtered to the package, counts that distribution point in its Distribution Points column.
             string list = "Pages/Lists/Software.aspx", filter = "ctl00$Content$RadGridSoftware$ctl00$ctl00$f$";
             page = browser.Get(list);
@@ -95,7 +101,8 @@ namespace GarneRel.Tests
             browser.Post(form, template, W.TrimEnd('$') + "|finish", W + "RadTextBoxName", name, W + "RadTextBoxUninstallProgram", name + ".cmd /u",
                 W + "RadComboBoxInstallBehaviour", Browser.Option(template, "RadComboBoxInstallBehaviour", "Install for user"),
                 W + "RadComboBoxDTEnforceBehavior", Browser.Option(template, "RadComboBoxDTEnforceBehavior", "The software install program might force a device restart"));
-            string page = Upload(browser, url, SourcePage(browser, url), name + ".cmd");
+            string page = UploadFiles(browser, url, SourcePage(browser, url), name + ".cmd", "setup.ini");
+            Assert.True(File.Exists(Path.Combine(SourceFolder(name), "setup.ini")));
             // The upload's postback leaves the fixed lists without a second copy of their entries.
             Assert.Single(Regex.Matches(page, "'HKEY_LOCAL_MACHINE'").Cast<Match>());
             page = browser.Post(url, page, W + "RadButtonLoadTemplate", W + "RadComboBoxPubProfile", Browser.Option(page, "RadComboBoxPubProfile", name));
@@ -230,6 +237,18 @@ namespace GarneRel.Tests
         static string Upload(Browser browser, string url, string page, string fileName, byte[] content = null)
         {
             return browser.PostFile(url, page, "RadAsyncUploadSource|", W + "RadAsyncUploadSource", fileName, content ?? Encoding.ASCII.GetBytes("@echo setup\r\n"));
+        }
+
+        /// <summary>Picks several source files at once in the upload box.</summary>
+        static string UploadFiles(Browser browser, string url, string page, params string[] fileNames)
+        {
+            return browser.PostFiles(url, page, "RadAsyncUploadSource|", W + "RadAsyncUploadSource", fileNames, Encoding.ASCII.GetBytes("@echo setup\r\n"));
+        }
+
+        /// <summary>The package folder that an upload whose first file is named after name made in the software source of <see cref="SourcePage"/>.</summary>
+        static string SourceFolder(string name)
+        {
+            return Directory.GetDirectories(Path.GetTempPath(), "Source_*").Select(d => Path.Combine(d, name)).Single(Directory.Exists);
         }
 
         /// <summary>A zipped source folder with the wrapper's Windows\Package.xml naming the file of each program.</summary>

@@ -1337,7 +1337,8 @@ namespace GarneRel.UI.Pages.Packages
                     }
                     catch { }
                     
-                    File.Copy(System.IO.Path.Combine(sourcePath, RadAsyncUploadSource.UploadedFiles[0].GetName()), System.IO.Path.Combine(targetFolder, RadAsyncUploadSource.UploadedFiles[0].GetName()), true);
+                    foreach (UploadedFile file in RadAsyncUploadSource.UploadedFiles)
+                        File.Copy(System.IO.Path.Combine(sourcePath, file.GetName()), System.IO.Path.Combine(targetFolder, file.GetName()), true);
 
 					RadTextBoxLocation.Text = RadAsyncUploadSource.UploadedFiles[0].GetName();
 

@@ -42,7 +42,7 @@ namespace GarneRel.UI.Pages.Packages
         private string packageSourceFolder = string.Empty;
         private string detectID = string.Empty;
         private string currentPackageID = string.Empty;
-        private string preRunPackageID = string.Empty;
+        private string preRunPackageID { get { return (string)ViewState["PreRunPackageID"] ?? string.Empty; } set { ViewState["PreRunPackageID"] = value; } }
         #endregion
 
         #region Methods
@@ -440,6 +440,7 @@ namespace GarneRel.UI.Pages.Packages
                                                                             .AsEnumerable()
                                                                             .FirstOrDefault(x => x.Field<string>("PackageID") == currentTemplateItem.ProgramPreRunPackageID)
                                                                             .Field<string>("Name") : string.Empty;
+                preRunPackageID = currentTemplateItem.ProgramPreRunPackageID;
 
                 RadComboBoxRunFirstProgram.DataSource = GarneRel.Core.GlobalSettings.GlobalPrograms()
                                                    .AsEnumerable()
@@ -546,6 +547,7 @@ namespace GarneRel.UI.Pages.Packages
             RadComboBoxDriveLetter.Text = "Z";
             CheckBoxRunAnotherProgram.Checked = false;
             RadSearchBoxRunFirstPackage.Text = string.Empty;
+            preRunPackageID = string.Empty;
             RadComboBoxRunFirstProgram.DataSource = new string[] { };
             RadComboBoxRunFirstProgram.DataBind();
             CheckBoxAlwaysRunFirst.Checked = false;
@@ -800,6 +802,7 @@ namespace GarneRel.UI.Pages.Packages
                                                                             .AsEnumerable()
                                                                             .FirstOrDefault(x => x.Field<string>("PackageID") == programPackageItem.ProgramPreRunPackageID)
                                                                             .Field<string>("Name") : string.Empty;
+                    preRunPackageID = programPackageItem.ProgramPreRunPackageID;
 
                     // Run first program
                     RadComboBoxRunFirstProgram.DataSource = GarneRel.Core.GlobalSettings.GlobalPrograms()
@@ -911,7 +914,8 @@ namespace GarneRel.UI.Pages.Packages
 
                 try
                 {
-                    File.Copy(Path.Combine(sourceFolder, RadAsyncUploadSource.UploadedFiles[0].GetName()), Path.Combine(targetFolder, RadAsyncUploadSource.UploadedFiles[0].GetName()), true);
+                    foreach (UploadedFile file in RadAsyncUploadSource.UploadedFiles)
+                        File.Copy(Path.Combine(sourceFolder, file.GetName()), Path.Combine(targetFolder, file.GetName()), true);
                 }
                 catch (Exception)
                 {
