@@ -159,10 +159,8 @@ namespace GarneRel.Tests
         [Fact]
         public void PackageDefinitionListsTheElementsOfItsDefinitionFile()
         {
-            // The page reads one fixed developer file, C:\Development\Wrapper.xml, which no install has; Mono reads that
-            // name as a path under the web server's working folder, the repository root (scripts/start-portal.sh).
-            string drive = Path.Combine(PortalDatabase.Root, "C:"), file = Path.Combine(drive, "Development", "Wrapper.xml"), element = "Detect" + DateTime.Now.Ticks;
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            // The page reads the definition file Wrapper.xml from the portal's web root.
+            string file = Path.Combine(Browser.InstalledWeb, "Wrapper.xml"), element = "Detect" + DateTime.Now.Ticks;
             File.WriteAllText(file, "<Package><" + element + " /><Install>setup.exe</Install></Package>");
             try
             {
@@ -170,7 +168,7 @@ namespace GarneRel.Tests
             }
             finally
             {
-                Directory.Delete(drive, true);
+                File.Delete(file);
             }
         }
 

@@ -28,7 +28,7 @@ namespace GarneRel.UI.Pages.Packages
             // A null resolver stops external DTDs and entities from being fetched while the file
             // loads.
             doc.XmlResolver = null;
-            doc.Load(@"C:\Development\Wrapper.xml");
+            doc.Load(Server.MapPath("~/Wrapper.xml"));
 
             // Expects a root element named "Package"; if it is absent, node is null and the next
             // line throws.
