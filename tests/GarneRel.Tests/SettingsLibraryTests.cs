@@ -278,6 +278,9 @@ namespace GarneRel.Tests
         [Fact]
         public void ApplicationAndTaskSequenceTemplatesAreCreatedThroughTheirWizardsEditedAndDeleted()
         {
+            // The site has a global condition in a second category besides Device.
+            PortalDatabase.Sql(SiteDatabase.ConnectionString, "INSERT INTO SMS_GlobalCondition (CI_ID, CI_UniqueID, ModelName, LocalizedDisplayName, LocalizedDescription, DataType, IsLatest) VALUES " +
+                "(16777399, 'GLOBAL/Custom-Setting/1', 'GLOBAL/Custom-Setting', 'Custom setting', '', 'String', 1); INSERT INTO SMS_GlobalCondition_LocalizedCategoryInstanceNames (CI_ID, LocalizedCategoryInstanceNames) VALUES (16777399, 'Custom')");
             var browser = Browser.Installed();
             string app = "AppT " + DateTime.Now.Ticks, form = S + "ApplicationTemplateWizard.aspx", w = C + "RadWizardPubWizard";
             string page = browser.Get(form);
@@ -286,11 +289,18 @@ namespace GarneRel.Tests
             Assert.Contains("Deployment Type is required.", page);
             Assert.Null(Scalar("SELECT ID FROM ApplicationTemplate WHERE TemplateName = @p0", app));
             page = browser.Post(form, page, w + "$RadComboBoxDTs|", w + "$RadComboBoxDTs", Browser.Option(page, w + "$RadComboBoxDTs", "Windows Installer"));
-            // A CPU speed requirement is kept in MHz as entered, not scaled like a size in bytes.
+            // A CPU speed requirement is kept in MHz as entered, not scaled like a size in bytes. Picked after the
+            // category is changed to another one and back to Device, it keeps the condition's CI_ID.
+            page = browser.Post(form, page, w + "$RadComboBoxReqCategories|", w + "$RadComboBoxReqCategories", Browser.Option(page, w + "$RadComboBoxReqCategories", "Custom"));
+            page = browser.Post(form, page, w + "$RadComboBoxReqCategories|", w + "$RadComboBoxReqCategories", Browser.Option(page, w + "$RadComboBoxReqCategories", "Device"));
             page = browser.Post(form, page, w + "$RadButtonReqAdd", w + "$RadComboBoxReqConditions", Browser.Option(page, w + "$RadComboBoxReqConditions", "CPU speed"), w + "$RadTextBoxReqSingleValue", "3000");
-            Assert.True(Closed(browser.Post(form, page, w + "|finish", w + "$RadTextBoxName", app, w + "$RadTextBoxInstallProgram", "msiexec /i app.msi /q")));
+            // Only the language selected is saved.
+            Assert.True(Closed(browser.Post(form, page, w + "|finish", w + "$RadTextBoxName", app, w + "$RadTextBoxInstallProgram", "msiexec /i app.msi /q",
+                w + "$RadListBoxDTLanguages", Browser.Option(page, w + "$RadListBoxDTLanguages", "German (Germany)"))));
+            PortalDatabase.Sql(SiteDatabase.ConnectionString, "DELETE FROM SMS_GlobalCondition WHERE CI_ID = 16777399; DELETE FROM SMS_GlobalCondition_LocalizedCategoryInstanceNames WHERE CI_ID = 16777399");
             Assert.Equal("msiexec /i app.msi /q", Scalar("SELECT DeploymentTypeInstallProgram FROM ApplicationDeploymentTypeTemplate WHERE DeploymentTypeTechnology = 'Windows Installer' AND ApplicationTemplateId = (SELECT ID FROM ApplicationTemplate WHERE TemplateName = @p0)", app));
-            Assert.EndsWith("$$$3000", (string)Scalar("SELECT DeploymentTypeRequirements FROM ApplicationDeploymentTypeTemplate WHERE ApplicationTemplateId = (SELECT ID FROM ApplicationTemplate WHERE TemplateName = @p0)", app));
+            Assert.EndsWith("Device$$$CPU speed$$$16777300$$$Equals$$$3000", (string)Scalar("SELECT DeploymentTypeRequirements FROM ApplicationDeploymentTypeTemplate WHERE ApplicationTemplateId = (SELECT ID FROM ApplicationTemplate WHERE TemplateName = @p0)", app));
+            Assert.Equal("de-DE", Scalar("SELECT DeploymentTypeLanguages FROM ApplicationDeploymentTypeTemplate WHERE ApplicationTemplateId = (SELECT ID FROM ApplicationTemplate WHERE TemplateName = @p0)", app));
             Assert.Contains("3000 MHz", Browser.Text(browser.Get(form + "?ID=" + Scalar("SELECT ID FROM ApplicationTemplate WHERE TemplateName = @p0", app))));
             // The application name, version and manufacturer of a template are saved and read back (over the DAL, in the tests' database).
             var template = GarneRel.Core.DAL.ApplicationTemplate.AddNew(app);

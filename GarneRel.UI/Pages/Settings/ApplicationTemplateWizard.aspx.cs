@@ -436,8 +436,8 @@ namespace GarneRel.UI.Pages.Settings
         }
 
         /// <summary>
-        /// Rebuilds conditions for the chosen category. Here the condition value is the data type,
-        /// defaulting to "string", not the CI_ID that PopulateRequirementCategories uses.
+        /// Rebuilds conditions for the chosen category. Conditions use the CI_ID as their value, as
+        /// in PopulateRequirementCategories.
         /// </summary>
         protected void RadComboBoxReqCategories_SelectedIndexChanged(object sender, RadComboBoxSelectedIndexChangedEventArgs e)
         {
@@ -459,10 +459,7 @@ namespace GarneRel.UI.Pages.Settings
             {
                 RadComboBoxItem reqItem = RadComboBoxReqConditions.Items.FindItemByText(r.Name);
 
-                string reqItemType = "string";
-                if (r.DataType != null) reqItemType = r.DataType.ToString();
-
-                if (reqItem == null) RadComboBoxReqConditions.Items.Add(new RadComboBoxItem(r.Name, reqItemType));
+                if (reqItem == null) RadComboBoxReqConditions.Items.Add(new RadComboBoxItem(r.Name, r.CI_ID));
             }
 
             // An empty category leaves the operator list with all six entries and the value label
@@ -588,8 +585,7 @@ namespace GarneRel.UI.Pages.Settings
                         deploymentType.DeploymentTypeName = RadTextBoxDTTechnology.Text.Trim();
                         deploymentType.DeploymentTypeTechnology = RadTextBoxDTTechnology.Text.Trim();
                         deploymentType.DeploymentTypeAdminComments = RadTextBoxDTAdminComments.Text;
-                        // All listed languages are saved, not just the selected ones.
-                        deploymentType.DeploymentTypeLanguages = RadListBoxDTLanguages.Items.Select(t => t.Value).ToList();
+                        deploymentType.DeploymentTypeLanguages = RadListBoxDTLanguages.SelectedItems.Select(t => t.Value).ToList();
 
                         // The key is the trimmed technology text, so the App-V case matches even
                         // though the box text ends with a space.
