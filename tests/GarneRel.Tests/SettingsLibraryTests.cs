@@ -438,6 +438,15 @@ namespace GarneRel.Tests
             PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO ApplicationTemplate (TemplateName) VALUES (@p0)", tsd + " 3");
             edit = form + "?ID=" + Scalar("SELECT ID FROM TaskSequenceDeploymentTemplate WHERE TemplateName LIKE @p0 AND ID <> (SELECT ID FROM ApplicationTemplate WHERE TemplateName = @p1)", tsd + "%", tsd + " 3");
             Assert.True(Closed(browser.Post(edit, browser.Get(edit), w + "|finish", w + "$RadTextBoxName", tsd + " 3")));
+            // A new application template may not take that name: the wizard says so and keeps the dialog open.
+            form = S + "ApplicationTemplateWizard.aspx";
+            w = C + "RadWizardPubWizard";
+            page = browser.Get(form);
+            page = browser.Post(form, page, w + "$RadComboBoxDTs|", w + "$RadComboBoxDTs", Browser.Option(page, w + "$RadComboBoxDTs", "Windows Installer"));
+            page = browser.Post(form, page, w + "|finish", w + "$RadTextBoxName", tsd + " 3");
+            Assert.Contains("An Application Template with that name already exists.", page);
+            Assert.False(Closed(page));
+            Assert.Equal(1, Scalar("SELECT COUNT(*) FROM ApplicationTemplate WHERE TemplateName = @p0", tsd + " 3"));
             PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM TaskSequenceDeploymentTemplate WHERE TemplateName LIKE @p0; DELETE FROM ApplicationTemplate WHERE TemplateName = @p1", tsd + "%", tsd + " 3");
 
             form = S + "Folder_AddEdit.aspx";

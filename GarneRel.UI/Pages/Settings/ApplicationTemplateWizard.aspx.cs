@@ -540,7 +540,7 @@ namespace GarneRel.UI.Pages.Settings
             {
                 var template = (ApplicationTemplateItem)ViewState["CurrentTemplate"];
 
-                if (template.Id == 0 && RadTextBoxDTTechnology.Text.Trim() != string.Empty)
+                if (template.Id == 0 && RadTextBoxDTTechnology.Text.Trim() != string.Empty && ApplicationTemplate.GetItem(RadTextBoxName.Text.Trim()) == null)
                 {
                     template = ApplicationTemplate.AddNew(RadTextBoxName.Text);
                 }
@@ -556,7 +556,7 @@ namespace GarneRel.UI.Pages.Settings
                 }
                 else
                 {
-                    if (template == null && ApplicationTemplate.GetItem(RadTextBoxName.Text.Trim()) != null)
+                    if (template.Id == 0 && ApplicationTemplate.GetItem(RadTextBoxName.Text.Trim()) != null)
                     {
                         gui.ShowNotification("An Application Template with that name already exists.", GUI.RadAlertIconType.Error, this.Page);
                         return;
