@@ -746,7 +746,7 @@ namespace GarneRel.DeploySvc
                     Logging.AddNew(LogType.Webservice, "Failed to get OSD Templates. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     OSDTemplates = null;
                 }
-                return ConvertToDataTable(OSDTemplates);
+                return OSDTemplates == null ? null : ConvertToDataTable(OSDTemplates);
             }
             else
             {
@@ -812,7 +812,7 @@ namespace GarneRel.DeploySvc
                     Logging.AddNew(LogType.Webservice, "Failed to get OSD Template. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     OSDTemplates = null;
                 }
-                return ConvertToDataTable(OSDTemplates);
+                return OSDTemplates == null ? null : ConvertToDataTable(OSDTemplates);
             }
             else
             {
@@ -878,7 +878,7 @@ namespace GarneRel.DeploySvc
                     Logging.AddNew(LogType.Webservice, "Failed to get OSD Template. Exception: " + ex.Message + " ", LogLevel.Error, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                     OSDTemplates = null;
                 }
-                return ConvertToDataTable(OSDTemplates);
+                return OSDTemplates == null ? null : ConvertToDataTable(OSDTemplates);
             }
             else
             {
