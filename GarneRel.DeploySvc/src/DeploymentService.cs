@@ -1178,12 +1178,13 @@ namespace GarneRel.DeploySvc
                     {
                         Logging.AddNew(LogType.Webservice, "Getting Organizational Units linked to the OS Deployment Template with ID '" + OSDTemplateID + "'... ", LogLevel.Debug, System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name, "Deployment");
                         ous = OrganizationalUnits.GetAll().ToList();
+                        OSDTemplateItem osdtemp = OSDTemplate.GetItem(OSDTemplateID);
+                        ous.RemoveAll(ou => !ou.LDAPPath.Equals(osdtemp.OUPath));
 
                         int SystemClassId = Core.Library.GetSystemClassID("settings/ou");
                         if (!(Security.IsPortalSuperAdmin() | HasGlobalClassPermission(SystemClassId, Security.PermissionType.view) | HasGlobalClassPermission(SystemClassId, Security.PermissionType.manage)))
                         {
                             // Remove not authorized ous
-                            OSDTemplateItem osdtemp = OSDTemplate.GetItem(OSDTemplateID);
                             Dictionary<int, List<int>> dict = Security.UserOU();
                             for (int i = 0; i < ous.Count; i++)
                             {
