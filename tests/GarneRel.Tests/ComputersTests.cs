@@ -208,6 +208,38 @@ namespace GarneRel.Tests
         }
 
         [Fact]
+        public void OsdReadinessOfAComputerOnAPrimarySiteComparesItsRequiredDeploymentThere()
+        {
+            // A primary site below the central site PS1, whose provider is the same site database here.
+            var browser = Browser.Installed();
+            string name = Name("PXE");
+            browser.Post(Register, browser.Get(Register), "ctl00$Content$RadButtonOK", "ctl00$Content$RadTextBoxName", name, "ctl00$Content$RadTextBoxMAC", Mac());
+            var resourceId = Convert.ToInt32(Row(Site, "SELECT ResourceID FROM v_R_System WHERE Name0 = @p0", name)[0]);
+            PortalDatabase.Sql(Site, "INSERT INTO SMS_Site (SiteCode, SiteID, SiteName, ServerName, Type, ReportingSiteCode, Version, BuildNumber, InstallDir) VALUES ('PS2', @p0, 'Primary Site 2', '127.0.0.1,1433', 2, 'PS1', '5.00.9096.1000', 9096, '')", "{" + Guid.NewGuid().ToString().ToUpperInvariant() + "}");
+            try
+            {
+                // The computer is assigned to PS2 and has the one required OS deployment of the OSD collection.
+                PortalDatabase.Sql(Site, "UPDATE SMS_R_System_SMSAssignedSites SET SMSAssignedSites = 'PS2' WHERE ResourceID = @p0", resourceId);
+                new GarneRel.Core.Collection(SiteDatabase.Server).CreateDirectRule("PS100010", "SMS_R_System", (uint)resourceId);
+                PortalDatabase.Sql(Site, "UPDATE SMS_FullCollectionMembership SET SiteCode = 'PS2' WHERE ResourceID = @p0", resourceId);
+                Browser.Sync("Computer");
+                Assert.Equal("PS2", Row(Browser.InstalledDb, "SELECT SiteCode FROM Computer WHERE Name = @p0", name)[0]);
+
+                string page = browser.Get(List);
+                page = browser.Post(List, page, "ctl00$Content$RadTabStripProperties|click:4", "ctl00$Content$HiddenFieldSelectedResourceID", resourceId.ToString());
+                var tab = Browser.Text(page);
+                Assert.Contains("OSD Deployments (Central Site) Deploy Windows 10", tab);
+                Assert.Contains("OSD Deployments (Primary Site) Deploy Windows 10", tab);
+                Assert.DoesNotContain("not yet replicated", page);
+            }
+            finally
+            {
+                new GarneRel.Core.Collection(SiteDatabase.Server).DeleteDirectRule("PS100010", name);
+                PortalDatabase.Sql(Site, "UPDATE SMS_R_System_SMSAssignedSites SET SMSAssignedSites = 'PS1' WHERE ResourceID = @p0; UPDATE SMS_FullCollectionMembership SET SiteCode = 'PS1' WHERE ResourceID = @p0; DELETE FROM SMS_Site WHERE SiteCode = 'PS2'", resourceId);
+            }
+        }
+
+        [Fact]
         public void InfoShowsTheComputerAndItsInstalledSoftware()
         {
             string page = Browser.Text(Browser.Installed().Get("Pages/Common/ViewInfo.aspx?ResourceID=16777222"));

@@ -2150,6 +2150,7 @@ namespace GarneRel.UI.Pages.Lists
                 List<string> advpackagesCS = new List<string>();
 
                 Deployment tmpClient = new Deployment(LogType.Distribution);
+                Deployment primaryClient = new Deployment(primarysite);
                 try
                 {
                     // Get collections with osd task sequence for this computer
@@ -2169,6 +2170,19 @@ namespace GarneRel.UI.Pages.Lists
 
                                     if (!advpackagesCS.Contains(osdItem.Value))
                                         advpackagesCS.Add(osdItem.Value);
+                                }
+                            }
+                        }
+
+                        // The same on the computer's primary site
+                        if (remotesite)
+                        {
+                            foreach (string item in primaryClient.GetResourceDeployments(computerItem.ResourceID, col.Key, 4))
+                            {
+                                foreach (KeyValuePair<string, string> osdItem in primaryClient.GetTaskSequenceByDeploymentID(item))
+                                {
+                                    if (!colPS.Contains(osdItem.Value))
+                                        colPS.Add(osdItem.Value);
                                 }
                             }
                         }
