@@ -166,6 +166,46 @@ namespace GarneRel.Tests
             Assert.True(PortalDatabase.Eventually(() => deployed().Count > 0 && IsMember((string)deployed()[0][0], "PC001")));
         }
 
+        [Fact]
+        public void WizardOpenedFromTheUsersListFiltersSoftwareByCategory()
+        {
+            // One category links Notepad++ and a task sequence, which the wizard does not offer when it is opened from the users list;
+            // a second one, left unchecked at first, makes checking the first a single check and not a check of all.
+            var category = "Deployment category " + DateTime.Now.Ticks;
+            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO Category (Name) VALUES (@p0), (@p1)", category, category + " other");
+            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO SoftwareToCategory (FK_SoftwareID, FK_CategoryID) SELECT s.ID, c.ID FROM Software s, Category c WHERE s.Name IN ('Notepad++ Team Notepad++ 8.1 English', 'Deploy Windows 10') AND c.Name = @p0", category);
+            try
+            {
+                // The users list's Deploy menu on bob opens the wizard.
+                var browser = Browser.Installed();
+                const string Users = "/pages/lists/users.aspx";
+                browser.Post(Users, browser.Get(Users), "$$RadMenu1_deploy|true", "ctl00$Content$HiddenFieldSelectedResourceID", PortalDatabase.Sql(Browser.InstalledDb, "SELECT ResourceID FROM [User] WHERE Name = 'bob'")[0][0].ToString());
+                var page = browser.Get(Wizard + "standard");
+                const string Categories = WizardControl + "$RadComboBoxCategories";
+                var boxes = Regex.Matches(page, @"name=""" + Regex.Escape(Categories) + @"\$(\d+)""[^>]*>\s*([^<]*)<");
+                Assert.NotEmpty(boxes);
+                var fields = new List<string>();
+                foreach (Match box in boxes)
+                    if (box.Groups[2].Value.Trim() == category) fields.AddRange(new[] { Categories + "$" + box.Groups[1].Value, "on" });
+                Assert.Equal(2, fields.Count);
+                // Checking the category leaves the task sequence out of the software list instead of failing.
+                page = browser.Post(Wizard + "standard", page, Categories + "|", fields.ToArray());
+                Assert.DoesNotContain("something went wrong", Browser.Text(page));
+                // Checking every category lists Notepad++ without the task sequence.
+                fields.Clear();
+                foreach (Match box in boxes) fields.AddRange(new[] { Categories + "$" + box.Groups[1].Value, "on" });
+                page = browser.Post(Wizard + "standard", page, Categories + "|", fields.ToArray());
+                Assert.DoesNotContain("something went wrong", Browser.Text(page));
+                Assert.Contains("data-name=\"Notepad++ Team Notepad++ 8.1 English\"", page);
+                Assert.DoesNotContain("data-name=\"Deploy Windows 10\"", page);
+            }
+            finally
+            {
+                PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM SoftwareToCategory WHERE FK_CategoryID IN (SELECT ID FROM Category WHERE Name LIKE @p0)", category + "%");
+                PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM Category WHERE Name LIKE @p0", category + "%");
+            }
+        }
+
         /// <summary>The deployment's row on the status page, over all time.</summary>
         private static string StatusRow(Browser browser, string deploymentId)
         {

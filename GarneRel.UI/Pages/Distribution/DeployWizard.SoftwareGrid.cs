@@ -233,11 +233,12 @@ namespace GarneRel.UI.Pages.Distribution
 
             foreach (var swCatItem in swFromCatList)
             {
-                // An item is looked up only among the allowed types. FirstOrDefault adds null when
-                // the mapped software is not among them.
+                // An item is looked up only among the allowed types. A mapped software that is not
+                // among them is left out.
                 IEnumerable<SoftwareItem> matchingSoftware = RestrictSoftwareItemTypes().Where(swItem => swItem.Id == swCatItem.SoftwareId);
                 // A program in two checked categories is added once for each mapping.
-                categorisedSoftware.Add(matchingSoftware.FirstOrDefault());
+                if (matchingSoftware.Any())
+                    categorisedSoftware.Add(matchingSoftware.First());
             }
 
             // The cache entry is keyed by the signed-in user name, so each user keeps a separate

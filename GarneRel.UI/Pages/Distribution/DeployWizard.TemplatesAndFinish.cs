@@ -222,9 +222,10 @@ namespace GarneRel.UI.Pages.Distribution {
                 foreach (var swCatItem in softwareToCategoryList)
                 {
                     // Each category link is matched against the allowed software types. When none
-                    // matches, FirstOrDefault adds a null entry to the list.
+                    // matches, the link adds nothing to the list.
                     var swItems = RestrictSoftwareItemTypes().Where(swItem => swItem.Id == swCatItem.SoftwareId);
-                    this.categorisedSoftware.Add(swItems.FirstOrDefault());
+                    if (swItems.Any())
+                        this.categorisedSoftware.Add(swItems.First());
                 }
             }
             else
