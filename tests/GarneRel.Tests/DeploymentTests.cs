@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using System.Net;
 using System.Net.Http;
@@ -8,6 +9,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using GarneRel.Core;
+using GarneRel.Core.Threads;
 using Xunit;
 
 namespace GarneRel.Tests
@@ -204,6 +206,25 @@ namespace GarneRel.Tests
                 PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM SoftwareToCategory WHERE FK_CategoryID IN (SELECT ID FROM Category WHERE Name LIKE @p0)", category + "%");
                 PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM Category WHERE Name LIKE @p0", category + "%");
             }
+        }
+
+        [Fact]
+        public void SoftwareOrderDeploymentAddsEveryClientOfAMixedList()
+        {
+            // A computer, a user and a second computer: each gets into the collection of its kind.
+            var name = "Mixed clients " + DateTime.Now.Ticks;
+            var packages = new DataTable();
+            foreach (var column in new[] { "PackageID", "PackageName", "InstallType", "Rerun" }) packages.Columns.Add(column);
+            packages.Rows.Add("PS100002", name, "Install", "False");
+            var clients = new DataTable();
+            foreach (var column in new[] { "Name", "ResourceID", "ResourceType" }) clients.Columns.Add(column);
+            foreach (var client in new[] { "PC001", "carol", "PC002" })
+                clients.Rows.Add(client, (client == "carol" ? PortalDatabase.Sql(Browser.InstalledDb, "SELECT ResourceID FROM [User] WHERE Name = @p0", client) : Site("SELECT ResourceID FROM v_R_System WHERE Name0 = @p0", client))[0][0].ToString(), client == "carol" ? "User" : "Computer");
+            new DistributePackageThread(packages, clients, (Core.DAL.PackageDeploymentTemplateItem)null, "", false).DistributeSO();
+            var devices = (string)Site("SELECT CollectionID FROM v_Collection WHERE Name = @p0", name + " Install")[0][0];
+            Assert.True(IsMember(devices, "PC001"));
+            Assert.True(IsMember(devices, "PC002"));
+            Assert.Equal(1, Site("SELECT r.ResourceID FROM SMS_CollectionRuleDirect r JOIN v_Collection c ON c.CollectionID = r.CollectionID WHERE c.Name = @p0", name + " UserInstall").Count);
         }
 
         /// <summary>The deployment's row on the status page, over all time.</summary>

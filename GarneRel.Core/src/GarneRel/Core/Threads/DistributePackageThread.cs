@@ -646,13 +646,6 @@ namespace GarneRel.Core.Threads
                         onlyUserNames.Add(dataRow["Name"].ToString());
                         onlyUserResourceIDs.Add(dataRow["ResourceID"].ToString());
                     }
-
-                    // Reading stops once both kinds have been seen, so later rows are not added.
-                    // Only the clients read before that point are deployed.
-                    if (containsSystem & containsUser)
-                    {
-                        break;
-                    }
                 }
                 catch (Exception)
                 {
