@@ -133,6 +133,22 @@ namespace GarneRel.Tests
             browser.Post(add, page, C + "RadButtonOK", C + "RadTextBoxName", name + "B", C + "RadTextBoxMAC", "02:" + string.Join(":", BitConverter.GetBytes(DateTime.Now.Ticks).Take(5).Select(b => b.ToString("X2"))),
                 C + "RadComboBoxOU", Browser.Option(page, C + "RadComboBoxOU", ou + "Old"));
             object second = PortalDatabase.Await(120, Browser.InstalledDb, "SELECT ResourceID FROM Computer WHERE Name = @p0 AND CMPresent = 1", name + "B")[0];
+            // Alone, on a site whose server does not answer, its package variable cannot be written: the reinstall does not
+            // start and the dialog says so.
+            PortalDatabase.Sql(Site, "INSERT INTO SMS_Site (SiteCode, SiteName, ServerName, Type, ReportingSiteCode) VALUES ('PS9', 'Secondary Site 9', '127.0.0.9', 1, 'PS1')");
+            PortalDatabase.Sql(Site, "UPDATE SMS_R_System_SMSAssignedSites SET SMSAssignedSites = 'PS9' WHERE ResourceID = @p0", second);
+            browser = Browser.Installed();
+            browser.Post("Pages/Lists/Computers.aspx", browser.Get("Pages/Lists/Computers.aspx"), "$$RadMenu1_reinstall|true", C + "HiddenFieldSelectedResourceID", second.ToString(), C + "HiddenFieldSelectedResourceIDs", second.ToString());
+            page = browser.Get(reinstall);
+            page = browser.Post(reinstall, page, "", C + "RadListBoxRoles", Browser.Option(page, C + "RadListBoxRoles", "Standard Workstation"), C + "RadListBoxRoles$transfer", "Add");
+            page = browser.Post(reinstall, page, C + "ButtonReinstall", C + "DrpDwnLstCollection", "PS100010", C + "DrpDwnLstOU", Browser.Option(page, C + "DrpDwnLstOU", ou + "Old"), C + "CheckBoxAllowInstall", "on");
+            variables = browser.Get(window);
+            variables = browser.Post(window, variables, C + "RadToolBarResourcesFooter|click:1", Field(variables, variable, "RadTextStringValue00000000-0000-0000-0000-000000000000"), "da", C + "RadToolBarResourcesFooter$ctl00$CheckBox1", "on");
+            browser.Post(window, variables, C + "RadToolBarResourcesFooter|click:2");
+            string failed = browser.Post(reinstall, page, C + "RadBtnSaveWithMetadata");
+            PortalDatabase.Sql(Site, "UPDATE SMS_R_System_SMSAssignedSites SET SMSAssignedSites = 'PS1' WHERE ResourceID = @p0", second);
+            PortalDatabase.Sql(Site, "DELETE FROM SMS_Site WHERE SiteCode = 'PS9'");
+            Assert.True(failed.Contains("Package variables saving failed.") && !SettingsLibraryTests.Closed(failed));
             browser = Browser.Installed();
             page = browser.Get("Pages/Lists/Computers.aspx");
             browser.Post("Pages/Lists/Computers.aspx", page, "$$RadMenu1_reinstall|true", C + "HiddenFieldSelectedResourceID", second.ToString(), C + "HiddenFieldSelectedResourceIDs", computer[0] + "," + second);

@@ -872,7 +872,8 @@ namespace GarneRel.UI.Pages.OSD
             try
             {
                 // The list is filled by the package variable window. If it is missing, the loop
-                // throws, the error is logged and false is returned.
+                // throws, the error is logged and false is returned; a variable that cannot be
+                // written also returns false, so the reinstall does not start.
                 List<GarneRel.Core.DAL.MetaData.ComputerPackageMetadata> metadataList = (List<GarneRel.Core.DAL.MetaData.ComputerPackageMetadata>)HttpContext.Current.Session[Page.User.Identity.Name + "_computerPackagesMetadata"];
 
                 foreach (GarneRel.Core.DAL.MetaData.ComputerPackageMetadata compMetadata in metadataList)
@@ -884,7 +885,8 @@ namespace GarneRel.UI.Pages.OSD
                         foreach (GarneRel.Core.DAL.MetaData.ListEntry entry in entries)
                         {
                             Logging.Trace(GarneRel.Core.LogLevel.Debug, "Saving package variables " + entry.Variable + " = " + entry.Value + " to computer having id " + compMetadata.computerId + " on siteserver " + compMetadata.siteServer);
-                            SaveMetadataToComputer(entry, compMetadata.computerId, compMetadata.siteCode, compMetadata.siteServer);
+                            if (!SaveMetadataToComputer(entry, compMetadata.computerId, compMetadata.siteCode, compMetadata.siteServer))
+                                return false;
                         }
                     }
                 }

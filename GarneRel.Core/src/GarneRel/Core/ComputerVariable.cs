@@ -162,12 +162,12 @@ namespace GarneRel.Core
                             objMachineSettings = itmMachineSettings;
                         }
 
-                        // If the fresh query still finds nothing, the method returns without
-                        // touching MDT and only logs the failure.
+                        // If the fresh query still finds nothing, the method throws without
+                        // touching MDT.
                         if (objMachineSettings == null)
                         {
                             Logging.AddNew(LogType.Computer, "AddVariable. SMS_MachineSettings object could not be created.", LogLevel.Error);
-                            return;
+                            throw new Exception("SMS_MachineSettings object could not be created.");
                         }
 
                         objMachineSettings.Get();
@@ -195,7 +195,7 @@ namespace GarneRel.Core
                     VarItems.Add(newVariable);
                     objMachineSettings.SetArrayItems("MachineVariables", VarItems);
                     // ConfigMgr is saved before MDT; if the MDT step throws, the ConfigMgr change
-                    // stays and the error is only logged.
+                    // stays and the error is passed on to the caller.
                     objMachineSettings.Put();
                     Logging.AddNew(LogType.Computer, "AddVariable. Machine variables saved to ConfigMgr, now saving to MDT.", LogLevel.Debug);
 
@@ -230,13 +230,14 @@ namespace GarneRel.Core
                 }
                 catch (Exception ex)
                 {
-                    // Every failure here is logged at debug level and swallowed, so callers cannot
-                    // tell whether the variable was saved.
+                    // Every failure here is logged at debug level and rethrown, so callers can
+                    // tell that the variable was not saved.
                     Logging.AddNew(LogType.Computer, "AddVariable. Error saving machine variables. " + ex.Message, LogLevel.Debug);
                     if (ex.InnerException != null)
                     {
                         Logging.AddNew(LogType.Computer, "AddVariable. Error saving machine variables. " + ex.InnerException, LogLevel.Debug);
                     }
+                    throw;
                 }
             }
             catch (Exception ex)
@@ -246,6 +247,7 @@ namespace GarneRel.Core
                 {
                     Logging.AddNew(LogType.Computer, "AddVariable. Error saving machine variables. " + ex.InnerException, LogLevel.Debug);
                 }
+                throw;
             }
         }
 
