@@ -1131,9 +1131,9 @@ namespace GarneRel.UI.Pages.OSD
                         foreach (ListEntry entry in tmpList)
                         {
                             Logging.Trace(LogLevel.Debug, "Saving package variables " + entry.Variable + " = " + entry.Value + " to computer having id " + item.computerId + " on siteserver " + item.siteServer);
-                            // The return value is ignored, so a failed variable write is only
-                            // logged and the run still reports success.
-                            this.SaveMetadataToComputer(entry, item.computerId, item.siteCode, item.siteServer);
+                            // A failed variable write ends the run and reports failure.
+                            if (!this.SaveMetadataToComputer(entry, item.computerId, item.siteCode, item.siteServer))
+                                return false;
                         }
                     }
                 }
