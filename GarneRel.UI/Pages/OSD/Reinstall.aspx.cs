@@ -799,7 +799,7 @@ namespace GarneRel.UI.Pages.OSD
             List<GarneRel.Core.DAL.ComputerItem> compList = Caching.GetCustom("SelectedComputers", Page.User.Identity.Name) as List<GarneRel.Core.DAL.ComputerItem>;
             foreach (GarneRel.Core.DAL.ComputerItem comp in compList)
             {
-                if (!Session["rolemanager_COMPUTERS"].ToString().Contains(comp.ResourceID))
+                if (!(Session["rolemanager_COMPUTERS"] + ",").Split(',').Contains(comp.ResourceID))
                 {
                     if (Session["rolemanager_COMPUTERS"].ToString() == "")
                         Session["rolemanager_COMPUTERS"] = comp.ResourceID;

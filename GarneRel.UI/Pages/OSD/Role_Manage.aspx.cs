@@ -936,9 +936,8 @@ namespace GarneRel.UI.Pages.OSD
             foreach (DataRow item in computers.Rows)
             {
                 string id = item["Id"].ToString();
-                // Contains is a substring test, so an id that appears inside an earlier id is
-                // treated as already listed and skipped.
-                if (!(Session["rolemanager_COMPUTERS"]).ToString().Contains(id))
+                // An id already in the list is left out, as is an empty id.
+                if (!(Session["rolemanager_COMPUTERS"] + ",").Split(',').Contains(id))
                 {
                     if (Session["rolemanager_COMPUTERS"].ToString() == "")
                         Session["rolemanager_COMPUTERS"] = id;
