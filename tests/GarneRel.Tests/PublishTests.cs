@@ -46,6 +46,10 @@ namespace GarneRel.Tests
                 W + "RadTextBoxPackageName", name, W + "RadTextBoxManufacturer", "Acme", W + "RadTextBoxVersion", "1.0", W + "distributionPointOptions$RadComboBoxDP$0", "on",
                 W + "distributionPointOptions$CheckBoxPackageUpdateDPOnSchedule", "on", W + "distributionPointOptions$HiddenDPScheduleUpdateValue", schedule,
                 W + "distributionPointOptions$CheckBoxPackageWinPETranferMulticastOnly", "on");
+            // Going back to Install shows the program it runs first; going on to Repair keeps it.
+            page = browser.Post(url, page, W + "RadComboBoxPrograms|", W + "RadComboBoxPrograms", "0");
+            Assert.Matches("selected=\"selected\">\\s*Install\\s*</option>", Regex.Match(page, "<select[^>]*RadComboBoxRunFirstProgram.*?</select>", RegexOptions.Singleline).Value);
+            page = browser.Post(url, page, W + "RadComboBoxPrograms|", W + "RadComboBoxPrograms", "1");
             page = browser.Post(url, page, W.TrimEnd('$') + "|finish", W + "RadTextBoxCommandLine", "setup.cmd /repair");
 
             Assert.Contains("RadClose('true')", page);
@@ -61,7 +65,7 @@ namespace GarneRel.Tests
             Assert.Equal(new[] { "Install|setup.cmd /install|", "Repair|setup.cmd /repair|" },
                 PortalDatabase.Sql(Site, "SELECT ProgramName, CommandLine, Description FROM SMS_Program WHERE PackageID = @p0 ORDER BY ProgramName", id).Select(r => r[0] + "|" + r[1] + "|" + r[2]));
             Assert.Contains("CM01.corp.local", (string)PortalDatabase.Sql(Site, "SELECT ServerNALPath FROM SMS_DistributionPoint WHERE PackageID = @p0", id).Single()[0]);
-            Assert.StartsWith("PS100001;;", PortalDatabase.Sql(Site, "SELECT DependentProgram FROM SMS_Program WHERE PackageID = @p0 AND ProgramName = 'Install'", id).Single()[0] + "");
+            Assert.Equal("PS100001;;Install", PortalDatabase.Sql(Site, "SELECT DependentProgram FROM SMS_Program WHERE PackageID = @p0 AND ProgramName = 'Install'", id).Single()[0] + "");
             // The software list, refreshed and filtered to the package, counts that distribution point in its Distribution Points column.
             string list = "Pages/Lists/Software.aspx", filter = "ctl00$Content$RadGridSoftware$ctl00$ctl00$f$";
             page = browser.Get(list);

@@ -444,11 +444,11 @@ namespace GarneRel.UI.Pages.Packages
 
                 RadComboBoxRunFirstProgram.DataSource = GarneRel.Core.GlobalSettings.GlobalPrograms()
                                                    .AsEnumerable()
-                                                   .Where(x => x.Field<string>("PkgID") == currentTemplateItem.ProgramPreRunPackageID);
+                                                   .Where(x => x.Field<string>("PkgID") == currentTemplateItem.ProgramPreRunPackageID).Select(x => new { Name = x.Field<string>("Name") });
 
 
                 RadComboBoxRunFirstProgram.DataTextField = "Name";
-                RadComboBoxRunFirstProgram.DataValueField = "ProgramID";
+                RadComboBoxRunFirstProgram.DataValueField = "Name";
                 RadComboBoxRunFirstProgram.DataBind();
 
                 radItem = RadComboBoxRunFirstProgram.Items.FindItemByValue(currentTemplateItem.ProgramPreRunProgramName.ToString());
@@ -807,11 +807,11 @@ namespace GarneRel.UI.Pages.Packages
                     // Run first program
                     RadComboBoxRunFirstProgram.DataSource = GarneRel.Core.GlobalSettings.GlobalPrograms()
                                                        .AsEnumerable()
-                                                       .Where(x => x.Field<string>("PkgID") == programPackageItem.ProgramPreRunPackageID);
+                                                       .Where(x => x.Field<string>("PkgID") == programPackageItem.ProgramPreRunPackageID).Select(x => new { Name = x.Field<string>("Name") });
 
 
                     RadComboBoxRunFirstProgram.DataTextField = "Name";
-                    RadComboBoxRunFirstProgram.DataValueField = "ProgramID";
+                    RadComboBoxRunFirstProgram.DataValueField = "Name";
                     RadComboBoxRunFirstProgram.DataBind();
 
                     radItem = RadComboBoxRunFirstProgram.Items.FindItemByValue(programPackageItem.ProgramPreRunProgramName.ToString());
@@ -838,7 +838,7 @@ namespace GarneRel.UI.Pages.Packages
             Dictionary<string, string> dictionary = new Dictionary<string, string>();
             foreach (DataRow dr in dt)
             {
-                dictionary.Add(dr["Name"].ToString(), dr["ProgramID"].ToString());
+                dictionary.Add(dr["Name"].ToString(), dr["Name"].ToString());
             }
             RadComboBoxRunFirstProgram.DataSource = dictionary;
             RadComboBoxRunFirstProgram.DataValueField = "Value";

@@ -152,9 +152,9 @@ namespace GarneRel.UI.Pages.Settings
 				
 				// Lists only programs of the stored pre-run package, so the saved program name can
 				// be found by value below.
-				RadComboBoxRunFirstProgram.DataSource = GlobalSettings.GlobalPrograms().AsEnumerable().Where(x => x.Field<string>("PkgID") == currentTemplate.ProgramPreRunPackageID);
+				RadComboBoxRunFirstProgram.DataSource = GlobalSettings.GlobalPrograms().AsEnumerable().Where(x => x.Field<string>("PkgID") == currentTemplate.ProgramPreRunPackageID).Select(x => new { Name = x.Field<string>("Name") });
 				RadComboBoxRunFirstProgram.DataTextField = "Name";
-				RadComboBoxRunFirstProgram.DataValueField = "ProgramID";
+				RadComboBoxRunFirstProgram.DataValueField = "Name";
 				RadComboBoxRunFirstProgram.DataBind();
 
 				rcItem = RadComboBoxRunFirstProgram.Items.FindItemByValue(currentTemplate.ProgramPreRunProgramName.ToString());
@@ -344,7 +344,7 @@ namespace GarneRel.UI.Pages.Settings
 			foreach (DataRow drv in q)
 			{
 				// Dictionary.Add throws when two programs of one package share a name.
-				dict.Add(drv["Name"].ToString(), drv["ProgramID"].ToString());
+				dict.Add(drv["Name"].ToString(), drv["Name"].ToString());
 			}
 
 			RadComboBoxRunFirstProgram.DataSource = dict;
