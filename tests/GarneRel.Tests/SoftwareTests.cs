@@ -156,11 +156,36 @@ namespace GarneRel.Tests
         {
             var package = NewPackage(Unique("W9Vars"));
             var browser = Browser.Installed();
+            // The package is in the MDT role of a new computer, which sits for a moment on a site whose server does not
+            // answer: the variable is added, but its value cannot be written to the computer, and the dialog says so.
+            const string Mdt = "Data Source=127.0.0.1;Initial Catalog=MDT;User ID=sa;Password=", add = "Pages/Lists/Computer_Add.aspx", window = "Pages/Packages/AssignMetaDataRole.aspx";
+            string name = "WSVA" + (DateTime.Now.Ticks % 100000000).ToString("D8"), ou = Unique("OU Vars");
+            PortalDatabase.Sql(Browser.InstalledDb, "INSERT INTO OrganizationalUnit (Name, LDAPPath, Owner) VALUES (@p0, @p1, 'test')", ou, "OU=" + name + ",DC=garne,DC=test");
+            var page = browser.Get(add);
+            browser.Post(add, page, Content + "RadButtonOK", Content + "RadTextBoxName", name, Content + "RadTextBoxMAC", "02:" + string.Join(":", BitConverter.GetBytes(DateTime.Now.Ticks).Take(5).Select(b => b.ToString("X2"))),
+                Content + "RadComboBoxOU", Browser.Option(page, Content + "RadComboBoxOU", ou));
+            var computer = PortalDatabase.Await(120, Browser.InstalledDb, "SELECT ResourceID, MdtID FROM Computer WHERE Name = @p0 AND CMPresent = 1", name);
+            PortalDatabase.Sql(Mdt, "INSERT INTO Settings_Roles (Type, ID, Sequence, Role) VALUES ('C', @p0, 1, 'Developer Workstation')", computer[1]);
+            PortalDatabase.Sql(Mdt, "INSERT INTO Settings_Packages (Type, ID, Sequence, Packages) SELECT 'R', 2, MAX(Sequence) + 1, @p0 FROM Settings_Packages WHERE Type = 'R' AND ID = 2", package.Item2 + ":Install");
+            PortalDatabase.Sql(SiteDatabase.ConnectionString, "INSERT INTO SMS_Site (SiteCode, SiteName, ServerName, Type, ReportingSiteCode) VALUES ('PS8', 'Secondary Site 8', '127.0.0.8', 1, 'PS1')");
+            PortalDatabase.Sql(SiteDatabase.ConnectionString, "UPDATE SMS_R_System_SMSAssignedSites SET SMSAssignedSites = 'PS8' WHERE ResourceID = @p0", computer[0]);
             var url = "Pages/Packages/NewMetaData.aspx?id=" + package.Item1 + "&mode=new";
-            var page = browser.Get(url);
+            page = browser.Get(url);
             var variable = Unique("InstallDir");
             page = browser.Post(url, page, Content + "RadButtonCreate", Content + "RadTextBoxVariable", variable, Content + "RadTextBoxDefaultValue", @"C:\Tools");
             Assert.Contains("Successfully added metadata definition '" + variable + "'", Browser.Text(page));
+            Assert.Contains("showRadWindowAssignMetaDataRole", page);
+            var values = browser.Get(window);
+            values = browser.Post(window, values, Content + "RadToolBarResourcesFooter|click:1", Regex.Match(values, "name=\"([^\"]*RadTextStringValue[^\"]*)\"").Groups[1].Value, @"D:\Tools", Content + "RadToolBarResourcesFooter$ctl00$CheckBox1", "on");
+            Assert.Contains("CloseWindow();", browser.Post(window, values, Content + "RadToolBarResourcesFooter|click:2"));
+            var failed = Browser.Text(browser.Post(url, page, Content + "RadbuttonCreateWithMetadata"));
+            PortalDatabase.Sql(SiteDatabase.ConnectionString, "UPDATE SMS_R_System_SMSAssignedSites SET SMSAssignedSites = 'PS1' WHERE ResourceID = @p0", computer[0]);
+            PortalDatabase.Sql(SiteDatabase.ConnectionString, "DELETE FROM SMS_Site WHERE SiteCode = 'PS8'");
+            PortalDatabase.Sql(Mdt, "DELETE FROM Settings_Packages WHERE Type = 'R' AND Packages = @p0", package.Item2 + ":Install");
+            PortalDatabase.Sql(Mdt, "DELETE FROM Settings_Roles WHERE Type = 'C' AND ID = @p0", computer[1]);
+            PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM OrganizationalUnit WHERE Name = @p0", ou);
+            Assert.DoesNotContain("Successfully updated metadata", failed);
+            Assert.Contains("Failed to update metadata definition", failed);
             var metaId = Scalar("SELECT m.ID FROM MetaData m JOIN SoftwareToMetaData s ON s.FK_MetaDataID = m.ID WHERE s.FK_SoftwareID = @p0 AND m.Variable = @p1 AND m.DefaultValue = @p2", package.Item1, variable, @"C:\Tools");
             Assert.NotNull(metaId);
 

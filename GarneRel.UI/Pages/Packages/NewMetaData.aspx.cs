@@ -399,11 +399,12 @@ namespace GarneRel.UI.Pages.Packages
                     {
                         List<MetaData.ListEntry> metadataList = MetaData.ComputerPackageMetadata.GetMedatadaList(computerMetaDataList, computerMetadata.computerId, packageItem.PackageId);
 
-                        // A single failing computer is only logged by SaveMetadataToComputer, so
-                        // this method still returns true.
+                        // A single failing computer is logged by SaveMetadataToComputer and makes
+                        // this method return false.
                         foreach (MetaData.ListEntry tmpMetadataList in metadataList)
                         {
-                            SaveMetadataToComputer(tmpMetadataList, computerMetadata.computerId, computerMetadata.siteCode, computerMetadata.siteServer);
+                            if (!SaveMetadataToComputer(tmpMetadataList, computerMetadata.computerId, computerMetadata.siteCode, computerMetadata.siteServer))
+                                return false;
                         }
                     }
                 }
