@@ -705,7 +705,8 @@ namespace GarneRel.UI.Pages.TaskSequence
                         foreach (GarneRel.Core.DAL.MetaData.ListEntry variable in listEntries)
                         {
                             Logging.Trace(LogLevel.Debug, "Saving package variables " + variable.Variable + " = " + variable.Value + " to computer having id " + computer.computerId + " on siteserver " + computer.siteServer);
-                            SaveMetadataToComputer(variable, computer.computerId, computer.siteCode, computer.siteServer);
+                            if (!SaveMetadataToComputer(variable, computer.computerId, computer.siteCode, computer.siteServer))
+                                return false;
                         }
                     }
                 }
