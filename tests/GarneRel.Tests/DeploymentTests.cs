@@ -101,8 +101,24 @@ namespace GarneRel.Tests
             PortalDatabase.AddPackageVariable(variable, "PS100002", "");
             page = browser.Post(Wizard + "standard", page, WizardControl + "|finish");
             const string Variables = "/pages/distribution/assignmetadata.aspx";
+            // With the computer on a site whose server does not answer, its variable cannot be written: Finish says so
+            // and the wizard stays open (the computer list's Clear search reloads the computers with their site).
+            const string Computers = "/pages/lists/computers.aspx", ClearSearch = "ctl00$Content$RadToolBarComputers|click:3";
+            var siteCode = PortalDatabase.Sql(Browser.InstalledDb, "SELECT SiteCode FROM Computer WHERE Name = 'PC002'")[0][0];
+            Site("INSERT INTO SMS_Site (SiteCode, SiteName, ServerName, Type, ReportingSiteCode) VALUES ('PS9', 'Secondary Site 9', '127.0.0.9', 1, 'PS1')");
+            PortalDatabase.Sql(Browser.InstalledDb, "UPDATE Computer SET SiteCode = 'PS9' WHERE Name = 'PC002'");
+            browser.Post(Computers, browser.Get(Computers), ClearSearch);
             var dialog = browser.Get(Variables);
             var field = Regex.Match(dialog, @"name=""([^""]*RadTextStringValue[^""]*)""").Groups[1].Value;
+            browser.Post(Variables, dialog, "ctl00$Content$RadButtonOK", field, "C:\\Notes");
+            var failed = browser.Post(Wizard + "standard", page, WizardControl + "|finish");
+            PortalDatabase.Sql(Browser.InstalledDb, "UPDATE Computer SET SiteCode = @p0 WHERE Name = 'PC002'", siteCode);
+            Site("DELETE FROM SMS_Site WHERE SiteCode = 'PS9'");
+            browser.Post(Computers, browser.Get(Computers), ClearSearch);
+            Assert.Contains("Package variables failed", Browser.Text(failed));
+            Assert.DoesNotContain("RadClose('", failed);
+            dialog = browser.Get(Variables);
+            field = Regex.Match(dialog, @"name=""([^""]*RadTextStringValue[^""]*)""").Groups[1].Value;
             Assert.Contains("CloseWindow();", browser.Post(Variables, dialog, "ctl00$Content$RadButtonOK", field, "C:\\Notes"));
             page = browser.Post(Wizard + "standard", page, WizardControl + "|finish");
             PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM SoftwareToMetaData WHERE FK_MetaDataID IN (SELECT ID FROM MetaData WHERE Variable = @p0)", variable);

@@ -268,12 +268,15 @@ namespace GarneRel.UI.Pages.Distribution {
                 // reopens that dialog instead of deploying.
                 if (this.Session[Page.User.Identity.Name + "_computerPackagesMetadataWasSaved"] != null && this.Session[Page.User.Identity.Name + "_computerPackagesMetadataWasSaved"].ToString() == "true")
                 {
-                    // Deployment runs first, and variables are saved only if it succeeds. The
-                    // lists are then cleared even if saving the variables fails, because the
-                    // result of SaveAllMetadata is not checked.
+                    // Deployment runs first, and variables are saved only if it succeeds. If
+                    // saving the variables fails, the wizard says so and stays open.
                     if (DistributeSoftware())
                     {
-                        SaveAllMetadata();
+                        if (!SaveAllMetadata())
+                        {
+                            gui.ShowNotification("The deployment has started but Package variables failed.", GUI.RadAlertIconType.Warning, Page, null, null);
+                            return;
+                        }
                         ws.ClearResourceList();
                         ws.ClearSoftwareList();
                         GUI.CloseRadWindow(Page, redirectToPortal);
@@ -419,9 +422,10 @@ namespace GarneRel.UI.Pages.Distribution {
                         List<ListEntry> mdEntryList = ComputerPackageMetadata.GetMedatadaList(computerPackageMedatadataList, metadataObject.computerId, pkgData.PackageId);
                         foreach (var mdEntryItem in mdEntryList)
                         {
-                            // The bool result is ignored. A variable that fails is only logged by
-                            // SaveMetadataToComputer, and the loop continues with the next one.
-                            SaveMetadataToComputer(mdEntryItem, metadataObject.computerId, metadataObject.siteCode, metadataObject.siteServer);
+                            // A variable that fails is logged by SaveMetadataToComputer and ends
+                            // the save with false.
+                            if (!SaveMetadataToComputer(mdEntryItem, metadataObject.computerId, metadataObject.siteCode, metadataObject.siteServer))
+                                return false;
                         }
                     }
 
