@@ -1051,7 +1051,8 @@ namespace GarneRel.UI.Pages.Lists
                         List<GarneRel.Core.DAL.MetaData.ListEntry> metadataList = GarneRel.Core.DAL.MetaData.ComputerPackageMetadata.GetMedatadaList(tmpComputerPackagesMetadata, tmpComputerPackageMetadata.computerId, tmpComputerPackage.PackageId);
                         foreach (GarneRel.Core.DAL.MetaData.ListEntry tmpMetadataItem in metadataList)
                         {
-                            SaveMetadataToComputer(tmpMetadataItem, computerId, tmpComputerPackageMetadata.siteCode, tmpComputerPackageMetadata.siteServer);
+                            if (!SaveMetadataToComputer(tmpMetadataItem, computerId, tmpComputerPackageMetadata.siteCode, tmpComputerPackageMetadata.siteServer))
+                                return false;
                         }
                     }
                 }
