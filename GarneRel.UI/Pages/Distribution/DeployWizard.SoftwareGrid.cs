@@ -237,8 +237,9 @@ namespace GarneRel.UI.Pages.Distribution
                 // among them is left out.
                 IEnumerable<SoftwareItem> matchingSoftware = RestrictSoftwareItemTypes().Where(swItem => swItem.Id == swCatItem.SoftwareId);
                 // A program in two checked categories is added once for each mapping.
-                if (matchingSoftware.Any())
-                    categorisedSoftware.Add(matchingSoftware.First());
+                SoftwareItem software = matchingSoftware.FirstOrDefault();
+                if (software != null)
+                    categorisedSoftware.Add(software);
             }
 
             // The cache entry is keyed by the signed-in user name, so each user keeps a separate

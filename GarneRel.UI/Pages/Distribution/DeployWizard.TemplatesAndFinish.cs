@@ -224,8 +224,9 @@ namespace GarneRel.UI.Pages.Distribution {
                     // Each category link is matched against the allowed software types. When none
                     // matches, the link adds nothing to the list.
                     var swItems = RestrictSoftwareItemTypes().Where(swItem => swItem.Id == swCatItem.SoftwareId);
-                    if (swItems.Any())
-                        this.categorisedSoftware.Add(swItems.First());
+                    var software = swItems.FirstOrDefault();
+                    if (software != null)
+                        this.categorisedSoftware.Add(software);
                 }
             }
             else
