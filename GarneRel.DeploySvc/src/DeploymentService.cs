@@ -1198,10 +1198,6 @@ namespace GarneRel.DeploySvc
                                         remove = true;
                                     }
                                 }
-                                if (!ous[i].LDAPPath.Equals(osdtemp.OUPath))
-                                {
-                                    remove = true;
-                                }
                                 if (remove == true)
                                 {
                                     ous.RemoveAt(i);
