@@ -129,6 +129,9 @@ namespace GarneRel.Tests
             Assert.True(PortalDatabase.Eventually(() => IsMember(collectionId, "PC002")));
             Assert.Equal("C:\\Notes", Site("SELECT v.Value FROM SMS_MachineSettings_MachineVariables v JOIN v_R_System s ON s.ResourceID = v.ResourceID WHERE s.Name0 = 'PC002' AND v.Name = @p0", variable)[0][0]);
 
+            // The user gets a user collection of its own, limited to All Users and User Groups, and a deployment to it, before the
+            // status page is read, as that deployment adds a row above this one.
+            Assert.True(PortalDatabase.Eventually(() => Site("SELECT m.ResourceID FROM SMS_FullCollectionMembership m JOIN SMS_Advertisement a ON a.CollectionID = m.CollectionID WHERE m.ResourceID = 2063597572 AND a.PackageID = 'PS100002'").Count > 0));
             // The status page shows the deployment's summary: its collection's member has sent no status yet.
             var deploymentId = (string)deployed()[0][0];
             Assert.True(PortalDatabase.Eventually(() => Site("SELECT NumberTotal FROM v_DeploymentSummary WHERE DeploymentID = @p0 AND NumberTotal > 0", deploymentId).Count > 0));
@@ -140,8 +143,6 @@ namespace GarneRel.Tests
             const string status = "/pages/distribution/deploy.aspx", interval = "ctl00$Content$RadToolBarDeployments$ctl00$RadComboBoxInterval";
             var unknown = browser.Post(status, browser.Post(status, browser.Get(status), interval + "|", interval, "8"), Regex.Match(row, "name=\"([^\"]*NumberUnknown)\"").Groups[1].Value);
             Assert.Contains("PC002", Browser.Text(unknown));
-            // The user gets a user collection of its own, limited to All Users and User Groups, and a deployment to it.
-            Assert.True(PortalDatabase.Eventually(() => Site("SELECT m.ResourceID FROM SMS_FullCollectionMembership m JOIN SMS_Advertisement a ON a.CollectionID = m.CollectionID WHERE m.ResourceID = 2063597572 AND a.PackageID = 'PS100002'").Count > 0));
 
             // With the cache cleared, a task sequence deployed to a computer picked from the Resources grid gets its new
             // collection and its deployment at the first deployment.
