@@ -278,7 +278,8 @@ namespace GarneRel.Tests
         [Fact]
         public void ApplicationAndTaskSequenceTemplatesAreCreatedThroughTheirWizardsEditedAndDeleted()
         {
-            // The site has a global condition in a second category besides Device.
+            // The site has a global condition in a second category besides Device; one left by a run cut short goes first.
+            PortalDatabase.Sql(SiteDatabase.ConnectionString, "DELETE FROM SMS_GlobalCondition WHERE CI_ID = 16777399; DELETE FROM SMS_GlobalCondition_LocalizedCategoryInstanceNames WHERE CI_ID = 16777399");
             PortalDatabase.Sql(SiteDatabase.ConnectionString, "INSERT INTO SMS_GlobalCondition (CI_ID, CI_UniqueID, ModelName, LocalizedDisplayName, LocalizedDescription, DataType, IsLatest) VALUES " +
                 "(16777399, 'GLOBAL/Custom-Setting/1', 'GLOBAL/Custom-Setting', 'Custom setting', '', 'String', 1); INSERT INTO SMS_GlobalCondition_LocalizedCategoryInstanceNames (CI_ID, LocalizedCategoryInstanceNames) VALUES (16777399, 'Custom')");
             var browser = Browser.Installed();
