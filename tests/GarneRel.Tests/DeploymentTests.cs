@@ -129,20 +129,19 @@ namespace GarneRel.Tests
             Assert.True(PortalDatabase.Eventually(() => IsMember(collectionId, "PC002")));
             Assert.Equal("C:\\Notes", Site("SELECT v.Value FROM SMS_MachineSettings_MachineVariables v JOIN v_R_System s ON s.ResourceID = v.ResourceID WHERE s.Name0 = 'PC002' AND v.Name = @p0", variable)[0][0]);
 
-            // The user gets a user collection of its own, limited to All Users and User Groups, and a deployment to it, before the
-            // status page is read, as that deployment adds a row above this one.
-            Assert.True(PortalDatabase.Eventually(() => Site("SELECT m.ResourceID FROM SMS_FullCollectionMembership m JOIN SMS_Advertisement a ON a.CollectionID = m.CollectionID WHERE m.ResourceID = 2063597572 AND a.PackageID = 'PS100002'").Count > 0));
             // The status page shows the deployment's summary: its collection's member has sent no status yet.
             var deploymentId = (string)deployed()[0][0];
             Assert.True(PortalDatabase.Eventually(() => Site("SELECT NumberTotal FROM v_DeploymentSummary WHERE DeploymentID = @p0 AND NumberTotal > 0", deploymentId).Count > 0));
-            var row = StatusRow(browser, deploymentId);
+            var row = StatusRow(browser, deploymentId, out var statusPage);
             Assert.Contains("value=\"Notepad++\"", row);
             Assert.Contains("value=\"Notepad++ Team Notepad++ 8.1 English Install\"", row);
             Assert.Contains("value=\"Unknown\"", row);
-            // Its drill-down lists the member that has sent no status as unknown.
-            const string status = "/pages/distribution/deploy.aspx", interval = "ctl00$Content$RadToolBarDeployments$ctl00$RadComboBoxInterval";
-            var unknown = browser.Post(status, browser.Post(status, browser.Get(status), interval + "|", interval, "8"), Regex.Match(row, "name=\"([^\"]*NumberUnknown)\"").Groups[1].Value);
+            // Its drill-down, clicked on the same page, as rows with one deployment time may come in another order on the
+            // next read, lists the member that has sent no status as unknown.
+            var unknown = browser.Post("/pages/distribution/deploy.aspx", statusPage, Regex.Match(row, "name=\"([^\"]*NumberUnknown)\"").Groups[1].Value);
             Assert.Contains("PC002", Browser.Text(unknown));
+            // The user gets a user collection of its own, limited to All Users and User Groups, and a deployment to it.
+            Assert.True(PortalDatabase.Eventually(() => Site("SELECT m.ResourceID FROM SMS_FullCollectionMembership m JOIN SMS_Advertisement a ON a.CollectionID = m.CollectionID WHERE m.ResourceID = 2063597572 AND a.PackageID = 'PS100002'").Count > 0));
 
             // With the cache cleared, a task sequence deployed to a computer picked from the Resources grid gets its new
             // collection and its deployment at the first deployment.
@@ -244,11 +243,11 @@ namespace GarneRel.Tests
             Assert.Equal(1, Site("SELECT r.ResourceID FROM SMS_CollectionRuleDirect r JOIN v_Collection c ON c.CollectionID = r.CollectionID WHERE c.Name = @p0", name + " UserInstall").Count);
         }
 
-        /// <summary>The deployment's row on the status page, over all time.</summary>
-        private static string StatusRow(Browser browser, string deploymentId)
+        /// <summary>The deployment's row on the status page, over all time, and that page.</summary>
+        private static string StatusRow(Browser browser, string deploymentId, out string page)
         {
             const string status = "/pages/distribution/deploy.aspx", interval = "ctl00$Content$RadToolBarDeployments$ctl00$RadComboBoxInterval";
-            var page = browser.Post(status, browser.Get(status), interval + "|", interval, "8");
+            page = browser.Post(status, browser.Get(status), interval + "|", interval, "8");
             var row = Regex.Match(page, "<tr[^>]*>((?!</tr>).)*>" + deploymentId + "<((?!</tr>).)*</tr>", RegexOptions.Singleline);
             Assert.True(row.Success, deploymentId + " is not on the status page");
             return row.Value;
