@@ -539,8 +539,9 @@ namespace GarneRel.UI.Pages.Settings
             else
             {
                 var template = (ApplicationTemplateItem)ViewState["CurrentTemplate"];
+                bool nameTaken = template.Id == 0 && ApplicationTemplate.GetItem(RadTextBoxName.Text.Trim()) != null;
 
-                if (template.Id == 0 && RadTextBoxDTTechnology.Text.Trim() != string.Empty && ApplicationTemplate.GetItem(RadTextBoxName.Text.Trim()) == null)
+                if (template.Id == 0 && RadTextBoxDTTechnology.Text.Trim() != string.Empty && !nameTaken)
                 {
                     template = ApplicationTemplate.AddNew(RadTextBoxName.Text);
                 }
@@ -556,7 +557,7 @@ namespace GarneRel.UI.Pages.Settings
                 }
                 else
                 {
-                    if (template.Id == 0 && ApplicationTemplate.GetItem(RadTextBoxName.Text.Trim()) != null)
+                    if (nameTaken)
                     {
                         gui.ShowNotification("An Application Template with that name already exists.", GUI.RadAlertIconType.Error, this.Page);
                         return;
