@@ -279,7 +279,8 @@ namespace GarneRel.Tests
         public void ApplicationAndTaskSequenceTemplatesAreCreatedThroughTheirWizardsEditedAndDeleted()
         {
             // The site has a global condition in a second category besides Device; one left by a run cut short goes first.
-            PortalDatabase.Sql(SiteDatabase.ConnectionString, "DELETE FROM SMS_GlobalCondition WHERE CI_ID = 16777399; DELETE FROM SMS_GlobalCondition_LocalizedCategoryInstanceNames WHERE CI_ID = 16777399");
+            Action dropCondition = () => PortalDatabase.Sql(SiteDatabase.ConnectionString, "DELETE FROM SMS_GlobalCondition WHERE CI_ID = 16777399; DELETE FROM SMS_GlobalCondition_LocalizedCategoryInstanceNames WHERE CI_ID = 16777399");
+            dropCondition();
             PortalDatabase.Sql(SiteDatabase.ConnectionString, "INSERT INTO SMS_GlobalCondition (CI_ID, CI_UniqueID, ModelName, LocalizedDisplayName, LocalizedDescription, DataType, IsLatest) VALUES " +
                 "(16777399, 'GLOBAL/Custom-Setting/1', 'GLOBAL/Custom-Setting', 'Custom setting', '', 'String', 1); INSERT INTO SMS_GlobalCondition_LocalizedCategoryInstanceNames (CI_ID, LocalizedCategoryInstanceNames) VALUES (16777399, 'Custom')");
             var browser = Browser.Installed();
@@ -298,7 +299,7 @@ namespace GarneRel.Tests
             // Only the language selected is saved.
             Assert.True(Closed(browser.Post(form, page, w + "|finish", w + "$RadTextBoxName", app, w + "$RadTextBoxInstallProgram", "msiexec /i app.msi /q",
                 w + "$RadListBoxDTLanguages", Browser.Option(page, w + "$RadListBoxDTLanguages", "German (Germany)"))));
-            PortalDatabase.Sql(SiteDatabase.ConnectionString, "DELETE FROM SMS_GlobalCondition WHERE CI_ID = 16777399; DELETE FROM SMS_GlobalCondition_LocalizedCategoryInstanceNames WHERE CI_ID = 16777399");
+            dropCondition();
             Assert.Equal("msiexec /i app.msi /q", Scalar("SELECT DeploymentTypeInstallProgram FROM ApplicationDeploymentTypeTemplate WHERE DeploymentTypeTechnology = 'Windows Installer' AND ApplicationTemplateId = (SELECT ID FROM ApplicationTemplate WHERE TemplateName = @p0)", app));
             Assert.EndsWith("Device$$$CPU speed$$$16777300$$$Equals$$$3000", (string)Scalar("SELECT DeploymentTypeRequirements FROM ApplicationDeploymentTypeTemplate WHERE ApplicationTemplateId = (SELECT ID FROM ApplicationTemplate WHERE TemplateName = @p0)", app));
             Assert.Equal("de-DE", Scalar("SELECT DeploymentTypeLanguages FROM ApplicationDeploymentTypeTemplate WHERE ApplicationTemplateId = (SELECT ID FROM ApplicationTemplate WHERE TemplateName = @p0)", app));
