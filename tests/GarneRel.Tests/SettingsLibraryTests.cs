@@ -304,6 +304,13 @@ namespace GarneRel.Tests
             Assert.EndsWith("Device$$$CPU speed$$$16777300$$$Equals$$$3000", (string)Scalar("SELECT DeploymentTypeRequirements FROM ApplicationDeploymentTypeTemplate WHERE ApplicationTemplateId = (SELECT ID FROM ApplicationTemplate WHERE TemplateName = @p0)", app));
             Assert.Equal("de-DE", Scalar("SELECT DeploymentTypeLanguages FROM ApplicationDeploymentTypeTemplate WHERE ApplicationTemplateId = (SELECT ID FROM ApplicationTemplate WHERE TemplateName = @p0)", app));
             Assert.Contains("3000 MHz", Browser.Text(browser.Get(form + "?ID=" + Scalar("SELECT ID FROM ApplicationTemplate WHERE TemplateName = @p0", app))));
+            // A Script Installer template saved with both run-time boxes empty stores 0 minutes, as a Windows Installer one does.
+            string script = "AppT script " + DateTime.Now.Ticks;
+            page = browser.Get(form);
+            page = browser.Post(form, page, w + "$RadComboBoxDTs|", w + "$RadComboBoxDTs", Browser.Option(page, w + "$RadComboBoxDTs", "Script Installer"));
+            Assert.True(Closed(browser.Post(form, page, w + "|finish", w + "$RadTextBoxName", script, w + "$RadNumericTextBoxDTMaxRuntime", "", w + "$RadNumericTextBoxDTEstimatedInstallationTime", "")));
+            Assert.Equal(1, Scalar("SELECT COUNT(*) FROM ApplicationDeploymentTypeTemplate WHERE DeploymentTypeTechnology = 'Script Installer' AND DeploymentTypeMaxRunTimeMinutes = 0 AND DeploymentTypeEstimatedRunTimeMinutes = 0 AND ApplicationTemplateId = (SELECT ID FROM ApplicationTemplate WHERE TemplateName = @p0)", script));
+            PortalDatabase.Sql(Browser.InstalledDb, "DELETE FROM ApplicationDeploymentTypeTemplate WHERE ApplicationTemplateId = (SELECT ID FROM ApplicationTemplate WHERE TemplateName = @p0); DELETE FROM ApplicationTemplate WHERE TemplateName = @p0", script);
             // The application name, version and manufacturer of a template are saved and read back (over the DAL, in the tests' database).
             var template = GarneRel.Core.DAL.ApplicationTemplate.AddNew(app);
             template.ApplicationName = "App";

@@ -626,10 +626,8 @@ namespace GarneRel.UI.Pages.Settings
                                 deploymentType.DeploymentTypeLogonRequirement = int.Parse(RadComboBoxLogonRequirement.SelectedValue);
                                 deploymentType.DeploymentTypeProgramVisibility = int.Parse(RadComboBoxInstallationProgramVisibility.SelectedValue);
                                 deploymentType.DeploymentTypeAllowUserInteract = CheckBoxDTAllowInteract.Checked;
-                                // Both run-time boxes must hold an integer on this path. Empty
-                                // text makes int.Parse throw FormatException.
-                                deploymentType.DeploymentTypeMaxRunTimeMinutes = int.Parse(RadNumericTextBoxDTMaxRuntime.Text);
-                                deploymentType.DeploymentTypeEstimatedRunTimeMinutes = int.Parse(RadNumericTextBoxDTEstimatedInstallationTime.Text);
+                                deploymentType.DeploymentTypeMaxRunTimeMinutes = !string.IsNullOrEmpty(RadNumericTextBoxDTMaxRuntime.Text) ? int.Parse(RadNumericTextBoxDTMaxRuntime.Text) : 0;
+                                deploymentType.DeploymentTypeEstimatedRunTimeMinutes = string.IsNullOrEmpty(RadNumericTextBoxDTEstimatedInstallationTime.Text) ? 0 : int.Parse(RadNumericTextBoxDTEstimatedInstallationTime.Text);
                                 deploymentType.DeploymentTypeEnforcementBehavior = int.Parse(RadComboBoxDTEnforceBehavior.SelectedValue);
                                 deploymentType.DeploymentTypeRequirements = BuildApplicationRequirements();
                                 break;
