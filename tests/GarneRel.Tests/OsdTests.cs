@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -34,6 +35,43 @@ namespace GarneRel.Tests
                     if (m.Success) return m.Groups[1].Value;
                 }
             return null;
+        }
+
+        /// <summary>
+        /// Opens the page signed in as GARNE\bob, who is no portal administrator, and returns it. Bob owns a new site
+        /// package that installs without a user logged on (its owner is his sign-in name, as the portal stores owners),
+        /// whose name comes out, and a security group of his own lets him open the home page and the page (its site map
+        /// file), nothing more. The installed portal signs in the account its web.config names, so it restarts with
+        /// bob's there and then again with alice's.
+        /// </summary>
+        internal static string AsPackageOwner(string url, string sysFile, out string name)
+        {
+            name = "Owned " + DateTime.Now.Ticks;
+            string packageId = "OWN" + Guid.NewGuid().ToString("N").Substring(0, 5).ToUpper(), config = Path.Combine(Browser.InstalledWeb, "web.config"), alice = File.ReadAllText(config);
+            PortalDatabase.Sql(Site, "INSERT INTO SMS_Package (PackageID, Name, Manufacturer, Version, Language, PackageType) VALUES (@p0, @p1, 'Garne', '1.0', 'English', 0)", packageId, name);
+            Db("INSERT INTO Software (Name, PackageID, PackageTypeID, Owner, LogonRequirement) VALUES (@p0, @p1, 1, 'GARNE\\bob', 0)", name, packageId);
+            Db("INSERT INTO SecurityGroup (Name, Roles) VALUES (@p0, 'GARNE\\bob')", name);
+            Db("INSERT INTO SecurityPagePermission (FK_SystemPageID, FK_SecurityGroupID, Permissions) SELECT p.ID, g.ID, 1 FROM SystemPage p, SecurityGroup g WHERE p.SysFile IN ('/default.aspx', @p0) AND g.Name = @p1", sysFile, name);
+            try
+            {
+                Configure(config, Regex.Replace(alice, "(key=\"StandInWindowsUser\" value=\")[^\"]*", "${1}GARNE\\bob"));
+                return Browser.Installed().Get(url);
+            }
+            finally
+            {
+                Configure(config, alice);
+                Db("DELETE FROM SecurityPagePermission WHERE FK_SecurityGroupID IN (SELECT ID FROM SecurityGroup WHERE Name = @p0)", name);
+                Db("DELETE FROM SecurityGroup WHERE Name = @p0", name);
+                Db("DELETE FROM Software WHERE PackageID = @p0", packageId);
+                PortalDatabase.Sql(Site, "DELETE FROM SMS_Package WHERE PackageID = @p0", packageId);
+            }
+        }
+
+        /// <summary>Writes the installed portal's web.config and waits until the portal, restarted on it, answers again.</summary>
+        static void Configure(string config, string text)
+        {
+            File.WriteAllText(config, text);
+            Assert.True(PortalDatabase.Eventually(() => { var browser = Browser.Installed(); browser.Get(""); return browser.Landed != null; }));
         }
 
         [Fact]
@@ -213,6 +251,52 @@ namespace GarneRel.Tests
             page = browser.Post("Pages/OSD/Role.aspx", page, "$$RadMenuMDT_delete|true", Regex.Match(page, "name=\"([^\"]*HiddenFieldSelectedRoleID)\"").Groups[1].Value, id.ToString());
             Assert.Contains("MDT Role was successfully deleted.", page);
             Assert.Empty(PortalDatabase.Sql(Mdt, "SELECT ID FROM RoleIdentity WHERE ID = @p0", id));
+        }
+
+        /// <summary>A role holding two applications the portal has no software item for keeps both, in their order, when saved.</summary>
+        [Fact]
+        public void RoleKeepsEachApplicationWithoutPortalSoftwareOnSave()
+        {
+            string name = "OSD Role " + DateTime.Now.Ticks, first = "{" + Guid.NewGuid().ToString().ToUpper() + "}", second = "{" + Guid.NewGuid().ToString().ToUpper() + "}";
+            PortalDatabase.Sql(Mdt, "INSERT INTO RoleIdentity (Role) VALUES (@p0)", name);
+            object id = PortalDatabase.Sql(Mdt, "SELECT ID FROM RoleIdentity WHERE Role = @p0", name).Single()[0];
+            PortalDatabase.Sql(Mdt, "INSERT INTO Settings_Applications (Type, ID, Sequence, Applications) VALUES ('R', @p0, 1, @p1), ('R', @p0, 2, @p2)", id, first, second);
+            var browser = Browser.Installed();
+            string manage = "Pages/OSD/Role_Manage.aspx?ID=" + id, page = browser.Get(manage);
+            browser.Post(manage, page, Regex.Match(page, "name=\"([^\"]*RadBtnSave)\"").Groups[1].Value);
+            var saved = PortalDatabase.Sql(Mdt, "SELECT Applications FROM RoleApplications WHERE ID = @p0 ORDER BY Sequence", id).Select(r => r[0]).ToList();
+            PortalDatabase.Sql(Mdt, "DELETE FROM Settings_Applications WHERE Type = 'R' AND ID = @p0", id);
+            PortalDatabase.Sql(Mdt, "DELETE FROM RoleIdentity WHERE ID = @p0", id);
+            Assert.Equal(new object[] { first, second }, saved);
+        }
+
+        /// <summary>A package added to a role with "Add selected" is stored with the program the row offers, as a single add stores it.</summary>
+        [Fact]
+        public void PackageAddedBySelectionIsStoredWithItsProgram()
+        {
+            string name = "OSD Role " + DateTime.Now.Ticks;
+            PortalDatabase.Sql(Mdt, "INSERT INTO RoleIdentity (Role) VALUES (@p0)", name);
+            object id = PortalDatabase.Sql(Mdt, "SELECT ID FROM RoleIdentity WHERE Role = @p0", name).Single()[0];
+            var browser = Browser.Installed();
+            string manage = "Pages/OSD/Role_Manage.aspx?ID=" + id, page = browser.Get(manage);
+            string filter = Regex.Match(page, "name=\"([^\"]*RadGridSourcePackages\\$[^\"]*\\$)Filter_packageID\"").Groups[1].Value;
+            page = browser.Post(manage, page, filter + "Filter_packageID", filter + "FilterTextBox_packageID", "PS100001");
+            Match box = Regex.Match(page, "<tr[^>]*>(?:(?!</?tr).)*<input[^>]*name=\"([^\"]*RadGridSourcePackages\\$sel)\" value=\"([^\"]*)\"(?:(?!</?tr).)*>PS100001<", RegexOptions.Singleline);
+            page = browser.Post(manage, page, "ctl00$Content$RadToolBarSourceFooter|click:0", box.Groups[1].Value, box.Groups[2].Value);
+            browser.Post(manage, page, Regex.Match(page, "name=\"([^\"]*RadBtnSave)\"").Groups[1].Value);
+            var saved = PortalDatabase.Sql(Mdt, "SELECT Packages FROM RolePackages WHERE ID = @p0", id).Select(r => r[0]).ToList();
+            PortalDatabase.Sql(Mdt, "DELETE FROM Settings_Packages WHERE Type = 'R' AND ID = @p0", id);
+            PortalDatabase.Sql(Mdt, "DELETE FROM RoleIdentity WHERE ID = @p0", id);
+            Assert.Equal(new object[] { "PS100001:Install" }, saved);
+        }
+
+        /// <summary>A user who is no administrator and has no other right on software finds the software they own among the role's.</summary>
+        [Fact]
+        public void OwnerFindsTheirSoftwareAmongTheRolesAvailableSoftware()
+        {
+            string name;
+            string page = AsPackageOwner("Pages/OSD/Role_Manage.aspx?ID=" + PortalDatabase.Sql(Mdt, "SELECT ID FROM RoleIdentity WHERE Role = 'Standard Workstation'").Single()[0], "/pages/osd/role_manage.aspx", out name);
+            Assert.Contains(name, Browser.Text(page));
         }
 
         [Fact]

@@ -346,10 +346,10 @@ namespace GarneRel.UI.Pages.OSD
                 }
                 else
                 {
-                    // An application with no portal software item gets package id "0", so it
-                    // cannot match a source row and cannot be added again by id; its type is
-                    // still "Application", so a save writes it back as an application.
-                    string packageID = "0";
+                    // An application with no portal software item gets package id "0:" and its
+                    // name, so it matches no source row and no other such application; its type
+                    // is still "Application", so a save writes it back as an application.
+                    string packageID = "0:" + applicationName;
                     Logging.Trace(LogLevel.Debug,
                                   "LoadPackages",
                                   string.Format("Adding linked application. PackageID: {0}, SoftwareName: {1}, PackageType: {2}, SoftwareItemID: {3}, Sequence: {4}",
@@ -492,7 +492,7 @@ namespace GarneRel.UI.Pages.OSD
                     // Software is shown when the user is a system admin, lists it among their
                     // packages, owns it, or has read permission on the packages class.
                     if (IsSystemAdmin || GlobalSettings.UserPackages().ContainsValue(portalSoftware.PackageId)
-                        || portalSoftware.Owner.ToLower() == Page.User.Identity.Name || HasClassPermission(mdtCriteriaId, PermissionType.view))
+                        || portalSoftware.Owner.ToLower() == Page.User.Identity.Name.ToLower() || HasClassPermission(mdtCriteriaId, PermissionType.view))
                     {
                         // Items with PackageTypeId 2 are never offered in the source list.
                         if (portalSoftware.PackageTypeId != (int)Software.SoftwareType.TaskSequence)
@@ -570,7 +570,7 @@ namespace GarneRel.UI.Pages.OSD
                         {
                             if (this.ViewState["LinkedSoftware"] != null)
                             {
-                                AddPackage(item["packageID"].Text, item["Program"].Text);
+                                AddPackage(item["packageID"].Text, ((RadButton)item["Action"].Controls[1]).Text);
                             }
                             else
                             {

@@ -403,7 +403,7 @@ namespace GarneRel.UI.Pages.TaskSequence
                 }
                 foreach (SoftwareItem software in allPortalSoftware)
                 {
-                    if (IsSystemAdmin || GlobalSettings.UserPackages().ContainsValue(software.PackageId) || software.Owner.ToLower() == Page.User.Identity.Name || HasClassPermission(ObjectClassId, PermissionType.view))
+                    if (IsSystemAdmin || GlobalSettings.UserPackages().ContainsValue(software.PackageId) || software.Owner.ToLower() == Page.User.Identity.Name.ToLower() || HasClassPermission(ObjectClassId, PermissionType.view))
                     {
                         if (software.PackageTypeId != 2)  // Program Group
                         {
