@@ -120,6 +120,8 @@ namespace GarneRel.Tests
             page = browser.Post(url, page, W + "RadButtonAdd");
             page = browser.Post(url, page, W + "RadComboBoxReqCategories|", W + "RadComboBoxReqCategories", Browser.Option(page, "RadComboBoxReqCategories", "Device"));
             page = browser.Post(url, page, W + "RadButtonReqAdd", W + "RadComboBoxReqConditions", Browser.Option(page, "RadComboBoxReqConditions", "CPU speed"), W + "RadTextBoxReqSingleValue", "2048");
+            // A second requirement on CPU speed, less than 3333 MHz, is added beside it.
+            page = browser.Post(url, page, W + "RadButtonReqAdd", W + "RadComboBoxReqOperators", Browser.Option(page, "RadComboBoxReqOperators", "Less than"), W + "RadTextBoxReqSingleValue", "3333");
             page = FinishApplication(browser, page, name);
 
             Assert.Contains("RadClose('true')", page);
@@ -130,21 +132,35 @@ namespace GarneRel.Tests
             // The supersedence, dependency and requirement rules are saved in revisions after the first.
             Func<string, string> latest = n => (string)PortalDatabase.Sql(Site, "SELECT SDMPackageXML FROM SMS_Application WHERE LocalizedDisplayName = @p0 AND IsLatest = 1", n).Single()[0];
             Assert.True(PortalDatabase.Eventually(() => new[] { ">NotPresent<", "Web Portal Dependency Group", "WebConsole_RequirementRule_" }.All(latest(name).Contains)));
-            // The template's uninstall command and its 4096 MB (times 1024 * 1024) are saved beside the 2048 MHz added, kept as typed.
-            Assert.True(PortalDatabase.Eventually(() => new[] { ">" + name + ".cmd /u<", ">4294967296<", ">2048<" }.All(latest(name).Contains)));
+            // The template's uninstall command and its 4096 MB (times 1024 * 1024) are saved beside the 2048 and 3333 MHz added, each kept as typed.
+            Assert.True(PortalDatabase.Eventually(() => new[] { ">" + name + ".cmd /u<", ">4294967296<", ">2048<", ">3333<" }.All(latest(name).Contains)));
             // The template's "Install for user" runs the installer in the user's context.
             Assert.Contains("ApplicationManagement.ExecutionContext\">User</Field>", latest(name));
             Assert.Equal("Script", PortalDatabase.Sql(Site, "SELECT Technology FROM SMS_DeploymentType WHERE AppModelName = @p0 AND IsLatest = 1", app[0]).Single()[0]);
             Assert.Equal(2, PortalDatabase.Sql(Site, "SELECT ServerNALPath FROM SMS_DistributionPoint WHERE PackageID = @p0", app[1]).Count);
 
-            // Detected by a folder instead: the rule names the folder the user gives.
+            // Detected by a folder instead, with the estimated installation time box left empty and the task sequence box ticked without a requirement:
+            // the rule names the folder the user gives, and the application may be installed from a task sequence.
             page = Upload(browser, url, SourcePage(browser, url), name + "F.cmd");
             page = browser.Post(url, page, W.TrimEnd('$') + "|finish", W + "RadDropDownTreeDP$EmbeddedTree$c", "0", W + "RadComboBoxDetection", "1",
-                W + "RadioButtonListFileSystem", "folder", W + "RadTextBoxFileOrFolder", @"C:\Program Files\Acme\" + name, W + "RadTextBoxInstallCommand", name + "F.cmd");
+                W + "RadioButtonListFileSystem", "folder", W + "RadTextBoxFileOrFolder", @"C:\Program Files\Acme\" + name, W + "RadTextBoxInstallCommand", name + "F.cmd",
+                W + "RadNumericTextBoxEstimatedTime", "", W + "CheckboxTS", "on");
             Assert.Contains("RadClose('true')", page);
             string rule = (string)PortalDatabase.Await(30, Site, "SELECT SDMPackageXML FROM SMS_Application WHERE LocalizedDisplayName = @p0 AND IsLatest = 1", name + "F")?[0];
             Assert.Contains(">Folder</Field>", rule);
             Assert.Contains(">" + name + "</Field><Field Name=\"&lt;Path&gt;k__BackingField\" Type=\"System.String\">C:\\Program Files\\Acme</Field>", rule);
+            Assert.Contains("&lt;AutoInstall&gt;k__BackingField\" Type=\"System.Boolean\">True<", rule);
+            // Detected by a file that is on the client devices and not on the web server: the rule names the file and its folder.
+            page = Upload(browser, url, SourcePage(browser, url), name + "E.cmd");
+            page = browser.Post(url, page, W.TrimEnd('$') + "|finish", W + "RadDropDownTreeDP$EmbeddedTree$c", "0", W + "RadComboBoxDetection", "1",
+                W + "RadioButtonListFileSystem", "file", W + "RadTextBoxFileOrFolder", @"C:\Program Files\Contoso\" + name + ".exe", W + "RadTextBoxInstallCommand", name + "E.cmd");
+            Assert.Contains("RadClose('true')", page);
+            rule = (string)PortalDatabase.Await(30, Site, "SELECT SDMPackageXML FROM SMS_Application WHERE LocalizedDisplayName = @p0 AND IsLatest = 1", name + "E")?[0];
+            Assert.Contains(">File</Field>", rule);
+            Assert.Contains(">" + name + ".exe</Field><Field Name=\"&lt;Path&gt;k__BackingField\" Type=\"System.String\">C:\\Program Files\\Contoso</Field>", rule);
+            // An App-V 5 package picked as the source selects the App-V 5 deployment type.
+            page = Upload(browser, url, SourcePage(browser, url), name + "V.appv");
+            Assert.Matches("selected=\"selected\">\\s*App-V 5\\s*</option>", Regex.Match(page, "<select[^>]*RadComboBoxDeploymentType.*?</select>", RegexOptions.Singleline).Value);
             // A second application supersedes and requires the first, whose stored definition the wizard reads back.
             string second = name + "b";
             browser = Browser.Installed();

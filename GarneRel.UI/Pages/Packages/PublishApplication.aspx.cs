@@ -725,12 +725,6 @@ namespace GarneRel.UI.Pages.Packages
                                                 gui.ShowNotification("You must specify a file or folder to detect.", GUI.RadAlertIconType.Warning, Page);
                                                 return;
                                             }
-
-                                            if (!System.IO.File.Exists(RadTextBoxFileOrFolder.Text))
-                                            {
-                                                gui.ShowNotification("You must specify the correct location for the file or path detection", GUI.RadAlertIconType.Warning, Page);
-                                                return;
-                                            }
                                         }
                                         else
                                         {
@@ -808,7 +802,7 @@ namespace GarneRel.UI.Pages.Packages
                         _wrapper.DownloadAndRun = (RadComboBoxContentDownload.SelectedValue == "download" ? true : false);
                         _wrapper.RunFromSource = !_wrapper.DownloadAndRun;
 
-                        _wrapper.EstimatedInstallationTime = (int)RadNumericTextBoxEstimatedTime.Value.Value;
+                        _wrapper.EstimatedInstallationTime = (int)(RadNumericTextBoxEstimatedTime.Value ?? 0);
                         _wrapper.InstallBehaviour = int.Parse(RadComboBoxInstallBehaviour.SelectedValue);
                         _wrapper.LogonRequirement = int.Parse(RadComboBoxLogonBehaviour.SelectedValue);
 
@@ -877,7 +871,7 @@ namespace GarneRel.UI.Pages.Packages
 
                                 _pair.CurrentApplication = null;
                                 _pair.CurrentDeploymentType = null;
-                                GarneRel.ConfigMgr.ApplicationManagement.GlobalCondtionItem _item = GarneRel.Core.GlobalSettings.GlobalConditions().Where(x => x.CI_ID == appReqEntry.CI_ID).FirstOrDefault();
+                                GarneRel.ConfigMgr.ApplicationManagement.GlobalCondtionItem _item = GarneRel.Core.GlobalSettings.GlobalConditions().Where(x => x.CI_ID == appReqEntry.CI_ID).Select(x => new GarneRel.ConfigMgr.ApplicationManagement.GlobalCondtionItem() { Category = x.Category, Name = x.Name, CI_ID = x.CI_ID }).FirstOrDefault();
                                
                                _item.Value = appReqEntry.Value;
                                _pair.RequirementItem = _item;
@@ -885,9 +879,8 @@ namespace GarneRel.UI.Pages.Packages
                                reqPairs.Add(_pair);
                             }
                             _wrapper.applicationRequirements = reqPairs;
-
-                            _wrapper.allowAsTaskSequence = CheckboxTS.Checked;
                         }
+                        _wrapper.allowAsTaskSequence = CheckboxTS.Checked;
 
                         publishThread = new Thread(new ThreadStart(_wrapper.Publish));
                         publishThread.Priority = ThreadPriority.AboveNormal;
@@ -1351,7 +1344,7 @@ namespace GarneRel.UI.Pages.Packages
 							PopulateFieldsfromMsi(targetFolder, RadAsyncUploadSource.UploadedFiles[0].GetName());
 							break;
 						case ".appv":
-							RadComboBoxItem appvItem = RadComboBoxDeploymentType.Items.FindItemByValue("appv");
+							RadComboBoxItem appvItem = RadComboBoxDeploymentType.Items.FindItemByValue("appv5");
 							if (appvItem != null)
 								appvItem.Selected = true;
 							break;
