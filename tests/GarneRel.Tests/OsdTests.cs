@@ -38,24 +38,26 @@ namespace GarneRel.Tests
         }
 
         /// <summary>
-        /// Opens the page signed in as GARNE\bob, who is no portal administrator, and returns it. Bob owns a new site
+        /// Opens the pages signed in as GARNE\bob, who is no portal administrator, and returns them. Bob owns a new site
         /// package that installs without a user logged on (its owner is his sign-in name, as the portal stores owners),
-        /// whose name comes out, and a security group of his own lets him open the home page and the page (its site map
-        /// file), nothing more. The installed portal signs in the account its web.config names, so it restarts with
-        /// bob's there and then again with alice's.
+        /// whose name comes out, and a security group of his own lets him open the home page and these pages, nothing
+        /// more. The installed portal signs in the account its web.config names, so it restarts with bob's there and
+        /// then again with alice's.
         /// </summary>
-        internal static string AsPackageOwner(string url, string sysFile, out string name)
+        static string[] AsPackageOwner(out string name, params string[] urls)
         {
             name = "Owned " + DateTime.Now.Ticks;
             string packageId = "OWN" + Guid.NewGuid().ToString("N").Substring(0, 5).ToUpper(), config = Path.Combine(Browser.InstalledWeb, "web.config"), alice = File.ReadAllText(config);
             PortalDatabase.Sql(Site, "INSERT INTO SMS_Package (PackageID, Name, Manufacturer, Version, Language, PackageType) VALUES (@p0, @p1, 'Garne', '1.0', 'English', 0)", packageId, name);
             Db("INSERT INTO Software (Name, PackageID, PackageTypeID, Owner, LogonRequirement) VALUES (@p0, @p1, 1, 'GARNE\\bob', 0)", name, packageId);
             Db("INSERT INTO SecurityGroup (Name, Roles) VALUES (@p0, 'GARNE\\bob')", name);
-            Db("INSERT INTO SecurityPagePermission (FK_SystemPageID, FK_SecurityGroupID, Permissions) SELECT p.ID, g.ID, 1 FROM SystemPage p, SecurityGroup g WHERE p.SysFile IN ('/default.aspx', @p0) AND g.Name = @p1", sysFile, name);
+            foreach (string page in urls.Select(u => u.Split('?')[0]).Concat(new[] { "default.aspx" }))
+                Db("INSERT INTO SecurityPagePermission (FK_SystemPageID, FK_SecurityGroupID, Permissions) SELECT p.ID, g.ID, 1 FROM SystemPage p, SecurityGroup g WHERE p.SysFile = @p0 AND g.Name = @p1", "/" + page.ToLower(), name);
             try
             {
                 Configure(config, Regex.Replace(alice, "(key=\"StandInWindowsUser\" value=\")[^\"]*", "${1}GARNE\\bob"));
-                return Browser.Installed().Get(url);
+                var browser = Browser.Installed();
+                return urls.Select(u => browser.Get(u)).ToArray();
             }
             finally
             {
@@ -290,13 +292,14 @@ namespace GarneRel.Tests
             Assert.Equal(new object[] { "PS100001:Install" }, saved);
         }
 
-        /// <summary>A user who is no administrator and has no other right on software finds the software they own among the role's.</summary>
+        /// <summary>A user who is no administrator and has no other right on software finds the software they own among the software to add to a role and to a task sequence.</summary>
         [Fact]
-        public void OwnerFindsTheirSoftwareAmongTheRolesAvailableSoftware()
+        public void OwnerFindsTheirSoftwareAmongTheSoftwareToAddToARoleOrTaskSequence()
         {
             string name;
-            string page = AsPackageOwner("Pages/OSD/Role_Manage.aspx?ID=" + PortalDatabase.Sql(Mdt, "SELECT ID FROM RoleIdentity WHERE Role = 'Standard Workstation'").Single()[0], "/pages/osd/role_manage.aspx", out name);
-            Assert.Contains(name, Browser.Text(page));
+            string[] pages = AsPackageOwner(out name, "Pages/OSD/Role_Manage.aspx?ID=" + PortalDatabase.Sql(Mdt, "SELECT ID FROM RoleIdentity WHERE Role = 'Standard Workstation'").Single()[0],
+                "Pages/TaskSequence/TS_Manage.aspx?ID=" + Db("SELECT MIN(ID) FROM Software WHERE PackageID = 'PS100006'").Single()[0]);
+            Assert.All(pages, page => Assert.Contains(name, Browser.Text(page)));
         }
 
         [Fact]

@@ -168,15 +168,6 @@ namespace GarneRel.Tests
             Assert.Equal(new[] { SevenZip }, Steps(Sequence(name)));
         }
 
-        /// <summary>A user who is no administrator and has no other right on software finds the software they own among the steps to add.</summary>
-        [Fact]
-        public void OwnerFindsTheirSoftwareAmongTheSoftwareToAdd()
-        {
-            string name;
-            string page = OsdTests.AsPackageOwner("Pages/TaskSequence/TS_Manage.aspx?ID=" + Db("SELECT MIN(ID) FROM Software WHERE PackageID = 'PS100006'").Single()[0], "/pages/tasksequence/ts_manage.aspx", out name);
-            Assert.Contains(name, Browser.Text(page));
-        }
-
         [Fact]
         public void ViewShowsTheStepsOfATaskSequenceAndTheClickedStep()
         {
