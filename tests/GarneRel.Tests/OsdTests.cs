@@ -221,9 +221,9 @@ namespace GarneRel.Tests
             string variable = "RoleVar" + DateTime.Now.Ticks, window = "Pages/OSD/AssignMetaDataRole.aspx", toolbar = "ctl00$Content$RadToolBarResourcesFooter";
             PortalDatabase.AddPackageVariable(variable, "PS100001", "en");
             PortalDatabase.Sql(Mdt, "INSERT INTO Settings_Roles (Type, ID, Sequence, Role) VALUES ('C', 1, @p0, @p1)", 1000 + id, name + " renamed");
-            // The role already holds an application of the portal and one the portal does not know; both stay applications.
-            string unknown = "{" + Guid.NewGuid().ToString().ToUpper() + "}";
-            PortalDatabase.Sql(Mdt, "INSERT INTO Settings_Applications (Type, ID, Sequence, Applications) VALUES ('R', @p0, 1, 'Contoso Timesheet'), ('R', @p0, 2, @p1)", id, unknown);
+            // The role already holds an application of the portal and two the portal does not know; all stay applications, each its own.
+            string unknown = "{" + Guid.NewGuid().ToString().ToUpper() + "}", second = "{" + Guid.NewGuid().ToString().ToUpper() + "}";
+            PortalDatabase.Sql(Mdt, "INSERT INTO Settings_Applications (Type, ID, Sequence, Applications) VALUES ('R', @p0, 1, 'Contoso Timesheet'), ('R', @p0, 2, @p1), ('R', @p0, 3, @p2)", id, unknown, second);
             string manage = "Pages/OSD/Role_Manage.aspx?ID=" + id;
             page = browser.Get(manage);
             string filter = Regex.Match(page, "name=\"([^\"]*RadGridSourcePackages\\$[^\"]*\\$)Filter_packageID\"").Groups[1].Value;
@@ -243,7 +243,7 @@ namespace GarneRel.Tests
             Assert.Contains("CloseWindow();", browser.Post(window, variables, toolbar + "|click:2"));
             browser.Post(manage, saved, Regex.Match(saved, "name=\"([^\"]*RadBtnSaveWithMetadata)\"").Groups[1].Value);
             Assert.Equal("PS100001:Install", PortalDatabase.Sql(Mdt, "SELECT Packages FROM RolePackages WHERE ID = @p0", id).Single()[0]);
-            Assert.Equal(new object[] { "Contoso Timesheet", unknown }, PortalDatabase.Sql(Mdt, "SELECT Applications FROM RoleApplications WHERE ID = @p0 ORDER BY Sequence", id).Select(r => r[0]));
+            Assert.Equal(new object[] { "Contoso Timesheet", unknown, second }, PortalDatabase.Sql(Mdt, "SELECT Applications FROM RoleApplications WHERE ID = @p0 ORDER BY Sequence", id).Select(r => r[0]));
             Assert.Equal("nb", PortalDatabase.Sql(Site, "SELECT Value FROM SMS_MachineSettings_MachineVariables WHERE ResourceID = 16777224 AND Name = @p0", variable).Single()[0]);
             PortalDatabase.Sql(Mdt, "DELETE FROM Settings_Roles WHERE Type = 'C' AND ID = 1 AND Sequence = @p0", 1000 + id);
             Db("DELETE FROM SoftwareToMetaData WHERE FK_MetaDataID IN (SELECT ID FROM MetaData WHERE Variable = @p0)", variable);
@@ -253,23 +253,6 @@ namespace GarneRel.Tests
             page = browser.Post("Pages/OSD/Role.aspx", page, "$$RadMenuMDT_delete|true", Regex.Match(page, "name=\"([^\"]*HiddenFieldSelectedRoleID)\"").Groups[1].Value, id.ToString());
             Assert.Contains("MDT Role was successfully deleted.", page);
             Assert.Empty(PortalDatabase.Sql(Mdt, "SELECT ID FROM RoleIdentity WHERE ID = @p0", id));
-        }
-
-        /// <summary>A role holding two applications the portal has no software item for keeps both, in their order, when saved.</summary>
-        [Fact]
-        public void RoleKeepsEachApplicationWithoutPortalSoftwareOnSave()
-        {
-            string name = "OSD Role " + DateTime.Now.Ticks, first = "{" + Guid.NewGuid().ToString().ToUpper() + "}", second = "{" + Guid.NewGuid().ToString().ToUpper() + "}";
-            PortalDatabase.Sql(Mdt, "INSERT INTO RoleIdentity (Role) VALUES (@p0)", name);
-            object id = PortalDatabase.Sql(Mdt, "SELECT ID FROM RoleIdentity WHERE Role = @p0", name).Single()[0];
-            PortalDatabase.Sql(Mdt, "INSERT INTO Settings_Applications (Type, ID, Sequence, Applications) VALUES ('R', @p0, 1, @p1), ('R', @p0, 2, @p2)", id, first, second);
-            var browser = Browser.Installed();
-            string manage = "Pages/OSD/Role_Manage.aspx?ID=" + id, page = browser.Get(manage);
-            browser.Post(manage, page, Regex.Match(page, "name=\"([^\"]*RadBtnSave)\"").Groups[1].Value);
-            var saved = PortalDatabase.Sql(Mdt, "SELECT Applications FROM RoleApplications WHERE ID = @p0 ORDER BY Sequence", id).Select(r => r[0]).ToList();
-            PortalDatabase.Sql(Mdt, "DELETE FROM Settings_Applications WHERE Type = 'R' AND ID = @p0", id);
-            PortalDatabase.Sql(Mdt, "DELETE FROM RoleIdentity WHERE ID = @p0", id);
-            Assert.Equal(new object[] { first, second }, saved);
         }
 
         /// <summary>A package added to a role with "Add selected" is stored with the program the row offers, as a single add stores it.</summary>
